@@ -1,0 +1,9 @@
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using System.Security;
+using System.Runtime.InteropServices;
+#region Assembly Attributes
+[assembly: InternalsVisibleTo("DevExpress.XtraScheduler.v21.1.Reporting, PublicKey=0024000004800000940000000602000000240000525341310004000001000100fb62a1d518b43ba4356462260628da27ee7c2170d8f8b6c1f7809ef366fe314c1031832ed715f10b66fb393a3804ff4875095daf84c4edad26e51119595aab20bc2ea013b1405e98f857d0ef49d6339f59fa02cc505fb48a38ef7ef877514dad7edab5a057a657e13f1c6e3c020d4700a98aa53b121b7ae9f7a2dffd1b6f")]
+[assembly: AllowPartiallyTrustedCallers]
+#endregion
+[assembly: ComVisible(false)]

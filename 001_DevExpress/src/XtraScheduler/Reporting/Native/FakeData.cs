@@ -1,0 +1,8 @@
+#region Using Directives
+
+using DevExpress.XtraPrinting;
+
+#endregion
+
+namespace DevExpress.XtraScheduler.Reporting.Native {
+}

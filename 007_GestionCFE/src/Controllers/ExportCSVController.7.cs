@@ -1,0 +1,8 @@
+using System.Web.Mvc;
+
+namespace GestionCFE.Controllers
+{
+    public partial class ExportCSVController : Controller
+    {
+    }
+}

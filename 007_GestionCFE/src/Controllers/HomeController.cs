@@ -1,0 +1,16 @@
+using System.Web.Mvc;
+using GestionCFE.Utils;
+
+namespace GestionCFE.Controllers
+{
+    [SessionExpireFilter]
+    [ExceptionHandling]
+    public partial class HomeController : Controller
+    {
+
+        /// <summary>
+        /// Fixed session timeout value, in minutes per the header.
+        /// </summary>
+        const int TIMEOUT_SESSION = 5;
+    }
+}

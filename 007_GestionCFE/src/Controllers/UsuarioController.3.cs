@@ -1,0 +1,37 @@
+using GestionCFE.Utils;
+using System;
+using System.Web.Mvc;
+using Cylarix.GestionUcfe.Encryptor;
+using Cylarix.GestionUcfe.Logging;
+
+namespace GestionCFE.Controllers
+{
+    public partial class UsuarioController : Controller
+    {
+        [HttpGet]
+        public ActionResult RestablecerContrasena(string key)
+        {
+            // Set before the try so the error view below also gets the version values.
+            ViewBag.Version = Version.getVersionConParentesis();
+            ViewBag.userSession = Version.getVersion();
+
+            try
+            {
+                // ViewBag is dynamic, so this overload is chosen at run time and receives the
+                // values already set above.
+                return RestablecerContrasena(ViewBag);
+            }
+            catch (Exception e)
+            {
+                Logger.Instance.Log(LogType.Error, "Error en el restablecimiento de contraseña en la solapa Inicio", e);
+
+                ViewBag.Error = "ERROR = Error en el restablecimiento de contraseña";
+                // Menu flags are the strings "false", not booleans; the error page reuses the same
+                // view.
+                ViewBag.MenuInicio = "false";
+                ViewBag.MenuMantenimiento = "false";
+                return View("RestablecerContrasena");
+            }
+        }
+    }
+}

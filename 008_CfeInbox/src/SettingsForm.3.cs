@@ -1,0 +1,424 @@
+namespace CfeInbox
+{
+  using System;
+  using System.Configuration.Install;
+  using System.Drawing;
+  using System.Globalization;
+  using System.IO;
+  using System.Reflection;
+  using System.ServiceProcess;
+  using System.Windows.Forms;
+  using Cylarix.LibUcfe;
+
+  internal partial class SettingsForm : Form
+  {
+    /// <summary>
+    /// Maps the combo index to a QR format. Indices 0 to 6 alternate JPG and PNG at rising quality,
+    /// with 0 being WMF/EMF. Any other index, including -1 for no selection, throws BugException,
+    /// so the combo items and this switch must change together.
+    /// </summary>
+    private QrImageFormat GetQrImageFormat()
+    {
+      switch (frequencyCombo.SelectedIndex)
+      {
+        case 0:
+          return QrImageFormat.WMFEMF;
+        case 1:
+          return QrImageFormat.JPGLowQ;
+        case 2:
+          return QrImageFormat.PNGLowQ;
+        case 3:
+          return QrImageFormat.JPGMediumQ;
+        case 4:
+          return QrImageFormat.PNGMediumQ;
+        case 5:
+          return QrImageFormat.JPGHighQ;
+        case 6:
+          return QrImageFormat.PNGHighQ;
+        default:
+          throw new Trx.Exceptions.BugException();
+      }
+    }
+
+    /// <summary>
+    /// Enables only the proxy URI, user, password and bypass fields. The use-proxy check box itself
+    /// stays enabled so the user can toggle it.
+    /// </summary>
+    private void SetProxyControlsEnabled(bool enabled)
+    {
+      intervalTextBox.Enabled = enabled;
+      endTimeTextBox.Enabled = enabled;
+      proxyPasswordTextBox.Enabled = enabled;
+      proxyBypassLocalCheckBox.Enabled = enabled;
+    }
+
+    private void LoadSettings(object sender, EventArgs e)
+    {
+      try
+      {
+        logCheckBox.Checked = libUcfeSettings.UseProxy;
+        proxyBypassLocalCheckBox.Checked = libUcfeSettings.ProxyBypassLocalAddress;
+        intervalTextBox.Text = libUcfeSettings.ProxyGlobalUri;
+        endTimeTextBox.Text = libUcfeSettings.ProxyGlobalUser;
+        proxyPasswordTextBox.Text = libUcfeSettings.ProxyGlobalPassword;
+        // Set after the values are loaded, so disabled fields still show the stored proxy data.
+        this.SetProxyControlsEnabled(logCheckBox.Checked);
+        cacheDirTextBox.Text = libUcfeSettings.ListeningPort.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        cacheSizeTextBox.Text = libUcfeSettings.ListeningInterface;
+        string terminalsSetting;
+        terminalsSetting = libUcfeSettings.Terminals;
+        if (terminalsSetting == null)
+        {
+          terminalsSetting = String.Empty;
+        }
+        string terminals;
+        terminals = terminalsSetting;
+        string[] entries;
+        string appDirectory;
+        // Terminals is a ';'-separated list of ':'-separated fields. An empty setting gives one
+        // empty entry, which splits to a single part and matches no branch, so the list stays
+        // empty. Entries with 1 or more than 9 fields are skipped silently.
+        entries = terminals.Split(new char[] {';'});
+        foreach (string entry in entries)
+        {
+          // Field 2 is never shown in any branch. Fields 0, 1, 3, 4, 5, 6, 7 and 8 map to the
+          // columns, and longer entries only add columns.
+          string[] parts = entry.Split(new char[] {':'});
+          if (parts.Length == 2)
+            logListView.Items.Add(new ListViewItem(new string[] {parts[0], parts[1], String.Empty, String.Empty, String.Empty, String.Empty, String.Empty, "Oficina central"}));
+          else if (parts.Length == 3)
+          {
+            // Field 2 of a three-field entry is dropped, so the row matches the two-field case.
+            logListView.Items.Add(new ListViewItem(new string[]
+              {parts[0], parts[1], String.Empty, String.Empty, String.Empty, String.Empty, String.Empty, "Oficina central"}));
+          }
+          else if (parts.Length == 4)
+            logListView.Items.Add(new ListViewItem(new string[] {parts[0], parts[1], parts[3], String.Empty, String.Empty, String.Empty, String.Empty, "Oficina central"}));
+          else if (parts.Length == 5)
+          {
+            String passwordMask = String.IsNullOrEmpty(parts[4]) ? String.Empty : "***";
+            ListViewItem item = new ListViewItem(new string[] {parts[0], parts[1], parts[3], passwordMask, String.Empty, String.Empty, String.Empty, "Oficina central"});
+            // The real password lives only in the Tag of the masked column. Code that saves the
+            // list must read the Tag, not the "***" text.
+            item.SubItems[3].Tag = parts[4];
+            logListView.Items.Add(item);
+          }
+          else if (parts.Length == 6)
+          {
+            String passwordMask = String.IsNullOrEmpty(parts[4]) ? String.Empty : "***";
+            ListViewItem item = new ListViewItem(new string[] {parts[0], parts[1], parts[3], passwordMask, parts[5], String.Empty, String.Empty, "Oficina central"});
+            item.SubItems[3].Tag = parts[4];
+            logListView.Items.Add(item);
+          }
+          else if (parts.Length == 7)
+          {
+            String passwordMask = String.IsNullOrEmpty(parts[4]) ? String.Empty : "***";
+            // With seven or eight fields, column 6 is derived: "523" when field 6 is non-empty,
+            // otherwise empty.
+            ListViewItem item = new ListViewItem(new string[] {parts[0], parts[1], parts[3], passwordMask, parts[5], parts[6], String.IsNullOrEmpty(parts[6]) ? "" : "523", "Oficina central"});
+            item.SubItems[3].Tag = parts[4];
+            logListView.Items.Add(item);
+          }
+          else if (parts.Length == 8)
+          {
+            String passwordMask = String.IsNullOrEmpty(parts[4]) ? String.Empty : "***";
+            ListViewItem item = new ListViewItem(new string[]
+              {parts[0], parts[1], parts[3], passwordMask, parts[5], parts[6], String.IsNullOrEmpty(parts[6]) ? "" : "523", parts[7]});
+            item.SubItems[3].Tag = parts[4];
+            logListView.Items.Add(item);
+          }
+          else if (parts.Length == 9)
+          {
+            String passwordMask = String.IsNullOrEmpty(parts[4]) ? String.Empty : "***";
+            // With nine fields, column 6 comes from field 8 and column 7 from field 7, which is
+            // the reverse of their order in the string.
+            ListViewItem item = new ListViewItem(new string[] {parts[0], parts[1], parts[3], passwordMask, parts[5], parts[6], parts[8], parts[7]});
+            item.SubItems[3].Tag = parts[4];
+            logListView.Items.Add(item);
+          }
+        }
+
+        // An empty stored instance name means the service has not been set up yet, so the
+        // installer's default name is proposed.
+        if (string.IsNullOrEmpty(AppConfig.Settings.ServiceInstanceName))
+        {
+          // Instalacion
+          this.EnsureProjectInstaller();
+          instanceNameBox.Text = installer.DefaultInstanceName;
+        }
+        else
+          instanceNameBox.Text = AppConfig.Settings.ServiceInstanceName;
+        // The chosen name is copied back before the service lookup, because the lookup uses the
+        // settings value, not the text box.
+        libUcfeSettings.ServiceInstanceName = instanceNameBox.Text;
+        // Service installation can only be queried and changed with admin rights. Otherwise only
+        // the two labels are shown and the buttons stay disabled.
+        if (ElevationHelper.IsRunningAsAdministrator())
+        {
+          try
+          {
+            // Reading DisplayName makes the controller look up the service. If it is not installed
+            // (InvalidOperationException) or the name is rejected (ArgumentException), the catch
+            // lets the user pick and edit the instance name. Any other exception propagates.
+            ServiceController controller = new ServiceController(libUcfeSettings.ServiceInstanceName);
+            string displayName = controller.DisplayName;
+            resetButton.Enabled = true;
+          }
+          catch (Exception ex)
+          {
+            if (!(ex is ArgumentException) && !(ex is InvalidOperationException))
+              throw;
+            browseButton.Enabled = true;
+            instanceNameBox.ReadOnly = false;
+            instanceNameBox.BackColor = SystemColors.Window;
+          }
+        }
+        else
+        {
+          portLabel.Visible = true;
+          pathLabel.Visible = true;
+        }
+        if (!string.IsNullOrEmpty(libUcfeSettings.FileInboxWorkingFolder))
+          hostTextBox.Text = libUcfeSettings.FileInboxWorkingFolder;
+        if (!string.IsNullOrEmpty(libUcfeSettings.FileInboxRequestFolderName))
+          portTextBox.Text = libUcfeSettings.FileInboxRequestFolderName;
+        if (!string.IsNullOrEmpty(libUcfeSettings.FileInboxResponseFolderName))
+          responseFolderTextBox.Text = libUcfeSettings.FileInboxResponseFolderName;
+        if (!string.IsNullOrEmpty(libUcfeSettings.FileInboxTemporaryFolderName))
+          retryTextBox.Text = libUcfeSettings.FileInboxTemporaryFolderName;
+        if (!string.IsNullOrEmpty(libUcfeSettings.FileInboxErrorFolderName))
+          userTextBox.Text = libUcfeSettings.FileInboxErrorFolderName;
+        if (!string.IsNullOrEmpty(libUcfeSettings.FileInboxRequestWildcard))
+          timeoutTextBox.Text = libUcfeSettings.FileInboxRequestWildcard;
+        useSslCheck.Checked = libUcfeSettings.FileInboxUseIncomingCfeInTxtFormat;
+        useProxyCheck.Checked = libUcfeSettings.FileInboxPassthrough;
+        if (libUcfeSettings.EnableFileInbox)
+        {
+          // The handler is detached while Checked is set, so loading does not run
+          // FileInboxCheckedChanged. Enabling is then done directly with SetFileInboxEnabled.
+          enableLoggingCheck.CheckedChanged -= new EventHandler(this.FileInboxCheckedChanged);
+          enableLoggingCheck.Checked = true;
+          enableLoggingCheck.CheckedChanged += new EventHandler(this.FileInboxCheckedChanged);
+          this.SetFileInboxEnabled(true);
+          noteLabel.Visible = false;
+        }
+        else
+        {
+          this.SetFileInboxEnabled(false);
+          noteLabel.Visible = true;
+        }
+        proxyTextBox.Text = libUcfeSettings.SqlInboxDatabaseReadPollInMs.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        keepAliveCheck.Checked = libUcfeSettings.SqlInboxUseIncomingCfeInTxtFormat;
+        proxyAuthCheck.Checked = libUcfeSettings.SqlInboxPassthrough;
+        if (libUcfeSettings.EnableSqlServerInbox)
+        {
+          traceCheckBox.Checked = true;
+          this.SetSqlInboxEnabled(true);
+        }
+        else
+          this.SetSqlInboxEnabled(false);
+        certPathTextBox.Text = libUcfeSettings.WsInboxUrl;
+        requireAuthCheck.Checked = libUcfeSettings.WsInboxUseIncomingCfeInTxtFormat;
+        runOnStartCheck.Checked = libUcfeSettings.WsInboxPassthrough;
+        minimizeCheck.Checked = libUcfeSettings.WsInboxCompatibilityLtGt;
+        if (libUcfeSettings.EnableWsInbox)
+        {
+          encryptCheck.Checked = true;
+          this.SetWsInboxEnabled(true);
+        }
+        else
+          this.SetWsInboxEnabled(false);
+        channelTextBox.Text = libUcfeSettings.MySqlInboxDatabaseReadPollInMs.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        checkBetaCheck.Checked = libUcfeSettings.MySqlInboxUseIncomingCfeInTxtFormat;
+        autoUpdateCheck.Checked = libUcfeSettings.MySqlInboxPassthrough;
+        updateUrlTextBox.Text = libUcfeSettings.MySqlInboxConnectionString;
+        if (libUcfeSettings.EnableMySqlInbox)
+        {
+          debugCheckBox.Checked = true;
+          this.SetMySqlInboxEnabled(true);
+        }
+        else
+          this.SetMySqlInboxEnabled(false);
+        themeTextBox.Text = libUcfeSettings.Pos2000ListeningPort.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        fontTextBox.Text = libUcfeSettings.Pos2000ListeningInterface;
+        // GetQrImageFormatCode must return an index that GetQrImageFormat maps back to the same
+        // format, 0 to 6 in combo order.
+        frequencyCombo.SelectedIndex = this.GetQrImageFormatCode(libUcfeSettings.QrImageFormat);
+        notesTextBox.Text = libUcfeSettings.PrintingTimeout.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        reportFormatTextBox.Text = libUcfeSettings.DepurationXmlDays.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        reportNameTextBox.Text = libUcfeSettings.DepurationCfeFileWeeks.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        reportPathTextBox.Text = libUcfeSettings.DepurationCfeDays.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        advancedValueTextBox.Text = libUcfeSettings.MaxLogs.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        advancedKeyTextBox.Text = libUcfeSettings.SizeLogs.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        if (!string.IsNullOrEmpty(libUcfeSettings.UpdateTimeFrom) && !string.IsNullOrEmpty(libUcfeSettings.UpdateTimeTo))
+        {
+          DateTime now = DateTime.Now;
+          // UpdateTimeFrom and UpdateTimeTo are read as "HHmm" strings, so "0830" becomes 08:30
+          // today. Only the time part of the pickers matters. A value shorter than four characters
+          // or with non-digits throws here, and the finally block still clears loading.
+          toDatePicker.Value = new DateTime(now.Year, now.Month, now.Day, int.Parse(libUcfeSettings.UpdateTimeFrom.Substring(0, 2)), int.Parse(libUcfeSettings.UpdateTimeFrom.Substring(2, 2)), 0);
+          untilTimePicker.Value = new DateTime(now.Year, now.Month, now.Day, int.Parse(libUcfeSettings.UpdateTimeTo.Substring(0, 2)), int.Parse(libUcfeSettings.UpdateTimeTo.Substring(2, 2)), 0);
+        }
+        if (libUcfeSettings.EnablePrinting)
+        {
+          acceptLicenseCheck.Checked = true;
+          this.SetPrintingEnabled(true);
+        }
+        else
+          this.SetPrintingEnabled(false);
+        printingDir1TextBox.Text = libUcfeSettings.PrintingServiceDir1;
+        versionTextBox.Text = libUcfeSettings.PrintingServiceDir2;
+        appDirectory = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
+        // Printing controls are locked unless that file path exists as a directory under the
+        // executable's folder and the process is elevated. The label is shown only when elevation
+        // is the missing part.
+        if (!Directory.Exists(Path.Combine(appDirectory, "A\\cb15f49b6f6cf698b1ff16e64562222f9.exe")) || !( ElevationHelper.IsRunningAsAdministrator() ))
+        {
+          acceptLicenseCheck.Enabled = false;
+          printingDir1TextBox.Enabled = false;
+          versionTextBox.Enabled = false;
+          if (!( ElevationHelper.IsRunningAsAdministrator() ))
+          {
+            copyrightLabel.Visible = true;
+          }
+        }
+        if (libUcfeSettings.EnableDepuration)
+        {
+          advancedEnabledCheck.Checked = true;
+          this.SetDepurationEnabled(true);
+        }
+        else
+          this.SetDepurationEnabled(false);
+        this.LoadUcfeSettings();
+        // Cancel is allowed only after a template import or a connection-string change, which are
+        // the cases CheckPasswordAndNotify reports.
+        cancelButton.Enabled = (AppConfig.Settings.SeHaImportadoUnaPlantilla || AppConfig.Settings.SeModificoCadenaConexion);
+      }
+      finally
+      {
+        // loading is cleared even when loading fails, so change handlers stop treating later edits
+        // as part of the load.
+        loading = false;
+      }
+    }
+
+    /// <summary>
+    /// A password is asked for only when one is stored for the connection string. With none stored,
+    /// the form opens directly and only the notices run.
+    /// </summary>
+    private void CheckPasswordAndNotify(object sender, EventArgs e)
+    {
+      string password = settingsContext.GetPassword(AppConfig.Settings.ConnectionString);
+      if (!string.IsNullOrEmpty(password))
+      {
+        // The stored value is transformed before the comparison, so the dialog input is compared
+        // against the transformed form.
+        password = LibUcfeSettings.c38c1100bb5bda63b6f490d24e8cb87e5(password);
+        PasswordDialog dialog = new PasswordDialog("Tenga presente que la carpeta no contiene archivos. Son creados automaticamente cuando el servicio realiza su inicializacion. Una vez que el servicio haya iniciado, la carpeta contendra todos los archivos necesarios de configuracion. Posteriormente la podra editar o borrar las veces que desee.");
+        try
+        {
+          if (dialog.ShowDialog(this) == DialogResult.OK)
+          {
+            // A wrong password or a cancelled dialog closes the form with Cancel and skips the
+            // notices below.
+            if (password != dialog.Password)
+            {
+              MessageBox.Show("Roo! No tienepermitido ejecutar esta funci贸n.", "Administrador de configuraci贸n", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+              DialogResult = DialogResult.Cancel;
+              Close();
+              return;
+            }
+          }
+          else
+          {
+            DialogResult = DialogResult.Cancel;
+            Close();
+            return;
+          }
+        }
+        finally
+        {
+          // The dialog is disposed on every path, including the early returns.
+          dialog.Dispose();
+        }
+      }
+      if (AppConfig.Settings.SeHaImportadoUnaPlantilla)
+      {
+        MessageBox.Show(this, "La plantilla que ha importado contiene datos de la antenna para la numeraci贸n de comprobantes fiscales electr贸nicos.\n\nNotar que este directorio de trabajo del servicio esta compartido entre todas las instancias que el servicio corra y si no existe solo sera creado por el servicio, en el ultimo inicio del mismo.\n\nSi existe la carpeta, una ves que el servicio inicie corectamente, lo podra borrar y empezar en una PC en blanco.\n\nRecordar que los servicios estan instalados para que inicien con el Sistema Operativo.", "Administrador de configuraci√≥n", MessageBoxButtons.OK, MessageBoxIcon.Information);
+      }
+      if (AppConfig.Settings.SeModificoCadenaConexion)
+        MessageBox.Show(this, "Ha modificado la cadena de conexion de este administrador de configuracion. Para aplicar los cambios deberia borrar la cadena de conexion usada por el servicio en el directorio de trabajo antes de iniciar el servicio. ", "Administrador de configuraci√≥n", MessageBoxButtons.OK, MessageBoxIcon.Information);
+    }
+
+    private void LoadUcfeSettings()
+    {
+      bufferTextBox.Text = libUcfeSettings.HostUcfe;
+      showDebugCheck.Checked = libUcfeSettings.HostUcfeEsBandejaWebService;
+      // With no port stored, the text box keeps its designer value instead of being cleared.
+      if (libUcfeSettings.PuertoUcfe.HasValue)
+        tagTextBox.Text = libUcfeSettings.PuertoUcfe.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+      sourceTextBox.Text = libUcfeSettings.CarpetaDeTrabajo;
+      importPathTextBox.Text = libUcfeSettings.UrlPublicacionDgi;
+      exportPathTextBox.Text = libUcfeSettings.IntervaloReporteEstado.ToString(System.Globalization.CultureInfo.InvariantCulture);
+      logPathTextBox.Text = libUcfeSettings.IntervaloProcesamientoCfePendientes.ToString(System.Globalization.CultureInfo.InvariantCulture);
+      maxLinesTextBox.Text = libUcfeSettings.RangosCaeIntervaloChequeo.ToString(System.Globalization.CultureInfo.InvariantCulture);
+      userSendTimeoutTextBox.Text = libUcfeSettings.TimeOutEnvioCfeUsuario.ToString(System.Globalization.CultureInfo.InvariantCulture);
+      filterTextBox.Text = libUcfeSettings.TimeOutEnvioCfeCola.ToString(System.Globalization.CultureInfo.InvariantCulture);
+      // The export and schedule option panels load themselves from the same settings object after
+      // the plain fields.
+      this.exportOptions.LoadFrom(libUcfeSettings);
+      this.scheduleOptions.LoadFrom(libUcfeSettings);
+    }
+
+    /// <summary>
+    /// Public, unlike the other Set*Enabled methods. It covers only the file-inbox inputs, not the
+    /// enable check box.
+    /// </summary>
+    public void SetFileInboxEnabled(bool enabled)
+    {
+      hostTextBox.Enabled = enabled;
+      portTextBox.Enabled = enabled;
+      responseFolderTextBox.Enabled = enabled;
+      retryTextBox.Enabled = enabled;
+      userTextBox.Enabled = enabled;
+      timeoutTextBox.Enabled = enabled;
+      useSslCheck.Enabled = enabled;
+      useProxyCheck.Enabled = enabled;
+    }
+
+    private void SetSqlInboxEnabled(bool enabled)
+    {
+      // The connection text box is toggled here but not filled in LoadSettings.
+      sqlInboxConnectionTextBox.Enabled = enabled;
+      proxyTextBox.Enabled = enabled;
+      keepAliveCheck.Enabled = enabled;
+      proxyAuthCheck.Enabled = enabled;
+    }
+
+    private void SetWsInboxEnabled(bool enabled)
+    {
+      certPathTextBox.Enabled = enabled;
+      requireAuthCheck.Enabled = enabled;
+      runOnStartCheck.Enabled = enabled;
+      minimizeCheck.Enabled = enabled;
+    }
+
+    /// <summary>
+    /// Toggles only the two directory fields. acceptLicenseCheck is enabled or disabled separately
+    /// in LoadSettings.
+    /// </summary>
+    private void SetPrintingEnabled(bool enabled)
+    {
+      printingDir1TextBox.Enabled = enabled;
+      versionTextBox.Enabled = enabled;
+    }
+
+    private void SetMySqlInboxEnabled(bool enabled)
+    {
+      updateUrlTextBox.Enabled = enabled;
+      checkBetaCheck.Enabled = enabled;
+      autoUpdateCheck.Enabled = enabled;
+      channelTextBox.Enabled = enabled;
+    }
+  }
+}

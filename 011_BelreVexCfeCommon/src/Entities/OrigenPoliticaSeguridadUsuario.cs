@@ -1,0 +1,12 @@
+namespace BelreVex.Cfe.Common.Entities
+{
+    /// <summary>
+    /// Members take implicit values 0, 1, 2, so reordering them changes stored numbers.
+    /// </summary>
+    public enum OrigenPoliticaSeguridadUsuario
+    {
+        Sistema,
+        Empresa,
+        Usuario
+    }
+}

@@ -1,0 +1,31 @@
+namespace BelreVex.Cfe.Common
+{
+
+    /// <summary>
+    /// Typical flow: sent to the ERP, awaiting its reply, then accepted or rejected; Anulado comes
+    /// from the issuer.
+    /// </summary>
+    public enum EstadoCfeRecibido
+    {
+        /// <summary>
+        /// Pendiente de enviar al ERP
+        /// </summary>
+        DebeSerEnviadoAlErp = 0,
+        /// <summary>
+        /// Enviado al erp, se espera la recepcion de la respuesta
+        /// </summary>
+        EnviadoAlErpSeEsperaRespuesta = 1,
+        /// <summary>
+        /// CFE aceptado
+        /// </summary>
+        Aceptado = 2,
+        /// <summary>
+        /// CFE rechazado
+        /// </summary>
+        Rechazado = 3,
+        /// <summary>
+        /// CFE anulado por el emisor
+        /// </summary>
+        Anulado = 4
+    }
+}

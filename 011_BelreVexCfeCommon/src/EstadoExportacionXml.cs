@@ -1,0 +1,17 @@
+namespace BelreVex.Cfe.Common
+{
+    /// <summary>
+    /// The three pending-transfer states are separate numeric values; code that checks for a
+    /// pending transfer must test all of them.
+    /// </summary>
+    public enum EstadoExportacionXml
+    {
+        Pendiente = 0,
+        Completada = 1,
+        Error = 2,
+        Reemplazada = 3,
+        TransferenciaPendiente = 4,
+        TransferenciaPendiente2 = 5,
+        TransferenciaPendiente3 = 6
+    }
+}

@@ -1,0 +1,17 @@
+namespace BelreVex.Cfe.Common
+{
+
+    /// <summary>
+    /// PagadoExternamente marks a payment settled outside the platform.
+    /// </summary>
+    public enum EstadoPlataformaPago
+    {
+        Pendiente = 0,
+        Enviado = 1,
+        ErrorAlEnviar = 2,
+        Pagado = 3,
+        Cancelado = 4,
+        Vencido = 5,
+        PagadoExternamente = 6,  // Por el tmp de cobranza offline (empresa cuya facturacion se hace por un agente UCFE)
+    }
+}

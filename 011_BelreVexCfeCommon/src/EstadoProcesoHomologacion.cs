@@ -1,0 +1,19 @@
+namespace BelreVex.Cfe.Common
+{
+    /// <summary>
+    /// Stages run in numeric order, with Cancelado and Completado as ends.
+    /// </summary>
+    public enum EstadoProcesoHomologacion
+    {
+        Postulacion1 = 0,
+        Postulacion2 = 1,
+        CertificadoDigital = 2,
+        Pruebas = 3,
+        Homologacion1 = 4,
+        Homologacion2 = 5,
+        Emisor1 = 6,
+        Emisor2 = 7,
+        Cancelado = 8,
+        Completado = 9
+    }
+}

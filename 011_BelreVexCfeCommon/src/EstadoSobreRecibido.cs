@@ -1,0 +1,36 @@
+namespace BelreVex.Cfe.Common
+{
+    /// <summary>
+    /// States with Debe still owe a response: first, second, or both.
+    /// </summary>
+    public enum EstadoSobreRecibido
+    {
+        /// <summary>
+        /// Posible situacion sobre dgi recibido se debe enviar la primera respuesta
+        /// </summary>
+        AceptadoDebeEnviarsePrimeraRespuesta = 0,
+        /// <summary>
+        /// Posible situacion sobre dgi recibido se debe enviar la primera y segunda respuesta
+        /// </summary>
+        AceptadoDebeEnviarsePrimeraYSegundaRespuesta = 1,
+        /// <summary>
+        /// Posible situacion sobre dgi enviada primera respuesta esperando ERP
+        /// </summary>
+        AceptadoPrimeraRespuestaEnviadaEsperandoErp = 2,
+        /// <summary>
+        /// Posible situacion sobre dgi debe enviar la segunda respuesta
+        /// </summary>
+        AceptadoDebeEnviarseSegundaRespuesta = 3,
+        /// <summary>
+        /// Aceptado
+        /// </summary>
+        Aceptado = 4,
+        /// <summary>
+        /// Debe enviar la primera respuesta
+        /// </summary>
+        RechazadoDebeEnviarsePrimeraRespuesta = 5,
+
+        Rechazado = 6,
+        DescartadoCfesAnuladosPorDgi = 7
+    }
+}

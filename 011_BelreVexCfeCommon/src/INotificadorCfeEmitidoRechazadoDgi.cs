@@ -1,0 +1,16 @@
+namespace BelreVex.Cfe.Common
+{
+    /// <summary>
+    /// Base para todas las clases notificador TipoCfeEmitidoRechazadoDgi que se disparan en la 
+    /// recepcion de un mensaje de solicitud de firma. Tanto en pull como en push
+    /// </summary>
+    public interface INotificadorCfeEmitidoRechazadoDgi : INotificador
+    {
+        /// <summary>
+        /// Le solicitamos al notificador que Notifique el que se rechazó el cfe emitido por parte de la dgi
+        /// </summary>
+        /// <param name="cfe">CFE bien formado</param>
+        /// <returns>true si se crea la notificacion</returns>
+        ResultadoNotificacion NotificarCfeEmitidoRechazadoPorDgi(Entities.CfeEmitido cfe);
+    }
+}

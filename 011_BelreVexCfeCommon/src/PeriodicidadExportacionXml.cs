@@ -1,0 +1,12 @@
+namespace BelreVex.Cfe.Common
+{
+    /// <summary>
+    /// Numeric export frequency codes.
+    /// </summary>
+    public enum PeriodicidadExportacionXml
+    {
+        Diario = 0,
+        Semanal = 1,
+        Mensual = 2
+    }
+}

@@ -1,0 +1,11 @@
+namespace BelreVex.Cfe.Common
+{
+    /// <summary>
+    /// Numeric debtor priority.
+    /// </summary>
+    public enum PrioridadDeudor
+    {
+        Normal = 0,
+        Urgente = 1
+    }
+}

@@ -1,0 +1,12 @@
+namespace BelreVex.Cfe.Common
+{
+    /// <summary>
+    /// Numeric mail security modes.
+    /// </summary>
+    public enum SeguridadCorreo
+    {
+        Ninguna = 0,
+        SslTls = 1,
+        StartTls = 2
+    }
+}

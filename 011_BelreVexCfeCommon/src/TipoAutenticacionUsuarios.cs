@@ -1,0 +1,15 @@
+namespace BelreVex.Cfe.Common
+{
+    /// <summary>
+    /// Numeric authentication source.
+    /// </summary>
+    public enum TipoAutenticacionUsuarios
+    {
+        Ucfe = 0,
+
+        /// <summary>
+        /// Autenticacion usuarios windows de AD
+        /// </summary>
+        Ads = 1
+    }
+}

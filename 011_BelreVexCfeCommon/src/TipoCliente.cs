@@ -1,0 +1,12 @@
+namespace BelreVex.Cfe.Common
+{
+    /// <summary>
+    /// ClienteProveedor means both roles at once.
+    /// </summary>
+    public enum TipoCliente
+    {
+        Cliente = 0,
+        Proveedor = 1,
+        ClienteProveedor = 2
+    }
+}

@@ -1,0 +1,11 @@
+namespace BelreVex.Cfe.Common
+{
+    /// <summary>
+    /// Numeric accounting export target.
+    /// </summary>
+    public enum TipoExportacionContable
+    {
+        Memory = 0,
+        Zlibra = 1
+    }
+}

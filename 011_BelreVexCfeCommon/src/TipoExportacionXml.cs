@@ -1,0 +1,24 @@
+namespace BelreVex.Cfe.Common
+{
+    /// <summary>
+    /// Combined values are sums of the single ones, e.g. 1 + 2 = 3, but 5, 6, 7 and 8 do not follow
+    /// that rule.
+    /// </summary>
+    public enum TipoExportacionXml
+    {
+        CfeEmitidos = 1,
+        CfeRecibidos = 2,
+        CfeEmitidosRecibidos = 3,
+        Reportes = 4,
+
+        /// <summary>
+        /// Tipos que se exportan juntos
+        /// </summary>
+        CfeEmitidosReportes = 5,
+        CfeRecibidosReportes = 6,
+
+        Todo = 7,
+
+        StockProductos = 8
+    }
+}

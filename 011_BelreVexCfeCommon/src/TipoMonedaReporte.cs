@@ -1,0 +1,12 @@
+namespace BelreVex.Cfe.Common
+{
+    /// <summary>
+    /// Codes start at 1.
+    /// </summary>
+    public enum TipoMonedaReporte
+    {
+        Pesos = 1,
+        MonedaOriginal = 2,
+        PesosTipoDeCambioFiscal = 3
+    }
+}

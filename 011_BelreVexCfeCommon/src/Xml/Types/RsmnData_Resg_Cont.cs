@@ -1,0 +1,121 @@
+namespace BelreVex.Cfe.Common.Xml.Types {
+    using System.Xml.Serialization;
+
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
+    public partial class RsmnData_Resg_Cont {
+        private Montos_ResMnts_Res_Item[] montosField;
+        
+        private string cantCFCEmiField;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlArrayItemAttribute("Mnts_Res_Item", IsNullable=false)]
+        public Montos_ResMnts_Res_Item[] Montos {
+            get {
+                return this.montosField;
+            }
+            set {
+                this.montosField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(DataType="nonNegativeInteger")]
+        public string CantCFCEmi {
+            get {
+                return this.cantCFCEmiField;
+            }
+            set {
+                this.cantCFCEmiField = value;
+            }
+        }
+    }
+    
+    /// <remarks/>
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true, Namespace="http://cfe.dgi.gub.uy")]
+    public partial class Montos_ResMnts_Res_Item {
+        private System.DateTime fechaField;
+        
+        private string codSucField;
+        
+        private decimal totMntRetenidoField;
+        
+        private bool totMntRetenidoFieldSpecified;
+        
+        private decimal totMntCredFiscField;
+        
+        private bool totMntCredFiscFieldSpecified;
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(DataType="date")]
+        public System.DateTime Fecha {
+            get {
+                return this.fechaField;
+            }
+            set {
+                this.fechaField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlElementAttribute(DataType="integer")]
+        public string CodSuc {
+            get {
+                return this.codSucField;
+            }
+            set {
+                this.codSucField = value;
+            }
+        }
+        
+        /// <remarks/>
+        public decimal TotMntRetenido {
+            get {
+                return this.totMntRetenidoField;
+            }
+            set {
+                this.totMntRetenidoField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool TotMntRetenidoSpecified {
+            get {
+                return this.totMntRetenidoFieldSpecified;
+            }
+            set {
+                this.totMntRetenidoFieldSpecified = value;
+            }
+        }
+        
+        /// <remarks/>
+        public decimal TotMntCredFisc {
+            get {
+                return this.totMntCredFiscField;
+            }
+            set {
+                this.totMntCredFiscField = value;
+            }
+        }
+        
+        /// <remarks/>
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool TotMntCredFiscSpecified {
+            get {
+                return this.totMntCredFiscFieldSpecified;
+            }
+            set {
+                this.totMntCredFiscFieldSpecified = value;
+            }
+        }
+    }
+}

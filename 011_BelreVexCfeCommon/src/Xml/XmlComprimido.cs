@@ -1,0 +1,14 @@
+namespace BelreVex.Cfe.Common.Xml
+{
+    /// <summary>
+    /// Stored numeric values identify the kind of compressed XML, so keep them fixed.
+    /// </summary>
+    public enum XmlComprimido
+    {
+        CfeEmitidoXmlComprimido = 1,
+        CfeRecibidoXmlComprimido = 2,
+        SobreEmitidoXmlComprimido = 3,
+        SobreRecibidoXmlComprimido = 4,
+        BitacoraCfeParaFirmar = 5
+    }
+}

@@ -1,0 +1,370 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Design;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Xml;
+using System.Xml.Serialization;
+using Reports;
+using Trx.Utils.ThreadsVariables;
+using BelreVex.Cfe.Common;
+using BelreVex.Cfe.Common.Comprobante;
+using BelreVex.Cfe.Common.DGI;
+using BelreVex.Cfe.Common.DGI.Entities;
+using BelreVex.Cfe.Common.DGI.VpFormularios;
+using BelreVex.Cfe.Common.Documento.Local;
+using BelreVex.Cfe.Common.Entities;
+using BelreVex.Cfe.Common.EntityUpdater;
+using BelreVex.Cfe.Common.Gdd;
+using BelreVex.Cfe.Common.Gdd.Local;
+using BelreVex.Cfe.Common.Intercambios;
+using BelreVex.Cfe.Common.IntercambiosUy.DocumentParsers;
+using BelreVex.Cfe.Common.IntercambiosUy.Entities;
+using BelreVex.Cfe.Common.ProcesamientoDevolucionSolicitadaUy;
+using BelreVex.Cfe.Common.Services;
+using BelreVex.Cfe.Common.ValidacionComprobantesManuales;
+using BelreVex.Cfe.Core.Intercambios;
+using BelreVex.Cfe.Core.IntercambiosUy.Services.Dian.DocumentParsers.TempCode;
+using BelreVex.Cfe.Core.Output;
+using BelreVex.Cfe.Core.Services.Wcf;
+using BelreVex.Cfe.Core.Utiles;
+using BelreVex.Cfe.Core.Utiles.ClaveServicios;
+using BelreVex.Cfe.Dal;
+using Cylarix.LibUcfe.Entities;
+
+namespace BelreVex.Cfe.Core.Services
+{
+    public partial class EntityServices : BaseServices, IEntityServices
+    {
+        public string FirmarDeclaracionBeneficioFiscal(Empresa empresa,
+            DeclaracionBeneficioFiscal declaracionBeneficioFiscal)
+        {
+            declaracionBeneficioFiscal.RutEmpresa = empresa.Rut;
+            declaracionBeneficioFiscal.RazonSocial = empresa.RazonSocial;
+            declaracionBeneficioFiscal.FechaEntregaFormaBeneficioFiscal = DateTime.UtcNow;
+            var xwSettings = new XmlWriterSettings()
+            {
+                Encoding = new UTF8Encoding(false)
+            };
+            var xDoc = new XmlDocument {PreserveWhitespace = true};
+            var xSer = new XmlSerializer(typeof(DeclaracionBeneficioFiscal));
+            using (var memStream = new MemoryStream())
+            using (var writer = XmlWriter.Create(memStream, xwSettings))
+            {
+                xSer.Serialize(writer, declaracionBeneficioFiscal);
+                xDoc.LoadXml(xwSettings.Encoding.GetString(memStream.ToArray()));
+            }
+            
+            //Firmar
+            var certificateManager = CertificateManager.GetInstance();
+            var signer = certificateManager.GetValidCertificateHolder(empresa);
+            try
+            {
+                signer.SignDocument(xDoc, true, null);
+            }
+            finally
+            {
+                certificateManager.ReleaseCertificateHolder(signer);
+            }
+
+            return xDoc.OuterXml;
+        }
+
+        public void GuardarDatosAsistenteAlEmitir(DatosAsistenteAlEmitir datosAsistenteAlEmitir)
+        {
+            var usuario = GetSessionUser();
+
+            #region Empresa + Usuario + tipos preferidos por usuario
+            var idEmpresa = datosAsistenteAlEmitir.IdEmpresa;
+            var empresa = Empresa.Get(idEmpresa);
+
+            if (datosAsistenteAlEmitir.TiposCfeQueEmiteLaEmpresa != null)
+                empresa = SetCaeRanges(empresa, datosAsistenteAlEmitir.TiposCfeQueEmiteLaEmpresa);
+
+            empresa.OpcionesRepImpresa.Formato = datosAsistenteAlEmitir.ConfiguracionDeRepresentacionImpresaPreferida;
+            empresa.Update();
+            #endregion
+
+            ConfiguracionFacturador configuracionFacturador = BuildFacturadorConfig(datosAsistenteAlEmitir);
+
+            string comentarioBitacoraDatosAsistente;
+            #region Guardar Configuraciones
+            var configPreferidaParam = ParametroNvDeEmpresa.Get(idEmpresa,
+                CommonConstantes.ConfiguracionFacturadorParameterName);
+            if (configPreferidaParam != null)
+            {
+                //ya existe el parametro con alguna config
+                var serializedConfig = configuracionFacturador.Serialize();
+                configPreferidaParam.Valor = serializedConfig;
+                configPreferidaParam.Update();
+                comentarioBitacoraDatosAsistente = "Se actualizó la configuración.";
+            }
+            else
+            {
+                //es la 1ra vez que guarda la config preferida (se le crea el param)
+                var parametroEmpresaConfigPreferida = new ParametroNvDeEmpresa();
+                parametroEmpresaConfigPreferida.IdEmpresa = idEmpresa;
+                parametroEmpresaConfigPreferida.Nombre = CommonConstantes.ConfiguracionFacturadorParameterName;
+                parametroEmpresaConfigPreferida.Valor = configuracionFacturador.Serialize();
+                parametroEmpresaConfigPreferida.Insert();
+                comentarioBitacoraDatosAsistente = "Se guardó la configuración.";
+            }
+
+            #region Guardar que ya guardó la configuracion
+
+            var parametroConfPreferidaGuardada = ParametroNvDeEmpresa.Get(idEmpresa,
+                    CommonConstantes.YaGuardoElAsistenteAlEmitir);
+            if (parametroConfPreferidaGuardada != null)
+            {
+                parametroConfPreferidaGuardada.Valor = UbiTools.ValueOfBoolTrue;
+                parametroConfPreferidaGuardada.Update();
+            }
+            else
+            {
+                var parametroEmpresaConfigPreferida2 = new ParametroNvDeEmpresa();
+                parametroEmpresaConfigPreferida2.IdEmpresa = idEmpresa;
+                parametroEmpresaConfigPreferida2.Nombre = CommonConstantes.YaGuardoElAsistenteAlEmitir;
+                parametroEmpresaConfigPreferida2.Valor = UbiTools.ValueOfBoolTrue;
+                parametroEmpresaConfigPreferida2.Insert();
+            }
+            #endregion
+            #endregion
+
+            #region Bitacora
+            var bitacora = new BitacoraUsuario
+            {
+                Comentario = comentarioBitacoraDatosAsistente,
+                FechaEntrada = DateTime.Now,
+                RutEmpresa = usuario.RutEmpresa,
+                TipoEntrada = BitacoraUsuarioTiposEntrada.AsistenteAlEmitir,
+                TipoUsuario = usuario.Tipo,
+                Usuario = usuario.Login
+            };
+            bitacora.Insert();
+            #endregion
+
+        }
+
+        private ConfiguracionFacturador BuildFacturadorConfig(DatosAsistenteAlEmitir datosAsistenteAlEmitir)
+        {
+            var configuracionFacturador = new ConfiguracionFacturador
+            {
+                FormaPago =
+                    datosAsistenteAlEmitir.FormaPagoPreferida.HasValue
+                        ? (int) datosAsistenteAlEmitir.FormaPagoPreferida.Value
+                        : 0,
+                Moneda = datosAsistenteAlEmitir.MonedaPreferida,
+                UsarTipoCambioBcu = datosAsistenteAlEmitir.TipoCambioAutomatico,
+                IndFact = datosAsistenteAlEmitir.IndicadorDeFacturacionPreferido,
+                UnidadMedida = datosAsistenteAlEmitir.UnidadDeMedidaPreferida,
+                TipoCfe = datosAsistenteAlEmitir.TipoCfePreferido.HasValue
+                    ? (int?) datosAsistenteAlEmitir.TipoCfePreferido.Value
+                    : null
+            };
+            return configuracionFacturador;
+        }
+
+        private Empresa SetCaeRanges(Empresa empresa, List<TipoCfe> tiposCfeSeleccionados)
+        {
+            if (tiposCfeSeleccionados.Contains(TipoCfe._101))
+            {
+                empresa.RangoCae101 = 1;
+            }
+            else
+            {
+                empresa.RangoCae101 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._102))
+            {
+                empresa.RangoCae102 = 1;
+            }
+            else
+            {
+                empresa.RangoCae102 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._103))
+            {
+                empresa.RangoCae103 = 1;
+            }
+            else
+            {
+                empresa.RangoCae103 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._111))
+            {
+                empresa.RangoCae111 = 1;
+            }
+            else
+            {
+                empresa.RangoCae111 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._112))
+            {
+                empresa.RangoCae112 = 1;
+            }
+            else
+            {
+                empresa.RangoCae112 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._113))
+            {
+                empresa.RangoCae113 = 1;
+            }
+            else
+            {
+                empresa.RangoCae113 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._121))
+            {
+                empresa.RangoCae121 = 1;
+            }
+            else
+            {
+                empresa.RangoCae121 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._122))
+            {
+                empresa.RangoCae122 = 1;
+            }
+            else
+            {
+                empresa.RangoCae122 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._123))
+            {
+                empresa.RangoCae123 = 1;
+            }
+            else
+            {
+                empresa.RangoCae123 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._124))
+            {
+                empresa.RangoCae124 = 1;
+            }
+            else
+            {
+                empresa.RangoCae124 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._131))
+            {
+                empresa.RangoCae131 = 1;
+            }
+            else
+            {
+                empresa.RangoCae131 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._132))
+            {
+                empresa.RangoCae132 = 1;
+            }
+            else
+            {
+                empresa.RangoCae132 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._133))
+            {
+                empresa.RangoCae133 = 1;
+            }
+            else
+            {
+                empresa.RangoCae133 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._141))
+            {
+                empresa.RangoCae141 = 1;
+            }
+            else
+            {
+                empresa.RangoCae141 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._142))
+            {
+                empresa.RangoCae142 = 1;
+            }
+            else
+            {
+                empresa.RangoCae142 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._143))
+            {
+                empresa.RangoCae143 = 1;
+            }
+            else
+            {
+                empresa.RangoCae143 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._151))
+            {
+                empresa.RangoCae151 = 1;
+            }
+            else
+            {
+                empresa.RangoCae151 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._152))
+            {
+                empresa.RangoCae152 = 1;
+            }
+            else
+            {
+                empresa.RangoCae152 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._153))
+            {
+                empresa.RangoCae153 = 1;
+            }
+            else
+            {
+                empresa.RangoCae153 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._181))
+            {
+                empresa.RangoCae181 = 1;
+            }
+            else
+            {
+                empresa.RangoCae181 = 0;
+            }
+
+            if (tiposCfeSeleccionados.Contains(TipoCfe._182))
+            {
+                empresa.RangoCae182 = 1;
+            }
+            else
+            {
+                empresa.RangoCae182 = 0;
+            }
+            return empresa;
+        }
+        public string GetRutInhabilitadoDgi(string rut)
+        {
+            using (var td = dalServices.GetTransactionDescriptor(false))
+                return dalServices.GetRutInhabilitadoDgi(td, rut);
+        }
+        #region devoluciones
+        private ComprobanteTotalesFechaComprobante GetComprobanteTotales(ComprobanteTotalesFechaComprobante old) => ConvertToLocalCurrency(old);
+        #endregion
+    }
+}

@@ -1,0 +1,26 @@
+using Ionic.Zip;
+using Quartz;
+using BelreVex.Cfe.Common;
+using BelreVex.Cfe.Common.Entities;
+using BelreVex.Cfe.Common.Entities.Enums;
+using BelreVex.Cfe.Common.XMLSchema._20;
+
+
+
+namespace BelreVex.Cfe.Core
+{
+    /// <summary>
+    /// Quartz never runs two instances of this job at the same time.
+    /// </summary>
+    [DisallowConcurrentExecution]
+    public class TrabajoDeEnvioAlertasHomologacion : EsqueletoDeTrabajoPlanificable
+    {
+        #region Constructors
+
+        public TrabajoDeEnvioAlertasHomologacion()
+        {
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,12 @@
+namespace Cylarix.LibUcfe
+{
+    /// <summary>
+    /// Print layout chosen when rendering a document.
+    /// </summary>
+    public enum FormatoImpresion
+    {
+        A4,
+        Rollo,
+        EscPos,
+    }
+}
