@@ -1,0 +1,7 @@
+#!/usr/bin/env bash
+# Builds every project of the solution and runs the xunit tests under Mono, inside Xvfb.
+set -euo pipefail
+cd "$(dirname "$0")/.."
+export MONO_IOMAP=all
+dotnet build UcfeSuite.sln -m
+xvfb-run -a dotnet test tests/UcfeSuite.Tests.csproj --no-build
