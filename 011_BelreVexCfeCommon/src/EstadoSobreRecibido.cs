@@ -31,6 +31,11 @@ namespace BelreVex.Cfe.Common
         RechazadoDebeEnviarsePrimeraRespuesta = 5,
 
         Rechazado = 6,
-        DescartadoCfesAnuladosPorDgi = 7
+        DescartadoCfesAnuladosPorDgi = 7,
+
+        /// <summary>
+        /// Received and queued, not yet processed.
+        /// </summary>
+        WaitingForProcess = 8
     }
 }

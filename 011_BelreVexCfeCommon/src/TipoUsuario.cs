@@ -5,6 +5,7 @@ namespace BelreVex.Cfe.Common
     /// </summary>
     public enum TipoUsuario
     {
+        SinPermisos = 0,
         AdministradorDelSistema = 1,
         AdministradorDeEmpresa = 2,
         OperadorDeEmpresa = 3,

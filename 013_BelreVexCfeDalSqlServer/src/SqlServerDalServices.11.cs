@@ -5,7 +5,6 @@ using System.Text;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Dal;
-using BelreVex.Cfe.Dal.SqlServer.Queries;
 
 namespace BelreVex.Cfe.Dal.SqlServer
 {

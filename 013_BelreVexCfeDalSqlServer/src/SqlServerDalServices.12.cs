@@ -10,11 +10,6 @@ using System.Xml.Serialization;
 
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Dal.SqlServer.Util;
-using BelreVex.Cfe.Common.Exceptions.CFE;
-using BelreVex.Cfe.Common.AFE.Encoder;
-using BelreVex.Cfe.Common.SACFE;
-using BelreVex.Cfe.Common.WS;
 
 #endregion // using directives
 

@@ -3,11 +3,8 @@
 using System;
 using System.Data;
 using System.Data.SqlClient;
-using Trx.Bases.Queries;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Dal.Entities;
-using CfeBdUtils = BelreVex.Cfe.Dal.CfeBdUtils;
 
 #endregion
 

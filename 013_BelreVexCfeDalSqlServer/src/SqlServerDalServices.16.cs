@@ -3,15 +3,8 @@ namespace BelreVex.Cfe.Dal.SqlServer {
     using System.Data;
     using System.Data.SqlClient;
     using Trx;
-    using Trx.Log;
     using BelreVex.Cfe.Common;
-    using BelreVex.Cfe.Common.Classes.ExportadorCfe;
     using BelreVex.Cfe.Common.Entities;
-    using BelreVex.Cfe.Common.Entities.Anexos;
-    using BelreVex.Cfe.Common.Entities.Diccionarios;
-    using BelreVex.Cfe.Common.Firmas;
-    using BelreVex.Cfe.Common.Firmas.Interfaces;
-    using BelreVex.Cfe.Common.Interfaces;
 
     public partial class SqlServerDalServices : IDalServices {
         public DataTable ExportarCfeRecibidoExcel(ITransactionDescriptor td, CfeRecibidoFilter filter, string columns, out int totalRows) {

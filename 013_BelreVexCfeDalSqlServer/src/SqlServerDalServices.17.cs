@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Dal;
 using System.Data;
-using BelreVex.Cfe.Common.Exception;
 using System.IO;
 
 namespace BelreVex.Cfe.Dal.SqlServer

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using Dravafen;
 using System.Globalization;
 using System.Data.SqlClient;
 using System.Data.SqlTypes;

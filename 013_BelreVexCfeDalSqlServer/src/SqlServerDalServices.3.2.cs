@@ -4,7 +4,6 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
     using BelreVex.Cfe.Common.Entities;
     using BelreVex.Cfe.Common;
-    using BelreVex.Cfe.Common.Helpers;
     using BelreVex.Cfe.Dal;
 
     public partial class SqlServerDalServices : IDalServices

@@ -15,7 +15,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
         /// Maps one row by column position, so the procedure's column order must match these
         /// indexes; column 0 is read by the caller and passed in as idCliente.
         /// </summary>
-        private static Deudor ReadDeudor(IDataRecord record, long idCliente, bool withTodoVencimiento = false)
+        private Deudor ReadDeudor(IDataRecord record, long idCliente, bool withTodoVencimiento = false)
         {
             Deudor e = new Deudor();
             e.IdCliente = idCliente;

@@ -4,21 +4,13 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Text;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Comparators;
-using BelreVex.Cfe.Common.DataInterfaces;
-using BelreVex.Cfe.Common.Exceptions;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Entities.OperacionInterna;
 
-using Trx = TrxLib.Trx;
 
-using DBData;
 using BelreVex.Cfe.Common.Utils;
 using System.Runtime.CompilerServices;
-using BelreVex.Cfe.Common.Configuracion;
 using System.Net.Configuration;
 
-using P = global::BelreVex.Cfe.Dal.SqlServer.Properties.Resources;
 using E = global::BelreVex.Cfe.Common.Entities.MercadoLibre;
 // ReSharper disable UnusedVariable InconsistentNaming ArrangeMethodOrOperatorBody
 

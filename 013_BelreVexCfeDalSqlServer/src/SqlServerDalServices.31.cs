@@ -4,7 +4,6 @@ using System.Data;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.Common;
-using Dravafen.Utils;
 
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;

@@ -8,18 +8,6 @@ using System.Threading;
 using Trx.Exceptions;
 using Trx.Logging;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Dal.Common;
-using BelreVex.Cfe.Dal.Queries.CmdsToSql;
-using BelreVex.Cfe.Dal.Queries.Filters;
-using BelreVex.Cfe.Dal.Queries.Fields;
-using BelreVex.Cfe.Dal.Queries.FieldsMetaData;
-using BelreVex.Cfe.Dal.Queries.Operators;
-using BelreVex.Cfe.Dal.Queries.OrderBys;
-using Trx.Queries.Filters;
-using Trx.Queries.Searchs;
-using BelreVex.Cfe.Common.Sis;
-using BelreVex.Cfe.Common.Security;
-using BelreVex.Cfe.Dal.Services.Security;
 
 #pragma warning disable CS1591
 
@@ -367,7 +355,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
         #endregion
 
-        internal static void AddParameterIfNotEmpty(SqlCommand command, string name, DbType dbType, object value)
+        internal void AddParameterIfNotEmpty(SqlCommand command, string name, DbType dbType, object value)
         {
             if (value == null) return;
             // For strings, both null and empty values are left out; for other types, only null is
@@ -380,7 +368,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
         /// The parameter is added as given; a null value is stored as it is, not changed to DBNull
         /// here.
         /// </summary>
-        internal static SqlParameter AddParameter(SqlCommand command, string name, DbType dbType, object value)
+        internal SqlParameter AddParameter(SqlCommand command, string name, DbType dbType, object value)
         {
             SqlParameter p = command.CreateParameter();
             p.DbType = dbType;
@@ -392,7 +380,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             return p;
         }
 
-        internal static SqlParameter AddSqlDbParameter(SqlCommand command, string name, SqlDbType dbType, object value)
+        internal SqlParameter AddSqlDbParameter(SqlCommand command, string name, SqlDbType dbType, object value)
         {
             SqlParameter p = command.CreateParameter();
             p.SqlDbType = dbType;
@@ -402,7 +390,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             return p;
         }
 
-        internal static SqlParameter AddParameterWithDirection(SqlCommand command, string name, DbType dbType, ParameterDirection parameterDirection, object value)
+        internal SqlParameter AddParameterWithDirection(SqlCommand command, string name, DbType dbType, ParameterDirection parameterDirection, object value)
         {
             SqlParameter p = command.CreateParameter();
             p.DbType = dbType;

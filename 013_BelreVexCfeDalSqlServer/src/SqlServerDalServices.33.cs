@@ -3,7 +3,6 @@ using System.Threading;
 using BelreVex.Cfe.Dal;
 using System.Data.SqlClient;
 using System.Data;
-using Trx.Utils;
 using BelreVex.Cfe.Common.Utils;
 using BelreVex.Cfe.Common;
 using System.Collections.Generic;

@@ -5,12 +5,11 @@ using System.Data.SqlTypes;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using Dravafen;
-using Dravafen.Exceptions;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Utils;
 using BelreVex.Cfe.Dal;
+using Trx.Exceptions;
 
 namespace BelreVex.Cfe.Dal.SqlServer {
 	public partial class SqlServerDalServices : IDalServices {

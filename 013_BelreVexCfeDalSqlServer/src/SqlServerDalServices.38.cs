@@ -10,7 +10,6 @@ using System.Xml.Serialization;
 using System.Xml.XPath;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Lang;
 using BelreVex.Cfe.Common.Utils;
 using BelreVex.Cfe.Common.Xml;
 using BelreVex.Cfe.Common.Xml.Types;

@@ -4,8 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Enums;
-using Dravafen.Utils.ExceptionManager;
 
 namespace BelreVex.Cfe.Dal.SqlServer
 {

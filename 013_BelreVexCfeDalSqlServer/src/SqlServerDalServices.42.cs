@@ -5,7 +5,6 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Text;
 
-using Dravafen;
 
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;

@@ -7,8 +7,6 @@ using BelreVex.Cfe.Common.Entities;
 using System.Transactions;
 using BelreVex.Cfe.Common;
 using Trx;
-using Trx.Ccce;
-using Trx.Cfg;
 using System.Windows.Forms;
 
 

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Dal.SqlServer.Services;
 using BelreVex.Cfe.Common.Entities.Sumpays;
 
 namespace BelreVex.Cfe.Dal.SqlServer

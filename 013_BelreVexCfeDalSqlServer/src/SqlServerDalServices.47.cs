@@ -4,7 +4,6 @@ using System.Text;
 using System.Data;
 using System.Data.SqlClient;
 using BelreVex.Cfe.Common;
-using Dravafen.Utils.Sql;
 using BelreVex.Cfe.Common.Entities;
 
 namespace BelreVex.Cfe.Dal.SqlServer

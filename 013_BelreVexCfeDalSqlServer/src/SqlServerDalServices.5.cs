@@ -8,8 +8,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Globalization;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Emisores;
-using BelreVex.Cfe.Common.DGI;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Dal.SqlServer;
 using BelreVex.Cfe.Dal;

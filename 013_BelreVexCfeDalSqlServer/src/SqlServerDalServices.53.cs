@@ -6,8 +6,6 @@ using DevExpress.Xpo;
 using DevExpress.Xpo.DB;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Dal.Entities;
-using BelreVex.Cfe.Dal.Types;
 
 namespace BelreVex.Cfe.Dal.SqlServer
 {

@@ -1,32 +1,10 @@
-using GarvoVan.Tools;
 using System.Data.Common;
 using System.Data.SqlClient;
 using System.Linq;
 using System.Linq.Expressions;
-using Trx.Lib.Dal;
-using Trx.Lib.Dal.Enums;
-using Trx.Lib.Dal.SqlServer.Converter;
-using Trx.Lib.Dal.SqlServer.Model;
-using Trx.Lib.Dal.SqlServer.Repository;
-using Trx.Lib.Security.Crypto;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.DataModel;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Enums;
-using BelreVex.Cfe.Common.InformacionAdicional;
-using BelreVex.Cfe.Common.Security;
-using BelreVex.Cfe.Dal.SqlServer.Converter;
-using BelreVex.Cfe.Dal.SqlServer.Entities;
-using BelreVex.Cfe.Dal.SqlServer.Extentions;
-using BelreVex.Cfe.Dal.SqlServer.Helpers;
-using BelreVex.Cfe.Dal.SqlServer.Models;
-using BelreVex.Cfe.Dal.SqlServer.Repositories;
-using BelreVex.Cfe.Dal.SqlServer.Resources;
-using GarvoVan.Tools.CommonUtil;
-using BelreVex.Cfe.Common.Api;
-using BelreVex.Cfe.Common.Tools;
 using Invoicing;
-using static BelreVex.Cfe.Common.General;
 
 namespace BelreVex.Cfe.Dal.SqlServer
 {

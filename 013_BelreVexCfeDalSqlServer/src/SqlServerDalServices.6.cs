@@ -5,7 +5,6 @@ using System.Data;
 
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Helpers;
 
 namespace BelreVex.Cfe.Dal.SqlServer
 {

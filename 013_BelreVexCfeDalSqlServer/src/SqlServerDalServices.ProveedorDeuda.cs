@@ -15,7 +15,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
         /// Maps a supplier debt row by column position; the layout is shorter than the debtor one,
         /// with no assignment, contact or priority columns, so the indexes differ from ReadDeudor.
         /// </summary>
-        private static ProveedorDeuda ReadProveedorDeuda(
+        private ProveedorDeuda ReadProveedorDeuda(
             IDataRecord record, long idProveedor, bool withTodoVencimiento = false)
         {
             ProveedorDeuda e = new ProveedorDeuda();

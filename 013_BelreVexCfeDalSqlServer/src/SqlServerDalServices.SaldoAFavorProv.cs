@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
-using Cfe.AppFramework;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 // ReSharper disable InconsistentNaming

@@ -9,8 +9,6 @@ using Gma.QrCodeNet.Encoding.Windows.Render;
 using System.Globalization;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Extensions;
-using BelreVex.Cfe.Common.GenericIO;
 using System.Linq.Expressions;
 
 namespace BelreVex.Cfe.GeneracionRepresentacionImpresa 
@@ -227,12 +225,12 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         {
             switch (tipo)
             {
-                case CfeTypes.eBoleta:
-                case CfeTypes.eBoletaContingencia:
-                case CfeTypes.eBoletaNC:
-                case CfeTypes.eBoletaNCContingencia:
-                case CfeTypes.eBoletaND:
-                case CfeTypes.eBoletaNDContingencia:
+                case CfeTypes.EBoletaEntrada:
+                case CfeTypes.EBoletaEntradaContingencia:
+                case CfeTypes.NotaCreditoEBoletaEntrada:
+                case CfeTypes.NotaCreditoEBoletaEntradaContingencia:
+                case CfeTypes.NotaDebitoEBoletaEntrada:
+                case CfeTypes.NotaDebitoEBoletaEntradaContingencia:
                     return true;
             }
             return false;
@@ -272,16 +270,16 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             // credit note type must be listed here, or it would raise the totals.
             switch (cfeEmitidoTotales.TipoCfe)
             {
-                case CfeTypes.eTicketNC:
-                case CfeTypes.eFacturaNC:
-                case CfeTypes.eFacturaExportacionNC:
-                case CfeTypes.eTicketVentaCuentaAjenaNC:
-                case CfeTypes.eFacturaVentaCuentaAjenaNC:
-                case CfeTypes.eTicketNCContingencia:
-                case CfeTypes.eFacturaNCContingencia:
-                case CfeTypes.eFacturaExportacionNCContingencia:
-                case CfeTypes.eTicketVentaCuentaAjenaNCContingencia:
-                case CfeTypes.eFacturaVentaCuentaAjenaNCContingencia:
+                case CfeTypes.NotaCreditoETicket:
+                case CfeTypes.NotaCreditoEFactura:
+                case CfeTypes.NotaCreditoEFacturaExp:
+                case CfeTypes.NotaCreditoETicketCtaAjena:
+                case CfeTypes.NotaCreditoEFacturaCtaAjena:
+                case CfeTypes.NotaCreditoETicketContingencia:
+                case CfeTypes.NotaCreditoEFacturaContingencia:
+                case CfeTypes.NotaCreditoEFacturaExpContingencia:
+                case CfeTypes.NotaCreditoETicketCtaAjenaContingencia:
+                case CfeTypes.NotaCreditoEFacturaCtaAjenaContingencia:
                     monto.MontoExportacionYAsimilados -= cfeEmitidoTotales.MontoExportacionYAsimilados;
                     monto.MontoImpuestoPercibido -= cfeEmitidoTotales.MontoImpuestoPercibido;
                     monto.MontoIvaEnSuspenso -= cfeEmitidoTotales.MontoIvaEnSuspenso;
@@ -326,7 +324,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         private void AgregarMontosATabla(PdfPTable table, Montos montosAuxiliar, int? dia, int? mes, int? year, CfeTypes? tipoCfe, int? codigoCasa)
         {
             PdfPCell cell;
-            Color background = Color.WHITE;
+            BaseColor background = BaseColor.White;
 
             // When dia is given, mes and year must be given too, and all three must form a valid
             // date. Otherwise .Value or the DateTime constructor throws.
@@ -625,7 +623,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                 FixedHeight = 20,
                 Colspan = 2,
                 HorizontalAlignment = Element.ALIGN_CENTER,
-                BackgroundColor = Color.BLACK
+                BackgroundColor = BaseColor.Black
             };
             table.AddCell(cell);
 
@@ -658,7 +656,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             doc.Add(table);
         }
 
-        private readonly Font helveticaBlanca = new Font(BaseFont.CreateFont("Helvetica", BaseFont.CP1252, false), 12, Font.BOLD, Color.WHITE);
+        private readonly Font helveticaBlanca = new Font(BaseFont.CreateFont("Helvetica", BaseFont.CP1252, false), 12, Font.BOLD, BaseColor.White);
         private readonly Font helvetica10bold = new Font(BaseFont.CreateFont("Helvetica", BaseFont.CP1252, false), 10, Font.BOLD);
         private Font helvetica10 = new Font(BaseFont.CreateFont("Helvetica", BaseFont.CP1252, false), 10);
         private readonly Font helvetica9 = new Font(BaseFont.CreateFont("Helvetica", BaseFont.CP1252, false), 9);

@@ -1,10 +1,7 @@
 using iTextSharp.text.pdf;
 using iTextSharp.text;
-using BelreVex.Cfe.Common.Obj;
 using BelreVex.Cfe.Common;
-using Common.Logger;
 using Gma.QrCodeNet.Encoding;
-using BelreVex.Cfe.GeneracionRepresentacionImpresa.Obj;
 
 namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
 {
@@ -14,7 +11,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         /// Each font builds its own Helvetica BaseFont with CP1252 encoding and no embedding, so
         /// viewers supply the glyphs; white text needs a dark cell background to show.
         /// </summary>
-        Font helveticaBlanca = new Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false), 12, Font.BOLD, iTextSharp.text.Color.WHITE);
+        Font helveticaBlanca = new Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false), 12, Font.BOLD, iTextSharp.text.BaseColor.White);
         Font helvetica10bold = new Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false), 10, Font.BOLD);
         /// <summary>
         /// Regular weights at 10 and 9 points.

@@ -413,7 +413,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             PdfPCell cell = new PdfPCell(new Phrase(titulo, helveticaBlanca));
             cell.FixedHeight = 20;
             cell.Colspan = 2;
-            cell.BackgroundColor = Color.BLACK;
+            cell.BackgroundColor = BaseColor.Black;
             cell.HorizontalAlignment = 1;
             caratula.AddCell(cell);
 

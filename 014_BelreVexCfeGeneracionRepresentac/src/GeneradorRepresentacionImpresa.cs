@@ -342,7 +342,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                 cb.SetGState(gstate);
                 ColumnText.ShowTextAligned(cb, Element.ALIGN_CENTER,
                     new Phrase(text,
-                    new Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false), size, Font.BOLD, Color.RED)),
+                    new Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false), size, Font.BOLD, BaseColor.Red)),
                     x, y, rotation);
             }
 

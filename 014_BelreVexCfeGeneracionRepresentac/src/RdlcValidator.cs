@@ -6,7 +6,7 @@ using System.Xml;
 
 namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
 {
-    class RdlcValidator
+    public class RdlcValidator
     {
         private static string ReportNs2008 = "http://schemas.microsoft.com/sqlserver/reporting/2008/01/reportdefinition";
         private static string ReportNs2010 = "http://schemas.microsoft.com/sqlserver/reporting/2010/01/reportdefinition";

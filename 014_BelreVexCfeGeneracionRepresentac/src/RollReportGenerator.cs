@@ -455,13 +455,13 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             }
 
             string folder = pms.RepImpresasDirectory;
-            if (Directory.Exists(folder + "\\" + rutEmisor))
+            if (Directory.Exists(folder + "/" + rutEmisor))
             {
-                folder = folder + "\\" + rutEmisor;
+                folder = folder + "/" + rutEmisor;
 
                 if (!ExisteTemplateEmisor(tipoCfe, folder,pms.Parametros, indCobranza))
                 {
-                    folder += "\\" + _carpetaModificadas;
+                    folder += "/" + _carpetaModificadas;
 
                     if (!ExisteTemplateEmisor(tipoCfe, folder, pms.Parametros, indCobranza))
                     {
@@ -476,27 +476,27 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             // Order matters: the more specific types must be checked before their shorter
             // prefixes, such as "e-Ticket" and "e-Factura".
             if (tipoCfe.Contains("e-Ticket Venta por Cuenta Ajena"))
-                reporte = folder + @"\ReporteTckCA";
+                reporte = folder + @"/ReporteTckCA";
             else if (tipoCfe.Contains("e-Factura Venta por Cuenta Ajena"))
-                reporte = folder + @"\ReporteFactCA";
+                reporte = folder + @"/ReporteFactCA";
             else if (tipoCfe.Contains("e-Ticket") & indCobranza)
-                reporte = folder + @"\ReporteTCob";
+                reporte = folder + @"/ReporteTCob";
             else if (tipoCfe.Contains("e-Ticket") && !indCobranza)
-                reporte = folder + @"\ReporteTck";
+                reporte = folder + @"/ReporteTck";
             else if (tipoCfe.Contains("e-Factura Exportación"))
-                reporte = folder + @"\ReporteFExp";
+                reporte = folder + @"/ReporteFExp";
             else if (tipoCfe.Contains("e-Factura") & indCobranza)
-                reporte = folder + @"\ReporteFCob";
+                reporte = folder + @"/ReporteFCob";
             else if (tipoCfe.Contains("e-Factura") && !indCobranza)
-                reporte = folder + @"\ReporteFact";
+                reporte = folder + @"/ReporteFact";
             else if (tipoCfe.Contains("e-Remito de Exportación"))
-                reporte = folder + @"\ReporteRExp";
+                reporte = folder + @"/ReporteRExp";
             else if (tipoCfe.Contains("e-Remito"))
-                reporte = folder + @"\ReporteRem";
+                reporte = folder + @"/ReporteRem";
             else if (tipoCfe.Contains("e-Resguardo"))
-                reporte = folder + @"\ReporteResg";
+                reporte = folder + @"/ReporteResg";
             else if (tipoCfe.Contains("e-Boleta"))
-                reporte = folder + @"\ReporteBoleta";
+                reporte = folder + @"/ReporteBoleta";
             else
                 throw new Exception("tipo de comprobante desconocido");
 
@@ -512,8 +512,8 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             reporte += ".tml";
 
             _roll = File.ReadAllText(reporte);
-            _logoSucursal = pms.RepImpresasDirectory + "\\Logos\\" + rutEmisor + "_" + pms.CodigoComercio?.Trim() + ".jpg";
-            _logo = pms.RepImpresasDirectory + "\\Logos\\" + rutEmisor + ".jpg";
+            _logoSucursal = pms.RepImpresasDirectory + "/Logos/" + rutEmisor + "_" + pms.CodigoComercio?.Trim() + ".jpg";
+            _logo = pms.RepImpresasDirectory + "/Logos/" + rutEmisor + ".jpg";
 
             _configurationReport = Utils.LoadPropertiesRollFile(pms.Parametros, folder, tipoCfe);
         }
@@ -527,27 +527,27 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             string reporte;
 
             if (tipoCfe.Contains("e-Ticket Venta por Cuenta Ajena"))
-                reporte = carpetaReportes + @"\ReporteTckCA";
+                reporte = carpetaReportes + @"/ReporteTckCA";
             else if (tipoCfe.Contains("e-Factura Venta por Cuenta Ajena"))
-                reporte = carpetaReportes + @"\ReporteFactCA";
+                reporte = carpetaReportes + @"/ReporteFactCA";
             else if (tipoCfe.Contains("e-Ticket") & indCobranza)
-                reporte = carpetaReportes + @"\ReporteTCob";
+                reporte = carpetaReportes + @"/ReporteTCob";
             else if (tipoCfe.Contains("e-Ticket") && !indCobranza)
-                reporte = carpetaReportes + @"\ReporteTck";
+                reporte = carpetaReportes + @"/ReporteTck";
             else if (tipoCfe.Contains("e-Factura Exportación"))
-                reporte = carpetaReportes + @"\ReporteFExp";
+                reporte = carpetaReportes + @"/ReporteFExp";
             else if (tipoCfe.Contains("e-Factura") & indCobranza)
-                reporte = carpetaReportes + @"\ReporteFCob";
+                reporte = carpetaReportes + @"/ReporteFCob";
             else if (tipoCfe.Contains("e-Factura") && !indCobranza)
-                reporte = carpetaReportes + @"\ReporteFact";
+                reporte = carpetaReportes + @"/ReporteFact";
             else if (tipoCfe.Contains("e-Remito de Exportación"))
-                reporte = carpetaReportes + @"\ReporteRExp";
+                reporte = carpetaReportes + @"/ReporteRExp";
             else if (tipoCfe.Contains("e-Remito"))
-                reporte = carpetaReportes + @"\ReporteRem";
+                reporte = carpetaReportes + @"/ReporteRem";
             else if (tipoCfe.Contains("e-Resguardo"))
-                reporte = carpetaReportes + @"\ReporteResg";
+                reporte = carpetaReportes + @"/ReporteResg";
             else if (tipoCfe.Contains("e-Boleta"))
-                reporte = carpetaReportes + @"\ReporteBoleta";
+                reporte = carpetaReportes + @"/ReporteBoleta";
             else
                 throw new Exception("tipo de comprobante desconocido");
 
@@ -691,8 +691,8 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                     if (T == "3")
                         border = Rectangle.TOP_BORDER | Rectangle.BOTTOM_BORDER | Rectangle.LEFT_BORDER | Rectangle.RIGHT_BORDER; // Con bordes
 
-                    Color fontColor = T == "2" ? Color.WHITE : Color.BLACK;
-                    Color backgroundColor = T == "2" ? Color.BLACK : Color.WHITE;
+                    BaseColor fontColor = T == "2" ? BaseColor.White : BaseColor.Black;
+                    BaseColor backgroundColor = T == "2" ? BaseColor.Black : BaseColor.White;
 
                     iTextSharp.text.Font letter = GetLetter(C, fontColor, Font.NORMAL);
 
@@ -850,7 +850,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         /// Each "&amp;nbsp;" becomes a '%' drawn in the background color, so it holds space without
         /// being visible.
         /// </summary>
-        private Chunk GetEndSpaces(string C, Color backgroundColor, string line, iTextSharp.text.Font letter)
+        private Chunk GetEndSpaces(string C, BaseColor backgroundColor, string line, iTextSharp.text.Font letter)
         {
             if (line.Contains("&nbsp;"))
             {
@@ -872,7 +872,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         /// Text marked with a leading "%...%" style header is set bold, with the optional italic or
         /// underline, and h1 makes it 1.5 times larger.
         /// </summary>
-        private Chunk CreateChunk(string C, Color fontColor ,string l,iTextSharp.text.Font defaultLetter) 
+        private Chunk CreateChunk(string C, BaseColor fontColor ,string l,iTextSharp.text.Font defaultLetter) 
         {
             if (l.StartsWith("%"))
             {
@@ -934,7 +934,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         /// Sizes 1–4 map to 6, 8, 10 and 12 points. The multiplied size is truncated to an integer,
         /// so h1 at 6 points becomes 9.
         /// </summary>
-        private Font GetLetter(string C, Color color, int style, double fontMultiplier = 1)
+        private Font GetLetter(string C, BaseColor color, int style, double fontMultiplier = 1)
         {
             switch (C)
             {

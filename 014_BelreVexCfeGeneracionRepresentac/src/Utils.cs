@@ -20,12 +20,10 @@ using Trx.Exceptions;
 using Trx.Utilities;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Xml.Types;
-using BelreVex.Cfe.GeneracionRepresentacionImpresa.Properties;
 using System.Data.SqlClient;
 using Gma.QrCodeNet.Encoding;
 using Gma.QrCodeNet.Encoding.Windows.Render;
 using Trx.Utilities.Dom2Obj;
-using BelreVex.Cfe.Common.Uncoder;
 using System.Data.Odbc;
 using BelreVex.Cfe.Common.Xml;
 using System.Drawing;
@@ -1272,13 +1270,13 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         {
             switch (caeEspecial)
             {
-                case CAEDataTypeCAEEspecial.Item0:
-                    return "Exonerado";
                 case CAEDataTypeCAEEspecial.Item1:
-                    return "IVA mínimo";
+                    return "Exonerado";
                 case CAEDataTypeCAEEspecial.Item2:
-                    return "Monotributo";
+                    return "IVA mínimo";
                 case CAEDataTypeCAEEspecial.Item3:
+                    return "Monotributo";
+                case CAEDataTypeCAEEspecial.Item4:
                     return "Monotributo MIDES";
                 default:
                     return caeEspecial.ToString();
@@ -1394,7 +1392,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             }
             else if (!string.IsNullOrEmpty(pms.Adenda) && pms.Adenda.StartsWith("<Rondanet>"))
             {
-                pms.Adenda = FormateadorAdenda.Rondanet(pms.Adenda);
+                pms.Adenda = FormateadorAdenda.Dalmetix(pms.Adenda);
             }
 
 
@@ -1715,14 +1713,14 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         /// </summary>
         public static ConfigurationReport LoadPropertiesFile(NameValueCollection parametros, string carpetaReportes, string tipoCfe, bool cobranza)
         {
-            string pathProperties = carpetaReportes + "\\ReporteProp.xml";
+            string pathProperties = carpetaReportes + "/ReporteProp.xml";
             string aux = "";
             if (parametros != null && parametros["reporte"] != null)
             {
                 aux = parametros["reporte"].Replace(",", "");
-                if (File.Exists(carpetaReportes + "\\ReporteProp" + aux + ".xml"))
+                if (File.Exists(carpetaReportes + "/ReporteProp" + aux + ".xml"))
                 {
-                    pathProperties = carpetaReportes + "\\ReporteProp" + aux + ".xml";
+                    pathProperties = carpetaReportes + "/ReporteProp" + aux + ".xml";
                 }
             }
 
@@ -1730,57 +1728,57 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             // because those substrings also match them.
             if (tipoCfe.Contains("e-Ticket Venta por Cuenta Ajena"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteTckCAProp" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteTckCAProp" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteTckCAProp" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteTckCAProp" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Factura Venta por Cuenta Ajena"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteFactCAProp" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteFactCAProp" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteFactCAProp" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteFactCAProp" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Ticket"))
             {
                 // A non-short-circuit '&' evaluates both sides. The collection template (TCob) is
                 // then overridden whenever ReporteTckProp exists, so it is used only when that
                 // file is absent.
-                if (File.Exists(carpetaReportes + "\\ReporteTCobProp" + aux + ".xml") & cobranza)
-                    pathProperties = carpetaReportes + "\\ReporteTCobProp" + aux + ".xml";
-                if (File.Exists(carpetaReportes + "\\ReporteTckProp" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteTckProp" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteTCobProp" + aux + ".xml") & cobranza)
+                    pathProperties = carpetaReportes + "/ReporteTCobProp" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteTckProp" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteTckProp" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Factura Exportación"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteFExpProp" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteFExpProp" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteFExpProp" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteFExpProp" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Factura"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteFCobProp" + aux + ".xml") & cobranza)
-                    pathProperties = carpetaReportes + "\\ReporteFCobProp" + aux + ".xml";
-                if (File.Exists(carpetaReportes + "\\ReporteFactProp" + aux + ".xml"))
+                if (File.Exists(carpetaReportes + "/ReporteFCobProp" + aux + ".xml") & cobranza)
+                    pathProperties = carpetaReportes + "/ReporteFCobProp" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteFactProp" + aux + ".xml"))
                 {
-                    pathProperties = carpetaReportes + "\\ReporteFactProp" + aux + ".xml";
+                    pathProperties = carpetaReportes + "/ReporteFactProp" + aux + ".xml";
                 }
             }
             else if (tipoCfe.Contains("e-Remito de Exportación"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteRExpProp" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteRExpProp" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteRExpProp" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteRExpProp" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Remito"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteRemProp" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteRemProp" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteRemProp" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteRemProp" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Resguardo"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteResgProp" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteResgProp" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteResgProp" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteResgProp" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Boleta"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteBoletaProp" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteBoletaProp" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteBoletaProp" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteBoletaProp" + aux + ".xml";
             }
             else throw new Exception("tipo de comprobante desconocido");
             // The result is null if the file digests to some other type.
@@ -1793,60 +1791,60 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         /// </summary>
         public static ConfigurationReport LoadPropertiesRollFile(NameValueCollection parametros, string carpetaReportes, string tipoCfe)
         {
-            string pathProperties = carpetaReportes + "\\ReportePropRoll.xml";
+            string pathProperties = carpetaReportes + "/ReportePropRoll.xml";
             string aux = "";
             if (parametros != null && parametros["reporte"] != null)
             {
                 aux = parametros["reporte"].Replace(",", "");
-                if (File.Exists(carpetaReportes + "\\ReportePropRoll" + aux + ".xml"))
+                if (File.Exists(carpetaReportes + "/ReportePropRoll" + aux + ".xml"))
                 {
-                    pathProperties = carpetaReportes + "\\ReportePropRoll" + aux + ".xml";
+                    pathProperties = carpetaReportes + "/ReportePropRoll" + aux + ".xml";
                 }
             }
             if (tipoCfe.Contains("e-Ticket Venta por Cuenta Ajena"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteTckCAPropRoll" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteTckCAPropRoll" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteTckCAPropRoll" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteTckCAPropRoll" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Factura Venta por Cuenta Ajena"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteFactCAPropRoll" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteFactCAPropRoll" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteFactCAPropRoll" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteFactCAPropRoll" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Ticket"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteTckPropRoll" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteTckPropRoll" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteTckPropRoll" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteTckPropRoll" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Factura Exportación"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteFExpPropRoll" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteFExpPropRoll" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteFExpPropRoll" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteFExpPropRoll" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Factura"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteFactPropRoll" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteFactPropRoll" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteFactPropRoll" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteFactPropRoll" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Remito de Exportación"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteRExpPropRoll" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteRExpPropRoll" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteRExpPropRoll" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteRExpPropRoll" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Remito"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteRemPropRoll" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteRemPropRoll" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteRemPropRoll" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteRemPropRoll" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Resguardo"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteResgPropRoll" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteResgPropRoll" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteResgPropRoll" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteResgPropRoll" + aux + ".xml";
             }
             else if (tipoCfe.Contains("e-Boleta"))
             {
-                if (File.Exists(carpetaReportes + "\\ReporteBoletaPropRoll" + aux + ".xml"))
-                    pathProperties = carpetaReportes + "\\ReporteBoletaPropRoll" + aux + ".xml";
+                if (File.Exists(carpetaReportes + "/ReporteBoletaPropRoll" + aux + ".xml"))
+                    pathProperties = carpetaReportes + "/ReporteBoletaPropRoll" + aux + ".xml";
             }
             else throw new Exception("tipo de comprobante desconocido");
             return Digester.DigestFile(pathProperties) as ConfigurationReport;

@@ -5,7 +5,7 @@ using System; using System.Runtime.Serialization; using LiquidTechnologies.Runti
 	/// read the flag first.
 	/// </summary>
 	[LiquidTechnologies.Runtime.Net40.XmlObjectInfoAttribute((LiquidTechnologies.Runtime.Net40.XmlObjectBase.XmlElementGroupType)0, (LiquidTechnologies.Runtime.Net40.XmlObjectBase.XmlElementType)0, "Receptor_Fact_Exp", "http://cfe.dgi.gub.uy", false, false, (LiquidTechnologies.Runtime.Net40.Conversions.ConversionType)0, (string)null, false)]
-	public class Receptor_Fact_Exp : LiquidTechnologies.Runtime.Net40.XmlCommonBase {
+	public class Receptor_Fact_Exp : XmlCommonBase {
 		protected Enumerations.DocType m_TipoDocRecep;
 		protected bool m_IsValidTipoDocRecep;
 		protected Enumerations.CodPaisType m_CodPaisRecep;
@@ -418,7 +418,7 @@ using System; using System.Runtime.Serialization; using LiquidTechnologies.Runti
 	/// ChoiceSelectedElement names the one set last through its setter, and is "" until then.
 	/// </summary>
 	[LiquidTechnologies.Runtime.Net40.XmlObjectInfoAttribute((LiquidTechnologies.Runtime.Net40.XmlObjectBase.XmlElementGroupType)1, (LiquidTechnologies.Runtime.Net40.XmlObjectBase.XmlElementType)1, "Receptor_Fact_Exp_Choice", "http://cfe.dgi.gub.uy", false, false, (LiquidTechnologies.Runtime.Net40.Conversions.ConversionType)0, (string)null, false)]
-	public class Receptor_Fact_Exp_Choice : LiquidTechnologies.Runtime.Net40.XmlCommonBase {
+	public class Receptor_Fact_Exp_Choice : XmlCommonBase {
 		protected bool m_IsValidDocRecep;
 		protected string m_DocRecep;
 		protected bool m_IsValidDocRecepExt;

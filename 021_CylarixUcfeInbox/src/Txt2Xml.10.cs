@@ -1,6 +1,5 @@
 using Trx.Exceptions;
 using Trx.Messaging.Iso8583;
-using Trx.Utils.Messaging;
 using System;
 using System.Xml.Serialization;
 using System.Xml.Schema;
@@ -9,7 +8,6 @@ using System.Security.Cryptography.X509Certificates;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Xml;
 using BelreVex.Cfe.Common.Xml.Types;
-using Trx.Xml.Dsig;
 using System.Linq;
 using System.ComponentModel;
 using CfeModel;
@@ -23,7 +21,7 @@ namespace Cylarix.Ucfe.Inbox
 		/// code, sT[2] rate, sT[3] amount subject to withholding, sT[4] value; a missing or empty
 		/// field keeps its default.
 		/// </summary>
-		void SpecificUpdateTotals(CfeDocument cfe, string[] sT, int di, string textLine)
+		void AddRetencPercepEntries(CfeDocument cfe, string[] sT, int di, string textLine)
 		{
 			CFEDefTypeETck eTicket = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeETck;
 			CFEDefTypeEFact eFactura = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEFact;
@@ -140,7 +138,7 @@ namespace Cylarix.Ucfe.Inbox
 		/// Appends one surcharge or discount entry to the last detail item. sT[1] selects the type
 		/// and sT[2] holds the value.
 		/// </summary>
-		void SpecificUpdateItems(CfeDocument cfe, string[] sT, int di, string textLine)
+		void AddSubRecargoEntries(CfeDocument cfe, string[] sT, int di, string textLine)
 		{
 			CFEDefTypeETck eTicket = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeETck;
 			CFEDefTypeEFact eFactura = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEFact;

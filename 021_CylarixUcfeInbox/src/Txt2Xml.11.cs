@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Security.Cryptography.X509Certificates;
 using System.Xml.Serialization;
-using Trx.Utils;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Xml.Types;
 using CfeErrores=BelreVex.Cfe.Common.Xml;

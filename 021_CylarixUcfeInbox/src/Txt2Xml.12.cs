@@ -15,7 +15,7 @@ namespace Cylarix.Ucfe.Inbox
         /// line is too short or the field is empty, so its Specified flag stays false and it is
         /// left out of the XML.
         /// </summary>
-        private void ProcessReferencia(CfeDocument request, string[] campos, int roundDecimales, string ultimoNroLinRef)
+        private void AddReference(CfeDocument request, string[] campos, int roundDecimales, string ultimoNroLinRef)
         {
             // Each cast leaves all variables null but the one matching the receipt's kind. The
             // order of the else-if chain further down only matters if more than one of them could

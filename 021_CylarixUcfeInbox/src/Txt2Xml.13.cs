@@ -34,13 +34,13 @@ namespace Cylarix.Ucfe.Inbox
                 // unknown token throws, while an empty or missing field leaves
                 // CAEEspecialSpecified false.
                 if ("CAEEntre1y50".Equals(datosCSV[5]))
-                    caedt.CAEEspecial = CAEDataTypeCAEEspecial.Item1Y500;
+                    caedt.CAEEspecial = CAEDataTypeCAEEspecial.Item1;
                 else if ("CAEEspecial".Equals(datosCSV[5]))
-                    caedt.CAEEspecial = CAEDataTypeCAEEspecial.Especial;
+                    caedt.CAEEspecial = CAEDataTypeCAEEspecial.Item2;
                 else if ("CAEFerScExtSJnoFision".Equals(datosCSV[5]))
-                    caedt.CAEEspecial = CAEDataTypeCAEEspecial.FerScExtSJnoFision;
+                    caedt.CAEEspecial = CAEDataTypeCAEEspecial.Item3;
                 else if ("CAEExportacionComercio".Equals(datosCSV[5]))
-                    caedt.CAEEspecial = CAEDataTypeCAEEspecial.ExportacionComercio;
+                    caedt.CAEEspecial = CAEDataTypeCAEEspecial.Item4;
                 else
                     throw new BugException();
 

@@ -7,11 +7,9 @@ namespace Cylarix.Ucfe.Inbox
 	using CfeModel;
 	using Cylarix.Ucfe.Inbox.Properties;
 	using Trx.Exceptions;
-	using Trx.Tokenizer;
 	using BelreVex.Cfe.Common;
 	using BelreVex.Cfe.Common.Xml.Types;
 	using DocType = BelreVex.Cfe.Common.Xml.Types.DocType;
-	using TipoCFE = BelreVex.Cfe.Common.Xml.Types.TipoCFE;
 
 	public partial class Txt2Xml : IPreprocesadorRequerimiento
 	{

@@ -2,14 +2,12 @@ using System;
 using System.Xml.Serialization;
 
 using Trx.Utilities;
-using Trx.Records;
 using Trx.Exceptions;
 
 using U = Cylarix;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Xml;
 using BelreVex.Cfe.Common.Xml.Types;
-using Trx.Messages;
 using Trx.Messaging;
 
 using CfeModel;

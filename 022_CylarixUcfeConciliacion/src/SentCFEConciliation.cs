@@ -330,11 +330,11 @@ namespace Cylarix.UcfeConciliacion
                 prop = property;
                 try
                 {
-                    // The same three amounts skipped by the ERP reader are ignored here.
-                    // Tipo_Moneda is also ignored for types 181 and 281, whose UCFE line leaves it
-                    // empty.
+                    // The same three amounts skipped by the ERP reader are ignored here, and so are
+                    // the message fields this method writes. Tipo_Moneda is also ignored for
+                    // types 181 and 281, whose UCFE line leaves it empty.
                     if (!(prop.Name == "IVA_Suspenso" || prop.Name == "Monto_Impuesto_Percibido"
-                   || prop.Name == "Monto_No_Facturable") && !(prop.Name == "Tipo_Moneda" &&
+                   || prop.Name == "Monto_No_Facturable" || prop.Name == "MensajeError" || prop.Name == "MensajeErrorCsv") && !(prop.Name == "Tipo_Moneda" &&
                    (this.Tipo_CFE == 181 || this.Tipo_CFE == 281)))
                     {
                         var v_B = prop.GetValue(this, null);

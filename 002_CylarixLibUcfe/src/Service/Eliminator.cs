@@ -5,6 +5,9 @@ using System.IO;
 using System.Reflection;
 using System.ServiceProcess;
 using System.Text;
+using InstallContext = ServiceControlManager.InstallContext;
+using ServiceController = ServiceControlManager.ServiceController;
+using ServiceInstaller = ServiceControlManager.ServiceInstaller;
 
 namespace Cylarix.LibUcfe.Service
 {

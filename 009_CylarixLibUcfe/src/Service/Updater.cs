@@ -11,6 +11,7 @@ using System.Diagnostics;
 using Microsoft.Win32;
 using System.Xml.Linq;
 using System.Linq;
+using ServiceController = ServiceControlManager.ServiceController;
 
 namespace Cylarix.LibUcfe.Service
 {
@@ -26,7 +27,7 @@ namespace Cylarix.LibUcfe.Service
     private static readonly string UpdaterFolder = "<UPDATER_FOLDER>";
     private static readonly string UpdaterUser = "<UPDATER_USER>";
     private static readonly string UpdaterPassword = "<UPDATER_PASSWORD>";
-    private static readonly string UrlUpdater = "https://updates.example";
+    private static readonly string UrlUpdater = System.Configuration.ConfigurationManager.AppSettings["UrlUpdater"] ?? "https://updates.example";
 
     /// <summary>
     /// Prefers Logs beside the entry assembly, then ..\Logs, and falls back to ".".

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
-using Trx.Lib;
 
 namespace BelreVex.Cfe.Common.Entities
 {

@@ -4,12 +4,8 @@ using System.Xml.Serialization;
 
 using Trx;
 
-using BelreVex.Cfe.Common.Contexts;
-using BelreVex.Cfe.Common.Contexts.Filters;
 using BelreVex.Cfe.Common.Dgi;
-using BelreVex.Cfe.Common.Entities.Parameters;
 using BelreVex.Cfe.Common.Exportation;
-using BelreVex.Cfe.Common.Parametros.GenerarRepresentacionImpresa;
 using BelreVex.Cfe.Common.Xml;
 using BelreVex.Cfe.Common.Xml.Types;
 

@@ -31,6 +31,11 @@ namespace BelreVex.Cfe.Common.Entities
     [KnownType(typeof(CfeEmitidoFilterByModalidadDeVenta))]
     public abstract class CfeEmitidoFilter
     {
+        /// <summary>
+        /// Marker a caller puts in the exported column list to have contingency receipts included.
+        /// </summary>
+        public const string IncludeRecepcionAmbiente = "IncludeRecepcionAmbiente";
+
         [DataMember]
         public int IdEmpresa { get; set; }
 

@@ -1,6 +1,3 @@
-using Trx.Utils;
-using Trx.Data.Entities;
-using Trx.Utils.Dates;
 using System.Runtime.Serialization;
 
 namespace BelreVex.Cfe.Common.Entities

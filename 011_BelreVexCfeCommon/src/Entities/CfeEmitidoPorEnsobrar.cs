@@ -1,7 +1,4 @@
 using System.Runtime.Serialization;
-using Trx.Utils;
-using Trx.Utils.Dates;
-using Trx.Data.Entities;
 
 namespace BelreVex.Cfe.Common.Entities
 {

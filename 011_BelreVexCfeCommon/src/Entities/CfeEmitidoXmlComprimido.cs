@@ -1,7 +1,4 @@
 using System;
-using Trx.Utils;
-using Trx.Data.Entities;
-using Trx.Utils.Dates;
 using System.Runtime.Serialization;
 
 namespace BelreVex.Cfe.Common.Entities

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Trx.Utils;
 using BelreVex.Cfe.Common.Exportation;
-using BelreVex.Cfe.Parsing;
 using System.Runtime.Serialization;
 using System.Xml;
 using System.Xml.Serialization;

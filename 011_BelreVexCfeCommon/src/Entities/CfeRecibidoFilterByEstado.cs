@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.Serialization;
-using Trx.Utils;
 
 namespace BelreVex.Cfe.Common.Entities
 {

@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.Data;
 
-using BelreVex.Cfe.Common.Exceptions;
 using BelreVex.Cfe.Common.Exportation;
 
 using BelreVex.Cfe.Common.Entities;

@@ -196,7 +196,7 @@ namespace BelreVex.Cfe.Common.Entities
                 if(formato == FormatoGeneracionReporte.Excel)
                 {
                     row[0] = bal.RazonSocial;
-                    row[1] = Cliente.NombreTipoDocumento(bal.TipoDocumento);
+                    row[1] = Cliente.ObtenerCodigoTipoDocumento(bal.TipoDocumento);
                     row[2] = bal.Documento;
                 }
                 else
@@ -205,9 +205,9 @@ namespace BelreVex.Cfe.Common.Entities
                     // in the form "Type: Number | Name". The type prefix is left out when its name
                     // is blank.
                     row[0] = "";
-                    if (!string.IsNullOrWhiteSpace(Cliente.NombreTipoDocumento(bal.TipoDocumento)))
+                    if (!string.IsNullOrWhiteSpace(Cliente.ObtenerCodigoTipoDocumento(bal.TipoDocumento)))
                     {
-                        row[0] = Cliente.NombreTipoDocumento(bal.TipoDocumento) + ": ";
+                        row[0] = Cliente.ObtenerCodigoTipoDocumento(bal.TipoDocumento) + ": ";
                     }
                     row[0] += bal.Documento + " | " + bal.RazonSocial;
                 }
@@ -292,15 +292,15 @@ namespace BelreVex.Cfe.Common.Entities
                 if(formato== FormatoGeneracionReporte.Excel)
                 {
                     row[0] = ca.Item2;
-                    row[1] = Cliente.NombreTipoDocumento(ca.Item4);
+                    row[1] = Cliente.ObtenerCodigoTipoDocumento(ca.Item4);
                     row[2] = ca.Item5;
                 }
                 else
                 {
                     row[0] = "";
-                    if (!string.IsNullOrWhiteSpace(Cliente.NombreTipoDocumento(ca.Item4)))
+                    if (!string.IsNullOrWhiteSpace(Cliente.ObtenerCodigoTipoDocumento(ca.Item4)))
                     {
-                        row[0] = Cliente.NombreTipoDocumento(ca.Item4) + ": ";
+                        row[0] = Cliente.ObtenerCodigoTipoDocumento(ca.Item4) + ": ";
                     }
                     row[0] += ca.Item5 + " | " + ca.Item2;
                 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BelreVex.Cfe.Common.Exceptions;
 using System.Runtime.Serialization;
 
 namespace BelreVex.Cfe.Common.Entities

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using Dravafen.GlobalInstances;
 using BelreVex.Cfe.Common.Entities;
 
 namespace BelreVex.Cfe.Common.Entities

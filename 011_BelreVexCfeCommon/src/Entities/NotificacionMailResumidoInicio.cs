@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Text;
-using BelreVex.Cfe.Common.Utilities;
 
 namespace BelreVex.Cfe.Common.Entities
 {
@@ -104,12 +103,12 @@ namespace BelreVex.Cfe.Common.Entities
 										&& Enum.TryParse(nombreArchivoSeparado[0], out tipoCfe)
 										&& int.TryParse(nombreArchivoSeparado[2], out numero))
 									{
-										return CfeEmitido.GetByEmpresaTipoSerieYNumero(idEmpresa, tipoCfe, nombreArchivoSeparado[1].Trim(), numero, verificarExistencia: false, traerPdf: false, traerArchivoXml:false);
+										return CfeEmitido.GetByEmpresaTipoSerieYNumero(idEmpresa, tipoCfe, nombreArchivoSeparado[1].Trim(), numero, getAdenda: false, getXml: false, cargarPropiedadesExtendidas: false);
 									}
 								}
 								else if(nombreArchivoSeparado.Length == 1)
 								{
-									return CfeEmitido.GetByEmpresaAndUuid(idEmpresa, nombreArchivoSeparado[0].Trim(), verificarExistencia: false, traerPdf: false, traerArchivoXml: false);
+									return CfeEmitido.GetByEmpresaAndUuid(idEmpresa, nombreArchivoSeparado[0].Trim(), getAdenda: false, getXml: false, cargarPropiedadesExtendidas: false);
 								}
 							}
 						}
@@ -132,7 +131,7 @@ namespace BelreVex.Cfe.Common.Entities
 									&& int.TryParse(nombreArchivoSeparado[2], out numero))
 								{
 									//NotificacionMailIDocRespuesta: paramEspecifico = idEmpresa.nombre_archivo_zip(sin extension) | idEmpresa.nombre_archivo_zip(sin extension)_nombre_archivo_ticket_localizado
-									return CfeEmitido.GetByEmpresaTipoSerieYNumero(idEmpresa, tipoCfe, nombreArchivoSeparado[1].Trim(), numero, verificarExistencia: false, traerPdf: false, traerArchivoXml: false);
+									return CfeEmitido.GetByEmpresaTipoSerieYNumero(idEmpresa, tipoCfe, nombreArchivoSeparado[1].Trim(), numero, getAdenda: false, getXml: false, cargarPropiedadesExtendidas: false);
 								}
 							}
 						}

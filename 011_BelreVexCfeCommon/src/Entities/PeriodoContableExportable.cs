@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using Trx.Cfe.Servicio.Dominio.Entidades;
 using BelreVex.Cfe.Common.Exportation;
 
 namespace BelreVex.Cfe.Common.Entities

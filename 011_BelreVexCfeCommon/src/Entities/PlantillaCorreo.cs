@@ -5,7 +5,6 @@ using System.Runtime.Serialization;
 using System.Text.RegularExpressions;
 using System.Xml;
 using System.Xml.Serialization;
-using BelreVex.Cfe.Common.Types;
 using BelreVex.Cfe.Common.Xml;
 using BelreVex.Cfe.Common.Xml.Types;
 

@@ -4,7 +4,6 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Xml.Serialization;
-using Cylarix.Cfe.Entities;
 
 namespace BelreVex.Cfe.Common.Entities
 {

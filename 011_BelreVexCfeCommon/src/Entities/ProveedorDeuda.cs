@@ -167,12 +167,12 @@ namespace BelreVex.Cfe.Common.Entities
                 // into one cell, for example "RUT: 123 Acme".
                 if (formato == FormatoGeneracionReporte.Excel) {
                     rowS[0] = bal.RazonSocial;
-                    rowS[1] = Cliente.TipoDocumentoTexto(bal.TipoDocumento);
+                    rowS[1] = Cliente.ObtenerCodigoTipoDocumento(bal.TipoDocumento);
                     rowS[2] = bal.Documento;
                 } else {
                     rowS[0] = "";
-                    if (!string.IsNullOrWhiteSpace(Cliente.TipoDocumentoTexto(bal.TipoDocumento))) {
-                        rowS[0] = Cliente.TipoDocumentoTexto(bal.TipoDocumento) + ": ";
+                    if (!string.IsNullOrWhiteSpace(Cliente.ObtenerCodigoTipoDocumento(bal.TipoDocumento))) {
+                        rowS[0] = Cliente.ObtenerCodigoTipoDocumento(bal.TipoDocumento) + ": ";
                     }
                     rowS[0] = rowS[0]?.ToString() + bal.Documento + " " + bal.RazonSocial;
                 }
@@ -242,12 +242,12 @@ namespace BelreVex.Cfe.Common.Entities
                 }
                 if (formato == FormatoGeneracionReporte.Excel) {
                     rowS[0] = s.Item2;
-                    rowS[1] = Cliente.TipoDocumentoTexto(s.Item4);
+                    rowS[1] = Cliente.ObtenerCodigoTipoDocumento(s.Item4);
                     rowS[2] = s.Item5;
                 } else {
                     rowS[0] = "";
-                    if (!string.IsNullOrWhiteSpace(Cliente.TipoDocumentoTexto(s.Item4))) {
-                        rowS[0] = Cliente.TipoDocumentoTexto(s.Item4) + ": ";
+                    if (!string.IsNullOrWhiteSpace(Cliente.ObtenerCodigoTipoDocumento(s.Item4))) {
+                        rowS[0] = Cliente.ObtenerCodigoTipoDocumento(s.Item4) + ": ";
                     }
                     rowS[0] = rowS[0]?.ToString() + s.Item5 + " " + s.Item2;
                 }

@@ -209,7 +209,7 @@ namespace BelreVex.Cfe.Common.Entities
                     if (!string.IsNullOrEmpty(retencion.RznSocRecep)) row[base_i + 5] = retencion.RznSocRecep;
                     else row[base_i + 5] = DBNull.Value;
 
-                    if (retencion.TipoDocRecep.HasValue) row[base_i + 6] = Cliente.ObtenerNombreTipoDocumentoCliente(retencion.TipoDocRecep.Value) + " " + retencion.DocRecep;
+                    if (retencion.TipoDocRecep.HasValue) row[base_i + 6] = Cliente.ObtenerCodigoTipoDocumento(retencion.TipoDocRecep.Value) + " " + retencion.DocRecep;
                     else row[base_i + 6] = DBNull.Value;
 
                     dt.Rows.Add(row);

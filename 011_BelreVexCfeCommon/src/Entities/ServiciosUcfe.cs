@@ -8,7 +8,7 @@ using BelreVex.Cfe.Common.Homologacion;
 using BelreVex.Cfe.Common.Inbox;
 using BelreVex.Cfe.Common.Modulos;
 using BelreVex.Cfe.Common.Services;
-using BelreVex.Cfe.Common.Entities.Selmetia;
+using BelreVex.Cfe.Common.Entities.Sumpays;
 
 namespace BelreVex.Cfe.Common.Entities
 {

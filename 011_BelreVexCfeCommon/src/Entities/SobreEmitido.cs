@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using BelreVex.Cfe.Common.Application.Login;
 using BelreVex.Cfe.Common.Exportation;
 using BelreVex.Cfe.Common.Xml;
 

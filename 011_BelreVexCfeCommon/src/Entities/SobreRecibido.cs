@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using System.Collections.Generic;
-using BelreVex.Cfe.Common.Entities.DataAccessClient;
-using BelreVex.Cfe.Common.Exceptions;
 using BelreVex.Cfe.Common.Exportation;
 using BelreVex.Cfe.Common.Xml;
 

@@ -1,7 +1,6 @@
 namespace BelreVex.Cfe.Common.Entities
 {
     using Ionic.Zlib;
-    using LibCfe.Xmls;
     using System;
     using System.Collections.Generic;
     using System.Net.Security;

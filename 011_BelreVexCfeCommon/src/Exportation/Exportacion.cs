@@ -1,8 +1,5 @@
 using System;
 using System.Linq;
-using Trx.Lib;
-using Trx.Util.Net;
-using BelreVex.Cfe.Common.WcfServiceTrx4;
 using System.IO;
 using iTextSharp.text;
 using iTextSharp.text.pdf;

@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using Cylarix.LibUcfe.Contratos.Clases;
-using ContratoCfe = Cylarix.LibUcfe.Contratos.Clases.Cfe;
 
 namespace BelreVex.Cfe.Common.Exportation
 {

@@ -22,24 +22,24 @@ namespace BelreVex.Cfe.Common.Exportation
 
 		/// <summary>
 		/// Undoes both steps: decompress to base64, then decode. It needs
-		/// FinalizarProcesamientoDatos to have run first, so that Datos is set.
+		/// FinalizarEscrituraDeArchivoVolatil to have run first, so that Datos is set.
 		/// </summary>
 		public byte[] Descomprimir()
 		{
 			return Convert.FromBase64String(ZlibUtils.ZlibCodecDecompress(Datos));
 		}
 
-		internal override void InicializarDatos()
+		internal override void PrepararEstructurasDeArchivoVolatil()
 		{
 			_innerStream = new MemoryStream();
 		}
 
-		internal override void FinalizarProcesamientoDatos()
+		internal override void FinalizarEscrituraDeArchivoVolatil()
 		{
 			// Whole stream contents, whatever the stream position.
 			Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(_innerStream.ToArray()));
 
-			// The stream is released, so this can run only once per InicializarDatos.
+			// The stream is released, so this can run only once per PrepararEstructurasDeArchivoVolatil.
 			_innerStream.Dispose();
 			_innerStream = null;
 		}

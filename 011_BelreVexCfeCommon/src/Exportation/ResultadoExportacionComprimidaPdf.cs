@@ -25,12 +25,12 @@ namespace BelreVex.Cfe.Common.Exportation
 			return Convert.FromBase64String(ZlibUtils.ZlibCodecDecompress(Datos));
 		}
 
-		internal override void InicializarDatos()
+		internal override void PrepararEstructurasDeArchivoVolatil()
 		{
 			_innerStream = new MemoryStream();
 		}
 
-		internal override void FinalizarProcesamientoDatos()
+		internal override void FinalizarEscrituraDeArchivoVolatil()
 		{
 			// The footer step may return a different stream, which replaces the inner one.
 			_innerStream = Exportacion.CreateFooterPdf(_innerStream);
@@ -43,7 +43,7 @@ namespace BelreVex.Cfe.Common.Exportation
 
 			Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(buffer));
 
-			// The stream is released, so this can run only once per InicializarDatos.
+			// The stream is released, so this can run only once per PrepararEstructurasDeArchivoVolatil.
 			_innerStream.Dispose();
 			_innerStream = null;
 		}

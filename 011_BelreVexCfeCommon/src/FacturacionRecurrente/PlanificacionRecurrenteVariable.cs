@@ -1,5 +1,4 @@
 using System.Runtime.Serialization;
-using BelreVex.Cfe.Common.Comun;
 
 namespace BelreVex.Cfe.Common.FacturacionRecurrente
 {

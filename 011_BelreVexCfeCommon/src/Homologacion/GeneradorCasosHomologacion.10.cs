@@ -1,6 +1,6 @@
 using System;
 using Cylarix.LibUcfe.Xml;
-using Cylarix.LibUcfe.Xml.Enumerations;
+using static Cylarix.LibUcfe.Xml.Enumerations;
 using BelreVex.Cfe.Common.Entities;
 
 namespace BelreVex.Cfe.Common.Homologacion

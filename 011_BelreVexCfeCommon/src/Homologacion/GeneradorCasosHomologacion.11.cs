@@ -1,7 +1,7 @@
 using LiquidTechnologies.Runtime.Net40;
 using Cylarix.LibUcfe;
 using Cylarix.LibUcfe.Xml;
-using Cylarix.LibUcfe.Xml.Enumerations;
+using static Cylarix.LibUcfe.Xml.Enumerations;
 
 namespace BelreVex.Cfe.Common.Homologacion
 {

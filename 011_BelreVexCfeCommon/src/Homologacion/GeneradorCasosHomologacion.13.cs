@@ -1,5 +1,5 @@
 using Cylarix.LibUcfe.Xml;
-using Cylarix.LibUcfe.Xml.Enumerations;
+using static Cylarix.LibUcfe.Xml.Enumerations;
 using System.Xml.Serialization;
 using BelreVex.Cfe.Common.Entities;
 using Trx.Utils;

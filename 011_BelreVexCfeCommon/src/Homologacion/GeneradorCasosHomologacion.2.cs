@@ -1,7 +1,7 @@
 using System;
 using BelreVex.Cfe.Common.Entities;
 using Cylarix.LibUcfe.Xml;
-using Cylarix.LibUcfe.Xml.Enumerations;
+using static Cylarix.LibUcfe.Xml.Enumerations;
 using LiquidTechnologies.Runtime.Net40;
 
 namespace BelreVex.Cfe.Common.Homologacion

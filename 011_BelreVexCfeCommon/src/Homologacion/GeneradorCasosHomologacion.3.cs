@@ -1,7 +1,7 @@
 using System;
 using LiquidTechnologies.Runtime.Net40;
 using Cylarix.LibUcfe.Xml;
-using Cylarix.LibUcfe.Xml.Enumerations;
+using static Cylarix.LibUcfe.Xml.Enumerations;
 using BelreVex.Cfe.Common.Entities;
 
 

@@ -1,5 +1,5 @@
 using System;
-using Cylarix.LibUcfe.Xml.Enumerations;
+using static Cylarix.LibUcfe.Xml.Enumerations;
 
 namespace BelreVex.Cfe.Common.Homologacion
 {

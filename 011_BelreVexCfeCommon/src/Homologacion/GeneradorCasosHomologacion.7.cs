@@ -5,7 +5,7 @@ namespace BelreVex.Cfe.Common.Homologacion
     using System;
     using Trx.Messaging;
     using Cylarix.LibUcfe.Xml;
-    using Cylarix.LibUcfe.Xml.Enumerations;
+    using static Cylarix.LibUcfe.Xml.Enumerations;
 
     /// <summary>
     /// Clase Generadora de Casos de Homologacion.

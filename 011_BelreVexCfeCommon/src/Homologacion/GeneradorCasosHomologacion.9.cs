@@ -1,7 +1,7 @@
 using System;
 using Trx.Utils.TrxSerializer;
 using Cylarix.LibUcfe.Xml;
-using Cylarix.LibUcfe.Xml.Enumerations;
+using static Cylarix.LibUcfe.Xml.Enumerations;
 using Cylarix.LibUcfe.Wrapper;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Consultas;

@@ -7,7 +7,7 @@ using System.Security.Cryptography.X509Certificates;
 
 using LiquidTechnologies.Runtime.Net40;
 using Cylarix.LibUcfe.Xml;
-using Cylarix.LibUcfe.Xml.Enumerations;
+using static Cylarix.LibUcfe.Xml.Enumerations;
 
 namespace BelreVex.Cfe.Common.Homologacion
 {

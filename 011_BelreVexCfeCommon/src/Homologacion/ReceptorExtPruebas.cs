@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.Serialization;
-using Cylarix.LibUcfe.Xml.Enumerations;
+using static Cylarix.LibUcfe.Xml.Enumerations;
 
 namespace BelreVex.Cfe.Common.Homologacion
 {

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using BelreVex.Cfe.Common.Catalogo;
-using BelreVex.Cfe.Common.Documento;
-using BelreVex.Cfe.Common.Comun;
 
 namespace BelreVex.Cfe.Common.Mobile {
     [DataContract]

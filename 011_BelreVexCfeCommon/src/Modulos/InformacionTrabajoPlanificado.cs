@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
 using System.ServiceModel.Web;
-using Trx.Utils;
 using System.Web;
 using log4net;
 

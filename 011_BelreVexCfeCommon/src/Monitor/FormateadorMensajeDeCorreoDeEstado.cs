@@ -9,7 +9,7 @@ namespace BelreVex.Cfe.Common.Monitor
 		public static string Formatear(NivelTipoDeNotificacion tipo, string mensaje)
 		{
 			// A null message becomes empty text in every branch, so the result is never null.
-			if (tipo == NivelTipoDeNotificacion.Informacion)
+			if (tipo == NivelTipoDeNotificacion.Informativo)
 			{
 				return "<font color=\"#F88017\">" + (mensaje ?? string.Empty) + "</font>";
 			}

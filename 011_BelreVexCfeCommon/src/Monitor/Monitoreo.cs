@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using BelreVex.Cfe.Common.Cache;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Services;
-using Trx.Utils;
 
 namespace BelreVex.Cfe.Common.Monitor
 {

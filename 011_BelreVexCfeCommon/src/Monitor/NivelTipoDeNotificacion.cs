@@ -6,10 +6,10 @@ namespace BelreVex.Cfe.Common.Monitor
     public enum NivelTipoDeNotificacion
     {
         /// <summary>
-        /// Informacion is 0; implicit values follow declaration order, so appending keeps existing
+        /// Informativo is 0; implicit values follow declaration order, so appending keeps existing
         /// numbers.
         /// </summary>
-        Informacion,
+        Informativo,
         AlertaNivelBaja,
         AlertaNivelMedia,
         AlertaNivelAlta,

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
-using Trx.Utils;
 
 namespace BelreVex.Cfe.Common.Monitor
 {

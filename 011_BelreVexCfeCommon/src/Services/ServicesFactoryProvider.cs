@@ -1,6 +1,5 @@
 namespace BelreVex.Cfe.Common.Services
 {
-    using System.Configuration;
     using Trx.Exceptions;
 
     /// <summary>

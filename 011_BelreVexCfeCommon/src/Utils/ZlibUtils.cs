@@ -19,7 +19,7 @@ namespace BelreVex.Cfe.Common.Utils
 		/// </summary>
 		/// <param name="textToCompress">Texto a comprimir</param>
 		/// <returns>Texto comprimido</returns>
-		public static byte[] ZlibCodecCompress(string textToCompress)
+		public static byte[] ZlibCodecCompress(this string textToCompress)
 		{
 			// This is a fixed 2048-byte output window. Each Deflate call fills at most this much,
 			// and that output is then copied into the MemoryStream.
@@ -111,7 +111,7 @@ namespace BelreVex.Cfe.Common.Utils
 		/// </summary>
 		/// <param name="compressed">Datos comprimidos</param>
 		/// <returns>Datos descomprimidos</returns>
-		public static string ZlibCodecDecompress(byte[] compressed)
+		public static string ZlibCodecDecompress(this byte[] compressed)
 		{
 			// Los datos vienen precedidos por un encabezado que no aplica a los nuevos ensamblados de DotNetZip.
 			// Por tal motivo, se genera un nuevo arreglo y se omiten los dos primeros bytes.

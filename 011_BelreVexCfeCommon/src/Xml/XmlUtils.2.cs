@@ -2,7 +2,6 @@ using System;
 using System.Xml.Serialization;
 using System.Xml;
 using BelreVex.Cfe.Common.Xml.Types;
-using Trx.Utils;
 
 namespace BelreVex.Cfe.Common.Xml
 {
@@ -253,7 +252,7 @@ namespace BelreVex.Cfe.Common.Xml
         {
             // ContainsKey is checked first, so a code missing from the dictionary gives its enum
             // name instead of a KeyNotFoundException.
-            return c753565a007aa896da509c0d8a3a5bd72.ContainsKey(glosa) ? c753565a007aa896da509c0d8a3a5bd72[glosa] : glosa.ToString();
+            return RechazoSobreTypeGlosaToCode.ContainsKey(glosa) ? RechazoSobreTypeGlosaToCode[glosa] : glosa.ToString();
         }
 
         /// <summary>
@@ -265,7 +264,7 @@ namespace BelreVex.Cfe.Common.Xml
         public static string GetObsCfcTypeGlosaDescription(ObsCFCTypeGlosa glosa)
         {
             // Same fallback as the other glosa lookups: a missing entry yields glosa.ToString().
-            return cd5f40b01d07b0196c9b6cf0d9e009ff4.ContainsKey(glosa) ? cd5f40b01d07b0196c9b6cf0d9e009ff4[glosa] : glosa.ToString();
+            return ObsCFCTypeGlosaToCode.ContainsKey(glosa) ? ObsCFCTypeGlosaToCode[glosa] : glosa.ToString();
         }
 
         /// <summary>
@@ -278,7 +277,7 @@ namespace BelreVex.Cfe.Common.Xml
         {
             // The fallback means a newly added enum member still produces readable output before
             // it gets a description.
-            return c56e7543be7537bcac99b48654d2cf045.ContainsKey(glosa) ? c56e7543be7537bcac99b48654d2cf045[glosa] : glosa.ToString();
+            return RechazoCFE_DGITypeGlosaToCode.ContainsKey(glosa) ? RechazoCFE_DGITypeGlosaToCode[glosa] : glosa.ToString();
         }
 
         /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using Trx.Exceptions;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Helpers;
 using BelreVex.Cfe.Common.Xml.Types;
 
 namespace BelreVex.Cfe.Common.Xml

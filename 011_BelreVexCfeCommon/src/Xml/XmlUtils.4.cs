@@ -342,8 +342,8 @@ namespace BelreVex.Cfe.Common.Xml
         /// </summary>
         public static string GetRechazoReporteTypeGlosaDescription(RechazoRepTypeGlosa glosa)
         {
-            if (c69298a4c3a17013f60eb42c7d8812e22.ContainsKey(glosa))
-                return c69298a4c3a17013f60eb42c7d8812e22[glosa];
+            if (RechazoRepTypeGlosaToCode.ContainsKey(glosa))
+                return RechazoRepTypeGlosaToCode[glosa];
             return glosa.ToString();
         }
 
@@ -352,8 +352,8 @@ namespace BelreVex.Cfe.Common.Xml
         /// </summary>
         public static string GetMotAulacionEmisorGlosaDescription(CFEsAnuladosdefTypeCFEAnuladoMotivo_Glosa glosa)
         {
-            if (c499fed01b749d07ad2229f6a498d77bf.ContainsKey(glosa))
-                return c499fed01b749d07ad2229f6a498d77bf[glosa];
+            if (CFEsAnuladosdefTypeCFEAnuladoMotivo_GlosaToCode.ContainsKey(glosa))
+                return CFEsAnuladosdefTypeCFEAnuladoMotivo_GlosaToCode[glosa];
             return glosa.ToString();
         }
 

@@ -235,7 +235,7 @@ namespace BelreVex.Cfe.Common.Xml
             System.Xml.Serialization.XmlSerializer serializer = new System.Xml.Serialization.XmlSerializer(typeof(Types.CFE));
             // A new serializer is built on every call, so calling this in a loop repeats that
             // construction cost each time.
-            Types.CFE cfe = DeserializeXml(xml, serializer);
+            Types.CFE cfe = DeserializarCfe(xml, serializer);
             if (cfe.Item is Types.CFEDefTypeEFact efact)
             {
                 return efact.Referencia;

@@ -5,7 +5,6 @@ namespace BelreVex.Cfe.Common.Xml
     using System.Linq;
     using System.Xml;
     using System.Xml.Serialization;
-    using Estructuras;
     using Trx.Exceptions;
     using Types;
 
@@ -451,14 +450,14 @@ namespace BelreVex.Cfe.Common.Xml
         }
 
         /// <summary>
-        /// Only Item1 maps to "RECHAZADO". Every other code, including ones added later, maps to
+        /// Only RD maps to "RECHAZADO". Every other code, including ones added later, maps to
         /// "OTRO".
         /// </summary>
         public static string GetCFEsAnuladosdefTypeCFEAnuladoMotivoCod(CFEsAnuladosdefTypeCFEAnuladoMotivo_Cod cod)
         {
             switch (cod)
             {
-                case CFEsAnuladosdefTypeCFEAnuladoMotivo_Cod.Item1:
+                case CFEsAnuladosdefTypeCFEAnuladoMotivo_Cod.RD:
                     return "RECHAZADO";
                 default:
                     return "OTRO";

@@ -4,8 +4,6 @@ namespace BelreVex.Cfe.Common.Xml
     using SBUtils;
     using SBX509;
     using SBXMLCore;
-    using SBXMLDefs;
-    using SBXMLEnc;
     using SBXMLSec;
     using SBXMLSig;
     using System;
@@ -16,10 +14,8 @@ namespace BelreVex.Cfe.Common.Xml
     using System.Xml;
     using System.Xml.Schema;
     using System.Xml.Serialization;
-    using Trx.Utils;
     using BelreVex.Cfe.Common;
     using BelreVex.Cfe.Common.Entities;
-    using BelreVex.Cfe.Common.Exceptions;
     using BelreVex.Cfe.Common.Xml.Types;
     using Trx.Logging;
 

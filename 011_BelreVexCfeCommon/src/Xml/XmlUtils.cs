@@ -5,16 +5,16 @@ using System.Xml;
 using System.Security.Cryptography.Xml;
 using System.Security.Cryptography.X509Certificates;
 using System.Reflection;
-using BelreVex.Cfe.Common.Exceptions;
 using Trx.Logging;
 using System.Xml.Serialization;
 using Trx.Exceptions;
 using BelreVex.Cfe.Common.Utils;
 using BelreVex.Cfe.Common.Xml.Types;
-using Cfe = BelreVex.Cfe.Common.Xml.Types;
 
 namespace BelreVex.Cfe.Common.Xml
 {
+    using Cfe = BelreVex.Cfe.Common.Xml.Types;
+
     public static partial class XmlUtils
     {
         #region Constants

@@ -1,6 +1,7 @@
 using System;
 using System.ServiceModel;
 using BelreVex.Cfe.ServicioUcfePos2000.Common.Services.Wcf;
+using MapExceptionToFault = BelreVex.Cfe.Common.Services.Wcf.MapExceptionToFaultAttribute;
 
 namespace BelreVex.Cfe.ServicioUcfePos2000.Common.Services
 {

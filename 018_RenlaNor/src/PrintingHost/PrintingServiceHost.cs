@@ -3,6 +3,7 @@ using System.Configuration;
 using System.ServiceModel;
 using System.Threading;
 using RenlaNor.Server;
+using RenlaNor.Client.Common;
 using System.IO;
 using System.Reflection;
 using Trx.Logging;
@@ -88,7 +89,7 @@ namespace PrintingHost
                     _spoolDirectory = Path.Combine(_spoolDirectory, _instanceName);
 
                     // This is the folder where the report pdf is stored after print
-                    _pdfDirectory = string.Format("{0}\\Pdfs", _spoolDirectory);
+                    _pdfDirectory = Path.Combine(_spoolDirectory, "Pdfs");
 
                     if (!Directory.Exists(_spoolDirectory))
                     {
@@ -101,7 +102,7 @@ namespace PrintingHost
                     }
 
                     PrintingService.DirectorioSpool = _spoolDirectory;
-                    PrintingService.DirectorioSpoolError = string.Format("{0}\\Pdfs", _spoolDirectory);
+                    PrintingService.DirectorioSpoolError = Path.Combine(_spoolDirectory, "Pdfs");
                     
                     PrintingService._tieneImpresion = true;
                     _consumerThread = new Thread(RunSpoolConsumer);

@@ -19,7 +19,7 @@ namespace PrintingHost
             }
             else if (args.Length == 1 && args[0].IndexOf("--install=") == 0)
             {
-                string instanceName = args[0].Substring(2);
+                string instanceName = args[0].Substring("--install=".Length);
                 if (!string.IsNullOrEmpty(instanceName))
                 {
                     var ti = new ProjectInstaller(instanceName);
@@ -30,10 +30,10 @@ namespace PrintingHost
                     ti.Install(savedState);
                 }
             }
-            else if (Environment.UserInteractive)
+            else if (Environment.UserInteractive || (args.Length > 0 && args[0].IndexOf("--instanceName=") == 0)) // Mono reports UserInteractive false
             {
                 string instanceName = null;
-                if (args.Length > 0 && args[0].IndexOf("\\instanceName=") == 0) instanceName = args[0].Substring(2);
+                if (args.Length > 0 && args[0].IndexOf("--instanceName=") == 0) instanceName = args[0].Substring("--instanceName=".Length);
 
                 // Is in User Interactive mode
                 PrintingServiceHost host = new PrintingServiceHost();

@@ -14,7 +14,7 @@ namespace CaeRanges
         /// Each overload maps one generated XML enum to the shared TipoCfe, one case per member. A
         /// new value in the XML schema throws an ApplicationException until a case is added here.
         /// </summary>
-        public static TipoCfe ToTipoCfe(IdDoc_TckTipoCFE tipo)
+        public static TipoCfe ToTipoCfe(this IdDoc_TckTipoCFE tipo)
         {
             switch (tipo)
             {
@@ -47,7 +47,7 @@ namespace CaeRanges
             }
         }
 
-        public static TipoCfe ToTipoCfe(IdDoc_FactTipoCFE tipo)
+        public static TipoCfe ToTipoCfe(this IdDoc_FactTipoCFE tipo)
         {
             switch (tipo)
             {
@@ -83,7 +83,7 @@ namespace CaeRanges
         /// <summary>
         /// Remitos have only the normal and contingency variants, with no credit or debit notes.
         /// </summary>
-        public static TipoCfe ToTipoCfe(IdDoc_RemTipoCFE tipo)
+        public static TipoCfe ToTipoCfe(this IdDoc_RemTipoCFE tipo)
         {
             switch (tipo)
             {
@@ -96,7 +96,7 @@ namespace CaeRanges
             }
         }
 
-        public static TipoCfe ToTipoCfe(IdDoc_ResgTipoCFE tipo)
+        public static TipoCfe ToTipoCfe(this IdDoc_ResgTipoCFE tipo)
         {
             switch (tipo)
             {
@@ -109,7 +109,7 @@ namespace CaeRanges
             }
         }
 
-        public static TipoCfe ToTipoCfe(IdDoc_Fact_ExpTipoCFE tipo)
+        public static TipoCfe ToTipoCfe(this IdDoc_Fact_ExpTipoCFE tipo)
         {
             switch (tipo)
             {
@@ -130,7 +130,7 @@ namespace CaeRanges
             }
         }
 
-        public static TipoCfe ToTipoCfe(IdDoc_Rem_ExpTipoCFE tipo)
+        public static TipoCfe ToTipoCfe(this IdDoc_Rem_ExpTipoCFE tipo)
         {
             switch (tipo)
             {
@@ -146,7 +146,7 @@ namespace CaeRanges
         /// <summary>
         /// e-Boleta de entrada follows the same six-variant pattern as invoices and tickets.
         /// </summary>
-        public static TipoCfe ToTipoCfe(IdDoc_BoletaTipoCFE tipo)
+        public static TipoCfe ToTipoCfe(this IdDoc_BoletaTipoCFE tipo)
         {
             switch(tipo)
             {

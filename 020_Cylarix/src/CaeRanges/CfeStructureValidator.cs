@@ -26,7 +26,7 @@ namespace CaeRanges
           if (pos.ValidadorTotRechazar == null || pos.ValidadorTotMaximaDesviacion == null || pos.ValidadorTotMaximaDesviacionEsImporte == null)
               return null;
 
-          ParametrosTotalesCfeValidator result = new BelreVex.Cfe.Common.ParametrosTotalesCfeValidator
+          ParametrosTotalesCfeValidator result = new BelreVex.Cfe.Common.Entities.ParametrosTotalesCfeValidator
           {
               ImporteSignificativo = pos.ValidadorTotImporteSignificativo,
               MaximaDesviacion = pos.ValidadorTotMaximaDesviacion.Value,
@@ -47,7 +47,7 @@ namespace CaeRanges
       /// <param name="messages">mensajes del proceso</param>
       public static bool ValidateTotales(BelreVex.Cfe.Common.Xml.Types.CFE documentoCFE, CfeBase entity, Dal.Pos pos, StringBuilder messages)
       {
-          BelreVex.Cfe.Common.ParametrosTotalesCfeValidator validadorParm = GetParams(pos);
+          BelreVex.Cfe.Common.Entities.ParametrosTotalesCfeValidator validadorParm = GetParams(pos);
 
           if (validadorParm == null)
               return true;

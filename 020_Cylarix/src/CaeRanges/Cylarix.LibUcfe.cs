@@ -5,6 +5,26 @@ using System.Xml.Schema;
 
 namespace CaeRanges
 {
+   /// <summary>The table of the strings the code hides. Its data is not in the source: it decodes nothing.</summary>
+   public static class StringTable
+   {
+      public static string GetString(int id)
+      {
+         throw new InvalidOperationException("Hidden string " + id + " is not available: the string table is not part of the source.");
+      }
+
+      public static string Get(int id)
+      {
+         return GetString(id);
+      }
+   }
+
+   /// <summary>State shared while model objects are built; each model constructor resets the counter.</summary>
+   internal static class ParseState
+   {
+      internal static int ElementCounter;
+   }
+
    internal class PayloadDecoder
    {
       static readonly object syncRoot;

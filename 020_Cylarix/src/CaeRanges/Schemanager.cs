@@ -5,7 +5,6 @@ using Trx.Messaging;
 using Trx.Messaging.Iso8583;
 using BelreVex.Cfe.Common.Xml;
 using BelreVex.Cfe.Common.Xml.Types;
-using Cylarix.Lib.Buffers;
 using Cylarix.LibUcfe.Dal;
 using Cylarix.LibUcfe.Entities;
 

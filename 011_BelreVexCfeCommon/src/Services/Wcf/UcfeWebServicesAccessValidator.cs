@@ -66,7 +66,7 @@ namespace BelreVex.Cfe.Common.Services.Wcf
       // Sliding expiration means each successful cache read pushes removal back another thirty
       // minutes.
       policy.SlidingExpiration = new TimeSpan(0, 30, 0);
-      policy.RemovedCallback = UcfeWebServicesAccessValidatorCacheManager.OnUpdate;
+      policy.RemovedCallback = UcfeWebServicesAccessValidatorCacheManager.OnCacheEntryRemoved;
       cache.Set(item, policy);
     }
     public override void Validate(string usuario, string password)

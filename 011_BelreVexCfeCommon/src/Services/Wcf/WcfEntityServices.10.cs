@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Trx.Lib.Entities;
-using Trx.Lib.Entities.Filters;
-using Trx.Lib.Services.Wcf;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Exportation;
 using BelreVex.Cfe.Common.Entities.MercadoLibre;

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using Trx.Lang;
 using Trx.Messaging;
 using BelreVex.Cfe.Common.Inbox;
-using BelreVex.Cfe.Common.Services.Contracts;
 using BelreVex.Cfe.Common.Exportation;
 
 namespace BelreVex.Cfe.Common.Services.Wcf

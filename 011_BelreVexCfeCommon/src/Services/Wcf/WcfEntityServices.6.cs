@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Trx.Lib.Cfe.Messages;
-using Trx.Lib.Pitometro.Messages;
-using Trx.Lib.Pitometro.Messages.Config;
-using Trx.Lib.WcfCommon.Client;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Services;
 

@@ -8,10 +8,7 @@ using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Exportation;
 using BelreVex.Cfe.Common.Services;
 
-using Trx.Configuration;
-using Trx.DataAccess;
 
-using Cylarix.LibUcfe.Client;
 
 #endregion
 

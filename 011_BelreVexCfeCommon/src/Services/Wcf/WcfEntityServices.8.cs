@@ -5,8 +5,6 @@ using System.Collections.Generic;
 
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Services;
-using BelreVex.Cfe.Common.Services.Contracts;
-using BelreVex.Cfe.Common.Database;
 using BelreVex.Cfe.Common.Exportation;
 
 namespace BelreVex.Cfe.Common.Services.Wcf

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.ServiceModel;
-using Trx.Lib.Entities;
-using Trx.Lib.Monitor;
-using Trx.Lib.Services.Wcf;
 using BelreVex.Cfe.Common.Cache;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Monitor;

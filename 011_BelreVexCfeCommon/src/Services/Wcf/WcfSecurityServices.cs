@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ServiceModel;
 using Trx.Messaging;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Exceptions;
-using BelreVex.Cfe.Common.Interfaces;
 using BelreVex.Cfe.Common.Mobile;
 
 namespace BelreVex.Cfe.Common.Services.Wcf

@@ -1,6 +1,5 @@
 using System;
 using System.ServiceModel;
-using Trx.Security;
 
 namespace BelreVex.Cfe.Common.Services.Wcf
 {

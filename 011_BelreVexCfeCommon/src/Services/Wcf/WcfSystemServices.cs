@@ -4,8 +4,6 @@ using System.Security.Cryptography.X509Certificates;
 using System.ServiceModel;
 using BelreVex.Cfe.Common.Dgi;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Entities.Certificados;
-using BelreVex.Cfe.Common.Entities.CfeRecibidos;
 using BelreVex.Cfe.Common.Entities.Sumpays;
 using BelreVex.Cfe.Common.Homologacion;
 using BelreVex.Cfe.Common.Mail;

@@ -21,7 +21,7 @@ namespace RenlaNor.Server
         protected override void OnStart(string[] args) 
         {
             string instanceName = null;
-            if (_args.Length > 0 && _args[0].IndexOf("\\instanceName=") == 0) instanceName = _args[0].Substring(2);
+            if (_args.Length > 0 && _args[0].IndexOf("\\instanceName=") == 0) instanceName = _args[0].Substring("\\instanceName=".Length);
             _printingServiceHost.StartService(instanceName);             
 
             // starts the Consumer

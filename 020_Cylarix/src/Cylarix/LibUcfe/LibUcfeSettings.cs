@@ -8,6 +8,8 @@ using System.Security.Cryptography;
 using Cylarix.LibUcfe.Entities;
 using Trx.Utilities.Dom2Obj;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("LibUcfeServiceUpdater")]
+
 namespace Cylarix.LibUcfe
 {
     /// <summary>

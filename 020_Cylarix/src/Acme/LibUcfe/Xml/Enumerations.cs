@@ -3,7 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Xml.Serialization;
 using System.Xml;
 
-namespace Acme.LibUcfe.Xml
+namespace Cylarix.LibUcfe.Xml
 {
 	public partial class Enumerations
 	{

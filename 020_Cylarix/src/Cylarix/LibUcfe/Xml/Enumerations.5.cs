@@ -77,7 +77,7 @@ namespace Cylarix.LibUcfe.Xml
             // This code maps to a member whose name is not the code itself. The same holds for DO,
             // IN, IS and TO below, so for these five the two-letter code cannot be recovered from
             // the member name.
-            return Enumerations.CodPaisType.AmericanSamoa;
+            return Enumerations.CodPaisType.as_;
           }
         case "AT":
           {
@@ -286,7 +286,7 @@ namespace Cylarix.LibUcfe.Xml
         case "DO":
           {
             // Member name differs from the code, as with AS above.
-            return Enumerations.CodPaisType.DominicanRepublic;
+            return Enumerations.CodPaisType.do_;
           }
         case "DZ":
           {
@@ -467,7 +467,7 @@ namespace Cylarix.LibUcfe.Xml
         case "IN":
           {
             // Member name differs from the code, as with AS above.
-            return Enumerations.CodPaisType.India;
+            return Enumerations.CodPaisType.in_;
           }
         case "IO":
           {
@@ -484,7 +484,7 @@ namespace Cylarix.LibUcfe.Xml
         case "IS":
           {
             // Member name differs from the code, as with AS above.
-            return Enumerations.CodPaisType.Iceland;
+            return Enumerations.CodPaisType.is_;
           }
         case "IT":
           {
@@ -953,7 +953,7 @@ namespace Cylarix.LibUcfe.Xml
         case "TO":
           {
             // Member name differs from the code, as with AS above.
-            return Enumerations.CodPaisType.Tonga;
+            return Enumerations.CodPaisType.to_;
           }
         case "TP":
           {
@@ -1078,8 +1078,8 @@ namespace Cylarix.LibUcfe.Xml
         case "99":
           {
             // "99" is matched as text like the letter codes and is the only input that yields
-            // Other. A successful parse therefore does not mean the input was two letters.
-            return Enumerations.CodPaisType.Other;
+            // n99. A successful parse therefore does not mean the input was two letters.
+            return Enumerations.CodPaisType.n99;
           }
         default:
           {

@@ -296,7 +296,7 @@ namespace Cylarix.LibUcfe.Xml {
             }
         }
         
-        [ElementInfoSeqPrimOptAttribute("FchEmis", "http://cfe.dgi.gub.uy", null, LiquidTechnologies.Runtime.Net40.Conversions.ConversionType.Date, null, LiquidTechnologies.Runtime.Net40.WhitespaceUtils.WhitespaceRule.Collapse, "", "-1", "-1", "2011-10-01", "2050-12-31", "", "", "-1")]
+        [ElementInfoSeqPrimMndAttribute("FchEmis", "http://cfe.dgi.gub.uy", null, LiquidTechnologies.Runtime.Net40.Conversions.ConversionType.Date, null, LiquidTechnologies.Runtime.Net40.WhitespaceUtils.WhitespaceRule.Collapse, "", "-1", "-1", "2011-10-01", "2050-12-31", "", "", "-1")]
         public LiquidTechnologies.Runtime.Net40.XmlDateTime FchEmis {
             get {
                 return this.m_FchEmis;

@@ -1,7 +1,7 @@
 using System;
 
 using LiquidTechnologies.Runtime.Net40;
-using LiquidTechnologies.Runtime.Net40.Conversions;
+using static LiquidTechnologies.Runtime.Net40.Conversions;
 
 namespace Cylarix.LibUcfe.Xml {
   [XmlObjectInfo(

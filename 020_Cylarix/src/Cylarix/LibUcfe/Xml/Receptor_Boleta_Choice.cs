@@ -2,7 +2,7 @@ namespace Cylarix.LibUcfe.Xml
 {
 	using LiquidTechnologies.Runtime.Net40;
 	using static LiquidTechnologies.Runtime.Net40.WhitespaceUtils;
-	using LiquidTechnologies.Runtime.Net40.Conversions;
+	using static LiquidTechnologies.Runtime.Net40.Conversions;
 	using System;
 
 	// class Receptor_Boleta_Choice

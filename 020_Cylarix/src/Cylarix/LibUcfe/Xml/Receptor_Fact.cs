@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using LiquidTechnologies.Runtime.Net40;
-using LiquidTechnologies.Runtime.Net40.Conversions;
+using static LiquidTechnologies.Runtime.Net40.Conversions;
 
 #pragma warning disable 1591
 

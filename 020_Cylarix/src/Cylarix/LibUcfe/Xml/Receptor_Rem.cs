@@ -11,7 +11,7 @@ namespace Cylarix.LibUcfe.Xml
     using System.Data.Linq;
     using System.Security;
     using LiquidTechnologies.Runtime.Net40;
-    using LiquidTechnologies.Runtime.Net40.Conversions;
+    using static LiquidTechnologies.Runtime.Net40.Conversions;
 
     [XmlObjectInfo(XmlObjectBase.XmlElementGroupType.Sequence, XmlObjectBase.XmlElementType.NotChoice, "Receptor_Rem","http://cfe.dgi.gub.uy",false, false, 
         ConversionType.None, null, false)]

@@ -1,8 +1,8 @@
 using System;
 using LiquidTechnologies.Runtime.Net40;
-using LiquidTechnologies.Runtime.Net40.Conversions;
+using static LiquidTechnologies.Runtime.Net40.Conversions;
 using System.Xml.Serialization;
-using LiquidTechnologies.Runtime.Net40.WhitespaceUtils;
+using static LiquidTechnologies.Runtime.Net40.WhitespaceUtils;
 
 namespace Cylarix.LibUcfe.Xml
 {

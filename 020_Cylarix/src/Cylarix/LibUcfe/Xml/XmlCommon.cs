@@ -1,6 +1,6 @@
 using CaeRanges;
 using LiquidTechnologies.Runtime.Net40;
-using LiquidTechnologies.Runtime.Net40.Conversions;
+using static LiquidTechnologies.Runtime.Net40.Conversions;
 using static LiquidTechnologies.Runtime.Net40.WhitespaceUtils;
 namespace Cylarix.LibUcfe.Xml
 {

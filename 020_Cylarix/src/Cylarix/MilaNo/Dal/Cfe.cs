@@ -9,6 +9,7 @@ namespace Cylarix.MilaNo.Dal
 	using System.Linq.Expressions;
 	using System.ComponentModel;
 	using System;
+	using Cylarix.LibUcfe.Dal;
 
 	[global::System.Data.Linq.Mapping.TableAttribute(Name="dbo.Cfe")]
 	public class Cfe : INotifyPropertyChanging, INotifyPropertyChanged

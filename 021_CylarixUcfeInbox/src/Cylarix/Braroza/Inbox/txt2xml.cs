@@ -5,16 +5,13 @@ using System.Xml.Serialization;
 using System.Xml.Schema;
 
 using Trx.Exceptions;
-using Trx.Utils;
-using Trx.Utils.Config;
-using Trx.Policy;
 
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Xml.Types;
 
 using CfeModel;
 
-namespace Cylarix.Braroza.Inbox {
+namespace Cylarix.Ucfe.Inbox {
 	public partial class Txt2Xml : IPreprocesadorRequerimiento {
 		/// <summary>
 		/// Adds one detail line to cfe as a new item of the list that matches the document kind,
@@ -100,17 +97,17 @@ namespace Cylarix.Braroza.Inbox {
 					// Ticket and invoice items share Item_Det_Fact, so both accept the codes "0"
 					// to "10". A value with padding, such as " 1" or "01", does not match any case
 					// and raises error 214.
-					case "0": det_fact.IndFact = Item_Det_FactIndFact.Código0; break;
-					case "1": det_fact.IndFact = Item_Det_FactIndFact.Código1; break;
-					case "2": det_fact.IndFact = Item_Det_FactIndFact.Código2; break;
-					case "3": det_fact.IndFact = Item_Det_FactIndFact.Código3; break;
-					case "4": det_fact.IndFact = Item_Det_FactIndFact.Código4; break;
-					case "5": det_fact.IndFact = Item_Det_FactIndFact.Código5; break;
-					case "6": det_fact.IndFact = Item_Det_FactIndFact.Código6; break;
-					case "7": det_fact.IndFact = Item_Det_FactIndFact.Código7; break;
-					case "8": det_fact.IndFact = Item_Det_FactIndFact.Código8; break;
-					case "9": det_fact.IndFact = Item_Det_FactIndFact.Código9; break;
-					case "10": det_fact.IndFact = Item_Det_FactIndFact.Código10; break;
+					case "0": det_fact.IndFact = Item_Det_FactIndFact.Item0; break;
+					case "1": det_fact.IndFact = Item_Det_FactIndFact.Item1; break;
+					case "2": det_fact.IndFact = Item_Det_FactIndFact.Item2; break;
+					case "3": det_fact.IndFact = Item_Det_FactIndFact.Item3; break;
+					case "4": det_fact.IndFact = Item_Det_FactIndFact.Item4; break;
+					case "5": det_fact.IndFact = Item_Det_FactIndFact.Item5; break;
+					case "6": det_fact.IndFact = Item_Det_FactIndFact.Item6; break;
+					case "7": det_fact.IndFact = Item_Det_FactIndFact.Item7; break;
+					case "8": det_fact.IndFact = Item_Det_FactIndFact.Item8; break;
+					case "9": det_fact.IndFact = Item_Det_FactIndFact.Item9; break;
+					case "10": det_fact.IndFact = Item_Det_FactIndFact.Item10; break;
 					default: throw new CfeMessageException( "214", string.Format( "Valor incorrecto en campo Codigo de facturacion: '{0}'.", campos[2] ) );
 					}
 				} else if (erem != null) {
@@ -118,43 +115,42 @@ namespace Cylarix.Braroza.Inbox {
 					// This type, and the withholding and export delivery types below, need
 					// IndFactSpecified set to true, or the value is not serialized. Item_Det_Fact,
 					// the export invoice and the boleta set IndFact without a flag.
-					case "1": det_rem.IndFact = Item_RemIndFact.Código1; det_rem.IndFactSpecified = true; break;
+					case "1": det_rem.IndFact = Item_RemIndFact.Item1; det_rem.IndFactSpecified = true; break;
 					default: throw new CfeMessageException( "214", string.Format( "Valor incorrecto en campo Codigo de facturacion: '{0}'.", campos[2] ) );
 					}
 				} else if (eresg != null) {
 					switch (campos[2]) {
-					case "1": det_resg.IndFact = Item_ResgIndFact.Código1; det_resg.IndFactSpecified = true; break;
+					case "1": det_resg.IndFact = Item_ResgIndFact.Item1; det_resg.IndFactSpecified = true; break;
 					default: throw new CfeMessageException( "214", string.Format( "Valor incorrecto en campo Codigo de facturacion: '{0}'.", campos[2] ) );
 					}
 				} else if (efexp != null) {
 					switch (campos[2]) {
-					case "1": det_fexp.IndFact = Item_Det_Fact_ExpIndFact.Código1; break;
-					case "2": det_fexp.IndFact = Item_Det_Fact_ExpIndFact.Código2; break;
-					case "3": det_fexp.IndFact = Item_Det_Fact_ExpIndFact.Código3; break;
-					case "4": det_fexp.IndFact = Item_Det_Fact_ExpIndFact.Código4; break;
+					case "1": det_fexp.IndFact = Item_Det_Fact_ExpIndFact.Item1; break;
+					case "2": det_fexp.IndFact = Item_Det_Fact_ExpIndFact.Item2; break;
+					case "3": det_fexp.IndFact = Item_Det_Fact_ExpIndFact.Item3; break;
+					case "4": det_fexp.IndFact = Item_Det_Fact_ExpIndFact.Item4; break;
 					default: throw new CfeMessageException( "214", string.Format( "Valor incorrecto en campo Codigo de facturacion: '{0}'.", campos[2] ) );
 					}
 				} else if (erexp != null) {
 					switch (campos[2]) {
-					case "1": det_rexp.IndFact = Item_Rem_ExpIndFact.Código1; det_rexp.IndFactSpecified = true; break;
+					case "1": det_rexp.IndFact = Item_Rem_ExpIndFact.Item1; det_rexp.IndFactSpecified = true; break;
 					// Only for export delivery notes a lowercase "a" is accepted beside "1"; an
 					// uppercase "A" falls to the default case and throws.
-					case "a": det_rexp.IndFact = Item_Rem_ExpIndFact.Códigoa; det_rexp.IndFactSpecified = true; break;
+					case "a": det_rexp.IndFact = Item_Rem_ExpIndFact.Itema; det_rexp.IndFactSpecified = true; break;
 					default: throw new CfeMessageException( "214", string.Format( "Valor incorrecto en campo Codigo de facturacion: '{0}'.", campos[2] ) );
 					}
 				} else if (eboleta != null) {
 					switch (campos[2]) {
-					case "1": det_boleta.IndFact = Item_Det_BoletaIndFact.Código1; break;
-					case "2": det_boleta.IndFact = Item_Det_BoletaIndFact.Código2; break;
-					case "3": det_boleta.IndFact = Item_Det_BoletaIndFact.Código3; break;
-					// Input "4" maps to códigoLC, not Código4, and boleta items accept no "5", "6"
-					// or "10". These cases are exact and case-sensitive, so "e" is rejected while
+					case "1": det_boleta.IndFact = Item_Det_BoletaIndFact.Item1; break;
+					case "2": det_boleta.IndFact = Item_Det_BoletaIndFact.Item2; break;
+					case "3": det_boleta.IndFact = Item_Det_BoletaIndFact.Item3; break;
+					// Boleta items accept no "5", "6" or "10". These cases are exact and case-sensitive, so "e" is rejected while
 					// "E" is accepted.
-					case "4": det_boleta.IndFact = Item_Det_BoletaIndFact.códigoLC; break;
-					case "7": det_boleta.IndFact = Item_Det_BoletaIndFact.Código7; break;
-					case "8": det_boleta.IndFact = Item_Det_BoletaIndFact.Código8; break;
-					case "9": det_boleta.IndFact = Item_Det_BoletaIndFact.Código9; break;
-					case "E": det_boleta.IndFact = Item_Det_BoletaIndFact.Códigoe; break;
+					case "4": det_boleta.IndFact = Item_Det_BoletaIndFact.Item4; break;
+					case "7": det_boleta.IndFact = Item_Det_BoletaIndFact.Item7; break;
+					case "8": det_boleta.IndFact = Item_Det_BoletaIndFact.Item8; break;
+					case "9": det_boleta.IndFact = Item_Det_BoletaIndFact.Item9; break;
+					case "E": det_boleta.IndFact = Item_Det_BoletaIndFact.ItemE; break;
 					default: throw new CfeMessageException( "214", string.Format( "Valor incorrecto en campo Codigo de facturacion: '{0}'.", campos[2] ) );
 					}
 				}

@@ -1,0 +1,23 @@
+namespace BelreVex.Cfe.Common
+{
+    /// <summary>
+    /// Formats and file names shared by the entities.
+    /// </summary>
+    public static class Constants
+    {
+        /// <summary>
+        /// ISO 8601 date and time, used to carry dates as text in JSON.
+        /// </summary>
+        public const string ISODateFormatFromDateTimeToString = "yyyy-MM-ddTHH:mm:ss";
+
+        public const string ExtensionsXml = ".xml";
+
+        /// <summary>
+        /// Names of the files attached to an asynchronous-issue notification: the request that
+        /// timed out, or the one that failed.
+        /// </summary>
+        public const string FileNameTimeOut = "TimeOut";
+
+        public const string FileNameError = "Error";
+    }
+}
