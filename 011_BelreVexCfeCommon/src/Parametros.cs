@@ -6,7 +6,9 @@ namespace BelreVex.Cfe.Common
     public enum PantallaInicialGestion
     {
         MiCuenta = 0,
-        ResumenDeEstado = 1
+        ResumenDeEstado = 1,
+        CFE = 2,
+        Resguardo = 3
     }
 
     /// <summary>

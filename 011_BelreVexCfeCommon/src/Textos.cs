@@ -3,8 +3,13 @@ namespace BelreVex.Cfe.Common
     /// <summary>
     /// Fixed texts of the library (its resource strings), in Spanish like the rest of its texts.
     /// </summary>
-    internal static class Literales
+    public static class Literales
     {
+        /// <summary>
+        /// "Yes" as a setting's value, compared upper-case.
+        /// </summary>
+        public const string Si = "SI";
+
         public const string ModelNullOrEmpty = "El modelo no puede ser nulo ni vacío.";
 
         /// <summary>

@@ -75,5 +75,15 @@ namespace SBXMLCore
         {
             Document.Load(stream);
         }
+
+        /// <summary>
+        /// Writes the document as it is, in the named encoding (UTF-8 when empty).
+        /// </summary>
+        public void SaveToStream(Stream stream, int options, string encoding)
+        {
+            var settings = new XmlWriterSettings { Encoding = string.IsNullOrEmpty(encoding) ? new System.Text.UTF8Encoding(false) : System.Text.Encoding.GetEncoding(encoding) };
+            using (var writer = XmlWriter.Create(stream, settings))
+                Document.Save(writer);
+        }
     }
 }

@@ -26,6 +26,13 @@ namespace SBUtils
 
     public static class __Global
     {
+        /// <summary>
+        /// The vendor library is not used, so there is no licence of it to set.
+        /// </summary>
+        public static void SetLicenseKey(string key)
+        {
+        }
+
         public static bool CompareMem(byte[] a, byte[] b)
         {
             if (a == null || b == null)
@@ -46,9 +53,40 @@ namespace SBX509
     {
         public X509Certificate2 Certificate { get; private set; }
 
+        public DateTime ValidFrom { get { return Certificate.NotBefore; } }
+
+        public DateTime ValidTo { get { return Certificate.NotAfter; } }
+
+        /// <summary>
+        /// Writes the certificate in DER form.
+        /// </summary>
+        public void SaveToStream(Stream stream)
+        {
+            var der = Certificate.RawData;
+            stream.Write(der, 0, der.Length);
+        }
+
         public void FromX509Certificate2(X509Certificate2 certificate)
         {
             Certificate = certificate;
+        }
+
+        /// <summary>
+        /// Loads a DER or PKCS#12 certificate; 0 when it loaded, 1 when the bytes are not one.
+        /// </summary>
+        public int LoadFromBufferAuto(byte[] buffer, int start, int count, string password)
+        {
+            try
+            {
+                var bytes = new byte[count];
+                Array.Copy(buffer, start, bytes, 0, count);
+                Certificate = string.IsNullOrEmpty(password) ? new X509Certificate2(bytes) : new X509Certificate2(bytes, password);
+                return 0;
+            }
+            catch (CryptographicException)
+            {
+                return 1;
+            }
         }
     }
 }
@@ -62,18 +100,42 @@ namespace SBXMLSec
     /// <summary>
     /// Key material given by the caller: the certificate whose public key checks the signature.
     /// </summary>
-    public class TElXMLKeyInfoX509Data : TElXMLKeyInfoData
+    public class TElXMLKeyInfoX509Data : TElXMLKeyInfoData, IDisposable
     {
         public TElXMLKeyInfoX509Data(bool ownCertificate)
         {
         }
 
         public TElX509Certificate Certificate { get; set; }
+
+        public bool IncludeKeyValue { get; set; }
+
+        public short IncludeDataParams { get; set; }
+
+        public void Dispose()
+        {
+        }
     }
 }
 
 namespace SBXMLSig
 {
+    public class TElXMLTransformChain
+    {
+        private readonly List<object> _transforms = new List<object>();
+
+        public int Add(object transform)
+        {
+            _transforms.Add(transform);
+            return _transforms.Count - 1;
+        }
+
+        internal bool Has<T>()
+        {
+            return _transforms.Exists(x => x is T);
+        }
+    }
+
     /// <summary>
     /// One ds:Reference of a loaded signature. URINode can point the reference at other content
     /// (a detached document); UpdateDigestValue then recomputes DigestValue over that content.
@@ -81,6 +143,25 @@ namespace SBXMLSig
     public class TElXMLReference
     {
         private readonly XmlElement _reference;
+
+        public TElXMLReference()
+        {
+            TransformChain = new TElXMLTransformChain();
+        }
+
+        /// <summary>
+        /// Digest of a reference built in code: 0 SHA-1, 1 SHA-256.
+        /// </summary>
+        public int DigestMethod { get; set; }
+
+        public string URI { get; set; }
+
+        public TElXMLTransformChain TransformChain { get; private set; }
+
+        internal string DigestAlgorithm
+        {
+            get { return DigestMethod == 1 ? SignedXml.XmlDsigSHA256Url : SignedXml.XmlDsigSHA1Url; }
+        }
 
         internal TElXMLReference(XmlElement reference)
         {
@@ -93,22 +174,26 @@ namespace SBXMLSig
 
         public TElXMLDOMNode URINode { get; set; }
 
+        public TElX509Certificate X509Certificate { get; set; }
+
         public void UpdateDigestValue()
         {
             if (URINode == null)
                 throw new InvalidOperationException("Reference has no content to digest.");
             var content = new XmlDocument { PreserveWhitespace = true };
             content.AppendChild(content.ImportNode(URINode.Node, true));
-            var transforms = Child(_reference, "Transforms");
+            bool enveloped = TransformChain != null && TransformChain.Has<SBXMLTransform.TElXMLEnvelopedSignatureTransform>();
+            var transforms = _reference == null ? null : Child(_reference, "Transforms");
             if (transforms != null)
                 foreach (XmlElement t in transforms.GetElementsByTagName("Transform", SignedXml.XmlDsigNamespaceUrl))
-                    if (t.GetAttribute("Algorithm") == SignedXml.XmlDsigEnvelopedSignatureTransformUrl)
-                        foreach (XmlNode s in new List<XmlNode>(Nodes(content.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl))))
-                            s.ParentNode.RemoveChild(s);
+                    enveloped |= t.GetAttribute("Algorithm") == SignedXml.XmlDsigEnvelopedSignatureTransformUrl;
+            if (enveloped)
+                foreach (XmlNode s in new List<XmlNode>(Nodes(content.GetElementsByTagName("Signature", SignedXml.XmlDsigNamespaceUrl))))
+                    s.ParentNode.RemoveChild(s);
             var c14n = new XmlDsigC14NTransform();
             c14n.LoadInput(content);
-            var method = Child(_reference, "DigestMethod");
-            using (var hash = Hash(method == null ? null : method.GetAttribute("Algorithm")))
+            var method = _reference == null ? null : Child(_reference, "DigestMethod");
+            using (var hash = Hash(method == null ? DigestAlgorithm : method.GetAttribute("Algorithm")))
             using (var stream = (Stream)c14n.GetOutput(typeof(Stream)))
                 DigestValue = hash.ComputeHash(stream);
         }
@@ -119,7 +204,7 @@ namespace SBXMLSig
                 yield return n;
         }
 
-        private static HashAlgorithm Hash(string algorithm)
+        internal static HashAlgorithm Hash(string algorithm)
         {
             switch (algorithm)
             {
@@ -218,7 +303,7 @@ namespace SBXMLSig
         /// SignedInfo with the namespace declarations in scope, as inclusive canonicalization
         /// needs them.
         /// </summary>
-        private static XmlNodeList SignedInfoNodes(XmlElement signedInfo)
+        internal static XmlNodeList SignedInfoNodes(XmlElement signedInfo)
         {
             var copy = new XmlDocument { PreserveWhitespace = true };
             var element = (XmlElement)copy.ImportNode(signedInfo, true);

@@ -52,7 +52,7 @@ namespace DevExpress.Utils {
 						defaultMiddle = 100,
 						defaultTrackWidth = -1,
 						defaultSmallChange = 1;
-		[DevExpress.XtraEditors.DXCategory("Behavior")]
+		[DXCategory("Behavior")]
 		[DefaultValue(defaultMinimum), Description("")]
 		public int Minimum {
 			get { return this.minimum; }
@@ -67,7 +67,7 @@ namespace DevExpress.Utils {
 				if(!IsMiddleValidCore(this.Middle)) RefreshMiddleCore();
 			}
 		}
-		[DevExpress.XtraEditors.DXCategory("Behavior")]
+		[DXCategory("Behavior")]
 		[DefaultValue(defaultMaximum), Description("")]
 		public int Maximum {
 			get { return this.maximum; }
@@ -80,7 +80,7 @@ namespace DevExpress.Utils {
 				if(!IsMiddleValidCore(this.Middle)) RefreshMiddleCore();
 			}
 		}
-		[DevExpress.XtraEditors.DXCategory("Behavior")]
+		[DXCategory("Behavior")]
 		[DefaultValue(defaultValue), Description("")]
 		public int Value {
 			// Reads are clamped too, because Minimum or Maximum may move after the field was
@@ -101,7 +101,7 @@ namespace DevExpress.Utils {
 			if(val > Maximum) return Maximum;
 			return val;
 		}
-		[DevExpress.XtraEditors.DXCategory("Appearance")]
+		[DXCategory("Appearance")]
 		[DefaultValue(true), Description("")]
 		public bool ShowZoomButtons {
 			get { return this.showZoomButtons; }
@@ -113,7 +113,7 @@ namespace DevExpress.Utils {
 				this.OnItemChanged("ShowZoomButtons", !this.showZoomButtons, this.showZoomButtons);
 			}
 		}
-		[DevExpress.XtraEditors.DXCategory("Layout")]
+		[DXCategory("Layout")]
 		[DefaultValue(defaultTrackWidth), Description("")]
 		public int TrackWidth {
 			get { return this.trackWidth; }
@@ -124,7 +124,7 @@ namespace DevExpress.Utils {
 				this.OnItemChanged("TrackWidth", oldValue, this.trackWidth);
 			}
 		}
-		[DevExpress.XtraEditors.DXCategory("Behavior")]
+		[DXCategory("Behavior")]
 		[DefaultValue(defaultSmallChange), Description("")]
 		public int SmallChange {
 			get { return this.smallChange; }
@@ -135,7 +135,7 @@ namespace DevExpress.Utils {
 				this.OnItemChanged("SmallChange", oldValue, this.smallChange);
 			}
 		}
-		[DevExpress.XtraEditors.DXCategory("Behavior")]
+		[DXCategory("Behavior")]
 		[DefaultValue(defaultMiddle), Description("")]
 		public int Middle {
 			get { return middle; }
@@ -152,7 +152,7 @@ namespace DevExpress.Utils {
 				this.OnItemChanged("Middle", oldValue, this.middle);
 			}
 		}
-		[DevExpress.XtraEditors.DXCategory("Appearance")]
+		[DXCategory("Appearance")]
 		[DefaultValue(false), Description("")]
 		public bool AllowUseMiddleValue {
 			get { return allowUseMiddleValue; }

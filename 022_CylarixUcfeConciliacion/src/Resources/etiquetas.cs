@@ -47,8 +47,8 @@ namespace BelreVex.Cfe.Common.Resources
         internal const string ext_filename = "{0}{1:yyyyMMdd}.txt";
 
         // Separators.
-        internal const string break1 = "\r\n";
-        internal const string csv_break = "\n";
+        internal static readonly string break1 = System.Environment.NewLine;
+        internal const string csv_break = ";";
         internal const string html_break = "<br>";
         internal const string NL = "<br>";
         internal const string msg_cde_error_sep = " - ";

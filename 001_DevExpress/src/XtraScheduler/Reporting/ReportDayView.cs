@@ -1,7 +1,7 @@
 using System;
 namespace DevExpress.XtraScheduler.Reporting {
 	#region ReportDayView
-	[DevExpress.Utils.ToolboxTabName("DX.22.2: Scheduler Reporting")]
+	[global::DevExpress.Utils.ToolboxTabName("DX.22.2: Scheduler Reporting")]
 	[System.ComponentModel.DXDisplayName(typeof(ResFinder), "PropertyNamesRes", "DevExpress.XtraScheduler.Reporting.ReportDayView", "ReportDayView")]
 	[System.ComponentModel.DXToolboxItem(true)]
 	[System.Drawing.ToolboxBitmap(typeof(XtraSchedulerReport), "DevExpress.XtraScheduler.Reporting.Bitmaps256.dayview.bmp")]
@@ -10,17 +10,17 @@ namespace DevExpress.XtraScheduler.Reporting {
 		public ReportDayView() : base() {
 		}
 		#region Properties
-		[DevExpress.Utils.Serializing.XtraSerializableProperty()]
+		[global::DevExpress.Utils.Serializing.XtraSerializableProperty()]
 		[System.ComponentModel.Category("Layout")]
 		[System.ComponentModel.DefaultValue(1)]
 		[System.ComponentModel.Description("")]
 		public int VisibleDayCount { get { return base.VisibleIntervalCount; } set { base.VisibleIntervalCount = value; } }
-		[DevExpress.Utils.Serializing.XtraSerializableProperty((DevExpress.Utils.Serializing.XtraSerializationVisibility)5)]
+		[global::DevExpress.Utils.Serializing.XtraSerializableProperty((global::DevExpress.Utils.Serializing.XtraSerializationVisibility)5)]
 		[System.ComponentModel.Category("Appearance")]
 		[System.ComponentModel.Description("")]
 		[System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Content)]
 		public new ReportDayViewAppearance Appearance { get { return (ReportDayViewAppearance)base.Appearance; } }
-		[DevExpress.Utils.Serializing.XtraSerializableProperty()]
+		[global::DevExpress.Utils.Serializing.XtraSerializableProperty()]
 		[System.ComponentModel.Category("Layout")]
 		[System.ComponentModel.DefaultValue(1)]
 		[System.ComponentModel.Description("")]
@@ -39,7 +39,7 @@ namespace DevExpress.XtraScheduler.Reporting {
 		protected override BaseViewAppearance CreateAppearance() {
 			return new ReportDayViewAppearance();
 		}
-		protected internal override DevExpress.XtraScheduler.Drawing.ViewPainter CreateViewPainter() {
+		protected internal override global::DevExpress.XtraScheduler.Drawing.ViewPainter CreateViewPainter() {
 			return new DevExpress.XtraScheduler.Drawing.DayViewPainterFlat(false);
 		}
 		/// <summary>
@@ -61,7 +61,7 @@ namespace DevExpress.XtraScheduler.Reporting {
 		}
 		protected DayViewControlBase(ReportDayView dayView) : base(dayView) {
 		}
-		[DevExpress.Utils.Serializing.XtraSerializableProperty((DevExpress.Utils.Serializing.XtraSerializationVisibility)6, 0)]
+		[global::DevExpress.Utils.Serializing.XtraSerializableProperty((global::DevExpress.Utils.Serializing.XtraSerializationVisibility)6, 0)]
 		[System.ComponentModel.Category("Scheduler")]
 		[System.ComponentModel.DefaultValue((string)null)]
 		[System.ComponentModel.Description("")]

@@ -9,7 +9,7 @@ namespace DevExpress.XtraScheduler.Reporting {
 	/// Holds report script text for the events of a time cells control. Each property is linked to
 	/// the event of the same name through EventScript.
 	/// </summary>
-	[DXDisplayName(typeof(DevExpress.XtraScheduler.Reporting.ResFinder), "DevExpress.XtraScheduler.Reporting.TimeCellsControlBaseScripts")]
+	[DXDisplayName(typeof(global::DevExpress.XtraScheduler.Reporting.ResFinder), "DevExpress.XtraScheduler.Reporting.TimeCellsControlBaseScripts")]
 	public class TimeCellsControlBaseScripts : XRControlScripts {
 		/// <summary>
 		/// Every script defaults to an empty string, matching DefaultValue(""), so unset scripts
@@ -24,7 +24,7 @@ namespace DevExpress.XtraScheduler.Reporting {
 		public TimeCellsControlBaseScripts(XRControl control) : base(control) { }
 		[
 		Description(""),
-		DXDisplayName(typeof(DevExpress.XtraScheduler.Reporting.ResFinder), "DevExpress.XtraScheduler.Reporting.TimeCellsControlBaseScripts.OnCustomDrawTimeCell"),
+		DXDisplayName(typeof(global::DevExpress.XtraScheduler.Reporting.ResFinder), "DevExpress.XtraScheduler.Reporting.TimeCellsControlBaseScripts.OnCustomDrawTimeCell"),
 		Browsable(true), EditorBrowsable(EditorBrowsableState.Always),
 		DefaultValue(""), Editor("DevExpress.XtraReports.Design.ScriptEditor,DevExpress.XtraReports.v22.2.Extensions", typeof(System.Drawing.Design.UITypeEditor)), NotifyParentProperty(true),
 		EventScript(typeof(TimeCellsControlBase), "CustomDrawTimeCell"),
@@ -35,7 +35,7 @@ namespace DevExpress.XtraScheduler.Reporting {
 			set { customDrawTimeCell = value; }
 		}
 		[
-		DXDisplayName(typeof(DevExpress.XtraScheduler.Reporting.ResFinder), "DevExpress.XtraScheduler.Reporting.TimeCellsControlBaseScripts.OnCustomDrawAppointment"),
+		DXDisplayName(typeof(global::DevExpress.XtraScheduler.Reporting.ResFinder), "DevExpress.XtraScheduler.Reporting.TimeCellsControlBaseScripts.OnCustomDrawAppointment"),
 		Description(""),
 		Browsable(true), EditorBrowsable(EditorBrowsableState.Always),
 		DefaultValue(""), Editor("DevExpress.XtraReports.Design.ScriptEditor,DevExpress.XtraReports.v22.2.Extensions", typeof(System.Drawing.Design.UITypeEditor)), NotifyParentProperty(true),
@@ -47,7 +47,7 @@ namespace DevExpress.XtraScheduler.Reporting {
 			set { customDrawAppointment = value; }
 		}
 		[
-		DXDisplayName(typeof(DevExpress.XtraScheduler.Reporting.ResFinder), "DevExpress.XtraScheduler.Reporting.TimeCellsControlBaseScripts.OnCustomDrawAppointmentBackground"),
+		DXDisplayName(typeof(global::DevExpress.XtraScheduler.Reporting.ResFinder), "DevExpress.XtraScheduler.Reporting.TimeCellsControlBaseScripts.OnCustomDrawAppointmentBackground"),
 		Description(""),
 		Browsable(true), EditorBrowsable(EditorBrowsableState.Always),
 		DefaultValue(""), Editor("DevExpress.XtraReports.Design.ScriptEditor,DevExpress.XtraReports.v22.2.Extensions", typeof(System.Drawing.Design.UITypeEditor)), NotifyParentProperty(true),
@@ -59,7 +59,7 @@ namespace DevExpress.XtraScheduler.Reporting {
 			set { customDrawAppointmentBackground = value; }
 		}
 		[
-		DXDisplayName(typeof(DevExpress.XtraScheduler.Reporting.ResFinder), "DevExpress.XtraScheduler.Reporting.TimeCellsControlBaseScripts.OnInitAppointmentDisplayText"),
+		DXDisplayName(typeof(global::DevExpress.XtraScheduler.Reporting.ResFinder), "DevExpress.XtraScheduler.Reporting.TimeCellsControlBaseScripts.OnInitAppointmentDisplayText"),
 		Description(""),
 		Browsable(true), EditorBrowsable(EditorBrowsableState.Always),
 		DefaultValue(""), Editor("DevExpress.XtraReports.Design.ScriptEditor,DevExpress.XtraReports.v22.2.Extensions", typeof(System.Drawing.Design.UITypeEditor)), NotifyParentProperty(true),
@@ -71,7 +71,7 @@ namespace DevExpress.XtraScheduler.Reporting {
 			set { initAppointmentDisplayText = value; }
 		}
 		[
-		DXDisplayName(typeof(DevExpress.XtraScheduler.Reporting.ResFinder), "DevExpress.XtraScheduler.Reporting.TimeCellsControlBaseScripts.OnInitAppointmentImages"),
+		DXDisplayName(typeof(global::DevExpress.XtraScheduler.Reporting.ResFinder), "DevExpress.XtraScheduler.Reporting.TimeCellsControlBaseScripts.OnInitAppointmentImages"),
 		Description(""),
 		Browsable(true), EditorBrowsable(EditorBrowsableState.Always),
 		DefaultValue(""), Editor("DevExpress.XtraReports.Design.ScriptEditor,DevExpress.XtraReports.v22.2.Extensions", typeof(System.Drawing.Design.UITypeEditor)), NotifyParentProperty(true),
@@ -83,7 +83,7 @@ namespace DevExpress.XtraScheduler.Reporting {
 			set { initAppointmentImages = value; }
 		}
 		[
-		DXDisplayName(typeof(DevExpress.XtraScheduler.Reporting.ResFinder), "DevExpress.XtraScheduler.Reporting.TimeCellsControlBaseScripts.OnAppointmentViewInfoCustomizing"),
+		DXDisplayName(typeof(global::DevExpress.XtraScheduler.Reporting.ResFinder), "DevExpress.XtraScheduler.Reporting.TimeCellsControlBaseScripts.OnAppointmentViewInfoCustomizing"),
 		Description(""),
 		Browsable(true), EditorBrowsable(EditorBrowsableState.Always),
 		DefaultValue(""), Editor("DevExpress.XtraReports.Design.ScriptEditor,DevExpress.XtraReports.v22.2.Extensions", typeof(System.Drawing.Design.UITypeEditor)), NotifyParentProperty(true),

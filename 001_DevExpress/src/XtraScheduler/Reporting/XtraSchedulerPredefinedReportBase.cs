@@ -42,7 +42,7 @@ namespace DevExpress.XtraScheduler.Reporting {
 		/// <summary>
 		/// Always throws, so this report cannot be copied.
 		/// </summary>
-		protected override void CopyFrom(DevExpress.XtraReports.UI.XtraReport source, bool forceDataSource) {
+		protected override void CopyFrom(global::DevExpress.XtraReports.UI.XtraReport source, bool forceDataSource) {
 			throw new NotSupportedException();
 		}
 		protected virtual void AdjustControlsPosition() {

@@ -359,6 +359,12 @@ namespace BelreVex.Cfe.Common.Xml.Types
         [System.Xml.Serialization.XmlEnumAttribute("6")]
         Item6,
         Pasaporte,
+        [System.Xml.Serialization.XmlEnumAttribute("3")]
+        Item3,
+        [System.Xml.Serialization.XmlEnumAttribute("4")]
+        Item4,
+        [System.Xml.Serialization.XmlEnumAttribute("7")]
+        Item7,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -402,19 +408,19 @@ namespace BelreVex.Cfe.Common.Xml.Types
         [System.Xml.Serialization.XmlEnumAttribute("9")]
         Item9,
         Percibido,
-        Exento_IVA_M,
+        Exento_IVA_Mínimo_5,
         No_facturable,
-        Afectado_IVA_m,
+        Afectado_IVA_mínima_4,
         EXT_Tasa_Basica,
         EXT_Tasa_Minima,
-        No_facturable_IVA_M,
+        No_facturable_IVA_Mínimo,
         Exento___Tasa_Cero_8,
         No_facturable_negativo,
         Afectado_tasa_basica___7,
         Gravado_para_IVA_suspenso,
         Exento_por_exportacion___10,
         Gravado_para_IVA_suspenso___13,
-        No_facturable_por_ser_Exportaci,
+        No_facturable_por_ser_Exportación,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -1005,6 +1011,22 @@ namespace BelreVex.Cfe.Common.Xml.Types
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy", IncludeInSchema=false)]
+    public enum ItemChoiceType1 {
+        DocCobroPropOtro,
+        DocCobroPropRUC,
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
+    [System.SerializableAttribute()]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy", IncludeInSchema=false)]
+    public enum ItemChoiceType2 {
+        DocCobroPropOtro,
+        DocCobroPropRUC,
+    }
+
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
+    [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ItemChoiceType3 {
         DocRecep,
@@ -1088,11 +1110,21 @@ namespace BelreVex.Cfe.Common.Xml.Types
         Item3,
         [System.Xml.Serialization.XmlEnumAttribute("4")]
         Item4,
-        Gravado___Tasa_M,
+        Gravado___Tasa_Mínima,
         EXT___Tasa_Basica,
         Exento_en_Exportacion,
         Exento_en_IVA_Minimo_5,
         EXT___Tasa_Minima___IVA_a_tasa_basica,
+        [System.Xml.Serialization.XmlEnumAttribute("1")]
+        Item1,
+        [System.Xml.Serialization.XmlEnumAttribute("2")]
+        Item2,
+        [System.Xml.Serialization.XmlEnumAttribute("8")]
+        Item8,
+        [System.Xml.Serialization.XmlEnumAttribute("9")]
+        Item9,
+        [System.Xml.Serialization.XmlEnumAttribute("E")]
+        ItemE,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -1161,8 +1193,8 @@ namespace BelreVex.Cfe.Common.Xml.Types
         Item9,
         No_facturable,
         Entrega_gratuita,
-        Gravado___Tasa_B,
-        Gravado___Tasa_M,
+        Gravado___Tasa_Básica,
+        Gravado___Tasa_Mínima,
         Exento___Tasa_Cero,
         Impuesto_percibido,
         Gravado_IVA_suspenso,
@@ -1219,6 +1251,8 @@ namespace BelreVex.Cfe.Common.Xml.Types
         Exento___Tasa_Cero,
         Exento_en_Exportacion,
         No_facturable_negativo,
+        [System.Xml.Serialization.XmlEnumAttribute("4")]
+        Item4,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -1250,6 +1284,8 @@ namespace BelreVex.Cfe.Common.Xml.Types
         [System.Xml.Serialization.XmlEnumAttribute("8")]
         Item8,
         C,
+        [System.Xml.Serialization.XmlEnumAttribute("1")]
+        Item1,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -1267,6 +1303,8 @@ namespace BelreVex.Cfe.Common.Xml.Types
         Item1,
         Item_a_rebajar,
         Exento___Tasa_Cero,
+        [System.Xml.Serialization.XmlEnumAttribute("a")]
+        Itema,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -1279,6 +1317,8 @@ namespace BelreVex.Cfe.Common.Xml.Types
         [System.Xml.Serialization.XmlEnumAttribute("0")]
         Item0,
         Declaracion,
+        [System.Xml.Serialization.XmlEnumAttribute("1")]
+        Item1,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -1303,6 +1343,14 @@ namespace BelreVex.Cfe.Common.Xml.Types
         FechaFirmadeCFEnosecorrespondeconfechaCAE,
         NocumplevalidacionesdeFormatocomprobantes,
         RUCemisoryotipodeCFEnosecorrespondenconelCAE,
+        [System.Xml.Serialization.XmlEnumAttribute("Firma electrónica no es válida")]
+        Firmaelectrónicanoesválida,
+        [System.Xml.Serialization.XmlEnumAttribute("Tipo y Nº de CFE no se corresponden con el CAE")]
+        TipoyNºdeCFEnosecorrespondenconelCAE,
+        [System.Xml.Serialization.XmlEnumAttribute("Tipo y Nº de CFE ya existe en los registros")]
+        TipoyNºdeCFEyaexisteenlosregistros,
+        [System.Xml.Serialization.XmlEnumAttribute("Tipo y Nº de CFE ya fue reportado como anulado")]
+        TipoyNºdeCFEyafuereportadocomoanulado,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -1979,6 +2027,10 @@ namespace BelreVex.Cfe.Common.Xml.Types
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public class IdDoc_Boleta {
 
+        private SecProfType secProfField;
+
+        private bool secProfSpecifiedField;
+
         private IdDoc_BoletaTipoCFE tipoCFEField;
 
         private string serieField;
@@ -2175,6 +2227,25 @@ namespace BelreVex.Cfe.Common.Xml.Types
                 this.indCompraMEReventaFieldSpecified = value;
             }
         }
+        public SecProfType SecProf {
+            get {
+                return this.secProfField;
+            }
+            set {
+                this.secProfField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool SecProfSpecified {
+            get {
+                return this.secProfSpecifiedField;
+            }
+            set {
+                this.secProfSpecifiedField = value;
+            }
+        }
+
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -2481,6 +2552,20 @@ namespace BelreVex.Cfe.Common.Xml.Types
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public class IdDoc_Fact_Exp {
 
+        private IndIVAalDiaType iVAalDiaField;
+
+        private bool iVAalDiaSpecifiedField;
+
+        private SecProfType secProfField;
+
+        private bool secProfSpecifiedField;
+
+        private IndPagCta3rosType indPagCta3rosField;
+
+        private bool indPagCta3rosSpecifiedField;
+
+        private bool modVentaSpecifiedField;
+
         private IdDoc_Fact_ExpTipoCFE tipoCFEField;
 
         private string serieField;
@@ -2710,6 +2795,73 @@ namespace BelreVex.Cfe.Common.Xml.Types
                 this.indCobPropiaFieldSpecified = value;
             }
         }
+        public SecProfType SecProf {
+            get {
+                return this.secProfField;
+            }
+            set {
+                this.secProfField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool SecProfSpecified {
+            get {
+                return this.secProfSpecifiedField;
+            }
+            set {
+                this.secProfSpecifiedField = value;
+            }
+        }
+
+        public IndPagCta3rosType IndPagCta3ros {
+            get {
+                return this.indPagCta3rosField;
+            }
+            set {
+                this.indPagCta3rosField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool IndPagCta3rosSpecified {
+            get {
+                return this.indPagCta3rosSpecifiedField;
+            }
+            set {
+                this.indPagCta3rosSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool ModVentaSpecified {
+            get {
+                return this.modVentaSpecifiedField;
+            }
+            set {
+                this.modVentaSpecifiedField = value;
+            }
+        }
+
+
+        public IndIVAalDiaType IVAalDia {
+            get {
+                return this.iVAalDiaField;
+            }
+            set {
+                this.iVAalDiaField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool IVAalDiaSpecified {
+            get {
+                return this.iVAalDiaSpecifiedField;
+            }
+            set {
+                this.iVAalDiaSpecifiedField = value;
+            }
+        }
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -2718,6 +2870,14 @@ namespace BelreVex.Cfe.Common.Xml.Types
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public class IdDoc_Rem {
+
+        private SecProfType secProfField;
+
+        private bool secProfSpecifiedField;
+
+        private string itemField;
+
+        private ItemChoiceType1 itemElementNameField;
 
         private IdDoc_RemTipoCFE tipoCFEField;
 
@@ -2888,6 +3048,47 @@ namespace BelreVex.Cfe.Common.Xml.Types
                 this.rznSocPropField = value;
             }
         }
+        public SecProfType SecProf {
+            get {
+                return this.secProfField;
+            }
+            set {
+                this.secProfField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool SecProfSpecified {
+            get {
+                return this.secProfSpecifiedField;
+            }
+            set {
+                this.secProfSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("DocCobroPropOtro", typeof(string))]
+        [System.Xml.Serialization.XmlElementAttribute("DocCobroPropRUC", typeof(string))]
+        [System.Xml.Serialization.XmlChoiceIdentifierAttribute("ItemElementName")]
+        public string Item {
+            get {
+                return this.itemField;
+            }
+            set {
+                this.itemField = value;
+            }
+        }
+
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public ItemChoiceType1 ItemElementName {
+            get {
+                return this.itemElementNameField;
+            }
+            set {
+                this.itemElementNameField = value;
+            }
+        }
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -2896,6 +3097,14 @@ namespace BelreVex.Cfe.Common.Xml.Types
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public class IdDoc_Rem_Exp {
+
+        private SecProfType secProfField;
+
+        private bool secProfSpecifiedField;
+
+        private string itemField;
+
+        private ItemChoiceType2 itemElementNameField;
 
         private IdDoc_Rem_ExpTipoCFE tipoCFEField;
 
@@ -3123,6 +3332,47 @@ namespace BelreVex.Cfe.Common.Xml.Types
                 this.rznSocPropField = value;
             }
         }
+        public SecProfType SecProf {
+            get {
+                return this.secProfField;
+            }
+            set {
+                this.secProfField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool SecProfSpecified {
+            get {
+                return this.secProfSpecifiedField;
+            }
+            set {
+                this.secProfSpecifiedField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlElementAttribute("DocCobroPropOtro", typeof(string))]
+        [System.Xml.Serialization.XmlElementAttribute("DocCobroPropRUC", typeof(string))]
+        [System.Xml.Serialization.XmlChoiceIdentifierAttribute("ItemElementName")]
+        public string Item {
+            get {
+                return this.itemField;
+            }
+            set {
+                this.itemField = value;
+            }
+        }
+
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public ItemChoiceType2 ItemElementName {
+            get {
+                return this.itemElementNameField;
+            }
+            set {
+                this.itemElementNameField = value;
+            }
+        }
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -3131,6 +3381,14 @@ namespace BelreVex.Cfe.Common.Xml.Types
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public class IdDoc_Resg {
+
+        private System.DateTime fchValorField;
+
+        private bool fchValorSpecifiedField;
+
+        private SecProfType secProfField;
+
+        private bool secProfSpecifiedField;
 
         private IdDoc_ResgTipoCFE tipoCFEField;
 
@@ -3197,6 +3455,45 @@ namespace BelreVex.Cfe.Common.Xml.Types
             }
             set {
                 this.infoAdicionalDocField = value;
+            }
+        }
+        public SecProfType SecProf {
+            get {
+                return this.secProfField;
+            }
+            set {
+                this.secProfField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool SecProfSpecified {
+            get {
+                return this.secProfSpecifiedField;
+            }
+            set {
+                this.secProfSpecifiedField = value;
+            }
+        }
+
+
+        [System.Xml.Serialization.XmlElementAttribute(DataType="date")]
+        public System.DateTime FchValor {
+            get {
+                return this.fchValorField;
+            }
+            set {
+                this.fchValorField = value;
+            }
+        }
+
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public bool FchValorSpecified {
+            get {
+                return this.fchValorSpecifiedField;
+            }
+            set {
+                this.fchValorSpecifiedField = value;
             }
         }
     }
@@ -4049,7 +4346,7 @@ namespace BelreVex.Cfe.Common.Xml.Types
 
         private string itemField;
 
-        private ItemChoiceType6 itemElementNameField;
+        private ItemChoiceType5 itemElementNameField;
 
         private string rznSocRecepField;
 
@@ -4120,7 +4417,7 @@ namespace BelreVex.Cfe.Common.Xml.Types
         }
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public ItemChoiceType6 ItemElementName {
+        public ItemChoiceType5 ItemElementName {
             get {
                 return this.itemElementNameField;
             }
@@ -4229,7 +4526,7 @@ namespace BelreVex.Cfe.Common.Xml.Types
 
         private string itemField;
 
-        private ItemChoiceType5 itemElementNameField;
+        private ItemChoiceType6 itemElementNameField;
 
         private string rznSocRecepField;
 
@@ -4300,7 +4597,7 @@ namespace BelreVex.Cfe.Common.Xml.Types
         }
 
         [System.Xml.Serialization.XmlIgnoreAttribute()]
-        public ItemChoiceType5 ItemElementName {
+        public ItemChoiceType6 ItemElementName {
             get {
                 return this.itemElementNameField;
             }

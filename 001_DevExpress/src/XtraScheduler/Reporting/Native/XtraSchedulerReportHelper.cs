@@ -2,10 +2,10 @@ namespace DevExpress.XtraScheduler.Reporting.Native {
 	using System;
 	using System.Drawing;
 	using DevExpress.Utils;
-	using DevExpress.XtraReports.UI;
-	using DevExpress.XtraScheduler.Reporting;
-	using DevExpress.XtraScheduler.Drawing;
-	using DevExpress.XtraScheduler.Native;
+	using global::DevExpress.XtraReports.UI;
+	using global::DevExpress.XtraScheduler.Reporting;
+	using global::DevExpress.XtraScheduler.Drawing;
+	using global::DevExpress.XtraScheduler.Native;
 	public static class XtraSchedulerReportHelper {
 		const int vMargin = 8;
 		const int hMargin = 8;
@@ -234,16 +234,16 @@ namespace DevExpress.XtraScheduler.Reporting.Native {
 namespace DevExpress.XtraScheduler.Reporting.Native {
 	using System;
 	using System.Drawing;
-	using DevExpress.XtraReports.UI;
+	using global::DevExpress.XtraReports.UI;
 	#region XtraSchedulerReportMonthlyStyle
 	public class XtraSchedulerReportMonthlyStyle : XtraSchedulerPredefinedReportBase {
-		internal DevExpress.XtraScheduler.Reporting.CalendarControl calendarControl1;
-		internal DevExpress.XtraScheduler.Reporting.HorizontalWeek horizontalWeek1;
-		internal DevExpress.XtraScheduler.Reporting.HorizontalResourceHeaders horizontalResourceHeaders1;
-		internal DevExpress.XtraScheduler.Reporting.ReportMonthView reportMonthView1;
-		internal DevExpress.XtraScheduler.Reporting.DayOfWeekHeaders dayOfWeekHeaders1;
-		internal DevExpress.XtraScheduler.Reporting.TimeIntervalInfo timeIntervalInfo1;
-		internal DevExpress.XtraReports.UI.DetailBand detail;
+		internal global::DevExpress.XtraScheduler.Reporting.CalendarControl calendarControl1;
+		internal global::DevExpress.XtraScheduler.Reporting.HorizontalWeek horizontalWeek1;
+		internal global::DevExpress.XtraScheduler.Reporting.HorizontalResourceHeaders horizontalResourceHeaders1;
+		internal global::DevExpress.XtraScheduler.Reporting.ReportMonthView reportMonthView1;
+		internal global::DevExpress.XtraScheduler.Reporting.DayOfWeekHeaders dayOfWeekHeaders1;
+		internal global::DevExpress.XtraScheduler.Reporting.TimeIntervalInfo timeIntervalInfo1;
+		internal global::DevExpress.XtraReports.UI.DetailBand detail;
 		public XtraSchedulerReportMonthlyStyle() {
 			InitializeComponent();
 			// Runs after InitializeComponent, so the 350x142 calendar size replaces the designer's

@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using System.Globalization;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Core.CotizacionBCU;
 using Reports;
 using Trx.Logging;
 using System.ServiceModel;

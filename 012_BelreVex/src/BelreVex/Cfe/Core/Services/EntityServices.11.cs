@@ -2,13 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.DataContracts;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Exceptions;
 using BelreVex.Cfe.Common.Exportation;
 using BelreVex.Cfe.Common.Services;
-using BelreVex.Cfe.Core.Soporte;
-using BelreVex.Cfe.Core.Soporte.Exceptions;
 using BelreVex.Cfe.Dal;
 
 namespace BelreVex.Cfe.Core.Services

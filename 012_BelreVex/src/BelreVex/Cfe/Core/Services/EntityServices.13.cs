@@ -10,26 +10,14 @@ using System.Xml;
 using System.Xml.Serialization;
 using Trx.Exceptions;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Backend;
-using Cylarix.Ucfe.Security;
-using Trx.Utils;
 using BelreVex.Cfe.Common.Exportation;
 using BelreVex.Cfe.Common.Xml.Types;
-using Trx.Utils.ConverterTool;
 using System.Net.Http.Headers;
 using BelreVex.Cfe.Common.Entities;
-using Cylarix.Ucfe.M4x;
-using Cylarix.Ucfe.M7x;
+using BelreVex.Cfe.Common.Services;
 using Newtonsoft.Json;
 using System.Net.Http;
-using Trx.OData;
-using BelreVex.Cfe.Common.BackendInterno;
-using BelreVex.Cfe.Common.DGI;
-using Consts = BelreVex.Cfe.Common.Consts;
-using Trx.Mail;
-using Trx.UiMessage;
 using BelreVex.Cfe.Core.Services.Wcf;
-using static BelreVex.Cfe.Common.DGI.DGIWsClientConsts;
 
 namespace BelreVex.Cfe.Core.Services
 {

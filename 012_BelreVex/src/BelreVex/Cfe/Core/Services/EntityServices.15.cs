@@ -22,51 +22,22 @@ using DevExpress.XtraReports.UI;
 
 using Ionic.Zip;
 
-using KellermanSoftware.NetSftpLibrary;
 
 using Trx.Logging;
 
-using Trx.Utils;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Exceptions;
-using BelreVex.Cfe.Common.FiscalRules;
 
-using BelreVex.Cfe.Common.Html;
 using BelreVex.Cfe.Common.Mail;
-using BelreVex.Cfe.Common.Security;
 using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Common.Xml;
-using BelreVex.Cfe.Common.Xml.XmlSignature;
-using BelreVex.Cfe.Common.Logging;
-using BelreVex.Cfe.Core.DGI;
-using BelreVex.Cfe.Core.DGI.Reports.RepresentacionGrafica;
-using BelreVex.Cfe.Core.PrintingService;
-using BelreVex.Cfe.Core.ReportService;
 using BelreVex.Cfe.Core.Services.Wcf;
 using BelreVex.Cfe.Dal;
-using BelreVex.Cfe.Dal.Types;
 
-using PagedResult = BelreVex.Cfe.Dal.Types.PagedResult;
-using BelreVex.Cfe.Common.Envio;
-using BelreVex.Cfe.Common.LambdaFunctions;
-using BelreVex.Cfe.Common.Html.QrCode;
-using BelreVex.Cfe.Core.Services.DGI.LambdaFunctions;
 using Newtonsoft.Json;
-using BelreVex.Cfe.Common.Cryptography;
-using BelreVex.Cfe.Core.Services.DGI;
-using BelreVex.Cfe.Common.SharePoint;
-using BelreVex.Cfe.Common.Constants;
-using BelreVex.Cfe.Common.Cae;
-using Google.Authenticator;
-using Google.Apis.Storage.v1.Data;
-using BelreVex.Cfe.Common.Store;
-using ErrorCodes = BelreVex.Cfe.Dal.Types.ErrorCodes;
 using BelreVex.Cfe.Dal.SqlServer;
-using Dapper;
 using BelreVex.Cfe.Common.Mail;
 using HtmlAgilityPack;
-using Utils = BelreVex.Cfe.Common.Security.Utils;
 using System.Text.Encodings.Web;
 
 namespace BelreVex.Cfe.Core.Services

@@ -2,9 +2,7 @@ using System;
 using System.ServiceModel;
 using System.Xml.Linq;
 
-using Trx.Utils;
 using Trx.Exceptions;
-using Trx.Utils.Authorization;
 
 using BelreVex.Cfe;
 using BelreVex.Cfe.Common;
@@ -15,7 +13,6 @@ using BelreVex.Cfe.Dal;
 
 namespace BelreVex.Cfe.Core.Services
 {
-	using Lang = Resources.Services.EntityServices;
 
 	public partial class EntityServices : BaseServices, IEntityServices
 	{

@@ -8,7 +8,6 @@ using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 
-using Trx.Utils;
 
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;

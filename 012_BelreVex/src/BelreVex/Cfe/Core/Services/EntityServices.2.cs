@@ -3,34 +3,19 @@ using System.Collections.Generic;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Services;
-using A = BelreVex.Uy.Common;
 
 using BelreVex.Cfe.Core.Services.Wcf;
 using Trx.Logging;
 using BelreVex.Cfe.Dal;
 using System.Text.RegularExpressions;
-using BelreVex.Cfe.Common.Exceptions;
-using BelreVex.Cfe.Core.Services.Core;
-using BelreVex.Cfe.Common.Caching;
-using MailBee.Mime;
-using BelreVex.Cfe.Common.MensajesPredefinidos;
 using Newtonsoft.Json;
 using System.Security.Cryptography;
-using BelreVex.Cfe.Common.IncidentesRestriccionAplicada;
-using BelreVex.Cfe.Common.Helpers.Concentradora;
-using BelreVex.Cfe.Common.Helpers;
 using System.Security.Cryptography.X509Certificates;
 
 namespace BelreVex.Cfe.Core.Services
 {
-    [ErrorHandlingBehavior(EnforceFaultContract = false, ExceptionToFaultConverter = typeof(CfeServiceFaultProvider))]
     public partial class EntityServices : BaseServices, IEntityServices
     {
-        readonly BelreVex.Cfe.Dal.IDalServices dalServices = null;
-        readonly ParametrosManager parametrosManager = null;
-
-        public ILogger Logger { get; set; }
-
         public void UpdateEmpresa(Empresa entity, List<ParametroNotificador> parametrosNotificadorCfeEmitidoRechazadoDgi,
                                                  List<ParametroNotificador> parametrosNotificadorCfeEmitidoRechazadoReceptor,
                                                  List<ParametroNotificador> parametrosNotificadorCfeRecibido,

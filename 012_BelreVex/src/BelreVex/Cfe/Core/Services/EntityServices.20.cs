@@ -9,61 +9,33 @@ using System.Xml.Serialization;
 using Newtonsoft.Json;
 using Polly;
 using Polly.Fallback;
-using Trx.Lib;
 using Cylarix.LibUcfe;
 
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Os;
 using BelreVex.Cfe.Common.Xml;
 using BelreVex.Cfe.Common.Xml.Types;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Entities.Conciliacion;
-using BelreVex.Cfe.Common.Entities.Conciliacion.Pos;
-using BelreVex.Cfe.Common.Entities.Persistence;
-using BelreVex.Cfe.Common.Entities.Wcf;
-using BelreVex.Cfe.Common.Messages;
-using BelreVex.Cfe.Common.Messages.Wcf;
 using BelreVex.Cfe.Common.Services;
-using BelreVex.Cfe.Common.Util;
 
-using BelreVex.Cfe.Core.CAE;
-using BelreVex.Cfe.Core.Cfe_Mail;
-using BelreVex.Cfe.Core.Cfe_Dgi;
-using BelreVex.Cfe.Core.Common;
-using BelreVex.Cfe.Core.DataServices;
-using BelreVex.Cfe.Core.IBM_MQ;
-using BelreVex.Cfe.Core.Reports;
 using BelreVex.Cfe.Core.Services.Wcf;
-using BelreVex.Cfe.Core.Web;
 
-using BelreVex.Cfe.Core.Con;
 
 using BelreVex.Cfe.Dal;
-using BelreVex.Cfe.Dal.Data.Constants;
-using BelreVex.Cfe.Dal.Data.Tables;
 using BelreVex.Cfe.Dal.SqlServer;
 
 using Ent = BelreVex.Cfe.Common.Entities;
 using DgiTypes = BelreVex.Cfe.Common.Xml.Types;
-using Response = BelreVex.Cfe.Common.Messages.Wcf.Response;
 
-using CAE = BelreVex.Cfe.Core.CAE;
 
-using Dal04;
 
 using Ionic.Zip;
 
 // Consultas DGI
-using BelreVex.Cfe.Core.Cfe_ApiDgi;
 
 
-using ServicesTypes = BelreVex.Cfe.Common.Services.Types;
-using BelreVex.Cfe.Common.Entities.ScanJustoCfe;
-
-using BelreVex.Cfe.Common.Services.Types;
 
 
-using BelreVex.Cfe.Core.Cfe_ScanJustoApi;
+
 
 
 #endregion

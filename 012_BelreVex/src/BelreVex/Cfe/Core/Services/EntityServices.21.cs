@@ -10,31 +10,13 @@ using System.Xml.XPath;
 using SBUtils;
 using SBX509;
 using SBXMLCore;
-using SBXMLDefs;
-using SBXMLEnc;
 using SBXMLSec;
 using SBXMLSig;
-using Trx.Utils.LogHelper;
-using Trx.Utils.TelemetriaHelper;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Cae;
-using BelreVex.Cfe.Common.CfeXmlSaver;
-using BelreVex.Cfe.Common.CommandArguments;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Interface;
 using BelreVex.Cfe.Common.Services;
-using BelreVex.Cfe.Common.Services.Output;
-using BelreVex.Cfe.Core.Exceptions;
-using BelreVex.Cfe.Core.Services.Custodio;
-using BelreVex.Cfe.Core.Services.CustodioCV;
-using BelreVex.Cfe.Core.Services.Financial;
-using BelreVex.Cfe.Core.Services.Parsers;
-using BelreVex.Cfe.Core.Services.TrackDownService;
 using BelreVex.Cfe.Core.Services.Wcf;
 using BelreVex.Cfe.Dal;
-using BelreVex.Cfe.Dal.Factories;
-using BelreVex.Cfe.Dal.Util;
-using LogType = Trx.Utils.LogHelper.LogType;
 
 namespace BelreVex.Cfe.Core.Services
 {

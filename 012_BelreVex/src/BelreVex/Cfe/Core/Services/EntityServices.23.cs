@@ -2,7 +2,6 @@ namespace BelreVex.Cfe.Core.Services
 {
     using System;
     using Common.Entities;
-    using Common.Exceptions;
     using Common.Services;
     using Dal;
 

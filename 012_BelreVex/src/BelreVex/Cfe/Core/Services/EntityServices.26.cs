@@ -7,18 +7,11 @@ using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Dal;
 using BelreVex.Cfe.Common;
 using System.ServiceModel;
-using Trx.Lib.Entity;
 using Reports;
 using Newtonsoft.Json;
 using BelreVex.Cfe.Core;
-using BelreVex.Cfe.Common.Utilities;
-using Trx.Lib.Structs;
-using BelreVex.Cfe.Common.Services.Setup;
 using System.Security.Cryptography;
-using BelreVex.Cfe.Common.Exceptions;
 using BelreVex.Cfe.Common.Properties;
-using static BelreVex.Cfe.Core.Services.ServicesConfiguration;
-using Trx.Lib.Tracer;
 
 namespace BelreVex.Cfe.Core.Services
 {

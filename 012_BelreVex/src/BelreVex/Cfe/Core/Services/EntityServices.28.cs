@@ -7,7 +7,6 @@ using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Dal;
 using BelreVex.Cfe.Core.Services.Wcf;
 
-using A= BelreVex.Cfe.Common.MethodTranslator;
 namespace BelreVex.Cfe.Core.Services
 {
     public partial class EntityServices : BaseServices, IEntityServices

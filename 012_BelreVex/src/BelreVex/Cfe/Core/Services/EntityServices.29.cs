@@ -6,7 +6,6 @@ using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Core.Services;
 using BelreVex.Cfe.Core.Services.Wcf;
 using BelreVex.Cfe.Dal;
-using BelreVex.Cfe.Dal.Data;
 
 namespace BelreVex.Cfe.Core.Services
 {

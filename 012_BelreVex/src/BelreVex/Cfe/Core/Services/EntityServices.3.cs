@@ -3,22 +3,12 @@ using System.Net.Http;
 using System.Collections.Generic;
 using System.ServiceModel;
 using Microsoft.IdentityModel.Tokens;
-using Trx.Logger.Entities;
-using Trx.Utils.ConfigHelper;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Dtos;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Services;
-using BelreVex.Cfe.Core.Facades;
-using BelreVex.Cfe.Core.Security;
 using BelreVex.Cfe.Core.Services.Wcf;
-using BelreVex.Cfe.Common.Database.Filters;
-using BelreVex.Cfe.Common.Helpers;
-using BelreVex.Cfe.Common.Exceptions;
-using Cylarix.Lib;
 using BelreVex.Cfe.Dal.SqlServer;
 using System.Security.Claims;
-using Trx.NotificationClient.Services;
 
 namespace BelreVex.Cfe.Core.Services
 {

@@ -4,24 +4,11 @@ using System.Runtime.Caching;
 using System.ServiceModel;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Entities.QueryParameters;
-using BelreVex.Cfe.Common.Exceptions;
 using BelreVex.Cfe.Common.Services;
-using BelreVex.Cfe.Common.Services.UI;
 using BelreVex.Cfe.Common.Utils;
 using BelreVex.Cfe.Common.Xml;
-using BelreVex.Cfe.Core.Exceptions;
-using BelreVex.Cfe.Core.Services.DgiServices;
-using BelreVex.Cfe.Core.Business.Batch;
-using BelreVex.Pdf;
-using BelreVex.Cfe.Common.Estampilla;
-using BelreVex.Cfe.Common.Security;
 using BelreVex.Cfe.Core.Services.Wcf;
-using BelreVex.Cfe.Core.Business;
-using BelreVex.Cfe.Common.Services.Processing.PrintingService;
 using System.Drawing.Printing;
-using BelreVex.Cfe.Core.Printing;
-using BelreVex.Cfe.Core.XmlFirma;
 
 namespace BelreVex.Cfe.Core.Services
 {

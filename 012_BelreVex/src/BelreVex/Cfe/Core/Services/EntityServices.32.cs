@@ -4,17 +4,11 @@ using System.Collections.Generic;
 using System.Runtime.Caching;
 using BelreVex.Cfe.Core.Services.Wcf;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Data;
 using BelreVex.Cfe.Common.Services;
-using BelreVex.Cfe.Common.Security;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Printing;
-using BelreVex.Cfe.Common.Reportes;
 using BelreVex.Cfe.Common.Xml;
 using BelreVex.Cfe.Dal;
 using BelreVex.Cfe.Dal.SqlServer;
-using BelreVex.Cfe.Common.Telemetria;
-using BelreVex.Cfe.Core.Telemetria;
 
 namespace BelreVex.Cfe.Core.Services
 {

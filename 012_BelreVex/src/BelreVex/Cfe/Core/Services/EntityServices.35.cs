@@ -10,7 +10,6 @@ using BelreVex.Cfe.Common.Utils;
 using System.Xml.Serialization;
 using BelreVex.Cfe.Common.Xml.Types;
 using BelreVex.Cfe.Dal;
-using ReportGenerator=BelreVex.Cfe.Core.Pdf.ReportGenerator;
 using System.Data;
 
 namespace BelreVex.Cfe.Core.Services

@@ -11,10 +11,6 @@ using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Common.Xml.Types;
 using BelreVex.Cfe.Core.Services.Wcf;
 using BelreVex.Cfe.Dal;
-using BelreVex.Cfe.Dal.Mapping;
-using BelreVex.Cfe.Common.Xml.Validation;
-using BelreVex.Cfe.Common.Security;
-using Cylarix.Concentrador.Data.Common;
 using System.Xml.Schema;
 using BelreVex.Cfe.Common.Xml;
 

@@ -11,21 +11,15 @@ using DevExpress.XtraPrintingLinks;
 using Ionic.Zip;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
-using KellermanSoftware.NetSftpLibrary;
 using Org.BouncyCastle.Asn1.X509;
 using Trx.Logging;
-using Trx.Utils;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Exportation;
-using BelreVex.Cfe.Common.Printing;
-using BelreVex.Cfe.Common.Security;
 using BelreVex.Cfe.Common.Services;
-using BelreVex.Cfe.Common.Services.PdfYaml;
 using BelreVex.Cfe.Common.Utils;
 using BelreVex.Cfe.Core.Services.Wcf;
 using BelreVex.Cfe.Dal;
-using BelreVex.Cfe.Loader;
 
 namespace BelreVex.Cfe.Core.Services
 {

@@ -1,4 +1,3 @@
-using HttpParamsUtility;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -6,7 +5,6 @@ using System.Linq;
 using System.Net.Http;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Core.Services.Security;
 using BelreVex.Cfe.Core.Services.Wcf;
 using BelreVex.Cfe.Dal;
 

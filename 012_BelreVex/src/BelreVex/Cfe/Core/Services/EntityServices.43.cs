@@ -9,7 +9,6 @@ using BelreVex.Cfe.Dal;
 using System.ServiceModel.Security;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
-using BelreVex.Cfe.Core.Conectores;
 using System.Security.Cryptography;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;

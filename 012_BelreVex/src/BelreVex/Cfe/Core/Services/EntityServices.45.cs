@@ -7,20 +7,8 @@ using BelreVex.Cfe.Core.Services.Wcf;
 using BelreVex.Cfe.Dal;
 using System.Net.Mail;
 using System.Linq.Expressions;
-using BelreVex.Cfe.Common.Attributes;
-using BelreVex.Cfe.Common.Business;
-using BelreVex.Cfe.Common.Cae;
-using BelreVex.Cfe.Common.Entities.UserAccountControl;
-using BelreVex.Cfe.Common.Entities.UserConfiguration;
-using BelreVex.Cfe.Common.Entities.UserRoles;
-using BelreVex.Cfe.Common.Entities.UserRules;
-using BelreVex.Cfe.Common.Entities.UserProfile;
 using BelreVex.Cfe.Common.Utils;
-using BelreVex.Cfe.Dal.SqlServer.UserAccountControl;
-using BelreVex.Cfe.Common.CTVTC;
 using BelreVex.Cfe.Common.FacturacionRecurrente;
-using BelreVex.Cfe.Common.Cfe.CAE;
-using BelreVex.Cfe.Common.TaxSubTotals;
 
 namespace BelreVex.Cfe.Core.Services
 {

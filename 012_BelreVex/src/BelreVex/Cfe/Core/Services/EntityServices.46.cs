@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Configure;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Exportation;
 using BelreVex.Cfe.Common.FacturacionRecurrente;
@@ -17,10 +16,8 @@ using BelreVex.Cfe.Dal;
 
 namespace BelreVex.Cfe.Core.Services
 {
-	[ErrorHandlingBehavior(EnforceFaultContract = false, ExceptionToFaultConverter = typeof(CfeServiceFaultProvider))]
-	public class EntityServices : BaseServices, IEntityServices
+	public partial class EntityServices : BaseServices, IEntityServices
 	{
-		private readonly IDalServices dalServices;
 
 
 

@@ -4,21 +4,12 @@ using System.Linq;
 using Trx.Exceptions;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Schema;
 using Usuario = BelreVex.Cfe.Common.Entities.Usuario;
 using BelreVex.Cfe.Common.Services;
-using BelreVex.Cfe.Core.Helpers;
 using BelreVex.Cfe.Core.Services.Wcf;
 using BelreVex.Cfe.Dal;
 using System.ServiceModel;
-using BelreVex.Cfe.Common.Exceptions;
-using BelreVex.Cfe.Common.Exceptions.CustomExceptions;
-using BelreVex.Cfe.Core.Helpers.CfceHelpers;
-using BelreVex.Cfe.Core.Helpers.DocaHelpers;
-using Cylarix.UcfeConciliacion.Shared;
-using BelreVex.Cfe.Common.Entities.SobreEmitido;
 using Cylarix.UcfeConciliacion;
-using Cylarix.UcfeConciliacion.Enums;
 using System.ServiceModel.Dispatcher;
 
 namespace BelreVex.Cfe.Core.Services

@@ -10,11 +10,9 @@ using System.Xml.Serialization;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Core.Reports;
 using BelreVex.Cfe.Core.Services.Wcf;
 using BelreVex.Cfe.Dal;
 using BelreVex.Cfe.Common.Xml;
-using RenlaNor.Client.Library;
 
 namespace BelreVex.Cfe.Core.Services
 {

@@ -9,31 +9,13 @@ using System.Threading;
 using System.Web;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Entities.Dgi;
-using BelreVex.Cfe.Common.Enums;
 using BelreVex.Cfe.Common.Exportation;
-using BelreVex.Cfe.Common.PrintingService;
 using BelreVex.Cfe.Common.Services;
-using BelreVex.Cfe.Core.Burocracia;
 using BelreVex.Cfe.Dal;
 using BelreVex.Cfe.Core.Services.Wcf;
-using BelreVex.Cfe.Common.Exportation.DatosAuxiliar;
-using Trx.Utils.ExportUtils.Writers.Excel;
-using Trx.Utils.ExportUtils.Writers.Excel.Types;
 using BelreVex.Cfe.Common.Utils;
-using BelreVex.Cfe.Core.MobileProcess;
-using BelreVex.Cfe.Core.Utils;
-using BelreVex.Cfe.Core.Utils.ReceptoresAutorizados;
 using RenlaNor.Client.Common;
-using RenlaNor.Client.Common.PrintObjects;
-using BelreVex.Cfe.Common.Exportation.ParametrizableFilter;
-using BelreVex.Cfe.Core.Utils.CadenaDigital;
 using File = System.IO.File;
-using BelreVex.Cfe.Core.Utils.DataCash;
-using BelreVex.Cfe.Core.Utils.Listas;
-using Trx.Utils.ExportUtils;
-using Trx.Utils.ExportUtils.Enums;
-using Trx.Utils.ExportUtils.Writers.Excel.Enums;
 
 #endregion
 

@@ -4,23 +4,18 @@ using System.Linq;
 
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Core.Io;
 using System.Xml;
 using System.ServiceModel.Activation;
-using BelreVex.Cfe.Common.Exceptions;
 using BelreVex.Cfe.Common.Xml;
 using System.Xml.XPath;
 using System.Xml.Xsl;
-using BelreVex.Cfe.Core.Helpers;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Core.Services.Wcf;
-using Cylarix.LibUcfe.Xml.Enumerations;
 
 namespace BelreVex.Cfe.Core.Services
 {
-	[ErrorHandlingBehavior(ExceptionToFaultConverter = typeof(CfeServiceFaultProvider), EnforceFaultContract = false)]
 	public partial class EntityServices : BaseServices, IEntityServices
 	{
 		#region Metodos Publicos

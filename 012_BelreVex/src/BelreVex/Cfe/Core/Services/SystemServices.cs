@@ -10,15 +10,11 @@ using System.ServiceModel;
 using System.Text;
 using System.Xml;
 using System.Xml.Xsl;
-using KellermanSoftware.NetSFtpLibrary;
 using Quartz;
 using Reports;
-using SBCustomCertStorage;
-using SBMessages;
 using Trx.Exceptions;
 using Trx.Logging;
 using BelreVex;
-using BelreVex.Services;
 using Trx.Utilities;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Dgi;
@@ -30,8 +26,6 @@ using BelreVex.Cfe.Common.Modulos;
 using BelreVex.Cfe.Common.Monitor;
 using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Common.Utils;
-using BelreVex.Cfe.Core.Mail;
-using BelreVex.Cfe.Core.ServiciosLicenciamientoUcfe;
 using BelreVex.Cfe.Dal;
 
 namespace BelreVex.Cfe.Core.Services

@@ -1,0 +1,142 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Security;
+using BelreVex.Cfe.Common.Entities;
+using BelreVex.Cfe.Common.Services;
+using Cylarix.UcfeConciliacion;
+using Xunit;
+
+namespace UcfeSuite.Tests.Inbox
+{
+    public class ConciliationTests : IDisposable
+    {
+        private const string Rut = "219999990019";
+        private readonly string dir = Path.Combine(Path.GetTempPath(), "inbox-conc-" + Guid.NewGuid().ToString("N")) + "/";
+
+        public ConciliationTests()
+        {
+            foreach (var folder in new[] { "erp", "ucfe", "ok", "error", "results" })
+                Directory.CreateDirectory(dir + folder);
+            var settings = new Dictionary<string, string>
+            {
+                { "Cfe.ErpFolder", dir + "erp/" }, { "Cfe.UcfeFolder", dir + "ucfe/" }, { "Cfe.ResultsOkFolder", dir + "ok/" },
+                { "Cfe.ErrorFolder", dir + "error/" }, { "Cfe.ResultsFolder", dir + "results/" }, { "Cfe.ReportHeading", "ERP" },
+                { "MensajeError", "1" }, { "MensajeErrorCsv", "1" },
+            };
+            // Column of each field in the ERP lines: the same layout as the UCFE export.
+            string[] columns = { "Emisor", "RucEmisor", "Tipo_CFE", "Serie", "Numero", "Anulado", "Fecha_Firma", "Tipo_Moneda", "Monto_No_Gravado", "Monto_Exportacion",
+                "", "", "Monto_Neto_Iva_Tasa_Minima", "Monto_Neto_Iva_Tasa_Basica", "Monto_Neto_Iva_Otra_Tasa", "IVA_Tasa_Minima", "IVA_Tasa_Basica", "IVA_Otra_Tasa", "Monto_Total", "Monto_Total_Retenido" };
+            for (int i = 0; i < columns.Length; i++)
+                if (columns[i] != "")
+                    settings[columns[i]] = i.ToString();
+            File.WriteAllText(dir + "app.config", "<?xml version=\"1.0\"?><configuration><appSettings>"
+                + string.Concat(settings.Select(s => "<add key=\"" + s.Key + "\" value=\"" + SecurityElement.Escape(s.Value) + "\" />")) + "</appSettings></configuration>");
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(dir, true);
+        }
+
+        [Fact]
+        public void ErpFileIsReconciledWithUcfeIntoTheCsv()
+        {
+            // As ConciliacionTask calls it: a request file name and a filter. The ERP lines have
+            // A-5, which UCFE has too, and A-6, which UCFE is missing.
+            File.WriteAllText(dir + "erp/lote.csv.txt", Line("A", "5", "20240115") + "\n" + Line("A", "6", "20240115") + "\n");
+            File.WriteAllText(dir + "ucfe/ucfe.txt", Line("A", "5", "2024-01-15 10:30:00") + "\n");
+
+            Assert.False(Run("lote.csv"));
+            string[] csv = File.ReadAllLines(dir + "results/" + Rut + "_lote.csv").Where(l => l.Length > 0).ToArray();
+            Assert.Equal(2, csv.Length);
+            Assert.StartsWith("RucEmisor|Comprobante|Sucursal|", csv[0]);
+            Assert.StartsWith(Rut + ";101;A;6;", csv[1]);
+            Assert.EndsWith(";FIN", csv[1]);
+            Assert.True(File.Exists(dir + "ok/" + Rut + "_lote.csv.txt"));
+        }
+
+        [Fact]
+        public void MalformedErpLineIsReported()
+        {
+            File.WriteAllText(dir + "erp/mal.csv.txt", "sin|campos\n");
+            File.WriteAllText(dir + "ucfe/ucfe.txt", Line("A", "5", "2024-01-15 10:30:00") + "\n");
+
+            Assert.Throws<IndexOutOfRangeException>(() => Run("mal.csv"));
+            Assert.True(File.Exists(dir + "error/" + Rut + "_mal.csv.txt"));
+        }
+
+        private static string Line(string serie, string numero, string fecha)
+        {
+            return string.Join("|", new[] { Rut, Rut, "101", serie, numero, "N", fecha, "UYU", "0", "0", "0", "0", "0", "100.00", "0", "0", "22.00", "0", "122.00", "0", "0" });
+        }
+
+        /// <summary>
+        /// Runs the reconciliation in its own application domain, whose configuration file holds
+        /// the settings above (Mono does not reload appSettings once read).
+        /// </summary>
+        private bool Run(string archivo)
+        {
+            var domain = AppDomain.CreateDomain("conciliacion", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = dir + "app.config" });
+            try
+            {
+                var runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+                return runner.Run(archivo);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+        }
+
+        private class Runner : MarshalByRefObject
+        {
+            public bool Run(string archivo)
+            {
+                ServicesFactoryProvider.Factory = new FactoryStandIn((IEntityServices)new EntityServicesStandIn().GetTransparentProxy());
+                var parms = new Dictionary<string, string>
+                {
+                    { "empresa", Rut }, { "recibidos", "false" }, { "aceptadosDGI", "false" },
+                    { "sleep", "false" }, { "licencias", "false" }, { "ucfe", "ucfe.txt" },
+                };
+                var filter = new CfeEmitidoFilterBySignDate { IdEmpresa = 7, FechaFirmaFrom = new DateTime(2024, 1, 15), FechaFirmaTo = new DateTime(2024, 1, 15) };
+                return new Conciliation().BeginProc(parms, global::Trx.Logging.LogManager.GetLogger(typeof(ConciliationTests)), archivo, null, filter);
+            }
+        }
+
+        /// <summary>The UCFE entity services the reconciliation reaches: the company.</summary>
+        private class EntityServicesStandIn : RealProxy
+        {
+            public EntityServicesStandIn() : base(typeof(IEntityServices))
+            {
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                if (call.MethodName == "GetEmpresaByRut")
+                    return new ReturnMessage(new Empresa { Id = 7, Rut = (string)call.Args[0], NombreFantasia = "Prueba" }, call.Args, call.ArgCount, call.LogicalCallContext, call);
+                throw new NotSupportedException(call.MethodName);
+            }
+        }
+
+        private class FactoryStandIn : IServicesFactory
+        {
+            private readonly IEntityServices entityServices;
+
+            public FactoryStandIn(IEntityServices entityServices)
+            {
+                this.entityServices = entityServices;
+            }
+
+            public IEntityServices GetEntityServices() => entityServices;
+            public IXmlServices GetXmlServices() => throw new NotSupportedException();
+            public ISecurityServices GetSecurityServices() => throw new NotSupportedException();
+            public IMonitorServices GetMonitorServices() => throw new NotSupportedException();
+            public ISystemServices GetSystemServices() => throw new NotSupportedException();
+        }
+    }
+}
