@@ -19,5 +19,18 @@ namespace BelreVex.Cfe.Common
         public const string FileNameTimeOut = "TimeOut";
 
         public const string FileNameError = "Error";
+
+        /// <summary>
+        /// Tokens of the accounting-export account rules (beside "&lt;CAJAOCTA&gt;"): replaced by
+        /// the currency's account code and by the partner's (customer's) code.
+        /// </summary>
+        public const string TokenReglaMoneda = "<MONEDA>";
+
+        public const string ReglaSocio = "<SOCIO>";
+
+        /// <summary>
+        /// ISO 3166 code of Uruguay, as DGI documents carry the receiver's country.
+        /// </summary>
+        public const string CodigoUruguay = "UY";
     }
 }

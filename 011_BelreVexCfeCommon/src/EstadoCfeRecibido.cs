@@ -26,6 +26,8 @@ namespace BelreVex.Cfe.Common
         /// <summary>
         /// CFE anulado por el emisor
         /// </summary>
-        Anulado = 4
+        Anulado = 4,
+        AnuladoXReporte = 5,
+        ANUNCIADO_ANULACION_RECIBIDA = 6,
     }
 }

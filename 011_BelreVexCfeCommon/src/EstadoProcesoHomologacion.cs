@@ -14,6 +14,17 @@ namespace BelreVex.Cfe.Common
         Emisor1 = 6,
         Emisor2 = 7,
         Cancelado = 8,
-        Completado = 9
+        Completado = 9,
+        Iniciado = 10,
+        PostulacionEfectiva = 11,
+        CertificadoComplementario = 12,
+        EnPruebas = 13,
+        OK = 14,
+        ERROR = 15,
+        PruebasAprobadas = 16,
+        HomologacionCompletada = 17,
+        Eliminado = 18,
+        Postulacion = 19,
+        SolicitadoModificacion = 20,
     }
 }

@@ -29,7 +29,13 @@ namespace BelreVex.Cfe.Common
         /// </summary>
         Descartado = 13,
 
-        NoSePudoEnviar = 14
-
+        NoSePudoEnviar = 14,
+        Sincronizado = 15,
+        Reensobrado = 16,
+        NoEnviado = 17,
+        TimeOutRechazado = 18,
+        Listo = 19,
+        Aprobado = 20,
+        Procesado = 21,
     }
 }

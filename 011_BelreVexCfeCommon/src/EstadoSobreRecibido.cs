@@ -36,6 +36,13 @@ namespace BelreVex.Cfe.Common
         /// <summary>
         /// Received and queued, not yet processed.
         /// </summary>
-        WaitingForProcess = 8
+        WaitingForProcess = 8,
+        Procesado = 9,
+        DGI_EN_ESPERA = 10,
+        NO_NOTIFICADO = 11,
+        NOTIFICADO_ENVIADO = 12,
+        NOTIFICADO_NO_ENVIADO = 13,
+        PROCESADO = 14,
+        ANULADO = 15,
     }
 }

@@ -128,6 +128,8 @@ namespace BelreVex.Cfe.Common
 
         AbmRecibos = 98,
         AbmRecibosProveedores = 99,
-
+        CfeAplicarFiltroUsuarioEnReportes = 100,
+        CONSULTAR_CFE_RUT_PROPIO = 101,
+        UsuarioAscendenciaReporte = 102,
     }
 }

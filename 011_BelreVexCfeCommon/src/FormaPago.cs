@@ -6,6 +6,10 @@ namespace BelreVex.Cfe.Common
     public enum FormaPago
     {
         Contado  = 1,
-        Credito = 2
+        Credito = 2,
+        CreditoAlCobro = 3,
+        ContadoAlPago = 4,
+        PagoUR = 5,
+        EnEfectivo = 6,
     }
 }

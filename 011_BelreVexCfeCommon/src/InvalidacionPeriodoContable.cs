@@ -12,6 +12,7 @@ namespace BelreVex.Cfe.Common
         CfeEmitido = 1,
         CfeEmitidoAnulado = 2,
         ReciboEmitido = 4,
-        ReciboAnulado = 8
+        ReciboAnulado = 8,
+        ReporteContable = 16,
     }
 }

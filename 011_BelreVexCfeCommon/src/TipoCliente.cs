@@ -7,6 +7,9 @@ namespace BelreVex.Cfe.Common
     {
         Cliente = 0,
         Proveedor = 1,
-        ClienteProveedor = 2
+        ClienteProveedor = 2,
+        T1 = 3,
+        Emisor = 4,
+        Receptor = 5,
     }
 }

@@ -24,6 +24,8 @@ namespace BelreVex.Cfe.Common
         CfeEmitidoEtiquetaAsignada = 13,
         CfeEmitidoEtiquetaRemovida = 14,
         CfeRecibidoEtiquetaAsignada = 15,
-        CfeRecibidoEtiquetaRemovida = 16
+        CfeRecibidoEtiquetaRemovida = 16,
+        Firmar = 17,
+        RECIBIR_AVISO_ANULACION_RECHAZO_COMPROBANTE = 18,
     }
 }

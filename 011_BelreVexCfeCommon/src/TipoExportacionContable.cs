@@ -6,6 +6,7 @@ namespace BelreVex.Cfe.Common
     public enum TipoExportacionContable
     {
         Memory = 0,
-        Zlibra = 1
+        Zlibra = 1,
+        Contpaq = 2,
     }
 }

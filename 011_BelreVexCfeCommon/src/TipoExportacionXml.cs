@@ -19,6 +19,10 @@ namespace BelreVex.Cfe.Common
 
         Todo = 7,
 
-        StockProductos = 8
+        StockProductos = 8,
+        ReporteStock = 9,
+        ReporteVentaPorArticulos = 10,
+        None = 11,
+        ExportCfeToGenericForm = 12,
     }
 }

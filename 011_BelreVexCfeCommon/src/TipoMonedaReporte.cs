@@ -7,6 +7,7 @@ namespace BelreVex.Cfe.Common
     {
         Pesos = 1,
         MonedaOriginal = 2,
-        PesosTipoDeCambioFiscal = 3
+        PesosTipoDeCambioFiscal = 3,
+        PorMoneda = 4,
     }
 }

@@ -17,6 +17,8 @@ namespace BelreVex.Cfe.Common
         Cobranza = 9,
         AdministradorDeBanco = 10,
         Seguridad = 11,
-        Personalizado = 12
+        Personalizado = 12,
+        Agesic = 13,
+        DgiSentinel = 14,
     }
 }

@@ -38,6 +38,14 @@ namespace BelreVex.Cfe.Common
         public string SobresReceptoresSaveDirectory { get; set; }
         [XmlElement]
         public string Domain { get; set; }
+        /// <summary>
+        /// Name and namespace of the SOAP header that carries the session key (as the WCF clients
+        /// write it: WcfAddSessionKeyMessageInspector).
+        /// </summary>
+        [XmlElement]
+        public string HeaderKeySecurity { get; set; } = "SessionKey";
+        [XmlElement]
+        public string HeaderKeyValue { get; set; } = "tns";
         [XmlElement]
         public string LoggerName { get; set; }
         [XmlElement]

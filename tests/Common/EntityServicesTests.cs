@@ -54,6 +54,7 @@ namespace UcfeSuite.Tests.Common
         }
     }
 
+    [Collection(ServiciosWcfLocales.Nombre)]
     public class EntityServicesTests
     {
         [Fact]

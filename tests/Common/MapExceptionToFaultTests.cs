@@ -26,9 +26,20 @@ namespace UcfeSuite.Tests.Common
     }
 
     /// <summary>
+    /// Mono keeps its HTTP listeners in a table that is not safe for parallel use, so the tests
+    /// that open a local WCF host run one after another.
+    /// </summary>
+    [CollectionDefinition(ServiciosWcfLocales.Nombre)]
+    public class ServiciosWcfLocales
+    {
+        public const string Nombre = "Servicios WCF locales";
+    }
+
+    /// <summary>
     /// A service exception crosses an in-process WCF endpoint on 127.0.0.1 the way the contracts'
     /// MapExceptionToFault attribute declares.
     /// </summary>
+    [Collection(ServiciosWcfLocales.Nombre)]
     public class MapExceptionToFaultTests
     {
         internal static int PuertoLibre()

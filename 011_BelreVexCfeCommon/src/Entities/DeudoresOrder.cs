@@ -23,6 +23,7 @@ namespace BelreVex.Cfe.Common.Entities
         UltimoContactoDsc = 0X1000,
         ProximoContactoAsc = 0X2000,
         ProximoContactoDsc = 0X4000,
-        RazonSocialAsc = 0X8000
+        RazonSocialAsc = 0X8000,
+        Codigo = 0X10000,
     }
 }

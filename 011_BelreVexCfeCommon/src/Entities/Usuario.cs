@@ -11,6 +11,11 @@ namespace BelreVex.Cfe.Common.Entities
     [DataContract]
     public class Usuario : EntityBase
     {
+        /// <summary>
+        /// Login written in logs for work done without a signed-in user.
+        /// </summary>
+        public const string USR_ADMIN = "admin";
+
         private PoliticaSeguridadUsuario _politicaSeguridadUsuarioEfectiva;
 
         /// <summary>

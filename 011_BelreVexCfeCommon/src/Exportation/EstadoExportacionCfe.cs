@@ -15,6 +15,14 @@ namespace BelreVex.Cfe.Common.Exportation
         Completado = 3,
         ErrorMaxLineasDetalle = 4,
         ErrorGenerico = 5,
-        ErrorMaxMedioPago = 6
+        ErrorMaxMedioPago = 6,
+        Descargado = 8,
+        Finalizado = 9,
+        Generado = 10,
+        ExportadoPendienteDeCompletar = 11,
+        ExportadoPendienteDeEnviarCorreo = 12,
+        ExportadoYEnviado = 13,
+        ComprobantesEMasRegistrosQueElTopeMaximo = 14,
+        DetalleMedioPagoDeComprobantesSuperiorAlTopeMaximo = 15,
     }
 }

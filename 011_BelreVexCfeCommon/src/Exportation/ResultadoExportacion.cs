@@ -74,7 +74,7 @@ namespace BelreVex.Cfe.Common.Exportation
             }
         }
 
-        internal override void PrepararEstructurasDeArchivoVolatil()
+        public override void PrepararEstructurasDeArchivoVolatil()
         {
             _memoryStream = new MemoryStream();
             // leaveOpen is true so that closing the writer chain ends the zlib stream but keeps
@@ -84,7 +84,7 @@ namespace BelreVex.Cfe.Common.Exportation
             Writer = new StreamWriter(_zlibStream, Encoding.Default);
         }
 
-        internal override void FinalizarEscrituraDeArchivoVolatil()
+        public override void FinalizarEscrituraDeArchivoVolatil()
         {
             // Must run first. Closing the writer closes the zlib stream, which writes the final
             // compressed block. Reading earlier would give truncated data.
@@ -148,13 +148,13 @@ namespace BelreVex.Cfe.Common.Exportation
         /// Writer is filled by PrepararEstructurasDeArchivoVolatil and consumed by
         /// FinalizarEscrituraDeArchivoVolatil. It is not serialized.
         /// </summary>
-        internal TextWriter Writer { get; set; }
+        public TextWriter Writer { get; internal set; }
 
-        internal virtual void PrepararEstructurasDeArchivoVolatil()
+        public virtual void PrepararEstructurasDeArchivoVolatil()
         {
         }
 
-        internal virtual void FinalizarEscrituraDeArchivoVolatil()
+        public virtual void FinalizarEscrituraDeArchivoVolatil()
         {
             // Subclasses that never create a writer, such as file transfer, pass through without
             // error.
@@ -178,13 +178,13 @@ namespace BelreVex.Cfe.Common.Exportation
         [DataMember]
         public string Datos { get; set; }
 
-        internal override void PrepararEstructurasDeArchivoVolatil()
+        public override void PrepararEstructurasDeArchivoVolatil()
         {
             _textStringBuilder = new StringBuilder();
             Writer = new StringWriter(_textStringBuilder);
         }
 
-        internal override void FinalizarEscrituraDeArchivoVolatil()
+        public override void FinalizarEscrituraDeArchivoVolatil()
         {
             // Flush and close before reading the builder, so no buffered text is lost.
             base.FinalizarEscrituraDeArchivoVolatil();

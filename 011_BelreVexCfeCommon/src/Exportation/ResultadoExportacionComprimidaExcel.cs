@@ -21,6 +21,11 @@ namespace BelreVex.Cfe.Common.Exportation
 		public byte[] Datos { get; set; }
 
 		/// <summary>
+		/// The stream the caller writes the workbook into, open after PrepararEstructurasDeArchivoVolatil.
+		/// </summary>
+		public MemoryStream StreamDatos { get { return _innerStream; } }
+
+		/// <summary>
 		/// Undoes both steps: decompress to base64, then decode. It needs
 		/// FinalizarEscrituraDeArchivoVolatil to have run first, so that Datos is set.
 		/// </summary>
@@ -29,12 +34,12 @@ namespace BelreVex.Cfe.Common.Exportation
 			return Convert.FromBase64String(ZlibUtils.ZlibCodecDecompress(Datos));
 		}
 
-		internal override void PrepararEstructurasDeArchivoVolatil()
+		public override void PrepararEstructurasDeArchivoVolatil()
 		{
 			_innerStream = new MemoryStream();
 		}
 
-		internal override void FinalizarEscrituraDeArchivoVolatil()
+		public override void FinalizarEscrituraDeArchivoVolatil()
 		{
 			// Whole stream contents, whatever the stream position.
 			Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(_innerStream.ToArray()));

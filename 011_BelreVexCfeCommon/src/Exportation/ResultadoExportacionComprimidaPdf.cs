@@ -20,20 +20,31 @@ namespace BelreVex.Cfe.Common.Exportation
 		[DataMember()]
 		public byte[] Datos { get; set; }
 
+		/// <summary>
+		/// The stream the caller writes the PDF into, open after PrepararEstructurasDeArchivoVolatil.
+		/// </summary>
+		public MemoryStream StreamDatosPdf { get { return _innerStream; } }
+
+		/// <summary>
+		/// The finished PDF with its footer already stamped by the caller; when set, it is stored
+		/// instead of stamping the generic footer on the written stream.
+		/// </summary>
+		public MemoryStream PdfFooter { get; set; }
+
 		public byte[] Descomprimir()
 		{
 			return Convert.FromBase64String(ZlibUtils.ZlibCodecDecompress(Datos));
 		}
 
-		internal override void PrepararEstructurasDeArchivoVolatil()
+		public override void PrepararEstructurasDeArchivoVolatil()
 		{
 			_innerStream = new MemoryStream();
 		}
 
-		internal override void FinalizarEscrituraDeArchivoVolatil()
+		public override void FinalizarEscrituraDeArchivoVolatil()
 		{
 			// The footer step may return a different stream, which replaces the inner one.
-			_innerStream = Exportacion.CreateFooterPdf(_innerStream);
+			_innerStream = PdfFooter ?? Exportacion.CreateFooterPdf(_innerStream);
 
 			//Convierte de Stream a byte[]
 			var buffer = new byte[_innerStream.Position];

@@ -11,7 +11,13 @@ namespace BelreVex.Cfe.Common.FacturacionRecurrente
         Validado = 2,
         Enviado = 3,
         Descartado = 4,
-        Enviando = 5
+        Enviando = 5,
+        Pendiente = 6,
+        Creada = 7,
+        Diferida = 8,
+        ConfirmacionConError = 9,
+        Confirmada = 10,
+        Anulada = 11,
     }
 
     public enum EstadoFacturacionRecurrenteCfe
@@ -23,7 +29,8 @@ namespace BelreVex.Cfe.Common.FacturacionRecurrente
         ErrorAlGenerar = 1,
         Enviado = 2,
         ErrorAlEnviar = 3,
-        Eliminado = 4
+        Eliminado = 4,
+        Anulada = 5,
     }
 
     public enum FechaFacturacionRecurrente

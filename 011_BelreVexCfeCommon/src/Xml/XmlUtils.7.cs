@@ -118,7 +118,7 @@ namespace BelreVex.Cfe.Common.Xml
         /// Covers only four kinds and throws BugException for any other kind. The mayus flag
         /// changes only the leading word; the rest of the text is always lower case.
         /// </summary>
-        public static string DescripcionTipoCfne(CfeTypes tipoCfe, bool mayus = false)
+        public static string DescripcionTipoCfne(this CfeTypes tipoCfe, bool mayus = false)
         {
             var documento = mayus ? "DOCUMENTO" : "documento";
             var ajuste = mayus ? "AJUSTE" : "ajuste";
@@ -145,7 +145,7 @@ namespace BelreVex.Cfe.Common.Xml
         /// that check it; null and false behave the same. RevertDescripcionTipoCfe relies on the
         /// keywords in these texts, so wording changes here must keep the two methods in step.
         /// </summary>
-        public static string DescripcionTipoCfe(CfeTypes cfeType, bool mayus = false, bool? cobranza = null)
+        public static string DescripcionTipoCfe(this CfeTypes cfeType, bool mayus = false, bool? cobranza = null)
         {
             var documento = mayus ? "DOCUMENTO" : "documento";
             switch (cfeType)

@@ -109,7 +109,7 @@ namespace BelreVex.Cfe.Common.Xml
             EncryptedXml.ReplaceElement(nodoParaEncriptar, encrypted, false);
         }
 
-        public static bool EsEBoleta(CfeTypes tipo)
+        public static bool EsEBoleta(this CfeTypes tipo)
         {
             return tipo == CfeTypes.EBoletaEntrada
                 || tipo == CfeTypes.EBoletaEntradaContingencia
@@ -119,7 +119,7 @@ namespace BelreVex.Cfe.Common.Xml
                 || tipo == CfeTypes.NotaDebitoEBoletaEntradaContingencia;
         }
 
-        public static bool EsNotaCredito(CfeTypes tipo)
+        public static bool EsNotaCredito(this CfeTypes tipo)
         {
             return tipo == CfeTypes.NotaCreditoETicket
                 || tipo == CfeTypes.NotaCreditoETicketContingencia

@@ -281,13 +281,13 @@ namespace Reports
                         case CfeTypes.EResguardo:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(1707);
 
-                        case CfeTypes.EBoleta:
+                        case CfeTypes.EBoletaEntrada:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(2512);
 
-                        case CfeTypes.NotaCreditoEBoleta:
+                        case CfeTypes.NotaCreditoEBoletaEntrada:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(417050);
 
-                        case CfeTypes.NotaDebitoEBoleta:
+                        case CfeTypes.NotaDebitoEBoletaEntrada:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(417127);
 
                         case CfeTypes.ETicketContingencia:
@@ -314,73 +314,73 @@ namespace Reports
                         case CfeTypes.EResguardoContingencia:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(417699);
 
-                        case CfeTypes.EFacturaExportacion:
+                        case CfeTypes.EFacturaExp:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(417754);
 
-                        case CfeTypes.NotaCreditoEFacturaExportacion:
+                        case CfeTypes.NotaCreditoEFacturaExp:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(417797);
 
-                        case CfeTypes.NotaDebitoEFacturaExportacion:
+                        case CfeTypes.NotaDebitoEFacturaExp:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(417878);
 
-                        case CfeTypes.ERemitoExportacion:
+                        case CfeTypes.ERemitoExp:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(417957);
 
-                        case CfeTypes.EFacturaExportacionContingencia:
+                        case CfeTypes.EFacturaExpContingencia:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(417998);
 
-                        case CfeTypes.NotaCreditoEFacturaExportacionContingencia:
+                        case CfeTypes.NotaCreditoEFacturaExpContingencia:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(418073);
 
-                        case CfeTypes.NotaDebitoEFacturaExportacionContingencia:
+                        case CfeTypes.NotaDebitoEFacturaExpContingencia:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(418186);
 
-                        case CfeTypes.ERemitoExportacionContingencia:
+                        case CfeTypes.ERemitoExpContingencia:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(418297);
 
-                        case CfeTypes.ETicketVentaCuentaAjena:
+                        case CfeTypes.ETicketCtaAjena:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(418370);
 
-                        case CfeTypes.NotaCreditoETicketVentaCuentaAjena:
+                        case CfeTypes.NotaCreditoETicketCtaAjena:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(418413);
 
-                        case CfeTypes.NotaDebitoETicketVentaCuentaAjena:
+                        case CfeTypes.NotaDebitoETicketCtaAjena:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(418494);
 
-                        case CfeTypes.EFacturaVentaCuentaAjena:
+                        case CfeTypes.EFacturaCtaAjena:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(418573);
 
-                        case CfeTypes.NotaCreditoEFacturaVentaCuentaAjena:
+                        case CfeTypes.NotaCreditoEFacturaCtaAjena:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(418618);
 
-                        case CfeTypes.NotaDebitoEFacturaVentaCuentaAjena:
+                        case CfeTypes.NotaDebitoEFacturaCtaAjena:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(418701);
 
-                        case CfeTypes.ETicketVentaCuentaAjenaContingencia:
+                        case CfeTypes.ETicketCtaAjenaContingencia:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(418782);
 
-                        case CfeTypes.NotaCreditoETicketVentaCuentaAjenaContingencia:
+                        case CfeTypes.NotaCreditoETicketCtaAjenaContingencia:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(418857);
 
-                        case CfeTypes.NotaDebitoETicketVentaCuentaAjenaContingencia:
+                        case CfeTypes.NotaDebitoETicketCtaAjenaContingencia:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(418970);
 
-                        case CfeTypes.EFacturaVentaCuentaAjenaContingencia:
+                        case CfeTypes.EFacturaCtaAjenaContingencia:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(419081);
 
-                        case CfeTypes.NotaCreditoEFacturaVentaCuentaAjenaContingencia:
+                        case CfeTypes.NotaCreditoEFacturaCtaAjenaContingencia:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(419158);
 
-                        case CfeTypes.NotaDebitoEFacturaVentaCuentaAjenaContingencia:
+                        case CfeTypes.NotaDebitoEFacturaCtaAjenaContingencia:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(419273);
 
-                        case CfeTypes.EBoletaContingencia:
+                        case CfeTypes.EBoletaEntradaContingencia:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(419386);
 
-                        case CfeTypes.NotaCreditoEBoletaContingencia:
+                        case CfeTypes.NotaCreditoEBoletaEntradaContingencia:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(419457);
 
-                        case CfeTypes.NotaDebitoEBoletaContingencia:
+                        case CfeTypes.NotaDebitoEBoletaEntradaContingencia:
                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(419566);
                     }
                 }
@@ -406,10 +406,10 @@ namespace Reports
                         {
                             switch (cfeRecibido.FormaPago.Value)
                             {
-                                case FormaPago.CONTADO:
+                                case FormaPago.Contado:
                                     return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(419700);
 
-                                case FormaPago.CREDITO:
+                                case FormaPago.Credito:
                                     return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(419715);
                             }
 
@@ -467,10 +467,10 @@ namespace Reports
                         {
                             switch (context.CfeEmitido.FormaPago.Value)
                             {
-                                case FormaPago.CONTADO:
+                                case FormaPago.Contado:
                                     return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(419700);
 
-                                case FormaPago.CREDITO:
+                                case FormaPago.Credito:
                                     return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(419715);
                             }
 
@@ -499,10 +499,10 @@ namespace Reports
                                 {
                                     switch (context.CfeEmitido.FormaPago.Value)
                                     {
-                                        case FormaPago.CONTADO:
+                                        case FormaPago.Contado:
                                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(419700);
 
-                                        case FormaPago.CREDITO:
+                                        case FormaPago.Credito:
                                             return StringTable.c70fa3f173d207ce877c6843fe3d7c2c4(419715);
                                     }
                                 }

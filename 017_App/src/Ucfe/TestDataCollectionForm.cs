@@ -6,7 +6,7 @@ namespace Ucfe
     using System.Security.Cryptography.X509Certificates;
     using System.Windows.Forms;
     using App.UcfeConfiguration;
-    using Dravafen.Exceptions;
+    using Trx.Exceptions;
     using BelreVex.Cfe.Common;
     using BelreVex.Cfe.Common.Utils;
 

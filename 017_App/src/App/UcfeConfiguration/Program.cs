@@ -38,6 +38,25 @@ namespace App.UcfeConfiguration
         private static readonly Object locker = new Object();
         public static bool KeepRunning = true;
 
+        [STAThread]
+        private static int Main(string[] args)
+        {
+            return Run(args);
+        }
+
+        // Mono has no kernel32 console calls (the terminal it runs in is already the console) and
+        // reports every session as not interactive: only mono-service runs the service mode.
+        private static bool Kernel32(Func<bool> call)
+        {
+            try { return call(); }
+            catch (Exception ex) when (ex is DllNotFoundException || ex is EntryPointNotFoundException) { return false; }
+        }
+
+        private static bool UserInteractive
+        {
+            get { return Environment.UserInteractive || (Type.GetType("Mono.Runtime") != null && !Environment.GetCommandLineArgs()[0].EndsWith("mono-service.exe")); }
+        }
+
         private static int Run(string[] args)
         {
             try
@@ -46,9 +65,10 @@ namespace App.UcfeConfiguration
                 // database, and returns its result as the exit code.
                 if (IsGenerarServicioCommand(args))
                 {
+                    var ok = false;
                     try
                     {
-                        var ok = AttachConsole(ATTACH_PARENT_PROCESS);
+                        ok = Kernel32(() => AttachConsole(ATTACH_PARENT_PROCESS));
                         Console.WriteLine("Servicio generado!");
                         UcfeInfo.LoadSettings();
                         var ret_value = ActualizarBaseDeDatos();
@@ -58,7 +78,7 @@ namespace App.UcfeConfiguration
                     finally
                     {
                         //Envía un ENTER simulando terminar la ejecución de la aplicación dejando el prompt al usuario.
-                        SendKeys.SendWait("{ENTER}");
+                        if (ok) SendKeys.SendWait("{ENTER}");
                     }
                 }
                 else
@@ -66,7 +86,7 @@ namespace App.UcfeConfiguration
                     UcfeInfo.LoadSettings();
                     // A non-interactive session runs as a Windows service; an interactive one
                     // opens a new console with -i, otherwise it opens the window.
-                    if (Environment.UserInteractive)
+                    if (UserInteractive)
                     {
                         if (IsRunInteractiveCommand(args))
                         {
@@ -74,13 +94,13 @@ namespace App.UcfeConfiguration
                             {
                                 // The console allocated here is released in finally, even if
                                 // RunInteractive throws.
-                                var ok = AllocConsole();
+                                var ok = Kernel32(AllocConsole);
                                 Console.CancelKeyPress += new ConsoleCancelEventHandler(Console_CancelKeyPress);
                                 return RunInteractive(args);
                             }
                             finally
                             {
-                                var ok = FreeConsole();
+                                var ok = Kernel32(FreeConsole);
                             }
                         }
                         else
@@ -94,7 +114,7 @@ namespace App.UcfeConfiguration
                 // Any startup error is logged to the event log and returns -1; the message box is
                 // shown only when a user can see it.
                 LogUtils.Write2LogEventError(LogUtils.CreateExceptionMsg("Error iniciando ucfe server.", ex), false);
-                if (Environment.UserInteractive)
+                if (UserInteractive)
                     MessageBox.Show(ex.Message + Environment.NewLine + ex.StackTrace, "Error iniciando ucfe server.", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return -1;
             }
@@ -525,7 +545,7 @@ namespace App.UcfeConfiguration
         public static bool EnsureDatabaseReady(bool needSetup, IDalServices dalServices)
         {
             bool databaseCreated = false;
-            TransactionDescriptor transactionDescriptor;
+            ITransactionDescriptor transactionDescriptor;
 
             // The loop repeats until a licence row is read: a failed connection, a rejected
             // version check or a missing parameters row sends the user back to the setup form, and

@@ -17,7 +17,6 @@ using BelreVex.Cfe.Core.Services;
 using BelreVex.Cfe.Common.Utils;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Web;
 using BelreVex.Cfe.Dal;
 using Ucfe;
 

@@ -17,9 +17,9 @@ namespace BelreVex.Cfe.Core
 
 		public bool ContinuarProcesoActualizacion()
 		{
-			if (_Context != null && _Context.FireTimeUtc.HasValue)
+			if (_Context != null)
 			{
-				TimeSpan ts = DateTimeOffset.UtcNow - _Context.FireTimeUtc.Value;
+				TimeSpan ts = DateTimeOffset.UtcNow - _Context.FireTimeUtc;
 				// Elapsed time since the scheduled fire ends the run once over the limit, e.g. 95
 				// minutes against 90; a null context or fire time skips this check.
 				if (ts.TotalMinutes > _Trabajo.MaxRuntimeInMinutes)

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Quartz;
 using Trx.Logging;
 using BelreVex.Cfe.Dal;
@@ -15,6 +16,15 @@ namespace BelreVex.Cfe.Core
         private ILogger _logger;
 
         public abstract void Execute(IJobExecutionContext context);
+
+        /// <summary>
+        /// Quartz 3 calls jobs asynchronously; the jobs here run synchronously on its thread.
+        /// </summary>
+        Task IJob.Execute(IJobExecutionContext context)
+        {
+            Execute(context);
+            return Task.CompletedTask;
+        }
 
         protected EsqueletoDeTrabajoPlanificable()
         {

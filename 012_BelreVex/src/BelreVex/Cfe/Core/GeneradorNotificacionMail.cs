@@ -716,9 +716,9 @@ namespace BelreVex.Cfe.Core
                     {
                         switch (cfeEmitido.TipoCfe)
                         {
-                            case CfeTypes.eTicket:
-                            case CfeTypes.eTicketNotaCredito:
-                            case CfeTypes.eTicketNotaDebito:
+                            case CfeTypes.ETicket:
+                            case CfeTypes.NotaCreditoETicket:
+                            case CfeTypes.NotaDebitoETicket:
                                 // Only the ticket and invoice families have separate templates for
                                 // collection (Cobranza) documents. A null Cobranza counts as
                                 // false.
@@ -728,47 +728,47 @@ namespace BelreVex.Cfe.Core
                                     idTemplate = int.Parse(empresa.OpcionesPlantillaCorreo.PlantillaTicket.Replace("plantillaCorreo", ""));
                                 break;
 
-                            case CfeTypes.eFactura:
-                            case CfeTypes.eFacturaNotaCredito:
-                            case CfeTypes.eFacturaNotaDebito:
+                            case CfeTypes.EFactura:
+                            case CfeTypes.NotaCreditoEFactura:
+                            case CfeTypes.NotaDebitoEFactura:
                                 if (cfeEmitido.Cobranza.HasValue && cfeEmitido.Cobranza.Value)
                                     idTemplate = int.Parse(empresa.OpcionesPlantillaCorreo.PlantillaFacturaCobranza.Replace("plantillaCorreo", ""));
                                 else
                                     idTemplate = int.Parse(empresa.OpcionesPlantillaCorreo.PlantillaFactura.Replace("plantillaCorreo", ""));
                                 break;
 
-                            case CfeTypes.eRemitoDeTraslado:
+                            case CfeTypes.ERemito:
                                 idTemplate = int.Parse(empresa.OpcionesPlantillaCorreo.PlantillaRemito.Replace("plantillaCorreo", ""));
                                 break;
 
-                            case CfeTypes.eRemitoDeTrasladoExportacion:
+                            case CfeTypes.ERemitoExp:
                                 idTemplate = int.Parse(empresa.OpcionesPlantillaCorreo.PlantillaRemitoExp.Replace("plantillaCorreo", ""));
                                 break;
 
-                            case CfeTypes.eFacturaExportacion:
-                            case CfeTypes.eFacturaNotaCreditoExportacion:
-                            case CfeTypes.eFacturaNotaDebitoExportacion:
+                            case CfeTypes.EFacturaExp:
+                            case CfeTypes.NotaCreditoEFacturaExp:
+                            case CfeTypes.NotaDebitoEFacturaExp:
                                 idTemplate = int.Parse(empresa.OpcionesPlantillaCorreo.PlantillaFacturaExp.Replace("plantillaCorreo", ""));
                                 break;
 
-                            case CfeTypes.eResguardo:
+                            case CfeTypes.EResguardo:
                                 idTemplate = int.Parse(empresa.OpcionesPlantillaCorreo.PlantillaResguardo.Replace("plantillaCorreo", ""));
                                 break;
 
-                            case CfeTypes.eTicketContingencia:
-                            case CfeTypes.eTicketNotaCreditoContingencia:
-                            case CfeTypes.eTicketNotaDebitoContingencia:
+                            case CfeTypes.ETicketContingencia:
+                            case CfeTypes.NotaCreditoETicketContingencia:
+                            case CfeTypes.NotaDebitoETicketContingencia:
                                 idTemplate = int.Parse(empresa.OpcionesPlantillaCorreo.PlantillaTicketCtaAj.Replace("plantillaCorreo", ""));
                                 break;
 
-                            case CfeTypes.eFacturaContingencia:
-                            case CfeTypes.eFacturaNotaCreditoContingencia:
-                            case CfeTypes.eFacturaNotaDebitoContingencia:
+                            case CfeTypes.EFacturaContingencia:
+                            case CfeTypes.NotaCreditoEFacturaContingencia:
+                            case CfeTypes.NotaDebitoEFacturaContingencia:
                                 idTemplate = int.Parse(empresa.OpcionesPlantillaCorreo.PlantillaFacturaCtaAj.Replace("plantillaCorreo", ""));
                                 break;
 
-                            case CfeTypes.eBoleta:
-                            case CfeTypes.eBoletaDeExportacion:
+                            case CfeTypes.EBoletaEntrada:
+                            case CfeTypes.EBoletaEntrada:
                             case CfeTypes.eBoletaElectronicaContingencia:
                                 idTemplate = int.Parse(empresa.OpcionesPlantillaCorreo.PlantillaBoleta.Replace("plantillaCorreo", ""));
                                 break;

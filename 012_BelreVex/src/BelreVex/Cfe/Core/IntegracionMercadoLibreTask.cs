@@ -1194,7 +1194,7 @@ namespace BelreVex.Cfe.Core
         {
             Cylarix.LibUcfe.Xml.CFE cfe = ConvertirCadenaXmlACfeMLibre(metaOrdenMercadoLibre.Xml);
 
-            if (metaOrdenMercadoLibre.TipoCfe == CfeTypes.eFactura || metaOrdenMercadoLibre.TipoCfe == CfeTypes.NotaCreditoEFactura)
+            if (metaOrdenMercadoLibre.TipoCfe == CfeTypes.EFactura || metaOrdenMercadoLibre.TipoCfe == CfeTypes.NotaCreditoEFactura)
             {
                 CargarEmisorConDatosDeBaseDatos(cfe.EFact.Encabezado.Emisor, empresa, sucursal);
             }
@@ -1270,7 +1270,7 @@ namespace BelreVex.Cfe.Core
             metaOrdenMercadoLibre.Moneda = order.CurrencyId;
 
             metaOrdenMercadoLibre.Monto = IsFactura(billingInfo) ? GetMontoTotalAPagarFactura(cfe) : GetMontoTotalAPagarTicket(cfe);
-            metaOrdenMercadoLibre.TipoCfe = IsFactura(billingInfo) ? CfeTypes.eFactura : CfeTypes.eTicket;
+            metaOrdenMercadoLibre.TipoCfe = IsFactura(billingInfo) ? CfeTypes.EFactura : CfeTypes.ETicket;
 
             metaOrdenMercadoLibre.Xml = cfe.ToXml();
             metaOrdenMercadoLibre.FechaUltimaConsulta =

@@ -1222,12 +1222,12 @@ using System.Diagnostics;
                     // For the six export types, the printing service is asked for custom
                     // representations of the issuer. Unless the answer contains the ClienteLibre
                     // marker, Plantilla=MensajeLibre is added.
-                    if (cfReceived.TipoCfe == CfeTypes.eFacturaExportacion ||
-                        cfReceived.TipoCfe == CfeTypes.eFacturaExportacionContingencia ||
-                        cfReceived.TipoCfe == CfeTypes.eFacturaNotaCreditoExportacion ||
-                        cfReceived.TipoCfe == CfeTypes.eFacturaNotaCreditoExportacionContingencia ||
-                        cfReceived.TipoCfe == CfeTypes.eFacturaNotaDebitoExportacion ||
-                        cfReceived.TipoCfe == CfeTypes.eFacturaNotaDebitoExportacionContingencia)
+                    if (cfReceived.TipoCfe == CfeTypes.EFacturaExp ||
+                        cfReceived.TipoCfe == CfeTypes.EFacturaExpContingencia ||
+                        cfReceived.TipoCfe == CfeTypes.NotaCreditoEFacturaExp ||
+                        cfReceived.TipoCfe == CfeTypes.NotaCreditoEFacturaExpContingencia ||
+                        cfReceived.TipoCfe == CfeTypes.NotaDebitoEFacturaExp ||
+                        cfReceived.TipoCfe == CfeTypes.NotaDebitoEFacturaExpContingencia)
                     {
                         PrintingServiceClient pscDetermina = new PrintingServiceClient(cfReceived.IdEmpresa);
                         string strDetermina = pscDetermina.RepresentacionesPersonalizadas(cfReceived.RucEmisor);

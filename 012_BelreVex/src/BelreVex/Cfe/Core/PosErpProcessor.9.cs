@@ -295,7 +295,7 @@ namespace BelreVex.Cfe.Core
 
             //Si el CfeEmitido no es null está duplicado o es una nueva versión de uno existente
             if (recibido != null) {
-                if (recibido.TipoCfe == CfeTypes.EFacturaExportacion &&
+                if (recibido.TipoCfe == CfeTypes.EFacturaExp &&
                     recibido.RechazadoPorDgi == true) {
                     LogUtils.AddToLu(lu, "Se reemitió uno de TpoCfe 121 rechazado por DGI.");
                     isObservado = true;

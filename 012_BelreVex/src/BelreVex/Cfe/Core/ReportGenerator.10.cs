@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Custom;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Utils;
 using BelreVex.Cfe.Dal;
@@ -56,9 +55,9 @@ namespace BelreVex.Cfe.Core {
                 // three types or the generic label.
                 if (grupo.EsCfne) {
                     switch (cfe) {
-                        case CfeTypes.eTicketNotaDeCredito: dr[i] = ConstantsReports.SinTipoTicket; break;
-                        case CfeTypes.eTicketNotaDeDebito: dr[i] = ConstantsReports.SinTipoFactura; break;
-                        case CfeTypes.eResguardo: dr[i] = ConstantsReports.SinTipoRemito; break;
+                        case CfeTypes.ETicket: dr[i] = ConstantsReports.SinTipoTicket; break;
+                        case CfeTypes.NotaDebitoETicket: dr[i] = ConstantsReports.SinTipoFactura; break;
+                        case CfeTypes.EResguardo: dr[i] = ConstantsReports.SinTipoRemito; break;
                         default: dr[i] = ConstantsReports.SinTipoGenerico; break;
                     }
                 } else dr[i] = ConstantsReports.RowTipoCfeString + (int)cfe.Value;
@@ -117,16 +116,16 @@ namespace BelreVex.Cfe.Core {
             grupo.EsCfne = datos.EsCfne;
             grupo.Cantidad += datos.Cantidad;
             switch (datos.TipoCfe) {
-                case CfeTypes.eTicketNotaDeCredito:
-                case CfeTypes.eFacturaNotaDeCredito:
-                case CfeTypes.eFacturaExportacionNotaDeCredito:
-                case CfeTypes.eTicketVentaCuentaAjenaNotaDeCredito:
-                case CfeTypes.eFacturaVentaCuentaAjenaNotaDeCredito:
-                case CfeTypes.eTicketContingenciaNotaDeCredito:
-                case CfeTypes.eFacturaContingenciaNotaDeCredito:
-                case CfeTypes.eFacturaExportacionContingenciaNotaDeCredito:
-                case CfeTypes.eTicketVentaCuentaAjenaContingenciaNotaDeCredito:
-                case CfeTypes.eFacturaVentaCuentaAjenaContingenciaNotaDeCredito:
+                case CfeTypes.ETicket:
+                case CfeTypes.EFactura:
+                case CfeTypes.EFacturaExp:
+                case CfeTypes.ETicketCtaAjena:
+                case CfeTypes.EFacturaCtaAjena:
+                case CfeTypes.ETicketContingencia:
+                case CfeTypes.EFacturaContingencia:
+                case CfeTypes.EFacturaExpContingencia:
+                case CfeTypes.ETicketCtaAjenaContingencia:
+                case CfeTypes.EFacturaCtaAjenaContingencia:
                     grupo.MontoExportacionYAsimilados -= datos.MontoExportacionYAsimilados;
                     grupo.MontoImpuestoPercibido -= datos.MontoImpuestoPercibido;
                     grupo.MontoIvaEnSuspenso -= datos.MontoIvaEnSuspenso;

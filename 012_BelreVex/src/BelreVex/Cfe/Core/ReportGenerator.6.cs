@@ -5,7 +5,6 @@ using System.Linq;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Exportation;
-using BelreVex.Cfe.Common.Headers;
 using BelreVex.Cfe.Dal;
 using iTextSharp.text;
 using iTextSharp.text.pdf;

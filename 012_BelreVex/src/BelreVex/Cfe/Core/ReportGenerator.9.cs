@@ -4,13 +4,11 @@ using System.Data;
 using System.Linq;
 using System.Web;
 using BelreVex.Cfe.Common;
-using Response = BelreVex.Cfe.Common.Response;
 using DataSet = System.Data.DataSet;
 using DataTable = System.Data.DataTable;
 using DataView = System.Data.DataView;
 using DataColumn = System.Data.DataColumn;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Dto;
 using Reports;
 
 namespace BelreVex.Cfe.Core
@@ -84,16 +82,16 @@ namespace BelreVex.Cfe.Core
             totales.Cantidad += toAdd.Cantidad;
             switch (toAdd.TipoCfe)
             {
-                case CfeTypes.eTicketNCredito:
-                case CfeTypes.eFacturaNCredito:
-                case CfeTypes.eExportacionCfeNCreditoFactura:
-                case CfeTypes.eTicketCuentaAjenaNCredito:
-                case CfeTypes.eFacturaCuentaAjenaNCredito:
-                case CfeTypes.eTicketNCreditoContingencia:
-                case CfeTypes.eFacturaNCreditoContingencia:
-                case CfeTypes.eExportacionCfeNCreditoFacturaContingencia:
-                case CfeTypes.eTicketCuentaAjenaNCreditoContingencia:
-                case CfeTypes.eFacturaCuentaAjenaNCreditoContingencia:
+                case CfeTypes.ETicket:
+                case CfeTypes.EFactura:
+                case CfeTypes.EFacturaExp:
+                case CfeTypes.ETicketCtaAjena:
+                case CfeTypes.EFacturaCtaAjena:
+                case CfeTypes.ETicketContingencia:
+                case CfeTypes.EFacturaContingencia:
+                case CfeTypes.EFacturaExpContingencia:
+                case CfeTypes.ETicketCtaAjenaContingencia:
+                case CfeTypes.EFacturaCtaAjenaContingencia:
                     totales.MontoExportacionYAsimilados -= toAdd.MontoExportacionYAsimilados;
                     totales.MontoImpuestoPercibido -= toAdd.MontoImpuestoPercibido;
                     totales.MontoIvaEnSuspenso -= toAdd.MontoIvaEnSuspenso;

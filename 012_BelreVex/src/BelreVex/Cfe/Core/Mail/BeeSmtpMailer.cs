@@ -85,9 +85,9 @@ namespace BelreVex.Cfe.Core.Mail
 					// ImplicitTLS starts TLS on connect.
 					if (parameters.EnableSsl)
 					{
-						if(parameters.SeguridadConexion.HasValue && parameters.SeguridadConexion.Value == SeguridadCorreo.ExplicitTLS)
+						if(parameters.SeguridadConexion.HasValue && parameters.SeguridadConexion.Value == SeguridadCorreo.StartTls)
 							server.SslMode = SslStartupMode.UseStartTls;
-						else if (parameters.SeguridadConexion.HasValue && parameters.SeguridadConexion.Value == SeguridadCorreo.ImplicitTLS)
+						else if (parameters.SeguridadConexion.HasValue && parameters.SeguridadConexion.Value == SeguridadCorreo.SslTls)
 							server.SslMode = SslStartupMode.OnConnect;
 						else 
 							server.SslMode = SslStartupMode.UseStartTls;

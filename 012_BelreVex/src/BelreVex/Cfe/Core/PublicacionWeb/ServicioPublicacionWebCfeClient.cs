@@ -2,7 +2,7 @@ namespace BelreVex.Cfe.Core.PublicacionWeb
 {
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    public class ServicioPublicacionWebCfeClient : System.ServiceModel.ClientBase<BelreVex.Cfe.Core.PublicacionWeb.IServicioPublicacionWebCfe>, BelreVex.Cfe.Core.PublicacionWeb.IServicioPublicacionWebCfe {
+    public class ServicioPublicacionWebCfeClient : System.ServiceModel.ClientBase<global::BelreVex.Cfe.Core.PublicacionWeb.IServicioPublicacionWebCfe>, global::BelreVex.Cfe.Core.PublicacionWeb.IServicioPublicacionWebCfe {
         
         public ServicioPublicacionWebCfeClient() {
         }

@@ -63,8 +63,8 @@ public partial class EntityServices : BaseServices, IEntityServices
             Common.Entities.ProcesoExportacionEliminacionEmpresa procesoExportacion = new Common.Entities.ProcesoExportacionEliminacionEmpresa();
             procesoExportacion.IdEmpresa = empresa.Id;
             procesoExportacion.FechaAlta = DateTime.Now;
-            procesoExportacion.EtapaProceso = BelreVex.Cfe.Entities.EtapaExportacionEmpresa.GenerarExportacionEliminacion;
-            procesoExportacion.EtapaProcesoSecundaria = BelreVex.Cfe.Entities.EtapaExportacionEmpresaSecundaria.GenerarExportacionEliminacion;
+            procesoExportacion.EtapaProceso = global::BelreVex.Cfe.Entities.EtapaExportacionEmpresa.GenerarExportacionEliminacion;
+            procesoExportacion.EtapaProcesoSecundaria = global::BelreVex.Cfe.Entities.EtapaExportacionEmpresaSecundaria.GenerarExportacionEliminacion;
             using(var transaccion = dalServices.GetTransactionDescriptor(false))
             {
                 //Obtenemos la fecha mas vieja que haya que migrar, para eliminar, por distintas fuentes

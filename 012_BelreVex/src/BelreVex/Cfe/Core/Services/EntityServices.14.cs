@@ -370,7 +370,7 @@ namespace BelreVex.Cfe.Core.Services
 
                     Cliente cliente;
                     var serializer =
-                        new XmlSerializer(typeof(BelreVex.Cfe.Common.Xml.Types.CFE));
+                        new XmlSerializer(typeof(global::BelreVex.Cfe.Common.Xml.Types.CFE));
                     var cfeDeserializado = Deserializar(cfeEmitido.Xml, serializer);
                     UpdateCuentaCliente(td, cfeEmitido, TipoReferencia.CfeEmitido, out cliente, false, cfeDeserializado, null, false);
                     InsertReferencias(td, cfeEmitido, TipoReferencia.CfeEmitido);

@@ -299,7 +299,7 @@ namespace BelreVex.Cfe.Core.Services
                     {
                         // Delivery notes, withholding documents and e-Boletas carry no account
                         // effect.
-                        if (comprobante.TipoCfe != CfeTypes.eRemito && comprobante.TipoCfe != CfeTypes.eRemitoContingencia && comprobante.TipoCfe != CfeTypes.eRemitoExportacion && comprobante.TipoCfe != CfeTypes.eRemitoExportacionContingencia && comprobante.TipoCfe != CfeTypes.eResguardo && comprobante.TipoCfe != CfeTypes.eResguardoContingencia && !XmlUtils.EsEBoleta(comprobante.TipoCfe))
+                        if (comprobante.TipoCfe != CfeTypes.ERemito && comprobante.TipoCfe != CfeTypes.ERemitoContingencia && comprobante.TipoCfe != CfeTypes.ERemitoExp && comprobante.TipoCfe != CfeTypes.ERemitoExpContingencia && comprobante.TipoCfe != CfeTypes.EResguardo && comprobante.TipoCfe != CfeTypes.EResguardoContingencia && !XmlUtils.EsEBoleta(comprobante.TipoCfe))
                         {
                             if (cliente != null)
                             {

@@ -33,11 +33,11 @@ namespace BelreVex.Cfe.Core.Services
 				switch (comprobante.TipoCfe)
 				{
 					case CfeTypes.ETicket:
-					case CfeTypes.ETicketNotaCredito:
-					case CfeTypes.ETicketNotaDebito:
+					case CfeTypes.NotaCreditoETicket:
+					case CfeTypes.NotaDebitoETicket:
 					case CfeTypes.ETicketContingencia:
-					case CfeTypes.ETicketNotaCreditoContingencia:
-					case CfeTypes.ETicketNotaDebitoContingencia:
+					case CfeTypes.NotaCreditoETicketContingencia:
+					case CfeTypes.NotaDebitoETicketContingencia:
 					case CfeTypes.ETicketExportacion:
 					case CfeTypes.ETicketNotaCreditoExportacion:
 					case CfeTypes.ETicketNotaDebitoExportacion:
@@ -48,17 +48,17 @@ namespace BelreVex.Cfe.Core.Services
 						break;
 
 					case CfeTypes.EFactura:
-					case CfeTypes.EFacturaNotaCredito:
-					case CfeTypes.EFacturaNotaDebito:
+					case CfeTypes.NotaCreditoEFactura:
+					case CfeTypes.NotaDebitoEFactura:
 					case CfeTypes.EFacturaContingencia:
-					case CfeTypes.EFacturaNotaCreditoContingencia:
-					case CfeTypes.EFacturaNotaDebitoContingencia:
-					case CfeTypes.EFacturaExportacion:
-					case CfeTypes.EFacturaNotaCreditoExportacion:
-					case CfeTypes.EFacturaNotaDebitoExportacion:
-					case CfeTypes.EFacturaExportacionContingencia:
-					case CfeTypes.EFacturaNotaCreditoExportacionContingencia:
-					case CfeTypes.EFacturaNotaDebitoExportacionContingencia:
+					case CfeTypes.NotaCreditoEFacturaContingencia:
+					case CfeTypes.NotaDebitoEFacturaContingencia:
+					case CfeTypes.EFacturaExp:
+					case CfeTypes.NotaCreditoEFacturaExp:
+					case CfeTypes.NotaDebitoEFacturaExp:
+					case CfeTypes.EFacturaExpContingencia:
+					case CfeTypes.NotaCreditoEFacturaExpContingencia:
+					case CfeTypes.NotaDebitoEFacturaExpContingencia:
 						tagElem = Lang.eFactura;
 						break;
 

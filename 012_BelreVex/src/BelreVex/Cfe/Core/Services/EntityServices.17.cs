@@ -28,7 +28,7 @@ namespace BelreVex.Cfe.Core.Services
         /// are cancelled, and any leftover amount is taken from the amount held on account. Finally
         /// the debtor's balance is scheduled for recalculation.
         /// </summary>
-        public void UpdateCuentaCliente(ITransactionDescriptor td, CfeBase comprobante, BelreVex.Cfe.Common.TipoReferencia tipo, out global::BelreVex.Cfe.Common.Entities.Cliente c, bool insertarSaldoACuenta, global::BelreVex.Cfe.Common.Xml.Types.CFE cfe, string rechCom, bool marcarComoAceptado = false)
+        public void UpdateCuentaCliente(ITransactionDescriptor td, CfeBase comprobante, global::BelreVex.Cfe.Common.TipoReferencia tipo, out global::BelreVex.Cfe.Common.Entities.Cliente c, bool insertarSaldoACuenta, global::BelreVex.Cfe.Common.Xml.Types.CFE cfe, string rechCom, bool marcarComoAceptado = false)
         {
             // Validar si el comprobante es de tipo Estado de Cuenta
             if (!XmlUtils.EsTipoEstadoCuenta(comprobante.TipoCfe))
@@ -315,7 +315,7 @@ namespace BelreVex.Cfe.Core.Services
                                     // each up to what the note has left beyond
                                     // saldoAFavorCfeActual. The cancelled amounts are added to
                                     // pagado.
-                                    if (movimientoPorCPago.TipoReferencia == BelreVex.Cfe.Common.TipoReferencia.PagoACuentaCliente && saldoRestanteDeLAplicacionCE > 0)
+                                    if (movimientoPorCPago.TipoReferencia == global::BelreVex.Cfe.Common.TipoReferencia.PagoACuentaCliente && saldoRestanteDeLAplicacionCE > 0)
                                     {
                                         decimal montoCancelar = saldoRestanteDeLAplicacionCE > movimientoPorCPago.Monto ? movimientoPorCPago.Monto : saldoRestanteDeLAplicacionCE;
                                         CancelarPagoACuentaCliente(movimientoPorCPago, montoCancelar, c.Id, comprobante.TipoMoneda, cfeRef, td);

@@ -101,7 +101,7 @@ namespace BelreVex.Cfe.Core.Services
             // user type are left null.
             var usrLogging = u == null ? Usuario.USR_ADMIN : u.Login;
             var c = string.Format("INGRESO {0} {1} NRO: {2} RAZON SOCIAL: {3}", GetTipoClienteDescription(entity), tipoCliente, entity.Id, entity.RazonSocial);
-            var securitySvs = BelreVex.Cfe.Common.Services.ServicesFactoryProvider.GetInstance().GetSecurityServices();
+            var securitySvs = global::BelreVex.Cfe.Common.Services.ServicesFactoryProvider.GetInstance().GetSecurityServices();
             var bitacora = new BitacoraUsuario { TipoEntrada = BitacoraUsuarioTiposEntrada.AdministracionSistema, Comentario = c, Usuario = usrLogging };
             bitacora.FechaEntrada = DateTime.Now;
             bitacora.RutEmpresa = u?.RutEmpresa;
@@ -137,7 +137,7 @@ namespace BelreVex.Cfe.Core.Services
             var tipoCliente = entity.Tipo == TipoCliente.Empresa ? "EMPRESA" : "PERSONA";
             var usrLogging = u == null ? Usuario.USR_ADMIN : u.Login;
             var c = string.Format("MODIFICACION {0} {1} NRO: {2} RAZON SOCIAL: {3} | {4}", GetTipoClienteDescription(entity), tipoCliente, entity.Id, entity.RazonSocial, BitacoraDiff(cliente, entity));
-            var tenId = BelreVex.Cfe.Common.Services.ServicesFactoryProvider.GetInstance().GetSecurityServices().InsertBitacoraUsuario(new BitacoraUsuario { TipoEntrada = BitacoraUsuarioTiposEntrada.AdministracionSistema, Comentario = c, Usuario = usrLogging, FechaEntrada = DateTime.Now, RutEmpresa = u?.RutEmpresa, TipoUsuario = u?.Tipo });
+            var tenId = global::BelreVex.Cfe.Common.Services.ServicesFactoryProvider.GetInstance().GetSecurityServices().InsertBitacoraUsuario(new BitacoraUsuario { TipoEntrada = BitacoraUsuarioTiposEntrada.AdministracionSistema, Comentario = c, Usuario = usrLogging, FechaEntrada = DateTime.Now, RutEmpresa = u?.RutEmpresa, TipoUsuario = u?.Tipo });
         }
 
         private string GetTipoClienteDescription(Cliente c)

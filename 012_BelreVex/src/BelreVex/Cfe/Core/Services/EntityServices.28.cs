@@ -44,7 +44,7 @@ namespace BelreVex.Cfe.Core.Services
                     // Change relative to the stored debit, e.g. stored 100 and new 120 gives 20.
                     // It feeds the account balance and the references below.
                     montoSaldarN_D_Anterior = entity.MontoDebe - movTemp.MontoDebe;
-                    sumReferencias = movTemp.Referencias == null ? 0 : movTemp.Referencias.Sum((r) => r.MontoDebe.GetValueOrDefault());
+                    sumReferencias = movTemp.Referencias == null ? 0 : movTemp.Referencias.Sum((r) => r.Monto);
 
                     // Reject a new debit that falls below what references have already applied,
                     // e.g. references totalling 80 against a new debit of 70.

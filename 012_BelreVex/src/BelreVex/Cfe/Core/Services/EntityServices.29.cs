@@ -18,7 +18,7 @@ namespace BelreVex.Cfe.Core.Services
         /// <returns>MovimientoCuentaCliente.</returns>
         public Common.Entities.MovimientoCuentaCliente GetMovimientoCuentaCliente(int id)
         {
-            BelreVex.Cfe.Common.Entities.MovimientoCuentaCliente mov = null;
+            global::BelreVex.Cfe.Common.Entities.MovimientoCuentaCliente mov = null;
 
             // The related receipts and payments are read in the same transaction descriptor as the
             // movement.
@@ -42,7 +42,7 @@ namespace BelreVex.Cfe.Core.Services
                             switch (movpc.TipoReferencia)
                             {
                                 case Common.TipoReferencia.Recibo:
-                                    BelreVex.Cfe.Common.Entities.Recibo recibo =
+                                    global::BelreVex.Cfe.Common.Entities.Recibo recibo =
                                         this.dalServices.GetRecibo(td, (int)movpc.IdReferencia);
 
                                     string movString = "";
@@ -80,7 +80,7 @@ namespace BelreVex.Cfe.Core.Services
                                     mov.MovimientosRelacionados.Add(movString);
                                     break;
                                 case Common.TipoReferencia.PagoACuentaCliente:
-                                    BelreVex.Cfe.Common.Entities.PagoACuentaCliente pagoAcuenta =
+                                    global::BelreVex.Cfe.Common.Entities.PagoACuentaCliente pagoAcuenta =
                                         this.dalServices.GetPagoACuentaCliente(td, (int)movpc.IdReferencia);
 
                                     string mStr = "Pago " + pagoAcuenta.Fecha.ToString("dd/MMM/yyyy") +
@@ -207,7 +207,7 @@ namespace BelreVex.Cfe.Core.Services
 
                 // The customer is loaded outside the committed transaction and is used only for
                 // the audit text.
-                BelreVex.Cfe.Common.Entities.Cliente cliente = BelreVex.Cfe.Common.Entities.Cliente.Get(entity.IdCliente, false);
+                global::BelreVex.Cfe.Common.Entities.Cliente cliente = global::BelreVex.Cfe.Common.Entities.Cliente.Get(entity.IdCliente, false);
                 string log = loggedUser == null ? "local" : loggedUser.Login;
                 string comentario = string.Format("MC#{0} {1} - ", entity.Id, entity.Descripcion) +
                                     string.Format("C#{0} {1}", cliente.Id, cliente.RazonSocial);
@@ -245,7 +245,7 @@ namespace BelreVex.Cfe.Core.Services
 
             // The stored row must be read before it is overwritten, because the balance
             // adjustments below are computed from the old amounts.
-            BelreVex.Cfe.Common.Entities.MovimientoCuentaCliente old = this.dalServices.GetMovimientoCuentaCliente(td, entity.Id);
+            global::BelreVex.Cfe.Common.Entities.MovimientoCuentaCliente old = this.dalServices.GetMovimientoCuentaCliente(td, entity.Id);
             this.dalServices.UpdateMovimientoCuentaCliente(td, entity);
 
             decimal? newMontoDebe;
@@ -306,7 +306,7 @@ namespace BelreVex.Cfe.Core.Services
             // transaction, and it is written before the commit.
             var loggedUser = GetSessionUser();
 
-            BelreVex.Cfe.Common.Entities.Cliente cliente = BelreVex.Cfe.Common.Entities.Cliente.Get(entity.IdCliente, false);
+            global::BelreVex.Cfe.Common.Entities.Cliente cliente = global::BelreVex.Cfe.Common.Entities.Cliente.Get(entity.IdCliente, false);
             string log = loggedUser == null ? "local" : loggedUser.Login;
             string comentario = string.Format("MC#{0} {1} - ", entity.Id, entity.Descripcion) +
                                 string.Format("C#{0} {1}", cliente.Id, cliente.RazonSocial) +

@@ -129,7 +129,7 @@ namespace BelreVex.Cfe.Core.Services
                             // line.
                             movimiento = new MovimientoCuentaCliente
                             {
-                                Descripcion = string.Format(BelreVex.Cfe.Common.Resources.Strings_Cfe.MovimientoCliente_Pago_a_cuenta,
+                                Descripcion = string.Format(global::BelreVex.Cfe.Common.Resources.Strings_Cfe.MovimientoCliente_Pago_a_cuenta,
                                     pago.Id,
                                     pago.Comentario != null ? "\r\n" + pago.Comentario : ""),
                                 Fecha = pago.Fecha,
@@ -251,7 +251,7 @@ namespace BelreVex.Cfe.Core.Services
                             // The link type depends on the note's string form. It is Recibido only
                             // when that text equals the NotaDevolucion resource; any other note is
                             // looked up as DevolucionRecibido.
-                            TipoReferencia tipoRef = (Convert.ToString(nota) == BelreVex.Cfe.Common.Resources.Strings_Cfe.NotaDevolucion) ?
+                            TipoReferencia tipoRef = (Convert.ToString(nota) == global::BelreVex.Cfe.Common.Resources.Strings_Cfe.NotaDevolucion) ?
                                 TipoReferencia.Recibido : TipoReferencia.DevolucionRecibido;
 
 
@@ -280,8 +280,8 @@ namespace BelreVex.Cfe.Core.Services
                             // The old description becomes the third format argument, so formatting
                             // the same object twice would nest it.
                             movimiento.Descripcion = String.Format(
-                                BelreVex.Cfe.Common.Resources.Strings_Cfe.MovimientoProveedorGenerica,
-                                BelreVex.Cfe.Common.Resources.Strings_Cfe.PagoAProveedor, movimiento.Id, movimiento.Descripcion);
+                                global::BelreVex.Cfe.Common.Resources.Strings_Cfe.MovimientoProveedorGenerica,
+                                global::BelreVex.Cfe.Common.Resources.Strings_Cfe.PagoAProveedor, movimiento.Id, movimiento.Descripcion);
                             // Free supplier movements look up their links with kind 5 by their own
                             // Id.
                             List<MovimientoPorComprobanteProv> movimientosComprobante =
@@ -317,8 +317,8 @@ namespace BelreVex.Cfe.Core.Services
                         foreach (MovimientoCuentaProveedor movimiento in movimientos)
                         {
                             movimiento.Descripcion = String.Format(
-                                BelreVex.Cfe.Common.Resources.Strings_Cfe.MovimientoProveedorGenerica,
-                                BelreVex.Cfe.Common.Resources.Strings_Cfe.PagoAProveedor, movimiento.Id, movimiento.Descripcion);
+                                global::BelreVex.Cfe.Common.Resources.Strings_Cfe.MovimientoProveedorGenerica,
+                                global::BelreVex.Cfe.Common.Resources.Strings_Cfe.PagoAProveedor, movimiento.Id, movimiento.Descripcion);
                             // This passes true, matching the true given when these movements were
                             // fetched. The non-credit-note branch passes false at both points, so
                             // each pair of flags must be changed together.

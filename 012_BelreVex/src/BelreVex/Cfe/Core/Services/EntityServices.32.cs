@@ -19,7 +19,7 @@ namespace BelreVex.Cfe.Core.Services
         /// received withholding certificates. A null list is skipped and a null movement is
         /// dropped, so all-null input gives an empty list.
         /// </summary>
-        private List<MovimientoCuentaCliente> BuildAccountMovements(BelreVex.Cfe.Common.ITransactionDescriptor td, List<BelreVex.Cfe.Common.Entities.Recibo> cfesRecobidosRecibo, List<BelreVex.Cfe.Common.Entities.ResguardoRecibido> resguardosRecibidos, List<CfeBase> cfesRecibidos)
+        private List<MovimientoCuentaCliente> BuildAccountMovements(global::BelreVex.Cfe.Common.ITransactionDescriptor td, List<global::BelreVex.Cfe.Common.Entities.Recibo> cfesRecobidosRecibo, List<global::BelreVex.Cfe.Common.Entities.ResguardoRecibido> resguardosRecibidos, List<CfeBase> cfesRecibidos)
         {
             List<MovimientoCuentaCliente> retValue = new List<MovimientoCuentaCliente>();
             if (cfesRecibidos != null)
@@ -32,7 +32,7 @@ namespace BelreVex.Cfe.Core.Services
             }
             if (cfesRecobidosRecibo != null)
             {
-                foreach (BelreVex.Cfe.Common.Entities.Recibo r in cfesRecobidosRecibo)
+                foreach (global::BelreVex.Cfe.Common.Entities.Recibo r in cfesRecobidosRecibo)
                 {
                     MovimientoCuentaCliente m = CreateCustomerMovementFromReceipt(td, r);
                     if (m != null) retValue.Add(m);
@@ -40,7 +40,7 @@ namespace BelreVex.Cfe.Core.Services
             }
             if (resguardosRecibidos != null)
             {
-                foreach (BelreVex.Cfe.Common.Entities.ResguardoRecibido r in resguardosRecibidos)
+                foreach (global::BelreVex.Cfe.Common.Entities.ResguardoRecibido r in resguardosRecibidos)
                 {
                     MovimientoCuentaCliente m = CreateCustomerMovementFromReceivedReserve(td, r);
                     if (m != null) retValue.Add(m);
@@ -49,7 +49,7 @@ namespace BelreVex.Cfe.Core.Services
             return retValue;
         }
 
-        private BelreVex.Cfe.Common.Entities.MovimientoCuentaProveedor CreateSupplierMovementFromIssuedReserve(BelreVex.Cfe.Common.ITransactionDescriptor td, BelreVex.Cfe.Common.Entities.ResguardoEmitido r)
+        private global::BelreVex.Cfe.Common.Entities.MovimientoCuentaProveedor CreateSupplierMovementFromIssuedReserve(global::BelreVex.Cfe.Common.ITransactionDescriptor td, global::BelreVex.Cfe.Common.Entities.ResguardoEmitido r)
         {
 
             MovimientoCuentaProveedor m = new MovimientoCuentaProveedor();
@@ -92,7 +92,7 @@ namespace BelreVex.Cfe.Core.Services
             return m;
         }
 
-        private BelreVex.Cfe.Common.Entities.MovimientoCuentaCliente CreateCustomerMovementFromReceivedReserve(BelreVex.Cfe.Common.ITransactionDescriptor td, BelreVex.Cfe.Common.Entities.ResguardoRecibido r)
+        private global::BelreVex.Cfe.Common.Entities.MovimientoCuentaCliente CreateCustomerMovementFromReceivedReserve(global::BelreVex.Cfe.Common.ITransactionDescriptor td, global::BelreVex.Cfe.Common.Entities.ResguardoRecibido r)
         {
 
             MovimientoCuentaCliente m = new MovimientoCuentaCliente();
@@ -124,7 +124,7 @@ namespace BelreVex.Cfe.Core.Services
         }
 
 
-        private BelreVex.Cfe.Common.Entities.MovimientoCuentaCliente CreateCustomerMovementFromReceipt(BelreVex.Cfe.Common.ITransactionDescriptor td, BelreVex.Cfe.Common.Entities.Recibo r)
+        private global::BelreVex.Cfe.Common.Entities.MovimientoCuentaCliente CreateCustomerMovementFromReceipt(global::BelreVex.Cfe.Common.ITransactionDescriptor td, global::BelreVex.Cfe.Common.Entities.Recibo r)
         {
             string s;
 
@@ -166,7 +166,7 @@ namespace BelreVex.Cfe.Core.Services
             return m;
         }
 
-        private BelreVex.Cfe.Common.Entities.MovimientoCuentaProveedor CreateSupplierMovementFromReceipt(BelreVex.Cfe.Common.ITransactionDescriptor td, BelreVex.Cfe.Common.Entities.ReciboProveedor r)
+        private global::BelreVex.Cfe.Common.Entities.MovimientoCuentaProveedor CreateSupplierMovementFromReceipt(global::BelreVex.Cfe.Common.ITransactionDescriptor td, global::BelreVex.Cfe.Common.Entities.ReciboProveedor r)
         {
             string s;
 

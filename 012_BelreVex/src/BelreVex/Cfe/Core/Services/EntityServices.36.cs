@@ -74,8 +74,8 @@ namespace BelreVex.Cfe.Core.Services
                     // Remitos, e-Boletas, voided CFEs and third-party payments produce no rows.
                     // Collections are written only when pGenerarLineasRelacionadasCobranza is
                     // true.
-                    if (cfe.TipoCfe == CfeTypes.eRemito || cfe.TipoCfe == CfeTypes.eRemitoExportacion ||
-                        cfe.TipoCfe == CfeTypes.eRemito_Contingencia || cfe.TipoCfe == CfeTypes.eRemitoExportacion_Contingencia ||
+                    if (cfe.TipoCfe == CfeTypes.ERemito || cfe.TipoCfe == CfeTypes.ERemitoExp ||
+                        cfe.TipoCfe == CfeTypes.ERemitoContingencia || cfe.TipoCfe == CfeTypes.ERemitoExpContingencia ||
                         XmlUtils.EsEBoleta(cfe.TipoCfe)) continue;
                     if (cfe.Anulado) continue;
                     if (cfe.PagoTerceros.HasValue && cfe.PagoTerceros.Value) continue;
@@ -93,7 +93,7 @@ namespace BelreVex.Cfe.Core.Services
                     // A missing branch is an error only when the Caja or some RubroVenta template
                     // uses {Sucursal}, and never for resguardos. Otherwise sucursal stays null,
                     // and String.Replace with a null value removes the {Sucursal} token.
-                    if (sucursal == null && cfe.TipoCfe != CfeTypes.eResguardo && cfe.TipoCfe != CfeTypes.eResguardo_Contingencia &&
+                    if (sucursal == null && cfe.TipoCfe != CfeTypes.EResguardo && cfe.TipoCfe != CfeTypes.EResguardoContingencia &&
                         (pConfiguracion.Debe?.Caja != null && pConfiguracion.Debe.Caja.Contains("{Sucursal}") ||
                          pConfiguracion.Haber != null &&
                          pConfiguracion.Haber.Any(x => x.RubroVenta != null && x.RubroVenta.Contains("{Sucursal}"))))
@@ -112,8 +112,8 @@ namespace BelreVex.Cfe.Core.Services
                     // branch, to net the fiscal credits.
                     decimal sumaCreditos = SumRetencionesPercepciones(cfe, ref totalesRetencPercep, ref totalesRetencPercepResg);
 
-                    if (cfe.TipoCfe != CfeTypes.eResguardo &&
-                        cfe.TipoCfe != CfeTypes.eResguardo_Contingencia)
+                    if (cfe.TipoCfe != CfeTypes.EResguardo &&
+                        cfe.TipoCfe != CfeTypes.EResguardoContingencia)
                     {
                         // These are checked before the zero-total test, so a missing Debe or Haber
                         // fails even for a CFE that would write no rows. Resguardos skip these
@@ -161,45 +161,45 @@ namespace BelreVex.Cfe.Core.Services
                                 // their own libro row.
                                 switch (tipoCfeLibro)
                                 {
-                                    case CfeTypes.eFactura:
-                                    case CfeTypes.eFactura_NotaCredito:
-                                    case CfeTypes.eFactura_NotaDebito:
-                                    case CfeTypes.eFactura_Contingencia:
-                                    case CfeTypes.eFactura_NotaCredito_Contingencia:
-                                    case CfeTypes.eFactura_NotaDebito_Contingencia:
-                                        tipoCfeLibro = CfeTypes.eFactura;
+                                    case CfeTypes.EFactura:
+                                    case CfeTypes.NotaCreditoEFactura:
+                                    case CfeTypes.NotaDebitoEFactura:
+                                    case CfeTypes.EFacturaContingencia:
+                                    case CfeTypes.NotaCreditoEFacturaContingencia:
+                                    case CfeTypes.NotaDebitoEFacturaContingencia:
+                                        tipoCfeLibro = CfeTypes.EFactura;
                                         break;
-                                    case CfeTypes.eTicket:
-                                    case CfeTypes.eTicket_NotaCredito:
-                                    case CfeTypes.eTicket_NotaDebito:
-                                    case CfeTypes.eTicket_Contingencia:
-                                    case CfeTypes.eTicket_NotaCredito_Contingencia:
-                                    case CfeTypes.eTicket_NotaDebito_Contingencia:
-                                        tipoCfeLibro = CfeTypes.eTicket;
+                                    case CfeTypes.ETicket:
+                                    case CfeTypes.NotaCreditoETicket:
+                                    case CfeTypes.NotaDebitoETicket:
+                                    case CfeTypes.ETicketContingencia:
+                                    case CfeTypes.NotaCreditoETicketContingencia:
+                                    case CfeTypes.NotaDebitoETicketContingencia:
+                                        tipoCfeLibro = CfeTypes.ETicket;
                                         break;
-                                    case CfeTypes.eTicketCuentaAjena:
-                                    case CfeTypes.eTicketCuentaAjena_NotaCredito:
-                                    case CfeTypes.eTicketCuentaAjena_NotaDebito:
-                                    case CfeTypes.eTicketCuentaAjena_Contingencia:
-                                    case CfeTypes.eTicketCuentaAjena_NotaCredito_Contingencia:
-                                    case CfeTypes.eTicketCuentaAjena_NotaDebito_Contingencia:
-                                        tipoCfeLibro = CfeTypes.eTicketCuentaAjena;
+                                    case CfeTypes.ETicketCtaAjena:
+                                    case CfeTypes.NotaCreditoETicketCtaAjena:
+                                    case CfeTypes.NotaDebitoETicketCtaAjena:
+                                    case CfeTypes.ETicketCtaAjenaContingencia:
+                                    case CfeTypes.NotaCreditoETicketCtaAjenaContingencia:
+                                    case CfeTypes.NotaDebitoETicketCtaAjenaContingencia:
+                                        tipoCfeLibro = CfeTypes.ETicketCtaAjena;
                                         break;
-                                    case CfeTypes.eFacturaCuentaAjena:
-                                    case CfeTypes.eFacturaCuentaAjena_NotaCredito:
-                                    case CfeTypes.eFacturaCuentaAjena_NotaDebito:
-                                    case CfeTypes.eFacturaCuentaAjena_Contingencia:
-                                    case CfeTypes.eFacturaCuentaAjena_NotaCredito_Contingencia:
-                                    case CfeTypes.eFacturaCuentaAjena_NotaDebito_Contingencia:
-                                        tipoCfeLibro = CfeTypes.eFacturaCuentaAjena;
+                                    case CfeTypes.EFacturaCtaAjena:
+                                    case CfeTypes.NotaCreditoEFacturaCtaAjena:
+                                    case CfeTypes.NotaDebitoEFacturaCtaAjena:
+                                    case CfeTypes.EFacturaCtaAjenaContingencia:
+                                    case CfeTypes.NotaCreditoEFacturaCtaAjenaContingencia:
+                                    case CfeTypes.NotaDebitoEFacturaCtaAjenaContingencia:
+                                        tipoCfeLibro = CfeTypes.EFacturaCtaAjena;
                                         break;
-                                    case CfeTypes.eFacturaExportacion:
-                                    case CfeTypes.eFacturaExportacion_NotaCredito:
-                                    case CfeTypes.eFacturaExportacion_NotaDebito:
-                                    case CfeTypes.eFacturaExportacion_Contingencia:
-                                    case CfeTypes.eFacturaExportacion_NotaCredito_Contingencia:
-                                    case CfeTypes.eFacturaExportacion_NotaDebito_Contingencia:
-                                        tipoCfeLibro = CfeTypes.eFacturaExportacion;
+                                    case CfeTypes.EFacturaExp:
+                                    case CfeTypes.NotaCreditoEFacturaExp:
+                                    case CfeTypes.NotaDebitoEFacturaExp:
+                                    case CfeTypes.EFacturaExpContingencia:
+                                    case CfeTypes.NotaCreditoEFacturaExpContingencia:
+                                    case CfeTypes.NotaDebitoEFacturaExpContingencia:
+                                        tipoCfeLibro = CfeTypes.EFacturaExp;
                                         break;
                                 }
 
@@ -736,7 +736,7 @@ namespace BelreVex.Cfe.Core.Services
                         // Resguardos take the first libro configured for any ticket or resguardo
                         // type; FormaPago is not considered.
                         var lineaLibro = pConfiguracion.Libros?.Find(x => 
-                            x.TipoCfe == CfeTypes.eTicket || x.TipoCfe == CfeTypes.eResguardo || x.TipoCfe == CfeTypes.eTicket_Contingencia || x.TipoCfe == CfeTypes.eResguardo_Contingencia);
+                            x.TipoCfe == CfeTypes.ETicket || x.TipoCfe == CfeTypes.EResguardo || x.TipoCfe == CfeTypes.ETicketContingencia || x.TipoCfe == CfeTypes.EResguardoContingencia);
 
                         if (lineaLibro == null) throw new ApplicationException(string.Format("No se encontró la configuración contable del tipo de CFE {0}", cfe.TipoCfe));
                         // Both retention groups are required up front, even when a resguardo has

@@ -81,7 +81,7 @@ namespace BelreVex.Cfe.Core.Services
                     // Remitos and e-Boletas never produce accounting lines. Annulled documents,
                     // third-party payments and, unless exportacionCobranzas is set, cobranzas are
                     // skipped below.
-                    if (cfeV2.TipoCfe == CfeTypes.eRemito || cfeV2.TipoCfe == CfeTypes.eRemitoExportacion || cfeV2.TipoCfe == CfeTypes.eRemitoContingencia || cfeV2.TipoCfe == CfeTypes.eRemitoExportacionContingencia || XmlUtils.EsEBoleta(cfeV2.TipoCfe))
+                    if (cfeV2.TipoCfe == CfeTypes.ERemito || cfeV2.TipoCfe == CfeTypes.ERemitoExp || cfeV2.TipoCfe == CfeTypes.ERemitoContingencia || cfeV2.TipoCfe == CfeTypes.ERemitoExpContingencia || XmlUtils.EsEBoleta(cfeV2.TipoCfe))
                     {
                         continue;
                     }
@@ -119,7 +119,7 @@ namespace BelreVex.Cfe.Core.Services
                     // Haber rule uses the <CAJAOCTA> token. Otherwise the token replacement below
                     // receives a null branch code, which String.Replace treats as removing the
                     // token.
-                    if (sucursalFila == null && cfeV2.TipoCfe != CfeTypes.eResguardo && cfeV2.TipoCfe != CfeTypes.eResguardoContingencia)
+                    if (sucursalFila == null && cfeV2.TipoCfe != CfeTypes.EResguardo && cfeV2.TipoCfe != CfeTypes.EResguardoContingencia)
                     {
                         bool existeCajaCuenta = false;
                         if (exportacionMemory.Debe?.Caja != null)
@@ -155,7 +155,7 @@ namespace BelreVex.Cfe.Core.Services
                     // setting it.
                     var ivaST = SumRetencionesPercepciones(cfeV2, ref totalesRetencPercep, ref totalesResgRetencPercep);
 
-                    if (cfeV2.TipoCfe != CfeTypes.eResguardo && cfeV2.TipoCfe != CfeTypes.eResguardoContingencia)
+                    if (cfeV2.TipoCfe != CfeTypes.EResguardo && cfeV2.TipoCfe != CfeTypes.EResguardoContingencia)
                     {
                         if (exportacionMemory.Debe == null)
                             throw new ApplicationException($"No se especificó regla de exportación del Debe para un CFE que no es un Resguardo.");
@@ -201,37 +201,37 @@ namespace BelreVex.Cfe.Core.Services
                             CfeTypes tipoCfeLibro = cfeV2.TipoCfe;
                             switch (tipoCfeLibro)
                             {
-                                case CfeTypes.eFactura:
-                                case CfeTypes.eFacturaNotaCredito:
-                                case CfeTypes.eFacturaNotaDebito:
+                                case CfeTypes.EFactura:
+                                case CfeTypes.NotaCreditoEFactura:
+                                case CfeTypes.NotaDebitoEFactura:
                                 case CfeTypes.eFacturaElectronicaContingencia:
-                                case CfeTypes.eFacturaNotaCreditoContingencia:
-                                case CfeTypes.eFacturaNotaDebitoContingencia:
-                                    tipoCfeLibro = CfeTypes.eFactura;
+                                case CfeTypes.NotaCreditoEFacturaContingencia:
+                                case CfeTypes.NotaDebitoEFacturaContingencia:
+                                    tipoCfeLibro = CfeTypes.EFactura;
                                     break;
-                                case CfeTypes.eTicket:
-                                case CfeTypes.eTicketNotaCredito:
-                                case CfeTypes.eTicketNotaDebito:
-                                case CfeTypes.eTicketContingencia:
-                                case CfeTypes.eTicketNotaCreditoContingencia:
-                                case CfeTypes.eTicketNotaDebitoContingencia:
-                                    tipoCfeLibro = CfeTypes.eTicket;
+                                case CfeTypes.ETicket:
+                                case CfeTypes.NotaCreditoETicket:
+                                case CfeTypes.NotaDebitoETicket:
+                                case CfeTypes.ETicketContingencia:
+                                case CfeTypes.NotaCreditoETicketContingencia:
+                                case CfeTypes.NotaDebitoETicketContingencia:
+                                    tipoCfeLibro = CfeTypes.ETicket;
                                     break;
-                                case CfeTypes.eTicketVentaCuentaAjena:
-                                case CfeTypes.eTicketVentaCuentaAjenaNotaCredito:
-                                case CfeTypes.eTicketVentaCuentaAjenaNotaDebito:
-                                case CfeTypes.eTicketVentaCuentaAjenaContingencia:
-                                case CfeTypes.eTicketVentaCuentaAjenaNotaCreditoContingencia:
-                                case CfeTypes.eTicketVentaCuentaAjenaNotaDebitoContingencia:
-                                    tipoCfeLibro = CfeTypes.eTicketVentaCuentaAjena;
+                                case CfeTypes.ETicketCtaAjena:
+                                case CfeTypes.NotaCreditoETicketCtaAjena:
+                                case CfeTypes.NotaDebitoETicketCtaAjena:
+                                case CfeTypes.ETicketCtaAjenaContingencia:
+                                case CfeTypes.NotaCreditoETicketCtaAjenaContingencia:
+                                case CfeTypes.NotaDebitoETicketCtaAjenaContingencia:
+                                    tipoCfeLibro = CfeTypes.ETicketCtaAjena;
                                     break;
-                                case CfeTypes.eFacturaVentaCuentaAjena:
-                                case CfeTypes.eFacturaVentaCuentaAjenaNotaCredito:
-                                case CfeTypes.eFacturaVentaCuentaAjenaNotaDebito:
-                                case CfeTypes.eFacturaVentaCuentaAjenaContingencia:
-                                case CfeTypes.eFacturaVentaCuentaAjenaNotaCreditoContingencia:
-                                case CfeTypes.eFacturaVentaCuentaAjenaNotaDebitoContingencia:
-                                    tipoCfeLibro = CfeTypes.eFacturaVentaCuentaAjena;
+                                case CfeTypes.EFacturaCtaAjena:
+                                case CfeTypes.NotaCreditoEFacturaCtaAjena:
+                                case CfeTypes.NotaDebitoEFacturaCtaAjena:
+                                case CfeTypes.EFacturaCtaAjenaContingencia:
+                                case CfeTypes.NotaCreditoEFacturaCtaAjenaContingencia:
+                                case CfeTypes.NotaDebitoEFacturaCtaAjenaContingencia:
+                                    tipoCfeLibro = CfeTypes.EFacturaCtaAjena;
                                     break;
                                 case CfeTypes.eExportacion:
                                 case CfeTypes.eExportacionNotaCredito:
@@ -674,7 +674,7 @@ namespace BelreVex.Cfe.Core.Services
                     {
                         // Every resguardo, including the contingency variant, uses the book rule
                         // configured for eResguardo.
-                        ExportacionMemoryLibro libroFila = exportacionMemory.Libros?.Find(l => l.TipoCFE == (int)CfeTypes.eResguardo);
+                        ExportacionMemoryLibro libroFila = exportacionMemory.Libros?.Find(l => l.TipoCFE == (int)CfeTypes.EResguardo);
                         if (libroFila == null)
                         {
                             throw new ApplicationException($"No se especificó regla de exportación en las siguientes condiciones TipoCfe {cfeV2.TipoCfe}.");

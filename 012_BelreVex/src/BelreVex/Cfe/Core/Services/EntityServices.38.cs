@@ -76,9 +76,9 @@ namespace BelreVex.Cfe.Core.Services
                 {
                     //SE IGNORAN REMITOS Y EBOLETAS
                     if (cfe.TipoCfe == CfeTypes.ERemito ||
-                        cfe.TipoCfe == CfeTypes.ERemitoExportacion ||
+                        cfe.TipoCfe == CfeTypes.ERemitoExp ||
                         cfe.TipoCfe == CfeTypes.ERemitoContingencia ||
-                        cfe.TipoCfe == CfeTypes.ERemitoExportacionContingencia ||
+                        cfe.TipoCfe == CfeTypes.ERemitoExpContingencia ||
                         cfe.TipoCfe.EsEBoleta())
                     {
                         continue;

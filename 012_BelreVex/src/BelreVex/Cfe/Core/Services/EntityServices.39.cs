@@ -52,10 +52,10 @@ namespace BelreVex.Cfe.Core.Services
 				foreach (CfeRecibido cfe in cfesRecibidos)
 				{
 					// Delivery notes and e-Boletas produce no journal lines.
-					if (cfe.TipoCfe == CfeTypes.eRemito ||
-						cfe.TipoCfe == CfeTypes.eRemitoExportacion ||
-						cfe.TipoCfe == CfeTypes.ContingenciaRemito ||
-						cfe.TipoCfe == CfeTypes.ContingenciaRemitoExportacion ||
+					if (cfe.TipoCfe == CfeTypes.ERemito ||
+						cfe.TipoCfe == CfeTypes.ERemitoExp ||
+						cfe.TipoCfe == CfeTypes.ERemitoContingencia ||
+						cfe.TipoCfe == CfeTypes.ERemitoExpContingencia ||
 						XmlUtils.EsEBoleta(cfe.TipoCfe))
 						continue;
 					if (cfe.IdReporteCfeAnulado.HasValue || cfe.Estado == EstadoCfeRecibido.Anulado)
@@ -80,7 +80,7 @@ namespace BelreVex.Cfe.Core.Services
 					// the trimmed value.
 					monedaSegunCfe.CodigoRubro = monedaSegunCfe.CodigoRubro.Trim();
 
-					if (cfe.TipoCfe != CfeTypes.eResguardo && cfe.TipoCfe != CfeTypes.ContingenciaResguardo)
+					if (cfe.TipoCfe != CfeTypes.EResguardo && cfe.TipoCfe != CfeTypes.EResguardoContingencia)
 					{
 						#region cfes de venta, nota de crédito y nota de debito.
 

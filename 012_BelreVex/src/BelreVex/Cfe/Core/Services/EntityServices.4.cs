@@ -16,11 +16,11 @@ namespace BelreVex.Cfe.Core.Services
         /// checks. For example, a trade name going from null to "Centro" adds: Nombre de Fantasía
         /// se modificó de "--" a "Centro";
         /// </summary>
-        private string DescribeChanges(BelreVex.Cfe.Common.Entities.Empresa empresaAnt, BelreVex.Cfe.Common.Entities.Empresa empresaNueva,
-            BelreVex.Cfe.Common.Entities.ConfiguracionValidadorTotales valTotPrecioSinImpDesdeAnt, BelreVex.Cfe.Common.Entities.ConfiguracionValidadorImpuestos valImpAnt, BelreVex.Cfe.Common.Entities.ConfiguracionValidadorCabVsDet valCabDetAnt,
-            BelreVex.Cfe.Common.Entities.ConfiguracionValidadorTotales valTotPrecioSinImpHastaAnt, BelreVex.Cfe.Common.Entities.ConfiguracionValidadorImpuestos valImpHastaAnt, BelreVex.Cfe.Common.Entities.ConfiguracionValidadorCabVsDet valCabDetHastaAnt,
-            BelreVex.Cfe.Common.Entities.ConfiguracionValidadorTotales valTotPrecioSinImpDesdeNueva, BelreVex.Cfe.Common.Entities.ConfiguracionValidadorImpuestos valImpNueva, BelreVex.Cfe.Common.Entities.ConfiguracionValidadorCabVsDet valCabDetNueva,
-            BelreVex.Cfe.Common.Entities.ConfiguracionValidadorTotales valTotPrecioSinImpHastaNueva, BelreVex.Cfe.Common.Entities.ConfiguracionValidadorImpuestos valImpHastaNueva, BelreVex.Cfe.Common.Entities.ConfiguracionValidadorCabVsDet valCabDetHastaNueva)
+        private string DescribeChanges(global::BelreVex.Cfe.Common.Entities.Empresa empresaAnt, global::BelreVex.Cfe.Common.Entities.Empresa empresaNueva,
+            global::BelreVex.Cfe.Common.Entities.ConfiguracionValidadorTotales valTotPrecioSinImpDesdeAnt, global::BelreVex.Cfe.Common.Entities.ConfiguracionValidadorImpuestos valImpAnt, global::BelreVex.Cfe.Common.Entities.ConfiguracionValidadorCabVsDet valCabDetAnt,
+            global::BelreVex.Cfe.Common.Entities.ConfiguracionValidadorTotales valTotPrecioSinImpHastaAnt, global::BelreVex.Cfe.Common.Entities.ConfiguracionValidadorImpuestos valImpHastaAnt, global::BelreVex.Cfe.Common.Entities.ConfiguracionValidadorCabVsDet valCabDetHastaAnt,
+            global::BelreVex.Cfe.Common.Entities.ConfiguracionValidadorTotales valTotPrecioSinImpDesdeNueva, global::BelreVex.Cfe.Common.Entities.ConfiguracionValidadorImpuestos valImpNueva, global::BelreVex.Cfe.Common.Entities.ConfiguracionValidadorCabVsDet valCabDetNueva,
+            global::BelreVex.Cfe.Common.Entities.ConfiguracionValidadorTotales valTotPrecioSinImpHastaNueva, global::BelreVex.Cfe.Common.Entities.ConfiguracionValidadorImpuestos valImpHastaNueva, global::BelreVex.Cfe.Common.Entities.ConfiguracionValidadorCabVsDet valCabDetHastaNueva)
         {
             //Empresa en general
             string observaciones = "";
@@ -61,7 +61,7 @@ namespace BelreVex.Cfe.Core.Services
             // Names come from Distribuidor.Get when the note is built, so the entry shows the name
             // each id has at that moment. Only a non-null id is looked up; a null id prints "--".
             if (empresaAnt.IdDistribuidor != empresaNueva.IdDistribuidor)
-                observaciones += "Distribuidor" + " se modificó de \"" + (empresaAnt.IdDistribuidor == null ? "--" : BelreVex.Cfe.Common.Entities.Distribuidor.Get((int)empresaAnt.IdDistribuidor).Nombre) + "\" a \"" + (empresaNueva.IdDistribuidor == null ? "--" : BelreVex.Cfe.Common.Entities.Distribuidor.Get((int)empresaNueva.IdDistribuidor).Nombre) + "\"; ";
+                observaciones += "Distribuidor" + " se modificó de \"" + (empresaAnt.IdDistribuidor == null ? "--" : global::BelreVex.Cfe.Common.Entities.Distribuidor.Get((int)empresaAnt.IdDistribuidor).Nombre) + "\" a \"" + (empresaNueva.IdDistribuidor == null ? "--" : global::BelreVex.Cfe.Common.Entities.Distribuidor.Get((int)empresaNueva.IdDistribuidor).Nombre) + "\"; ";
             if (empresaAnt.UriCertificado != empresaNueva.UriCertificado)
                 observaciones += "Archivo del certificado" + " se modificó de \"" + (empresaAnt.UriCertificado ?? "--") + "\" a \"" + (empresaNueva.UriCertificado ?? "--") + "\"; ";
             if (empresaAnt.UriCertificadoAlternativo != empresaNueva.UriCertificadoAlternativo)

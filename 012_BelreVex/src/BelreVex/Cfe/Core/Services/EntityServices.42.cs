@@ -372,7 +372,7 @@ namespace BelreVex.Cfe.Core.Services
       Empresa empresa = null;
       if (usuario != null)
       {
-        empresa = BelreVex.Cfe.Common.Entities.Empresa.Get(filter.IdEmpresa);
+        empresa = global::BelreVex.Cfe.Common.Entities.Empresa.Get(filter.IdEmpresa);
 
         alcance = ServicesFactoryProvider.GetInstance().GetSecurityServices().ObtenerAlcanceVisionDeudores(empresa.Rut, usuario.Login);
       }
@@ -443,7 +443,7 @@ namespace BelreVex.Cfe.Core.Services
       Empresa empresa = null;
       if (usuario != null)
       {
-        empresa = BelreVex.Cfe.Common.Entities.Empresa.Get(filter.IdEmpresa);
+        empresa = global::BelreVex.Cfe.Common.Entities.Empresa.Get(filter.IdEmpresa);
       }
 
       using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))

@@ -23,7 +23,7 @@ using Reports;
 
 namespace BelreVex.Cfe.Core.Services
 {
-	public partial class EntityServices : BaseServices, BelreVex.Cfe.Common.Services.IEntityServices
+	public partial class EntityServices : BaseServices, global::BelreVex.Cfe.Common.Services.IEntityServices
 	{
 		/// <summary>
 		/// Cancels one issued document on the PFE platform. It throws when the URL parameter is
@@ -91,10 +91,10 @@ namespace BelreVex.Cfe.Core.Services
 			// Missing receptor or options, e-Boleta, remitos and resguardos are never sent,
 			// whatever the options say.
 			if (!ServiciosUcfe.EnvioPlataformasPagoHabilitado() || cfeEmitido.Receptor == null || opPP == null
-				|| BelreVex.Cfe.Common.Xml.XmlUtils.EsEBoleta(cfeEmitido.TipoCfe) || cfeEmitido.TipoCfe == CfeTypes.Remito
-				|| cfeEmitido.TipoCfe == CfeTypes.RemitoContingencia || cfeEmitido.TipoCfe == CfeTypes.RemitoExportacion
-				|| cfeEmitido.TipoCfe == CfeTypes.RemitoExportacionContingencia || cfeEmitido.TipoCfe == CfeTypes.Resguardo ||
-				cfeEmitido.TipoCfe == CfeTypes.ResguardoContingencia)
+				|| global::BelreVex.Cfe.Common.Xml.XmlUtils.EsEBoleta(cfeEmitido.TipoCfe) || cfeEmitido.TipoCfe == CfeTypes.ERemito
+				|| cfeEmitido.TipoCfe == CfeTypes.ERemitoContingencia || cfeEmitido.TipoCfe == CfeTypes.ERemitoExp
+				|| cfeEmitido.TipoCfe == CfeTypes.ERemitoExpContingencia || cfeEmitido.TipoCfe == CfeTypes.EResguardo ||
+				cfeEmitido.TipoCfe == CfeTypes.EResguardoContingencia)
 			{
 				return;
 			}
@@ -125,15 +125,15 @@ namespace BelreVex.Cfe.Core.Services
 				return;
 
 			// Si el CFE es un e-ticket y no esta marcar la opcion de envio de e-ticket, se retorna
-			if ((cfeEmitido.TipoCfe == CfeTypes.Eticket || cfeEmitido.TipoCfe == CfeTypes.EticketContingencia) && !opPP.Eticket)
+			if ((cfeEmitido.TipoCfe == CfeTypes.ETicket || cfeEmitido.TipoCfe == CfeTypes.ETicketContingencia) && !opPP.Eticket)
 				return;
 
 			// Mismo caso pero para la ND eticket
-			if ((cfeEmitido.TipoCfe == CfeTypes.NotaDebitoEticket || cfeEmitido.TipoCfe == CfeTypes.NotaDebitoEticketContingencia) && !opPP.NotaDebitoEticket)
+			if ((cfeEmitido.TipoCfe == CfeTypes.NotaDebitoETicket || cfeEmitido.TipoCfe == CfeTypes.NotaDebitoETicketContingencia) && !opPP.NotaDebitoEticket)
 				return;
 
 			// E-factura
-			if ((cfeEmitido.TipoCfe == CfeTypes.Efactura || cfeEmitido.TipoCfe == CfeTypes.EfacturaContingencia) && !opPP.Efactura)
+			if ((cfeEmitido.TipoCfe == CfeTypes.EFactura || cfeEmitido.TipoCfe == CfeTypes.EFacturaContingencia) && !opPP.Efactura)
 				return;
 
 			// Mismo caso pero para la ND eFactura
@@ -141,23 +141,23 @@ namespace BelreVex.Cfe.Core.Services
 				return;
 
 			// E-factura Exportacion
-			if ((cfeEmitido.TipoCfe == CfeTypes.EfacturaExportacion || cfeEmitido.TipoCfe == CfeTypes.EfacturaExportacionContingencia) && !opPP.EfacturaExportacion)
+			if ((cfeEmitido.TipoCfe == CfeTypes.EFacturaExp || cfeEmitido.TipoCfe == CfeTypes.EFacturaExpContingencia) && !opPP.EfacturaExportacion)
 				return;
 
 			// Mismo caso para la ND eFactura Exportacion
-			if ((cfeEmitido.TipoCfe == CfeTypes.NotaDebitoEFacturaExportacion || cfeEmitido.TipoCfe == CfeTypes.NotaDebitoEFacturaExportacionContingencia) && !opPP.NotaDebitoEFacturaExportacion)
+			if ((cfeEmitido.TipoCfe == CfeTypes.NotaDebitoEFacturaExp || cfeEmitido.TipoCfe == CfeTypes.NotaDebitoEFacturaExpContingencia) && !opPP.NotaDebitoEFacturaExportacion)
 				return;
 
 			// E-ticket cuenta ajena
-			if ((cfeEmitido.TipoCfe == CfeTypes.EticketCtaAjena || cfeEmitido.TipoCfe == CfeTypes.EticketCtaAjenaContingencia) && !opPP.EticketCtaAjena)
+			if ((cfeEmitido.TipoCfe == CfeTypes.ETicketCtaAjena || cfeEmitido.TipoCfe == CfeTypes.ETicketCtaAjenaContingencia) && !opPP.EticketCtaAjena)
 				return;
 
 			// Mismo caso para la ND eticket cuenta ajena
-			if ((cfeEmitido.TipoCfe == CfeTypes.NotaDebitoEticketCtaAjena || cfeEmitido.TipoCfe == CfeTypes.NotaDebitoEticketCtaAjenaContingencia) && !opPP.NotaDebitoEticketCtaAjena)
+			if ((cfeEmitido.TipoCfe == CfeTypes.NotaDebitoETicketCtaAjena || cfeEmitido.TipoCfe == CfeTypes.NotaDebitoETicketCtaAjenaContingencia) && !opPP.NotaDebitoEticketCtaAjena)
 				return;
 
 			// E-factura cuenta ajena
-			if ((cfeEmitido.TipoCfe == CfeTypes.EfacturaCtaAjena || cfeEmitido.TipoCfe == CfeTypes.EfacturaCtaAjenaContingencia) && !opPP.EfacturaCtaAjena)
+			if ((cfeEmitido.TipoCfe == CfeTypes.EFacturaCtaAjena || cfeEmitido.TipoCfe == CfeTypes.EFacturaCtaAjenaContingencia) && !opPP.EfacturaCtaAjena)
 				return;
 
 			// Mismo caso para la ND eFactura cuenta ajena
@@ -169,11 +169,11 @@ namespace BelreVex.Cfe.Core.Services
 				return;
 
 			// Mismo caso anterior pero para la NC eticket
-			if ((cfeEmitido.TipoCfe == CfeTypes.NotaCreditoEticket || cfeEmitido.TipoCfe == CfeTypes.NotaCreditoEticketContingencia) && !opPP.NotaCreditoEticket)
+			if ((cfeEmitido.TipoCfe == CfeTypes.NotaCreditoETicket || cfeEmitido.TipoCfe == CfeTypes.NotaCreditoETicketContingencia) && !opPP.NotaCreditoEticket)
 				return;
 
 			// Mismo caso pero para la NC eFactura Exportacion
-			if ((cfeEmitido.TipoCfe == CfeTypes.NotaCreditoEFacturaExportacion || cfeEmitido.TipoCfe == CfeTypes.NotaCreditoEFacturaExportacionContingencia) && !opPP.NotaCreditoEFacturaExportacion)
+			if ((cfeEmitido.TipoCfe == CfeTypes.NotaCreditoEFacturaExp || cfeEmitido.TipoCfe == CfeTypes.NotaCreditoEFacturaExpContingencia) && !opPP.NotaCreditoEFacturaExportacion)
 				return;
 
 			// Mismo caso pero para la NC eFactura cuenta ajena
@@ -181,7 +181,7 @@ namespace BelreVex.Cfe.Core.Services
 				return;
 
 			// Mismo caso pero para la NC eticket cuenta ajena
-			if ((cfeEmitido.TipoCfe == CfeTypes.NotaCreditoEticketCtaAjena || cfeEmitido.TipoCfe == CfeTypes.NotaCreditoEticketCtaAjenaContingencia) && !opPP.NotaCreditoEticketCtaAjena)
+			if ((cfeEmitido.TipoCfe == CfeTypes.NotaCreditoETicketCtaAjena || cfeEmitido.TipoCfe == CfeTypes.NotaCreditoETicketCtaAjenaContingencia) && !opPP.NotaCreditoEticketCtaAjena)
 				return;
 
 			// Any document type not matched by the checks above reaches this point whatever the
@@ -271,7 +271,7 @@ namespace BelreVex.Cfe.Core.Services
 			String comentario = string.Format("Se ingresó la postulación {0} del proceso de homologación ({1}).", ph.Id, ph.DescripcionComprobantes());
 
 			ISecurityServices ss = ServicesFactoryProvider.GetInstance().GetSecurityServices();
-			long idBitacora = ss.InsertBitacoraUsuario(new BelreVex.Cfe.Common.Entities.BitacoraUsuario()
+			long idBitacora = ss.InsertBitacoraUsuario(new global::BelreVex.Cfe.Common.Entities.BitacoraUsuario()
 			{
 				TipoEntrada = BitacoraUsuarioTiposEntrada.Comercial,
 				Comentario = comentario,
@@ -355,7 +355,7 @@ namespace BelreVex.Cfe.Core.Services
 			String comentario = string.Format("Se confirmó el inicio del proceso de postulación {0} del proceso de homologación ({1}).", ph.Id, ph.DescripcionComprobantes());
 
 			ISecurityServices ss = ServicesFactoryProvider.GetInstance().GetSecurityServices();
-			long idBitacora = ss.InsertBitacoraUsuario(new BelreVex.Cfe.Common.Entities.BitacoraUsuario()
+			long idBitacora = ss.InsertBitacoraUsuario(new global::BelreVex.Cfe.Common.Entities.BitacoraUsuario()
 			{
 				TipoEntrada = BitacoraUsuarioTiposEntrada.Comercial,
 				Comentario = comentario,
@@ -392,7 +392,7 @@ namespace BelreVex.Cfe.Core.Services
 				String comentario = string.Format("Se habilitó al proveedor para que inicie los trámites para obtención del certificado digital del proceso de homologación {0} ({1}).", ph.Id, ph.DescripcionComprobantes());
 
 				ISecurityServices ss = ServicesFactoryProvider.GetInstance().GetSecurityServices();
-				long idBitacora = ss.InsertBitacoraUsuario(new BelreVex.Cfe.Common.Entities.BitacoraUsuario()
+				long idBitacora = ss.InsertBitacoraUsuario(new global::BelreVex.Cfe.Common.Entities.BitacoraUsuario()
 				{
 					TipoEntrada = BitacoraUsuarioTiposEntrada.Comercial,
 					Comentario = comentario,
@@ -464,7 +464,7 @@ namespace BelreVex.Cfe.Core.Services
 			String comentario = string.Format("Se modificó la postulación {0} del proceso de homologación ({1}) {2}.", ph.Id, ph.DescripcionComprobantes(), BuildProcesoChangeSummary(phAntes, ph));
 
 			ISecurityServices ss = ServicesFactoryProvider.GetInstance().GetSecurityServices();
-			long idBitacora = ss.InsertBitacoraUsuario(new BelreVex.Cfe.Common.Entities.BitacoraUsuario()
+			long idBitacora = ss.InsertBitacoraUsuario(new global::BelreVex.Cfe.Common.Entities.BitacoraUsuario()
 			{
 				TipoEntrada = BitacoraUsuarioTiposEntrada.Comercial,
 				Comentario = comentario,
@@ -504,7 +504,7 @@ namespace BelreVex.Cfe.Core.Services
 				String comentario = string.Format("Se habilitó al proveedor para que inicie las pruebas del proceso de homologación ({0}) {1}.", ph.Id, ph.DescripcionComprobantes());
 
 				ISecurityServices ss = ServicesFactoryProvider.GetInstance().GetSecurityServices();
-				long idBitacora = ss.InsertBitacoraUsuario(new BelreVex.Cfe.Common.Entities.BitacoraUsuario()
+				long idBitacora = ss.InsertBitacoraUsuario(new global::BelreVex.Cfe.Common.Entities.BitacoraUsuario()
 				{
 					TipoEntrada = BitacoraUsuarioTiposEntrada.Comercial,
 					Comentario = comentario,

@@ -397,7 +397,7 @@ namespace BelreVex.Cfe.Core.Services
 				td.Transaction.Commit();
 			}
 			var clientesActualizados = Cliente.GetByIdFacturacionRecurrentePlanificada(id);
-			var comentarioLog = clientesActualizados != null ? string.Join("\n", clientesActualizados.Select(x => x.Codigo + " : " + x.Nombre)) : "";
+			var comentarioLog = clientesActualizados != null ? string.Join("\n", clientesActualizados.Select(x => x.NroDocumento + " : " + x.RazonSocial)) : "";
 
 			// Loguear
 			var user = GetSessionUser();

@@ -33,7 +33,7 @@ namespace BelreVex.Cfe.Core.Services
                     row = dt.NewRow();
 
                     // Stores the text returned for the type code, not the raw TipoCfe value.
-                    row[0] = BelreVex.Cfe.Common.Xml.XmlUtils.DescripcionTipoCfe(numeracion.TipoCfe, true, null);
+                    row[0] = global::BelreVex.Cfe.Common.Xml.XmlUtils.DescripcionTipoCfe(numeracion.TipoCfe, true, null);
                     row[1] = numeracion.Serie;
                     row[2] = numeracion.NumeroDesde;
                     row[3] = numeracion.NumeroHasta;

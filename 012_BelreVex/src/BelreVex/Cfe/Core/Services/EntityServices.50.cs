@@ -557,7 +557,7 @@ namespace BelreVex.Cfe.Core.Services
 
         public void CambiarEstado(CfeRecibido cfe, EstadoCfe estadoCfe, IEntitiesPersistenceSession session)
         {
-            BelreVex.Cfe.Common.Notificaciones.Model.CfeModel cfeModel = null;
+            global::BelreVex.Cfe.Common.Notificaciones.Model.CfeModel cfeModel = null;
             // Only Aprobado, Rechazado and Pendiente change the document and build a model. Every
             // other state leaves cfeModel null, so nothing is published.
             switch (estadoCfe)

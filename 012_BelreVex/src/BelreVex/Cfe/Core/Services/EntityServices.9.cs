@@ -184,7 +184,7 @@ namespace BelreVex.Cfe.Core.Services
 
             // This decision uses cfe.TipoCfe, not the parsed XML type. Withholding receipts insert
             // no item or payment rows and return empty lists.
-            if (cfe.TipoCfe != CfeTypes.eResguardo && cfe.TipoCfe != CfeTypes.eResguardoContingencia)
+            if (cfe.TipoCfe != CfeTypes.EResguardo && cfe.TipoCfe != CfeTypes.EResguardoContingencia)
             {
                 var dataTableDetalle = new DataTable();
                 AddDetailColumns(dataTableDetalle, false, emitido);

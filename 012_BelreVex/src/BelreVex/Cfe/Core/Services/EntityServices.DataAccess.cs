@@ -1,6 +1,8 @@
-using System.Collections.Generic;
-using System.ServiceModel;
 using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.ServiceModel;
 using BelreVex.Cfe.Common.Dashboard;
 using BelreVex.Cfe.Common.Dgi;
 using BelreVex.Cfe.Common.Entities.MercadoLibre;
@@ -9,6 +11,7 @@ using BelreVex.Cfe.Common.Exportation;
 using BelreVex.Cfe.Common.FacturacionRecurrente;
 using BelreVex.Cfe.Common.Inbox;
 using BelreVex.Cfe.Common.Services.Wcf;
+using BelreVex.Cfe.Common.Utils;
 using BelreVex.Cfe.Common.Xml.Types;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Dal;
@@ -17,7 +20,8 @@ using CFE = BelreVex.Cfe.Common.Xml.Types.CFE;
 namespace BelreVex.Cfe.Core.Services
 {
     /// <summary>
-    /// The contract operations that are one data-access call each, written like their siblings.
+    /// The contract operations that are one data-access call each (plain calls, flat and Excel
+    /// exports), written like their siblings.
     /// </summary>
     public partial class EntityServices
     {
@@ -37,7 +41,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void ActualizarUltimaLecturaCorreoEmpresa(BelreVex.Cfe.Common.Entities.Empresa entity)
+        public void ActualizarUltimaLecturaCorreoEmpresa(global::BelreVex.Cfe.Common.Entities.Empresa entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -77,7 +81,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public List<BelreVex.Cfe.Common.Entities.Cliente> BuscarClientes(BelreVex.Cfe.Common.Entities.ClientesFilter filtro, bool cargarMonedas, bool cargarDireccionesAdicionales)
+        public List<global::BelreVex.Cfe.Common.Entities.Cliente> BuscarClientes(global::BelreVex.Cfe.Common.Entities.ClientesFilter filtro, bool cargarMonedas, bool cargarDireccionesAdicionales)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -85,7 +89,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.Producto BuscarProductoPorCodigoNombre(int idEmpresa, string codigo, string nombre, int? idSucursal = null, bool? cargarRetenciones = false)
+        public global::BelreVex.Cfe.Common.Entities.Producto BuscarProductoPorCodigoNombre(int idEmpresa, string codigo, string nombre, int? idSucursal = null, bool? cargarRetenciones = false)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -93,7 +97,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Producto> BuscarProductos(BelreVex.Cfe.Common.Entities.ProductosFilter filtro)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Producto> BuscarProductos(global::BelreVex.Cfe.Common.Entities.ProductosFilter filtro)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -101,7 +105,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.ExportacionMemoryCompras CargarConfiguracionExportacionMemoryCompras(int idEmpresa)
+        public global::BelreVex.Cfe.Common.Entities.ExportacionMemoryCompras CargarConfiguracionExportacionMemoryCompras(int idEmpresa)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -141,7 +145,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void DeleteCfneRecibido(BelreVex.Cfe.Common.Entities.CfneRecibido entity)
+        public void DeleteCfneRecibido(global::BelreVex.Cfe.Common.Entities.CfneRecibido entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -149,7 +153,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void DeleteCliente(BelreVex.Cfe.Common.Entities.Cliente entity)
+        public void DeleteCliente(global::BelreVex.Cfe.Common.Entities.Cliente entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -157,7 +161,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void DeleteDistribuidor(BelreVex.Cfe.Common.Entities.Distribuidor entity)
+        public void DeleteDistribuidor(global::BelreVex.Cfe.Common.Entities.Distribuidor entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -181,7 +185,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void DeleteFamiliaProductos(BelreVex.Cfe.Common.Entities.FamiliaProductos entity, bool asignarProductosAlPadre)
+        public void DeleteFamiliaProductos(global::BelreVex.Cfe.Common.Entities.FamiliaProductos entity, bool asignarProductosAlPadre)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -189,7 +193,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void DeleteLeyendaObligatoria(BelreVex.Cfe.Common.Entities.LeyendaObligatoria entity)
+        public void DeleteLeyendaObligatoria(global::BelreVex.Cfe.Common.Entities.LeyendaObligatoria entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -197,7 +201,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void DeleteListaPrecios(BelreVex.Cfe.Common.Entities.ListaPrecios entity)
+        public void DeleteListaPrecios(global::BelreVex.Cfe.Common.Entities.ListaPrecios entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -205,7 +209,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void DeleteListaPreciosItem(BelreVex.Cfe.Common.Entities.ListaPreciosItem entity)
+        public void DeleteListaPreciosItem(global::BelreVex.Cfe.Common.Entities.ListaPreciosItem entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -229,7 +233,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void DeleteProducto(BelreVex.Cfe.Common.Entities.Producto entity)
+        public void DeleteProducto(global::BelreVex.Cfe.Common.Entities.Producto entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -245,7 +249,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void DeleteStockProductoSucursal(BelreVex.Cfe.Common.Entities.StockProductoSucursal entity)
+        public void DeleteStockProductoSucursal(global::BelreVex.Cfe.Common.Entities.StockProductoSucursal entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -253,7 +257,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void DeleteUnidadMedida(BelreVex.Cfe.Common.Entities.UnidadMedida entity)
+        public void DeleteUnidadMedida(global::BelreVex.Cfe.Common.Entities.UnidadMedida entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -277,7 +281,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.Accion GetAccion(int id)
+        public global::BelreVex.Cfe.Common.Entities.Accion GetAccion(int id)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -285,7 +289,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Accion> GetAccionesWithFilterFirst(BelreVex.Cfe.Common.Entities.AccionesFilter filter, int pageSize, out int totalRows)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Accion> GetAccionesWithFilterFirst(global::BelreVex.Cfe.Common.Entities.AccionesFilter filter, int pageSize, out int totalRows)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -293,7 +297,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Accion> GetAccionesWithFilterPage(BelreVex.Cfe.Common.Entities.AccionesFilter filter, int pageSize, int pageNumber)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Accion> GetAccionesWithFilterPage(global::BelreVex.Cfe.Common.Entities.AccionesFilter filter, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -301,7 +305,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.AdendaPredefinida GetAdendaPredefinida(int id)
+        public global::BelreVex.Cfe.Common.Entities.AdendaPredefinida GetAdendaPredefinida(int id)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -309,7 +313,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.AdquirenteTarjeta GetAdquirenteTarjetaPorIdAdquirente(string idAdquirente)
+        public global::BelreVex.Cfe.Common.Entities.AdquirenteTarjeta GetAdquirenteTarjetaPorIdAdquirente(string idAdquirente)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -317,7 +321,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.AdendaPredefinida> GetAllAdendaPredefinida(int idEmpresa)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.AdendaPredefinida> GetAllAdendaPredefinida(int idEmpresa)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -349,7 +353,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Empresa> GetAllEmpresa()
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Empresa> GetAllEmpresa()
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -381,7 +385,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public List<BelreVex.Cfe.Common.Entities.PeriodoHistorificacion> GetAllPeriodoHistorificacion(bool cargarDatosAdicionales = false)
+        public List<global::BelreVex.Cfe.Common.Entities.PeriodoHistorificacion> GetAllPeriodoHistorificacion(bool cargarDatosAdicionales = false)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -525,7 +529,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.Cae GetCae(int id, bool getXml, bool cargarPropiedadesExtendidas = false)
+        public global::BelreVex.Cfe.Common.Entities.Cae GetCae(int id, bool getXml, bool cargarPropiedadesExtendidas = false)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -533,7 +537,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.Cae GetCaeBySecondaryKey(int idEmpresa, CfeTypes tipoCfe, System.DateTime fechaEmision, long numeroAutorizacion, bool getXml)
+        public global::BelreVex.Cfe.Common.Entities.Cae GetCaeBySecondaryKey(int idEmpresa, CfeTypes tipoCfe, System.DateTime fechaEmision, long numeroAutorizacion, bool getXml)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -541,7 +545,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.Cae GetCaeParaTipoSerieNumero(int idEmpresa, CfeTypes tipoCfe, string serie, int numero, bool getXml)
+        public global::BelreVex.Cfe.Common.Entities.Cae GetCaeParaTipoSerieNumero(int idEmpresa, CfeTypes tipoCfe, string serie, int numero, bool getXml)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -549,7 +553,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Cae> GetCaesDeEmpresa(int idEmpresa)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Cae> GetCaesDeEmpresa(int idEmpresa)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -557,7 +561,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Cae> GetCaesWithFilterFirst(BelreVex.Cfe.Common.Entities.CaesFilter filter, int pageSize, out int totalRows)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Cae> GetCaesWithFilterFirst(global::BelreVex.Cfe.Common.Entities.CaesFilter filter, int pageSize, out int totalRows)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -565,7 +569,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Cae> GetCaesWithFilterPage(BelreVex.Cfe.Common.Entities.CaesFilter filter, int pageSize, int pageNumber)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Cae> GetCaesWithFilterPage(global::BelreVex.Cfe.Common.Entities.CaesFilter filter, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -669,11 +673,43 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
+        public List<CfeEmitido> GetCfeEmitidosCobranza(long idCliente, DateTime fechaDesde, string moneda)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetCfeEmitidosCobranza(td, idCliente, fechaDesde, moneda);
+            }
+        }
+
         public int GetCfeEmitidosEncoladosDgiParaReporte(int idEmpresa, DateTime fechaReporte)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
                 return dalServices.GetCfeEmitidosEncoladosDgiParaReporte(td, idEmpresa, fechaReporte);
+            }
+        }
+
+        public List<CfeEmitido> GetCfeEmitidosPendientesDePago(long? idCliente, DateTime fecha, string moneda)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetCfeEmitidosPendientesDePago(td, idCliente, fecha, moneda);
+            }
+        }
+
+        public List<CfeEmitido> GetCfeEmitidosPendientesWithFilterFirst(CfeEmitidoFilterPendientes filtro, int pageSize, out int totalRows, bool datosAdicionales = true, bool[] configuracionDetalle = null)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetCfeEmitidosPendientesWithFilterFirst(td, filtro, pageSize, out totalRows, datosAdicionales, configuracionDetalle);
+            }
+        }
+
+        public List<CfeEmitido> GetCfeEmitidosPendientesWithFilterPage(CfeEmitidoFilterPendientes filtro, int pageSize, int pageNumber)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetCfeEmitidosPendientesWithFilterPage(td, filtro, pageSize, pageNumber);
             }
         }
 
@@ -829,7 +865,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public List<BelreVex.Cfe.Common.Entities.CfeRecibido> GetCfeRecibidoWithFilterByPendientesFirst(BelreVex.Cfe.Common.Entities.CfeRecibidoFilterByDeuda filter, int pageSize, out int totalRows, bool datosAdicionales = true, bool loadDetalle = false, bool loadCountDetalle = false, bool loadMedioPago = false, bool loadCountMedioPago = false)
+        public List<global::BelreVex.Cfe.Common.Entities.CfeRecibido> GetCfeRecibidoWithFilterByPendientesFirst(global::BelreVex.Cfe.Common.Entities.CfeRecibidoFilterByDeuda filter, int pageSize, out int totalRows, bool datosAdicionales = true, bool loadDetalle = false, bool loadCountDetalle = false, bool loadMedioPago = false, bool loadCountMedioPago = false)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -837,7 +873,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public List<BelreVex.Cfe.Common.Entities.CfeRecibido> GetCfeRecibidoWithFilterByPendientesPage(BelreVex.Cfe.Common.Entities.CfeRecibidoFilterByDeuda filter, int pageSize, int pageNumber)
+        public List<global::BelreVex.Cfe.Common.Entities.CfeRecibido> GetCfeRecibidoWithFilterByPendientesPage(global::BelreVex.Cfe.Common.Entities.CfeRecibidoFilterByDeuda filter, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -853,7 +889,23 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.CfneRecibido GetCfneRecibido(long id, bool getXml)
+        public List<CfeRecibido> GetCfeRecibidosCobranza(long idProveedor, DateTime fechaDesde, string moneda)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetCfeRecibidosCobranza(td, idProveedor, fechaDesde, moneda);
+            }
+        }
+
+        public List<CfeRecibido> GetCfeRecibidosPendientesDePago(long? idProveedor, DateTime fecha, string moneda)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetCfeRecibidosPendientesDePago(td, idProveedor, fecha, moneda);
+            }
+        }
+
+        public global::BelreVex.Cfe.Common.Entities.CfneRecibido GetCfneRecibido(long id, bool getXml)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -861,7 +913,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.CfneRecibido GetCfneRecibidoByEmpresaSerieYNumero(string serie, string numero, string docEmisor, int idEmpresa, bool getXml, bool cargarPropiedadesExtendidas)
+        public global::BelreVex.Cfe.Common.Entities.CfneRecibido GetCfneRecibidoByEmpresaSerieYNumero(string serie, string numero, string docEmisor, int idEmpresa, bool getXml, bool cargarPropiedadesExtendidas)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -869,7 +921,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.CfneRecibido> GetCfneRecibidoWithFilterByFechaComprobanteFirst(BelreVex.Cfe.Common.Entities.CfneRecibidoFilterByFechaComprobante filtro, int pageSize, out int totalRows)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.CfneRecibido> GetCfneRecibidoWithFilterByFechaComprobanteFirst(global::BelreVex.Cfe.Common.Entities.CfneRecibidoFilterByFechaComprobante filtro, int pageSize, out int totalRows)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -877,7 +929,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.CfneRecibido> GetCfneRecibidoWithFilterByFechaComprobantePage(BelreVex.Cfe.Common.Entities.CfneRecibidoFilterByFechaComprobante filtro, int pageSize, int pageNumber)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.CfneRecibido> GetCfneRecibidoWithFilterByFechaComprobantePage(global::BelreVex.Cfe.Common.Entities.CfneRecibidoFilterByFechaComprobante filtro, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -885,7 +937,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.CfneRecibido> GetCfneRecibidoWithFilterByNumberFirst(BelreVex.Cfe.Common.Entities.CfneRecibidoFilterByNumber filtro, int pageSize, out int totalRows)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.CfneRecibido> GetCfneRecibidoWithFilterByNumberFirst(global::BelreVex.Cfe.Common.Entities.CfneRecibidoFilterByNumber filtro, int pageSize, out int totalRows)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -893,7 +945,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.CfneRecibido> GetCfneRecibidoWithFilterByNumberPage(BelreVex.Cfe.Common.Entities.CfneRecibidoFilterByNumber filtro, int pageSize, int pageNumber)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.CfneRecibido> GetCfneRecibidoWithFilterByNumberPage(global::BelreVex.Cfe.Common.Entities.CfneRecibidoFilterByNumber filtro, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -901,7 +953,15 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.Cliente GetClienteFromCfeEmitido(long idCfe)
+        public List<CfneRecibido> GetCfneRecibidosPendientesDePago(long? idProveedor, DateTime fecha, string moneda)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetCfneRecibidosPendientesDePago(td, idProveedor, fecha, moneda);
+            }
+        }
+
+        public global::BelreVex.Cfe.Common.Entities.Cliente GetClienteFromCfeEmitido(long idCfe)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -909,7 +969,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public List<BelreVex.Cfe.Common.Entities.Cliente> GetClientesWithFilterFirst(BelreVex.Cfe.Common.Entities.ClientesFilter filter, int pageSize, out int totalRows)
+        public List<global::BelreVex.Cfe.Common.Entities.Cliente> GetClientesWithFilterFirst(global::BelreVex.Cfe.Common.Entities.ClientesFilter filter, int pageSize, out int totalRows)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -917,7 +977,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public List<BelreVex.Cfe.Common.Entities.Cliente> GetClientesWithFilterPage(BelreVex.Cfe.Common.Entities.ClientesFilter filter, int pageSize, int pageNumber, bool cargarMonedas = true)
+        public List<global::BelreVex.Cfe.Common.Entities.Cliente> GetClientesWithFilterPage(global::BelreVex.Cfe.Common.Entities.ClientesFilter filter, int pageSize, int pageNumber, bool cargarMonedas = true)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1037,7 +1097,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.Distribuidor GetDistribuidor(int id)
+        public global::BelreVex.Cfe.Common.Entities.Distribuidor GetDistribuidor(int id)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1045,7 +1105,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Distribuidor> GetDistribuidores()
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Distribuidor> GetDistribuidores()
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1053,7 +1113,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Distribuidor> GetDistribuidoresWithFilterFirst(BelreVex.Cfe.Common.Entities.DistribuidoresFilter filter, int pageSize, out int totalRows)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Distribuidor> GetDistribuidoresWithFilterFirst(global::BelreVex.Cfe.Common.Entities.DistribuidoresFilter filter, int pageSize, out int totalRows)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1061,7 +1121,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Distribuidor> GetDistribuidoresWithFilterPage(BelreVex.Cfe.Common.Entities.DistribuidoresFilter filter, int pageSize, int pageNumber)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Distribuidor> GetDistribuidoresWithFilterPage(global::BelreVex.Cfe.Common.Entities.DistribuidoresFilter filter, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1109,7 +1169,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Empresa> GetEmpresasByFechaAlta(System.DateTime fechaDesde, System.DateTime fechaHasta, bool distribuidor)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Empresa> GetEmpresasByFechaAlta(System.DateTime fechaDesde, System.DateTime fechaHasta, bool distribuidor)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1205,7 +1265,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.FamiliaProductos GetFamiliaProductos(int id)
+        public global::BelreVex.Cfe.Common.Entities.FamiliaProductos GetFamiliaProductos(int id)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1213,7 +1273,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.FamiliaProductos> GetFamiliaProductosPorEmpresa(int idEmpresa)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.FamiliaProductos> GetFamiliaProductosPorEmpresa(int idEmpresa)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1221,7 +1281,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.FamiliaProductos> GetFamiliaProductosWithFilterFirst(BelreVex.Cfe.Common.Entities.FamiliaProductosFilter filter, int pageSize, out int totalRows)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.FamiliaProductos> GetFamiliaProductosWithFilterFirst(global::BelreVex.Cfe.Common.Entities.FamiliaProductosFilter filter, int pageSize, out int totalRows)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1229,7 +1289,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.FamiliaProductos> GetFamiliaProductosWithFilterPage(BelreVex.Cfe.Common.Entities.FamiliaProductosFilter filter, int pageSize, int pageNumber)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.FamiliaProductos> GetFamiliaProductosWithFilterPage(global::BelreVex.Cfe.Common.Entities.FamiliaProductosFilter filter, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1317,7 +1377,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.LeyendaObligatoria GetLeyendaObligatoria(long id)
+        public global::BelreVex.Cfe.Common.Entities.LeyendaObligatoria GetLeyendaObligatoria(long id)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1325,7 +1385,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.LeyendaObligatoria> GetLeyendaObligatoriaWithFilterFirst(BelreVex.Cfe.Common.Entities.LeyendaObligatoriaFilter filter, int pageSize, out int totalRows)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.LeyendaObligatoria> GetLeyendaObligatoriaWithFilterFirst(global::BelreVex.Cfe.Common.Entities.LeyendaObligatoriaFilter filter, int pageSize, out int totalRows)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1333,7 +1393,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.LeyendaObligatoria> GetLeyendaObligatoriaWithFilterPage(BelreVex.Cfe.Common.Entities.LeyendaObligatoriaFilter filter, int pageSize, int pageNumber)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.LeyendaObligatoria> GetLeyendaObligatoriaWithFilterPage(global::BelreVex.Cfe.Common.Entities.LeyendaObligatoriaFilter filter, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1341,7 +1401,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.ListaPrecios GetListaPrecios(int id, bool cargarItems)
+        public global::BelreVex.Cfe.Common.Entities.ListaPrecios GetListaPrecios(int id, bool cargarItems)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1349,7 +1409,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.ListaPreciosItem GetListaPreciosItem(int id)
+        public global::BelreVex.Cfe.Common.Entities.ListaPreciosItem GetListaPreciosItem(int id)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1357,7 +1417,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.ListaPreciosItem> GetListaPreciosItemWithFilterFirst(BelreVex.Cfe.Common.Entities.ListaPreciosItemFilter filter, int pageSize, out int totalRows)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.ListaPreciosItem> GetListaPreciosItemWithFilterFirst(global::BelreVex.Cfe.Common.Entities.ListaPreciosItemFilter filter, int pageSize, out int totalRows)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1365,7 +1425,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.ListaPreciosItem> GetListaPreciosItemWithFilterPage(BelreVex.Cfe.Common.Entities.ListaPreciosItemFilter filter, int pageSize, int pageNumber)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.ListaPreciosItem> GetListaPreciosItemWithFilterPage(global::BelreVex.Cfe.Common.Entities.ListaPreciosItemFilter filter, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1373,7 +1433,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.ListaPrecios> GetListaPreciosWithFilterFirst(BelreVex.Cfe.Common.Entities.ListaPreciosFilter filter, int pageSize, out int totalRows)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.ListaPrecios> GetListaPreciosWithFilterFirst(global::BelreVex.Cfe.Common.Entities.ListaPreciosFilter filter, int pageSize, out int totalRows)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1381,7 +1441,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.ListaPrecios> GetListaPreciosWithFilterPage(BelreVex.Cfe.Common.Entities.ListaPreciosFilter filter, int pageSize, int pageNumber)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.ListaPrecios> GetListaPreciosWithFilterPage(global::BelreVex.Cfe.Common.Entities.ListaPreciosFilter filter, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1405,7 +1465,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibre GetMetaOrdenMercadoLibreById(int idOrden, bool getXml)
+        public global::BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibre GetMetaOrdenMercadoLibreById(int idOrden, bool getXml)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1413,7 +1473,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibre GetMetaOrdenMercadoLibreByNumeroOrden(string numeroOrden, bool getXml)
+        public global::BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibre GetMetaOrdenMercadoLibreByNumeroOrden(string numeroOrden, bool getXml)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1421,7 +1481,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibre GetMetaOrdenMercadoLibreValidadaParaEmitir(BelreVex.Cfe.Common.Entities.MercadoLibre.EstadoMetaOrdenMercadoLibre estado, int? id)
+        public global::BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibre GetMetaOrdenMercadoLibreValidadaParaEmitir(global::BelreVex.Cfe.Common.Entities.MercadoLibre.EstadoMetaOrdenMercadoLibre estado, int? id)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1429,7 +1489,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public List<BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibre> GetMetaOrdenMercadoLibreWithFilterFirst(BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibreFilter filter, int pageSize, out int totalRows)
+        public List<global::BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibre> GetMetaOrdenMercadoLibreWithFilterFirst(global::BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibreFilter filter, int pageSize, out int totalRows)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1437,7 +1497,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public List<BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibre> GetMetaOrdenMercadoLibreWithFilterPage(BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibreFilter filter, int pageSize, int pageNumber)
+        public List<global::BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibre> GetMetaOrdenMercadoLibreWithFilterPage(global::BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibreFilter filter, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1557,7 +1617,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.PeriodoHistorificacion GetPeriodoHistorificacion(int id, bool cargarDatosAdicionales)
+        public global::BelreVex.Cfe.Common.Entities.PeriodoHistorificacion GetPeriodoHistorificacion(int id, bool cargarDatosAdicionales)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1653,7 +1713,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.Producto GetProducto(long id, bool cargarPrecios = false, bool cargarRetenciones = false)
+        public global::BelreVex.Cfe.Common.Entities.Producto GetProducto(long id, bool cargarPrecios = false, bool cargarRetenciones = false)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1661,7 +1721,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.ProductoTarjeta GetProductoTarjetaPorCodigoEmisor(string codigoEmisor)
+        public global::BelreVex.Cfe.Common.Entities.ProductoTarjeta GetProductoTarjetaPorCodigoEmisor(string codigoEmisor)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1669,7 +1729,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Producto> GetProductosWithFilterFirst(BelreVex.Cfe.Common.Entities.ProductosFilter filter, int pageSize, out int totalRows)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Producto> GetProductosWithFilterFirst(global::BelreVex.Cfe.Common.Entities.ProductosFilter filter, int pageSize, out int totalRows)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -1677,11 +1737,35 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Producto> GetProductosWithFilterPage(BelreVex.Cfe.Common.Entities.ProductosFilter filter, int pageSize, int pageNumber)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Producto> GetProductosWithFilterPage(global::BelreVex.Cfe.Common.Entities.ProductosFilter filter, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
                 return dalServices.GetProductosWithFilterPage(td, filter, pageSize, pageNumber);
+            }
+        }
+
+        public RangoCae GetRangoCaeParaNumeroYSerie(CfeTypes tipoCfe, int idEmpresa, int? idSucursal, int? idCaja, string serie, int numero)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetRangoCaeParaNumeroYSerie(td, tipoCfe, idEmpresa, idSucursal, idCaja, serie, numero);
+            }
+        }
+
+        public List<RangoCae> GetRangosCaeWithFilterFirst(RangosCaeFilter filter, int pageSize, out int totalRows)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetRangosCaeWithFilterFirst(td, filter, pageSize, out totalRows);
+            }
+        }
+
+        public List<RangoCae> GetRangosCaeWithFilterPage(RangosCaeFilter filter, int pageSize, int pageNumber)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetRangosCaeWithFilterPage(td, filter, pageSize, pageNumber);
             }
         }
 
@@ -2013,7 +2097,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.StockProductoSucursal GetStockProductoSucursal(int id)
+        public global::BelreVex.Cfe.Common.Entities.StockProductoSucursal GetStockProductoSucursal(int id)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2021,7 +2105,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.StockProductoSucursal> GetStockProductoSucursalWithFilter(BelreVex.Cfe.Common.Entities.StockProductoSucursalFilter filter)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.StockProductoSucursal> GetStockProductoSucursalWithFilter(global::BelreVex.Cfe.Common.Entities.StockProductoSucursalFilter filter)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2029,7 +2113,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.StockProductoSucursal> GetStockProductoSucursalWithFilterFirst(BelreVex.Cfe.Common.Entities.StockProductoSucursalFilter filter, int pageSize, out int totalRows)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.StockProductoSucursal> GetStockProductoSucursalWithFilterFirst(global::BelreVex.Cfe.Common.Entities.StockProductoSucursalFilter filter, int pageSize, out int totalRows)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2037,7 +2121,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.StockProductoSucursal> GetStockProductoSucursalWithFilterPage(BelreVex.Cfe.Common.Entities.StockProductoSucursalFilter filter, int pageSize, int pageNumber)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.StockProductoSucursal> GetStockProductoSucursalWithFilterPage(global::BelreVex.Cfe.Common.Entities.StockProductoSucursalFilter filter, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2045,7 +2129,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Sucursal> GetSucursalesWithFilterFirst(BelreVex.Cfe.Common.Entities.SucursalesFilter filter, int pageSize, out int totalRows)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Sucursal> GetSucursalesWithFilterFirst(global::BelreVex.Cfe.Common.Entities.SucursalesFilter filter, int pageSize, out int totalRows)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2053,7 +2137,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Sucursal> GetSucursalesWithFilterPage(BelreVex.Cfe.Common.Entities.SucursalesFilter filter, int pageSize, int pageNumber)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Sucursal> GetSucursalesWithFilterPage(global::BelreVex.Cfe.Common.Entities.SucursalesFilter filter, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2069,7 +2153,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public List<BelreVex.Cfe.Common.Entities.TransaccionPos> GetTransaccionesPos(long idCfeEmitido)
+        public List<global::BelreVex.Cfe.Common.Entities.TransaccionPos> GetTransaccionesPos(long idCfeEmitido)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2101,7 +2185,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public BelreVex.Cfe.Common.Entities.UnidadMedida GetUnidadMedida(int id)
+        public global::BelreVex.Cfe.Common.Entities.UnidadMedida GetUnidadMedida(int id)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2109,7 +2193,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.UnidadMedida> GetUnidadMedidaPorEmpresa(int? idEmpresa = null)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.UnidadMedida> GetUnidadMedidaPorEmpresa(int? idEmpresa = null)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2149,7 +2233,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public System.Collections.Generic.List<BelreVex.Cfe.Common.Entities.Producto> GetWithFilterPagePorCodigoNombre(int idEmpresa, string codigoNombre, int pageSize, int pageNumber)
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.Producto> GetWithFilterPagePorCodigoNombre(int idEmpresa, string codigoNombre, int pageSize, int pageNumber)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2157,7 +2241,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void GuardarConfiguracionExportacionMemoryCompras(BelreVex.Cfe.Common.Entities.ExportacionMemoryCompras exportacion)
+        public void GuardarConfiguracionExportacionMemoryCompras(global::BelreVex.Cfe.Common.Entities.ExportacionMemoryCompras exportacion)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2165,19 +2249,21 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public int InsertAccion(BelreVex.Cfe.Common.Entities.Accion entity)
+        public int InsertAccion(global::BelreVex.Cfe.Common.Entities.Accion entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertAccion(td, entity);
+                dalServices.InsertAccion(td, entity);
+                return entity.Id;
             }
         }
 
-        public int InsertAdendaPredefinida(BelreVex.Cfe.Common.Entities.AdendaPredefinida entity)
+        public int InsertAdendaPredefinida(global::BelreVex.Cfe.Common.Entities.AdendaPredefinida entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertAdendaPredefinida(td, entity);
+                dalServices.InsertAdendaPredefinida(td, entity);
+                return entity.Id;
             }
         }
 
@@ -2186,6 +2272,14 @@ namespace BelreVex.Cfe.Core.Services
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
                 return dalServices.InsertBitacoraCfeAlmacenado(td, entidad);
+            }
+        }
+
+        public long InsertBitacoraCfeEmitido(BitacoraCfeEmitido entidad)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.InsertBitacoraCfeEmitido(td, entidad);
             }
         }
 
@@ -2261,6 +2355,22 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
+        public void InsertCfeEmitidoReceptor(CfeEmitidoReceptor entity)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                dalServices.InsertCfeEmitidoReceptor(td, entity);
+            }
+        }
+
+        public void InsertCfeEmitidoXmlComprimido(CfeEmitidoXmlComprimido entity)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                dalServices.InsertCfeEmitidoXmlComprimido(td, entity);
+            }
+        }
+
         public void InsertCfeRecibidoXmlComprimido(CfeRecibidoXmlComprimido entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
@@ -2269,11 +2379,12 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public long InsertCfneRecibido(BelreVex.Cfe.Common.Entities.CfneRecibido entity)
+        public long InsertCfneRecibido(global::BelreVex.Cfe.Common.Entities.CfneRecibido entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertCfneRecibido(td, entity);
+                dalServices.InsertCfneRecibido(td, entity);
+                return entity.Id;
             }
         }
 
@@ -2333,15 +2444,16 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public int InsertDistribuidor(BelreVex.Cfe.Common.Entities.Distribuidor entity)
+        public int InsertDistribuidor(global::BelreVex.Cfe.Common.Entities.Distribuidor entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertDistribuidor(td, entity);
+                dalServices.InsertDistribuidor(td, entity);
+                return entity.Id;
             }
         }
 
-        public void InsertEjecucionHistorificada(BelreVex.Cfe.Common.Entities.EjecucionHistorificada ejecucion)
+        public void InsertEjecucionHistorificada(global::BelreVex.Cfe.Common.Entities.EjecucionHistorificada ejecucion)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2353,7 +2465,8 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertEmisorReceptor(td, entity);
+                dalServices.InsertEmisorReceptor(td, entity);
+                return entity.Id;
             }
         }
 
@@ -2377,31 +2490,35 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertFacturacionRecurrentePlanificada(td, entity);
+                dalServices.InsertFacturacionRecurrentePlanificada(td, entity);
+                return entity.Id;
             }
         }
 
-        public int InsertFamiliaProductos(BelreVex.Cfe.Common.Entities.FamiliaProductos entity)
+        public int InsertFamiliaProductos(global::BelreVex.Cfe.Common.Entities.FamiliaProductos entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertFamiliaProductos(td, entity);
+                dalServices.InsertFamiliaProductos(td, entity);
+                return entity.Id;
             }
         }
 
-        public int InsertLeyendaObligatoria(BelreVex.Cfe.Common.Entities.LeyendaObligatoria entity)
+        public int InsertLeyendaObligatoria(global::BelreVex.Cfe.Common.Entities.LeyendaObligatoria entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertLeyendaObligatoria(td, entity);
+                dalServices.InsertLeyendaObligatoria(td, entity);
+                return entity.Id;
             }
         }
 
-        public int InsertListaPreciosItem(BelreVex.Cfe.Common.Entities.ListaPreciosItem entity)
+        public int InsertListaPreciosItem(global::BelreVex.Cfe.Common.Entities.ListaPreciosItem entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertListaPreciosItem(td, entity);
+                dalServices.InsertListaPreciosItem(td, entity);
+                return entity.Id;
             }
         }
 
@@ -2409,7 +2526,8 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertMedioPago(td, entity);
+                dalServices.InsertMedioPago(td, entity);
+                return entity.Id;
             }
         }
 
@@ -2417,7 +2535,8 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertNotificacion(td, entity);
+                dalServices.InsertNotificacion(td, entity);
+                return entity.Id;
             }
         }
 
@@ -2425,7 +2544,8 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertNotificacionMail(td, entity, replacePrevious, attachments);
+                dalServices.InsertNotificacionMail(td, entity, replacePrevious, attachments);
+                return entity.Id;
             }
         }
 
@@ -2489,7 +2609,8 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertPeriodoHistorificacion(td, periodo);
+                dalServices.InsertPeriodoHistorificacion(td, periodo);
+                return periodo.Id;
             }
         }
 
@@ -2501,19 +2622,21 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public long InsertProducto(BelreVex.Cfe.Common.Entities.Producto entity)
+        public long InsertProducto(global::BelreVex.Cfe.Common.Entities.Producto entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertProducto(td, entity);
+                dalServices.InsertProducto(td, entity);
+                return entity.Id;
             }
         }
 
-        public int InsertRangoCae(BelreVex.Cfe.Common.Entities.RangoCae entity)
+        public int InsertRangoCae(global::BelreVex.Cfe.Common.Entities.RangoCae entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertRangoCae(td, entity);
+                dalServices.InsertRangoCae(td, entity);
+                return entity.Id;
             }
         }
 
@@ -2529,7 +2652,8 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertRecibo(td, entity);
+                dalServices.InsertRecibo(td, entity);
+                return entity.Id;
             }
         }
 
@@ -2537,7 +2661,8 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertReciboProveedor(td, entity);
+                dalServices.InsertReciboProveedor(td, entity);
+                return entity.Id;
             }
         }
 
@@ -2545,7 +2670,8 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertResguardoEmitido(td, entity);
+                dalServices.InsertResguardoEmitido(td, entity);
+                return entity.Id;
             }
         }
 
@@ -2553,11 +2679,12 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertResguardoRecibido(td, entity);
+                dalServices.InsertResguardoRecibido(td, entity);
+                return entity.Id;
             }
         }
 
-        public void InsertRetencionResguardo(BelreVex.Cfe.Common.Entities.RetencionResguardo entidad)
+        public void InsertRetencionResguardo(global::BelreVex.Cfe.Common.Entities.RetencionResguardo entidad)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2569,7 +2696,8 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertSobreEmitido(td, entity, cfeEmitidos);
+                dalServices.InsertSobreEmitido(td, entity, cfeEmitidos);
+                return entity.Id;
             }
         }
 
@@ -2589,15 +2717,16 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public int InsertStockProductoSucursal(BelreVex.Cfe.Common.Entities.StockProductoSucursal entity)
+        public int InsertStockProductoSucursal(global::BelreVex.Cfe.Common.Entities.StockProductoSucursal entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertStockProductoSucursal(td, entity);
+                dalServices.InsertStockProductoSucursal(td, entity);
+                return entity.Id;
             }
         }
 
-        public void InsertTransaccionPos(BelreVex.Cfe.Common.Entities.TransaccionPos entity)
+        public void InsertTransaccionPos(global::BelreVex.Cfe.Common.Entities.TransaccionPos entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2605,11 +2734,12 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public int InsertUnidadMedida(BelreVex.Cfe.Common.Entities.UnidadMedida entity)
+        public int InsertUnidadMedida(global::BelreVex.Cfe.Common.Entities.UnidadMedida entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
-                return dalServices.InsertUnidadMedida(td, entity);
+                dalServices.InsertUnidadMedida(td, entity);
+                return entity.Id;
             }
         }
 
@@ -2709,7 +2839,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void UpdateAccion(BelreVex.Cfe.Common.Entities.Accion entity)
+        public void UpdateAccion(global::BelreVex.Cfe.Common.Entities.Accion entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2717,7 +2847,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void UpdateAdendaPredefinida(BelreVex.Cfe.Common.Entities.AdendaPredefinida entity)
+        public void UpdateAdendaPredefinida(global::BelreVex.Cfe.Common.Entities.AdendaPredefinida entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2725,7 +2855,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public bool UpdateCae(BelreVex.Cfe.Common.Entities.Cae entity, bool testing)
+        public bool UpdateCae(global::BelreVex.Cfe.Common.Entities.Cae entity, bool testing)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2749,7 +2879,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void UpdateCfneRecibido(BelreVex.Cfe.Common.Entities.CfneRecibido entity)
+        public void UpdateCfneRecibido(global::BelreVex.Cfe.Common.Entities.CfneRecibido entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2789,7 +2919,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void UpdateDistribuidor(BelreVex.Cfe.Common.Entities.Distribuidor entity)
+        public void UpdateDistribuidor(global::BelreVex.Cfe.Common.Entities.Distribuidor entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2829,7 +2959,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void UpdateFamiliaProductos(BelreVex.Cfe.Common.Entities.FamiliaProductos entity)
+        public void UpdateFamiliaProductos(global::BelreVex.Cfe.Common.Entities.FamiliaProductos entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2837,7 +2967,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void UpdateLeyendaObligatoria(BelreVex.Cfe.Common.Entities.LeyendaObligatoria entity)
+        public void UpdateLeyendaObligatoria(global::BelreVex.Cfe.Common.Entities.LeyendaObligatoria entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2845,7 +2975,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void UpdateListaPrecios(BelreVex.Cfe.Common.Entities.ListaPrecios entity)
+        public void UpdateListaPrecios(global::BelreVex.Cfe.Common.Entities.ListaPrecios entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2853,7 +2983,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void UpdateListaPreciosItem(BelreVex.Cfe.Common.Entities.ListaPreciosItem entity)
+        public void UpdateListaPreciosItem(global::BelreVex.Cfe.Common.Entities.ListaPreciosItem entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2861,7 +2991,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void UpdateMetaOrdenMercadoLibre(BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibre entity)
+        public void UpdateMetaOrdenMercadoLibre(global::BelreVex.Cfe.Common.Entities.MercadoLibre.MetaOrdenMercadoLibre entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2941,7 +3071,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void UpdateProducto(BelreVex.Cfe.Common.Entities.Producto entity)
+        public void UpdateProducto(global::BelreVex.Cfe.Common.Entities.Producto entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2981,7 +3111,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void UpdateStockProductoSucursal(BelreVex.Cfe.Common.Entities.StockProductoSucursal entity)
+        public void UpdateStockProductoSucursal(global::BelreVex.Cfe.Common.Entities.StockProductoSucursal entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -2989,7 +3119,7 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
-        public void UpdateUnidadMedida(BelreVex.Cfe.Common.Entities.UnidadMedida entity)
+        public void UpdateUnidadMedida(global::BelreVex.Cfe.Common.Entities.UnidadMedida entity)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -3002,6 +3132,412 @@ namespace BelreVex.Cfe.Core.Services
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
                 dalServices.UpdateValorUi(td, entity);
+            }
+        }
+
+        public ResultadoExportacion ExportarRangosCae(ParametrosExportacion parametros, RangoCaeColumnasReporte columnas, RangosCaeFilter filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarRangosCae(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarSobreEmitidoExcel(SobresEmitidosColumnasReporte columnas, SobreEmitidoFilter filter)
+        {
+            using (var tdEmision = dalServices.GetTransactionDescriptor(false))
+            {
+                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
+                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
+
+                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
+                int cnt;
+                var ds = dalServices.ExportarSobreEmitidoExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
+                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
+                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
+
+                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
+                var resultado = new ResultadoExportacionComprimidaExcel
+                {
+                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
+                    CntRegistrosExportados = cnt,
+                    ExportacionExitosa = true
+                };
+
+                File.Delete(path);
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarSobreEmitidoPorFechaDeSobre(ParametrosExportacion parametros, SobresEmitidosColumnasReporte columnas, SobreEmitidoFilterByDate filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarSobreEmitidoPorFechaDeSobre(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarSobreEmitidoPorReceptor(ParametrosExportacion parametros, SobresEmitidosColumnasReporte columnas, SobreEmitidoFilterByRutReceptor filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarSobreEmitidoPorReceptor(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarSobreEmitidoPorEncolado(ParametrosExportacion parametros, SobresEmitidosColumnasReporte columnas, SobreEmitidoFilterByEncolado filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarSobreEmitidoPorEncolado(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarEmisoresReceptoresExcel(EmisorReceptorColumnasReporte columnas, EmisorReceptorFilter filter)
+        {
+            using (var tdEmision = dalServices.GetTransactionDescriptor(false))
+            {
+                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
+                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
+
+                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
+                int cnt;
+                var ds = dalServices.ExportarEmisoresReceptoresExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
+                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
+                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
+
+                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
+                var resultado = new ResultadoExportacionComprimidaExcel
+                {
+                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
+                    CntRegistrosExportados = cnt,
+                    ExportacionExitosa = true
+                };
+
+                File.Delete(path);
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarEmisoresReceptores(ParametrosExportacion parametros, EmisorReceptorColumnasReporte columnas, EmisorReceptorFilter filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarEmisoresReceptores(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarCfeRecibidoExcel(CfeRecibidosColumnasReporte columnas, CfeRecibidoFilter filter)
+        {
+            using (var tdEmision = dalServices.GetTransactionDescriptor(false))
+            {
+                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
+                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
+
+                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
+                int cnt;
+                var ds = dalServices.ExportarCfeRecibidoExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
+                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
+                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
+
+                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
+                var resultado = new ResultadoExportacionComprimidaExcel
+                {
+                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
+                    CntRegistrosExportados = cnt,
+                    ExportacionExitosa = true
+                };
+
+                File.Delete(path);
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarCfeRecibidoPorNumero(ParametrosExportacion parametros, CfeRecibidosColumnasReporte columnas, CfeRecibidoFilterByNumber filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarCfeRecibidoPorNumero(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarCfeRecibidoPorFechaComprobante(ParametrosExportacion parametros, CfeRecibidosColumnasReporte columnas, CfeRecibidoFilterByFechaComprobante filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarCfeRecibidoPorFechaComprobante(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarCfeRecibidoPorFechaAlta(ParametrosExportacion parametros, CfeRecibidosColumnasReporte columnas, CfeRecibidoFilterByFechaAlta filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarCfeRecibidoPorFechaAlta(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarCfeRecibidoPorFechaEnvioErp(ParametrosExportacion parametros, CfeRecibidosColumnasReporte columnas, CfeRecibidoFilterByFechaEnvioErp filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarCfeRecibidoPorFechaEnvioErp(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarCfeRecibidoPorEstado(ParametrosExportacion parametros, CfeRecibidosColumnasReporte columnas, CfeRecibidoFilterByEstado filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarCfeRecibidoPorEstado(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarCfeRecibidoPorDeuda(ParametrosExportacion parametros, CfeRecibidosColumnasReporte columnas, CfeRecibidoFilterByDeuda filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarCfeRecibidoPorDeuda(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarSobreRecibidoExcel(SobresRecibidosColumnasReporte columnas, SobreRecibidoFilter filter)
+        {
+            using (var tdEmision = dalServices.GetTransactionDescriptor(false))
+            {
+                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
+                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
+
+                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
+                int cnt;
+                var ds = dalServices.ExportarSobreRecibidoExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
+                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
+                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
+
+                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
+                var resultado = new ResultadoExportacionComprimidaExcel
+                {
+                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
+                    CntRegistrosExportados = cnt,
+                    ExportacionExitosa = true
+                };
+
+                File.Delete(path);
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarSobreRecibidoPorFechaDeSobre(ParametrosExportacion parametros, SobresRecibidosColumnasReporte columnas, SobreRecibidoFilterByDate filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarSobreRecibidoPorFechaDeSobre(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarSobreRecibidoPorRutEmisor(ParametrosExportacion parametros, SobresRecibidosColumnasReporte columnas, SobreRecibidoFilterByRutEmisor filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarSobreRecibidoPorRutEmisor(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarReportesExcel(ReporteDiarioColumnasReporte columnas, ReporteFilterByDate filter)
+        {
+            using (var tdEmision = dalServices.GetTransactionDescriptor(false))
+            {
+                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
+                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
+
+                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
+                int cnt;
+                var ds = dalServices.ExportarReportesExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
+                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
+                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
+
+                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
+                var resultado = new ResultadoExportacionComprimidaExcel
+                {
+                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
+                    CntRegistrosExportados = cnt,
+                    ExportacionExitosa = true
+                };
+
+                File.Delete(path);
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarReportes(ParametrosExportacion parametros, ReporteDiarioColumnasReporte columnas, ReporteFilterByDate filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarReportes(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarProductosExcel(ProductoColumnasReporte columnas, ProductosFilter filter)
+        {
+            using (var tdEmision = dalServices.GetTransactionDescriptor(false))
+            {
+                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
+                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
+
+                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
+                int cnt;
+                var ds = dalServices.ExportarProductosExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
+                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
+                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
+
+                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
+                var resultado = new ResultadoExportacionComprimidaExcel
+                {
+                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
+                    CntRegistrosExportados = cnt,
+                    ExportacionExitosa = true
+                };
+
+                File.Delete(path);
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarCfneRecibidoExcel(CfneRecibidosColumnasReporte columnas, CfneRecibidoFilter filter)
+        {
+            using (var tdEmision = dalServices.GetTransactionDescriptor(false))
+            {
+                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
+                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
+
+                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
+                int cnt;
+                var ds = dalServices.ExportarCfneRecibidoExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
+                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
+                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
+
+                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
+                var resultado = new ResultadoExportacionComprimidaExcel
+                {
+                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
+                    CntRegistrosExportados = cnt,
+                    ExportacionExitosa = true
+                };
+
+                File.Delete(path);
+                return resultado;
             }
         }
     }

@@ -330,10 +330,10 @@ namespace BelreVex.Cfe.Core.Services
             var usuarioModifico = usuario?.Login ?? Constantes.UsuarioIndefinido;
             var comentario = "Se creó la Sucursal " + entity.Name + ".";
 
-            var securityServices = BelreVex.Cfe.Common.Services.ServicesFactoryProvider.GetInstance().GetSecurityServices();
-            var bitacora = new BelreVex.Cfe.Common.Entities.BitacoraUsuario
+            var securityServices = global::BelreVex.Cfe.Common.Services.ServicesFactoryProvider.GetInstance().GetSecurityServices();
+            var bitacora = new global::BelreVex.Cfe.Common.Entities.BitacoraUsuario
             {
-                TipoEntrada = BelreVex.Cfe.Common.Entities.BitacoraUsuarioTiposEntrada.Administrar,
+                TipoEntrada = global::BelreVex.Cfe.Common.Entities.BitacoraUsuarioTiposEntrada.Administrar,
                 Comentario = comentario,
                 Usuario = usuarioModifico,
                 FechaEntrada = DateTime.Now,
@@ -370,10 +370,10 @@ namespace BelreVex.Cfe.Core.Services
                 var usuarioModifico = usuario?.Login ?? Constantes.UsuarioIndefinido;
                 var comentario = "Se modificaron datos de la sucursal " + entity.Name + ". " + mensaje;
 
-                var securityServices = BelreVex.Cfe.Common.Services.ServicesFactoryProvider.GetInstance().GetSecurityServices();
-                var bitacora = new BelreVex.Cfe.Common.Entities.BitacoraUsuario
+                var securityServices = global::BelreVex.Cfe.Common.Services.ServicesFactoryProvider.GetInstance().GetSecurityServices();
+                var bitacora = new global::BelreVex.Cfe.Common.Entities.BitacoraUsuario
                 {
-                    TipoEntrada = BelreVex.Cfe.Common.Entities.BitacoraUsuarioTiposEntrada.Administrar,
+                    TipoEntrada = global::BelreVex.Cfe.Common.Entities.BitacoraUsuarioTiposEntrada.Administrar,
                     Comentario = comentario,
                     Usuario = usuarioModifico,
                     FechaEntrada = DateTime.Now,

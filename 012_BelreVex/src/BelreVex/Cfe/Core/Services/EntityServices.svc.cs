@@ -33,7 +33,7 @@ namespace BelreVex.Cfe.Core.Services
 				{
 					if (!esCfne)
 					{
-						var esResguardo = tipoCfe == CfeTypes.eResguardo;
+						var esResguardo = tipoCfe == CfeTypes.EResguardo;
 						// The alert is raised when the company has no receipt for that month and
 						// year. Resguardos are counted apart from other types.
 						datosEmision.AlertarPrimerEnvioDelMes = !CfeEmitido.ExisteComprobanteEmitidoEnElMes(idEmpresa, fechaComprobante.Month, fechaComprobante.Year, esResguardo);
@@ -45,7 +45,7 @@ namespace BelreVex.Cfe.Core.Services
 				{
 					if (!esCfne)
 					{
-						if (tipoCfe == CfeTypes.eResguardo)
+						if (tipoCfe == CfeTypes.EResguardo)
 							datosEmision.FechaComprobanteUltimoResguardoEmitido = CfeEmitido.GetUltimoResguardoEmitido(idEmpresa)?.FechaComprobante;
 						else
 							datosEmision.FechaComprobanteUltimoCFEEmitido = CfeEmitido.GetUltimoComprobanteEmitido(idEmpresa)?.FechaComprobante;
@@ -156,7 +156,7 @@ namespace BelreVex.Cfe.Core.Services
 						else
 						{
 							//Si el Comprobante no se encuentra y su número es Distinto de Cero, Mostrar que no es referenciable
-							if (referencia.Item3 != 0 && referencia.Item2 != "" && tipoCfe != CfeTypes.eResguardo && tipoCfe != CfeTypes.eResguardoVentaFreeShop)
+							if (referencia.Item3 != 0 && referencia.Item2 != "" && tipoCfe != CfeTypes.EResguardo && tipoCfe != CfeTypes.eResguardoVentaFreeShop)
 								datosEmision.Error += "No se encuentra eFactura o eTck con números: " + referencia.Item2 + "-" + referencia.Item3 + " en eContable";
 						}
 					}
@@ -167,11 +167,11 @@ namespace BelreVex.Cfe.Core.Services
                         var cfe = (CfeEmitido)cfeReferenciado;
                         // A receipt with no receiver is compared as type -1, so it mismatches
                         // unless tipoDoc is -1. Document numbers are compared trimmed.
-                        if (tipoCfe != CfeTypes.eResguardo && tipoCfe != CfeTypes.eResguardoVentaFreeShop && ((cfe.Receptor?.TipoDocRecep ?? -1) != tipoDoc || cfe.Receptor?.DocRecep?.Trim() != nroDoc?.Trim()))
+                        if (tipoCfe != CfeTypes.EResguardo && tipoCfe != CfeTypes.eResguardoVentaFreeShop && ((cfe.Receptor?.TipoDocRecep ?? -1) != tipoDoc || cfe.Receptor?.DocRecep?.Trim() != nroDoc?.Trim()))
 							datosEmision.Error += " El comprobante " + cfe.Serie + "-" + cfe.Numero + " tiene un receptor diferente, ";
-						if (cfeReferenciado.TipoCfe != CfeTypes.eTicketVentaFreeShop && cfeReferenciado.TipoCfe != CfeTypes.eBoletaDebitoFreeShop && tipoCfe != CfeTypes.eResguardo && tipoCfe != CfeTypes.eResguardoVentaFreeShop && tipoCfe != CfeTypes.eTicketVentaFreeShop && tipoCfe != CfeTypes.eBoletaDebitoFreeShop && cfeReferenciado.TipoMoneda != moneda)
+						if (cfeReferenciado.TipoCfe != CfeTypes.eTicketVentaFreeShop && cfeReferenciado.TipoCfe != CfeTypes.eBoletaDebitoFreeShop && tipoCfe != CfeTypes.EResguardo && tipoCfe != CfeTypes.eResguardoVentaFreeShop && tipoCfe != CfeTypes.eTicketVentaFreeShop && tipoCfe != CfeTypes.eBoletaDebitoFreeShop && cfeReferenciado.TipoMoneda != moneda)
 							datosEmision.Error += " El comprobante " + cfe.Serie + "-" + cfe.Numero + " se encuentra emitido en otra moneda,";
-						if (tipoCfe != CfeTypes.eResguardo && tipoCfe != CfeTypes.eResguardoVentaFreeShop && cfeReferenciado.Anulado)
+						if (tipoCfe != CfeTypes.EResguardo && tipoCfe != CfeTypes.eResguardoVentaFreeShop && cfeReferenciado.Anulado)
 							datosEmision.Error += " El comprobante " + cfe.Serie + "-" + cfe.Numero + " ha sido anulado,";
 					}
 				}

@@ -34,7 +34,7 @@ namespace BelreVex.Cfe.Core.Services
     /// Exceptions escaping these service operations are converted to faults by the provider named
     /// here, without enforcing a fault contract.
     /// </summary>
-    [BelreVex.Cfe.Core.Services.Wcf.ErrorHandlingBehavior(EnforceFaultContract = false, ExceptionToFaultConverter = typeof(BelreVex.Cfe.Core.Services.Wcf.CfeServiceFaultProvider))]
+    [global::BelreVex.Cfe.Core.Services.Wcf.ErrorHandlingBehavior(EnforceFaultContract = false, ExceptionToFaultConverter = typeof(global::BelreVex.Cfe.Core.Services.Wcf.CfeServiceFaultProvider))]
     public class SystemServices : BaseServices, ISystemServices
     {
         private const string NombreEntornoTest = "ServiciosWebLicenciamientoUcfeTest";
@@ -155,7 +155,7 @@ namespace BelreVex.Cfe.Core.Services
 
                 // A certificate without a RUT/BPS identifier becomes an empty string and fails the
                 // length test instead of throwing.
-                string rutOrBps = BelreVex.Cfe.Common.Utils.CertUtils.GetRutOrBps(certificado) ?? string.Empty;
+                string rutOrBps = global::BelreVex.Cfe.Common.Utils.CertUtils.GetRutOrBps(certificado) ?? string.Empty;
                 rutOrBps = rutOrBps.ToLower();
                 // 15 characters = a 3-character prefix (one of two accepted values) + the
                 // 12-character rut. The identifier is lowercased first, so rut must match in that
@@ -172,7 +172,7 @@ namespace BelreVex.Cfe.Core.Services
                     {
                         var wrapper = new InfoCertificado()
                         {
-                            Cn = BelreVex.Cfe.Common.Utils.CertUtils.GetCn(certificado),
+                            Cn = global::BelreVex.Cfe.Common.Utils.CertUtils.GetCn(certificado),
                             Sn = serial,
                             ValidFrom = certificado.NotBefore,
                             ValidTo = certificado.NotAfter,

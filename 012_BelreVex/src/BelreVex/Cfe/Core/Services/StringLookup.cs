@@ -1,0 +1,20 @@
+// Stand-in for the hidden string table that some EntityServices pieces read (StringLookup.StringTable):
+// the code hides its strings behind numbers and they are not decoded here. Every lookup throws, so
+// a job whose path needs one stops there.
+using System;
+
+namespace StringLookup
+{
+    internal static class StringTable
+    {
+        internal static string Get(int index)
+        {
+            throw new NotSupportedException("Hidden string " + index + ": not decoded in this build.");
+        }
+
+        internal static string GetString(int index)
+        {
+            return Get(index);
+        }
+    }
+}

@@ -1,0 +1,83 @@
+// Stand-in for MailBee.NET's MIME message (MailBee.Mime): only the members the suite calls.
+// It is turned into a MimeKit message to be sent.
+using System;
+using System.Collections.Generic;
+using MimeKit;
+
+namespace MailBee.Mime
+{
+    public class EmailAddress
+    {
+        public string AsString { get; set; }
+    }
+
+    public class EmailAddressCollection : List<string>
+    {
+        /// <summary>Adds the addresses of a comma- or semicolon-separated list.</summary>
+        public void AddFromString(string addresses)
+        {
+            if (string.IsNullOrEmpty(addresses))
+                return;
+            foreach (var address in addresses.Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries))
+                if (address.Trim().Length > 0)
+                    Add(address.Trim());
+        }
+
+        public string AsString
+        {
+            get { return string.Join(", ", this); }
+        }
+    }
+
+    public class Attachment
+    {
+        public byte[] Content { get; set; }
+        public string Filename { get; set; }
+        public string ContentType { get; set; }
+    }
+
+    public class AttachmentCollection : List<Attachment>
+    {
+        public bool Add(byte[] data, string targetFilename, string contentID, string contentType)
+        {
+            Add(new Attachment { Content = data, Filename = targetFilename, ContentType = contentType });
+            return true;
+        }
+    }
+
+    public class MailMessage : IDisposable
+    {
+        public EmailAddress From { get; } = new EmailAddress();
+        public EmailAddressCollection To { get; } = new EmailAddressCollection();
+        public EmailAddressCollection Cc { get; } = new EmailAddressCollection();
+        public string Subject { get; set; }
+        public string BodyHtmlText { get; set; }
+        public string BodyPlainText { get; set; }
+        public AttachmentCollection Attachments { get; } = new AttachmentCollection();
+
+        internal MimeMessage ToMimeMessage()
+        {
+            var message = new MimeMessage();
+            message.From.Add(MailboxAddress.Parse(From.AsString));
+            foreach (var to in To)
+                message.To.Add(MailboxAddress.Parse(to));
+            foreach (var cc in Cc)
+                message.Cc.Add(MailboxAddress.Parse(cc));
+            message.Subject = Subject ?? string.Empty;
+            var body = new BodyBuilder { HtmlBody = BodyHtmlText, TextBody = BodyPlainText };
+            foreach (var attachment in Attachments)
+            {
+                if (string.IsNullOrEmpty(attachment.ContentType))
+                    body.Attachments.Add(attachment.Filename, attachment.Content);
+                else
+                    body.Attachments.Add(attachment.Filename, attachment.Content, ContentType.Parse(attachment.ContentType));
+            }
+            message.Body = body.ToMessageBody();
+            return message;
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
