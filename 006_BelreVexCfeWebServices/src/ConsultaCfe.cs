@@ -392,7 +392,7 @@ namespace BelreVex.Cfe.WebServices
             }
 
             var printingService = new RenlaNor.Client.Common.PrintingServiceClient(empresa.Id);
-            return printingService.Generar(new BelreVex.Cfe.Common.ParametrosGenRepImpCfeEmitido
+            return printingService.Generar(new global::BelreVex.Cfe.Common.ParametrosGenRepImpCfeEmitido
             {
                 CfeEntity = cfeEmitido,
                 Xml = cfeEmitido.Xml,
@@ -438,7 +438,7 @@ namespace BelreVex.Cfe.WebServices
             }
 
             var printingService = new RenlaNor.Client.Common.PrintingServiceClient(empresa.Id);
-            return printingService.GenerarImagen(new BelreVex.Cfe.Common.ParametrosGenRepImpCfeEmitido
+            return printingService.GenerarImagen(new global::BelreVex.Cfe.Common.ParametrosGenRepImpCfeEmitido
             {
                 CfeEntity = cfeEmitido,
                 Xml = cfeEmitido.Xml,

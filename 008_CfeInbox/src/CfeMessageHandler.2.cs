@@ -16,7 +16,7 @@ using System.IO.Compression;
 using Cylarix.LibUcfe;
 using Cylarix.LibUcfe.Entities;
 using Cylarix.LibUcfe.Service;
-using Cylarix.Ucfe.Inbox.Txt2Xml;
+using Cylarix.Ucfe.Inbox;
 using BelreVex.Cfe.Common;
 
 namespace CfeInbox

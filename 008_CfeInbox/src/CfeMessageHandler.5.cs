@@ -209,8 +209,8 @@ namespace CfeInbox
                 // The match is exact and case-sensitive on both identifiers. With no matching
                 // configuration the request fails and nothing is cached.
                 ConfiguracionPosCfe configuracionPosCfe = posConfigurations
-                    .FirstOrDefault(c => (c.IdentificadorPos.Equals(terminalCode) &&
-                                        c.IdentificadorComercio.Equals(branchCode)));
+                    .FirstOrDefault(c => (c.CodigoTerminal.Equals(terminalCode) &&
+                                        c.CodigoSucursal.Equals(branchCode)));
                 if (configuracionPosCfe == null)
                     throw new CfeMessageException(CodigoError.CERR, "No se pudo obtener id pos");
                 // A client whose constructor throws is never cached, so the next request for that

@@ -12,7 +12,7 @@ namespace CfeInbox
     using Cylarix.LibUcfe.Dal;
     using Cylarix.LibUcfe.Entities;
     using Cylarix.LibUcfe.Service;
-    using Cylarix.Ucfe.Inbox.Txt2Xml;
+    using Cylarix.Ucfe.Inbox;
     using RenlaNor.Client.Common;
 
     internal partial class CfeMessageHandler
@@ -50,8 +50,8 @@ namespace CfeInbox
                 {
                     switch (tipoMessage)
                     {
-                        case CfeMessageTypes.RequestImprimirCfe:
-                        case CfeMessageTypes.RequestInformacionRepresentacionImpresaCfe:
+                        case CfeMessageTypes.SolicitudDeFirmaDeCfeReq:
+                        case CfeMessageTypes.SolicitudDeFirmaDeCfeBatchReq:
                             string impresora = null;
                             var adenda = message.Fields.Contains(56)
                                              ? message.Fields[56].ToString()
@@ -120,23 +120,23 @@ namespace CfeInbox
 
                             break;
 
-                        case CfeMessageTypes.RequestEstadoCfe:
+                        case CfeMessageTypes.ConsultaEstadoCfeReq:
                             message = committed ? SendMessageAndReceive(message,
                                                                         contingency,
                                                                         certified) : ProcessInquiry(message);
                             break;
 
-                        case CfeMessageTypes.RequestInformacionCfe:
+                        case CfeMessageTypes.ReimpresionCfeReq:
                             message = ProcessReprint(message);
                             break;
 
-                        case CfeMessageTypes.RequestServicioTelegramasCeC:
+                        case CfeMessageTypes.ConsultaSiguienteNumeroReq:
                             message = committed ? SendMessageAndReceive(message,
                                                                         contingency,
                                                                         certified) : AssignFolioNumber(message);
                             break;
 
-                        case CfeMessageTypes.RequestEnviarTelegramasCeC:
+                        case CfeMessageTypes.ValidarCfeReq:
                             message = committed ? SendMessageAndReceive(message,
                                                                         contingency,
                                                                         certified) : ValidateCfeStructure(message,
@@ -340,7 +340,7 @@ namespace CfeInbox
                 if (posCfe.Configuracion.FormatoImpresion.HasValue)
                 {
                     if (posCfe.Configuracion.FormatoImpresion ==
-                        Cylarix.LibUcfe.FormatoImpresion.Ticket)
+                        Cylarix.LibUcfe.FormatoImpresion.Rollo)
                     {
                         impresora += ResourceStrings.GetString(28270);
                     }

@@ -10,7 +10,6 @@ using Trx.Messaging.Iso8583;
 using LibUcfe;
 using RenlaNor.Client.Common;
 using Cylarix.Ucfe.Inbox;
-using Cylarix.Ucfe.Inbox.Txt2Xml;
 
 using BelreVex.Cfe.Common.Inbox;
 

@@ -162,9 +162,9 @@ namespace CfeInbox
         {
             switch (formatoImpresion)
             {
-                case "HTML": return FormatoImpresion.FormatoHtmlEstandar;
-                case "Compact": return FormatoImpresion.FormatoHtmlCompacto;
-                case "Text": return FormatoImpresion.FormatoTexto;
+                case "HTML": return FormatoImpresion.A4;
+                case "Compact": return FormatoImpresion.Rollo;
+                case "Text": return FormatoImpresion.EscPos;
                 default: return null;
             }
         }

@@ -140,7 +140,7 @@ namespace CfeInbox
                     // The QR image goes in field 51 only for message types 300, 310, 330 and 340,
                     // when the reply has field 61 (the text to encode) and does not already carry
                     // field 51.
-                    if (imprimirQr && AppConfig.Settings.QrImageFormat != QrImageFormat.NONE && !response.Fields.Contains(51) && response.Fields.Contains(61) && (message.MessageTypeIdentifier == 310
+                    if (imprimirQr && AppConfig.Settings.QrImageFormat != QrImageFormat.NoGenerar && !response.Fields.Contains(51) && response.Fields.Contains(61) && (message.MessageTypeIdentifier == 310
                         || message.MessageTypeIdentifier == 340
                         || message.MessageTypeIdentifier == 300
                         || message.MessageTypeIdentifier == 330))
@@ -148,7 +148,7 @@ namespace CfeInbox
 
                     // 0x33 is field 51. When QR output is off, any QR already in the reply is
                     // stripped, including one that came from the server.
-                    if (!imprimirQr || AppConfig.Settings.QrImageFormat == QrImageFormat.NONE)
+                    if (!imprimirQr || AppConfig.Settings.QrImageFormat == QrImageFormat.NoGenerar)
                         if (response.Fields.Contains(0x33))
                             response.Fields.Remove(0x33);
 

@@ -32,5 +32,20 @@ namespace BelreVex.Cfe.Common
         /// ISO 3166 code of Uruguay, as DGI documents carry the receiver's country.
         /// </summary>
         public const string CodigoUruguay = "UY";
+
+        /// <summary>
+        /// Portal (007) session keys and login messages: the logged user, its permissions, the
+        /// chosen installation and company, and what the login page offers to choose from.
+        /// </summary>
+        public const string SessionUsuario = "Usuario";
+        public const string SessionPermisos = "Permisos";
+        public const string InstalacionSesion = "InstalacionUcfe";
+        public const string EmpresaSesion = "EmpresaSeleccionada";
+        public const string ViewBagInstalacionesQuePuedeAcceder = "InstalacionesQuePuedeAcceder";
+        public const string ViewBagEmpresasQuePuedeAcceder = "EmpresasQuePuedeAcceder";
+        public const string ViewBagIdEmpresa = "IdEmpresa";
+        public const string LoginExecutionTime = "LoginExecutionTime";
+        public const string ErrorAlValidarCaptcha = "Error al validar el código de verificación.";
+        public const string FaultCommunicationException = "No se pudo comunicar con el servidor UCFE.";
     }
 }

@@ -44,5 +44,11 @@ namespace BelreVex.Cfe.Common
         NOTIFICADO_NO_ENVIADO = 13,
         PROCESADO = 14,
         ANULADO = 15,
+        Recibido = 16,
+        EnProceso = 17,
+        Dummy = 18,
+        Duplicado = 19,
+        ErrorEnProceso = 20,
+        CFERepetido = 21,
     }
 }

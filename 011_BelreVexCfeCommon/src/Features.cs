@@ -7,6 +7,7 @@ namespace BelreVex.Cfe.Common
     public enum Features
     {
         CrearUsuarios = 1,
+        FEATURE_USUARIO_CLAVE_ADMIN = CrearUsuarios,
         ImportarCae = 3,
         AceptacionComercial = 4,
         ImportarSobre = 6,
@@ -23,6 +24,7 @@ namespace BelreVex.Cfe.Common
         ListadoSucursales = 18,
         ListadoCajas = 19,
         ListadoUsuarios = 20,
+        UsuariosGet = ListadoUsuarios,
         ListadoEmisoresReceptores = 21,
         ListadoCAEs = 22,
         ListadoReportes = 23,
@@ -131,5 +133,7 @@ namespace BelreVex.Cfe.Common
         CfeAplicarFiltroUsuarioEnReportes = 100,
         CONSULTAR_CFE_RUT_PROPIO = 101,
         UsuarioAscendenciaReporte = 102,
+        // The link to pay the subscription (portal 007, Utils/SGS.cs).
+        NotasPagoPorSGS = 103,
     }
 }

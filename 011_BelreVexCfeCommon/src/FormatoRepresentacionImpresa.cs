@@ -6,6 +6,7 @@ namespace BelreVex.Cfe.Common
     public enum FormatoRepresentacionImpresa
     {
         Pdf = 0,
-        Png = 1
+        Png = 1,
+        Matricial = 2
     }
 }

@@ -11,5 +11,6 @@ namespace BelreVex.Cfe.Common
         T1 = 3,
         Emisor = 4,
         Receptor = 5,
+        Exterior = 6,
     }
 }

@@ -24,5 +24,12 @@ namespace BelreVex.Cfe.Common
         ReporteVentaPorArticulos = 10,
         None = 11,
         ExportCfeToGenericForm = 12,
+        Compras = 13,
+        Gastos = 14,
+        Proveedores = 15,
+        Aliado = 16,
+        Familia = 17,
+        Producto = 18,
+        Stock = 19,
     }
 }

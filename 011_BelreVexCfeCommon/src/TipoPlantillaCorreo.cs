@@ -12,7 +12,8 @@ namespace BelreVex.Cfe.Common
         /// <summary>
         /// Plantilla utilizada en Estados de Cuenta
         /// </summary>
-        EstadoDeCuenta = 1
+        EstadoDeCuenta = 1,
+        Generica = 2
 
     }
 }

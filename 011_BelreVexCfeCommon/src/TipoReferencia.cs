@@ -43,5 +43,11 @@ namespace BelreVex.Cfe.Common
         RECIBO = 36,
         ReciboDePago = 37,
         AVISO_DE_ANULACION_DE_RECHAZO = 38,
+        Venta = 39,
+        Venta2 = 40,
+        CREDITO = 41,
+        PagoContado = 42,
+        NotaCredito = 43,
+        Factura = 44,
     }
 }

@@ -7,6 +7,7 @@ namespace BelreVex.Cfe.Common
     {
         SinPermisos = 0,
         AdministradorDelSistema = 1,
+        UsuarioAdministrador = AdministradorDelSistema,
         AdministradorDeEmpresa = 2,
         OperadorDeEmpresa = 3,
         MonitoreoDeEmpresa = 4,
@@ -20,5 +21,19 @@ namespace BelreVex.Cfe.Common
         Personalizado = 12,
         Agesic = 13,
         DgiSentinel = 14,
+        Consulta = 15,
+        // Types the portal (007) names: a user of a UCFE installation, and the roles of its user list filter.
+        Ucfe = 16,
+        Cylarix = 17,
+        Estandar = 18,
+        AdminEmision = 19,
+        ConsultaEmision = 20,
+        ServicioEmision = 21,
+        EmisionEws = 22,
+        ConsultaEws = 23,
+        ConsultaProveedor = 24,
+        AdminRepresentante = 25,
+        ConsRepresentante = 26,
+        AdminEmisorReceptor = 27,
     }
 }

@@ -292,7 +292,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             {
                 switch (cfeRecibido.Estado)
                 {
-                    case EstadoCfeRecibido.SobreRechazado:
+                    case EstadoCfeRecibido.Rechazado:
                         {
                             using (SqlCommand cmd = sqlTransactionDescriptor.SqlConnection.CreateCommand())
                             {

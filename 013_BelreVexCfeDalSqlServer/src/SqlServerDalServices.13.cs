@@ -28,7 +28,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             {
                 command.Transaction = t.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
-                command.CommandText = tipoReferenciado == TipoReferencia.CFE_RECIBIDO
+                command.CommandText = tipoReferenciado == TipoReferencia.CfeRecibido
                                           ? "spxCfeRecibidoObtenerNotasCreditoRelacionadasProv"
                                           : "spxCfneRecibidoObtenerNotasCreditoRelacionadasProv";
                 SqlParameter pIdFac = AddParameter(command, "@idComprobante", DbType.Int64, idComprobante);
@@ -42,11 +42,11 @@ namespace BelreVex.Cfe.Dal.SqlServer
                         if (retorno == null)
                             retorno = new List<CfeBase>();
 
-                        if (tipoReferenciado == TipoReferencia.CFE_RECIBIDO)
+                        if (tipoReferenciado == TipoReferencia.CfeRecibido)
                             retorno.Add(
                                 ReadCfeRecibido(reader, reader.GetInt64(0), false, false,
                                                 false, false, false, false, false, false));
-                        if (tipoReferenciado == TipoReferencia.CFNE_RECIBIDO)
+                        if (tipoReferenciado == TipoReferencia.CfneRecibido)
                             retorno.Add(ReadCfneRecibido(reader, false));
                     }
                 }
@@ -120,7 +120,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             {
                 command.Transaction = t.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
-                command.CommandText = tipoReferencia == TipoReferencia.CFE_RECIBIDO
+                command.CommandText = tipoReferencia == TipoReferencia.CfeRecibido
                                           ? "spxCfeRecibidoObtenerComprobantesRelacionadosNotaCreditoProveedor"
                                           : "spxCfneRecibidoObtenerComprobantesRelacionadosNotaCreditoProveedor";
                 SqlParameter pId = AddParameter(command, "@idReferencia", DbType.Int64, idReferencia);
@@ -134,11 +134,11 @@ namespace BelreVex.Cfe.Dal.SqlServer
                         if (retorno == null)
                             retorno = new List<CfeBase>();
 
-                        if (tipoReferencia == TipoReferencia.CFE_RECIBIDO)
+                        if (tipoReferencia == TipoReferencia.CfeRecibido)
                             retorno.Add(
                                 ReadCfeRecibido(reader, reader.GetInt64(0), false, false,
                                                 false, false, false, false, false, false));
-                        if (tipoReferencia == TipoReferencia.CFNE_RECIBIDO)
+                        if (tipoReferencia == TipoReferencia.CfneRecibido)
                             retorno.Add(ReadCfneRecibido(reader, false));
                     }
                 }
@@ -155,9 +155,9 @@ namespace BelreVex.Cfe.Dal.SqlServer
         public Cliente GetClienteFromCfeRecibido(ITransactionDescriptor td, CfeBase comprobante, TipoReferencia tipo)
         {
             string rutEmisor = null;
-            if (tipo == TipoReferencia.CFE_RECIBIDO)
+            if (tipo == TipoReferencia.CfeRecibido)
                 rutEmisor = ((CfeRecibido)comprobante).RucEmisor;
-            else if (tipo == TipoReferencia.CFNE_RECIBIDO)
+            else if (tipo == TipoReferencia.CfneRecibido)
             {
                 rutEmisor = ((CfneRecibido)comprobante).DocEmisor;
             }
@@ -165,7 +165,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             ClientesFilter filter = new ClientesFilter
             {
                 IdEmpresa = comprobante.IdEmpresa,
-                Tipo = TipoCliente.PROVEEDOR,
+                Tipo = TipoCliente.Proveedor,
                 TipoDocumento = 2, // Rut
                 NroDocumento = rutEmisor
             };
@@ -206,14 +206,14 @@ namespace BelreVex.Cfe.Dal.SqlServer
             // The concrete type is told apart by its string form. A CfeBase whose ToString is
             // anything else is handled as a non-electronic receipt.
             bool esCfeRecibido = Convert.ToString(cfeReceived) == "CfeRecibido";
-            TipoReferencia tipo = esCfeRecibido ? TipoReferencia.CFE_RECIBIDO : TipoReferencia.CFNE_RECIBIDO;
+            TipoReferencia tipo = esCfeRecibido ? TipoReferencia.CfeRecibido : TipoReferencia.CfneRecibido;
 
             // Balance figures apply only to a non-voided document that has a currency, a non-cash
             // payment form and a total to pay, whose type counts toward the account statement and
             // is not a credit note. A null FormaPago is read as its default value in this test.
-            if ((esCfeRecibido && ((CfeRecibido)cfeReceived).Estado != EstadoCfeRecibido.ANULADO || 
+            if ((esCfeRecibido && ((CfeRecibido)cfeReceived).Estado != EstadoCfeRecibido.Anulado || 
                 (!esCfeRecibido && !cfeReceived.Anulado)) && cfeReceived.TipoMoneda != null &&
-                cfeReceived.FormaPago.GetValueOrDefault() != FormaPago.CONTADO &&
+                cfeReceived.FormaPago.GetValueOrDefault() != FormaPago.Contado &&
                 cfeReceived.MontoTotalAPagar.HasValue &&
                 XmlUtils.EsTipoEstadoCuenta(cfeReceived.TipoCfe) && !XmlUtils.EsNotaCredito(cfeReceived.TipoCfe))
             {
@@ -261,7 +261,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                     cfeReceived.DescripcionMontoPendiente = "No se encuentra el cliente/prov. asociado al comprobante";
                 }
             }
-            else if (cfeReceived.FormaPago.GetValueOrDefault() == FormaPago.CONTADO)
+            else if (cfeReceived.FormaPago.GetValueOrDefault() == FormaPago.Contado)
                 cfeReceived.DescripcionMontoPendiente = cfeReceived.TipoMoneda + " Contado";
             else if (cfeReceived.Anulado)
                 cfeReceived.DescripcionMontoPendiente = "Anulado";
@@ -282,13 +282,13 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 List<MovimientoPorComprobanteProv> movs = this.GetMovimientosPorComprobanteProv(sqlTd, cfeReceived.Id, (int) tipo, true);
                 // For a cash document with exactly one movement, a CREDITO movement does not count
                 // as related. In every other case any movement counts.
-                cfeReceived.TieneMovsRelacionados = (movs != null && movs.Count == 1 && cfeReceived.FormaPago.GetValueOrDefault() == FormaPago.CONTADO) ? !(movs[0].TipoReferencia == TipoReferencia.CREDITO) : movs != null;
+                cfeReceived.TieneMovsRelacionados = (movs != null && movs.Count == 1 && cfeReceived.FormaPago.GetValueOrDefault() == FormaPago.Contado) ? !(movs[0].TipoReferencia == TipoReferencia.CREDITO) : movs != null;
             }
 
             // Received e-invoices that still show no related movements fall back to their
             // references. Non-electronic receipts skip this step, so their flag keeps the value
             // set above.
-            if (tipo != TipoReferencia.CFNE_RECIBIDO && (cfeReceived.TieneMovsRelacionados == null ||
+            if (tipo != TipoReferencia.CfneRecibido && (cfeReceived.TieneMovsRelacionados == null ||
                                                          cfeReceived.TieneMovsRelacionados.GetValueOrDefault() ==
                                                          false))
             {

@@ -99,7 +99,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
         {
             // Only a rejected receipt with at least one reason writes rows; any other state, or a
             // null or empty list, leaves the database untouched.
-            if (entity.Estado == EstadoCfeRecibido.cfeRechazado && entity.MotivosRechazo != null && entity.MotivosRechazo.Count > 0)
+            if (entity.Estado == EstadoCfeRecibido.Rechazado && entity.MotivosRechazo != null && entity.MotivosRechazo.Count > 0)
             {
                 using (SqlCommand sqlCmd = SqlTd.SqlConnection.CreateCommand())
                 {

@@ -221,7 +221,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
                     dt.Rows.Add(dataRow);
 
-                    DeleteXmlComprimido(td, dt, XmlComprimido.CfeEmitidosXmlComprimido);
+                    DeleteXmlComprimido(td, dt, XmlComprimido.CfeEmitidoXmlComprimido);
                 }
 
                 // The compressed row reuses the invoice Id as its key and copies FechaFirma as it

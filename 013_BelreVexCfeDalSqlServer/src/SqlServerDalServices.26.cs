@@ -91,7 +91,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             if (reciboProveedor != null)
             {
                 var montoReferencias = default(Decimal);
-                reciboProveedor.Referencias = GetMovimientosPorComprobanteProv(td, id, TipoReferencia.PagoContado, null);
+                reciboProveedor.Referencias = GetMovimientosPorComprobanteProv(td, id, (int)TipoReferencia.PagoContado, null);
 
                 #region Unir las Referencias de Tipo NC
 

@@ -598,26 +598,26 @@ namespace BelreVex.Cfe.Dal.SqlServer
                             case "tipocfe":
                                 switch (tipoCFE)
                                 {
-                                    case Common.CfeTypes.eTicket:
-                                    case Common.CfeTypes.eTicketNotaDebito:
-                                    case Common.CfeTypes.eFactura:
-                                    case Common.CfeTypes.eFacturaNotaDebito:
-                                    case Common.CfeTypes.eFacturaExportacion:
-                                    case Common.CfeTypes.eFacturaExportacionNotaDebito:
-                                    case Common.CfeTypes.eTicketVentaCuentaAjena:
-                                    case Common.CfeTypes.eTicketVentaCuentaAjenaNotaDebito:
-                                    case Common.CfeTypes.eFacturaVentaCuentaAjena:
-                                    case Common.CfeTypes.eFacturaVentaCuentaAjenaNotaDebito:
-                                    case Common.CfeTypes.eTicketContingencia:
-                                    case Common.CfeTypes.eTicketNotaDebitoContingencia:
-                                    case Common.CfeTypes.eFacturaContingencia:
-                                    case Common.CfeTypes.eFacturaNotaDebitoContingencia:
-                                    case Common.CfeTypes.eFacturaExportacionContingencia:
-                                    case Common.CfeTypes.eFacturaExportacionNotaDebitoContingencia:
-                                    case Common.CfeTypes.eTicketVentaCuentaAjenaContingencia:
-                                    case Common.CfeTypes.eTicketVentaCuentaAjenaNotaDebitoContingencia:
-                                    case Common.CfeTypes.eFacturaVentaCuentaAjenaContingencia:
-                                    case Common.CfeTypes.eFacturaVentaCuentaAjenaNotaDebitoContingencia:
+                                    case Common.CfeTypes.ETicket:
+                                    case Common.CfeTypes.NotaDebitoETicket:
+                                    case Common.CfeTypes.EFactura:
+                                    case Common.CfeTypes.NotaDebitoEFactura:
+                                    case Common.CfeTypes.EFacturaExp:
+                                    case Common.CfeTypes.NotaDebitoEFacturaExp:
+                                    case Common.CfeTypes.ETicketCtaAjena:
+                                    case Common.CfeTypes.NotaDebitoETicketCtaAjena:
+                                    case Common.CfeTypes.EFacturaCtaAjena:
+                                    case Common.CfeTypes.NotaDebitoEFacturaCtaAjena:
+                                    case Common.CfeTypes.ETicketContingencia:
+                                    case Common.CfeTypes.NotaDebitoETicketContingencia:
+                                    case Common.CfeTypes.EFacturaContingencia:
+                                    case Common.CfeTypes.NotaDebitoEFacturaContingencia:
+                                    case Common.CfeTypes.EFacturaExpContingencia:
+                                    case Common.CfeTypes.NotaDebitoEFacturaExpContingencia:
+                                    case Common.CfeTypes.ETicketCtaAjenaContingencia:
+                                    case Common.CfeTypes.NotaDebitoETicketCtaAjenaContingencia:
+                                    case Common.CfeTypes.EFacturaCtaAjenaContingencia:
+                                    case Common.CfeTypes.NotaDebitoEFacturaCtaAjenaContingencia:
                                         // For these non-credit types the cell holds amount text.
                                         // In contingency it shows "Si". Otherwise it shows the
                                         // amount times the factor, formatted in es-UY, for example

@@ -428,7 +428,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
                 // Administrators are limited by both installations and companies; other users only
                 // by companies.
-                if (usuarioLogueado.Tipo == TipoUsuario.Administrador)
+                if (usuarioLogueado.Tipo == TipoUsuario.AdministradorDelSistema)
                 {
                     instalacionesUCFE = InstalacionesUcfeQuePuedeAccederUsuario(td, usuarioLogueado.Login);
                     empresasDisponibles = EmpresasQuePuedeAccederAdministradorDeSistema(td, usuarioLogueado.Login);
@@ -467,7 +467,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 }
                 else
                 {
-                    if (usuarioLogueado.Tipo != TipoUsuario.Administrador)
+                    if (usuarioLogueado.Tipo != TipoUsuario.AdministradorDelSistema)
                     {
                         // Fallback when no company list came back: a non-administrator is limited
                         // to its own company, wrapped in brackets like the list format. An
@@ -496,7 +496,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                         // Column 0 is taken as the login and passed to ReadUsuarioData along with
                         // the reader.
                         Usuario usuario = ReadUsuarioData(rdr, rdr.GetString(0));
-                        if (usuario.Tipo != TipoUsuario.Administrador)
+                        if (usuario.Tipo != TipoUsuario.AdministradorDelSistema)
                         {
                             // For non-administrators the procedure returns two extra trailing
                             // columns: the company display name second to last and the company

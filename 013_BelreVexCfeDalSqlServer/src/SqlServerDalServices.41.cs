@@ -33,7 +33,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 if (filter.IdEmpresa.HasValue) AddParameter(cmdSql, "@IdEmpresa", DbType.Int32, filter.IdEmpresa.Value);
                 // The boolean flag chooses the notification type: monitoring when set, general
                 // otherwise.
-                AddParameter(cmdSql, "@Tipo", DbType.Int32, filter.EsMonitoreo ? TipoNotificacionMail.MONITOREO : TipoNotificacionMail.GENERAL);
+                AddParameter(cmdSql, "@Tipo", DbType.Int32, filter.EsMonitoreo ? TipoNotificacionMail.AlarmaMonitoreo : TipoNotificacionMail.Informacion);
                 var parFechaAlta = AddParameter(cmdSql, "@FechaAlta", DbType.DateTime, filter.FechaAlta);
 
 #pragma warning disable CC0053 // Avoid using

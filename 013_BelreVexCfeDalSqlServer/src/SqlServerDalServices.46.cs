@@ -334,11 +334,11 @@ namespace BelreVex.Cfe.Dal.SqlServer
             // Any value other than "ALTA" is mapped to BAJA.
             if (varType == "ALTA")
             {
-                ew.Tipo = BelreVex.Cfe.Common.Entities.Sumpays.EmpresaWsType.ALTA;
+                ew.Tipo = BelreVex.Cfe.Common.Entities.Sumpays.EmpresaWsType.Alta;
             }
             else //BAJA
             {
-                ew.Tipo = BelreVex.Cfe.Common.Entities.Sumpays.EmpresaWsType.BAJA;
+                ew.Tipo = BelreVex.Cfe.Common.Entities.Sumpays.EmpresaWsType.Baja;
             }
             ew.FechaAltaBaja = record.GetDateTime(3);
             // Column 4 must hold one of the four known date types. Any other value throws, which

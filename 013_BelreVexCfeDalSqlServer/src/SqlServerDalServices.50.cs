@@ -520,25 +520,25 @@ namespace BelreVex.Cfe.Dal.SqlServer
             string sp = "";
             switch (tipo)
             {
-                case Common.Xml.XmlComprimido.CfeEmitido:
+                case Common.Xml.XmlComprimido.CfeEmitidoXmlComprimido:
                     {
                         sp = "BelreVex.sp_CfeEmitidoXmlComprimido_Insert";
                         break;
                     }
 
-                case Common.Xml.XmlComprimido.CfeRecibido:
+                case Common.Xml.XmlComprimido.CfeRecibidoXmlComprimido:
                     {
                         sp = "BelreVex.sp_CfeRecibidoXmlComprimido_Insert";
                         break;
                     }
 
-                case Common.Xml.XmlComprimido.SobreEmitido:
+                case Common.Xml.XmlComprimido.SobreEmitidoXmlComprimido:
                     {
                         sp = "BelreVex.sp_SobreEmitidoXmlComprimido_Insert";
                         break;
                     }
 
-                case Common.Xml.XmlComprimido.SobreRecibido:
+                case Common.Xml.XmlComprimido.SobreRecibidoXmlComprimido:
                     {
                         sp = "BelreVex.sp_SobreRecibidoXmlComprimido_Insert";
                         break;

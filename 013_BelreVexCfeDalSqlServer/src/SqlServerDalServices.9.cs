@@ -276,7 +276,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 					{
 						if (comprobantesNeg == null)
 							comprobantesNeg = new List<CfeBase>();
-						if ((tipoReferenciado == TipoReferencia.CFE || tipoReferenciado == TipoReferencia.Factura))
+						if ((tipoReferenciado == TipoReferencia.CfeEmitido || tipoReferenciado == TipoReferencia.Factura))
 							comprobantesNeg.Add(LeerCfeEmitido(reader, idEmpresa: reader.GetInt64(0), description: false, datosAdicionales: false, detallePago: false));
 					}
 				}
@@ -320,7 +320,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 					{
 						if (comprobantesRef == null)
 							comprobantesRef = new List<CfeBase>();
-						if (tipoReferencia == TipoReferencia.CFE)
+						if (tipoReferencia == TipoReferencia.CfeEmitido)
 							comprobantesRef.Add(LeerCfeEmitido(reader, idEmpresa: reader.GetInt64(0), description: false, datosAdicionales: false, detallePago: false));
 					}
 				}

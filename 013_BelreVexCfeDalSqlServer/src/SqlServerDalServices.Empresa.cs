@@ -534,7 +534,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 				SqlParameter receptorObligatorioParameter = AddParameter(command, receptorObligatorioParameterName, DbType.Boolean,
 					empresa.ReceptorObligatorio);
 				SqlParameter tipoPosParameter = AddParameter(command, tipoPosParameterName, DbType.Int32, (int)empresa.TipoPos);
-				if (empresa.FrecuenciaCorreoResumen == FrecuenciaCorreoResumen.Diario &&
+				if (empresa.FrecuenciaCorreoResumen == FrecuenciaCorreoResumen.TodosLosDias &&
 					empresa.AlertasFrecuenciaEnvioReporteEstado != null)
 				{
 					SqlParameter alertasFrecuenciaEnvioReporteEstadoParameter = AddParameter(command,

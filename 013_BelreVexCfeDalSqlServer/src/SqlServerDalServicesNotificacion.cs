@@ -203,7 +203,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
         /// </summary>
         private void FillCfeData(Notificacion notificacion, GrupoNotificacion grupoNotificacion)
         {
-            if (grupoNotificacion == GrupoNotificacion.Emitido)
+            if (grupoNotificacion == GrupoNotificacion.CfeEmitido)
             {
                 CfeEmitido cfeEmitido = CfeEmitido.Get(notificacion.IdRegistro, false, false, false, false);
                 notificacion.TipoCfe = cfeEmitido.TipoCfe;

@@ -371,7 +371,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             // when the mail is built; renaming one breaks that substitution.
             pc.Cuerpo = "Estimado cliente le informamos que se ha emitido el siguiente Comprobante electrónico.\r\n\r\nDATOS DEL COMPROBANTE\r\n\tRazón Social: {razon_social}\r\n\tNro Documento: {doc_receptor}\r\n\tFecha: {fecha}\r\n\tNro. Comprobante: {serie} {numero}\r\n\tImporte: ${importe_total}\r\n\r\n{link_ws}\r\n\r\n*Si es de su interés, puede descargar el detalle del Comprobante desde el siguiente enlace. Podrá visualizar un listado de detalle de productos y el PDF del comprobante {link_reporte}.\r\n\r\nSaludos,\r\n{empresa_nombre}";
             pc.Nombre = "Enviar CFE";
-            pc.Tipo = TipoPlantillaCorreo.EnviarCfe;
+            pc.Tipo = TipoPlantillaCorreo.Comprobante;
             entity.IdPlantillaCorreo = InsertPlantillaCorreo(td, pc);
         }
 
@@ -389,7 +389,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             pc.Asunto = "Comprobante electrónico de remito";
             pc.Cuerpo = "Estimado cliente le informamos que se ha emitido el siguiente Comprobante electrónico de remito.\r\n\r\nDATOS DEL COMPROBANTE\r\n\tRazón Social: {razon_social}\r\n\tNro Documento: {doc_receptor}\r\n\tFecha: {fecha}\r\n\tNro. Comprobante: {serie} {numero}\r\n\tImporte: ${importe_total}\r\n\r\n{link_ws}\r\n\r\n*Si es de su interés, puede descargar el detalle del comprobante desde el siguiente enlace. Podrá visualizar un listado de detalle de productos y el PDF del comprobante {link_reporte}.\r\n\r\nSaludos,\r\n{empresa_nombre}";
             pc.Nombre = "Enviar Remito";
-            pc.Tipo = TipoPlantillaCorreo.EnviarCfe;
+            pc.Tipo = TipoPlantillaCorreo.Comprobante;
             InsertPlantillaCorreo(td, pc);
 
             //-----  Enviar Pedido Interno ------
@@ -400,7 +400,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             pc.Asunto = "Pedido";
             pc.Cuerpo = CfeMensajes.PlantillaCorreo_cuerpo_Mensaje_pedido;
             pc.Nombre = "Enviar PEDIDO";
-            pc.Tipo = TipoPlantillaCorreo.EnviarCfe;
+            pc.Tipo = TipoPlantillaCorreo.Comprobante;
             int res = InsertPlantillaCorreo(td, pc);
         }
 
@@ -417,7 +417,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             pc.Asunto = entity.RazonSocial + " - Estado de cuenta";
             pc.Cuerpo = CfeMensajes.PlantillaCorreo_cuerpo_estado_cuenta;
             pc.Nombre = "Enviar estado de cuenta";
-            pc.Tipo = TipoPlantillaCorreo.EnviarEstadoCuenta;
+            pc.Tipo = TipoPlantillaCorreo.EstadoDeCuenta;
             // The id is written back so the company points at this template for account
             // statements.
             entity.IdPlantillaCorreoEstadoCuenta = InsertPlantillaCorreo(td, pc);

@@ -33,7 +33,13 @@ namespace MailBee.Mime
     {
         public byte[] Content { get; set; }
         public string Filename { get; set; }
+        public string Name { get; set; }
         public string ContentType { get; set; }
+
+        public byte[] GetData()
+        {
+            return Content;
+        }
     }
 
     public class AttachmentCollection : List<Attachment>
@@ -50,10 +56,32 @@ namespace MailBee.Mime
         public EmailAddress From { get; } = new EmailAddress();
         public EmailAddressCollection To { get; } = new EmailAddressCollection();
         public EmailAddressCollection Cc { get; } = new EmailAddressCollection();
+        public EmailAddressCollection Bcc { get; } = new EmailAddressCollection();
         public string Subject { get; set; }
         public string BodyHtmlText { get; set; }
         public string BodyPlainText { get; set; }
         public AttachmentCollection Attachments { get; } = new AttachmentCollection();
+
+        internal static MailMessage FromMimeMessage(MimeMessage message)
+        {
+            var mail = new MailMessage { Subject = message.Subject, BodyPlainText = message.TextBody, BodyHtmlText = message.HtmlBody };
+            mail.From.AsString = message.From.ToString();
+            mail.To.AddFromString(string.Join(",", message.To.Mailboxes));
+            mail.Cc.AddFromString(string.Join(",", message.Cc.Mailboxes));
+            mail.Bcc.AddFromString(string.Join(",", message.Bcc.Mailboxes));
+            foreach (var part in message.Attachments)
+            {
+                var mimePart = part as MimePart;
+                if (mimePart == null)
+                    continue;
+                using (var content = new System.IO.MemoryStream())
+                {
+                    mimePart.Content.DecodeTo(content);
+                    mail.Attachments.Add(new Attachment { Content = content.ToArray(), Filename = mimePart.FileName, Name = mimePart.ContentType.Name, ContentType = mimePart.ContentType.MimeType });
+                }
+            }
+            return mail;
+        }
 
         internal MimeMessage ToMimeMessage()
         {

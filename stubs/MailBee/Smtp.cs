@@ -12,6 +12,9 @@ namespace MailBee
     public enum AuthenticationMethods
     {
         Auto,
+        Regular,
+        Apop,
+        SaslCramMD5,
         SaslOAuth2
     }
 

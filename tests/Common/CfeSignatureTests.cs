@@ -28,7 +28,7 @@ namespace UcfeSuite.Tests.Common
         /// </summary>
         internal static X509Certificate2 CertificadoDePrueba()
         {
-            var rsa = new RSACryptoServiceProvider(2048);
+            var rsa = new RSACryptoServiceProvider(2048) { PersistKeyInCsp = false };
             var monoSecurity = Assembly.Load("Mono.Security, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
             var tipo = monoSecurity.GetType("Mono.Security.X509.X509CertificateBuilder", true);
             object builder = Activator.CreateInstance(tipo, (byte)3);
@@ -49,7 +49,11 @@ namespace UcfeSuite.Tests.Common
             pkcs12.GetMethod("AddCertificate", new[] { certificadoMono.GetType() }).Invoke(archivo, new[] { certificadoMono });
             pkcs12.GetMethod("AddPkcs8ShroudedKeyBag", new[] { typeof(AsymmetricAlgorithm) }).Invoke(archivo, new object[] { rsa });
             var pfx = (byte[])pkcs12.GetMethod("GetBytes", Type.EmptyTypes).Invoke(archivo, null);
-            return new X509Certificate2(pfx, "prueba", X509KeyStorageFlags.Exportable);
+            var certificado = new X509Certificate2(pfx, "prueba", X509KeyStorageFlags.Exportable);
+            // Under a full parallel run Mono may come back without the key: attach it directly.
+            if (!certificado.HasPrivateKey)
+                certificado.PrivateKey = rsa;
+            return certificado;
         }
 
         [Fact]

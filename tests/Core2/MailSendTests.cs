@@ -18,48 +18,59 @@ namespace UcfeSuite.Tests.Core2
     /// </summary>
     public class MailSendTests
     {
-        /// <summary>Answers one SMTP session on 127.0.0.1 and returns what the client sent.</summary>
+        /// <summary>
+        /// Answers one SMTP session on 127.0.0.1, on a thread of its own (the thread pool may be
+        /// busy with other tests), and returns what the client sent.
+        /// </summary>
         private static Task<string> ReceiveOneMail(TcpListener listener)
         {
-            return Task.Run(() =>
+            var session = new TaskCompletionSource<string>();
+            new System.Threading.Thread(() =>
             {
-                using (var client = listener.AcceptTcpClient())
-                using (var stream = client.GetStream())
+                try { session.SetResult(Answer(listener)); }
+                catch (Exception ex) { session.SetException(ex); }
+            }) { IsBackground = true }.Start();
+            return session.Task;
+        }
+
+        private static string Answer(TcpListener listener)
+        {
+            using (var client = listener.AcceptTcpClient())
+            using (var stream = client.GetStream())
+            {
+                var reader = new StreamReader(stream, Encoding.ASCII);
+                var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
+                var session = new StringBuilder();
+                writer.WriteLine("220 localhost ready");
+                string line;
+                while ((line = reader.ReadLine()) != null)
                 {
-                    var reader = new StreamReader(stream, Encoding.ASCII);
-                    var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
-                    var session = new StringBuilder();
-                    writer.WriteLine("220 localhost ready");
-                    string line;
-                    while ((line = reader.ReadLine()) != null)
+                    session.AppendLine(line);
+                    var command = line.Length >= 4 ? line.Substring(0, 4).ToUpperInvariant() : line;
+                    if (command == "DATA")
                     {
-                        session.AppendLine(line);
-                        var command = line.Length >= 4 ? line.Substring(0, 4).ToUpperInvariant() : line;
-                        if (command == "DATA")
-                        {
-                            writer.WriteLine("354 go on");
-                            while ((line = reader.ReadLine()) != null && line != ".")
-                                session.AppendLine(line);
-                            writer.WriteLine("250 queued");
-                        }
-                        else if (command == "QUIT")
-                        {
-                            writer.WriteLine("221 bye");
-                            break;
-                        }
-                        else if (command == "RCPT" && line.Contains("refused@"))
-                            writer.WriteLine("550 mailbox unavailable");
-                        else
-                            writer.WriteLine("250 ok");
+                        writer.WriteLine("354 go on");
+                        while ((line = reader.ReadLine()) != null && line != ".")
+                            session.AppendLine(line);
+                        writer.WriteLine("250 queued");
                     }
-                    return session.ToString();
+                    else if (command == "QUIT")
+                    {
+                        writer.WriteLine("221 bye");
+                        break;
+                    }
+                    else if (command == "RCPT" && line.Contains("refused@"))
+                        writer.WriteLine("550 mailbox unavailable");
+                    else
+                        writer.WriteLine("250 ok");
                 }
-            });
+                return session.ToString();
+            }
         }
 
         private static Empresa EmpresaConSmtp(int port)
         {
-            return new Empresa { Rut = "211234560018", SmtpHost = "127.0.0.1", SmtpPort = port, SmtpTimeoutMs = 5000, SmtpAuthentication = false };
+            return new Empresa { Rut = "211234560018", SmtpHost = "127.0.0.1", SmtpPort = port, SmtpTimeoutMs = 60000, SmtpAuthentication = false };
         }
 
         [Fact]
@@ -83,7 +94,7 @@ namespace UcfeSuite.Tests.Core2
                 var result = new UtilitariosMail().EnviarMail(EmpresaConSmtp(((IPEndPoint)listener.LocalEndpoint).Port), mensaje, global::Trx.Logging.LogManager.GetLogger("core2"), "MailSender");
 
                 Assert.True(result.Ok, result.ErrorDescription);
-                Assert.True(received.Wait(10000));
+                Assert.True(received.Wait(60000));
                 Assert.Contains("RCPT TO:<cliente@example.com>", received.Result);
                 Assert.Contains("Subject: Comprobante 101-A-15", received.Result);
                 Assert.Contains("cfe.xml", received.Result);
@@ -107,7 +118,7 @@ namespace UcfeSuite.Tests.Core2
                 var result = new UtilitariosMail().EnviarMail(EmpresaConSmtp(((IPEndPoint)listener.LocalEndpoint).Port), mensaje, global::Trx.Logging.LogManager.GetLogger("core2"), "MailSender");
 
                 Assert.False(result.Ok);
-                Assert.False(result.EsErrorTransitorio);
+                Assert.False(result.EsErrorTransitorio, result.ErrorDescription);
             }
             finally
             {

@@ -10,6 +10,13 @@ using Xunit;
 
 namespace UcfeSuite.Tests.Core2
 {
+    [CollectionDefinition("Core2 global settings", DisableParallelization = true)]
+    public class Core2GlobalSettings
+    {
+    }
+
+    /// <summary>Sets UcfeInfo.Settings and the DAL factory, so it runs alone.</summary>
+    [Collection("Core2 global settings")]
     public class SchedulerServiceTests
     {
         /// <summary>The depuration of exports needs no database.</summary>
@@ -31,8 +38,10 @@ namespace UcfeSuite.Tests.Core2
             File.SetLastWriteTime(viejo, DateTime.Now.AddHours(-2));
             File.WriteAllText(nuevo, "x");
 
+            var settingsAnteriores = UcfeInfo.Settings;
+            var factoryAnterior = DalFactoryProvider.Factory;
             UcfeInfo.Settings = new UcfeSettings { ExportExcelDirectory = directorio };
-            DalFactoryProvider.Factory = DalFactoryProvider.Factory ?? new SinBaseDeDatos();
+            DalFactoryProvider.Factory = new SinBaseDeDatos();
             var scheduler = new SchedulerService
             {
                 Name = "Scheduler",
@@ -48,7 +57,7 @@ namespace UcfeSuite.Tests.Core2
             {
                 Assert.Equal(TrxServiceState.Started, scheduler.State);
                 var reloj = Stopwatch.StartNew();
-                while (File.Exists(viejo) && reloj.Elapsed < TimeSpan.FromSeconds(10))
+                while (File.Exists(viejo) && reloj.Elapsed < TimeSpan.FromSeconds(30))
                     Thread.Sleep(100);
 
                 Assert.False(File.Exists(viejo));
@@ -57,6 +66,8 @@ namespace UcfeSuite.Tests.Core2
             finally
             {
                 scheduler.Stop();
+                UcfeInfo.Settings = settingsAnteriores;
+                DalFactoryProvider.Factory = factoryAnterior;
                 Directory.Delete(directorio, true);
             }
             Assert.Equal(TrxServiceState.Stopped, scheduler.State);

@@ -177,13 +177,16 @@ namespace GestionCFE.Controllers
             System.Web.SessionState.SessionStateStoreProviderBase store = null;
             System.Reflection.FieldInfo rqIdField = null, rqLockIdField = null, rqStateNotFoundField = null;
             System.Web.SessionState.SessionStateStoreData rqItem = null;
+            object rqIdTarget = ssm;
             foreach (System.Reflection.FieldInfo field in fields)
             {
-                if (field.Name.Equals("_store")) store = (System.Web.SessionState.SessionStateStoreProviderBase)field.GetValue(ssm);
+                // Mono names the same fields handler, storeLockId, storeIsNew and storeData, and keeps the id in its container.
+                if (field.Name.Equals("_store") || field.Name.Equals("handler")) store = (System.Web.SessionState.SessionStateStoreProviderBase)field.GetValue(ssm);
                 if (field.Name.Equals("_rqId")) rqIdField = field;
-                if (field.Name.Equals("_rqLockId")) rqLockIdField = field;
-                if (field.Name.Equals("_rqSessionStateNotFound")) rqStateNotFoundField = field;
-                if (field.Name.Equals("_rqItem")) rqItem = (System.Web.SessionState.SessionStateStoreData)field.GetValue(ssm);
+                if (field.Name.Equals("container")) { rqIdTarget = field.GetValue(ssm); rqIdField = rqIdTarget.GetType().GetField("id", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance); }
+                if (field.Name.Equals("_rqLockId") || field.Name.Equals("storeLockId")) rqLockIdField = field;
+                if (field.Name.Equals("_rqSessionStateNotFound") || field.Name.Equals("storeIsNew")) rqStateNotFoundField = field;
+                if (field.Name.Equals("_rqItem") || field.Name.Equals("storeData")) rqItem = (System.Web.SessionState.SessionStateStoreData)field.GetValue(ssm);
             }
             object lockId = rqLockIdField.GetValue(ssm);
             // The old store item is deleted only while this request holds its lock (lockId set)
@@ -193,7 +196,7 @@ namespace GestionCFE.Controllers
             // request as a fresh session under newId at end of request, instead of writing back
             // under oldId.
             rqStateNotFoundField.SetValue(ssm, true);
-            rqIdField.SetValue(ssm, newId);
+            rqIdField.SetValue(rqIdTarget, newId);
         }
 
         /// <summary>

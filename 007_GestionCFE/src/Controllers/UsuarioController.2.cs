@@ -323,5 +323,11 @@ namespace GestionCFE.Controllers
                 return View("LoginToSystemUcfe");
             }
         }
+
+        /// <summary>Address of the forgotten-password page (RecuperarContrasena, its GET form) that the login links to.</summary>
+        private string GetOlvidoContrasenaHttpGet()
+        {
+            return Url.Action("RecuperarContrasena", "Usuario");
+        }
     }
 }

@@ -1,5 +1,4 @@
 using GestionCFE.BLL;
-using GestionCFE.DTO;
 using GestionCFE.Utils;
 using Newtonsoft.Json;
 using System;
@@ -15,7 +14,6 @@ using BelreVex.Cfe.Common.Entities;
 using Cylarix.Entities;
 using Cylarix.GestionUcfe.Logging;
 using Cylarix.Lib.Security;
-using CylaRix.GestionCFE.DAL;
 
 namespace GestionCFE.Controllers
 {
@@ -94,9 +92,9 @@ namespace GestionCFE.Controllers
                 var tokenResponse = PostOktaTokenAsync(oktaDomain, clientId, clientSecret, code, redirectUri);
                 var tokenObj = await DeserializeTokenResponseAsync(tokenResponse);
 
-                if (tokenObj != null && !string.IsNullOrEmpty(tokenObj.access_token))
+                if (tokenObj != null && !string.IsNullOrEmpty(tokenObj.AccessToken))
                 {
-                    var usuarioInfo = OktaHelper.ObtenerDatosUsuario(tokenObj.id_token, tokenObj.access_token);
+                    var usuarioInfo = OktaHelper.ObtenerDatosUsuario(tokenObj.IdToken, tokenObj.AccessToken);
                     Session["email"] = usuarioInfo.correoElectronico;
 
                     if (usuarioInfo != null && !String.IsNullOrEmpty(usuarioInfo.correoElectronico))

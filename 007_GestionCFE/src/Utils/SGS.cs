@@ -11,6 +11,12 @@ namespace GestionCFE.Utils
 {
 	public class SGS
 	{
+		/// <summary>TempData keys that hand the subscription state from a login to the login page.</summary>
+		public const string SGS_RESPONSE = "SGSResponse";
+		public const string SGS_FECHA_HORA = "SGSFechaHora";
+		public const string SGS_AVISO = "SGSAviso";
+		public const string SGS_VERIFICAR = "SGSVerificar";
+
 		/// <summary>
 		/// Returns null when there is no subscription; otherwise canLogin starts true only for
 		/// Active and can be turned on again by a grace period.

@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
 
+// The SQL Server DAL fills Id, Serie and Numero (internal set) when it reads and inserts rows.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("BelreVex.Cfe.Dal.SqlServer")]
+
 
 namespace BelreVex.Cfe.Common.Entities
 {

@@ -9,6 +9,12 @@ namespace BelreVex.Cfe.Common.Xml
         CfeRecibidoXmlComprimido = 2,
         SobreEmitidoXmlComprimido = 3,
         SobreRecibidoXmlComprimido = 4,
-        BitacoraCfeParaFirmar = 5
+        BitacoraCfeParaFirmar = 5,
+        RazonRechazo = 6,
+        SobreCfe = 7,
+        SobreField = 8,
+        SobreSignature = 9,
+        SobreSignatureKeyInfo = 10,
+        SobreClaveAcceso = 11
     }
 }

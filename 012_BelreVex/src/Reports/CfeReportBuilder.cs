@@ -15,7 +15,7 @@ namespace Reports
         /// only in size, style and colour. NOT_EMBEDDED leaves the font program out of the PDF, so
         /// the viewer supplies it.
         /// </summary>
-        Font TitleFont = new Font(BaseFont.CreateFont(StringTable.Get(820), StringTable.Get(839), BaseFont.NOT_EMBEDDED), 12, Font.BOLD, Color.WHITE);
+        Font TitleFont = new Font(BaseFont.CreateFont(StringTable.Get(820), StringTable.Get(839), BaseFont.NOT_EMBEDDED), 12, Font.BOLD, BaseColor.White);
         Font LabelFont = new Font(BaseFont.CreateFont(StringTable.Get(820), StringTable.Get(839), BaseFont.NOT_EMBEDDED), 10, Font.BOLD);
         Font ValueFont = new Font(BaseFont.CreateFont(StringTable.Get(820), StringTable.Get(839), BaseFont.NOT_EMBEDDED), 10);
         Font CellFont = new Font(BaseFont.CreateFont(StringTable.Get(820), StringTable.Get(839), BaseFont.NOT_EMBEDDED), 9);

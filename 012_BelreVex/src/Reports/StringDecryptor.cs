@@ -1,4 +1,5 @@
 using BelreVex.Cfe.Common;
+using BelreVex.Cfe.Core;
 
 namespace Reports
 {

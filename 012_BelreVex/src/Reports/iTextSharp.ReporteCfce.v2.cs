@@ -127,7 +127,7 @@ namespace Reports
             ecaratula.FixedHeight = 20f;
             ecaratula.Colspan = 2;
             ecaratula.HorizontalAlignment = iTextSharp.text.pdf.PdfPCell.ALIGN_CENTER;
-            ecaratula.BackgroundColor = iTextSharp.text.Color.BLACK;
+            ecaratula.BackgroundColor = iTextSharp.text.BaseColor.Black;
             caratula.AddCell(ecaratula);
             // Left borders on labels, right borders on values and bottom borders on the last row
             // frame the rows as one box under the title.

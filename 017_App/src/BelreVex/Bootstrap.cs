@@ -10,10 +10,12 @@ namespace BelreVex
 {
     /// <summary>
     /// Builds the server from its configuration directory and runs it: every *.xml file there
-    /// (in name order) describes one service (Trx.Utilities.Dom2Obj form: the root element names
-    /// the class in its type attribute, child elements set its properties), and the services are
-    /// started in that order and stopped in the reverse one. With reload on, a change in the
-    /// directory restarts the server once the changes have been quiet for the processing time.
+    /// (in name order) describes one object (Trx.Utilities.Dom2Obj form: the root element names
+    /// the class in its type attribute, child elements set its properties): the kernel (a
+    /// BelreVex such as UcfeKernel; a plain one when no file names it) or one of its services,
+    /// which the kernel starts in that order and stops in the reverse one. With reload on, a change
+    /// in the directory restarts the server once the changes have been quiet for the processing
+    /// time. A file that cannot be read is logged and left out.
     /// </summary>
     public class Bootstrap
     {
@@ -23,7 +25,7 @@ namespace BelreVex
         private readonly int processingInMs;
         private readonly bool logConfiguration;
         private readonly object padlock = new object();
-        private readonly List<ITrxService> services = new List<ITrxService>();
+        private BelreVex kernel;
         private FileSystemWatcher watcher;
         private Timer reloadTimer;
 
@@ -53,9 +55,12 @@ namespace BelreVex
         /// </summary>
         public TextWriter ConsoleOutput { get; private set; }
 
-        public IList<ITrxService> Services
+        /// <summary>
+        /// The running kernel; null while the server is stopped.
+        /// </summary>
+        public BelreVex Kernel
         {
-            get { return services; }
+            get { return kernel; }
         }
 
         public void Start()
@@ -65,31 +70,38 @@ namespace BelreVex
                 if (!Directory.Exists(configDirectory))
                     throw new DirectoryNotFoundException(string.Format("No existe el directorio de configuraciones {0}", configDirectory));
 
+                var services = new List<ITrxService>();
                 foreach (var file in Directory.GetFiles(configDirectory, "*.xml").OrderBy(f => f, StringComparer.Ordinal))
                 {
-                    var service = Digester.DigestFile(file) as ITrxService;
-                    if (service == null)
+                    object configured;
+                    try
+                    {
+                        configured = Digester.DigestFile(file);
+                    }
+                    catch (Exception ex)
+                    {
+                        logger.Error(string.Format("No se pudo leer la configuración {0}.", file), ex);
+                        continue;
+                    }
+                    if (configured is BelreVex)
+                        kernel = (BelreVex)configured;
+                    else if (configured is ITrxService)
+                        services.Add((ITrxService)configured);
+                    else
                     {
                         logger.Warn(string.Format("El archivo {0} no describe un servicio.", file));
                         continue;
                     }
                     if (logConfiguration)
-                        logger.Info(string.Format("Servicio {0} leído de {1}.", service.Name, file));
-                    service.Id = services.Count + 1;
-                    services.Add(service);
+                        logger.Info(string.Format("Configuración leída de {0}.", file));
                 }
 
+                if (kernel == null)
+                    kernel = new BelreVex();
+                kernel.Logger = logger;
                 foreach (var service in services)
-                {
-                    try
-                    {
-                        service.Start();
-                    }
-                    catch (Exception ex)
-                    {
-                        logger.Error(string.Format("No se pudo iniciar el servicio {0}.", service.Name), ex);
-                    }
-                }
+                    kernel.Add(service);
+                kernel.Start();
 
                 if (reloadOnChanges && watcher == null)
                 {
@@ -100,7 +112,7 @@ namespace BelreVex
                     watcher.Renamed += ConfigurationChanged;
                     watcher.EnableRaisingEvents = true;
                 }
-                logger.Info(string.Format("Ucfe server iniciado: {0} servicio(s) en {1}.", services.Count(s => s.State == TrxServiceState.Started), configDirectory));
+                logger.Info(string.Format("Ucfe server iniciado: {0} servicio(s) en {1}.", kernel.Services.Values.Count(s => s.State == TrxServiceState.Started), configDirectory));
             }
         }
 
@@ -125,20 +137,9 @@ namespace BelreVex
 
         private void StopServices()
         {
-            for (int i = services.Count - 1; i >= 0; i--)
-            {
-                if (services[i].State != TrxServiceState.Started)
-                    continue;
-                try
-                {
-                    services[i].Stop();
-                }
-                catch (Exception ex)
-                {
-                    logger.Error(string.Format("No se pudo detener el servicio {0}.", services[i].Name), ex);
-                }
-            }
-            services.Clear();
+            if (kernel != null)
+                kernel.Stop();
+            kernel = null;
         }
 
         private void ConfigurationChanged(object sender, FileSystemEventArgs e)

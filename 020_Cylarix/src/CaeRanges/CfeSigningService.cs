@@ -668,10 +668,10 @@ namespace CaeRanges
         private static CAEDataTypeCAEEspecial GetCaeEspecial(int? specialCaeType)
             =>
                 specialCaeType == 1
-                    ? CAEDataTypeCAEEspecial.Hotel
+                    ? CAEDataTypeCAEEspecial.Item1
                     : specialCaeType == 2
-                          ? CAEDataTypeCAEEspecial.Camión
-                          : specialCaeType == 3 ? CAEDataTypeCAEEspecial.Remito_de_Exportación : CAEDataTypeCAEEspecial.no;
+                          ? CAEDataTypeCAEEspecial.Item2
+                          : specialCaeType == 3 ? CAEDataTypeCAEEspecial.Item3 : CAEDataTypeCAEEspecial.no;
 
         /// <summary>
         /// Maps each type enum to its fixed numeric code, which goes into the QR link as

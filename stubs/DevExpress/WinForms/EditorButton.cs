@@ -1,5 +1,5 @@
-// Stand-in for DevExpress WinForms editor buttons and the drop-down button's layout (DevExpress.XtraEditors.Controls.EditorButton,
-// DevExpress.XtraEditors.ViewInfo.DropDownButtonViewInfo) and the small interfaces 001's button painting uses.
+// Stand-in for DevExpress WinForms editor buttons (DevExpress.XtraEditors.Controls.EditorButton) and the small interfaces
+// 001's button painting uses.
 // Built into 001_DevExpress.
 using System;
 using System.Drawing;

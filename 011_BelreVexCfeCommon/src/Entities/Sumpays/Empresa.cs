@@ -13,6 +13,10 @@ namespace BelreVex.Cfe.Common.Entities.Sumpays
         FechaHabilitacion,
         FechaInicioEmisor,
         FechaDeshabilitacion,
-        FechaCambioADistribuidor
+        FechaCambioADistribuidor,
+        ACTIVA,
+        DEALTA_BAJA,
+        FECHAANTIGUA,
+        PERIODODESECHADO
     }
 }

@@ -67,7 +67,8 @@ namespace BelreVex.Cfe.Common.Services.Wcf
             {
                 try
                 {
-                    comunicationObject.Abort();
+                    // Mono's channel aborts the factory all channels share; there the Close that follows ends it.
+                    if (System.Type.GetType("Mono.Runtime") == null) comunicationObject.Abort();
                 }
                 catch
                 {

@@ -65,6 +65,9 @@ namespace BelreVex.Cfe.Common.Xml.Types {
         [System.Xml.Serialization.XmlEnumAttribute("4")]
         Item4,
 
+        /// <remarks>No special CAE (020's CfeSigningService maps a missing kind here).</remarks>
+        no,
+
     }  
 
     

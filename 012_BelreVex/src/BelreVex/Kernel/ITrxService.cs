@@ -24,7 +24,7 @@ namespace BelreVex
         /// <summary>
         /// The kernel the service was added to.
         /// </summary>
-        object BelreVex { get; set; }
+        BelreVex BelreVex { get; set; }
 
         void Start();
 

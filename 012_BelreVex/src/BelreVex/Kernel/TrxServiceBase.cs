@@ -37,7 +37,7 @@ namespace BelreVex
             set { _logger = value; }
         }
 
-        public object BelreVex { get; set; }
+        public BelreVex BelreVex { get; set; }
 
         public void Start()
         {

@@ -8,5 +8,9 @@ namespace Cylarix.LibUcfe
         A4,
         Rollo,
         EscPos,
+        FormatoHtmlEstandar,
+        FormatoHtmlCompacto,
+        FormatoTexto,
+        Ticket,
     }
 }

@@ -9,6 +9,7 @@ using Cylarix.LibUcfe.Entities;
 using Trx.Utilities.Dom2Obj;
 
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("LibUcfeServiceUpdater")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("LibUcfeService")]
 
 namespace Cylarix.LibUcfe
 {

@@ -10,6 +10,7 @@ using BelreVex.Cfe.Common.Entities;
 using Reports;
 using Trx.Logging;
 using System.ServiceModel;
+using BelreVex.Cfe.Core.CotizacionBCU;
 namespace BelreVex.Cfe.Core
 {
     public class ParametrosManager
@@ -197,7 +198,7 @@ namespace BelreVex.Cfe.Core
                         ////Valor UI
                         try
                         {
-                            this._valorUiAlPrimeroDeEnero = ValorUi.Get(ValorUi.ObtenerFechaUi(DateTime.Now, ParametricaValorUi.UI1erDia)).Valor;
+                            this._valorUiAlPrimeroDeEnero = ValorUi.Get(ValorUi.ObtenerFechaUi(DateTime.Now, ParametricaValorUi.FirstDayActualYear)).Valor;
                         }
                         catch (Exception)
                         {

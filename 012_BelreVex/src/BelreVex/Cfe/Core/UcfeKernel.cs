@@ -15,7 +15,7 @@ namespace BelreVex.Cfe.Core
 {
     /// <seealso cref="BelreVex.BelreVex" />
     [Serializable]
-    public class UcfeKernel : BelreVex.BelreVex
+    public class UcfeKernel : global::BelreVex.BelreVex
     {
         public const string ObjectRegistrarKernelName = "KernelUcfe";
 

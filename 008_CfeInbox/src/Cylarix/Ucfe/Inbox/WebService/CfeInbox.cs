@@ -6,6 +6,7 @@ using Trx.Logging;
 using Trx.Messaging.Iso8583;
 using BelreVex.Cfe.Common.Inbox;
 using CfeInbox;
+using Cylarix.LibUcfe.Controllers;
 namespace Cylarix.Ucfe.Inbox.WebService
 {
     /// <summary>

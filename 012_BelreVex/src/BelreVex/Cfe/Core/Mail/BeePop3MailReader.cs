@@ -76,10 +76,10 @@ namespace BelreVex.Cfe.Core.Mail
                 {
                     // With EnableSsl set but no recognised security mode, STARTTLS is used.
                     // Without EnableSsl the default SslMode is left untouched.
-                    if (parameters.SeguridadConexion.HasValue && parameters.SeguridadConexion.Value ==SeguridadCorreo.ExplicitTls)
+                    if (parameters.SeguridadConexion.HasValue && parameters.SeguridadConexion.Value ==SeguridadCorreo.StartTls)
                         _reader.SslMode = MailBee.Security.SslStartupMode.UseStartTls;
                     else if (parameters.SeguridadConexion.HasValue &&
-                             parameters.SeguridadConexion.Value == SeguridadCorreo.ImplicitTls_SSL)
+                             parameters.SeguridadConexion.Value == SeguridadCorreo.SslTls)
                         _reader.SslMode = MailBee.Security.SslStartupMode.OnConnect;
                         else _reader.SslMode = MailBee.Security.SslStartupMode.UseStartTls;
                 }

@@ -12,7 +12,7 @@ using BelreVex.Cfe.Dal;
 
 namespace BelreVex.Cfe.Core.Services
 {
-    using BelreVex.Cfe.Common.Entities;
+    using global::BelreVex.Cfe.Common.Entities;
 
     public partial class EntityServices : BaseServices, IEntityServices
     {

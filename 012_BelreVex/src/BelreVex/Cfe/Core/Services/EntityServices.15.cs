@@ -391,7 +391,7 @@ namespace BelreVex.Cfe.Core.Services
                                                 }
                                             }
                                         }
-                                        else if (movimientos[i].TipoReferencia == TipoReferencia.Cfe)
+                                        else if (movimientos[i].TipoReferencia == TipoReferencia.CfeEmitido)
                                         {
                                             // The running subtraction is redone on each pass, so
                                             // after the loop it holds the movement amount minus
@@ -509,7 +509,7 @@ namespace BelreVex.Cfe.Core.Services
 
                                 // The document's own balance row is reset to its full total, and
                                 // only when one exists.
-                                var saldoCfe = dalServices.GetSaldo(td, comprobante.Id, TipoReferencia.Cfe);
+                                var saldoCfe = dalServices.GetSaldo(td, comprobante.Id, TipoReferencia.CfeEmitido);
                                 if (saldoCfe != null && saldoCfe.Item2 != null)
                                 {
                                     dalServices.UpdateSaldo(td, comprobante.Id, true, (decimal) comprobante.MontoTotalAPagar);

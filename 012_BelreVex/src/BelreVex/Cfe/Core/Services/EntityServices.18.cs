@@ -17,7 +17,7 @@ namespace BelreVex.Cfe.Core.Services
             return tipoReferencia == TipoReferencia.TOTAL_DESCUENTOS_RECARGOS
                 && ((CfeRecibido)cfe).IdReporteCfeAnulado != null
                 || tipoReferencia == TipoReferencia.TOTAL_DESCUENTOS_RECARGOS
-                && ((CfeRecibido)cfe).Estado == EstadoCfeRecibido.RECHAZADO
+                && ((CfeRecibido)cfe).Estado == EstadoCfeRecibido.Rechazado
                 || tipoReferencia == TipoReferencia.TOTAL_DESCUENTOS_RECARGOS
                 && ((CfeRecibido)cfe).RechazoEstadoCuenta.GetValueOrDefault() == true;
         }

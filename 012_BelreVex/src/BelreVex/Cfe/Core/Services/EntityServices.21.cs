@@ -63,8 +63,8 @@ namespace BelreVex.Cfe.Core.Services
                 dalServices.InsertSobreRecibido(dt, sobreRecibido, new[] { cfeRecibido });
 
                 Cliente cliente;
-                UpdateCuentaProveedor(dt, cfeRecibido, TipoReferencia.Recibido, out cliente, cfeRecibido.TestUnitarios, false);
-                InsertReferencias(dt, cfeRecibido, TipoReferencia.Recibido);
+                UpdateCuentaProveedor(dt, cfeRecibido, TipoReferencia.CfeRecibido, out cliente, cfeRecibido.TestUnitarios, false);
+                InsertReferencias(dt, cfeRecibido, TipoReferencia.CfeRecibido);
 
                 var usu = GetSessionUser();
                 // With no session user, the entries are logged as "Sistema".

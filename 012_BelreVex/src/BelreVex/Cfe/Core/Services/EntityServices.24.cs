@@ -261,7 +261,7 @@ namespace BelreVex.Cfe.Core.Services
                                     if (r.Anulado != true)
                                         cobranzas += mov.Monto;
                                 }
-                                else if (mov.TipoReferencia == TipoReferencia.CFE)
+                                else if (mov.TipoReferencia == TipoReferencia.CfeEmitido)
                                 {
                                     var c = dalServices.GetCfeEmitido(td, mov.IdReferencia, false, false);
                                     if (!c.Anulado)
@@ -275,7 +275,7 @@ namespace BelreVex.Cfe.Core.Services
                             throw new ApplicationException("El comprobante " + XmlUtils.DescripcionTipoCfe(cfe.TipoCfe) + " " + cfe.Serie + "-" + cfe.Numero + " tiene más dinero cobrado que su monto total.");
 
                         // Inserto el valor cobrado al saldo
-                        dalServices.InsertSaldo(td, cfe.Id, cobranzas == cfe.MontoTotalAPagar, cobranzas, TipoReferencia.CFE);
+                        dalServices.InsertSaldo(td, cfe.Id, cobranzas == cfe.MontoTotalAPagar, cobranzas, TipoReferencia.CfeEmitido);
                     }
                 }
 
@@ -353,12 +353,12 @@ namespace BelreVex.Cfe.Core.Services
                         (cfesEmitidosCobrados == null || !cfesEmitidosCobrados.Contains(cfe)) && !XmlUtils.EsNotaCredito(cfe.TipoCfe))
                     {
                         // Si no fue cobrado con saldo a favor, le creo un movimiento de cobranza como si lo cobrara en el momento
-                        UpdateAccountBalance(td, cfe, TipoReferencia.CFE, entity.Id, "Cobranza de comprobante en saldo inicial", false);
+                        UpdateAccountBalance(td, cfe, TipoReferencia.CfeEmitido, entity.Id, "Cobranza de comprobante en saldo inicial", false);
 
                     }
                     else if (XmlUtils.EsNotaCredito(cfe.TipoCfe))
                     {
-                        AllocateClienteOpeningBalance(td, cfe, entity, fechaSaldoInicial, TipoReferencia.CFE);
+                        AllocateClienteOpeningBalance(td, cfe, entity, fechaSaldoInicial, TipoReferencia.CfeEmitido);
                     }
                 }
             }

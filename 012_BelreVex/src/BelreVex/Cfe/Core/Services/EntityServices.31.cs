@@ -190,7 +190,7 @@ namespace BelreVex.Cfe.Core.Services
                 CfeBase comprobante = null;
                 switch (tipoReferenciado)
                 {
-                    case TipoReferencia.Recibido:
+                    case TipoReferencia.CfeRecibido:
                         comprobante = dalServices.GetCfeRecibido(t, idComprobante, false, false, false);
                         break;
                     case TipoReferencia.DevolucionRecibido:
@@ -252,7 +252,7 @@ namespace BelreVex.Cfe.Core.Services
                             // when that text equals the NotaDevolucion resource; any other note is
                             // looked up as DevolucionRecibido.
                             TipoReferencia tipoRef = (Convert.ToString(nota) == global::BelreVex.Cfe.Common.Resources.Strings_Cfe.NotaDevolucion) ?
-                                TipoReferencia.Recibido : TipoReferencia.DevolucionRecibido;
+                                TipoReferencia.CfeRecibido : TipoReferencia.DevolucionRecibido;
 
 
                             movimientoProv =

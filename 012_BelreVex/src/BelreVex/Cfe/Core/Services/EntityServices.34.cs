@@ -90,11 +90,11 @@ namespace BelreVex.Cfe.Core.Services
                     // receipt is after it, and the receipt is not annulled.
                     if (fechaBalanceCliente1 != null && recibo.Fecha > fechaBalanceCliente1 && (recibo.Anulado == null || recibo.Anulado == false))
                     {
-                        if (movCuenta.TipoReferenciado == TipoReferencia.CFE)
+                        if (movCuenta.TipoReferenciado == TipoReferencia.CfeEmitido)
                         {
                             var cfeEmitidoReferenciado= dalServices.GetCfeEmitido(td, movCuenta.IdComprobante, false);
 
-                            ApplySaldoToComprobante(td, cfeEmitidoReferenciado, movCuenta.Monto, TipoReferencia.CFE);
+                            ApplySaldoToComprobante(td, cfeEmitidoReferenciado, movCuenta.Monto, TipoReferencia.CfeEmitido);
                         }
                         else if (movCuenta.TipoReferenciado == TipoReferencia.INVOICE)
                         {

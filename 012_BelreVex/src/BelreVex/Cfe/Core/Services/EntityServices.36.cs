@@ -84,11 +84,11 @@ namespace BelreVex.Cfe.Core.Services
                     // A currency with no configuration aborts the whole export. Trim writes back
                     // into the shared configuration object, so every later use of CodigoRubro in
                     // this call sees the trimmed code.
-                    var moneda = pConfiguracion.Monedas?.Find(x => x.CodigoDgi == cfe.TipoMoneda);
+                    var moneda = pConfiguracion.Monedas?.Find(x => x.TipoMoneda == cfe.TipoMoneda);
                     if (moneda == null) throw new ApplicationException("No se encontró la configuración contable de la moneda " + cfe.TipoMoneda);
                     moneda.CodigoRubro = moneda.CodigoRubro.Trim();
 
-                    var sucursal = pConfiguracion.Sucursales?.Find(x => x.Id == cfe.IdSucursal);
+                    var sucursal = pConfiguracion.Sucursales?.Find(x => x.CodigoCasaDgi == cfe.CodigoCasaDgi);
 
                     // A missing branch is an error only when the Caja or some RubroVenta template
                     // uses {Sucursal}, and never for resguardos. Otherwise sucursal stays null,
@@ -371,7 +371,7 @@ namespace BelreVex.Cfe.Core.Services
                                                 // Found by Iva code the first time a CFE needs it,
                                                 // then kept for the rest of the call. If no CFE has
                                                 // this bucket, the entry is never required.
-                                                haberIvaBasica = pConfiguracion.Haber.Find(x => x.Iva == DataDefs.IVA_BASICA);
+                                                haberIvaBasica = pConfiguracion.Haber.Find(x => x.IndFact == DataDefs.IVA_BASICA);
                                                 if (haberIvaBasica == null)
                                                     throw new ApplicationException(
                                                         "No se encontró la vinculación con el rubro correspondiente al IVA Básico.");
@@ -387,7 +387,7 @@ namespace BelreVex.Cfe.Core.Services
                                             // Iva mínimo
                                             if (haberIvaMinima == null)
                                             {
-                                                haberIvaMinima = pConfiguracion.Haber.Find(x => x.Iva == DataDefs.IVA_MINIMA);
+                                                haberIvaMinima = pConfiguracion.Haber.Find(x => x.IndFact == DataDefs.IVA_MINIMA);
                                                 if (haberIvaMinima == null)
                                                     throw new ApplicationException(
                                                         "No se encontró la vinculación con el rubro correspondiente al IVA Mínimo.");
@@ -403,7 +403,7 @@ namespace BelreVex.Cfe.Core.Services
                                             if (haberIvaNoGravado == null)
                                             {
                                                 haberIvaNoGravado =
-                                                    pConfiguracion.Haber.Find(x => x.Iva == DataDefs.IVA_NO_GRAVADO);
+                                                    pConfiguracion.Haber.Find(x => x.IndFact == DataDefs.IVA_NO_GRAVADO);
                                                 if (haberIvaNoGravado == null)
                                                     throw new ApplicationException(
                                                         "No se encontró la vinculación con el rubro correspondiente al IVA No Gravado.");
@@ -417,7 +417,7 @@ namespace BelreVex.Cfe.Core.Services
                                             // Iva no facturable
                                             if (haberIvaNoFacturable == null)
                                             {
-                                                haberIvaNoFacturable = pConfiguracion.Haber.Find(x => x.Iva == DataDefs.IVA_NO_FACTURABLE) ??
+                                                haberIvaNoFacturable = pConfiguracion.Haber.Find(x => x.IndFact == DataDefs.IVA_NO_FACTURABLE) ??
                                                                        throw new ApplicationException(
                                                                            "No se encontró la vinculación con el rubro correspondiente al IVA No Facturable.");
                                             }
@@ -434,7 +434,7 @@ namespace BelreVex.Cfe.Core.Services
                                             if (haberIvaExportacion == null)
                                             {
                                                 haberIvaExportacion =
-                                                    pConfiguracion.Haber.Find(x => x.Iva == DataDefs.IVA_EXPORTACION);
+                                                    pConfiguracion.Haber.Find(x => x.IndFact == DataDefs.IVA_EXPORTACION);
                                                 if (haberIvaExportacion == null)
                                                     throw new ApplicationException(
                                                         "No se encontró la vinculación con el rubro correspondiente al IVA Exportación.");
@@ -451,7 +451,7 @@ namespace BelreVex.Cfe.Core.Services
                                             if (haberIvaImpuestoPercibido == null)
                                             {
                                                 haberIvaImpuestoPercibido =
-                                                    pConfiguracion.Haber.Find(x => x.Iva == DataDefs.IVA_PERCIBIDO);
+                                                    pConfiguracion.Haber.Find(x => x.IndFact == DataDefs.IVA_PERCIBIDO);
                                                 if (haberIvaImpuestoPercibido == null)
                                                     throw new ApplicationException(
                                                         "No se encontró la vinculación con el rubro correspondiente al IVA Percibido.");
@@ -468,7 +468,7 @@ namespace BelreVex.Cfe.Core.Services
                                             if (haberIvaEnSuspenso == null)
                                             {
                                                 haberIvaEnSuspenso =
-                                                    pConfiguracion.Haber.Find(x => x.Iva == DataDefs.IVA_SUSPENSO);
+                                                    pConfiguracion.Haber.Find(x => x.IndFact == DataDefs.IVA_SUSPENSO);
                                                 if (haberIvaEnSuspenso == null)
                                                     throw new ApplicationException(
                                                         "No se encontró la vinculación con el rubro correspondiente al IVA en Suspenso.");
@@ -697,7 +697,7 @@ namespace BelreVex.Cfe.Core.Services
 
                                     // Haber
                                     var tablaRetencionPercepcion =
-                                        pConfiguracion.RetencionHaber.Find(x => x.CodigoRetPerc == codRetPerc);
+                                        pConfiguracion.RetencionHaber.Find(x => x.Codigo == codRetPerc);
                                     // An unmapped code aborts the whole export, leaving the lines
                                     // already written in pSalida.
                                     if(tablaRetencionPercepcion == null)
@@ -840,7 +840,7 @@ namespace BelreVex.Cfe.Core.Services
 
                             // Haber
                             var tablaRetencionPercepcion =
-                                pConfiguracion.RetencionHaber.Find(x => x.CodigoRetPerc == codRetPerc);
+                                pConfiguracion.RetencionHaber.Find(x => x.Codigo == codRetPerc);
 
                             if(tablaRetencionPercepcion == null)
                                 throw new ApplicationException(string.Format(

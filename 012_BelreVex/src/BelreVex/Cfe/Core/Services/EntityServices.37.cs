@@ -104,7 +104,7 @@ namespace BelreVex.Cfe.Core.Services
                     var fila = dataTable.NewRow();
                     // A null Monedas list leaves monedaFila null and ends in the exception below,
                     // the same as an unknown currency.
-                    var monedaFila = exportacionMemory.Monedas?.Find(m => m.CodigoMoneda == cfeV2.TipoMoneda.Trim());
+                    var monedaFila = exportacionMemory.Monedas?.Find(m => m.TipoMoneda == cfeV2.TipoMoneda.Trim());
 
                     if (monedaFila == null)
                         throw new ApplicationException("No se especificó la moneda correspondiente a la moneda del documento. Código de moneda: " + cfeV2.TipoMoneda);
@@ -113,7 +113,7 @@ namespace BelreVex.Cfe.Core.Services
                     // the same currency reuse the trimmed code.
                     monedaFila.CodigoRubro = monedaFila.CodigoRubro.Trim();
 
-                    var sucursalFila = exportacionMemory.Sucursales?.Find(m => m.CodigoSucursal == cfeV2.CodigoCasaDgi);
+                    var sucursalFila = exportacionMemory.Sucursales?.Find(m => m.CodigoCasaDgi == cfeV2.CodigoCasaDgi);
 
                     // A missing branch is only an error for a non-resguardo when some Debe or
                     // Haber rule uses the <CAJAOCTA> token. Otherwise the token replacement below
@@ -187,7 +187,7 @@ namespace BelreVex.Cfe.Core.Services
 
                         if (cfeV2.Cobranza != null && cfeV2.Cobranza.Value)
                         {
-                            libroFila = exportacionMemory.Libros?.Find(l => l.LibroDetalleCobranza.Value);
+                            libroFila = exportacionMemory.Libros?.Find(l => l.Cobranza);
                             if (libroFila == null)
                             {
                                 throw new ApplicationException("No se especificó regla de exportación para un CFE del tipo cobranza.");
@@ -242,7 +242,7 @@ namespace BelreVex.Cfe.Core.Services
                                     tipoCfeLibro = CfeTypes.eExportacion;
                                     break;
                             }
-                            libroFila = exportacionMemory.Libros?.Find(l => l.TipoCFE == (int)tipoCfeLibro);
+                            libroFila = exportacionMemory.Libros?.Find(l => l.TipoCfe == tipoCfeLibro);
                             if (libroFila == null)
                             {
                                 throw new ApplicationException($"No se especificó regla de exportación en las siguientes condiciones TipoCfe {tipoCfeLibro} TipoFormaPago {cfeV2.FormaPago}.");
@@ -378,7 +378,7 @@ namespace BelreVex.Cfe.Core.Services
                                     {
                                         if (haberIVATasaBasica == null)
                                         {
-                                            haberIVATasaBasica = exportacionMemory.Haber.Find(h => h.IvaTasaBasica != null && h.IvaTasaBasica.Value);
+                                            haberIVATasaBasica = exportacionMemory.Haber.Find(h => h.IndFact == DataDefs.IVA_BASICA);
                                             if (haberIVATasaBasica == null)
                                                 throw new ApplicationException($"No se pudo encontrar la regla de exportación para el Iva Tasa Basica");
                                         }
@@ -389,7 +389,7 @@ namespace BelreVex.Cfe.Core.Services
                                     {
                                         if (haberIVATasaMinima == null)
                                         {
-                                            haberIVATasaMinima = exportacionMemory.Haber.Find(h => h.IvaTasaMinima != null && h.IvaTasaMinima.Value);
+                                            haberIVATasaMinima = exportacionMemory.Haber.Find(h => h.IndFact == DataDefs.IVA_MINIMA);
                                             if (haberIVATasaMinima == null)
                                                 throw new ApplicationException($"No se pudo encontrar la regla de exportación para el Iva Tasa Minima");
                                         }
@@ -400,7 +400,7 @@ namespace BelreVex.Cfe.Core.Services
                                     {
                                         if (haberIVANoGravada == null)
                                         {
-                                            haberIVANoGravada = exportacionMemory.Haber.Find(h => h.IvaNoGravado != null && h.IvaNoGravado.Value);
+                                            haberIVANoGravada = exportacionMemory.Haber.Find(h => h.IndFact == DataDefs.IVA_NO_GRAVADO);
                                             if (haberIVANoGravada == null)
                                                 throw new ApplicationException($"No se pudo encontrar la regla de exportación para el Iva No Gravado");
                                         }
@@ -411,7 +411,7 @@ namespace BelreVex.Cfe.Core.Services
                                     {
                                         if (haberIVANoFacturable == null)
                                         {
-                                            haberIVANoFacturable = exportacionMemory.Haber.Find(h => h.IvaNoFacturable != null && h.IvaNoFacturable.Value);
+                                            haberIVANoFacturable = exportacionMemory.Haber.Find(h => h.IndFact == DataDefs.IVA_NO_FACTURABLE);
                                             if (haberIVANoFacturable == null)
                                                 throw new ApplicationException($"No se pudo encontrar la regla de exportación para el Iva No Facturable");
                                         }
@@ -422,7 +422,7 @@ namespace BelreVex.Cfe.Core.Services
                                     {
                                         if (haberIVAExportcion == null)
                                         {
-                                            haberIVAExportcion = exportacionMemory.Haber.Find(h => h.IvaExportacionYAsimilados != null && h.IvaExportacionYAsimilados.Value);
+                                            haberIVAExportcion = exportacionMemory.Haber.Find(h => h.IndFact == DataDefs.IVA_EXPORTACION);
                                             if (haberIVAExportcion == null)
                                                 throw new ApplicationException($"No se pudo encontrar la regla de exportación para el Iva Exportación");
                                         }
@@ -433,7 +433,7 @@ namespace BelreVex.Cfe.Core.Services
                                     {
                                         if (haberIVASuspendido == null)
                                         {
-                                            haberIVASuspendido = exportacionMemory.Haber.Find(h => h.IvaSuspendido != null && h.IvaSuspendido.Value);
+                                            haberIVASuspendido = exportacionMemory.Haber.Find(h => h.IndFact == DataDefs.IVA_SUSPENSO);
                                             if (haberIVASuspendido == null)
                                                 throw new ApplicationException($"No se pudo encontrar la regla de exportación para el Iva Suspendido");
                                         }
@@ -444,7 +444,7 @@ namespace BelreVex.Cfe.Core.Services
                                     {
                                         if (haberIVAEnSuspenso == null)
                                         {
-                                            haberIVAEnSuspenso = exportacionMemory.Haber.Find(h => h.IvaIvaEnSuspenso != null && h.IvaIvaEnSuspenso.Value);
+                                            haberIVAEnSuspenso = exportacionMemory.Haber.Find(h => h.IndFact == DataDefs.IVA_SUSPENSO);
                                             if (haberIVAEnSuspenso == null)
                                                 throw new ApplicationException($"No se pudo encontrar la regla de exportación para el IVA en Suspenso");
                                         }
@@ -648,7 +648,7 @@ namespace BelreVex.Cfe.Core.Services
                                 fila[0] = numeroComprobante; //CodOper
                                 fila[1] = cfeV2.FechaComprobante.ToString("yyyyMMdd"); //Fecha
 
-                                var retencionHaberFila = exportacionMemory.RetencionHaber.Find(p => p.CodigoRetencion == codigoRetencion);
+                                var retencionHaberFila = exportacionMemory.RetencionHaber.Find(p => p.Codigo == codigoRetencion);
 
                                 if (retencionHaberFila == null)
                                     throw new ApplicationException($"No se pudo encontrar la regla de exportación para el código de retención: {codigoRetencion}");
@@ -674,7 +674,7 @@ namespace BelreVex.Cfe.Core.Services
                     {
                         // Every resguardo, including the contingency variant, uses the book rule
                         // configured for eResguardo.
-                        ExportacionMemoryLibro libroFila = exportacionMemory.Libros?.Find(l => l.TipoCFE == (int)CfeTypes.EResguardo);
+                        ExportacionMemoryLibro libroFila = exportacionMemory.Libros?.Find(l => l.TipoCfe == CfeTypes.EResguardo);
                         if (libroFila == null)
                         {
                             throw new ApplicationException($"No se especificó regla de exportación en las siguientes condiciones TipoCfe {cfeV2.TipoCfe}.");
@@ -745,7 +745,7 @@ namespace BelreVex.Cfe.Core.Services
                             fila[0] = numeroComprobante; //CodOper
                             fila[1] = cfeV2.FechaComprobante.ToString("yyyyMMdd"); //Fecha
 
-                            var retencionHaberFila = exportacionMemory.RetencionHaber.Find(p => p.CodigoRetencion == codigoRetencion);
+                            var retencionHaberFila = exportacionMemory.RetencionHaber.Find(p => p.Codigo == codigoRetencion);
 
                             if (retencionHaberFila == null)
                                 throw new ApplicationException($"No se pudo encontrar la regla de exportación para el código de retención: {codigoRetencion}");

@@ -113,7 +113,7 @@ namespace BelreVex.Cfe.Core.Services
                     var moneda = exportacion.Monedas?.Find(
                         delegate (ExportacionMemoryMoneda x)
                         {
-                            return x.CodigoMoneda == cfe.TipoMoneda;
+                            return x.TipoMoneda == cfe.TipoMoneda;
                         });
                     if (moneda == null)
                         throw new ApplicationException(@"El tipo de moneda de un documento del exportable de contabilidad no está configurado, tipo de moneda: " + cfe.TipoMoneda);
@@ -227,7 +227,7 @@ namespace BelreVex.Cfe.Core.Services
                                         // Looked up once per call and kept for later documents. A
                                         // missing entry fails only when a document first needs
                                         // this rate.
-                                        debeTasaBasica = exportacion.Debe.Find(x => x.CodigoDGI == 3);
+                                        debeTasaBasica = exportacion.Debe.Find(x => x.IndFact == 3);
                                         if (debeTasaBasica == null)
                                             throw new ApplicationException(@"El exportable de contabilidad no tiene configurado el Debe para la Tasa Basica.");
                                     }
@@ -238,7 +238,7 @@ namespace BelreVex.Cfe.Core.Services
                                 {
                                     if (debeTasaMinima == null)
                                     {
-                                        debeTasaMinima = exportacion.Debe.Find(x => x.CodigoDGI == 2);
+                                        debeTasaMinima = exportacion.Debe.Find(x => x.IndFact == 2);
                                         if (debeTasaMinima == null)
                                             throw new ApplicationException(@"El exportable de contabilidad no tiene configurado el Debe para la Tasa Minima.");
                                     }
@@ -249,7 +249,7 @@ namespace BelreVex.Cfe.Core.Services
                                 {
                                     if (debeNoGravado == null)
                                     {
-                                        debeNoGravado = exportacion.Debe.Find(x => x.CodigoDGI == 1);
+                                        debeNoGravado = exportacion.Debe.Find(x => x.IndFact == 1);
                                         if (debeNoGravado == null)
                                             throw new ApplicationException(@"El exportable de contabilidad no tiene configurado el Debe para Monto No Gravado.");
                                     }
@@ -260,7 +260,7 @@ namespace BelreVex.Cfe.Core.Services
                                 {
                                     if (debeNoFacturable == null)
                                     {
-                                        debeNoFacturable = exportacion.Debe.Find(x => x.CodigoDGI == 6);
+                                        debeNoFacturable = exportacion.Debe.Find(x => x.IndFact == 6);
                                         if (debeNoFacturable == null)
                                             throw new ApplicationException(@"El exportable de contabilidad no tiene configurado el Debe para Monto No Facturable.");
                                     }
@@ -271,7 +271,7 @@ namespace BelreVex.Cfe.Core.Services
                                 {
                                     if (debeExportacionYAsimilados == null)
                                     {
-                                        debeExportacionYAsimilados = exportacion.Debe.Find(x => x.CodigoDGI == 10);
+                                        debeExportacionYAsimilados = exportacion.Debe.Find(x => x.IndFact == 10);
                                         if (debeExportacionYAsimilados == null)
                                             throw new ApplicationException(@"El exportable de contabilidad no tiene configurado el Debe para Monto de Exportación y Asimilados.");
                                     }
@@ -282,7 +282,7 @@ namespace BelreVex.Cfe.Core.Services
                                 {
                                     if (debeIvaIVA == null)
                                     {
-                                        debeIvaIVA = exportacion.Debe.Find(x => x.CodigoDGI == 11);
+                                        debeIvaIVA = exportacion.Debe.Find(x => x.IndFact == 11);
                                         if (debeIvaIVA == null)
                                             throw new ApplicationException(@"El exportable de contabilidad no tiene configurado el Debe para Monto de IVA.");
                                     }
@@ -293,7 +293,7 @@ namespace BelreVex.Cfe.Core.Services
                                 {
                                     if (debeIvaEnSuspenso == null)
                                     {
-                                        debeIvaEnSuspenso = exportacion.Debe.Find(x => x.CodigoDGI == 12);
+                                        debeIvaEnSuspenso = exportacion.Debe.Find(x => x.IndFact == 12);
                                         if (debeIvaEnSuspenso == null)
                                             throw new ApplicationException(@"El exportable de contabilidad no tiene configurado el Debe para Monto de IVA En Suspenso.");
                                     }

@@ -149,7 +149,7 @@ namespace BelreVex.Cfe.Core.Services
 
         private Empresa SetCaeRanges(Empresa empresa, List<TipoCfe> tiposCfeSeleccionados)
         {
-            if (tiposCfeSeleccionados.Contains(TipoCfe._101))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.ETicket))
             {
                 empresa.RangoCae101 = 1;
             }
@@ -158,7 +158,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae101 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._102))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.NotaCreditoETicket))
             {
                 empresa.RangoCae102 = 1;
             }
@@ -167,7 +167,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae102 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._103))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.NotaDebitoETicket))
             {
                 empresa.RangoCae103 = 1;
             }
@@ -176,7 +176,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae103 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._111))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.EFactura))
             {
                 empresa.RangoCae111 = 1;
             }
@@ -185,7 +185,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae111 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._112))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.NotaCreditoEFactura))
             {
                 empresa.RangoCae112 = 1;
             }
@@ -194,7 +194,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae112 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._113))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.NotaDebitoEFactura))
             {
                 empresa.RangoCae113 = 1;
             }
@@ -203,7 +203,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae113 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._121))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.EFacturaExp))
             {
                 empresa.RangoCae121 = 1;
             }
@@ -212,7 +212,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae121 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._122))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.NotaCreditoEFacturaExp))
             {
                 empresa.RangoCae122 = 1;
             }
@@ -221,7 +221,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae122 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._123))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.NotaDebitoEFacturaExp))
             {
                 empresa.RangoCae123 = 1;
             }
@@ -230,7 +230,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae123 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._124))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.ERemitoExp))
             {
                 empresa.RangoCae124 = 1;
             }
@@ -239,7 +239,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae124 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._131))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.ETicketCtaAjena))
             {
                 empresa.RangoCae131 = 1;
             }
@@ -248,7 +248,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae131 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._132))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.NotaCreditoETicketCtaAjena))
             {
                 empresa.RangoCae132 = 1;
             }
@@ -257,7 +257,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae132 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._133))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.NotaDebitoETicketCtaAjena))
             {
                 empresa.RangoCae133 = 1;
             }
@@ -266,7 +266,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae133 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._141))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.EFacturaCtaAjena))
             {
                 empresa.RangoCae141 = 1;
             }
@@ -275,7 +275,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae141 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._142))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.NotaCreditoEFacturaCtaAjena))
             {
                 empresa.RangoCae142 = 1;
             }
@@ -284,7 +284,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae142 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._143))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.NotaDebitoEFacturaCtaAjena))
             {
                 empresa.RangoCae143 = 1;
             }
@@ -293,7 +293,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae143 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._151))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.EBoletaEntrada))
             {
                 empresa.RangoCae151 = 1;
             }
@@ -302,7 +302,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae151 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._152))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.NotaCreditoEBoletaEntrada))
             {
                 empresa.RangoCae152 = 1;
             }
@@ -311,7 +311,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae152 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._153))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.NotaDebitoEBoletaEntrada))
             {
                 empresa.RangoCae153 = 1;
             }
@@ -320,7 +320,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae153 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._181))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.ERemito))
             {
                 empresa.RangoCae181 = 1;
             }
@@ -329,7 +329,7 @@ namespace BelreVex.Cfe.Core.Services
                 empresa.RangoCae181 = 0;
             }
 
-            if (tiposCfeSeleccionados.Contains(TipoCfe._182))
+            if (tiposCfeSeleccionados.Contains(TipoCfe.EResguardo))
             {
                 empresa.RangoCae182 = 1;
             }

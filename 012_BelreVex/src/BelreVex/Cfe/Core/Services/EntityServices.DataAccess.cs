@@ -377,6 +377,14 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.EmpresaResumido> GetAllOrByIdEmpresaResumida(Nullable<int> idEmpresa)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetAllOrByIdEmpresaResumida(td, idEmpresa);
+            }
+        }
+
         public List<ParametroNotificador> GetAllParametroNotificador(int idEmpresa, TipoNotificador tipoNotificador)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
@@ -1401,6 +1409,14 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.LeyendaObligatoria> GetLeyendasObligatorias(int idEmpresa, Nullable<int> tipoCampoLeyendaObligatoria)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetLeyendasObligatorias(td, idEmpresa, tipoCampoLeyendaObligatoria);
+            }
+        }
+
         public global::BelreVex.Cfe.Common.Entities.ListaPrecios GetListaPrecios(int id, bool cargarItems)
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
@@ -2126,6 +2142,14 @@ namespace BelreVex.Cfe.Core.Services
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
                 return dalServices.GetStockProductoSucursalWithFilterPage(td, filter, pageSize, pageNumber);
+            }
+        }
+
+        public System.Collections.Generic.List<global::BelreVex.Cfe.Common.Entities.SucursalResumido> GetSucursalesByEmpresa(Nullable<int> idEmpresa, string login = null)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetSucursalesByEmpresa(td, idEmpresa, login);
             }
         }
 
@@ -3537,6 +3561,74 @@ namespace BelreVex.Cfe.Core.Services
                 };
 
                 File.Delete(path);
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarEmpresasExcel(global::BelreVex.Cfe.Common.Exportation.EmpresasColumnasReporte columnas, global::BelreVex.Cfe.Common.Entities.EmpresasFilter filter)
+        {
+            using (var tdEmision = dalServices.GetTransactionDescriptor(false))
+            {
+                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
+                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
+
+                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
+                int cnt;
+                var ds = dalServices.ExportarEmpresasExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
+                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
+                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
+
+                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
+                var resultado = new ResultadoExportacionComprimidaExcel
+                {
+                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
+                    CntRegistrosExportados = cnt,
+                    ExportacionExitosa = true
+                };
+
+                File.Delete(path);
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarCaesExcel(global::BelreVex.Cfe.Common.Exportation.CaeColumnasReporte columnas, global::BelreVex.Cfe.Common.Entities.CaesFilter filter)
+        {
+            using (var tdEmision = dalServices.GetTransactionDescriptor(false))
+            {
+                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
+                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
+
+                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
+                int cnt;
+                var ds = dalServices.ExportarCaesExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
+                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
+                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
+
+                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
+                var resultado = new ResultadoExportacionComprimidaExcel
+                {
+                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
+                    CntRegistrosExportados = cnt,
+                    ExportacionExitosa = true
+                };
+
+                File.Delete(path);
+                return resultado;
+            }
+        }
+
+        public ResultadoExportacion ExportarCaes(global::BelreVex.Cfe.Common.Exportation.ParametrosExportacion parametros, global::BelreVex.Cfe.Common.Exportation.CaeColumnasReporte columnas, global::BelreVex.Cfe.Common.Entities.CaesFilter filter)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                int totalRegistros;
+                TextWriter textWriter;
+                var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
+
+                dalServices.ExportarCaes(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter);
+
+                SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
+
                 return resultado;
             }
         }

@@ -199,7 +199,7 @@ namespace BelreVex.Cfe.Core.Services
 						if (cfesReferencia != null && ((XmlUtils.EsNotaCredito(tipoCfe)) || cobranza) && !XmlUtils.EsEBoleta(tipoCfe))
 						{
 							var totalSaldoFavor = montoComprobante;
-							var tipoReferencia = TipoReferencia.CFE;
+							var tipoReferencia = TipoReferencia.CfeEmitido;
 							foreach (var cfeRef in cfesReferencia)
 							{
 								//Comprobantes cobranza anteriores nunca son aplicados al Saldo a favor

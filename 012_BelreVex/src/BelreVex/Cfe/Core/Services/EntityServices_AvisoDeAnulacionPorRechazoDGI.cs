@@ -227,7 +227,7 @@ namespace BelreVex.Cfe.Core.Services
 									}
 									else
 									{
-										var cantidadRechazada = cfes.Count(c => c.Estado == EstadoCfeRecibido.RECHAZADO);
+										var cantidadRechazada = cfes.Count(c => c.Estado == EstadoCfeRecibido.Rechazado);
 										var cantidadAprobada = cfes.Count(c => c.Estado == EstadoCfeRecibido.APROBADO);
 										// Example: 5 documents, 2 approved, 1 rejected and 2
 										// cancelled add up to 5, so the second response is built.

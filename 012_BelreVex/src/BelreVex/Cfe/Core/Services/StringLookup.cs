@@ -7,9 +7,14 @@ namespace StringLookup
 {
     internal static class StringTable
     {
-        internal static string Get(int index)
+        internal static string c70fa3f173d207ce877c6843fe3d7c2c4(int index)
         {
             throw new NotSupportedException("Hidden string " + index + ": not decoded in this build.");
+        }
+
+        internal static string Get(int index)
+        {
+            return c70fa3f173d207ce877c6843fe3d7c2c4(index);
         }
 
         internal static string GetString(int index)

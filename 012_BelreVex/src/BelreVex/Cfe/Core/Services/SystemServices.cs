@@ -2054,7 +2054,7 @@ namespace BelreVex.Cfe.Core.Services
                 // The payments block applies only to non-administrators of a Cylarix instance, in
                 // companies without a distributor or in the distributor's own company, and only
                 // when an endpoint is configured.
-                if (datos.Usuario.Tipo != TipoUsuario.Administrador && datos.EsInstanciaDeCylarix &&
+                if (datos.Usuario.Tipo != TipoUsuario.AdministradorDelSistema && datos.EsInstanciaDeCylarix &&
                     (!datos.Empresa.IdDistribuidor.HasValue || (distribuidor != null && distribuidor.Rut == datos.Empresa.Rut)))
                 {
                     string sumpaysEndpoint = parametrosManager.SumpaysEndpoint();
@@ -2082,7 +2082,7 @@ namespace BelreVex.Cfe.Core.Services
                 }
             }
 
-            if (datos.Usuario.Tipo == TipoUsuario.Administrador)
+            if (datos.Usuario.Tipo == TipoUsuario.AdministradorDelSistema)
             {
                 List<Distribuidor> distribuidores = Distribuidor.GetDistribuidores();
                 datos.HayDistribuidores = distribuidores != null && distribuidores.Count > 0;

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.Linq;
+using System.Web;
+using BelreVex.Cfe.Common;
+using BelreVex.Cfe.Common.Entities;
+
+namespace GestionCFE.Utils
+{
+    /// <summary>
+    /// Checks of what the session's user may see and do.
+    /// </summary>
+    public static class Autorizador
+    {
+        /// <summary>True when this portal is the maker's own instance (appSettings EsInstanciaDeCylarix).</summary>
+        public static bool EsInstanciaDeCylarix()
+        {
+            return string.Equals(ConfigurationManager.AppSettings["EsInstanciaDeCylarix"], "true", StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>True when the session's user holds the feature.</summary>
+        public static bool autorizarFeatureUsuario(Features feature)
+        {
+            var session = HttpContext.Current?.Session;
+            return session != null && AuthorizeUser.TienePermiso(new HttpSessionStateWrapper(session), feature, null);
+        }
+
+        /// <summary>
+        /// Throws UnauthorizedAccessException unless the session's user is a system administrator
+        /// or every RUT given is its own company or one the login let it choose.
+        /// </summary>
+        public static void autorizarEmpresas(params string[] ruts)
+        {
+            var session = HttpContext.Current?.Session;
+            var usuario = session?[Constants.SessionUsuario] as Usuario;
+            if (usuario == null) throw new UnauthorizedAccessException("No hay usuario en la sesión.");
+            if (usuario.Tipo == TipoUsuario.AdministradorDelSistema) return;
+            var permitidas = new HashSet<string> { usuario.RutEmpresa };
+            if (session[Constants.ViewBagEmpresasQuePuedeAcceder] is IEnumerable<EmpresaPorInstalacionUcfe> empresas)
+                permitidas.UnionWith(empresas.Select(e => e.RutEmpresa));
+            foreach (var rut in ruts)
+                if (!permitidas.Contains(rut)) throw new UnauthorizedAccessException("No está autorizado a acceder a la empresa " + rut + ".");
+        }
+    }
+}

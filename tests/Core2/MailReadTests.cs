@@ -1,0 +1,94 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using BelreVex.Cfe.Common.Mail;
+using BelreVex.Cfe.Core.Mail;
+using Xunit;
+
+namespace UcfeSuite.Tests.Core2
+{
+    /// <summary>
+    /// Received mail (CFEs sent by other issuers) is read through BeePop3MailReader (MailBee
+    /// stand-in, MailKit) from a local POP3 receiver.
+    /// </summary>
+    public class MailReadTests
+    {
+        private const string Mensaje =
+            "From: emisor@example.com\r\nTo: recepcion@example.com\r\nSubject: CFE 111-A-7\r\nMIME-Version: 1.0\r\n" +
+            "Content-Type: multipart/mixed; boundary=\"b\"\r\n\r\n--b\r\nContent-Type: text/plain\r\n\r\nAdjunto CFE\r\n" +
+            "--b\r\nContent-Type: text/xml; name=\"cfe.xml\"\r\nContent-Disposition: attachment; filename=\"cfe.xml\"\r\n\r\n<CFE/>\r\n" +
+            "--b\r\nContent-Type: application/pdf; name=\"cfe.pdf\"\r\nContent-Disposition: attachment; filename=\"cfe.pdf\"\r\n\r\n%PDF\r\n--b--\r\n";
+
+        /// <summary>One POP3 session with one message, on a thread of its own.</summary>
+        private static void Answer(TcpListener listener)
+        {
+            using (var client = listener.AcceptTcpClient())
+            using (var stream = client.GetStream())
+            {
+                var reader = new StreamReader(stream, Encoding.ASCII);
+                var writer = new StreamWriter(stream, Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
+                writer.WriteLine("+OK ready");
+                string line;
+                while ((line = reader.ReadLine()) != null)
+                {
+                    var command = line.Split(' ')[0].ToUpperInvariant();
+                    if (command == "CAPA")
+                        writer.Write("+OK\r\nUSER\r\n.\r\n");
+                    else if (command == "PASS")
+                        writer.WriteLine(line == "PASS secreto" ? "+OK" : "-ERR bad password");
+                    else if (command == "UIDL")
+                        writer.Write(line.Contains(" ") ? "+OK 1 m1\r\n" : "+OK\r\n1 m1\r\n.\r\n");
+                    else if (command == "LIST")
+                        writer.Write(line.Contains(" ") ? "+OK 1 " + Mensaje.Length + "\r\n" : "+OK\r\n1 " + Mensaje.Length + "\r\n.\r\n");
+                    else if (command == "STAT")
+                        writer.WriteLine("+OK 1 " + Mensaje.Length);
+                    else if (command == "RETR")
+                        writer.Write("+OK\r\n" + Mensaje + ".\r\n");
+                    else if (command == "QUIT")
+                    {
+                        writer.WriteLine("+OK bye");
+                        break;
+                    }
+                    else
+                        writer.WriteLine("+OK");
+                }
+            }
+        }
+
+        [Fact]
+        public void XmlAttachmentOfAReceivedMailIsRead()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                new System.Threading.Thread(() => Answer(listener)) { IsBackground = true }.Start();
+                using (var lector = new BeePop3MailReader(global::Trx.Logging.LogManager.GetLogger("core2"), "MailReceiver"))
+                {
+                    var conexion = lector.Connect(new BeePop3MailReaderParameters
+                    {
+                        Host = "127.0.0.1",
+                        Port = ((IPEndPoint)listener.LocalEndpoint).Port,
+                        Username = "recepcion",
+                        EncryptedPassword = Convert.ToBase64String(Encoding.UTF8.GetBytes("secreto"))
+                    });
+                    Assert.True(conexion.Ok, conexion.ErrorDescription);
+                    Assert.Equal(1, lector.GetInboxMessageCount());
+
+                    var mail = lector.ReadMessage(1, true);
+
+                    Assert.Equal("CFE 111-A-7", mail.Subject);
+                    Assert.Single(mail.Attachments);
+                    Assert.Equal("cfe.xml", mail.Attachments[0].FileName);
+                    Assert.Equal("<CFE/>", Encoding.UTF8.GetString(mail.Attachments[0].Content));
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+    }
+}

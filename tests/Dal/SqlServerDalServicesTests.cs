@@ -1,0 +1,68 @@
+using System;
+using System.Data;
+using System.Data.SqlClient;
+using System.Diagnostics;
+using System.Reflection;
+using BelreVex.Cfe.Common.Entities;
+using BelreVex.Cfe.Dal.SqlServer;
+using Xunit;
+
+namespace UcfeSuite.Tests.Dal
+{
+    public class SqlServerDalServicesTests
+    {
+        // Nothing listens on port 1 of this machine, so the connection is refused at once.
+        private const string Unreachable = "Data Source=127.0.0.1,1;Initial Catalog=Ucfe;User ID=ucfe;Password=secreto;Connect Timeout=5";
+
+        [Fact]
+        public void ConnectionStringHelpersNameTheDatabaseAndDropThePassword()
+        {
+            var dal = new SqlServerDalServices();
+            Assert.Equal("Ucfe", dal.GetDatabaseName(Unreachable));
+            string shown = dal.GetConnectionStringWithoutPassword(Unreachable);
+            Assert.DoesNotContain("secreto", shown);
+            Assert.Equal("ucfe", new SqlConnectionStringBuilder(shown).UserID);
+            Assert.Equal("Ucfe", new SqlConnectionStringBuilder(shown).InitialCatalog);
+        }
+
+        [Fact]
+        public void CanConnectAnswersFalseForAnUnreachableServerWithinItsTimeout()
+        {
+            var watch = Stopwatch.StartNew();
+            Assert.False(new SqlServerDalServices().CanConnect(Unreachable));
+            Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20));
+        }
+
+        [Fact]
+        public void DatabaseVersionOfAnUnreachableServerFailsWithItsSqlError()
+        {
+            Assert.Throws<SqlException>(() => new SqlServerDalServices().GetDatabaseVersion(Unreachable));
+        }
+
+        [Fact]
+        public void RowsMapToEntitiesByColumnName()
+        {
+            var table = new DataTable();
+            table.Columns.Add("IdEmpresa", typeof(int));
+            table.Columns.Add("CantidadUsuarios", typeof(int));
+            table.Columns.Add("NombreDistribuidor", typeof(string));
+            table.Columns.Add("Desconocida", typeof(string));
+            table.Rows.Add(4, DBNull.Value, "Distribuidor", "x");
+            table.Rows.Add(5, 3, DBNull.Value, "y");
+
+            MethodInfo map = typeof(SqlServerDalServices).GetMethod("MapRecord", BindingFlags.NonPublic | BindingFlags.Static)
+                .MakeGenericMethod(typeof(CfeCantidadFecha));
+            using (IDataReader reader = table.CreateDataReader())
+            {
+                reader.Read();
+                var first = (CfeCantidadFecha)map.Invoke(null, new object[] { reader });
+                Assert.Null(first.CantidadUsuarios);
+                Assert.Equal("Distribuidor", first.NombreDistribuidor);
+                reader.Read();
+                var second = (CfeCantidadFecha)map.Invoke(null, new object[] { reader });
+                Assert.Equal(3, second.CantidadUsuarios);
+                Assert.Null(second.NombreDistribuidor);
+            }
+        }
+    }
+}

@@ -1,0 +1,107 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using Xunit;
+
+namespace UcfeSuite.Tests.Portal
+{
+    /// <summary>
+    /// Starts the portal as its user does, with scripts/web/start-portal.sh (fastcgi-mono-server4
+    /// behind nginx), on its own ports, and stops it afterwards. No UcfeSrv runs here.
+    /// </summary>
+    public sealed class PortalFixture : IDisposable
+    {
+        public const string Url = "http://127.0.0.1:8091";
+        static readonly string Run = Path.Combine(Path.GetTempPath(), "ucfe-portal-tests");
+
+        public PortalFixture()
+        {
+            var salida = Script("start-portal.sh");
+            Assert.True(salida.Item1 == 0, "start-portal.sh failed: " + salida.Item2);
+        }
+
+        static Tuple<int, string> Script(string nombre)
+        {
+            var raiz = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "UcfeSuite.sln"))) raiz = Path.GetDirectoryName(raiz.TrimEnd('/'));
+            var psi = new ProcessStartInfo("bash", Path.Combine(raiz, "scripts", "web", nombre))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true
+            };
+            psi.EnvironmentVariables["PORTAL_PORT"] = "8091";
+            psi.EnvironmentVariables["PORTAL_FCGI_PORT"] = "9091";
+            psi.EnvironmentVariables["PORTAL_RUN"] = Run;
+            using (var p = Process.Start(psi))
+            {
+                var texto = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+                if (!p.WaitForExit(120000)) p.Kill();
+                return Tuple.Create(p.ExitCode, texto);
+            }
+        }
+
+        public HttpResponseMessage Send(HttpRequestMessage request)
+        {
+            using (var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }) { Timeout = TimeSpan.FromSeconds(90) })
+                return client.SendAsync(request).Result;
+        }
+
+        public void Dispose()
+        {
+            Script("stop-portal.sh");
+        }
+    }
+
+    public class PortalTests : IClassFixture<PortalFixture>
+    {
+        readonly PortalFixture _portal;
+
+        public PortalTests(PortalFixture portal)
+        {
+            _portal = portal;
+        }
+
+        HttpResponseMessage Get(string path) => _portal.Send(new HttpRequestMessage(HttpMethod.Get, PortalFixture.Url + path));
+
+        [Fact]
+        public void PaginaProtegidaSinSesionVaAlLogin()
+        {
+            var respuesta = Get("/Home/Index");
+            Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
+            Assert.StartsWith("/Usuario/Login", respuesta.Headers.Location.OriginalString);
+        }
+
+        [Fact]
+        public void LoginConsultaAlServicioDeSeguridadYMuestraSuError()
+        {
+            // The login page asks UcfeSrv's security service for the Okta settings; none runs here.
+            var respuesta = Get("/Usuario/Login");
+            var pagina = respuesta.Content.ReadAsStringAsync().Result;
+            Assert.Equal(HttpStatusCode.InternalServerError, respuesta.StatusCode);
+            Assert.Contains("CacheOkta.GetParametrosOkta", pagina);
+            Assert.Contains("Connection refused", pagina);
+        }
+
+        [Fact]
+        public void LoginPostSinTokenAntiforgerySeRechaza()
+        {
+            var post = new HttpRequestMessage(HttpMethod.Post, PortalFixture.Url + "/Usuario/Login")
+            {
+                Content = new StringContent("username=&password=", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")
+            };
+            var pagina = _portal.Send(post).Content.ReadAsStringAsync().Result;
+            Assert.Contains("__RequestVerificationToken", pagina);
+        }
+
+        [Fact]
+        public void RutaApiLlegaAlControladorConSesion()
+        {
+            var respuesta = Get("/api/Usuario/ReenviarMailActivacion?mailuser=x");
+            Assert.Equal(HttpStatusCode.NoContent, respuesta.StatusCode);
+            Assert.Contains(respuesta.Headers.GetValues("Set-Cookie"), c => c.StartsWith("ASP.NET_SessionId="));
+        }
+    }
+}
