@@ -47,10 +47,11 @@ namespace BelreVex.Cfe.Common
                     try
                     {
                         var path = AppDomain.CurrentDomain.BaseDirectory;
-                        // Forces the path to end in bin\Debug\, so a base directory such as
-                        // C:\app\ becomes C:\app\bin\Debug\.
-                        if (!path.EndsWith(@"bin\Debug\"))
-                            path += @"bin\Debug\";
+                        // Forces the path to end in bin\Debug\ (bin/Debug/ on Mono), so a base
+                        // directory such as C:\app\ becomes C:\app\bin\Debug\.
+                        var binDebug = System.IO.Path.Combine("bin", "Debug") + System.IO.Path.DirectorySeparatorChar;
+                        if (!path.EndsWith(binDebug))
+                            path += binDebug;
                         rootPath = path;
                     }
                     catch

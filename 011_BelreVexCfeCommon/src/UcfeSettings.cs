@@ -219,7 +219,10 @@ namespace BelreVex.Cfe.Common
 
             try
             {
-                lCstream.Read(lSalida, 0, lSalida.Length);
+                // A CryptoStream may hand back fewer bytes than asked for: read until it ends.
+                int leidos, total = 0;
+                while ((leidos = lCstream.Read(lSalida, total, lSalida.Length - total)) > 0)
+                    total += leidos;
             }
             finally
             {

@@ -9,6 +9,11 @@ namespace MailBee.Mime
     public class EmailAddress
     {
         public string AsString { get; set; }
+
+        public override string ToString()
+        {
+            return AsString;
+        }
     }
 
     public class EmailAddressCollection : List<string>
@@ -51,8 +56,18 @@ namespace MailBee.Mime
         }
     }
 
+    public class MailMessageCollection : List<MailMessage>
+    {
+    }
+
     public class MailMessage : IDisposable
     {
+        /// <summary>1-based index of the message in the POP3 mailbox it was read from.</summary>
+        public int IndexOnServer { get; set; }
+
+        /// <summary>The header fields by name; null until the headers are downloaded.</summary>
+        public System.Collections.Specialized.NameValueCollection Headers { get; set; }
+
         public EmailAddress From { get; } = new EmailAddress();
         public EmailAddressCollection To { get; } = new EmailAddressCollection();
         public EmailAddressCollection Cc { get; } = new EmailAddressCollection();

@@ -59,10 +59,26 @@ namespace MailBee.Pop3Mail
             return MailMessage.FromMimeMessage(_client.GetMessage(index - 1));
         }
 
+        public MailMessageCollection DownloadMessageHeaders()
+        {
+            var headers = new MailMessageCollection();
+            for (var index = 1; index <= _client.Count; index++)
+            {
+                var header = DownloadMessageHeader(index);
+                header.IndexOnServer = index;
+                headers.Add(header);
+            }
+            return headers;
+        }
+
         public MailMessage DownloadMessageHeader(int index)
         {
             var headers = _client.GetMessageHeaders(index - 1);
-            return new MailMessage { Subject = headers[MimeKit.HeaderId.Subject] };
+            var header = new MailMessage { Subject = headers[MimeKit.HeaderId.Subject], Headers = new System.Collections.Specialized.NameValueCollection() };
+            header.From.AsString = headers[MimeKit.HeaderId.From];
+            foreach (var field in headers)
+                header.Headers.Add(field.Field, field.Value);
+            return header;
         }
 
         public bool DeleteMessage(int index)

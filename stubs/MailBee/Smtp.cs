@@ -15,6 +15,8 @@ namespace MailBee
         Regular,
         Apop,
         SaslCramMD5,
+        SaslLogin,
+        SaslNtlm,
         SaslOAuth2
     }
 

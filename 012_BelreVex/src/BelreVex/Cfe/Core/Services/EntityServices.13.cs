@@ -103,7 +103,7 @@ namespace BelreVex.Cfe.Core.Services
                 // textWriter it supplies. The header comes from columnas.ObtenerCabezal().
                 var resultadoExportacion1 = CreateFlatExportResult(parametros, columnas, out textWriter);
 
-                dalServices.ExportarCfeEmitidoPorFechaDeFirma(td, filter, columnas.ObtenerCabezal(), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
+                dalServices.ExportarCfeEmitidoPorFechaDeFirma(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
 
                 // The as cast gives null when the result is not a ResultadoExportacionFinalizada.
                 // That null is passed through as is.
@@ -125,7 +125,7 @@ namespace BelreVex.Cfe.Core.Services
                 TextWriter textWriter;
                 var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
 
-                dalServices.ExportarCfeEmitidoPorNumero(td, filter, columnas.ObtenerCabezal(), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
+                dalServices.ExportarCfeEmitidoPorNumero(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
 
                 SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
 
@@ -145,7 +145,7 @@ namespace BelreVex.Cfe.Core.Services
                 TextWriter textWriter;
                 var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
 
-                dalServices.ExportarCfeEmitidoPorUuid(td, filter, columnas.ObtenerCabezal(), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
+                dalServices.ExportarCfeEmitidoPorUuid(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
 
                 SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
 
@@ -165,7 +165,7 @@ namespace BelreVex.Cfe.Core.Services
                 TextWriter textWriter;
                 var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
 
-                dalServices.ExportarCfeEmitidoPorReceptor(td, filter, columnas.ObtenerCabezal(), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
+                dalServices.ExportarCfeEmitidoPorReceptor(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
 
                 SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
 
@@ -185,7 +185,7 @@ namespace BelreVex.Cfe.Core.Services
                 TextWriter textWriter;
                 var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
 
-                dalServices.ExportarCfeEmitidosPendientes(td, filter, columnas.ObtenerCabezal(), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
+                dalServices.ExportarCfeEmitidosPendientes(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
 
                 SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
 
@@ -205,7 +205,7 @@ namespace BelreVex.Cfe.Core.Services
                 TextWriter textWriter;
                 var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
 
-                dalServices.ExportarCfeEmitidosPorTerminal(td, filter, columnas.ObtenerCabezal(), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
+                dalServices.ExportarCfeEmitidosPorTerminal(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
 
                 SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
 
@@ -225,7 +225,7 @@ namespace BelreVex.Cfe.Core.Services
                 TextWriter textWriter;
                 var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
 
-                dalServices.ExportarCfeEmitidosPorMandante(td, filter, columnas.ObtenerCabezal(), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
+                dalServices.ExportarCfeEmitidosPorMandante(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
 
                 SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
 
@@ -245,7 +245,7 @@ namespace BelreVex.Cfe.Core.Services
                 TextWriter textWriter;
                 var resultado = CreateFlatExportResult(parametros, columnas, out textWriter);
 
-                dalServices.ExportarCfeEmitidosPorModalidadDeVenta(td, filter, columnas.ObtenerCabezal(), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
+                dalServices.ExportarCfeEmitidosPorModalidadDeVenta(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out totalRegistros, textWriter, filtroAplicadoUsuario);
 
                 SetExportedRecordCount(resultado as ResultadoExportacionFinalizada, totalRegistros);
 

@@ -796,7 +796,7 @@ namespace BelreVex.Cfe.Core.Services
                             {
                                 // The proposed recalculation is keyed on the due date when there
                                 // is one, otherwise on the document date.
-                                dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, usarPropuesto: true, comprobante.FechaVencimiento.Value);
+                                dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, porVencimiento: true, comprobante.FechaVencimiento.Value);
                             }
                             else
                             {
@@ -806,28 +806,28 @@ namespace BelreVex.Cfe.Core.Services
                                 // For example, 45 days ago schedules +60. Past 90 days it is only
                                 // invalidated.
                                 if (comprobante.FechaVencimiento.Value.AddDays(30) > DateTime.Now)
-                                    dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, usarPropuesto: true, comprobante.FechaVencimiento.Value.AddDays(30));
+                                    dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, porVencimiento: true, comprobante.FechaVencimiento.Value.AddDays(30));
                                 else if (comprobante.FechaVencimiento.Value.AddDays(60) > DateTime.Now)
-                                    dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, usarPropuesto: true, comprobante.FechaVencimiento.Value.AddDays(60));
+                                    dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, porVencimiento: true, comprobante.FechaVencimiento.Value.AddDays(60));
                                 else if (comprobante.FechaVencimiento.Value.AddDays(90) > DateTime.Now)
-                                    dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, usarPropuesto: true, comprobante.FechaVencimiento.Value.AddDays(90));
+                                    dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, porVencimiento: true, comprobante.FechaVencimiento.Value.AddDays(90));
                             }
                         }
                         else
                         {
                             if (comprobante.FechaComprobante > DateTime.Now)
                             {
-                                dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, usarPropuesto: true, comprobante.FechaComprobante);
+                                dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, porVencimiento: true, comprobante.FechaComprobante);
                             }
                             else
                             {
                                 dalServices.InvalidarDeudor(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, true);
                                 if (comprobante.FechaComprobante.AddDays(30) > DateTime.Now)
-                                    dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, usarPropuesto: true, comprobante.FechaComprobante.AddDays(30));
+                                    dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, porVencimiento: true, comprobante.FechaComprobante.AddDays(30));
                                 else if (comprobante.FechaComprobante.AddDays(60) > DateTime.Now)
-                                    dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, usarPropuesto: true, comprobante.FechaComprobante.AddDays(60));
+                                    dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, porVencimiento: true, comprobante.FechaComprobante.AddDays(60));
                                 else if (comprobante.FechaComprobante.AddDays(90) > DateTime.Now)
-                                    dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, usarPropuesto: true, comprobante.FechaComprobante.AddDays(90));
+                                    dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, porVencimiento: true, comprobante.FechaComprobante.AddDays(90));
                             }
                         }
 
@@ -835,17 +835,17 @@ namespace BelreVex.Cfe.Core.Services
                         // the same 30/60/90-day steps.
                         if (comprobante.FechaComprobante > DateTime.Now)
                         {
-                            dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, usarPropuesto: false, comprobante.FechaComprobante);
+                            dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, porVencimiento: false, comprobante.FechaComprobante);
                         }
                         else
                         {
                             dalServices.InvalidarDeudor(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, false);
                             if (comprobante.FechaComprobante.AddDays(30) > DateTime.Now)
-                                dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, usarPropuesto: false, comprobante.FechaComprobante.AddDays(30));
+                                dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, porVencimiento: false, comprobante.FechaComprobante.AddDays(30));
                             else if (comprobante.FechaComprobante.AddDays(60) > DateTime.Now)
-                                dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, usarPropuesto: false, comprobante.FechaComprobante.AddDays(60));
+                                dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, porVencimiento: false, comprobante.FechaComprobante.AddDays(60));
                             else if (comprobante.FechaComprobante.AddDays(90) > DateTime.Now)
-                                dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, usarPropuesto: false, comprobante.FechaComprobante.AddDays(90));
+                                dalServices.ActualizarRecalcularAPartirDe(td, comprobante.IdEmpresa, c.Id, comprobante.TipoMoneda, porVencimiento: false, comprobante.FechaComprobante.AddDays(90));
                         }
                     }
                     finally

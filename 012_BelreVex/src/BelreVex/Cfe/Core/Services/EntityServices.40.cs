@@ -113,7 +113,7 @@ namespace BelreVex.Cfe.Core.Services
         public List<BitacoraStock> GetBitacoraStockWithFilterPage(BitacoraStockFilterByFechaValoracion filter, int pageSize, int pageNumber)
         {
             // Reads stored movements only, with no transaction and no balance rebuild.
-            using (var td = dalServices.GetTransactionDescriptor(startTransaction: false))
+            using (var td = dalServices.GetTransactionDescriptor(createTransaction: false))
             {
                var bitacora= dalServices.GetBitacoraStockWithFilterPage(td, filter, pageSize, pageNumber);
                 return bitacora;
@@ -122,7 +122,7 @@ namespace BelreVex.Cfe.Core.Services
 
         public ResultadoExportacion ExportarHistorialStock(long idProducto, int idSucursal, DateTime fechaDesde, DateTime fechaHasta)
         {
-            using (var td = dalServices.GetTransactionDescriptor(startTransaction: false))
+            using (var td = dalServices.GetTransactionDescriptor(createTransaction: false))
             {
                 var filter = new BitacoraStockFilterByFechaValoracion() { FechaValoracionDesde = fechaDesde, FechaValoracionHasta = fechaHasta, IdProducto = idProducto, IdSucursal = idSucursal };
 
@@ -392,7 +392,7 @@ namespace BelreVex.Cfe.Core.Services
                     .ObtenerAlcanceVisionDeudores(empresa.Rut, usuLogeado.Login);
             }
 
-            using (var td = dalServices.GetTransactionDescriptor(startTransaction: false))
+            using (var td = dalServices.GetTransactionDescriptor(createTransaction: false))
             {
                 // The login is passed only when a visibility scope was obtained. With no session
                 // user, both login and rut are null.
@@ -437,7 +437,7 @@ namespace BelreVex.Cfe.Core.Services
                     .ObtenerAlcanceVisionDeudores(empresa.Rut, usuLogeado.Login);
             }
 
-            using (var td = dalServices.GetTransactionDescriptor(startTransaction: false))
+            using (var td = dalServices.GetTransactionDescriptor(createTransaction: false))
             {
                 // Same rules as GetDeudoresWithFilterFirst: login only with a scope, both values
                 // null without a session user.

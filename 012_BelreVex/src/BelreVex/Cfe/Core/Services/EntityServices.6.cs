@@ -268,7 +268,7 @@ namespace BelreVex.Cfe.Core.Services
                 const string query =
                     "select cfeEmitido.Id, cfeEmitido.Terminal, Caja.Nombre as NombreCaja, TipoCfe.Nombre as NombreTipoCfe, TipoCfeDescuentoRecargoGlobal.Nombre as NombreTipoDescuentoRecargoGlobal, MediosPago.Nombre as NombreMedioPago, ";
                 var dt = dalServices.ExportarCfeEmitidoExcel(trxDescriptor, filter,
-                    query + columnas.ObtenerCabezal(), out cnt, login);
+                    query + columnas.ObtenerCabezal(','), out cnt, login);
 
                 // Tables, widths and sheet names are parallel lists, one entry per sheet, matched
                 // by index.

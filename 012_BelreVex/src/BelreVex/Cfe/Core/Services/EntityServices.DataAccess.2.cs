@@ -167,5 +167,218 @@ namespace BelreVex.Cfe.Core.Services
             }
             return empresa;
         }
+
+        public void MarcarRechazoEstadoCuenta(long idCfeRecibido, bool esRechazo)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                dalServices.UpdateCfeRecibidoRechazoEstadoCuenta(td, idCfeRecibido, esRechazo);
+            }
+        }
+
+        public RangoCae GetRangoCae(int id, bool cargarAsignadoA = false)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetRangoCaeById(td, id, cargarAsignadoA);
+            }
+        }
+
+        public RangoCae GetRangoCaeByRequestId(System.DateTime fechaSolicitud, int idCaja, int idRequerimiento)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetRangoCaeByIdRequerimiento(td, fechaSolicitud, idCaja, idRequerimiento);
+            }
+        }
+
+        public ListaPreciosItem GetListaPreciosItemByListaPreciosProducto(int idListaPrecios, long idProducto)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetListaPreciosItem(td, idListaPrecios, idProducto);
+            }
+        }
+
+        public List<DireccionAdicionalCliente> SelectDireccionesAdicionales(long idCliente)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.ObtenerDireccionesAdicionalesCliente(td, idCliente);
+            }
+        }
+
+        public List<int> ObtenerIdsEtiquetaDeCfeEmitido(long idCfeEmitido)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetEtiquetasDeCfeEmitidoEmpresa(td, idCfeEmitido);
+            }
+        }
+
+        public List<int> ObtenerIdsEtiquetaDeCfeRecibido(long idCfeRecibido)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.GetEtiquetasDeCfeRecibidoEmpresa(td, idCfeRecibido);
+            }
+        }
+
+        public long InsertReporteCfeAnuladoIfNotExistsWithTd(ITransactionDescriptor td, ReporteCfeAnulado entity)
+        {
+            return dalServices.InsertReporteCfeAnuladoIfNotExists(td, entity);
+        }
+
+        public void ModificarCobrador(int idRecibo, int? idCobrador)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(true))
+            {
+                Recibo recibo = dalServices.GetRecibo(td, idRecibo);
+                recibo.IdCobrador = idCobrador;
+                dalServices.UpdateRecibo(td, recibo);
+                td.Transaction.Commit();
+            }
+        }
+
+        public void ModificarSucursalCae(int id, int? idSucursal)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(true))
+            {
+                Cae cae = dalServices.GetCae(td, id, false);
+                cae.IdSucursal = idSucursal;
+                dalServices.UpdateCae(td, cae);
+                td.Transaction.Commit();
+            }
+        }
+
+        /// <summary>
+        /// The company's mappings are replaced as a whole, in one transaction.
+        /// </summary>
+        public void UpdateMapeoCodigoCasaDgi(List<MapeoCodigoCasaDgi> mapeos, int idEmpresa)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(true))
+            {
+                dalServices.DeleteMapeoCodigoCasaDgi(td, idEmpresa);
+                foreach (MapeoCodigoCasaDgi mapeo in mapeos)
+                    dalServices.InsertMapeoCodigoCasaDgi(td, mapeo);
+                td.Transaction.Commit();
+            }
+        }
+
+        /// <summary>
+        /// A company has at most one planned debt export: it is inserted the first time and
+        /// updated after.
+        /// </summary>
+        public void SaveGestionDeDeudaExportacionPlanificada(GestionDeDeudaExportacionPlanificada gestionDeDeudaExportacionPlanificada)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(true))
+            {
+                if (dalServices.GetGestionDeDeudaExportacionPlanificada(td, gestionDeDeudaExportacionPlanificada.IdEmpresa) == null)
+                    dalServices.InsertGestionDeDeudaExportacionPlanificada(td, gestionDeDeudaExportacionPlanificada);
+                else
+                    dalServices.UpdateGestionDeDeudaExportacionPlanificada(td, gestionDeDeudaExportacionPlanificada);
+                td.Transaction.Commit();
+            }
+        }
+
+        public Notificacion GetNotificacionById(int id)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                return dalServices.SelectNotificacionById(td, id);
+            }
+        }
+
+        public void DeleteParametroNotificadorPorClave(int idEmpresa, TipoNotificador tipoNotificador, string nombre)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                dalServices.DeleteParametroNotificador(td, idEmpresa, tipoNotificador, nombre);
+            }
+        }
+
+        public void MarcarListaNotificacionesMailComoVistas(int idEmpresa, string login, List<int> idNotificaciones)
+        {
+            foreach (int idNotificacion in idNotificaciones)
+                MarcarNotificacionMailComoVista(idEmpresa, login, idNotificacion);
+        }
+
+        public void MarcarNotificacionMailComoVistaAdmin(string login, int idNotificacion)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                dalServices.MarcarNotificacionMailComoVista(td, idNotificacion, login);
+            }
+        }
+
+        public void MarcarListaNotificacionesMailComoVistasAdmin(string login, List<int> idNotificaciones)
+        {
+            foreach (int idNotificacion in idNotificaciones)
+                MarcarNotificacionMailComoVistaAdmin(login, idNotificacion);
+        }
+
+        public void MarcarPeriodoContableComoExportado(int id, System.DateTime fechaExportacion)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(true))
+            {
+                PeriodoContableExportable periodo = dalServices.GetPeriodo(td, id);
+                periodo.FechaExportacion = fechaExportacion;
+                dalServices.UpdatePeriodo(td, periodo);
+                td.Transaction.Commit();
+            }
+        }
+
+        public void MarcarPeriodoContableParaAlertar(int id, bool alertar)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(true))
+            {
+                PeriodoContableExportable periodo = dalServices.GetPeriodo(td, id);
+                periodo.Alertar = alertar;
+                dalServices.UpdatePeriodo(td, periodo);
+                td.Transaction.Commit();
+            }
+        }
+
+        public System.Tuple<decimal?, bool, List<System.DateTime>> GetValorBCU(int idEmpresa, string tipoMoneda, System.DateTime fecha, bool decimales = true)
+        {
+            return parametrosManager.TipoCambioBCU(fecha, tipoMoneda, Logger, decimales);
+        }
+
+        /// <summary>
+        /// The list is the company's whole set of groups: new ones (Id 0) are inserted, the
+        /// others updated, and the stored groups left out of the list are deleted.
+        /// </summary>
+        public void InsertUpdateGruposFacturacionRecurrente(List<GrupoFacturacionRecurrente> grupos, int idEmpresa)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(true))
+            {
+                foreach (GrupoFacturacionRecurrente existente in dalServices.GetGruposFacturacionRecurrenteByIdEmpresa(td, idEmpresa))
+                    if (!grupos.Contains(existente))
+                        dalServices.DeleteGrupoFacturacionRecurrente(td, existente.Id);
+                foreach (GrupoFacturacionRecurrente grupo in grupos)
+                {
+                    grupo.IdEmpresa = idEmpresa;
+                    if (grupo.Id == 0)
+                        dalServices.InsertGrupoFacturacionRecurrente(td, grupo);
+                    else
+                        dalServices.UpdateGrupoFacturacionRecurrente(td, grupo);
+                }
+                td.Transaction.Commit();
+            }
+        }
+
+        /// <summary>
+        /// The policy the company names; null when the company has none of its own.
+        /// </summary>
+        public PoliticaSeguridadUsuario ObtenerPoliticaSeguridadUsuario(string rutEmpresa)
+        {
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
+            {
+                Empresa empresa = dalServices.GetEmpresaByRut(td, rutEmpresa);
+                if (empresa == null || !empresa.IdPoliticaSeguridadUsuario.HasValue)
+                    return null;
+                return dalServices.GetPoliticaSeguridadUsuario(td, empresa.IdPoliticaSeguridadUsuario.Value);
+            }
+        }
     }
 }

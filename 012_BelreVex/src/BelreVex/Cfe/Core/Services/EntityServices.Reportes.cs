@@ -32,7 +32,7 @@ namespace BelreVex.Cfe.Core.Services
                 TextWriter tw;
                 ResultadoExportacion resultado = CreateFlatExportResult(parametros, columnas, out tw);
                 int exportados;
-                dalServices.ExportarCfeEmitidoPorFechaComprobante(td, filter, columnas.ObtenerCabezal(), parametros.SeparadorCampos, out exportados, tw, campoAscendencia);
+                dalServices.ExportarCfeEmitidoPorFechaComprobante(td, filter, columnas.ObtenerCabezal(parametros.SeparadorCampos), parametros.SeparadorCampos, out exportados, tw, campoAscendencia);
                              
                 // The result is cast with as, so a result of any other type reaches
                 // SetExportedRecordCount as null.
