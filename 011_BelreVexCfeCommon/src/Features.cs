@@ -135,5 +135,19 @@ namespace BelreVex.Cfe.Common
         UsuarioAscendenciaReporte = 102,
         // The link to pay the subscription (portal 007, Utils/SGS.cs).
         NotasPagoPorSGS = 103,
+        // Names the portal (007) uses for the features above.
+        Comp_Consulta = ListadoCFEEmitidos,
+        CFEsRecibidos = ListadoCFERecibidos,
+        ConsultarCfeRecibidos = ListadoCFERecibidos,
+        ListarCfeRecibidos = ListadoCFERecibidos,
+        EtiquetarCfeRecibidos = AdministrarEtiquetasCFERecibidos,
+        COM_ACT = AceptacionComercial,
+        CFC = AltaCFECFC,
+        EXPORTACION = ExportacionXml,
+        ExportacionCFE = ExportacionXml,
+        FAMILIA_PRODUCTOS = AbmProductos,
+        EtiquetasCfesRecibidos = ListadoEtiquetasCFERecibidos,
+        // The cashier's date alert toggle (portal 007, PagesController.2.cs); no feature above matches.
+        ALERTACAJEROOCULTO = 104,
     }
 }

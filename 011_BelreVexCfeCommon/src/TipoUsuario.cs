@@ -8,6 +8,7 @@ namespace BelreVex.Cfe.Common
         SinPermisos = 0,
         AdministradorDelSistema = 1,
         UsuarioAdministrador = AdministradorDelSistema,
+        Administrador = AdministradorDelSistema,
         AdministradorDeEmpresa = 2,
         OperadorDeEmpresa = 3,
         MonitoreoDeEmpresa = 4,

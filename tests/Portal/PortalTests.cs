@@ -103,5 +103,19 @@ namespace UcfeSuite.Tests.Portal
             Assert.Equal(HttpStatusCode.NoContent, respuesta.StatusCode);
             Assert.Contains(respuesta.Headers.GetValues("Set-Cookie"), c => c.StartsWith("ASP.NET_SessionId="));
         }
+
+        [Fact]
+        public void VerificarCorreoConClaveInvalidaMuestraElError()
+        {
+            var respuesta = Get("/Usuario/VerificarCorreo?key=x");
+            Assert.Equal(HttpStatusCode.OK, respuesta.StatusCode);
+            Assert.Contains("No fue posible verificar la cuenta de correo.", respuesta.Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
+        public void RutaApiDeDeudaAProveedoresSinUsuarioSeNiega()
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Get("/api/ProveedorDeuda/GetSaldos").StatusCode);
+        }
     }
 }

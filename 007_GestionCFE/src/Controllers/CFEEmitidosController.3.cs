@@ -16,7 +16,7 @@ namespace GestionCFE.Controllers
     /// </summary>
     [ExceptionHandling]
     [SessionExpireFilter]
-    public class CFEEmitidosController : ApiController
+    public partial class CFEEmitidosController : ApiController
     {
 
 

@@ -12,7 +12,7 @@ namespace GestionCFE.Controllers
 {
     [SessionExpireFilter]
     [ExceptionHandling]
-    public class CFEEmitidosController : ApiController
+    public partial class CFEEmitidosController : ApiController
     {
         private ListaVM<CfeEmitidoVM> GetWithFilterBySignDate(int cantidad, int? tipoCfe, bool? anulado, DateTime? fechaFirmaDesde, DateTime? fechaFirmaHasta, TimeSpan? horaMinDesde, TimeSpan? horaMinHasta, int idEmpresa, bool? observado, bool? rechazado, bool? rechazadoPorReceptor, int? idEtiqueta, decimal? importeMayor, decimal? importeMenor, int? orden, bool? conCobranza, bool? pagoTerceros, string usuario)
         {

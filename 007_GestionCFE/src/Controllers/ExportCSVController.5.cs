@@ -17,6 +17,7 @@ namespace GestionCFE.Controllers
 {
     public partial class ExportCSVController : Controller
     {
+        private const string USUARIO_SESION = global::Common.SesionKey.Usuario;
         private FileStreamResult getContenidoTXT(byte[] listaDeArchivos, String nombreArchivo)
         {
             // The payload is zlib-compressed text holding Base64; it is decompressed first, then

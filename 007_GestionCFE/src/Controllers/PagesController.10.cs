@@ -14,7 +14,7 @@ namespace GestionCFE.Controllers
 {
     [ExceptionHandling, SessionExpireFilter]
     [OutputCache(Duration = 1)]
-    public class PagesController : Controller
+    public partial class PagesController : Controller
     {
         #region Administrar Empresas
         [ValidateAntiForgeryTokenAjaxToController]

@@ -11,7 +11,7 @@ namespace GestionCFE.Controllers
     [ExceptionHandling]
     [SessionExpireFilter]
     [OutputCache(Duration = 1)]
-    public class PagesController : Controller
+    public partial class PagesController : Controller
     {
         [ValidateAntiForgeryTokenAjaxToController]
         [AuthorizeUser(feature = Features.EMPRESA)]

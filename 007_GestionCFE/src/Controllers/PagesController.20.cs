@@ -21,7 +21,7 @@ namespace GestionCFE.Controllers
     [ExceptionHandling]
     [OutputCache(Duration = 1)]
 
-    public class PagesController : Controller
+    public partial class PagesController : Controller
     {
         #region BitacoraUsuario
 

@@ -17,7 +17,7 @@ namespace GestionCFE.Controllers
     [ExceptionHandling]
     [SessionExpireFilter]
     [OutputCache(Duration = 1)]
-    public class PagesController : Controller
+    public partial class PagesController : Controller
     {
         [ValidateAntiForgeryTokenAjaxToController]
         [AuthorizeUser(feature = Features.CONSULTA_HISTORICO_COMPROBANTES)]

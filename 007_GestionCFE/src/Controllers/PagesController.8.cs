@@ -16,7 +16,7 @@ namespace GestionCFE.Controllers
     [OutputCache(Duration = 1)]
     [GestionCFE.Utils.ExceptionHandling]
     [GestionCFE.Utils.SessionExpireFilter]
-    public class PagesController : Controller
+    public partial class PagesController : Controller
     {
         [GestionCFE.Utils.ValidateAntiForgeryTokenAjaxToController]
         [GestionCFE.Utils.AuthorizeUser(feature = (Features.ADMINISTRACION_CUENTAS | Features.INGRESOS_EGRESOS_CUENTAS | Features.ACCTE_RECIBOS))]

@@ -19,7 +19,7 @@ namespace GestionCFE.Controllers
     [ExceptionHandling]
     [SessionExpireFilter]
     [OutputCache(Duration=1)]
-    public class PagesController : Controller
+    public partial class PagesController : Controller
     {
         public PagesController()
 		  {

@@ -12,7 +12,7 @@ namespace GestionCFE.Controllers
     /// </summary>
     [SessionExpireFilter]
     [ExceptionHandling]
-    public class UsuarioController : Controller
+    public partial class UsuarioController : Controller
     {
 
         #region MsjsRecuperarContrasena

@@ -42,5 +42,14 @@ namespace GestionCFE.Utils
             foreach (var rut in ruts)
                 if (!permitidas.Contains(rut)) throw new UnauthorizedAccessException("No está autorizado a acceder a la empresa " + rut + ".");
         }
+
+        /// <summary>autorizarEmpresas for the company of this id; no id names no company to check.</summary>
+        public static void autorizarEmpresa(int? idEmpresa)
+        {
+            if (idEmpresa == null) return;
+            var usuario = HttpContext.Current?.Session?[Constants.SessionUsuario] as Usuario;
+            if (usuario != null && usuario.Tipo == TipoUsuario.AdministradorDelSistema) return;
+            autorizarEmpresas(Empresa.Get(idEmpresa.Value).Rut);
+        }
     }
 }

@@ -13,7 +13,7 @@ using Cylarix.LibUcfe.Xml;
 
 namespace Cylarix.GestionLib.Business
 {
-    public class CFEManager
+    public partial class CFEManager
     {
         public static readonly string DgiNamespace = "http://cfe.dgi.gub.uy";
 
