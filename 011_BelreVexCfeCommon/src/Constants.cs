@@ -12,6 +12,9 @@ namespace BelreVex.Cfe.Common
 
         public const string ExtensionsXml = ".xml";
 
+        /// <summary>Session key holding the signed-in portal user.</summary>
+        public const string SessionUser = "Usuario";
+
         /// <summary>
         /// Names of the files attached to an asynchronous-issue notification: the request that
         /// timed out, or the one that failed.

@@ -1,5 +1,3 @@
-using GestionCFE.Models.Entidades;
-using GestionCFE.Models.ViewModels;
 using log4net;
 using System.IO.Compression;
 using System.Web;

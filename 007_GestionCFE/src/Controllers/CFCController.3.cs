@@ -7,7 +7,6 @@ namespace GestionCFE.Controllers
 	using BelreVex.Cfe.Common.Entities;
 	using BelreVex.Cfe.Common.Xml;
 	using GestionCFE.Utils;
-	using Resources;
 
 	public partial class CFCController : ApiController
 	{

@@ -7,7 +7,6 @@ using System.Web;
 using System.Web.Http;
 using GestionCFE.Utils;
 using System.Security.Cryptography;
-using Cylarix.Environment;
 using Cylarix.GestionUcfe.Logging;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;

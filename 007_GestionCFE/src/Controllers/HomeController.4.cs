@@ -6,7 +6,6 @@ using System.Web.Mvc;
 using System.Xml.Linq;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Entities.Reportes;
 using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Common.Services.Wcf;
 using Cylarix.GestionUcfe.Logging;

@@ -7,8 +7,8 @@ using System.IO;
 using System.Net.Http;
 using System.Web;
 using System.Web.Http;
+using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using Cylarix.GestionUcfe.i18n;
 using Cylarix.GestionUcfe.Logging;
 
 namespace GestionCFE.Controllers

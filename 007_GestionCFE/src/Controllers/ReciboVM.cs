@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Web.Mvc;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Common;
 using Cylarix.GestionUcfe.Logging;
 
 namespace GestionCFE.Controllers

@@ -1,7 +1,6 @@
 using GestionCFE.Utils;
 using System;
 using System.Web.Mvc;
-using Cylarix.GestionUcfe.Encryptor;
 using Cylarix.GestionUcfe.Logging;
 
 namespace GestionCFE.Controllers
@@ -12,8 +11,8 @@ namespace GestionCFE.Controllers
         public ActionResult RestablecerContrasena(string key)
         {
             // Set before the try so the error view below also gets the version values.
-            ViewBag.Version = Version.getVersionConParentesis();
-            ViewBag.userSession = Version.getVersion();
+            ViewBag.Version = GestionCFE.Utils.Version.getVersionConParentesis();
+            ViewBag.userSession = GestionCFE.Utils.Version.getVersion();
 
             try
             {

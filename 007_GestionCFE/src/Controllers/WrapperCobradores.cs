@@ -3,7 +3,6 @@ using DevExpress.Data.Filtering;
 using DevExpress.Data.Linq;
 using DevExpress.Data.Linq.Helpers;
 using DevExpress.Web.Mvc;
-using GestionCFE.Helpers;
 using GestionCFE.Utils;
 using System.Collections.Generic;
 using System.Web;

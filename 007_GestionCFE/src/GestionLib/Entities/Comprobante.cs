@@ -3,17 +3,7 @@ using System.Collections.Generic;
 using Newtonsoft.Json;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Inbox.Txt2Xml;
-using GestionCFE.Helpers;
-using BelreVex.Cfe.Common.Entities.Dgi;
-using GestionCFE.Helpers.CfeOffline;
-using GestionCFE.GestionLib.Plugins;
-using GestionCFE.GestionLib.Plugins.Contrib.VentaxIva;
-using GestionCFE.GestionLib.Plugins.Contrib.VentaxIva.XmlReciboOficial;
 using System.Xml.Serialization;
-using BelreVex.Cfe.Common.Helpers;
-using BelreVex.Cfe.Common.Entities.Comunes;
-using BelreVex.Cfe.Common.Protocols.Ucfe39;
 
 namespace GestionCFE.GestionLib.Entities
 {

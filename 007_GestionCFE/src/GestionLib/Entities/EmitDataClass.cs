@@ -3,19 +3,7 @@ using System.Collections.Generic;
 using System.Web;
 using System.Net.Http;
 using BelreVex.Cfe.Common;
-using Trx.Cfe.Services.Server.Exceptions;
-using BelreVex.Cfe.Common.Exceptions;
-using BelreVex.Common.Exceptions;
-using Trx.Common;
 using BelreVex.Cfe.Common.Entities;
-using GestionCFE.GestionLib.ServerInterop;
-using Trx.Fiscal.Common.Entities;
-using BelreVex.Cfe.Utils;
-using BelreVex.Common;
-using Trx.Common.Entities;
-using BelreVex.Cfe.Common.Entities.Adenda;
-using GestionCFE.GestionLib.ProgressBar;
-using GestionCFE.GestionLib.Commands;
 
 namespace GestionCFE.GestionLib.Entities
 {

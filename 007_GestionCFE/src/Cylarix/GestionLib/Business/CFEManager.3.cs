@@ -9,7 +9,7 @@ using BelreVex.Cfe.Common.Entities;
 using GestionCFE.GestionLib.Entities;
 using GestionCFE.GestionLib.Exceptions;
 using GestionCFE.Utils;
-using Cylarix.LibUcfe.Xml.Enumerations;
+using static Cylarix.LibUcfe.Xml.Enumerations;
 using Cylarix.GestionUcfe;
 using Cylarix.GestionUcfe.Logging;
 

@@ -7,12 +7,11 @@ using GestionCFE.GestionLib.Entities;
 using BelreVex.Cfe.Common.Entities;
 using System.Xml.Schema;
 using System.Linq;
-using BelreVex.Cfe.Common.Exceptions;
 using Cylarix.GestionUcfe.Logging;
 using System.Globalization;
 using Newtonsoft.Json;
 using GestionCFE.GestionLib.Exceptions;
-using Cylarix.LibUcfe.Xml.Enumerations;
+using static Cylarix.LibUcfe.Xml.Enumerations;
 using System.Web;
 
 namespace Cylarix.GestionLib.Business

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Web;
 using LiquidTechnologies.Runtime.Net40;
 using Cylarix.LibUcfe;
-using Cylarix.LibUcfe.Extensions;
 using Cylarix.LibUcfe.Xml;
 using static Cylarix.LibUcfe.Xml.Enumerations;
 using GestionCFE.GestionLib.Entities;

@@ -3,7 +3,6 @@
 using System;
 using LiquidTechnologies.Runtime.Net40;
 using BelreVex.Cfe.Common;
-using Cylarix.GestionLib.Common;
 using BelreVex.Cfe.Common.Entities;
 using Cylarix.LibUcfe.Xml;
 using static Cylarix.LibUcfe.Xml.Enumerations;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BelreVex.Cfe.Common.Enumerations;
 
 using Cylarix.LibUcfe;
 using Cylarix.LibUcfe.Xml;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cylarix.LibUcfe.Logica;
 using GestionCFE.GestionLib.Entities;
 using LiquidTechnologies.Runtime.Net40;
 using Cylarix.LibUcfe.Xml;

@@ -13,7 +13,7 @@ namespace BelreVex.Cfe.Core.EmisorReceptorWebServices
     using System.Text.RegularExpressions;
     using System.Xml;
     using System.Xml.Linq;
-    using BelreVex.Cfe.Common.Xml;
+    using global::BelreVex.Cfe.Common.Xml;
     using Trx.Logging;
 
     public class EmisorReceptorWsWcfSendingParameters

@@ -5,8 +5,7 @@ namespace BelreVex.Cfe.Core.EmisorReceptorWebServices
     using System.ServiceModel.Dispatcher;
     using System.ServiceModel.Security;
     using System.Net.Security;
-    using BelreVex.Cfe.Common.CustomLogger;
-    using BelreVex.Cfe.Common.Xml;
+    using global::BelreVex.Cfe.Common.Xml;
 
     public class ProtectionLevelBehaviorEmisorReceptor : IEndpointBehavior
     {
