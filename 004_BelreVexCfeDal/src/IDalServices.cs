@@ -155,6 +155,14 @@ namespace BelreVex.Cfe.Dal
             ProcesoExportacionEliminacionEmpresa proceso, int topDelete);
         int EliminarEmpresa(ITransactionDescriptor td,
             ProcesoExportacionEliminacionEmpresa proceso, int topDelete);
+        /// <summary>
+        /// Same batched delete as EliminarTabla, limited to the rows of the company that fall in
+        /// the window DGI no longer requires kept (up to the process's month to migrate);
+        /// isEmision picks the issued or the received side, the two dependency names the child
+        /// tables deleted with them.
+        /// </summary>
+        int EliminarTablaVentanaDgi(ITransactionDescriptor td, ProcesoExportacionEliminacionEmpresa proceso, int topDelete,
+            string nombreTabla, bool isEmision = false, string cargarDependencias = null, string cargarDependencias1 = null);
 
 
 
@@ -3093,6 +3101,27 @@ namespace BelreVex.Cfe.Dal
         #region Anexos
 
         string GetRutInhabilitadoDgi(ITransactionDescriptor td, string rut);
+        #endregion
+
+        #region OPERACIONES DE LOS SERVICIOS
+
+        void DeshabilitarEmpresa(ITransactionDescriptor td, int idEmpresa);
+        List<BelreVex.Cfe.Common.Monitor.EstadoCajaLibUcfe> ObtenerEstadoDePuntosDeEmisionConLibUcfe(ITransactionDescriptor td, int idEmpresa);
+        void ActualizarPrecioListaPrecios(ITransactionDescriptor td, int id, decimal porcentaje, string tipoMoneda, int? basadaEn);
+        void AnularCfneRecibido(ITransactionDescriptor td, long id);
+        void AsignarNumeracionCfeAlmacenado(ITransactionDescriptor td, long id, string codigoTerminal, string codigoSucursal);
+        DataTable ExportarServiciosMisanex(ITransactionDescriptor td, int idEmpresa, DateTime fechaDesde, DateTime fechaHasta);
+        List<CfeEmitido> GetCfeEmitidosPendientesDePagoByDocumento(ITransactionDescriptor td, string rutEmpresa, int? tipoDocumentoCliente, string documentoCliente, DateTime fecha, string moneda);
+        List<EstadoReporteEmpresa> GetEmpresasConProblemasEnReporte(ITransactionDescriptor td);
+        Notificacion GetNotificacion(ITransactionDescriptor td, int id);
+        PeriodoContableExportable GetPeriodoContable(ITransactionDescriptor td, int idEmpresa, DateTime fecha);
+        List<MovimientoCuentaCliente> GetReferenciasComoMovimientosRelacionados(ITransactionDescriptor td, int idEmpresa, long idComprobante, TipoReferencia tipoReferencia);
+        List<MovimientoCuentaProveedor> GetReferenciasComoMovimientosRelacionadosProv(ITransactionDescriptor td, int idEmpresa, long idComprobante, TipoReferencia tipoReferencia);
+        string GetResultadoConciliacionCfe(ITransactionDescriptor td, int id);
+        void GuardarArchivoConciliacionCfe(ITransactionDescriptor td, int id, string archivo);
+        List<EmisorReceptor> ObtenerDeltaEmisoresReceptores(ITransactionDescriptor td, string rut, DateTime fecha);
+        List<PlanificacionRecurrenteVariable> ObtenerVariablesFacturacionRecurrente(ITransactionDescriptor td, int idEmpresa);
+
         #endregion
 
 

@@ -15,7 +15,7 @@ namespace CfeInbox
     /// <summary>
     /// Start of LibUcfeService.exe: with no argument it runs as a service (under mono-service here),
     /// `/u` upgrades the database as the updater asks, `/c` runs the service in the console until
-    /// Enter.
+    /// Enter, `/s` (or no argument in an interactive session) opens the settings window.
     /// </summary>
     internal static class Bootstrap
     {
@@ -34,7 +34,14 @@ namespace CfeInbox
                     Console.ReadLine();
                     service.StopHandler();
                     return 0;
+                case "/s":
+                    // The settings window, as an interactive session opens the program.
+                    Application.EnableVisualStyles();
+                    using (var form = new SettingsForm(new DatabaseHelper()))
+                        return form.ShowDialog() == DialogResult.OK ? 0 : 1;
                 default:
+                    if (Environment.UserInteractive)
+                        goto case "/s";
                     ServiceBase.Run(new LibUcfeService());
                     return 0;
             }

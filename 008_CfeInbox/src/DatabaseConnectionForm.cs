@@ -231,7 +231,7 @@ namespace CfeInbox
       }
       // A value of 100 ends the run. The dialog is disposed and set to null so the next creation
       // opens a fresh one instead of reusing a closed window.
-      if (e.Porcentaje == 100)
+      if (e.Code == 100)
       {
         m_fsSplash.Close();
         m_fsSplash.Dispose();
@@ -240,7 +240,7 @@ namespace CfeInbox
       }
       else
       {
-        m_fsSplash.UpdateProgress(e.Actividad, e.Porcentaje);
+        m_fsSplash.UpdateProgress(e.Message, e.Code);
       }
     }
 

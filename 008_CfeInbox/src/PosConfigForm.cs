@@ -76,7 +76,7 @@ namespace CfeInbox
                 // "Personalizada" is chosen. Otherwise ConfiguracionPosCfePersonalizada keeps
                 // whatever value it had before.
                 if (OrigenConfiguracionPosCfe == "Personalizada")
-                    ConfiguracionPosCfePersonalizada = _settings.ObtenerConfiguracionPosCfe().Serializar(true);
+                    ConfiguracionPosCfePersonalizada = _settings.ObtenerConfiguracionPosCfe().ToXmlString(true);
 
                 DialogResult = DialogResult.OK;
                 Close();
@@ -133,10 +133,10 @@ namespace CfeInbox
             // The sub-dialog edits a copy held in a fresh settings object, so cancelling it leaves
             // _settings unchanged. The copy is written back only on OK.
             LibUcfeSettings localSettings = new LibUcfeSettings();
-            localSettings.SetConfiguracionPosCfe(_settings.ObtenerConfiguracionPosCfe(), false);
+            localSettings.CopyFromPosCfe(_settings.ObtenerConfiguracionPosCfe(), false);
             PosConfigurationDialog f = new PosConfigurationDialog(localSettings, _isServiceInstance);
             if (f.ShowDialog() == DialogResult.OK)
-                _settings.SetConfiguracionPosCfe(localSettings.ObtenerConfiguracionPosCfe(), false);
+                _settings.CopyFromPosCfe(localSettings.ObtenerConfiguracionPosCfe(), false);
         }
 
         private void ComboOrigenConfiguracionPos_SelectedIndexChanged(object sender, EventArgs e)

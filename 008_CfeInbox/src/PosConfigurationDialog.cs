@@ -16,8 +16,8 @@ namespace CfeInbox {
     private TabControl tabControl;
     private TabPage exportTabPage;
     private TabPage scheduleTabPage;
-    private ExportOptions exportOptionsPanel;
-    private ScheduleOptions scheduleOptionsPanel;
+    private ReserveRangePanel exportOptionsPanel;
+    private CertificateSelector scheduleOptionsPanel;
     private Button cancelButton;
     private Button okButton;
     private OpenFileDialog openFileDialog;
@@ -39,20 +39,20 @@ namespace CfeInbox {
       Close();
     }
     private void OnOkClick(Object sender, EventArgs e) {
-      if (!exportOptionsPanel.ValidateInput())
+      if (!exportOptionsPanel.IsInputValid())
         return;
-      if (!scheduleOptionsPanel.ValidateInput())
+      if (!scheduleOptionsPanel.Validate())
         return;
       // Both panels are validated before either saves, so a failure on the schedule tab leaves the
       // settings untouched by the export tab as well.
-      exportOptionsPanel.SaveTo(settings);
-      scheduleOptionsPanel.SaveTo(settings);
+      exportOptionsPanel.SaveSettings(settings);
+      scheduleOptionsPanel.SaveSettings(settings);
       DialogResult = DialogResult.OK;
       Close();
     }
     private void LoadSettings() {
-      exportOptionsPanel.LoadFrom(settings);
-      scheduleOptionsPanel.LoadFrom(settings);
+      exportOptionsPanel.LoadSettings(settings);
+      scheduleOptionsPanel.LoadSettings(settings);
     }
     private void OnImportClick(Object sender, EventArgs e) {
       SettingsForm.RunDialog(new Action(ImportConfiguration));
@@ -63,15 +63,15 @@ namespace CfeInbox {
         var warningResult = MessageBox.Show(ResourceStrings.Get(37945), ResourceStrings.Get(38169), MessageBoxButtons.OK, MessageBoxIcon.Warning);
       }
       else {
-        if (!exportOptionsPanel.ValidateInput())
+        if (!exportOptionsPanel.IsInputValid())
           return;
-        if (!scheduleOptionsPanel.ValidateInput())
+        if (!scheduleOptionsPanel.Validate())
           return;
         // Export builds a fresh settings object so that unsaved dialog edits never reach the live
         // settings; only the two panels' values come from the dialog.
         var exportSettings = new LibUcfeSettings();
-        exportOptionsPanel.SaveTo(exportSettings);
-        scheduleOptionsPanel.SaveTo(exportSettings);
+        exportOptionsPanel.SaveSettings(exportSettings);
+        scheduleOptionsPanel.SaveSettings(exportSettings);
         // These host, port, folder, interval and timeout values are not edited on either tab, so
         // they are copied from the current settings for the exported file to carry them.
         exportSettings.HostUcfe = settings.HostUcfe;
@@ -86,7 +86,7 @@ namespace CfeInbox {
         exportSettings.TimeOutEnvioCfeCola = settings.TimeOutEnvioCfeCola;
         try {
           var exportContext = new ExportContext();
-          exportContext.configurationText = exportSettings.ObtenerConfiguracionPosCfe().ToXml(false);
+          exportContext.configurationText = exportSettings.ObtenerConfiguracionPosCfe().ToXmlString(false);
           exportContext.saveFileDialog = new SaveFileDialog {
             Filter = ResourceStrings.Get(38230), 
             FileName = ResourceStrings.Get(38265)};
@@ -103,14 +103,14 @@ namespace CfeInbox {
           try {
             // A file that parses to some other type yields null through "as" and is reported as
             // invalid instead of throwing.
-            var configuration = Dom2Obj.Digester.DigestFile(openFileDialog.FileName) as ConfiguracionPosCfe;
+            var configuration = Trx.Utilities.Dom2Obj.Digester.DigestFile(openFileDialog.FileName) as ConfiguracionPosCfe;
             if (configuration == null) {
               var invalidResult = MessageBox.Show(this, ResourceStrings.Get(39182), ResourceStrings.Get(39145), MessageBoxButtons.OK);
               return;
             }
             // Settings change only after the file parses as a ConfiguracionPosCfe; a file of
             // another type or a parse exception leaves them as they were.
-            settings.ApplyPosConfiguration(configuration, false);
+            settings.CopyFromPosCfe(configuration, false);
             // Reloads both tabs from the updated settings, which discards any edits not yet saved
             // with OK.
             LoadSettings();
@@ -149,9 +149,9 @@ namespace CfeInbox {
     private void InitializeComponent() {
       tabControl = new TabControl();
       exportTabPage = new TabPage();
-      exportOptionsPanel = new ExportOptions();
+      exportOptionsPanel = new ReserveRangePanel();
       scheduleTabPage = new TabPage();
-      scheduleOptionsPanel = new ScheduleOptions();
+      scheduleOptionsPanel = new CertificateSelector();
       cancelButton = new Button();
       okButton = new Button();
       openFileDialog = new OpenFileDialog();

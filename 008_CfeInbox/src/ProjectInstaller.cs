@@ -37,6 +37,12 @@ namespace CfeInbox
             }
         }
 
+        /// <summary>The name the service is installed under unless the user picks another.</summary>
+        public string DefaultInstanceName
+        {
+            get { return "LibUcfeService"; }
+        }
+
         protected override void Dispose(bool disposing)
         {
             if (disposing && components != null)

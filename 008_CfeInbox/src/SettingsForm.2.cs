@@ -1,14 +1,12 @@
 using System.Windows.Forms;
 using Cylarix.LibUcfe;
-using Trx.Messaging.Ws;
 using System;
 using System.Collections;
 using System.Configuration.Install;
 using System.ServiceProcess;
 using Trx.Exceptions;
-using Cylarix.Ucfe.Inbox.Ws;
 using System.Text;
-using Trx.Utils;
+using ServiceController = ServiceControlManager.ServiceController;
 
 namespace CfeInbox
 {
@@ -129,7 +127,7 @@ namespace CfeInbox
             }
 
             int intTimeOutEnvioCfeUsuario;
-            if (!int.TryParse(txtTimeOutUsuario.Text.Trim(), out intTimeOutEnvioCfeUsuario))
+            if (!int.TryParse(userSendTimeoutTextBox.Text.Trim(), out intTimeOutEnvioCfeUsuario))
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar tiempo inactividad sesión.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
@@ -142,10 +140,10 @@ namespace CfeInbox
                 return false;
             }
 
-            if (!exportOptions.ValidaDatos())
+            if (!exportOptions.IsInputValid())
                 return false;
 
-            if (!scheduleOptions.ValidaDatos())
+            if (!scheduleOptions.Validate())
                 return false;
 
             // Si hay clave en la base de datos, obligo a teclearla para vencer el cache.
@@ -163,7 +161,7 @@ namespace CfeInbox
                     {
                         // The value returned for the stored connection string is compared with the
                         // typed password as an exact, case-sensitive string match.
-                        if (LibUcfeSettings.GetLibUcfeSettings(sConnectionString) != frm.Password)
+                        if (settingsContext.GetPassword(sConnectionString) != frm.Password)
                         {
                             DialogResult ds = MessageBox.Show("Clave equivocada. No se guardó el config file.", "Master Configuration", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                             return false;
@@ -228,7 +226,7 @@ namespace CfeInbox
             libUcfeSettings.EnableFileInbox = enableLoggingCheck.Checked;
             libUcfeSettings.FileInboxWorkingFolder = hostTextBox.Text;
             libUcfeSettings.FileInboxRequestFolderName = portTextBox.Text;
-            libUcfeSettings.FileInboxResponseFolderName = txtFileInboxResponseFolderName.Text;
+            libUcfeSettings.FileInboxResponseFolderName = responseFolderTextBox.Text;
             libUcfeSettings.FileInboxTemporaryFolderName = retryTextBox.Text;
             libUcfeSettings.FileInboxErrorFolderName = userTextBox.Text;
             libUcfeSettings.FileInboxRequestWildcard = timeoutTextBox.Text;
@@ -257,7 +255,7 @@ namespace CfeInbox
             // Printing follows the same checkbox that decided above whether the service is
             // installed or removed.
             libUcfeSettings.EnablePrinting = acceptLicenseCheck.Checked;
-            libUcfeSettings.PrintingServiceDir1 = txtPrintingServiceDir.Text;
+            libUcfeSettings.PrintingServiceDir1 = printingDir1TextBox.Text;
             libUcfeSettings.PrintingServiceDir2 = versionTextBox.Text;
 
             libUcfeSettings.HostUcfe = bufferTextBox.Text;
@@ -284,12 +282,12 @@ namespace CfeInbox
             // The time is stored as four digits HHmm in 24-hour form, for example 7:05 becomes
             // "0705" and 18:30 becomes "1830". Only the hour and minute of the picker are used.
             libUcfeSettings.UpdateTimeFrom = toDatePicker.Value.Hour.ToString().PadLeft(2, '0') + toDatePicker.Value.Minute.ToString().PadLeft(2, '0');
-            libUcfeSettings.UpdateTimeTo = updateTimeTo.Value.Hour.ToString().PadLeft(2, '0') + updateTimeTo.Value.Minute.ToString().PadLeft(2, '0');
+            libUcfeSettings.UpdateTimeTo = untilTimePicker.Value.Hour.ToString().PadLeft(2, '0') + untilTimePicker.Value.Minute.ToString().PadLeft(2, '0');
 
             // The option panels write their own settings after the main fields, so any property
             // they share with the lines above ends up with their value.
-            exportOptions.TransferDataUiToConfig(libUcfeSettings);
-            scheduleOptions.TransferDataUiToConfig(libUcfeSettings);
+            exportOptions.SaveSettings(libUcfeSettings);
+            scheduleOptions.SaveSettings(libUcfeSettings);
 
             // The settings object is written into the configuration first, then the configuration
             // is persisted to disk. Reversing the order would save the old values.
@@ -465,26 +463,26 @@ namespace CfeInbox
 
         int GetQrImageFormatCode(QrImageFormat? format)
         {
-            // A null format maps to 1, the same code as Small, so null and Small cannot be told
+            // A null format maps to 1, the same code as Jpeg, so null and Jpeg cannot be told
             // apart from the code.
             if (format == null)
                 return 1;
 
             switch (format)
             {
-                case QrImageFormat.None:
+                case QrImageFormat.Bmp:
                     return 0;
-                case QrImageFormat.Small:
+                case QrImageFormat.Jpeg:
                     return 1;
-                case QrImageFormat.Medium:
+                case QrImageFormat.Png:
                     return 2;
-                case QrImageFormat.Large:
+                case QrImageFormat.Gif:
                     return 3;
-                case QrImageFormat.ExtraLarge:
+                case QrImageFormat.Tiff:
                     return 4;
-                case QrImageFormat.Huge:
+                case QrImageFormat.Wmf:
                     return 5;
-                case QrImageFormat.EnormousbutInvalidQr:
+                case QrImageFormat.NoGenerar:
                     return 6;
                 default:
                     throw new BugException();

@@ -9,12 +9,12 @@ namespace CfeInbox
   using System.ServiceProcess;
   using System.Windows.Forms;
   using Cylarix.LibUcfe;
+  using ServiceController = ServiceControlManager.ServiceController;
 
   internal partial class SettingsForm : Form
   {
     /// <summary>
-    /// Maps the combo index to a QR format. Indices 0 to 6 alternate JPG and PNG at rising quality,
-    /// with 0 being WMF/EMF. Any other index, including -1 for no selection, throws BugException,
+    /// Maps the combo index to a QR format, 0 to 6 in the order of QrImageFormat. Any other index, including -1 for no selection, throws BugException,
     /// so the combo items and this switch must change together.
     /// </summary>
     private QrImageFormat GetQrImageFormat()
@@ -22,19 +22,19 @@ namespace CfeInbox
       switch (frequencyCombo.SelectedIndex)
       {
         case 0:
-          return QrImageFormat.WMFEMF;
+          return QrImageFormat.Bmp;
         case 1:
-          return QrImageFormat.JPGLowQ;
+          return QrImageFormat.Jpeg;
         case 2:
-          return QrImageFormat.PNGLowQ;
+          return QrImageFormat.Png;
         case 3:
-          return QrImageFormat.JPGMediumQ;
+          return QrImageFormat.Gif;
         case 4:
-          return QrImageFormat.PNGMediumQ;
+          return QrImageFormat.Tiff;
         case 5:
-          return QrImageFormat.JPGHighQ;
+          return QrImageFormat.Wmf;
         case 6:
-          return QrImageFormat.PNGHighQ;
+          return QrImageFormat.NoGenerar;
         default:
           throw new Trx.Exceptions.BugException();
       }
@@ -366,8 +366,8 @@ namespace CfeInbox
       filterTextBox.Text = libUcfeSettings.TimeOutEnvioCfeCola.ToString(System.Globalization.CultureInfo.InvariantCulture);
       // The export and schedule option panels load themselves from the same settings object after
       // the plain fields.
-      this.exportOptions.LoadFrom(libUcfeSettings);
-      this.scheduleOptions.LoadFrom(libUcfeSettings);
+      this.exportOptions.LoadSettings(libUcfeSettings);
+      this.scheduleOptions.LoadSettings(libUcfeSettings);
     }
 
     /// <summary>

@@ -152,7 +152,7 @@ namespace CfeInbox
             var tmp = new Cylarix.LibUcfe.LibUcfeSettings();
             // The merge is called with false; EditSelectedTerminal passes true when it layers a
             // terminal override on top.
-            tmp.MergePosCfeConfiguration(libUcfeSettings.ObtenerConfiguracionPosCfe(), false);
+            tmp.CopyFromPosCfe(libUcfeSettings.ObtenerConfiguracionPosCfe(), false);
             return tmp;
         }
 
@@ -450,7 +450,7 @@ namespace CfeInbox
             if (string.IsNullOrEmpty(configuracionPosCfePersonalizada))
                 return;
 
-            var terminal = Cylarix.LibUcfe.LibUcfeSettings.GetTerminalKey(codigoComercio, codigoTerminal);
+            var terminal = Cylarix.LibUcfe.LibUcfeSettings.BuildTerminalKey(codigoComercio, codigoTerminal);
             if (libUcfeSettings.ConfiguracionesPosCfePersonalizadas == null)
             {
                 libUcfeSettings.ConfiguracionesPosCfePersonalizadas = new Cylarix.LibUcfe.ConfiguracionPosCfePersonalizada[]
@@ -501,10 +501,10 @@ namespace CfeInbox
             var codigoComercio = item.Text;
             // Any stored override for this terminal is merged on top of the cloned base
             // configuration, so the dialog opens with the values that are currently in effect.
-            var configPosCfePersonalizada = libUcfeSettings.GetPersonalizedPosCfeConfiguration(codigoComercio,
+            var configPosCfePersonalizada = libUcfeSettings.FindCustomPosCfe(codigoComercio,
                 codigoTerminal);
             if (configPosCfePersonalizada != null)
-                configuracionPosCfe.MergePosCfeConfiguration(configPosCfePersonalizada, true);
+                configuracionPosCfe.CopyFromPosCfe(configPosCfePersonalizada, true);
 
             var form = new PosConfigForm(
                 configuracionPosCfe, cancelButton.Enabled)

@@ -99,7 +99,7 @@ namespace CfeInbox
         private TextBox sourceTextBox;
         private FolderBrowserDialog folderDialog;
         private ColumnHeader idColumn;
-        private ExportOptions exportOptions;
+        private ReserveRangePanel exportOptions;
         private OpenFileDialog openFileDialog;
         private Button okButton;
         private Button helpButton;
@@ -125,7 +125,7 @@ namespace CfeInbox
         private DateTimePicker toDatePicker;
         private Label dateLabel;
         private TabPage miscTab;
-        private ScheduleOptions scheduleOptions;
+        private CertificateSelector scheduleOptions;
         private readonly LibUcfeSettings libUcfeSettings = new LibUcfeSettings();
         private bool loading = true;
         private IContainer components = null;
@@ -136,7 +136,7 @@ namespace CfeInbox
             if (AppConfig.Settings == null) throw new BugException();
             LoadFromConfiguration();
             DialogResult = DialogResult.Cancel;
-            UpdateDisplay_RedundancyIsRemote();
+            InitializeComponent();
             inboxNumber = new Random().Next();
         }
     }

@@ -50,5 +50,66 @@ namespace BelreVex.Cfe.Common
         public const string LoginExecutionTime = "LoginExecutionTime";
         public const string ErrorAlValidarCaptcha = "Error al validar el código de verificación.";
         public const string FaultCommunicationException = "No se pudo comunicar con el servidor UCFE.";
+
+        /// <summary>Answers of the portal's API actions that report success or failure as text, and the session key of the chosen company's id under another name.</summary>
+        public const string OK_VALUE = "OK";
+        public const string ERROR_VALUE = "ERROR";
+        public const string SessionCompany = ViewBagIdEmpresa;
+
+        /// <summary>The indicators screen (007 IndicadoresController): the signed-in user, the indicator in session and its cache entries, and its answers.</summary>
+        public const string GCFE_USUARIO = SessionUsuario;
+        public const string GCFE_ID_INDICADOR = "IdIndicador";
+        public const string GCFE_INDICADOR = "Indicador";
+        public const string GCFE_INDICADORES = "Indicadores";
+        public const string RESULT_OK = OK_VALUE;
+        public const string RESULT_ERRO = ERROR_VALUE;
+        public const string KEY_USUARIO = SessionUsuario;
+        public const string sesionUsuario = SessionUsuario;
+        /// <summary>Session flags of the envelopes screen (007 PagesController.14).</summary>
+        public const string claveSesionEsGalrator = "EsGalrator";
+        public const string claveSesionHoraReseteoConAuditoriaRFCE = "HoraReseteoConAuditoriaRFCE";
+        public const string claveSesionMaxEmailLength = "MaxEmailLength";
+        public const string claveSesionHoraBatchRecurrenciaCFE = "HoraBatchRecurrenciaCFE";
+            /// <summary>Date without time, as the reports print it.</summary>
+        public const string DateFormatTypeNoTime = "dd/MM/yyyy";
+
+        /// <summary>Type names of the report table columns (Type.GetType).</summary>
+        public const string INT64_TYPE = "System.Int64";
+        public const string STRING_TYPE = "System.String";
+
+        /// <summary>
+        /// Fields of the issued-CFE summary report (012 ReportGenerator): the keys a caller lists to
+        /// leave a column out, and the column headings.
+        /// </summary>
+        public const string CFE_ID_TIPO_CFE = "TipoCfe";
+        public const string CFE_SERIE = "Serie";
+        public const string CFE_NRO_SERIE = "NumeroSerie";
+        public const string CFE_CANTIDAD_EMITIDOS = "CantidadEmitidos";
+        public const string CFE_CANTIDAD_ANULADOS = "CantidadAnulados";
+        public const string CFE_CANTIDAD_CORREO = "CantidadCorreo";
+        public const string CFE_CANT_CORREO_ENTREGADO = "CantidadCorreoEntregado";
+        public const string CFE_CANT_DESDE_MOVIL = "CantidadDesdeMovil";
+        public const string CFE_CANT_PDF_FIRMADO = "CantidadPdfFirmado";
+        public const string CFE_CANT_PDF_GENERADO = "CantidadPdfGenerado";
+        public const string CFE_CANTIDAD_RESPUESTAS_DGI = "CantidadRespuestasDgi";
+        public const string CFE_CANT_RESPONDIDOS_CORRECTOS = "CantidadRespondidosCorrectos";
+        public const string CFE_IMPORTE_ORIGINAL = "ImporteOriginal";
+        public const string CFE_IMPORTE_RESPONDIDO_DGI = "ImporteRespondidoDgi";
+        public const string CFE_IMPORTE_RESPONDIDO_DGI_OK = "ImporteRespondidoDgiOk";
+        public const string COLUMN_CFE_TIPO = "Tipo de CFE";
+        public const string COLUMN_CFE_SERIE = "Serie";
+        public const string COLUMN_CFE_NSERIE = "Número";
+        public const string COLUMN_CFE_CANTIDAD_EMITIDOS = "Emitidos";
+        public const string COLUMN_CFE_CANT_ANULADOS = "Anulados";
+        public const string COLUMN_CFE_CANT_CORREO = "Correos";
+        public const string COLUMN_CFE_CANT_CORREO_ENTREGADO = "Correos entregados";
+        public const string COLUMN_CFE_CANT_DESDE_MOVIL = "Desde móvil";
+        public const string COLUMN_CFE_CANT_FIRMADOS = "PDF firmados";
+        public const string COLUMN_CFE_CANT_PDF_GENERADO = "PDF generados";
+        public const string COLUMN_CFE_CANT_RESP_DGI = "Respuestas DGI";
+        public const string COLUMN_CFE_CANT_RESP_DGI_OK = "Respuestas DGI correctas";
+        public const string COLUMN_CFE_IMPORTE_ORIGINAL = "Importe original";
+        public const string COLUMN_CFE_IMPORTE_RESP_DGI = "Importe respondido DGI";
+        public const string COLUMN_CFE_IMPORTE_RESP_DGI_OK = "Importe respondido DGI correcto";
     }
 }

@@ -29,5 +29,11 @@ namespace BelreVex.Cfe.Common
         Anulado = 4,
         AnuladoXReporte = 5,
         ANUNCIADO_ANULACION_RECIBIDA = 6,
+        // Names 007's received-CFE screens (CfeRecibidoVM) use: received and not yet accepted, accepted, rejected (by the ERP or automatically), voided.
+        Recibida = DebeSerEnviadoAlErp,
+        Aceptada = Aceptado,
+        RechazadaPorErp = Rechazado,
+        RechazadaAutomaticamente = Rechazado,
+        Anulada = Anulado,
     }
 }

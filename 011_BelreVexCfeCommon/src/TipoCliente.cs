@@ -12,5 +12,11 @@ namespace BelreVex.Cfe.Common
         Emisor = 4,
         Receptor = 5,
         Exterior = 6,
+        // The name the portal (007 ClientController) uses.
+        CLIENTE = Cliente,
+        // Read by 012 EntityServices.23.cs (customer audit texts).
+        Empresa = 7,
+        Vacio = 8,
+        CNoResidente = 9,
     }
 }

@@ -9,5 +9,7 @@ namespace BelreVex.Cfe.Common
         MonedaOriginal = 2,
         PesosTipoDeCambioFiscal = 3,
         PorMoneda = 4,
+        // Totals in US dollars: 012 ReportGenerator titles and 007 PDFController pick it.
+        Dolares = 5,
     }
 }

@@ -49,5 +49,7 @@ namespace BelreVex.Cfe.Common
         PagoContado = 42,
         NotaCredito = 43,
         Factura = 44,
+        // A settled reference (007 EstadoCuentaProveedorController.cs:148: a supplier movement with other references cannot be removed).
+        Saldado = 45,
     }
 }

@@ -36,5 +36,20 @@ namespace BelreVex.Cfe.Common
         AdminRepresentante = 25,
         ConsRepresentante = 26,
         AdminEmisorReceptor = 27,
+        // More names the portal (007) uses: the system administrator, a company administrator, a supervisor.
+        SuperAdministrador = AdministradorDelSistema,
+        SUPER_ADMINISTRADOR = AdministradorDelSistema,
+        ADMINISTRADOR_TRX = AdministradorDelSistema,
+        TipoAdministrador = AdministradorDelSistema,
+        TrxAdministracion = AdministradorDelSistema,
+        Master = AdministradorDelSistema,
+        SysParam = AdministradorDelSistema,
+        Admin = AdministradorDelSistema,
+        ADMINISTRADOR_EMPRESA = AdministradorDeEmpresa,
+        UsuarioClienteAdministracion = AdministradorDeEmpresa,
+        USUARIO_ADM = AdministradorDeEmpresa,
+        Supervisor = SupervisorDeEmpresa,
+        // The server's own internal user, as the user log shows it (007 BitacoraController.cs:35,108).
+        SISTEMA_INTERNO = 28,
     }
 }

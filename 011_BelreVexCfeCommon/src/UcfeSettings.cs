@@ -120,6 +120,14 @@ namespace BelreVex.Cfe.Common
         [XmlElement]
         public int MaxThreadsXmlSchemaSet { get; set; }
 
+        // Media type and charset of the messages to a receiving company's web service
+        // (012 EmisorReceptorWebServices' WsseStrippingBindingElement).
+        [XmlElement]
+        public string DteReceptNamespace { get; set; }
+
+        [XmlElement]
+        public WcfBindingInfo EmisorRecpWsWcfBindingInfo { get; set; }
+
         public UcfeSettings()
         {
             string baseDirectory;
@@ -173,6 +181,9 @@ namespace BelreVex.Cfe.Common
 
             MinThreadsXmlSchemaSet = 1;
             MaxThreadsXmlSchemaSet = 16;
+
+            DteReceptNamespace = "text/xml";
+            EmisorRecpWsWcfBindingInfo = new WcfBindingInfo { ContentType = "utf-8" };
         }
 
         #region ConnectionString

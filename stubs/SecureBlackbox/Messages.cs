@@ -1,4 +1,4 @@
-// Stand-in for the SecureBlackbox PKCS#7 classes the suite calls (SBMessages.TElMessageDecryptor,
+// Stand-in for the SecureBlackbox PKCS#7 classes the suite calls (SBMessages.TElMessageDecryptor and TElMessageEncryptor,
 // SBCustomCertStorage.TElMemoryCertStorage). Not the vendor's code: decryption is handed on to
 // System.Security.Cryptography.Pkcs.EnvelopedCms.
 using System.Collections.Generic;
@@ -27,6 +27,40 @@ namespace SBCustomCertStorage
 
 namespace SBMessages
 {
+    /// <summary>
+    /// Encrypts a message as PKCS#7 enveloped data for the certificates of CertStorage (handed on
+    /// to EnvelopedCms; Algorithm is kept, the content cipher is EnvelopedCms's default).
+    /// </summary>
+    public class TElMessageEncryptor
+    {
+        public TElMessageEncryptor(object owner)
+        {
+        }
+
+        public TElMemoryCertStorage CertStorage { get; set; }
+
+        public int Algorithm { get; set; }
+
+        /// <summary>Same sizing protocol as TElMessageDecryptor.Decrypt: 1 and the size when output is too small, 0 when done.</summary>
+        public int Encrypt(byte[] data, ref byte[] output, ref int outputSize)
+        {
+            var cms = new EnvelopedCms(new ContentInfo(data));
+            var recipients = new CmsRecipientCollection();
+            foreach (X509Certificate2 certificate in CertStorage.Certificates)
+                recipients.Add(new CmsRecipient(certificate));
+            cms.Encrypt(recipients);
+            byte[] encoded = cms.Encode();
+            if (output == null || output.Length < encoded.Length)
+            {
+                outputSize = encoded.Length;
+                return 1;
+            }
+            encoded.CopyTo(output, 0);
+            outputSize = encoded.Length;
+            return 0;
+        }
+    }
+
     public class TElMessageDecryptor
     {
         public TElMessageDecryptor(object owner)

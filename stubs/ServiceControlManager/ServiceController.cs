@@ -43,6 +43,12 @@ namespace ServiceControlManager
             }
         }
 
+        /// <summary>The service's name; reading it looks the service up, as Windows does.</summary>
+        public string DisplayName
+        {
+            get { GetProcess(); return _serviceName; }
+        }
+
         public ServiceControllerStatus Status
         {
             get { return GetProcess() != null ? ServiceControllerStatus.Running : ServiceControllerStatus.Stopped; }

@@ -213,7 +213,7 @@ namespace DevExpress.LookAndFeel.Design {
 		protected override void OnStyleChangeProgress(LookAndFeelProgressEventArgs e) {
 			if(styleChangeProgress != null) styleChangeProgress(this, e);
 		}
-		protected internal void SetDefaultDesignTimeLookAndFeel(string style, string palette, bool isDesignMode, IDesignerHost host, bool registerUserSkins) {
+		protected internal void SetDefaultDesignTimeLookAndFeel(string style, string palette, bool isDesignMode, System.ComponentModel.Design.IDesignerHost host, bool registerUserSkins) {
 			// style has the form "Style[/Skin]", for example "Skin/Basic" gives the style Skin and
 			// the skin Basic; an unknown style part falls back to Skin.
 			string[] styleParts = style.Split('/');

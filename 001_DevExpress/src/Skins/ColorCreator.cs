@@ -35,7 +35,7 @@ namespace DevExpress.Skins {
 		/// </summary>
 		internal static Func<long, short, string, KnownColor, Color> CreateConstructor() {
 			ConstructorInfo method = typeof(System.Drawing.Color).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { typeof(long), typeof(short), typeof(string), typeof(KnownColor) }, null);
-			DynamicMethod dm = new DynamicMethod("__create_color", MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.Static, CallingConventions.Standard, returnType: typeof(Color), parameterTypes: new Type[] { typeof(long), typeof(short), typeof(string), typeof(KnownColor) }, owner: typeof(ColorCreator).Module, skipVisibility: true);
+			DynamicMethod dm = new DynamicMethod("__create_color", MethodAttributes.FamANDAssem | MethodAttributes.Family | MethodAttributes.Static, CallingConventions.Standard, typeof(Color), new Type[] { typeof(long), typeof(short), typeof(string), typeof(KnownColor) }, typeof(ColorCreator).Module, true);
 			ILGenerator ilGenerator = dm.GetILGenerator();
 			ilGenerator.Emit(OpCodes.Ldarg_0);
 			ilGenerator.Emit(OpCodes.Ldarg_1);

@@ -129,17 +129,17 @@ namespace DevExpress.Skins {
 		public static bool IsDXSystemColorName(string name) {
 			return ColorNames.Contains(name, StringComparer.OrdinalIgnoreCase) || IndicatorColorNames.Contains(name, StringComparer.OrdinalIgnoreCase);
 		}
-		public static Color GetInformationColor(ISkinProvider skinProvider) {
+		public static Color GetInformationColor(ISkinProvider skinProvider = null) {
 			Color color = GetCommonPredefinedColor(skinProvider, CommonSkins.SkinInformationColor);
 			// Green is the fallback when the skin does not define this color. Warning, critical
 			// and question fall back to Yellow, Red and Blue the same way.
 			return (color == Color.Empty ? Color.Green : color);
 		}
-		public static Color GetWarningColor(ISkinProvider skinProvider) {
+		public static Color GetWarningColor(ISkinProvider skinProvider = null) {
 			Color color = GetCommonPredefinedColor(skinProvider, CommonSkins.SkinWarningColor);
 			return (color == Color.Empty ? Color.Yellow : color);
 		}
-		public static Color GetCriticalColor(ISkinProvider skinProvider) {
+		public static Color GetCriticalColor(ISkinProvider skinProvider = null) {
 			Color color = GetCommonPredefinedColor(skinProvider, CommonSkins.SkinCriticalColor);
 			return (color == Color.Empty ? Color.Red : color);
 		}
@@ -149,7 +149,7 @@ namespace DevExpress.Skins {
 			// critical color is missing.
 			return skin.Colors.GetColor(CommonSkins.SkinCriticalColor2, GetCriticalColor(skinProvider));
 		}
-		public static Color GetQuestionColor(ISkinProvider skinProvider) {
+		public static Color GetQuestionColor(ISkinProvider skinProvider = null) {
 			Color color = GetCommonPredefinedColor(skinProvider, CommonSkins.SkinQuestionColor);
 			return (color == Color.Empty ? Color.Blue : color);
 		}

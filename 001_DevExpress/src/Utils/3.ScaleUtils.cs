@@ -149,6 +149,9 @@ namespace DevExpress.Utils {
 			if(!scaleByTouch) return result;
 			return ScaleValueByTouch(result);
 		}
+		public static int ScaleValue(int value, float scaleFactor) {
+			return ScaleValueCore(value, scaleFactor);
+		}
 		public static int ScaleHorizontalWithTouchScale(int value, ScaleHelper scaleHelper) {
 			if(scaleHelper == null) return value;
 			int result = scaleHelper.ScaleHorizontal(value);

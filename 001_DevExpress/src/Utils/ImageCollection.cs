@@ -126,6 +126,10 @@ namespace DevExpress.Utils {
         public Image GetImage(string name, ISvgPaletteProvider palette, Size? size = null) {
             return GetImageCore(() => ImageInfos[name], size, palette);
         }
+        Image GetImageCore(Func<TInfo> getInfo, Size? size, ISvgPaletteProvider palette) {
+            TInfo info = getInfo();
+            return info == null ? null : info.RenderBitmap(size ?? ImageSize, palette);
+        }
 
 
         public void Add(TImage image) {

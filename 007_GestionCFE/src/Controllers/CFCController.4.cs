@@ -8,7 +8,6 @@ using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using Cylarix.GestionUcfe.Logging;
 using GestionCFE.Utils;
-using GestionCFE.ViewModel;
 using log4net;
 using System.Net.Http.Formatting;
 

@@ -1,7 +1,5 @@
 using DevExpress.Web.Mvc;
 using GestionCFE.GestionLib.Entities;
-using GestionCFE.Logica;
-using GestionCFE.Structures;
 using GestionCFE.Utils;
 using log4net;
 using Newtonsoft.Json;
@@ -13,8 +11,7 @@ using System.Web.Mvc;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using Cylarix.GestionUcfe.Logging;
-using Cylarix.LibUcfe.Xml.Enumerations;
-using CfeParameters = BelreVex.Cfe.Common.CfeParameters;
+using static Cylarix.LibUcfe.Xml.Enumerations;
 
 namespace GestionCFE.Controllers
 {

@@ -6,19 +6,10 @@ using BelreVex.Cfe.Common.Entities;
 using System.Web.Http;
 using System.Net.Http;
 using Newtonsoft.Json;
-using BelreVex.Cfe.Common.Models;
-using Cylarix.Ucfe.Print;
 
-using Cylarix.Ucfe.PreCFe.Common;
-using Cylarix.GestionUcfe.Exceptions;
 using Cylarix.GestionUcfe.Logging;
-using GestionCFE.Models.Entities;
-using GestionCFE.Utils.Servicios;
-using GestionCFE.Models.Service;
 using System.Web.Mvc;
 using BelreVex.Cfe.Common.Utils;
-using Cylarix.Ucfe.Print.Common;
-using Cylarix.Ucfe.PreCFe.Common.Entities;
 
 
 namespace GestionCFE.Controllers

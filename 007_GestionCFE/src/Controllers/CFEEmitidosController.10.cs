@@ -14,23 +14,17 @@ using BelreVex.Cfe.Common.Entities;
 using Cylarix.GestionUcfe.Logging;
 
 using DevExpress.Data.Filtering;
-using Cylarix.LibUcfe.Interfaces;
-using Cylarix.LibUcfe.Client;
 
 using GestionCFE.Utils;
-using UcfePrintingLib;
 using System.Net.Http.Formatting;
 using System.Web.Http.Results;
 using System.Transactions;
 using System.Web.Routing;
 using System.Web.Mvc;
-using Cylarix.Ext.RemoteConfig;
 using System.Web.Script.Serialization;
 using Cylarix;
-using Cylarix.Model.Common;
 using Cylarix.LibUcfe;
 using System.ServiceModel;
-using BelreVex.Cfe.Common.ComisionPago;
 
 namespace GestionCFE.Controllers
 {

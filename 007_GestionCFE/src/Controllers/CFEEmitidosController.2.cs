@@ -10,15 +10,11 @@ using System.Web;
 using System.Web.Http;
 using System.Web.Mvc;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Comun;
-using BelreVex.Cfe.Common.Constants;
+using static BelreVex.Cfe.Common.Constants;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Support;
 using BelreVex.Cfe.Common.Xml;
 using Cylarix.GestionUcfe.Logging;
 using Cylarix.LibUcfe;
-using Cylarix.UcfeTransaction;
-using Cylarix.UcfeTransaction.CdA;
 
 namespace GestionCFE.Controllers
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.Http;
-using GestionCFE.RepImpresas;
 using GestionCFE.Utils;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;

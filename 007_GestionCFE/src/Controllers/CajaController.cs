@@ -9,7 +9,6 @@ using System.Web.Http;
 using System.Web.Mvc;
 using Cylarix.GestionUcfe.Logging;
 using BelreVex.Cfe.Common.Entities;
-using GestionCFE.ClientLogic;
 using BelreVex.Cfe.Common;
 
 namespace GestionCFE.Controllers

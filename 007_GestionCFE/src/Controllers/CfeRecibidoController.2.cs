@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.Net.Http;
 using System.Web;
 using System.Web.Http;
-using Cylarix.XSD.Cfe;
 using Trx = BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Api;
-using BelreVex.Cfe.Common.Api.Messages;
-using BelreVex.Cfe.Common.ReciboEmitido;
 using BelreVex.Cfe.Common.Entities;
 using Cylarix.GestionUcfe.Logging;
 using GestionCFE.Utils;
-using Cylarix.XSD.Cfe.Generico03;
 using GestionCFE.Models;
 
 namespace GestionCFE.Controllers

@@ -8,8 +8,6 @@ using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using Cylarix;
 using Cylarix.GestionUcfe.Logging;
-using Cylarix.ServicioUCFE.ErrorHandling;
-using Cylarix.ServicioUCFE.Repositorio;
 
 namespace GestionCFE.Controllers
 {

@@ -9,18 +9,13 @@ using BelreVex.Cfe.Common.Entities;
 using System.Xml.XPath;
 using System.Text.RegularExpressions;
 using Cylarix.GestionUcfe.Logging;
-using Cylarix.Configuration;
 using System.Xml;
 using System.Web.Hosting;
-using GestionCFE.WS;
-using GestionCFE.Consultas;
 using BelreVex.Cfe.Common;
-using GestionCFE.Reportes;
 using RenlaNor.Client.Common;
 using BelreVex.Cfe.Common.Acciones;
 using System.Net.Http.Headers;
-using BelreVex.Cfe.Common.Representaciones.Modelo;
-using Cylarix.Ucfe.Inbox.Txt2Xml;
+using static Cylarix.Ucfe.Inbox.Txt2Xml;
 
 namespace GestionCFE.Controllers
 {

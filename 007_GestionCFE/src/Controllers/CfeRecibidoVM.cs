@@ -25,6 +25,12 @@ namespace GestionCFE.Controllers
         /// Builds the row. HTML fragments are composed here, and interpolated text is encoded where
         /// it goes into markup.
         /// </summary>
+        /// <summary>The row of the received-CFE lists for this CFE.</summary>
+        public static CfeRecibidoVM CfeRecToVM(CfeRecibido c, List<EtiquetaCfeRecibido> etiquetasEmpresa)
+        {
+            return new CfeRecibidoVM(c, etiquetasEmpresa);
+        }
+
         public CfeRecibidoVM(CfeRecibido c, List<EtiquetaCfeRecibido> etiquetasEmpresa, bool cargarMensajes = true)
         {
             var observacionesHtml = "";

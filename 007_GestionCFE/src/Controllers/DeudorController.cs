@@ -25,7 +25,6 @@ using Newtonsoft.Json;
 
 using BelreVex.Cfe.Common;
 
-using BelreVex.Cfe.Common.Communications.AScommunication.Usuarios;
 using BelreVex.Cfe.Common.Entities;
 
 using SystemWeb = System.Web;

@@ -8,7 +8,6 @@ using GestionCFE.Utils;
 using Newtonsoft.Json;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using Cylarix.GestionUcfe.Client;
 using Cylarix.GestionUcfe.Logging;
 using System.Web.Http;
 

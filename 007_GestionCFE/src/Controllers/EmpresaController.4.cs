@@ -14,6 +14,20 @@ using BelreVex.Cfe.Common.Entities;
 
 namespace GestionCFE.Controllers {
 	public partial class EmpresaController : ApiController {
+		/// <summary>What the company screens show in place of a stored password (the same mark as SucursalController's claveInternalRep); a post that sends it back keeps the stored one.</summary>
+		private String c756187be61b8e6b3b85891aa4fa3fea4 = "0c8e4b0ef74f592017ee9a36637436c3";
+
+		/// <summary>
+		/// Fills the per-type templates of the options from the single template of all CFEs
+		/// ("id-0") when the company does not choose one per CFE type.
+		/// </summary>
+		private static void MapearIdPlantillaAOpciones(string plantillaTodos, OpcionesPlantillaCorreo opciones) {
+			if (opciones.PlantillaPorCfe) return;
+			opciones.PlantillaTicket = opciones.PlantillaFactura = opciones.PlantillaRemito = opciones.PlantillaRemitoExp =
+				opciones.PlantillaFacturaExp = opciones.PlantillaResguardo = opciones.PlantillaTicketCtaAj = opciones.PlantillaFacturaCtaAj =
+				opciones.PlantillaBoleta = opciones.PlantillaTicketCobranza = opciones.PlantillaFacturaCobranza = plantillaTodos;
+		}
+
 
 		[AuthorizeAttribute]
 		[ValidateJsonAntiForgeryToken]

@@ -4,10 +4,7 @@ using System;
 using System.Web;
 using System.Web.Http;
 using BelreVex.Cfe.Common.Entities;
-using Cylarix.GestionUcfe.Comunicacion;
 using Cylarix.GestionUcfe.Logging;
-using Cylarix.Ucfe.Comunicacion;
-using File = BelreVex.Cfe.Common.Entities.File;
 
 namespace GestionCFE.Controllers
 {

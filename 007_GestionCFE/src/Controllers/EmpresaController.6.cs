@@ -6,7 +6,6 @@ using System.Web.Http;
 using System.Web.Http.Filters;
 using System.Net;
 using System.Net.Http;
-using GestionUCFE.Negocio.Servicios;
 using GestionCFE.Utils;
 using System.Web;
 using BelreVex.Cfe.Common.Entities;
@@ -14,10 +13,7 @@ using Cylarix.GestionUcfe.Logging;
 using System.Web.Security;
 using RenlaNor.Client.Common;
 using BelreVex.Cfe.Common;
-using GestionUCFE.Negocio.Classes;
 using System.Net.Http.Headers;
-using Cylarix.Ucfe.InboxTxtToXmlUccCommon.FormatoQR.CFE;
-using Cylarix.LibUcfe.Entities.QR;
 
 namespace GestionCFE.Controllers
 {

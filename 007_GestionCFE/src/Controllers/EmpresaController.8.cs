@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Web.Http;
 using BelreVex.Cfe.Common;
 using Cylarix.GestionUcfe.Logging;
-using GestionCFE.BusinessLogic;
 using System.Web;
 using BelreVex.Cfe.Common.Entities;
 using System.Net.Http.Headers;
@@ -12,11 +11,8 @@ using System.Web.Hosting;
 using GestionCFE.Utils;
 using Newtonsoft.Json;
 using static GestionCFE.Utils.Sumpays;
-using GestionCFE.Utils.FactuSol;
 using GestionCFE.Models;
-using GestionCFE.Models.Billing;
 using System.Net.Http.Formatting;
-using BelreVex.Common.Entities;
 
 namespace GestionCFE.Controllers
 {

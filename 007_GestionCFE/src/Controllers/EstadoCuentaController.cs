@@ -10,7 +10,6 @@ using GestionCFE.Utils;
 using Cylarix.GestionUcfe.Logging;
 using BelreVex.Cfe.Common.Services.Wcf;
 using System.Net.Http;
-using Trx.Sal.Cfe.Common;
 
 namespace GestionCFE.Controllers
 {
@@ -18,6 +17,8 @@ namespace GestionCFE.Controllers
     [ExceptionHandling]
     public partial class EstadoCuentaController : ApiController
     {
+        /// <summary>Name of the user parameter holding the customer account screen's switch.</summary>
+        private const string CADENA_CUENTA_CLIENTE_SWITCH = "ESTADO_SWITCH_CUENTA_CLIENTE";
         public EstadoCuentaController()
         {
 

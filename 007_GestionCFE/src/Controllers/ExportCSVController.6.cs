@@ -11,7 +11,6 @@ using System.IO;
 using System.Xml.Serialization;
 using System.Net.Http.Headers;
 using BelreVex.Cfe.Common.Exportation;
-using BelreVex.Cfe.Common.PersistenceInterfaces;
 using BelreVex.Cfe.Common;
 using System.ServiceModel;
 using BelreVex.Cfe.Common.Services.Wcf;

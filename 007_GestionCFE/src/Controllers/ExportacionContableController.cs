@@ -11,7 +11,6 @@ using System.Web.Script.Serialization;
 using System.Drawing.Imaging;
 using System.ServiceModel;
 using BelreVex.Cfe.Common;
-using Cylarix.GestionUcfe.Web;
 using GestionCFE.Utils;
 using BelreVex.Cfe.Common.Entities;
 using Cylarix.GestionUcfe.Logging;

@@ -8,8 +8,6 @@ using System.Web.Http;
 using System.Web.SessionState;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Integracion;
-using Cylarix.GestionUcfe.Dominio;
 using Cylarix.GestionUcfe.Logging;
 using GestionCFE.Utils;
 using System.Net.Http.Headers;

@@ -10,8 +10,6 @@ using System.Web;
 using System.Web.Http;
 using GestionCFE.Utils;
 using Cylarix.GestionUcfe.Logging;
-using Cylarix.GestionUcfe.Utils.CachedObjects;
-using Cylarix.Ucfe.Common.Constants;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Exportation;

@@ -11,24 +11,14 @@ using DevExpress.Dashboard.Common;
 using DevExpress.Dashboard.Printing;
 using BelreVex.Cfe.Common.Entities;
 using DevExpress.Web.Internal;
-using BelreVex.LibUcfe;
-using BelreVex.Cfe.Utils;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Cache;
 using System.Net.Http;
 using System.ComponentModel;
 using System.Security.Cryptography;
 using System.ServiceModel;
-using GestionCFE.LibUcfeServices;
-using BelreVex.LibUcfe.Response;
 using System.Web.Http.Results;
-using BelreVex.LibUcfe.SignedFiles.Extractor;
-using Trx.TrxComprimir;
-using GestionCFE.GestionWeb;
-using GestionCFE.Utils.MailUtils;
-using CaptchaMvc.Attributes;
 using RenlaNor.Client.Common;
-using BelreVex.Cfe.Server.TrxData;
 
 namespace GestionCFE.Controllers
 {

@@ -3,16 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Web;
 using System.Web.Http;
-using System.Web.Mvc;
-using GestionCFE.Publish;
 using Cylarix.LibUcfe.Xml;
 using LiquidTechnologies.Runtime.Net40;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Utilities;
 using Cylarix.GestionUcfe.Logging;
-using Cylarix.LibUcfe.Fault;
-using BelreVex.Cfe.Common.Exceptions;
 using BelreVex.Cfe.Common.Inbox;
 using BelreVex.Cfe.Common.Homologacion;
 

@@ -37,7 +37,7 @@ namespace GestionCFE.Controllers
         {
             try
             {
-                Usuario user = (Usuario)System.Web.HttpContext.Current.Session[BelreVex.Cfe.Common.Constantes.Clave_Usuario_Session];
+                Usuario user = (Usuario)System.Web.HttpContext.Current.Session[GestionCFE.Utils.Constantes.Clave_Usuario_Session];
                 Logger.Instance.Log(LogType.Info, string.Format("Iniciando ProceserArchivoATexto para usuario {0}", user.Login));
 
                 System.IO.Stream stream = Request.InputStream;
@@ -99,7 +99,7 @@ namespace GestionCFE.Controllers
                 int[] ordenProductos = Array.ConvertAll<object, int>(products, delegate (Object si) { return (int)si; });
                 string[] separadoresProductos = items.Select(x => x.ToString()).ToArray();
 
-                Usuario user = (Usuario)System.Web.HttpContext.Current.Session[BelreVex.Cfe.Common.Constantes.Clave_Usuario_Session];
+                Usuario user = (Usuario)System.Web.HttpContext.Current.Session[GestionCFE.Utils.Constantes.Clave_Usuario_Session];
                 Logger.Instance.Log(LogType.Info, string.Format("Iniciando ProcesarTextoProductos para usuario {0}", user.Login));
 
                 return ProcesarTextoProductos(texto, ordenProductos, separadoresProductos, idListaPrecios);
@@ -301,7 +301,7 @@ namespace GestionCFE.Controllers
                 int[] ordenClientes = Array.ConvertAll<object, int>(products, delegate (Object si) { return (int)si; });
                 string[] separadoresClientes = items.Select(x => x.ToString()).ToArray();
 
-                Usuario user = (Usuario)System.Web.HttpContext.Current.Session[BelreVex.Cfe.Common.Constantes.Clave_Usuario_Session];
+                Usuario user = (Usuario)System.Web.HttpContext.Current.Session[GestionCFE.Utils.Constantes.Clave_Usuario_Session];
                 Logger.Instance.Log(LogType.Info, string.Format("Iniciando ProcesarTextoClientes para usuario {0}", user.Login));
 
                 return ProcesarTextoClientes(texto, ordenClientes, separadoresClientes, esCliente);
@@ -480,9 +480,9 @@ namespace GestionCFE.Controllers
 
         private bool validarNumeroDocumento(string valor, string tipoDocumento)
         {
-            if (valor == BelreVex.Cfe.Common.Constantes.tipoDocRUCcodigo) return VerificacionDocumentos.validarRUT(tipoDocumento);
-            else if (valor == BelreVex.Cfe.Common.Constantes.tipoDocCIcodigo) return VerificacionDocumentos.validarCI(tipoDocumento);
-            else if (valor == BelreVex.Cfe.Common.Constantes.tipoDocNIEcodigo)
+            if (valor == GestionCFE.Utils.Constantes.tipoDocRUCcodigo) return VerificacionDocumentos.validarRUT(tipoDocumento);
+            else if (valor == GestionCFE.Utils.Constantes.tipoDocCIcodigo) return VerificacionDocumentos.validarCI(tipoDocumento);
+            else if (valor == GestionCFE.Utils.Constantes.tipoDocNIEcodigo)
             {
                 return VerificacionDocumentos.validarNIE(tipoDocumento);
             }

@@ -12,7 +12,6 @@ using System.ServiceModel;
 using DevExpress.DashboardWeb.Mvc;
 using System.Linq.Expressions;
 using System.Web.SessionState;
-using Cylarix.GestionUcfe.Helpers;
 using Cylarix.GestionUcfe.Logging;
 
 namespace GestionCFE.Controllers

@@ -3,15 +3,12 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using Cylarix.GestionUcfe.Logging;
-using Cylarix.LibUcfe.Dgi;
 using Cylarix.LibUcfe.Entities;
-using Cylarix.GestionUcfe.Entities;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common;
 using System.Xml.XPath;
 using GestionCFE.Utils;
 using static GestionCFE.Utils.Constantes;
-using static Cylarix.LibUcfe.Dgi.UcfeDatosGenerales;
 
 namespace GestionCFE.Controllers
 {

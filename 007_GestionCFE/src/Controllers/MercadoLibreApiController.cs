@@ -8,8 +8,6 @@ using System.Web.Http;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Entities.MercadoLibre;
-using BelreVex.Cfe.Common.Entities.MercadoPago;
-using BelreVex.Cfe.Common.Entities.PuntoDeVenta;
 using Cylarix.GestionUcfe.Logging;
 
 namespace GestionCFE.Controllers

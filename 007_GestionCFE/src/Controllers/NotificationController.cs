@@ -6,7 +6,6 @@ using System.Net.Http;
 using System.Web;
 using System.Web.Http;
 using BelreVex.Cfe.Common;
-using Cylarix.GestionUcfe.i18n;
 using Cylarix.GestionUcfe.Logging;
 using BelreVex.Cfe.Common.Entities;
 

@@ -10,7 +10,6 @@ using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using Cylarix.GestionUcfe.Logging;
 using System.Web.Mvc;
-using Gma.QrCodeNet.Encoding.Net45;
 using System.Web;
 
 namespace GestionCFE.Controllers {

@@ -6,20 +6,15 @@ using System.Net.Mime;
 using System.Web;
 using System.Web.Mvc;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Configuration;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Exportation;
 using BelreVex.Cfe.Common.Services.Wcf;
-using GestionCFE.Model;
-using GestionCFE.Properties;
 using GestionCFE.Utils;
 using System.ServiceModel;
-using Cylarix.GestionUcfe.Data;
 using Cylarix.GestionUcfe.Logging;
 using Cylarix.LibUcfe;
 using Cylarix.LibUcfe.Entities;
 using Trx;
-using BelreVex.Cfe.Common.Extensions;
 using RenlaNor.Client.Common;
 
 namespace GestionCFE.Controllers

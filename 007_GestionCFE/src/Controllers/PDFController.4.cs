@@ -13,14 +13,10 @@ using System.Xml.Serialization;
 using GestionCFE;
 using GestionCFE.Models;
 using GestionCFE.Utils;
-using GestionCfe.Models;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Exportation;
-using BelreVex.Cfe.Common.Extensions;
 using BelreVex.Cfe.Common.Utils;
-using BelreVex.Cfe.Common.Logistica;
-using Cylarix.Service.Logging;
 
 using Cylarix.GestionUcfe.Logging;
 using UCFETreeListTheme;

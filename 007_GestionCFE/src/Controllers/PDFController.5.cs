@@ -18,13 +18,12 @@ namespace GestionCFE.Controllers
     using BelreVex.Cfe.Common.Xml.Types;
 
     using GestionCFE.Utils;
-    using MvcApplication;
+    using static MvcApplication;
 
     using DevExpress.Utils;
     using DevExpress.Web.Mvc;
     using Ionic.Zip;
 
-    using UcfePrinting.Decoration;
 
     using RenlaNor.Client;
     using Cylarix.GestionUcfe.Logging;

@@ -12,11 +12,9 @@ using Cylarix.GestionUcfe.Logging;
 using System.Web.Security;
 using RenlaNor.Client.Common;
 using System.Collections.Specialized;
-using BelreVex.Cfe.Common.CacheService;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.FacturacionRecurrente;
 using LiquidTechnologies.Runtime.Net40;
-using static BelreVex.Cfe.Common.Entities.Genericos.ExtensionMethods;
 
 namespace GestionCFE.Controllers
 {

@@ -3,15 +3,11 @@ using System.Text.RegularExpressions;
 using System.Web;
 using System.Web.Mvc;
 using System.Net.Mime;
-using GestionCFE.Clases.BD;
 using GestionCFE.Utils;
 using System.Net.Http;
 using System.Net.Http.Formatting;
 using System.Net.Http.Headers;
-using GestionCFE.Clases;
-using LiquidDrawDLL;
 using Ionic.Zip;
-using BelreVex.Cfe.Common.Dnfe.Xml2;
 
 namespace GestionCFE.Controllers
 {

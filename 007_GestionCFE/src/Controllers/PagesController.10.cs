@@ -1,5 +1,3 @@
-using GestionCFE.Models.Shared;
-using GestionCFE.Statics.Constants;
 using GestionCFE.Utils;
 using System;
 using System.Configuration;
@@ -8,12 +6,10 @@ using System.Web.Mvc;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using Cylarix.GestionUcfe.Logging;
-using AuthorizeUserAttribute = GestionCFE.Utils.AuthorizeUserAttribute;
 
 namespace GestionCFE.Controllers
 {
     [ExceptionHandling, SessionExpireFilter]
-    [OutputCache(Duration = 1)]
     public partial class PagesController : Controller
     {
         #region Administrar Empresas

@@ -5,19 +5,13 @@ using System.Linq;
 using System.Web;
 using System.Web.Mvc;
 using Cylarix.GestionUcfe.Logging;
-using Cylarix.GestionUcfe.Common;
 
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.AdeReceptor;
 using BelreVex.Cfe.Common;
-using Cylarix.Trx;
 using GestionCFE.Utils;
 using Newtonsoft.Json;
-using BelreVex.Cfe.AdmPortal.Data;
 using DevExpress.Web.Office;
-using Cylarix.GestionUcfe.DataAccess;
-using Cylarix.Ucfe.Inbox.Txt2Xml;
-using GestionCFE.Servicios;
+using static Cylarix.Ucfe.Inbox.Txt2Xml;
 
 
 namespace GestionCFE.Controllers

@@ -8,12 +8,9 @@ using Cylarix.GestionUcfe.Logging;
 
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using Cylarix.Ucfe.Common.FileFormats;
 using GestionCFE.Models;
 using GestionCFE.Utils;
 using Ionic.Zip;
-using BelreVex.Cfe.Common.Extensions;
-using Trx.Utils;
 using System.Xml.Serialization;
 
 namespace GestionCFE.Controllers

@@ -9,18 +9,12 @@ using GestionCFE.Models;
 using GestionCFE.Utils;
 using System.Configuration;
 using Newtonsoft.Json;
-using BelreVex.Bll.Mf.Cliente;
 using Newtonsoft.Json.Linq;
-using Cylarix.Ucfe.Ventas.LibSat.Talonarios;
 using System.Runtime.Serialization.Json;
-using Cylarix.Ucfe.Ventas.LibSat;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel;
 using System.Data.SqlTypes;
-using Cylarix.Cfe.Common.Util;
-using BelreVex.Cfe.Common.Entities.MiFactura;
-using Cylarix.Ucfe.Ventas.LibTmp;
 
 namespace GestionCFE.Controllers
 {

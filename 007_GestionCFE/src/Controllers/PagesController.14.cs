@@ -4,7 +4,6 @@ using System.Web.Mvc;
 using GestionCFE.Utils;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using Cylarix.GestionUcfe.Client.Lib;
 using Cylarix.GestionUcfe.Logging;
 using static BelreVex.Cfe.Common.Entities.ParametroNvDeSistema;
 using Version = GestionCFE.Utils.Version;

@@ -7,8 +7,6 @@ namespace GestionCFE.Controllers
     using System.Web;
     using System.Web.Mvc;
     using BelreVex.Cfe.Common;
-    using BelreVex.Cfe.Common.ConsultaCFE;
-    using BelreVex.Cfe.Common.ConsultaInforme;
     using BelreVex.Cfe.Common.Entities;
     using Cylarix.GestionUcfe.Logging;
 

@@ -33,11 +33,11 @@ namespace GestionCFE.Controllers
                 // With no cached parameter the link is shown by default; with one, only an exact
                 // match with Parametros.VerdadEnString shows it.
                 if (cacheMostrarEnlacesMiFactura != null)
-                    ViewBag.mostrarEnlaceMiFactura = cacheMostrarEnlacesMiFactura.Valor == Parametros.VerdadEnString;
+                    ViewBag.mostrarEnlaceMiFactura = cacheMostrarEnlacesMiFactura.Valor == BelreVex.Cfe.Common.Entities.Parametros.VerdadEnString;
                 else
                     ViewBag.mostrarEnlaceMiFactura = true;
 
-                string urlMiFactura = Parametros.Get().UrlPortalMiFactura;
+                string urlMiFactura = BelreVex.Cfe.Common.Entities.Parametros.Get().UrlPortalMiFactura;
 
                 if (urlMiFactura != null)
                 {

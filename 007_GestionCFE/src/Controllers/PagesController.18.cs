@@ -10,7 +10,6 @@ namespace GestionCFE.Controllers
 {
     [ExceptionHandling]
     [SessionExpireFilter]
-    [OutputCache(Duration = 1)]
     public partial class PagesController : Controller
     {
         [ValidateAntiForgeryTokenAjaxToController]

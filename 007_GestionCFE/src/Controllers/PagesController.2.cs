@@ -67,7 +67,7 @@ namespace GestionCFE.Controllers
                 ViewBag.NumeroMaxLineasDetalle = 1;
 
 
-                string urlMiFactura = Parametros.Get().UrlPortalMiFactura;
+                string urlMiFactura = BelreVex.Cfe.Common.Entities.Parametros.Get().UrlPortalMiFactura;
 
                 if (urlMiFactura != null)
                 {

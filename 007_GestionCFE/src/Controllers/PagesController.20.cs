@@ -19,7 +19,6 @@ namespace GestionCFE.Controllers
     /// </summary>
     [SessionExpireFilter]
     [ExceptionHandling]
-    [OutputCache(Duration = 1)]
 
     public partial class PagesController : Controller
     {

@@ -5,7 +5,6 @@ using DevExpress.Web.Mvc;
 using GestionCFE.Utils;
 using Newtonsoft.Json;
 using Trx;
-using Trx.TrxDttoComponents;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using Cylarix.GestionUcfe.Logging;

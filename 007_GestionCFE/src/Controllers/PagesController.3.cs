@@ -16,7 +16,6 @@ namespace GestionCFE.Controllers
     /// </summary>
     [ExceptionHandling]
     [SessionExpireFilter]
-    [OutputCache(Duration = 1)]
     public partial class PagesController : Controller
     {
         [ValidateAntiForgeryTokenAjaxToController]

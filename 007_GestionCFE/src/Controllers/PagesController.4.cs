@@ -1,16 +1,11 @@
 using System;
 using System.Web;
 using System.Web.Mvc;
-using GestionCFE.Models.Confg;
-using GestionCFE.Models.CFE;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using GestionCFE.Utils;
-using BelreVex.Cfe.Common.DataAccessLayer;
-using GestionCFE.Models.Dashboard;
 using Cylarix.GestionUcfe.Logging;
 using DevExpress.Web.Mvc;
-using Cylarix.Ucfe.Entities.BPE;
 
 #pragma warning disable 0168, 0219, 0414
 namespace GestionCFE.Controllers

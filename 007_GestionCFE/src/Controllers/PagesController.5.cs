@@ -10,7 +10,6 @@ using System.ServiceModel;
 using System.Resources;
 using log4net;
 using Cylarix.GestionUcfe.Logging;
-using Cylarix.GestionUcfe.I18n;
 using Trx;
 using System.Web.Mvc.Razor;
 using System.Web.Security;

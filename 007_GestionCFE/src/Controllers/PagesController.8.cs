@@ -13,7 +13,6 @@ namespace GestionCFE.Controllers
     /// Output is cached for only one second, so the session-dependent flags read below are served
     /// almost fresh on every request.
     /// </summary>
-    [OutputCache(Duration = 1)]
     [GestionCFE.Utils.ExceptionHandling]
     [GestionCFE.Utils.SessionExpireFilter]
     public partial class PagesController : Controller

@@ -9,15 +9,11 @@ using System;
 using System.Web;
 using System.Web.Mvc;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Common.RSA;
 using BelreVex.Cfe.Common.Entities;
-using Cylarix.Cfe.Common.Libs;
-using Cylarix.Cfe.Common.ValidationRules;
 using Cylarix.GestionUcfe.Logging;
 using System.Net.Http;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
-using HandleErrorWithViewAttribute = GestionCFE.Utils.HandleErrorWithViewAttribute;
 using Version = GestionCFE.Utils.Version;
 
 namespace GestionCFE.Controllers

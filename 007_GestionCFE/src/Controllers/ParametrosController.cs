@@ -9,15 +9,11 @@ using BelreVex.Cfe.Common.Monitor;
 using Newtonsoft.Json;
 using GestionCFE.Models;
 using Cylarix.GestionUcfe.Logging;
-using BelreVex.Cfe.Common.DAL;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Database.Sql;
-using BelreVex.Cfe.Common.Database;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Mail;
 using GestionCFE.Utils;
 using System.Web.WebSockets;
-using BelreVex.Cfe.Common.Helpers;
 using System.Runtime.Caching;
 using System.Web.Script.Serialization;
 

@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using GestionCFE.Utils;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Enums;
 using BelreVex.Cfe.Common.Homologacion;
-using BelreVex.Cfe.Common.Util;
-using Cylarix.LibUcfe.Common;
-using Cylarix.LibUcfe.Xml.Cfe;
-using Cylarix.LibUcfe.Xml.Enumerations;
+using static Cylarix.LibUcfe.Xml.Enumerations;
 using System.Web;
 using System.Web.Mvc;
 

@@ -11,7 +11,6 @@ using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Inbox;
 using Cylarix.GestionUcfe.Logging;
-using Cylarix.GestionUcfe.Util;
 using Cylarix.LibUcfe.Xml;
 using Item_Det_FactIndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact;
 

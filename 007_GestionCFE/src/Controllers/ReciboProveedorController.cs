@@ -7,23 +7,15 @@ using System.Linq;
 using System.Web;
 using System.Web.Http;
 
-using SignClientNamespace;
 
 using GestionCFE.Utils;
 using System.Net.Security;
 using Cylarix.LibUcfe.Xml;
-using Cylarix.GestionUcfe.Utils;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using Trx.Exceptions;
 using Cylarix.GestionUcfe.Logging;
-using WsCaeClient;
-using GestionCFE.Utils.WsCaeN;
 using Cylarix.LibUcfe;
-using Cylarix.LibUcfe.Enum;
-using BelreVex.Cfe.Sec;
-using BelreVex.Cfe.Common.Entities.Consulta;
-using BelreVex.Cfe.Common.Entities.Enumerados;
 
 namespace GestionCFE.Controllers
 {

@@ -5,12 +5,10 @@ using BelreVex.Cfe.Common.Entities;
 using System.Web;
 using System.Web.Http;
 using log4net;
-using Cylarix.Cfe.Util;
 using Cylarix.GestionUcfe.Logging;
 using Newtonsoft.Json;
 using System.Net.Http.Formatting;
 using System.Net.Http;
-using Cylarix.FuturaUcfe.Util.Client;
 using BelreVex.Cfe.Common;
 using System.Xml;
 

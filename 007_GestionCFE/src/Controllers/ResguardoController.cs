@@ -12,7 +12,7 @@ using System.Web.Mvc;
 using Cylarix.LibUcfe;
 using System.Web.Routing;
 using GestionCFE.Utils;
-using Cylarix.Ucfe.Inbox.Txt2Xml;
+using static Cylarix.Ucfe.Inbox.Txt2Xml;
 using System.Runtime.Caching;
 
 namespace GestionCFE.Controllers

@@ -9,7 +9,6 @@ using System.Web;
 using System.Web.Http;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Comunicaciones.CylaRix.Recibos;
 using Cylarix.GestionUcfe.Logging;
 using GestionCFE.Controllers;
 

@@ -31,7 +31,7 @@ namespace GestionCFE.Controllers
 
             Logger.Instance.Log(LogType.Info, String.Format("[GetSobreRecibido]:[{0}]: SE INICIO LA TRANSACCION. Usuario: {1}.", id, usuario.Login));
 
-            var sobre = SobreRecibido.Get(id);
+            var sobre = SobreRecibido.Get(id, false);
             if (sobre == null)
                 throw new HttpResponseException(Request.CreateResponse(HttpStatusCode.NotFound));
 

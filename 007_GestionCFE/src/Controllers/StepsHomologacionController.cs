@@ -6,12 +6,9 @@ using System.Web.Http;
 
 using System.Web;
 using System.ServiceModel;
-using Trx.CylaRix.Cfe;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using Cylarix.GestionUcfe.Logging;
-using GestionCFE.Helpers;
-using GestionCFE.ViewModels;
 using System.Web.Http.Results;
 using System.Web.Http.Hosting;
 using System.Web.Security;

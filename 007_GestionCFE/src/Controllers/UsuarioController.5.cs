@@ -55,7 +55,7 @@ namespace GestionCFE.Controllers
                     Usuario = username,
                     UserAgent = Request.UserAgent
                 };
-                var result = Usuario.ValidarCodigoCambioPassword(username, Rut, codigo, Parametro);
+                Usuario.ValidarCodigoCambioPassword(username, Rut, codigo, Parametro);
                 // Runs only when validation did not throw, so the cache holds only codes that
                 // passed.
                 CacheRecuperarContrasenia.AddValue(username, codigo);

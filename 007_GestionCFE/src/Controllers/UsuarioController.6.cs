@@ -2,17 +2,10 @@ using System;
 using System.Web.Mvc;
 using BelreVex.Cfe.Common.Entities;
 using GestionCFE.Models;
-using Trx.Cfe.Application.Interfaces;
 using Cylarix.GestionUcfe.Logging;
-using GestionCFE.Resources;
-using Cylarix.GestionUcfe.Entities;
 using GestionCFE.Utils;
-using BelreVex.Cfe.Common.Schemas;
-using Trx.Cfe.Application.Entities;
 using DevExpress.Data.Helpers;
-using GestionCFE.Helpers;
 using CaptchaMvc.HtmlHelpers;
-using GestionCFE.Properties;
 
 namespace GestionCFE.Controllers
 {

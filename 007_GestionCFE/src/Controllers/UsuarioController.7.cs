@@ -1,22 +1,15 @@
 using System.Web.Mvc;
 using System.Web.Security;
 using Trx;
-using BelreVex.Cfe.Common.Data;
 using System;
 using System.Security.Cryptography;
-using BelreVex.Cfe.Common.Data.Repositories;
 using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Common.Entities;
 using Cylarix.GestionUcfe.Logging;
-using static BelreVex.Cfe.Common.Data.Repositories.AdendasRepository;
-using EcmaScript.NET.Collections;
 using static iTextSharp.text.pdf.AcroFields;
-using BelreVex.Cfe.Common.Services.Cache;
 using System.Web.UI;
 using Newtonsoft.Json;
 using GestionCFE.Utils;
-using Cylarix.UcfeCliente.Services;
-using BelreVex.Cfe.Common.Data.Interface;
 
 namespace GestionCFE.Controllers
 {
@@ -102,6 +95,12 @@ namespace GestionCFE.Controllers
                 }
             }
            
+        }
+    
+        /// <summary>The password-recovery page again, showing what the ViewBag holds (the failed check's code, the fields entered).</summary>
+        private ActionResult retornarVista(dynamic viewBag)
+        {
+            return View("RecuperarContrasena");
         }
     }
 }

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using System.Web;
 using System.Web.Mvc;
 using GestionCFE.Utils;
-using GestionCFE.Models.InquilinoViewModels;
 using System.Web.Security;
 using Cylarix.GestionUcfe.Logging;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common;
-using Cylarix.GestionUcfe.Portal.Utils;
 
 namespace GestionCFE.Controllers
 {

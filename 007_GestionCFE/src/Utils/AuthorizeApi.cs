@@ -9,7 +9,7 @@ namespace GestionCFE.Utils
     /// Web API counterpart of AuthorizeUser: the action runs only for a logged user holding the
     /// feature (or one of features); others get 401.
     /// </summary>
-    public class AuthorizeApi : AuthorizeAttribute
+    public class AuthorizeApiAttribute : AuthorizeAttribute
     {
         public Features feature { get; set; }
         public Features[] features { get; set; }

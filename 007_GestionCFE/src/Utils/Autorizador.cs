@@ -51,5 +51,30 @@ namespace GestionCFE.Utils
             if (usuario != null && usuario.Tipo == TipoUsuario.AdministradorDelSistema) return;
             autorizarEmpresas(Empresa.Get(idEmpresa.Value).Rut);
         }
+
+        /// <summary>autorizarEmpresa for a company id held as long.</summary>
+        public static void autorizarEmpresa(long? idEmpresa)
+        {
+            autorizarEmpresa((int?)idEmpresa);
+        }
+
+        /// <summary>True when the session's user is of the role (TipoUsuario) with this code.</summary>
+        public static bool autorizarRol(int rol)
+        {
+            var usuario = HttpContext.Current?.Session?[Constants.SessionUsuario] as Usuario;
+            return usuario != null && (int)usuario.Tipo == rol;
+        }
+
+        /// <summary>The server's testing-installation flag, as the home page cached it (CacheParametrosSistema).</summary>
+        public static bool EsInstalacionDeTesting()
+        {
+            return CacheParametrosSistema.GetCacheEsInstalacionDeTesting();
+        }
+
+        /// <summary>The server's homologation-installation flag, as the home page cached it (CacheParametrosSistema).</summary>
+        public static bool EsInstalacionDeHomologacion()
+        {
+            return CacheParametrosSistema.GetCacheEsInstalacionDeHomologacion();
+        }
     }
 }

@@ -15,5 +15,16 @@ namespace GestionCFE.Utils
         public const string CLAVES_PS_SIN_ACTIVAR = "ClavesPsSinActivar";
         public const string NOTIFICACION_MENSAJE = "NotificacionMensaje";
         public const string NOTIFICACION_MENSAJE_RECHAZADOS = "NotificacionMensajeRechazados";
+
+        /// <summary>The currency a document is in unless it says otherwise (Uruguayan pesos).</summary>
+        public const string MONEDA_DEFECTO = "UYU";
+
+        /// <summary>The signed-in user's session key under the name the import screens use.</summary>
+        public const string Clave_Usuario_Session = BelreVex.Cfe.Common.Constants.SessionUsuario;
+
+        /// <summary>DGI codes of a receiver's document type (import files): RUT, identity card, and a foreigner's id (NIE).</summary>
+        public const string tipoDocRUCcodigo = "2";
+        public const string tipoDocCIcodigo = "3";
+        public const string tipoDocNIEcodigo = "7";
     }
 }

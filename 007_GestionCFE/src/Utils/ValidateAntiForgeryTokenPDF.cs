@@ -12,7 +12,7 @@ namespace GestionCFE.Utils
     /// <seealso cref="System.Web.Mvc.FilterAttribute" />
     /// <seealso cref="System.Web.Mvc.IAuthorizationFilter" />
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Method, AllowMultiple = false, Inherited = true)]
-    public class ValidateAntiForgeryTokenPDF : FilterAttribute, IAuthorizationFilter
+    public class ValidateAntiForgeryTokenPDFAttribute : FilterAttribute, IAuthorizationFilter
     {
         #region methods
 

@@ -134,7 +134,7 @@ namespace BelreVex.Cfe.Common.Entities
 		/// contract.
 		/// </summary>
 		private Accion _siguiente;
-    internal Accion SiguienteAccion
+    public Accion SiguienteAccion
     {
 			get { return _siguiente; }
         set { _siguiente = value; }
@@ -144,15 +144,15 @@ namespace BelreVex.Cfe.Common.Entities
 		/// The rebuilt action and condition objects live only in this process and are not part of
 		/// the data contract.
 		/// </summary>
-		private Acciones.IAccion _AccionImpl;
-    internal Acciones.IAccion AccionImpl
+		private Acciones.IAccionImpl _AccionImpl;
+    public Acciones.IAccionImpl AccionImpl
     {
 			get { return _AccionImpl; }
 			set { _AccionImpl = value; }
     }
 
-		private Acciones.ICondicion _CondicionImpl;
-    internal Acciones.ICondicion CondicionImpl
+		private Acciones.ICondicionImpl _CondicionImpl;
+    public Acciones.ICondicionImpl CondicionImpl
     {
 			get { return _CondicionImpl; }
 			set { _CondicionImpl = value; }

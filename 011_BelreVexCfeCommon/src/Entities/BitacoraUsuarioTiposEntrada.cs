@@ -30,5 +30,8 @@ namespace BelreVex.Cfe.Common.Entities
         AsistenteAlEmitir = 20,
         Administrar = 21,
         PasajeProcesoEstado = 22,
+        // Log entries the portal (007) writes: removing a company's printed-representation template (EmpresaController.cs:234), and generating a printed representation (PDFController.3.cs).
+        EliminarRepresentacionImpreso = 23,
+        RepresentacionImpresa = 24,
     }
 }

@@ -54,7 +54,7 @@ namespace BelreVex.Cfe.Common.Entities
         /// when exportarCobranzas is true. The setup is not passed here, so it must already be
         /// saved for the company.
         /// </summary>
-        public static ResultadoExportacion Exportar(ParametrosExportacion parametros, CfeEmitidoFilter filter, bool exportarCobranzas, TipoExportacionContable tipo)
+        public static ResultadoExportacion Exportar(ParametrosExportacion parametros, CfeEmitidoFilter filter, bool exportarCobranzas, TipoExportacionContable tipo = TipoExportacionContable.Memory)
         {
             return EntityServices.ExportarMemory(parametros, filter, exportarCobranzas, tipo);
         }

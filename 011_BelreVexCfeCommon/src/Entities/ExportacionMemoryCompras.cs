@@ -15,6 +15,11 @@ namespace BelreVex.Cfe.Common.Entities
     [DataContract]
     public class ExportacionMemoryCompras : EntityBase
     {
+        public const string LETRA_LIBROS = Constants.TokenReglaMoneda;
+        public const string COLUMN_FECHA_FORMAT = "yyyyMMdd";
+        public const string COLUMN_MONEDA = "Moneda", COLUMN_FECHA = "Fecha", COLUMN_RUBRO = "Rubro", COLUMN_NROASIENTO = "NroAsiento", COLUMN_LINEAL = "Lineal",
+            COLUMN_DEBE = "Debe", COLUMN_HABER = "Haber", COLUMN_DEBEDOLARES = "DebeDolares", COLUMN_HABERDOLARES = "HaberDolares", COLUMN_CODOPERACION = "CodOperacion",
+            COLUMN_FOLIO = "Folio", COLUMN_DEBECONCEPTO = "DebeConcepto", COLUMN_TIPOCAMBIO = "TipoCambio", COLUMN_PLAZOVTO = "PlazoVto", COLUMN_CONCEPTO = "Concepto";
         [DataMember]
         public int IdEmpresa { get; set; }
         [DataMember]
@@ -58,7 +63,7 @@ namespace BelreVex.Cfe.Common.Entities
         /// Runs the purchase export for the documents matched by the filter; exportarCobranzas
         /// selects whether collections are included.
         /// </summary>
-        public static ResultadoExportacion Exportar(ParametrosExportacion parametros, CfeRecibidoFilter filter, bool exportarCobranzas, TipoExportacionContable tipo)
+        public static ResultadoExportacion Exportar(ParametrosExportacion parametros, CfeRecibidoFilter filter, bool exportarCobranzas, TipoExportacionContable tipo = TipoExportacionContable.Memory)
         { 
             return EntityServices.ExportarMemoryCompras(parametros, filter, exportarCobranzas, tipo);
         }

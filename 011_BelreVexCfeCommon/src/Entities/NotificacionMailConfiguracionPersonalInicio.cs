@@ -112,7 +112,7 @@ namespace BelreVex.Cfe.Common.Entities
         /// Lists the titles of the enabled events in a fixed order, separated by ", ". For example,
         /// VerCfeDuplicado and VerSobreRechazadoPorDgi alone give their two titles joined by ", ".
         /// </summary>
-        internal string EventosHabilitadosAsString()
+        public string EventosHabilitadosAsString()
         {
             // Becomes true once a title has been written. Every later title is preceded by a
             // separator, so the text never starts or ends with ", ".

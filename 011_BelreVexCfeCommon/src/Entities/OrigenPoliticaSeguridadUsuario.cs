@@ -8,5 +8,8 @@ namespace BelreVex.Cfe.Common.Entities
         Sistema,
         Empresa,
         Usuario
+        ,
+        // A company with no policy of its own (007 EmpresaController.cs:311).
+        SinPolitica
     }
 }

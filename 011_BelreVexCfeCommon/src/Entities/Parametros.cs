@@ -10,6 +10,9 @@ namespace BelreVex.Cfe.Common.Entities
     [DataContract]
     public class Parametros : EntityBase
     {
+        /// <summary>The text a system parameter (ParametroNvDeSistema.Valor) holds for true, as the server writes it.</summary>
+        public const string VerdadEnString = "1";
+
         /// <summary>
         /// Id of the single settings row.
         /// </summary>

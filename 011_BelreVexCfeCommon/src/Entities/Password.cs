@@ -12,5 +12,11 @@ namespace BelreVex.Cfe.Common.Entities
         {
             return Convert.ToBase64String(secret);
         }
+
+        /// <summary>A password typed as text (007 SucursalController: certificate keys), encoded as its UTF-8 bytes.</summary>
+        public static string Encrypt(string secret)
+        {
+            return Encrypt(System.Text.Encoding.UTF8.GetBytes(secret));
+        }
     }
 }

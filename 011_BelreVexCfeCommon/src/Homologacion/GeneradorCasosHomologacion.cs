@@ -129,10 +129,10 @@ namespace BelreVex.Cfe.Common.Homologacion
                 var cfeXml = new Cylarix.LibUcfe.Xml.CFE();
                 cfeXml.ETck = new Cylarix.LibUcfe.Xml.ETck();
                 Cylarix.LibUcfe.Xml.IdDoc_Tck encabezadoXmlIdDoc = cfeXml.ETck.Encabezado.IdDoc;
-                encabezadoXmlIdDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_TipoCFE.Item101;
+                encabezadoXmlIdDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_TipoCFE.n101;
                 encabezadoXmlIdDoc.FchEmis.SetDate((short)date.Year, (byte)date.Month, (byte)date.Day);
-                encabezadoXmlIdDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_MntBruto.Item1;
-                encabezadoXmlIdDoc.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_FmaPago.Item1;
+                encabezadoXmlIdDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_MntBruto.n1;
+                encabezadoXmlIdDoc.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_FmaPago.n1;
                 Cylarix.LibUcfe.Xml.Emisor encabezadoXmlEmisor = cfeXml.ETck.Encabezado.Emisor;
                 // Rut and RazonSocial are trimmed, so a null in either throws
                 // NullReferenceException here. The other issuer fields are copied without
@@ -147,8 +147,8 @@ namespace BelreVex.Cfe.Common.Homologacion
                 // The receiver is replaced with a new object so every case starts from the same
                 // fixed document type, country, number and name.
                 cfeXml.ETck.Encabezado.Receptor = new Cylarix.LibUcfe.Xml.Receptor_Tck();
-                cfeXml.ETck.Encabezado.Receptor.TipoDocRecep = Cylarix.LibUcfe.Xml.Enumerations.DocType.Nie;
-                cfeXml.ETck.Encabezado.Receptor.CodPaisRecep = Cylarix.LibUcfe.Xml.Enumerations.CodPaisType.Af;
+                cfeXml.ETck.Encabezado.Receptor.TipoDocRecep = Cylarix.LibUcfe.Xml.Enumerations.DocType.n7;
+                cfeXml.ETck.Encabezado.Receptor.CodPaisRecep = Cylarix.LibUcfe.Xml.Enumerations.CodPaisType.AF;
                 cfeXml.ETck.Encabezado.Receptor.Receptor_Tck_Choice = new Cylarix.LibUcfe.Xml.Receptor_Tck_Choice();
                 cfeXml.ETck.Encabezado.Receptor.Receptor_Tck_Choice.DocRecep = "132012300";
                 cfeXml.ETck.Encabezado.Receptor.RznSocRecep = "Receptor Pais1";
@@ -167,14 +167,14 @@ namespace BelreVex.Cfe.Common.Homologacion
                 // Recompute every total below if any quantity or price changes.
                 Cylarix.LibUcfe.Xml.Totales totalesXml = request.ETck.Encabezado.Totales;
                 totalesXml.TpoMoneda = Cylarix.LibUcfe.Xml.Enumerations.TipMonType.UYU;
-                totalesXml.IVATasaMin = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.Item0;
-                totalesXml.IVATasaBasica = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.Item1;
+                totalesXml.IVATasaMin = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.n10FullStop000;
+                totalesXml.IVATasaBasica = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.n22FullStop000;
                 // Basic-rate line, 400 x 4200 = 1680000 with tax included. The totals are
                 // consistent with a 22% basic rate: 1680000 / 1.22 = 1377049.18 net and 1680000 -
                 // 1377049.18 = 302950.82 IVA.
                 request.ETck.Detalle.Item.Add(new Cylarix.LibUcfe.Xml.Item_Det_Fact()
                 {
-                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item3,
+                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n3,
                     NroLinDet = 1,
                     NomItem = "Item e-ticket tasa basica",
                     Cantidad = 400,
@@ -190,7 +190,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 // is 3960 / 1.1 = 3600 and the IVA is 360.
                 request.ETck.Detalle.Item.Add(new Cylarix.LibUcfe.Xml.Item_Det_Fact()
                 {
-                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item2,
+                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n2,
                     NroLinDet = 2,
                     NomItem = "Item e-ticket tasa mínima",
                     Cantidad = 180,
@@ -204,7 +204,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 totalesXml.MntIVATasaMin = 360M;
                 request.ETck.Detalle.Item.Add(new Cylarix.LibUcfe.Xml.Item_Det_Fact()
                 {
-                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item1,
+                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n1,
                     NroLinDet = 3,
                     NomItem = "Item del e-ticket no gravado",
                     Cantidad = 120,
@@ -231,13 +231,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             {
                 Cylarix.LibUcfe.Xml.Totales totalesXml = request.ETck.Encabezado.Totales;
                 totalesXml.TpoMoneda = Cylarix.LibUcfe.Xml.Enumerations.TipMonType.UYU;
-                totalesXml.IVATasaMin = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.Item0;
-                totalesXml.IVATasaBasica = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.Item1;
+                totalesXml.IVATasaMin = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.n10FullStop000;
+                totalesXml.IVATasaBasica = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.n22FullStop000;
                 // Minimum-rate line, 500 x 1650 = 825000, so the net is 825000 / 1.1 = 750000 and
                 // the IVA is 75000.
                 request.ETck.Detalle.Item.Add(new Cylarix.LibUcfe.Xml.Item_Det_Fact()
                 {
-                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item2,
+                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n2,
                     NroLinDet = 1,
                     NomItem = "Item e-ticket tasa mínima",
                     Cantidad = 500,
@@ -254,7 +254,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 // negatively.
                 request.ETck.Detalle.Item.Add(new Cylarix.LibUcfe.Xml.Item_Det_Fact()
                 {
-                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item6,
+                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n6,
                     NroLinDet = 2,
                     NomItem = "Item e-ticket  exento",
                     Cantidad = 100,
@@ -264,7 +264,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 });
                 request.ETck.Detalle.Item.Add(new Cylarix.LibUcfe.Xml.Item_Det_Fact()
                 {
-                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item7,
+                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n7,
                     NroLinDet = 3,
                     NomItem = "Item e-ticket  exento",
                     Cantidad = 1,
@@ -288,14 +288,14 @@ namespace BelreVex.Cfe.Common.Homologacion
             {
                 Cylarix.LibUcfe.Xml.Totales totalesXml = request.ETck.Encabezado.Totales;
                 totalesXml.TpoMoneda = Cylarix.LibUcfe.Xml.Enumerations.TipMonType.UYU;
-                totalesXml.IVATasaMin = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.Item0;
-                totalesXml.IVATasaBasica = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.Item1;
+                totalesXml.IVATasaMin = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.n10FullStop000;
+                totalesXml.IVATasaBasica = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.n22FullStop000;
                 // Minimum-rate line, 800 x 1500 = 1200000. The net is 1200000 / 1.1 = 1090909.09
                 // and the IVA is the remainder, 109090.91, so the two still sum exactly to the
                 // line amount.
                 request.ETck.Detalle.Item.Add(new Cylarix.LibUcfe.Xml.Item_Det_Fact()
                 {
-                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item2,
+                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n2,
                     NroLinDet = 1,
                     NomItem = "Item e-ticket tasa mínima",
                     Cantidad = 800,
@@ -311,7 +311,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 // the IVA is the remainder, 64918.03.
                 request.ETck.Detalle.Item.Add(new Cylarix.LibUcfe.Xml.Item_Det_Fact()
                 {
-                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item3,
+                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n3,
                     NroLinDet = 2,
                     NomItem = "Item e-ticket tasa básica",
                     Cantidad = 100,
@@ -335,13 +335,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             {
                 Cylarix.LibUcfe.Xml.Totales totalesXml = request.ETck.Encabezado.Totales;
                 totalesXml.TpoMoneda = Cylarix.LibUcfe.Xml.Enumerations.TipMonType.UYU;
-                totalesXml.IVATasaMin = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.Item0;
-                totalesXml.IVATasaBasica = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.Item1;
+                totalesXml.IVATasaMin = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.n10FullStop000;
+                totalesXml.IVATasaBasica = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.n22FullStop000;
                 // This case has a single minimum-rate line, 1000 x 4400 = 4400000, so the net is
                 // 4400000 / 1.1 = 4000000 and the IVA is 400000. No basic-rate totals are set.
                 request.ETck.Detalle.Item.Add(new Cylarix.LibUcfe.Xml.Item_Det_Fact()
                 {
-                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item2,
+                    IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n2,
                     NroLinDet = 1,
                     NomItem = "Item e-ticket tasa mínima",
                     Cantidad = 1000,

@@ -14,6 +14,10 @@ namespace BelreVex.Cfe.Common.Monitor
     public class ContadorActividadDelSistema
     {
         /// <summary>
+        /// Name of the system parameter (ParametroNvDeSistema) that keeps the counters between runs.
+        /// </summary>
+        public const string CampoEnParametrosSistemaParaGuardarElContador = "ContadorActividadDelSistema";
+        /// <summary>
         /// Cache de la instancia
         /// </summary>
         private static volatile ContadorActividadDelSistema instance;

@@ -163,17 +163,17 @@ namespace Reports
             }
             catch (ApplicationException)
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw;
             }
             catch (CryptographicException e)
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(e.Message);
             }
             catch (NotSupportedException e)
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(e.Message);
             }
         }
@@ -227,9 +227,9 @@ namespace Reports
             {
                 SobreEmitido sobreEmitidoPrincipalContraparte =
                     dalServices.GetSobreEmitido(trxDesc, cfeEmitido.IdSobreEmitidoReceptor.Value, false, false);
-                if (sobreEmitidoPrincipalContraparte.Estado == EstadoSobreEmitido.PENDIENTE_ENVIO
-                    || sobreEmitidoPrincipalContraparte.Estado == EstadoSobreEmitido.ENVIADO
-                    || sobreEmitidoPrincipalContraparte.Estado == EstadoSobreEmitido.RESPONDIDO_DGI_OK)
+                if (sobreEmitidoPrincipalContraparte.Estado == EstadoSobreEmitido.EnEsperaDeEnvio
+                    || sobreEmitidoPrincipalContraparte.Estado == EstadoSobreEmitido.EsperandoRespuesta
+                    || sobreEmitidoPrincipalContraparte.Estado == EstadoSobreEmitido.AceptadoSegundaRespuestaRecibida)
                 {
                     // Example: an envelope of 3 invoices with 3 voided or answered, of which 2 are
                     // voided, becomes FINALIZADO. With all 3 voided it becomes ANULADO. With 2 of
@@ -241,8 +241,8 @@ namespace Reports
                         sobreEmitidoPrincipalContraparte.Estado =
                             sobreEmitidoPrincipalContraparte.CantidadComprobantes <=
                             dalServices.CalcularCuantosCfeAnulados(trxDesc, sobreEmitidoPrincipalContraparte.Id)
-                                ? EstadoSobreEmitido.ANULADO
-                                : EstadoSobreEmitido.FINALIZADO;
+                                ? EstadoSobreEmitido.Descartado
+                                : EstadoSobreEmitido.AceptadoSegundaRespuestaRecibida;
                         dalServices.UpdateSobreEmitidoEstado(trxDesc, sobreEmitidoPrincipalContraparte);
                     }
                 }
@@ -250,13 +250,13 @@ namespace Reports
                 // A notice for the receiver is queued only when the envelope is no longer waiting
                 // to be sent. A PENDIENTE_ENVIO envelope is instead re-packed by
                 // ProcessCfeAcknowledgement.
-                if (sobreEmitidoPrincipalContraparte.Estado != EstadoSobreEmitido.PENDIENTE_ENVIO)
+                if (sobreEmitidoPrincipalContraparte.Estado != EstadoSobreEmitido.EnEsperaDeEnvio)
                 {
                     dalServices.InsertNotificacion(trxDesc,
                         new Notificacion
                         {
                             TipoNotificacion = TipoNotificacion.SOBRE_PENDIENTE_RECEPTOR,
-                            Estado = EstadoNotificacion.PENDIENTE,
+                            Estado = EstadoNotificacion.EnCola,
                             IdEmpresa = cfeEmitido.IdEmpresa,
                             IdRegistro = cfeEmitido.Id,
                             FechaAlta = DateTime.Now,
@@ -446,7 +446,7 @@ namespace Reports
             }
             catch (ApplicationException e)
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(string.Format(Resources.ErrorAlValidarFirmaAckSobre,
                     (sobreEmitido.EsEnvioADgi ? Resources.ErrorAlValidarFirmaAckSobreDgi : Resources.ErrorAlValidarFirmaAckSobreReceptor),
                     e.Message));
@@ -454,7 +454,7 @@ namespace Reports
 
             if (sobreEmitido.RucEmisor != ackSobredef.Caratula.RUCEmisor)
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(string.Format(
                     Resources.ErrorEnRucEmisorAckSobreRucLocalErrado, sobreEmitido.RucEmisor,
                     ackSobredef.Caratula.RUCEmisor));
@@ -462,7 +462,7 @@ namespace Reports
 
             if (sobreEmitido.RutReceptor != ackSobredef.Caratula.RUCReceptor)
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(string.Format(
                     Resources.ErrorEnRutReceptorAckSobreRutLocalErrado, sobreEmitido.RutReceptor,
                     ackSobredef.Caratula.RUCReceptor));
@@ -470,7 +470,7 @@ namespace Reports
 
             if (!long.TryParse(ackSobredef.Caratula.IDEmisor, out idSobreEmitido))
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(string.Format(Resources.IdEmisorEnAckSobreBadFormat,
                     ackSobredef.Caratula.IDEmisor));
             }
@@ -480,7 +480,7 @@ namespace Reports
             // only a rejection may carry it.
             if (sobreEmitido.Id != idSobreEmitido && idSobreEmitido != 0)
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(string.Format(Resources.
                          ErrorEnIdSobreEmitidoAckSobreLocalErradoOPendientesInstalUpdateMasiva,
                     sobreEmitido.Id, idSobreEmitido));
@@ -493,7 +493,7 @@ namespace Reports
             long uint64Aux;
             if (!long.TryParse(ackSobredef.Caratula.IDReceptor, out uint64Aux))
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(string.Format(Resources.IdReceptorEnAckSobreBadFormat,
                     ackSobredef.Caratula.IDReceptor));
             }
@@ -504,7 +504,7 @@ namespace Reports
             {
                 if (idSobreEmitido == 0)
                 {
-                    sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                    sobreEmitido.Estado = EstadoSobreEmitido.Error;
                     throw new ApplicationException(string.Format(Resources.
                             ErrorEnIdSobreEmitidoAckSobreLocalErradoOPendientesInstalUpdateMasiva, sobreEmitido.Id,
                         idSobreEmitido));
@@ -524,7 +524,7 @@ namespace Reports
                 }
                 else if (esConsulta)
                 {
-                    sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                    sobreEmitido.Estado = EstadoSobreEmitido.Error;
                     throw new ApplicationException(Resources.Variante2DeDgiMajoraInformarChequearElCertificadoDgi);
                 }
 
@@ -542,7 +542,7 @@ namespace Reports
                 // A receiver envelope that is already FINALIZADO ignores a later rejection: no
                 // state change, no record and no mail.
                 if (!sobreEmitido.EsEnvioADgi &&
-                    sobreEmitido.Estado == EstadoSobreEmitido.FINALIZADO)
+                    sobreEmitido.Estado == EstadoSobreEmitido.AceptadoSegundaRespuestaRecibida)
                     return;
                 if (ackSobredef.Detalle.MotivosRechazo != null && ackSobredef.Detalle.MotivosRechazo.Length > 0)
                 {
@@ -608,7 +608,7 @@ namespace Reports
 
                         if (sobreEmitidoContraparte != null)
                         {
-                            sobreEmitidoContraparte.Estado = EstadoSobreEmitido.RESPONDIDO_DGI_RECHAZO_OTRO;
+                            sobreEmitidoContraparte.Estado = EstadoSobreEmitido.Rechazado;
                             dalServices.UpdateSobreEmitidoEstado(trxDesc, sobreEmitidoContraparte);
                         }
 
@@ -624,7 +624,7 @@ namespace Reports
                         dalServices.SobreDgiRechazadoMarcarCfeComoRechazadosReceptor(trxDesc, sobreEmitido.Id);
 
                     // DGI and receiver rejections both end in this same state.
-                    sobreEmitido.Estado = EstadoSobreEmitido.RESPONDIDO_DGI_RECHAZO_RECEPTOR;
+                    sobreEmitido.Estado = EstadoSobreEmitido.Rechazado;
                     dalServices.UpdateSobreEmitidoPrimeraRespuesta(trxDesc, sobreEmitido);
                     long bitacoraId = dalServices.InsertBitacoraSobreEmitido(trxDesc,
                         new BitacoraSobreEmitido
@@ -669,13 +669,13 @@ namespace Reports
 					    trxDesc, sobreEmitido.IdSobreEmitidoContraparte.Value, false, false);
 			    if (sobreEmitidoContraparte != null)
 			    {
-				    sobreEmitidoContraparte.Estado = EstadoSobreEmitido.PENDIENTE_ENVIO;
+				    sobreEmitidoContraparte.Estado = EstadoSobreEmitido.EnEsperaDeEnvio;
 				    dalServices.UpdateSobreEmitidoEstado(trxDesc, sobreEmitidoContraparte);
 			    }
 		    }
 
-		    if (sobreEmitido.EsEnvioADgi || sobreEmitido.Estado == EstadoSobreEmitido.ENVIADO)
-			    sobreEmitido.Estado = EstadoSobreEmitido.RESPONDIDO_DGI_OK;
+		    if (sobreEmitido.EsEnvioADgi || sobreEmitido.Estado == EstadoSobreEmitido.EsperandoRespuesta)
+			    sobreEmitido.Estado = EstadoSobreEmitido.AceptadoSegundaRespuestaRecibida;
 		    if (!sobreEmitido.EsEnvioADgi && sobreEmitido.ModoDeEnvio == Parameter.MODO_DE_ENVIO_EMAIL)
 			    sobreEmitido.FechaReintentoEnvio = DateTime.Now.AddDays(20.0);
 
@@ -796,14 +796,14 @@ namespace Reports
             }
             catch (ApplicationException e)
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(string.Format(Resources.ErrorAlValidarFirmaAckCfeDgi,
                     e.Message));
             }
 
             if (sobreEmitido.RucEmisor != ackCFE.Caratula.RUCEmisor)
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(string.Format(
                     Resources.ErrorEnRucEmisorAckCfeRucLocalErrado, sobreEmitido.RucEmisor,
                     ackCFE.Caratula.RUCEmisor));
@@ -811,7 +811,7 @@ namespace Reports
 
             if (sobreEmitido.RutReceptor != ackCFE.Caratula.RUCReceptor)
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(string.Format(
                     Resources.ErrorEnRutReceptorAckCfeRutLocalErrado, sobreEmitido.RutReceptor,
                     ackCFE.Caratula.RUCReceptor));
@@ -820,7 +820,7 @@ namespace Reports
             long idSobreEmitido;
             if (!long.TryParse(ackCFE.Caratula.IDEmisor, out idSobreEmitido))
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(string.Format(
                     Resources.IdEmisorEnAckCfeBadFormat, ackCFE.Caratula.IDEmisor));
             }
@@ -828,7 +828,7 @@ namespace Reports
             // Unlike the first reply, an IDEmisor of 0 is not accepted here.
             if (sobreEmitido.Id != idSobreEmitido)
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(string.Format(
                     Resources.
                         ErrorEnIdSobreEmitidoAckCfeLocalErradoOPendientesInstalUpdateMasiva,
@@ -837,14 +837,14 @@ namespace Reports
             int respondenC2;
             if (!int.TryParse(ackCFE.Caratula.CantResponden, out respondenC2))
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(string.Format(
                     Resources.ErrorEnCantRespondenAckCfeErrorEnElFormato, ackCFE.Caratula.CantResponden));
             }
 
             if (respondenC2 != sobreEmitido.CantidadComprobantes)
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(string.Format(
                     Resources.ErrorEnCantRespondenAckCfeDiferente, respondenC2, sobreEmitido.CantidadComprobantes));
             }
@@ -864,7 +864,7 @@ namespace Reports
                         int nroCfe;
                         if (!int.TryParse(det.NroCFE, out nroCfe))
                         {
-                            sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                            sobreEmitido.Estado = EstadoSobreEmitido.Error;
                             throw new ApplicationException(string.Format(
                                 Resources.
                                     ErrorEnNroCfEnAckCfeErrorEnElFormato, det.NroCFE));
@@ -953,7 +953,7 @@ namespace Reports
                                         }
                                         else
                                         {
-                                            sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                                            sobreEmitido.Estado = EstadoSobreEmitido.Error;
                                             throw new ApplicationException(string.Format(
                                                 Resources.ErrorDeTipoInesperadoParaMotivoDeRechoEnCfe, it.GetType()));
                                         }
@@ -988,7 +988,7 @@ namespace Reports
                         }
                         else
                         {
-                            sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                            sobreEmitido.Estado = EstadoSobreEmitido.Error;
                             throw new ApplicationException(string.Format(
                                 Resources
                                     .ErrorTipoYSerieYNroAprobCfeRcfEnAckCfeNoPertenceAlSobreEmitidoIdSobreSun,
@@ -999,7 +999,7 @@ namespace Reports
                 }
 
                 // The envelope ends FINALIZADO whatever the outcome of each invoice.
-                sobreEmitido.Estado = EstadoSobreEmitido.FINALIZADO;
+                sobreEmitido.Estado = EstadoSobreEmitido.AceptadoSegundaRespuestaRecibida;
                 dalServices.UpdateSobreEmitidoSegundaRespuesta(trxDesc, sobreEmitido);
 
                 long bitacoraSobreId = dalServices.InsertBitacoraSobreEmitido(trxDesc,
@@ -1073,7 +1073,7 @@ namespace Reports
                 foreach (long idSobreReceptor in idsSobresReceptor)
                 {
                     SobreEmitido sobreEmitidoReceptor = dalServices.GetSobreEmitido(trxDesc, idSobreReceptor, false, false);
-                    if (sobreEmitidoReceptor.Estado == EstadoSobreEmitido.PENDIENTE_ENVIO)
+                    if (sobreEmitidoReceptor.Estado == EstadoSobreEmitido.EnEsperaDeEnvio)
                     {
                         int cantidadCfes;
                         List<CfeEmitido> cfesSobre = dalServices.GetCfeEmitidoByIdSobreEmitidoFirst(trxDesc,
@@ -1082,14 +1082,14 @@ namespace Reports
                         // the full count, so a larger envelope is caught here.
                         if (cantidadCfes > MaxCfesPorSobre)
                         {
-                            sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                            sobreEmitido.Estado = EstadoSobreEmitido.Error;
                             throw new BugException(Resources.DemasiadosCfeEnSobreReceptor);
                         }
 
                         List<long> idsCfeVigentes = cfesSobre.Where(c => !c.Anulado).Select(c => c.Id).ToList();
                         if (idsCfeVigentes.Count == 0)
                         {
-                            sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                            sobreEmitido.Estado = EstadoSobreEmitido.Error;
                             throw new BugException(Resources.SobreReceptorSinCfeVigentes);
                         }
 
@@ -1111,7 +1111,7 @@ namespace Reports
                                     cfeVigente.EmisorCertificadoFirma, cfeVigente.SerialCertificadoFirma);
                                 if (certificadoFirma == null)
                                 {
-                                    sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                                    sobreEmitido.Estado = EstadoSobreEmitido.Error;
                                     throw new BugException(string.Format(Resources.NoSeEncontroCertificadoFirmaCfe,
                                         cfeVigente.Id));
                                 }
@@ -1133,7 +1133,7 @@ namespace Reports
                             RucEmisor = sobreEmitidoReceptor.RucEmisor,
                             CantidadComprobantes = idsCfeVigentes.Count,
                             FechaHoraSobre = DateTime.Now,
-                            Estado = EstadoSobreEmitido.PENDIENTE_ENVIO,
+                            Estado = EstadoSobreEmitido.EnEsperaDeEnvio,
                             IdSobreEmitidoContraparte = sobreEmitidoDgi.Id
                         };
                         // Inserted before anything reads nuevoSobreReceptor.Id: the log entry, the
@@ -1158,7 +1158,7 @@ namespace Reports
 
                         sobreEmitidoDgi.IdSobreEmitidoContraparte = nuevoSobreReceptor.Id;
                         dalServices.UpdateSobreEmitidoIdSobreContraparte(trxDesc, sobreEmitidoDgi);
-                        sobreEmitidoReceptor.Estado = EstadoSobreEmitido.REENVIADO;
+                        sobreEmitidoReceptor.Estado = EstadoSobreEmitido.Reensobrado;
                         dalServices.UpdateSobreEmitidoEstado(trxDesc, sobreEmitidoReceptor);
                     }
                 }
@@ -1349,7 +1349,7 @@ namespace Reports
             }
             catch (ApplicationException e)
             {
-                sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                sobreEmitido.Estado = EstadoSobreEmitido.Error;
                 throw new ApplicationException(string.Format(Resources.ErrorAlValidarFirmaAckCfeReceptor,
                     e.Message));
             }
@@ -1483,7 +1483,7 @@ namespace Reports
                         }
                         else
                         {
-                            sobreEmitido.Estado = EstadoSobreEmitido.ERROR;
+                            sobreEmitido.Estado = EstadoSobreEmitido.Error;
                             throw new ApplicationException(string.Format(
                                 Resources
                                     .ErrorTipoYSerieYNroAprobCfeRcfEnAckCfeNoPertenceAlSobreEmitidoIdSobreSun,
@@ -1498,7 +1498,7 @@ namespace Reports
                 if (sobreEmitido.CantidadComprobantes <=
                     dalServices.CalcularCuantosCfeAnuladosOConRespuestaEnSobre(trxDesc, sobreEmitido.Id))
                 {
-                    sobreEmitido.Estado = EstadoSobreEmitido.FINALIZADO;
+                    sobreEmitido.Estado = EstadoSobreEmitido.AceptadoSegundaRespuestaRecibida;
                 }
 
 	            dalServices.UpdateSobreEmitidoSegundaRespuesta(trxDesc, sobreEmitido);
@@ -1550,8 +1550,8 @@ namespace Reports
             }
             catch (ApplicationException)
             {
-                reporte.Estado = EstadoReporte.ERROR;
-                versionReporte.Estado = EstadoReporte.ERROR;
+                reporte.Estado = EstadoReporte.Error;
+                versionReporte.Estado = EstadoReporte.Error;
                 throw;
             }
         }
@@ -1667,11 +1667,11 @@ namespace Reports
             {
                 using (ITransactionDescriptor trxDesc = dalServices.GetTransactionDescriptor(true))
                 {
-                    if (!dalServices.SetEstadoReporte(trxDesc, reporte, EstadoReporte.ACEPTADO))
+                    if (!dalServices.SetEstadoReporte(trxDesc, reporte, EstadoReporte.Aceptado))
                         throw new BugException();
 
-                    reporte.Estado = EstadoReporte.ACEPTADO;
-                    versionReporte.Estado = EstadoReporte.ACEPTADO;
+                    reporte.Estado = EstadoReporte.Aceptado;
+                    versionReporte.Estado = EstadoReporte.Aceptado;
 
                     dalServices.UpdateRespuestaReporte(trxDesc, versionReporte);
 
@@ -1715,11 +1715,11 @@ namespace Reports
 
                 using (ITransactionDescriptor trxDesc = dalServices.GetTransactionDescriptor(true))
                 {
-                    if (!dalServices.SetEstadoReporte(trxDesc, reporte, EstadoReporte.RECHAZADO))
+                    if (!dalServices.SetEstadoReporte(trxDesc, reporte, EstadoReporte.Rechazado))
                         throw new BugException();
 
-                    reporte.Estado = EstadoReporte.RECHAZADO;
-                    versionReporte.Estado = EstadoReporte.RECHAZADO;
+                    reporte.Estado = EstadoReporte.Rechazado;
+                    versionReporte.Estado = EstadoReporte.Rechazado;
                     dalServices.UpdateRespuestaReporte(trxDesc, versionReporte);
 
                     trxDesc.Transaction.Commit();

@@ -77,8 +77,8 @@ namespace Reports
         public ILogger Logger
         {
             // The logger is resolved once and cached. Setting LoggerName after the first access
-            // does not change it. A null LoggerName falls back to CommonDefinitions.ServiceLogger.
-            get { return _logger ?? (_logger = LogManager.GetLogger(LoggerName ?? CommonDefinitions.ServiceLogger)); }
+            // does not change it. A null LoggerName gives the default logger.
+            get { return _logger ?? (_logger = LogManager.GetLogger(LoggerName)); }
             set { _logger = value; }
         }
 
@@ -504,7 +504,7 @@ namespace Reports
                             new AccionesFilter
                             {
                                 IdEmpresa = idEmpresa,
-                                Grupo = GrupoDesencadenadorAccion.Tipo1
+                                Grupo = GrupoDesencadenadorAccion.CfeEmitido
                             },
                             Int32.MaxValue,
                             out cant));
@@ -518,11 +518,11 @@ namespace Reports
                             new AccionesFilter
                             {
                                 IdEmpresa = idEmpresa,
-                                Grupo = GrupoDesencadenadorAccion.Tipo2
+                                Grupo = GrupoDesencadenadorAccion.CfeRecibido
                             },
                             Int32.MaxValue,
                             out cant));
-                    // The count covers both groups. Loading 3 Tipo1 and 4 Tipo2 actions logs
+                    // The count covers both groups. Loading 3 emitted and 4 received actions logs
                     // "Cargadas 7 acciones". Disabled actions are counted even though
                     // AddUpdateEnRepo leaves them out of the chains.
                     cant += cant2;
@@ -709,7 +709,7 @@ namespace Reports
                                 _srvDal);
                     if (lu != null)
                         LogUtils.AddToLu(lu, $"Condicion: {accion.CondicionImpl}");
-                    dIt = accion.CondicionImpl.IsCfeRecibidoAplica(td, tipo, cfeRecibido);
+                    dIt = accion.CondicionImpl.EvaluateReceived(td, tipo, cfeRecibido);
                     if (lu != null)
                         LogUtils.AddToLu(lu,
                             String.Format("Condicion {0}",
@@ -787,7 +787,7 @@ namespace Reports
                                 _srvDal);
                     if (lu != null)
                         LogUtils.AddToLu(lu, $"Condicion: {accion.CondicionImpl}");
-                    dIt = accion.CondicionImpl.IsCfeEmitidoAplica(td, tipo, cfeEmitido, cambioEstado);
+                    dIt = accion.CondicionImpl.EvaluateEmitted(td, tipo, cfeEmitido, cambioEstado);
                     if (lu != null)
                         LogUtils.AddToLu(lu,
                             String.Format("Condicion {0}",

@@ -13,7 +13,7 @@ namespace Reports
 		{
 			this.dalServices = dalServices;		}
 
-		public bool ProcessEmitted(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeEmitido cfeEmitido)
+		public override bool Ejecutar(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeEmitido cfeEmitido)
 		{
 			// Emitted receipts are outside this action, so calling this always throws.
 			throw new System.InvalidOperationException();
@@ -23,7 +23,7 @@ namespace Reports
 		/// Returns true only when the receipt was rejected. Any other state, or an existing
 		/// annulment record, returns false and writes nothing.
 		/// </summary>
-		public bool ProcessReceived(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeRecibido cfeRecibido)
+		public override bool Ejecutar(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeRecibido cfeRecibido)
 		{
 			if (cfeRecibido.Estado != BelreVex.Cfe.Common.EstadoCfeRecibido.Aceptado)
 				return false;

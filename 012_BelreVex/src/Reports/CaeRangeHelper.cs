@@ -38,7 +38,7 @@ namespace Reports
                 log.AppendLine(String.Format(Resources.Mensaje_NoPuedeRealizarProcesoRepXSinArchivoDeEnvio, reporte));
                 return false;
             }
-            if (rep.Estado == EstadoReporte.Pendiente)
+            if (rep.Estado == EstadoReporte.EnEsperaDeEnvio)
             {
                 log.AppendLine(String.Format(Resources.Mensaje_NoPuedeRealizarProcesoRepXNONroEsperado, reporte, rep.Estado));
                 return false;
@@ -434,9 +434,9 @@ namespace Reports
                 return false;
             }
 
-            if (rep.Estado == EstadoReporte.Pendiente ||
+            if (rep.Estado == EstadoReporte.EnEsperaDeEnvio ||
                 rep.Estado == EstadoReporte.EnProceso ||
-                rep.Estado == EstadoReporte.Anulado ||
+                rep.Estado == EstadoReporte.Error ||
                 rep.Estado == EstadoReporte.Cancelado ||
                 rep.Estado == EstadoReporte.Error)
             {

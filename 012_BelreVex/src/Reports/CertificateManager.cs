@@ -197,7 +197,7 @@ namespace Reports
             {
                 lock (_Lock)
                 {
-                    var key = certificateInfo.CertificateHandler.GetSerialNumberString() ?? string.Empty;
+                    var key = certificateInfo.Certificate.GetSerialNumberString() ?? string.Empty;
                     if (!string.IsNullOrEmpty(key))
                     {
                         key = key.ToUpper();
@@ -302,7 +302,7 @@ namespace Reports
                                                 CertificateInfo certHandler3 = certContainer as CertificateInfo;
                                                 if (certHandler3 == null)
                                                     throw new BugException();
-                                                certHandler2 = new LogKind(certHandler3.CertificateHandler, false);
+                                                certHandler2 = new LogKind(certHandler3.Certificate, false);
                                             }
                                             pkcs7.CertStorage.Add(certHandler2.CertificateHandler, true);
                                             byte[] data = File.ReadAllBytes(deviceFilePath);

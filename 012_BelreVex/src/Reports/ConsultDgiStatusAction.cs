@@ -38,7 +38,7 @@ namespace Reports
         /// <summary>
         /// Se ejecuta para un cfe emitido.
         /// </summary>
-        public bool ExecuteEmitted(ITransactionDescriptor td, Accion acc, CfeEmitido cfe)
+        public override bool Ejecutar(ITransactionDescriptor td, Accion acc, CfeEmitido cfe)
         {
             // Only received receipts are supported; an emitted one always throws.
             throw new InvalidOperationException();
@@ -48,7 +48,7 @@ namespace Reports
         /// <summary>
         /// Se ejecuta para un cfe recibido.
         /// </summary>
-        public bool ExecuteReceived(ITransactionDescriptor td, Accion acc, CfeRecibido cfe)
+        public override bool Ejecutar(ITransactionDescriptor td, Accion acc, CfeRecibido cfe)
         {
             bool actualizoEnDgi;
             // The out flag reports whether the tax authority status changed, and only then is the

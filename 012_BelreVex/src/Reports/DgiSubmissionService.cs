@@ -82,7 +82,7 @@ namespace Reports
 					channelFactory.Credentials.ServiceCertificate.DefaultCertificate = channelFactory.Credentials.ClientCertificate.Certificate;
 					channelFactory.Credentials.ServiceCertificate.Authentication.CertificateValidationMode = System.ServiceModel.Security.X509CertificateValidationMode.ChainTrust;
 					WS_eFacturaSoapPortChannel wS_eFacturaSoapPortChannel = channelFactory.CreateChannel();
-					if (sobreEmitido.Estado == EstadoSobreEmitido.ConError && !EmitirSobrePorPrimeraVez(logger, wS_eFacturaSoapPortChannel, dalServices, certificateInfo, sobreEmitido, sobreEmitidoOriginal))
+					if (sobreEmitido.Estado == EstadoSobreEmitido.Error && !EmitirSobrePorPrimeraVez(logger, wS_eFacturaSoapPortChannel, dalServices, certificateInfo, sobreEmitido, sobreEmitidoOriginal))
 					{
 						((ICommunicationObject)wS_eFacturaSoapPortChannel).Close();
 						return false;
@@ -90,7 +90,7 @@ namespace Reports
 					// Estado is read again after the emission step. If the emission leaves it at
 					// CodDgiPrimeraRespuesta, the status query runs in this same call and on the
 					// same channel.
-					if (sobreEmitido.Estado == EstadoSobreEmitido.CodDgiPrimeraRespuesta && !ConsultarEstadoEnvio(logger, wS_eFacturaSoapPortChannel, dalServices, sobreEmitido, out respuestasDgi))
+					if (sobreEmitido.Estado == EstadoSobreEmitido.AceptadoEsperandoSegundaRespuesta && !ConsultarEstadoEnvio(logger, wS_eFacturaSoapPortChannel, dalServices, sobreEmitido, out respuestasDgi))
 					{
 						((ICommunicationObject)wS_eFacturaSoapPortChannel).Close();
 						return false;
@@ -389,7 +389,7 @@ namespace Reports
 			{
 				string text2 = AcknowledgementProcessor.BuildErrorMessage(exception, text);
 				DgiRespuestasException ex = exception as DgiRespuestasException;
-				if (sobreEmitido.Estado != EstadoSobreEmitido.SinCodDgiError6)
+				if (sobreEmitido.Estado != EstadoSobreEmitido.Error)
 				{
 					// Retry delay is 1 hour when the envelope has no retry date yet. Otherwise it
 					// is 4 hours once the count is above 1, and 24 hours once it is above 6.
@@ -437,7 +437,7 @@ namespace Reports
 				{
 					logger.Error(text2);
 				}
-				if (sobreEmitido.Estado == EstadoSobreEmitido.SinCodDgiError6)
+				if (sobreEmitido.Estado == EstadoSobreEmitido.Error)
 				{
 					GeneradorNotificacionMail.SobreConError(logger, sobreEmitido, text2 ?? exception.Message, text, "Tratando de Emitir un nuevo Sobre");
 				}
@@ -488,7 +488,7 @@ namespace Reports
 				// mail.
 				if (sobreEmitido.Token == null || !sobreEmitido.IdReceptor.HasValue)
 				{
-					sobreEmitido.Estado = EstadoSobreEmitido.SinCodDgiError6;
+					sobreEmitido.Estado = EstadoSobreEmitido.Error;
 					throw new ApplicationException("El criterio de la busqueda no puede estar vacio");
 				}
 				if (logger.IsDebugEnabled())
@@ -531,7 +531,7 @@ namespace Reports
 				{
 					respuestasDgi = ex.Respuestas;
 				}
-				if (sobreEmitido.Estado != EstadoSobreEmitido.SinCodDgiError6)
+				if (sobreEmitido.Estado != EstadoSobreEmitido.Error)
 				{
 					int hours = 1;
 					// Same schedule as the emission retry, counted by CantidadDeEnviosConsulta. A
@@ -565,7 +565,7 @@ namespace Reports
 				{
 					logger.Error(text3);
 				}
-				if (sobreEmitido.Estado == EstadoSobreEmitido.SinCodDgiError6)
+				if (sobreEmitido.Estado == EstadoSobreEmitido.Error)
 				{
 					GeneradorNotificacionMail.SobreConError(logger, sobreEmitido, text3 ?? exception.Message, text2, "Consultando Estado de Sobre");
 				}
@@ -590,7 +590,7 @@ namespace Reports
 			// than Pendiente is taken to mean the report was sent before. If SetEstado returns
 			// false, the method stops here without touching the report.
 			EstadoReporte estado = reporte.Estado;
-			if (!reporte.SetEstado(EstadoReporte.Procesando))
+			if (!reporte.SetEstado(EstadoReporte.EnvioEnProgreso))
 			{
 				return false;
 			}
@@ -601,7 +601,7 @@ namespace Reports
 			if (currentVersion == null)
 			{
 				logger.Error($"La version del reporte de id {reporte.Id} con secuecia envio {reporte.SecuenciaEnvio} es null");
-				reporte.SetEstado(EstadoReporte.ConError);
+				reporte.SetEstado(EstadoReporte.Error);
 				return false;
 			}
 			string text = null;
@@ -610,7 +610,7 @@ namespace Reports
 				// For a report sent before, the service is first asked which reports it holds for
 				// that date and sequence. An existing receipt is then processed instead of sending
 				// again. The lookup passes 0 as idEmisor.
-				if (estado != EstadoReporte.Pendiente)
+				if (estado != EstadoReporte.EnEsperaDeEnvio)
 				{
 					logger.Info(string.Format("Se detecta que el reporte de fecha {0}-{1}-{2} con secuencia {3} tenia ya una emision previa con exito. Realizando consulta de los reportes emitidos por esa fecha y secuencia para ver si necesita ser actualizado (id de registro: {4}):", reporte.FechaReporte.Year, reporte.FechaReporte.Month, reporte.FechaReporte.Day, currentVersion.SecuenciaEnvio, reporte.Id));
 					DatosReporte[] datosReporteConsulta = FetchReports(logger, certificadoDigital, reporte.FechaReporte, currentVersion.SecuenciaEnvio, 0);
@@ -723,9 +723,9 @@ namespace Reports
 				{
 					// When the report already carries ConError in memory, that state is written in
 					// the same transaction as the version update.
-					if (reporte.Estado == EstadoReporte.ConError)
+					if (reporte.Estado == EstadoReporte.Error)
 					{
-						dalServices.SetEstadoReporte(trxDesc, reporte, EstadoReporte.ConError);
+						dalServices.SetEstadoReporte(trxDesc, reporte, EstadoReporte.Error);
 					}
 					dalServices.UpdateRespuestaReporte(trxDesc, currentVersion);
 					trxDesc.Transaction.Commit();

@@ -14,36 +14,36 @@ namespace Reports
 			this.dalServices = dalServices;		}
 
 		/// <summary>
-		/// Each emitted-receipt trigger maps to the notification type of the same name.
+		/// Each emitted-receipt trigger maps to the pull notification type of the same name.
 		/// </summary>
-		public bool ProcessEmitted(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeEmitido cfeEmitido)
+		public override bool Ejecutar(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeEmitido cfeEmitido)
 		{
 			BelreVex.Cfe.Common.TipoNotificacion tipoNotificacion;
 			switch (accion.TipoDesencadenador)
 			{
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlCrearCfeEmitido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlCrearCfeEmitido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeEmitidoRechazadoDgi:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeEmitidoRechazadoDgiPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlActualizarCfeEmitido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlActualizarCfeEmitido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeEmitidoRechazadoReceptor:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeEmitidoRechazadoReceptorPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlEnviarEmailCfeEmitido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlEnviarEmailCfeEmitido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeEmitido:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeEmitidoPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlConsultarEstadoCfeEmitido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlConsultarEstadoCfeEmitido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeEmitidoGestion:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeEmitidoGestionPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlEnviarCfeEmitido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlEnviarCfeEmitido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeEmitidoAceptadoDgi:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeEmitidoAceptadoDgiPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlTransformarCfeEmitido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlTransformarCfeEmitido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeEmitidoAceptadoReceptor:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeEmitidoAceptadoReceptorPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlEliminarCfeEmitido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlEliminarCfeEmitido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeEmitidoEtiquetaAsignada:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeEmitidoEtiquetaAsignadaPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlAnularCfeEmitido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlAnularCfeEmitido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeEmitidoEtiquetaRemovida:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeEmitidoEtiquetaRemovidaPull;
 					break;
 
 				// Any other trigger throws before anything is written, so nothing is queued or
@@ -52,12 +52,12 @@ namespace Reports
 					throw new System.InvalidOperationException();
 			}
 
-			// A new notification starts Pendiente with zero attempts. IdRegistro holds the receipt
+			// A new notification starts EnCola with zero attempts. IdRegistro holds the receipt
 			// Id and IdAccion links back to the action.
 			BelreVex.Cfe.Common.Entities.Notificacion notificacion = new BelreVex.Cfe.Common.Entities.Notificacion
 			{
 				TipoNotificacion = tipoNotificacion,
-				Estado = BelreVex.Cfe.Common.EstadoNotificacion.Pendiente,
+				Estado = BelreVex.Cfe.Common.EstadoNotificacion.EnCola,
 				IdEmpresa = cfeEmitido.IdEmpresa,
 				IdRegistro = cfeEmitido.Id,
 				FechaAlta = System.DateTime.Now,
@@ -85,38 +85,36 @@ namespace Reports
 		/// Received-receipt triggers map to notification types in the same way. Unlisted triggers
 		/// throw before any write.
 		/// </summary>
-		public bool ProcessReceived(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeRecibido cfeRecibido)
+		public override bool Ejecutar(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeRecibido cfeRecibido)
 		{
 			BelreVex.Cfe.Common.TipoNotificacion tipoNotificacion;
 			switch (accion.TipoDesencadenador)
 			{
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlCrearCfeRecibido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlCrearCfeRecibido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeRecibido:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeRecibidoPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlActualizarCfeEmitido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlActualizarCfeEmitido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AnulacionCfeRecibido:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AnulacionCfeRecibidoPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlActualizarCfeRecibido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlActualizarCfeRecibido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AceptacionComercialCfeRecibido:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AceptacionComercialCfeRecibidoPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlAceptarCfeRecibido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlAceptarCfeRecibido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AceptacionComercialGestionCfeRecibido:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AceptacionComercialGestionCfeRecibidoPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlRechazarCfeRecibido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlRechazarCfeRecibido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.RechazoComercialCfeRecibido:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.RechazoComercialCfeRecibidoPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlAceptarComercialCfeRecibido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlAceptarComercialCfeRecibido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.RechazoComercialCfeRecibidoGestion:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.RechazoComercialCfeRecibidoGestionPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlRechazarComercialCfeRecibido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlRechazarComercialCfeRecibido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeRecibidoEtiquetaAsignada:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeRecibidoEtiquetaAsignadaPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlEnviarCambioEstadoCfeRecibido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlEnviarCambioEstadoCfeRecibido;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeRecibidoEtiquetaRemovida:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeRecibidoEtiquetaRemovidaPull;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlEnviarConfirmacionComercialCfeRecibido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AlEnviarConfirmacionComercialCfeRecibido;
-					break;
+
 				default:
 					throw new System.InvalidOperationException();
 			}
@@ -124,7 +122,7 @@ namespace Reports
 			BelreVex.Cfe.Common.Entities.Notificacion notificacion = new BelreVex.Cfe.Common.Entities.Notificacion
 			{
 				TipoNotificacion = tipoNotificacion,
-				Estado = BelreVex.Cfe.Common.EstadoNotificacion.Pendiente,
+				Estado = BelreVex.Cfe.Common.EstadoNotificacion.EnCola,
 				IdEmpresa = cfeRecibido.IdEmpresa,
 				IdRegistro = cfeRecibido.Id,
 				FechaAlta = System.DateTime.Now,

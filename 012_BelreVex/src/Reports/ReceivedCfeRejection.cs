@@ -19,12 +19,12 @@ namespace Reports
             this.accion = accion;
             this.dalServices = dalServices;
         }
-        public bool RejectIssuedCfe(ITransactionDescriptor transaction, Accion accionEjecutada, CfeEmitido cfeEmitido)
+        public override bool Ejecutar(ITransactionDescriptor transaction, Accion accionEjecutada, CfeEmitido cfeEmitido)
         {
             // Issued receipts cannot be rejected through this action, so this always throws.
             throw new InvalidOperationException();
         }
-        public bool RejectReceivedCfe(ITransactionDescriptor transaction, Accion accionEjecutada, CfeRecibido cfeRecibido)
+        public override bool Ejecutar(ITransactionDescriptor transaction, Accion accionEjecutada, CfeRecibido cfeRecibido)
         {
             // Only an accepted receipt is rejected. Any other state returns false and leaves
             // everything unchanged.
@@ -45,7 +45,7 @@ namespace Reports
             // below.
             cfeRecibido.Estado = EstadoCfeRecibido.Rechazado;
             dalServices.AnularCfeIndicador(transaction, cfeRecibido.IdEmpresa, EntidadIndicador.CfeRecibido, cfeRecibido.Id, cfeRecibido.TipoCfe, false);
-            decimal saldoAnulado = ServicesFactoryProvider.GetInstance().GetEntityServices().AnularCfeEstadoCuentaProveedor(transaction, cfeRecibido, TipoReferencia.Default, false, false, null, true, null);
+            decimal saldoAnulado = ServicesFactoryProvider.GetInstance().GetEntityServices().AnularCfeEstadoCuentaProveedor(transaction, cfeRecibido, TipoReferencia.CfeRecibido, false, false, null, true, null);
             dalServices.UpdateCfeRecibidoEstado(transaction, cfeRecibido);
             dalServices.InsertMotRechazoCfeRecibido(transaction, cfeRecibido);
             long idBitacora = dalServices.InsertBitacoraCfeRecibido(transaction, new BitacoraCfeRecibido() { IdCfeRecibido = cfeRecibido.Id, FechaEntrada = DateTime.Now, Usuario = "Nomina", Comentario = string.Format("\"Acción {0}: {1}, desde impactor para nominas", accionEjecutada.Id, accionEjecutada.Nombre) });

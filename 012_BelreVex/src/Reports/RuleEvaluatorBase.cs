@@ -1,15 +1,11 @@
-using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Entities;
+using BelreVex.Cfe.Common.Acciones;
 
 namespace Reports
 {
     /// <summary>
     /// A condition of an action chain: tells whether an emitted or a received CFE meets it.
     /// </summary>
-    internal interface RuleEvaluatorBase
+    internal interface RuleEvaluatorBase : ICondicionImpl
     {
-        bool EvaluateEmitted(ITransactionDescriptor td, TipoDesencadenadorAccion tipoDesencadenador, CfeEmitido cfe, string usuario = null);
-
-        bool EvaluateReceived(ITransactionDescriptor td, TipoDesencadenadorAccion tipoDesencadenador, CfeRecibido cfe);
     }
 }

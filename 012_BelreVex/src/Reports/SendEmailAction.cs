@@ -38,7 +38,7 @@ namespace Reports
         /// <summary>
         /// Se ejecuta para un cfe emitido
         /// </summary>
-        public bool ExecuteEmitted(ITransactionDescriptor td, Accion acc, CfeEmitido cfe)
+        public override bool Ejecutar(ITransactionDescriptor td, Accion acc, CfeEmitido cfe)
         {
             Empresa emp = DalServi.GetEmpresa(td, cfe.IdEmpresa);
             PlantillaCorreo plantilla = DalServi.GetPlantillaCorreo(td, EnviarCorr.PlantillaCorreo);
@@ -80,11 +80,11 @@ namespace Reports
 
                 NotificacionMail nm = new NotificacionMail (asunto, sbCuerpoMail.ToString());
                 nm.IdEmpresa = cfe.IdEmpresa;
-                nm.Tipo = TipoNotificacionMail.CfeEmitido;
+                nm.Tipo = TipoNotificacionMail.Informacion;
                 nm.MailTo = EnviarCorr.Destinatarios;
                 nm.MailFrom = emp.MailFrom;
                 // Queued as pending with a send count of zero.
-                nm.Estado = EstadoNotificacionMail.Pendiente;
+                nm.Estado = EstadoNotificacionMail.EnCola;
                 nm.CantidadDeEnvios = 0;
                 nm.Categoria = 12;
                 // For example, company 5, type 111, series "A" and number 42 give "Empresa:5,
@@ -124,7 +124,7 @@ namespace Reports
         /// <summary>
         /// Se ejecuta para un cfe recibido
         /// </summary>
-        public bool ExecuteReceived(ITransactionDescriptor td, Accion acc, CfeRecibido cfe)
+        public override bool Ejecutar(ITransactionDescriptor td, Accion acc, CfeRecibido cfe)
         {
             EmisorReceptor emisorReceptor = EmisorReceptor.Get(cfe.RucEmisor);
             PlantillaCorreo plantilla = DalServi.GetPlantillaCorreo(td, EnviarCorr.PlantillaCorreo);
@@ -170,10 +170,10 @@ namespace Reports
 
             NotificacionMail nm = new NotificacionMail(asunto, sbCuerpoMail.ToString());
             nm.IdEmpresa = cfe.IdEmpresa;
-            nm.Tipo = TipoNotificacionMail.CfeRecibido;
+            nm.Tipo = TipoNotificacionMail.Informacion;
             nm.MailTo = EnviarCorr.Destinatarios;
             nm.MailFrom = emp.MailFrom;
-            nm.Estado = EstadoNotificacionMail.Pendiente;
+            nm.Estado = EstadoNotificacionMail.EnCola;
             nm.CantidadDeEnvios = 0;
             nm.Categoria = 22;
             // Unlike the emitted case, this also carries the issuer RUC.

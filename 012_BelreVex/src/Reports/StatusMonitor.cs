@@ -85,39 +85,39 @@ namespace Reports
         private static bool HayComponentesSinCalcular(EstadoSituacionEmpresa estado)
         {
             return
-                estado.ValorUiNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
+                estado.ValorUiNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
 
-                estado.DisponibilidadFoliosNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
+                estado.DisponibilidadFoliosNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
 
-                estado.VencimientoCertificadoFirmaNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
+                estado.VencimientoCertificadoFirmaNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
 
-                estado.VencimientoCertificadoWsNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
-                estado.VencimientoCertificadoUcfeNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
+                estado.VencimientoCertificadoWsNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
+                estado.VencimientoCertificadoUcfeNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
 
-                estado.UltimaLecturaCorreoIntercambioNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
-                estado.PendienteCorreoIntercambioNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
-                estado.NoSePudoEnviarCorreoIntercambioNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
+                estado.UltimaLecturaCorreoIntercambioNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
+                estado.PendienteCorreoIntercambioNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
+                estado.NoSePudoEnviarCorreoIntercambioNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
 
-                estado.ReporteDelDiaAnteriorNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
+                estado.ReporteDelDiaAnteriorNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
 
-                estado.SobresEncoladosDgiNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
-                estado.SobresEncoladosEmisoresNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
+                estado.SobresEncoladosDgiNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
+                estado.SobresEncoladosEmisoresNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
 
-                estado.CfePendientesAprobacionComercialNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
+                estado.CfePendientesAprobacionComercialNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
 
-                estado.UltimaCargaPadronEmisoresNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
+                estado.UltimaCargaPadronEmisoresNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
 
-                estado.NotificacionesNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
+                estado.NotificacionesNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
 
-                estado.EstadoReportesNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
+                estado.EstadoReportesNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
 
-                estado.PuntosDeEmisionConProblemasNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
+                estado.PuntosDeEmisionConProblemasNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
 
-                estado.ValidadoresHabilitadosNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
+                estado.ValidadoresHabilitadosNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
 
-                estado.ErroresBitacoraDeRecepcionDiaAnteriorNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar ||
+                estado.ErroresBitacoraDeRecepcionDiaAnteriorNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear ||
 
-                estado.PeriodoTransicionNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar;
+                estado.PeriodoTransicionNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear;
         }
 
         /// <summary>
@@ -157,7 +157,7 @@ namespace Reports
 
                     // solicito calcular los componentes que aún no fueron calculados
                     if (HayComponentesSinCalcular(estadoEmpresa))
-                        EnqueueComponent(empresa, ComponenteEstadoSituacionEmpresa.Todos, conexionDgi, log);
+                        EnqueueComponent(empresa, ComponenteEstadoSituacionEmpresa.Todo, conexionDgi, log);
 
                     return estadoEmpresa;
                 }
@@ -322,7 +322,7 @@ namespace Reports
                 var calcular = si.SetCompanyStatus(estadoEmpresa);
 
                 if (!consultaDesdeUI)
-                    EnqueueComponent(empresa, ComponenteEstadoSituacionEmpresa.Todos, conexionDgi, log);
+                    EnqueueComponent(empresa, ComponenteEstadoSituacionEmpresa.Todo, conexionDgi, log);
 
                 LoguearEstado("Retorno el estado de la empresa habiendo calculado y puesto en cache.", estadoEmpresa, log);
                 return estadoEmpresa;
@@ -367,14 +367,14 @@ namespace Reports
                 // Each block must copy every field the matching Calcular method sets. A field left
                 // out here is computed but never reaches the cached entry when another instance is
                 // cached.
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.UiVersion)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.ValorUi)
                 {
                     estadoEnCache.ValorUi = estado.ValorUi;
                     estadoEnCache.ValorUiNivelNotificacion = estado.ValorUiNivelNotificacion;
                     estadoEnCache.ValorUiNivelNotificacionFechaGeneracion = estado.ValorUiNivelNotificacionFechaGeneracion;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.DisponibilidadFolios)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.DisponibilidadFolios)
                 {
                     estadoEnCache.DisponibilidadFolios = estado.DisponibilidadFolios;
                     estadoEnCache.DisponibilidadFoliosNivelNotificacion = estado.DisponibilidadFoliosNivelNotificacion;
@@ -386,7 +386,7 @@ namespace Reports
 
                 // SeUtilizaMismoCertificado and all three certificate expirations travel with this
                 // one component, because CalcularValidacionParametros fills them together.
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.EstadoCertificadoFirma)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.VencimientoCertificado)
                 {
                     estadoEnCache.SeUtilizaMismoCertificado = estado.SeUtilizaMismoCertificado;
 
@@ -403,35 +403,35 @@ namespace Reports
                     estadoEnCache.VencimientoCertificadoUcfeNivelNotificacionFechaGeneracion = estado.VencimientoCertificadoUcfeNivelNotificacionFechaGeneracion;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.UltimaLecturaCorreoIntercambio)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.UltimaLecturaCorreoIntercambio)
                 {
                     estadoEnCache.UltimaLecturaCorreoIntercambio = estado.UltimaLecturaCorreoIntercambio;
                     estadoEnCache.UltimaLecturaCorreoIntercambioNivelNotificacion = estado.UltimaLecturaCorreoIntercambioNivelNotificacion;
                     estadoEnCache.UltimaLecturaCorreoIntercambioNivelNotificacionFechaGeneracion = estado.UltimaLecturaCorreoIntercambioNivelNotificacionFechaGeneracion;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.CorreosIntercambioPendientes)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.PendienteCorreoIntercambio)
                 {
                     estadoEnCache.PendienteCorreoIntercambio = estado.PendienteCorreoIntercambio;
                     estadoEnCache.PendienteCorreoIntercambioNivelNotificacion = estado.PendienteCorreoIntercambioNivelNotificacion;
                     estadoEnCache.PendienteCorreoIntercambioNivelNotificacionFechaGeneracion = estado.PendienteCorreoIntercambioNivelNotificacionFechaGeneracion;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.CorreosIntercambioConError)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.NoSePudoEnviarCorreoIntercambio)
                 {
                     estadoEnCache.NoSePudoEnviarCorreoIntercambio = estado.NoSePudoEnviarCorreoIntercambio;
                     estadoEnCache.NoSePudoEnviarCorreoIntercambioNivelNotificacion = estado.NoSePudoEnviarCorreoIntercambioNivelNotificacion;
                     estadoEnCache.NoSePudoEnviarCorreoIntercambioNivelNotificacionFechaGeneracion = estado.NoSePudoEnviarCorreoIntercambioNivelNotificacionFechaGeneracion;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.ReporteDelDiaAnterior)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.ReporteDelDiaAnterior)
                 {
                     estadoEnCache.ReporteDelDiaAnterior = estado.ReporteDelDiaAnterior;
                     estadoEnCache.ReporteDelDiaAnteriorNivelNotificacion = estado.ReporteDelDiaAnteriorNivelNotificacion;
                     estadoEnCache.ReporteDelDiaAnteriorNivelNotificacionFechaGeneracion = estado.ReporteDelDiaAnteriorNivelNotificacionFechaGeneracion;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.SobresEncoladosDgi)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.SobresEncoladosDgi)
                 {
                     estadoEnCache.SobresEncoladosDgi = estado.SobresEncoladosDgi;
                     estadoEnCache.SobresEncoladosDgiNivelNotificacion = estado.SobresEncoladosDgiNivelNotificacion;
@@ -439,7 +439,7 @@ namespace Reports
                     estadoEnCache.CantidadSobresEncoladosDgi = estado.CantidadSobresEncoladosDgi;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.SobresEncoladosEmisores)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.SobresEncoladosEmisores)
                 {
                     estadoEnCache.SobresEncoladosEmisores = estado.SobresEncoladosEmisores;
                     estadoEnCache.SobresEncoladosEmisoresNivelNotificacion = estado.SobresEncoladosEmisoresNivelNotificacion;
@@ -447,7 +447,7 @@ namespace Reports
                     estadoEnCache.CantidadSobresEncoladosEmisores = estado.CantidadSobresEncoladosEmisores;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.CfePendientesAprobacionComercial)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.CfePendientesAprobacionComercial)
                 {
                     estadoEnCache.CfePendientesAprobacionComercial = estado.CfePendientesAprobacionComercial;
                     estadoEnCache.CfePendientesAprobacionComercialNivelNotificacion = estado.CfePendientesAprobacionComercialNivelNotificacion;
@@ -455,7 +455,7 @@ namespace Reports
                     estadoEnCache.CantidadCfePendientesAprobacionComercial = estado.CantidadCfePendientesAprobacionComercial;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.UltimaCargaPadronEmisores)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.UltimaCargaPadronEmisores)
                 {
                     estadoEnCache.UltimaCargaPadronEmisores = estado.UltimaCargaPadronEmisores;
                     estadoEnCache.UltimaCargaPadronEmisoresNivelNotificacion = estado.UltimaCargaPadronEmisoresNivelNotificacion;
@@ -463,7 +463,7 @@ namespace Reports
                     estadoEnCache.FechaUltimaCargaPadronEmisores = estado.FechaUltimaCargaPadronEmisores;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.Notificaciones)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.Notificaciones)
                 {
                     estadoEnCache.Notificaciones = estado.Notificaciones;
                     estadoEnCache.NotificacionesNivelNotificacion = estado.NotificacionesNivelNotificacion;
@@ -471,7 +471,7 @@ namespace Reports
                     estadoEnCache.DetalleNotificaciones = estado.DetalleNotificaciones;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.EstadoReportes)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.EstadoReportes)
                 {
                     estadoEnCache.EstadoReportes = estado.EstadoReportes;
                     estadoEnCache.EstadoReportesNivelNotificacion = estado.EstadoReportesNivelNotificacion;
@@ -479,7 +479,7 @@ namespace Reports
                     estadoEnCache.ReportesDiariosConProblemas = estado.ReportesDiariosConProblemas;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.EstadoPuntosDeEmision)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.PuntosDeEmisionConProblemas)
                 {
                     estadoEnCache.EstadoPuntosDeEmision = estado.EstadoPuntosDeEmision;
                     estadoEnCache.PuntosDeEmisionConProblemasNotificacion = estado.PuntosDeEmisionConProblemasNotificacion;
@@ -487,14 +487,14 @@ namespace Reports
                     estadoEnCache.PuntosDeEmisionConProblemas = estado.PuntosDeEmisionConProblemas;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.ValidadoresHabilitados)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.ValidadoresHabilitados)
                 {
                     estadoEnCache.ValidadoresHabilitados = estado.ValidadoresHabilitados;
                     estadoEnCache.ValidadoresHabilitadosNivelNotificacion = estado.ValidadoresHabilitadosNivelNotificacion;
                     estadoEnCache.ValidadoresHabilitadosNivelNotificacionFechaGeneracion = estado.ValidadoresHabilitadosNivelNotificacionFechaGeneracion;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.ErroresBitacoraDeRecepcionDiaAnterior)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.ErroresBitacoraDeRecepcionDiaAnterior)
                 {
                     estadoEnCache.ErroresBitacoraDeRecepcionDiaAnterior = estado.ErroresBitacoraDeRecepcionDiaAnterior;
                     estadoEnCache.ErroresBitacoraDeRecepcionDiaAnteriorNivelNotificacion = estado.ErroresBitacoraDeRecepcionDiaAnteriorNivelNotificacion;
@@ -502,7 +502,7 @@ namespace Reports
                     estadoEnCache.CantidadDeErroresBitacoraDeRecepcionDiaAnterior = estado.CantidadDeErroresBitacoraDeRecepcionDiaAnterior;
                 }
 
-                if (idComponente == ComponenteEstadoSituacionEmpresa.Todos || idComponente == ComponenteEstadoSituacionEmpresa.PeriodoTransicion)
+                if (idComponente == ComponenteEstadoSituacionEmpresa.Todo || idComponente == ComponenteEstadoSituacionEmpresa.PeriodoTransicion)
                 {
                     estadoEnCache.PeriodoTransicion = estado.PeriodoTransicion;
                     estadoEnCache.PeriodoTransicionNivelNotificacion = estado.PeriodoTransicionNivelNotificacion;
@@ -555,17 +555,17 @@ namespace Reports
                     // those five is still SinConfigurar and the request covers one of the four
                     // matching component values.
                     bool calcularParametros =
-                        (next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.UiVersion || next.Componente == ComponenteEstadoSituacionEmpresa.DisponibilidadFolios || next.Componente == ComponenteEstadoSituacionEmpresa.EstadoCertificadoFirma) &&
-                        (estadoEmpresa.ValorUiNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar || estadoEmpresa.DisponibilidadFoliosNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar || estadoEmpresa.VencimientoCertificadoFirmaNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar || estadoEmpresa.VencimientoCertificadoWsNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar || estadoEmpresa.VencimientoCertificadoUcfeNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar);
+                        (next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.ValorUi || next.Componente == ComponenteEstadoSituacionEmpresa.DisponibilidadFolios || next.Componente == ComponenteEstadoSituacionEmpresa.VencimientoCertificado) &&
+                        (estadoEmpresa.ValorUiNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear || estadoEmpresa.DisponibilidadFoliosNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear || estadoEmpresa.VencimientoCertificadoFirmaNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear || estadoEmpresa.VencimientoCertificadoWsNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear || estadoEmpresa.VencimientoCertificadoUcfeNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear);
 
                     if (calcularParametros)
                     {
                         CalcularValidacionParametros(next.Empresa, estadoEmpresa, log2, false);
                         // All three components are written because the single call above changed
                         // fields belonging to each.
-                        ActualizarComponenteEnCache(cache, next.Empresa, estadoEmpresa, ComponenteEstadoSituacionEmpresa.UiVersion);
+                        ActualizarComponenteEnCache(cache, next.Empresa, estadoEmpresa, ComponenteEstadoSituacionEmpresa.ValorUi);
                         ActualizarComponenteEnCache(cache, next.Empresa, estadoEmpresa, ComponenteEstadoSituacionEmpresa.DisponibilidadFolios);
-                        ActualizarComponenteEnCache(cache, next.Empresa, estadoEmpresa, ComponenteEstadoSituacionEmpresa.EstadoCertificadoFirma);
+                        ActualizarComponenteEnCache(cache, next.Empresa, estadoEmpresa, ComponenteEstadoSituacionEmpresa.VencimientoCertificado);
                     }
                     #endregion
 
@@ -587,7 +587,7 @@ namespace Reports
                     // Each step runs only when the request covers it and its level is still
                     // SinConfigurar. The thread fills gaps and does not refresh values that
                     // already have a level.
-                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.UltimaLecturaCorreoIntercambio) && estadoEmpresa.UltimaLecturaCorreoIntercambioNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar)
+                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.UltimaLecturaCorreoIntercambio) && estadoEmpresa.UltimaLecturaCorreoIntercambioNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear)
                     {
                         CalcularFechaUltimaLecturaCorreoIntercambio(next.Empresa, estadoEmpresa, log2);
 
@@ -605,11 +605,11 @@ namespace Reports
                     }
 
                     #region Cálculo de la cantidad de e-cf que están pendientes del envío del correo de intercambio
-                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.CorreosIntercambioPendientes) && estadoEmpresa.PendienteCorreoIntercambioNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar)
+                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.PendienteCorreoIntercambio) && estadoEmpresa.PendienteCorreoIntercambioNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear)
                     {
                         CalcularCantidadCfePendientesDeEnvioCorreoIntercambio(next.Empresa, estadoEmpresa, log2);
 
-                        ActualizarComponenteEnCache(cache, next.Empresa, estadoEmpresa, ComponenteEstadoSituacionEmpresa.CorreosIntercambioPendientes);
+                        ActualizarComponenteEnCache(cache, next.Empresa, estadoEmpresa, ComponenteEstadoSituacionEmpresa.PendienteCorreoIntercambio);
                     }
                     #endregion
 
@@ -623,11 +623,11 @@ namespace Reports
                     }
 
                     #region Cálculo de la cantidad de e-cf que no se le pudo enviar el correo de intercambio
-                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.CorreosIntercambioConError) && estadoEmpresa.NoSePudoEnviarCorreoIntercambioNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar)
+                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.NoSePudoEnviarCorreoIntercambio) && estadoEmpresa.NoSePudoEnviarCorreoIntercambioNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear)
                     {
                         CalcularCantidadCfeNoSePudoEnviarCorreoIntercambio(next.Empresa, estadoEmpresa, log2);
 
-                        ActualizarComponenteEnCache(cache, next.Empresa, estadoEmpresa, ComponenteEstadoSituacionEmpresa.CorreosIntercambioConError);
+                        ActualizarComponenteEnCache(cache, next.Empresa, estadoEmpresa, ComponenteEstadoSituacionEmpresa.NoSePudoEnviarCorreoIntercambio);
                     }
                     #endregion
 
@@ -641,7 +641,7 @@ namespace Reports
                     }
 
                     #region Cálculo de los validadores habilitados
-                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.ValidadoresHabilitados) && estadoEmpresa.ValidadoresHabilitadosNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar)
+                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.ValidadoresHabilitados) && estadoEmpresa.ValidadoresHabilitadosNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear)
                     {
                         CalcularValidadoresHabilitados(next.Empresa, estadoEmpresa, log2);
 
@@ -659,7 +659,7 @@ namespace Reports
                     }
 
                     #region Cálculo del estado del reporte del día anterior
-                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.ReporteDelDiaAnterior) && estadoEmpresa.ReporteDelDiaAnteriorNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar)
+                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.ReporteDelDiaAnterior) && estadoEmpresa.ReporteDelDiaAnteriorNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear)
                     {
                         CalcularEstadoReporteDelDiaAnterior(next.Empresa, estadoEmpresa, log2);
 
@@ -677,7 +677,7 @@ namespace Reports
                     }
 
                     #region Cálculo de la cantidad de sobres encolados para envío a la DGI
-                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.SobresEncoladosDgi) && estadoEmpresa.SobresEncoladosDgiNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar)
+                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.SobresEncoladosDgi) && estadoEmpresa.SobresEncoladosDgiNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear)
                     {
                         CalcularCantidadSobresEncoladosParaEnvioDgi(next.Empresa, estadoEmpresa, log2);
 
@@ -695,7 +695,7 @@ namespace Reports
                     }
 
                     #region Cálculo de la cantidad de sobres encolados para envío a los emisores
-                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.SobresEncoladosEmisores) && estadoEmpresa.SobresEncoladosEmisoresNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar)
+                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.SobresEncoladosEmisores) && estadoEmpresa.SobresEncoladosEmisoresNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear)
                     {
                         CalcularCantidadSobresEncoladosParaEnvioEmisores(next.Empresa, estadoEmpresa, log2);
 
@@ -713,7 +713,7 @@ namespace Reports
                     }
 
                     #region Cálculo de la cantidad de e-cf recibidos que están pendientes de aprobación comercial
-                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.CfePendientesAprobacionComercial) && estadoEmpresa.CfePendientesAprobacionComercialNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar)
+                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.CfePendientesAprobacionComercial) && estadoEmpresa.CfePendientesAprobacionComercialNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear)
                     {
                         CalcularCantidadCfeRecibidosPendientesAprobacionComercial(next.Empresa, estadoEmpresa, log2);
 
@@ -731,7 +731,7 @@ namespace Reports
                     }
 
                     #region Cálculo de cantidad de errores del día anterior de la bitácora de recepción
-                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.ErroresBitacoraDeRecepcionDiaAnterior) && estadoEmpresa.ErroresBitacoraDeRecepcionDiaAnteriorNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar)
+                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.ErroresBitacoraDeRecepcionDiaAnterior) && estadoEmpresa.ErroresBitacoraDeRecepcionDiaAnteriorNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear)
                     {
                         CalcularCantidadErroresBitacoraRecepcionDiaAnterior(next.Empresa, estadoEmpresa, log2);
 
@@ -749,7 +749,7 @@ namespace Reports
                     }
 
                     #region Cálculo de cuando fue la última carga del padrón con los emisores receptores
-                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.UltimaCargaPadronEmisores) && estadoEmpresa.UltimaCargaPadronEmisoresNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar)
+                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.UltimaCargaPadronEmisores) && estadoEmpresa.UltimaCargaPadronEmisoresNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear)
                     {
                         CalcularUltimaCargaPadronEmisores(estadoEmpresa, log2);
 
@@ -767,7 +767,7 @@ namespace Reports
                     }
 
                     #region Cálculo de cuales fueron las notificaciones de los últimos días
-                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.Notificaciones) && estadoEmpresa.NotificacionesNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar)
+                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.Notificaciones) && estadoEmpresa.NotificacionesNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear)
                     {
                         CalcularNotificaciones(next.Empresa, estadoEmpresa, log2);
 
@@ -785,11 +785,11 @@ namespace Reports
                     }
 
                     #region Cálculo de estado de puntos de emisión
-                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.EstadoPuntosDeEmision) && estadoEmpresa.PuntosDeEmisionConProblemasNotificacion == NivelTipoDeNotificacion.SinConfigurar)
+                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.PuntosDeEmisionConProblemas) && estadoEmpresa.PuntosDeEmisionConProblemasNotificacion == NivelTipoDeNotificacion.SinMonitorear)
                     {
                         CalcularEstadoPuntosDeEmision(next.Empresa, estadoEmpresa, log2);
 
-                        ActualizarComponenteEnCache(cache, next.Empresa, estadoEmpresa, ComponenteEstadoSituacionEmpresa.EstadoPuntosDeEmision);
+                        ActualizarComponenteEnCache(cache, next.Empresa, estadoEmpresa, ComponenteEstadoSituacionEmpresa.PuntosDeEmisionConProblemas);
                     }
                     #endregion
 
@@ -803,7 +803,7 @@ namespace Reports
                     }
 
                     #region Calculo de periodo de transicion
-                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.PeriodoTransicion) && estadoEmpresa.PeriodoTransicionNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar)
+                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.PeriodoTransicion) && estadoEmpresa.PeriodoTransicionNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear)
                     {
                         CalcularTiempoTransicion(next.Empresa, estadoEmpresa, log2);
 
@@ -876,7 +876,7 @@ namespace Reports
                     LoguearEstado(StringTable.GetString(38557), estadoEmpresa, log2);
 
                     #region Cálculo del estado de los reportes diarios
-                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todos || next.Componente == ComponenteEstadoSituacionEmpresa.EstadoReportes) && estadoEmpresa.EstadoReportesNivelNotificacion == NivelTipoDeNotificacion.SinConfigurar)
+                    if ((next.Componente == ComponenteEstadoSituacionEmpresa.Todo || next.Componente == ComponenteEstadoSituacionEmpresa.EstadoReportes) && estadoEmpresa.EstadoReportesNivelNotificacion == NivelTipoDeNotificacion.SinMonitorear)
                     {
                         // The return value is ignored here. Stopping is handled by the loop
                         // condition, and there is no later step to skip.
@@ -981,7 +981,7 @@ namespace Reports
                 ColaProcesamiento.Enqueue(new QueueItem { Empresa = empresa, Componente = componente, AdministradorConectoresDgi = conexionDgi }, -1);
             }
 
-            if ((componente == ComponenteEstadoSituacionEmpresa.Todos || componente == ComponenteEstadoSituacionEmpresa.EstadoReportes) && !ColaReporteDiario.Contains(empresa.Rut, componente))
+            if ((componente == ComponenteEstadoSituacionEmpresa.Todo || componente == ComponenteEstadoSituacionEmpresa.EstadoReportes) && !ColaReporteDiario.Contains(empresa.Rut, componente))
             {
                 IniciarThreadReporteDiario(log);
                 LogUtils.AddToLu(log, "No existía el componente a calcular el reporte de estado del día anterior en la cola de procesamiento por lo que se agrega inmediatamente.");
@@ -995,15 +995,15 @@ namespace Reports
         /// </summary>
         private static void MarcarErrorValidacionParametros(EstadoSituacionEmpresa estado, string mensaje)
         {
-            estado.DisponibilidadFoliosNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+            estado.DisponibilidadFoliosNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
             estado.DisponibilidadFolios = mensaje;
-            estado.VencimientoCertificadoFirmaNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+            estado.VencimientoCertificadoFirmaNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
             estado.VencimientoCertificadoFirma = mensaje;
-            estado.VencimientoCertificadoWsNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+            estado.VencimientoCertificadoWsNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
             estado.VencimientoCertificadoWs = mensaje;
-            estado.VencimientoCertificadoUcfeNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+            estado.VencimientoCertificadoUcfeNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
             estado.VencimientoCertificadoUcfe = mensaje;
-            estado.ValorUiNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+            estado.ValorUiNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
             estado.ValorUi = mensaje;
         }
 
@@ -1031,17 +1031,17 @@ namespace Reports
                     else
                     {
                         estado.SeUtilizaMismoCertificado = estadoParametros.SeUtilizaMismoCertificado;
-                        estado.VencimientoCertificadoFirmaNivelNotificacion = estadoParametros.VencimientoCertificadoFirmaRed ? NivelTipoDeNotificacion.Rojo : NivelTipoDeNotificacion.Verde;
+                        estado.VencimientoCertificadoFirmaNivelNotificacion = estadoParametros.VencimientoCertificadoFirmaRed ? NivelTipoDeNotificacion.AlertaNivelAlta : NivelTipoDeNotificacion.Informativo;
                         estado.VencimientoCertificadoFirma = estadoParametros.VencimientoCertificadoFirma;
-                        estado.VencimientoCertificadoWsNivelNotificacion = estadoParametros.VencimientoCertificadoWsRed ? NivelTipoDeNotificacion.Rojo : NivelTipoDeNotificacion.Verde;
+                        estado.VencimientoCertificadoWsNivelNotificacion = estadoParametros.VencimientoCertificadoWsRed ? NivelTipoDeNotificacion.AlertaNivelAlta : NivelTipoDeNotificacion.Informativo;
                         estado.VencimientoCertificadoWs = estadoParametros.VencimientoCertificadoWs;
-                        estado.VencimientoCertificadoUcfeNivelNotificacion = estadoParametrosCaja.VencimientoCertificadoUcfeRed ? NivelTipoDeNotificacion.Rojo : NivelTipoDeNotificacion.Verde;
+                        estado.VencimientoCertificadoUcfeNivelNotificacion = estadoParametrosCaja.VencimientoCertificadoUcfeRed ? NivelTipoDeNotificacion.AlertaNivelAlta : NivelTipoDeNotificacion.Informativo;
                         estado.VencimientoCertificadoUcfe = estadoParametrosCaja.VencimientoCertificadoUcfe;
-                        estado.ValorUiNivelNotificacion = estadoParametros.ValorUiRed ? NivelTipoDeNotificacion.Rojo : NivelTipoDeNotificacion.Verde;
+                        estado.ValorUiNivelNotificacion = estadoParametros.ValorUiRed ? NivelTipoDeNotificacion.AlertaNivelAlta : NivelTipoDeNotificacion.Informativo;
                         // The UI value text is kept only when it is flagged red; otherwise it is
                         // cleared.
                         estado.ValorUi = estadoParametros.ValorUiRed ? estadoParametros.ValorUi : string.Empty;
-                        estado.DisponibilidadFoliosNivelNotificacion = estadoParametros.DisponibilidadFoliosRed ? NivelTipoDeNotificacion.Rojo : NivelTipoDeNotificacion.Verde;
+                        estado.DisponibilidadFoliosNivelNotificacion = estadoParametros.DisponibilidadFoliosRed ? NivelTipoDeNotificacion.AlertaNivelAlta : NivelTipoDeNotificacion.Informativo;
                         estado.DisponibilidadFolios = estadoParametros.DisponibilidadFolios;
                         estado.DetalleDisponibilidadCae = estadoParametros.DetalleDisponibilidadCae;
                         estado.DisponibilidadFoliosRed = estadoParametros.DisponibilidadFoliosRed;
@@ -1050,7 +1050,7 @@ namespace Reports
                         // folios is fine.
                         if (estadoParametros.VencimientoCaeRed)
                         {
-                            estado.DisponibilidadFoliosNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+                            estado.DisponibilidadFoliosNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
                         }
                     }
                 }
@@ -1080,10 +1080,10 @@ namespace Reports
         private static void CalcularFechaUltimaLecturaCorreoIntercambio(Empresa empresa, EstadoSituacionEmpresa estado, LogUnit log)
         {
             LogUtils.AddToLu(log, StringTable.GetString(41728));
-            estado.UltimaLecturaCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+            estado.UltimaLecturaCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
             if (empresa.FechaSalidaProduccion > DateTime.Now)
             {
-                estado.UltimaLecturaCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.Verde;
+                estado.UltimaLecturaCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.Informativo;
                 estado.UltimaLecturaCorreoIntercambio = string.Format(StringTable.GetString(41833), empresa.FechaSalidaProduccion);
             }
             else if (empresa.UltimaLecturaCorreo.HasValue)
@@ -1100,7 +1100,7 @@ namespace Reports
                 }
                 else
                 {
-                    estado.UltimaLecturaCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.Verde;
+                    estado.UltimaLecturaCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.Informativo;
                     estado.UltimaLecturaCorreoIntercambio = StringTable.GetString(42444);
                 }
             }
@@ -1118,16 +1118,16 @@ namespace Reports
         private static void CalcularCantidadCfePendientesDeEnvioCorreoIntercambio(Empresa empresa, EstadoSituacionEmpresa estado, LogUnit log)
         {
             LogUtils.AddToLu(log, StringTable.GetString(42850));
-            estado.PendienteCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+            estado.PendienteCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
             int cantidad = SobreEmitido.GetCountSobreEmitidoPendienteEnvio(empresa.Id);
             if (cantidad > 0)
             {
-                estado.PendienteCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+                estado.PendienteCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
                 estado.PendienteCorreoIntercambio = string.Format(StringTable.GetString(42977), cantidad, cantidad == 1 ? StringTable.GetString(43144) : StringTable.GetString(43127));
             }
             else
             {
-                estado.PendienteCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.Verde;
+                estado.PendienteCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.Informativo;
                 estado.PendienteCorreoIntercambio = StringTable.GetString(43153);
             }
             estado.PendienteCorreoIntercambioNivelNotificacionFechaGeneracion = DateTime.Now;
@@ -1141,17 +1141,17 @@ namespace Reports
         private static void CalcularCantidadCfeNoSePudoEnviarCorreoIntercambio(Empresa empresa, EstadoSituacionEmpresa estado, LogUnit log)
         {
             LogUtils.AddToLu(log, StringTable.GetString(43293));
-            estado.NoSePudoEnviarCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.Amarillo;
+            estado.NoSePudoEnviarCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelMedia;
             int cantidad = SobreEmitido.GetCountSobreEmitidoNoSePudoEnviar(empresa.Id);
             if (cantidad > 0)
             {
-                estado.NoSePudoEnviarCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.Amarillo;
+                estado.NoSePudoEnviarCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelMedia;
                 string plural = cantidad != 1 ? StringTable.GetString(43437) : "";
                 estado.NoSePudoEnviarCorreoIntercambio = string.Format(StringTable.GetString(43440), new object[] { cantidad, cantidad == 1 ? StringTable.GetString(43144) : StringTable.GetString(43127), plural, plural });
             }
             else
             {
-                estado.NoSePudoEnviarCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.Verde;
+                estado.NoSePudoEnviarCorreoIntercambioNivelNotificacion = NivelTipoDeNotificacion.Informativo;
                 estado.NoSePudoEnviarCorreoIntercambio = StringTable.GetString(43628);
             }
             estado.NoSePudoEnviarCorreoIntercambioNivelNotificacionFechaGeneracion = DateTime.Now;
@@ -1176,7 +1176,7 @@ namespace Reports
 
             if (validadorCabVsDet == null || !validadorCabVsDet.Habilitado || validadorImpuestos == null || !validadorImpuestos.Habilitado || validadorTotales == null || !validadorTotales.Habilitado)
             {
-                estado.ValidadoresHabilitadosNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+                estado.ValidadoresHabilitadosNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
                 // Message arguments are in the order header-vs-detail, totals, taxes, which
                 // differs from the order the configurations are loaded above.
                 estado.ValidadoresHabilitados = string.Format(StringTable.GetString(43828),
@@ -1186,7 +1186,7 @@ namespace Reports
             }
             else
             {
-                estado.ValidadoresHabilitadosNivelNotificacion = NivelTipoDeNotificacion.Verde;
+                estado.ValidadoresHabilitadosNivelNotificacion = NivelTipoDeNotificacion.Informativo;
                 estado.ValidadoresHabilitados = StringTable.GetString(44072);
             }
             estado.ValidadoresHabilitadosNivelNotificacionFechaGeneracion = DateTime.Now;
@@ -1201,7 +1201,7 @@ namespace Reports
             LogUtils.AddToLu(log, StringTable.GetString(44171));
             if (!empresa.EnvioReporteDiario)
             {
-                estado.ReporteDelDiaAnteriorNivelNotificacion = NivelTipoDeNotificacion.NoAplica;
+                estado.ReporteDelDiaAnteriorNivelNotificacion = NivelTipoDeNotificacion.SinMonitorear;
                 estado.ReporteDelDiaAnterior = StringTable.GetString(44290);
                 return;
             }
@@ -1210,7 +1210,7 @@ namespace Reports
             var fecha = new DateTime(ahora.Year, ahora.Month, ahora.Day).AddDays(-1);
             var formatoFecha = StringTable.GetString(4679);
             var formatoFechaHora = StringTable.GetString(761);
-            estado.ReporteDelDiaAnteriorNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+            estado.ReporteDelDiaAnteriorNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
             try
             {
                 try
@@ -1230,10 +1230,10 @@ namespace Reports
                         VersionReporte version;
                         switch (reporte.Estado)
                         {
-                            case EstadoReporte.Enviado:
+                            case EstadoReporte.EnvioEnProgreso:
                                 estado.ReporteDelDiaAnterior = string.Format(StringTable.GetString(44710), fecha.ToString(formatoFecha), reporte?.VersionReporte?.SecuenciaEnvio);
                                 break;
-                            case EstadoReporte.ErrorEnvio:
+                            case EstadoReporte.Error:
                                 estado.ReporteDelDiaAnterior = string.Format(StringTable.GetString(44833), fecha.ToString(formatoFecha), reporte?.VersionReporte?.SecuenciaEnvio);
                                 break;
                             case EstadoReporte.Rechazado:
@@ -1255,7 +1255,7 @@ namespace Reports
                                     version.FechaHoraRespuesta.Value.ToString(formatoFechaHora)
                                 });
                                 break;
-                            case EstadoReporte.Generado:
+                            case EstadoReporte.EnEsperaDeEnvio:
                                 estado.ReporteDelDiaAnterior = string.Format(StringTable.GetString(45148), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio);
                                 break;
                             case EstadoReporte.Aceptado:
@@ -1266,7 +1266,7 @@ namespace Reports
                                     throw new BugException();
                                 if (!version.FechaHoraRespuesta.HasValue)
                                     throw new BugException();
-                                estado.ReporteDelDiaAnteriorNivelNotificacion = NivelTipoDeNotificacion.Verde;
+                                estado.ReporteDelDiaAnteriorNivelNotificacion = NivelTipoDeNotificacion.Informativo;
                                 estado.ReporteDelDiaAnterior = string.Format(StringTable.GetString(45257), new object[]
                                 {
                                     fecha.ToString(formatoFecha),
@@ -1275,7 +1275,7 @@ namespace Reports
                                     version.FechaHoraRespuesta.Value.ToString(formatoFechaHora)
                                 });
                                 break;
-                            case EstadoReporte.Anulado:
+                            case EstadoReporte.Error:
                                 estado.ReporteDelDiaAnterior = string.Format(StringTable.GetString(45447), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio);
                                 break;
                             default:
@@ -1308,13 +1308,13 @@ namespace Reports
             if (estado.ReportesDiariosConProblemas == null)
                 estado.ReportesDiariosConProblemas = new List<EstadoReporteDiario>();
 
-            if (estado.EstadoReportesNivelNotificacion == NivelTipoDeNotificacion.Verde && estadoReporte.NivelTipoDeNotificacion != NivelTipoDeNotificacion.Verde)
+            if (estado.EstadoReportesNivelNotificacion == NivelTipoDeNotificacion.Informativo && estadoReporte.NivelTipoDeNotificacion != NivelTipoDeNotificacion.Informativo)
                 estado.EstadoReportesNivelNotificacion = estadoReporte.NivelTipoDeNotificacion;
-            else if (estado.EstadoReportesNivelNotificacion == NivelTipoDeNotificacion.Azul && estadoReporte.NivelTipoDeNotificacion != NivelTipoDeNotificacion.Verde)
+            else if (estado.EstadoReportesNivelNotificacion == NivelTipoDeNotificacion.AlertaNivelBaja && estadoReporte.NivelTipoDeNotificacion != NivelTipoDeNotificacion.Informativo)
                 estado.EstadoReportesNivelNotificacion = estadoReporte.NivelTipoDeNotificacion;
-            else if (estado.EstadoReportesNivelNotificacion == NivelTipoDeNotificacion.Amarillo && estadoReporte.NivelTipoDeNotificacion == NivelTipoDeNotificacion.Rojo)
+            else if (estado.EstadoReportesNivelNotificacion == NivelTipoDeNotificacion.AlertaNivelMedia && estadoReporte.NivelTipoDeNotificacion == NivelTipoDeNotificacion.AlertaNivelAlta)
                 estado.EstadoReportesNivelNotificacion = estadoReporte.NivelTipoDeNotificacion;
-            else if (estado.EstadoReportesNivelNotificacion != NivelTipoDeNotificacion.Rojo && estadoReporte.NivelTipoDeNotificacion == NivelTipoDeNotificacion.Rojo)
+            else if (estado.EstadoReportesNivelNotificacion != NivelTipoDeNotificacion.AlertaNivelAlta && estadoReporte.NivelTipoDeNotificacion == NivelTipoDeNotificacion.AlertaNivelAlta)
                 estado.EstadoReportesNivelNotificacion = estadoReporte.NivelTipoDeNotificacion;
 
             // Days with no report pass null, so their entry carries only the description and
@@ -1355,14 +1355,14 @@ namespace Reports
             LogUtils.AddToLu(log, StringTable.GetString(45939));
             if (!empresa.EnvioReporteDiario)
             {
-                estado.EstadoReportesNivelNotificacion = NivelTipoDeNotificacion.NoAplica;
+                estado.EstadoReportesNivelNotificacion = NivelTipoDeNotificacion.SinMonitorear;
                 estado.EstadoReportes = StringTable.GetString(44290);
                 return true;
             }
 
             // Starts green. Only AgregarReporteConProblemas raises it, so a walk with no problem
             // entries ends green.
-            estado.EstadoReportesNivelNotificacion = NivelTipoDeNotificacion.Verde;
+            estado.EstadoReportesNivelNotificacion = NivelTipoDeNotificacion.Informativo;
             var parametrosManager = ParametrosManager.GetInstance();
             // Testing and homologation installations skip the walk and never touch the marker or
             // the tax authority. The level stays green.
@@ -1430,41 +1430,41 @@ namespace Reports
                             var reporte = Reporte.Get(empresa.Id, fecha);
                             if (reporte == null)
                             {
-                                AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(44637), fecha.ToString(formatoFecha)), NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo }, null);
+                                AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(44637), fecha.ToString(formatoFecha)), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, null);
                                 verificado = false;
                             }
                             else
                             {
                                 switch (reporte.Estado)
                                 {
-                                    case EstadoReporte.Enviado:
-                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(44710), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo }, reporte);
+                                    case EstadoReporte.EnvioEnProgreso:
+                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(44710), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
                                         verificado = false;
                                         break;
-                                    case EstadoReporte.ErrorEnvio:
-                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(44833), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo }, reporte);
+                                    case EstadoReporte.Error:
+                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(44833), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
                                         verificado = false;
                                         break;
                                     case EstadoReporte.Rechazado:
-                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(46641), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo }, reporte);
+                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(46641), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
                                         verificado = false;
                                         break;
-                                    case EstadoReporte.Generado:
+                                    case EstadoReporte.EnEsperaDeEnvio:
                                         int pendientes = CfeEmitido.GetPorSerEnviadosADgiParaReporte(empresa.Id, reporte.FechaReporte);
                                         string descripcion;
                                         if (pendientes == 0)
                                             descripcion = string.Format(StringTable.GetString(46779), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio);
                                         else
                                             descripcion = string.Format(StringTable.GetString(46886), new object[] { reporte.SecuenciaEnvio, fecha.ToString(formatoFecha), pendientes, pendientes == 1 ? string.Empty : StringTable.GetString(19768) });
-                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = descripcion, NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo }, reporte);
+                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = descripcion, NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
                                         verificado = false;
                                         break;
-                                    case EstadoReporte.Anulado:
-                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(47070), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo }, reporte);
+                                    case EstadoReporte.Error:
+                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(47070), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
                                         verificado = false;
                                         break;
-                                    case EstadoReporte.RechazadoPosterior:
-                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(47216), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo }, reporte);
+                                    case EstadoReporte.Rechazado:
+                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(47216), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
                                         verificado = false;
                                         break;
                                     case EstadoReporte.Aceptado:
@@ -1530,7 +1530,7 @@ namespace Reports
                                                                     // Only this state persists Verificado. From then on
                                                                     // the day hits the Verificado case, which does no
                                                                     // query and no listing.
-                                                                    reporte.SetEstado(EstadoReporte.Verificado);
+                                                                    reporte.SetEstado(EstadoReporte.Aceptado);
                                                                     InsertarBitacoraReporte(reporte, StringTable.GetString(47401));
                                                                 }
                                                                 else if (estadoDgi == StringTable.GetString(47386))
@@ -1538,26 +1538,26 @@ namespace Reports
                                                                     // The stored state changes to RechazadoPosterior.
                                                                     // Later walks report this day through the
                                                                     // RechazadoPosterior case without querying again.
-                                                                    reporte.SetEstado(EstadoReporte.RechazadoPosterior);
-                                                                    AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(47216), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo }, reporte);
+                                                                    reporte.SetEstado(EstadoReporte.Rechazado);
+                                                                    AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(47216), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
                                                                     verificado = false;
                                                                     InsertarBitacoraReporte(reporte, StringTable.GetString(47506));
                                                                 }
                                                                 else if (estadoDgi == StringTable.GetString(47391))
                                                                 {
-                                                                    AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(47613), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo }, reporte);
+                                                                    AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(47613), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
                                                                     verificado = false;
                                                                     InsertarBitacoraReporte(reporte, StringTable.GetString(47831));
                                                                 }
                                                                 else if (estadoDgi == StringTable.GetString(47396))
                                                                 {
-                                                                    AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(47936), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo }, reporte);
+                                                                    AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(47936), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
                                                                     verificado = false;
                                                                     InsertarBitacoraReporte(reporte, StringTable.GetString(48158));
                                                                 }
                                                                 else
                                                                 {
-                                                                    AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(48267), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio, dato.Estado.ToUpper()), NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo }, reporte);
+                                                                    AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(48267), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio, dato.Estado.ToUpper()), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
                                                                     verificado = false;
                                                                 }
                                                             }
@@ -1579,7 +1579,7 @@ namespace Reports
                                                         // overall level for a Verde entry, so the day shows
                                                         // in the detail but does not turn the component red.
                                                         // It still stops the marker.
-                                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(48479), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.Verde }, reporte);
+                                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(48479), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.Informativo }, reporte);
                                                         verificado = false;
                                                     }
                                                 }
@@ -1597,10 +1597,10 @@ namespace Reports
                                             }
                                         }
                                         break;
-                                    case EstadoReporte.Verificado:
+                                    case EstadoReporte.Aceptado:
                                         break;
                                     default:
-                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(48737), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio, reporte.Estado), NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo }, reporte);
+                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(48737), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio, reporte.Estado), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
                                         verificado = false;
                                         break;
                                 }
@@ -1627,7 +1627,7 @@ namespace Reports
                         catch (Exception ex)
                         {
                             LogManager.GetLogger().Error(string.Format(StringTable.GetString(48917), fecha.ToString(formatoFecha), nombreEmpresa), ex);
-                            AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(49073), fecha.ToString(formatoFecha)), NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo }, null);
+                            AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(49073), fecha.ToString(formatoFecha)), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, null);
                             verificado = false;
                         }
 
@@ -1639,7 +1639,7 @@ namespace Reports
                             return false;
                     }
 
-                    if (estado.EstadoReportesNivelNotificacion == NivelTipoDeNotificacion.Verde)
+                    if (estado.EstadoReportesNivelNotificacion == NivelTipoDeNotificacion.Informativo)
                     {
                         estado.EstadoReportes = StringTable.GetString(49207);
                     }
@@ -1657,7 +1657,7 @@ namespace Reports
                 {
                     var mensaje = string.Format(StringTable.GetString(49073), fecha.ToString(formatoFecha));
                     estado.EstadoReportes = mensaje;
-                    estado.EstadoReportesNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+                    estado.EstadoReportesNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
                     LogManager.GetLogger().Error(string.Format(StringTable.GetString(41695), mensaje, nombreEmpresa), ex);
                 }
             }
@@ -1675,7 +1675,7 @@ namespace Reports
         private static void CalcularCantidadSobresEncoladosParaEnvioDgi(Empresa empresa, EstadoSituacionEmpresa estado, LogUnit log)
         {
             LogUtils.AddToLu(log, StringTable.GetString(49423));
-            estado.SobresEncoladosDgiNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+            estado.SobresEncoladosDgiNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
             try
             {
                 try
@@ -1690,7 +1690,7 @@ namespace Reports
                             estado.SobresEncoladosDgi = string.Format(StringTable.GetString(49651), encolados.Cantidad);
                         if (encolados.Cantidad == 0)
                         {
-                            estado.SobresEncoladosDgiNivelNotificacion = NivelTipoDeNotificacion.Verde;
+                            estado.SobresEncoladosDgiNivelNotificacion = NivelTipoDeNotificacion.Informativo;
                             estado.SobresEncoladosDgi = StringTable.GetString(49768);
                         }
                     }
@@ -1720,7 +1720,7 @@ namespace Reports
         private static void CalcularCantidadSobresEncoladosParaEnvioEmisores(Empresa empresa, EstadoSituacionEmpresa estado, LogUnit log)
         {
             LogUtils.AddToLu(log, StringTable.GetString(50261));
-            estado.SobresEncoladosEmisoresNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+            estado.SobresEncoladosEmisoresNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
             try
             {
                 try
@@ -1735,7 +1735,7 @@ namespace Reports
                             estado.SobresEncoladosEmisores = string.Format(StringTable.GetString(50516), encolados.Cantidad);
                         if (encolados.Cantidad == 0)
                         {
-                            estado.SobresEncoladosEmisoresNivelNotificacion = NivelTipoDeNotificacion.Verde;
+                            estado.SobresEncoladosEmisoresNivelNotificacion = NivelTipoDeNotificacion.Informativo;
                             estado.SobresEncoladosEmisores = StringTable.GetString(50656);
                         }
                     }
@@ -1764,7 +1764,7 @@ namespace Reports
         private static void CalcularCantidadCfeRecibidosPendientesAprobacionComercial(Empresa empresa, EstadoSituacionEmpresa estado, LogUnit log)
         {
             LogUtils.AddToLu(log, StringTable.GetString(51216));
-            estado.CfePendientesAprobacionComercialNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+            estado.CfePendientesAprobacionComercialNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
             try
             {
                 try
@@ -1779,7 +1779,7 @@ namespace Reports
                             estado.CfePendientesAprobacionComercial = string.Format(StringTable.GetString(51469), pendientes.Cantidad);
                         if (pendientes.Cantidad == 0)
                         {
-                            estado.CfePendientesAprobacionComercialNivelNotificacion = NivelTipoDeNotificacion.Verde;
+                            estado.CfePendientesAprobacionComercialNivelNotificacion = NivelTipoDeNotificacion.Informativo;
                             estado.CfePendientesAprobacionComercial = StringTable.GetString(51580);
                         }
                     }
@@ -1804,7 +1804,7 @@ namespace Reports
         private static void CalcularCantidadErroresBitacoraRecepcionDiaAnterior(Empresa empresa, EstadoSituacionEmpresa estado, LogUnit log)
         {
             LogUtils.AddToLu(log, StringTable.GetString(52055));
-            estado.ErroresBitacoraDeRecepcionDiaAnteriorNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+            estado.ErroresBitacoraDeRecepcionDiaAnteriorNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
             try
             {
                 try
@@ -1818,7 +1818,7 @@ namespace Reports
                         estado.ErroresBitacoraDeRecepcionDiaAnterior = string.Format(StringTable.GetString(52371), estado.CantidadDeErroresBitacoraDeRecepcionDiaAnterior);
                     if (estado.CantidadDeErroresBitacoraDeRecepcionDiaAnterior == 0)
                     {
-                        estado.ErroresBitacoraDeRecepcionDiaAnteriorNivelNotificacion = NivelTipoDeNotificacion.Verde;
+                        estado.ErroresBitacoraDeRecepcionDiaAnteriorNivelNotificacion = NivelTipoDeNotificacion.Informativo;
                         estado.ErroresBitacoraDeRecepcionDiaAnterior = StringTable.GetString(52521);
                     }
                 }
@@ -1843,7 +1843,7 @@ namespace Reports
         private static void CalcularUltimaCargaPadronEmisores(EstadoSituacionEmpresa estado, LogUnit log)
         {
             LogUtils.AddToLu(log, StringTable.GetString(52921));
-            estado.UltimaCargaPadronEmisoresNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+            estado.UltimaCargaPadronEmisoresNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
             try
             {
                 try
@@ -1859,12 +1859,12 @@ namespace Reports
                         }
                         else if (ahora.Subtract(estado.FechaUltimaCargaPadronEmisores.Value).TotalDays > 15)
                         {
-                            estado.UltimaCargaPadronEmisoresNivelNotificacion = NivelTipoDeNotificacion.Amarillo;
+                            estado.UltimaCargaPadronEmisoresNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelMedia;
                             estado.UltimaCargaPadronEmisores = string.Format(StringTable.GetString(53313), estado.FechaUltimaCargaPadronEmisores.Value.ToString(formatoFecha));
                         }
                         else
                         {
-                            estado.UltimaCargaPadronEmisoresNivelNotificacion = NivelTipoDeNotificacion.Verde;
+                            estado.UltimaCargaPadronEmisoresNivelNotificacion = NivelTipoDeNotificacion.Informativo;
                             estado.UltimaCargaPadronEmisores = string.Format(StringTable.GetString(53563), estado.FechaUltimaCargaPadronEmisores.Value.ToString(formatoFecha));
                         }
                     }
@@ -1894,7 +1894,7 @@ namespace Reports
         private static void CalcularNotificaciones(Empresa empresa, EstadoSituacionEmpresa estado, LogUnit log)
         {
             LogUtils.AddToLu(log, StringTable.GetString(54265));
-            estado.NotificacionesNivelNotificacion = NivelTipoDeNotificacion.Verde;
+            estado.NotificacionesNivelNotificacion = NivelTipoDeNotificacion.Informativo;
             var ahora = DateTime.Now;
             var ayer = new DateTime(ahora.Year, ahora.Month, ahora.Day).AddDays(-1);
             try
@@ -1905,24 +1905,24 @@ namespace Reports
                     if (resumen != null && resumen.Count > 0)
                     {
                         var detalle = new List<ResumenEstadoNotificacion>();
-                        var nivelMaximo = NivelTipoDeNotificacion.Verde;
+                        var nivelMaximo = NivelTipoDeNotificacion.Informativo;
                         foreach (var item in resumen)
                         {
-                            var nivel = NivelTipoDeNotificacion.Verde;
+                            var nivel = NivelTipoDeNotificacion.Informativo;
                             switch (item.Estado)
                             {
-                                case EstadoNotificacion.Pendiente:
-                                case EstadoNotificacion.Reintentando:
-                                    nivel = NivelTipoDeNotificacion.Amarillo;
+                                case EstadoNotificacion.EnCola:
+                                case EstadoNotificacion.EnCola:
+                                    nivel = NivelTipoDeNotificacion.AlertaNivelMedia;
                                     // The comparison uses the enum's numeric values, so the
                                     // maximum is only right while Verde, Amarillo and Rojo are
                                     // declared in increasing order.
                                     if (nivelMaximo < nivel)
                                         nivelMaximo = nivel;
                                     break;
-                                case EstadoNotificacion.ConError:
-                                case EstadoNotificacion.Descartada:
-                                    nivel = NivelTipoDeNotificacion.Rojo;
+                                case EstadoNotificacion.ErrorAlIntentarNotificar:
+                                case EstadoNotificacion.DescartadoPorOtraNotificacion:
+                                    nivel = NivelTipoDeNotificacion.AlertaNivelAlta;
                                     if (nivelMaximo < nivel)
                                         nivelMaximo = nivel;
                                     break;
@@ -1957,7 +1957,7 @@ namespace Reports
                     }
                     else
                     {
-                        estado.NotificacionesNivelNotificacion = NivelTipoDeNotificacion.Verde;
+                        estado.NotificacionesNivelNotificacion = NivelTipoDeNotificacion.Informativo;
                         estado.Notificaciones = StringTable.GetString(54637);
                         // No notifications clears any previous detail, so the report does not show
                         // stale rows.
@@ -1967,7 +1967,7 @@ namespace Reports
                 catch (Exception ex)
                 {
                     var mensaje = StringTable.GetString(54738);
-                    estado.NotificacionesNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+                    estado.NotificacionesNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
                     estado.Notificaciones = mensaje;
                     estado.DetalleNotificaciones = null;
                     LogManager.GetLogger().Error(string.Format(StringTable.GetString(41695), mensaje, empresa.NombreFantasia ?? empresa.RazonSocial), ex);
@@ -1987,7 +1987,7 @@ namespace Reports
         private static void CalcularEstadoPuntosDeEmision(Empresa empresa, EstadoSituacionEmpresa estado, LogUnit log)
         {
             LogUtils.AddToLu(log, StringTable.GetString(54908));
-            estado.PuntosDeEmisionConProblemasNotificacion = NivelTipoDeNotificacion.Verde;
+            estado.PuntosDeEmisionConProblemasNotificacion = NivelTipoDeNotificacion.Informativo;
             try
             {
                 try
@@ -2038,7 +2038,7 @@ namespace Reports
                             bool conProblemas = false;
                             if (!punto.FechaUltimoInforme.HasValue)
                             {
-                                punto.NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo;
+                                punto.NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
                                 punto.Descripcion = string.Format(StringTable.GetString(55178), punto.CodigoTerminal, punto.CodigoComercio, punto.NombreSucursal);
                                 estado.PuntosDeEmisionConProblemas.Add(punto);
                                 conProblemas = true;
@@ -2046,7 +2046,7 @@ namespace Reports
                             else if (punto.CantidadDeMinutosSinReportar.HasValue && punto.CantidadDeMinutosSinReportar.Value >= minutos)
                             {
                                 var ultimoInforme = punto.FechaUltimoInforme.Value;
-                                punto.NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo;
+                                punto.NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
                                 punto.Descripcion = string.Format(StringTable.GetString(55324), new object[]
                                 {
                                     punto.CodigoTerminal, punto.CodigoComercio, punto.NombreSucursal, tiempo,
@@ -2058,7 +2058,7 @@ namespace Reports
                             }
                             else if (punto.FechaEncoladoMasAntiguo.HasValue)
                             {
-                                punto.NivelTipoDeNotificacion = NivelTipoDeNotificacion.Rojo;
+                                punto.NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
                                 punto.Descripcion = string.Format(StringTable.GetString(55616), punto.CodigoTerminal, punto.CodigoComercio, punto.NombreSucursal, punto.FechaEncoladoMasAntiguo.Value);
                                 estado.PuntosDeEmisionConProblemas.Add(punto);
                                 conProblemas = true;
@@ -2066,7 +2066,7 @@ namespace Reports
 
                             if (conProblemas)
                             {
-                                estado.PuntosDeEmisionConProblemasNotificacion = NivelTipoDeNotificacion.Rojo;
+                                estado.PuntosDeEmisionConProblemasNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
                                 estado.EstadoPuntosDeEmision = StringTable.GetString(55764);
                             }
                         }
@@ -2075,7 +2075,7 @@ namespace Reports
                 catch (Exception ex)
                 {
                     var mensaje = StringTable.GetString(55865);
-                    estado.PuntosDeEmisionConProblemasNotificacion = NivelTipoDeNotificacion.Rojo;
+                    estado.PuntosDeEmisionConProblemasNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
                     estado.EstadoPuntosDeEmision = mensaje;
                     LogManager.GetLogger().Error(mensaje, ex);
                 }
@@ -2094,7 +2094,7 @@ namespace Reports
         private static void CalcularTiempoTransicion(Empresa empresa, EstadoSituacionEmpresa estado, LogUnit log)
         {
             LogUtils.AddToLu(log, StringTable.GetString(56011));
-            estado.PeriodoTransicionNivelNotificacion = NivelTipoDeNotificacion.Verde;
+            estado.PeriodoTransicionNivelNotificacion = NivelTipoDeNotificacion.Informativo;
             var salidaProduccion = empresa.FechaSalidaProduccion;
             if (salidaProduccion > DateTime.Now)
             {
@@ -2114,11 +2114,11 @@ namespace Reports
                     if (cantidad == 0)
                     {
                         if ((fin - DateTime.Now).TotalDays < 30)
-                            estado.PeriodoTransicionNivelNotificacion = NivelTipoDeNotificacion.Rojo;
+                            estado.PeriodoTransicionNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta;
                         else if ((fin - DateTime.Now).TotalDays < 60)
-                            estado.PeriodoTransicionNivelNotificacion = NivelTipoDeNotificacion.Amarillo;
+                            estado.PeriodoTransicionNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelMedia;
                         else
-                            estado.PeriodoTransicionNivelNotificacion = NivelTipoDeNotificacion.Azul;
+                            estado.PeriodoTransicionNivelNotificacion = NivelTipoDeNotificacion.AlertaNivelBaja;
                     }
                     estado.PeriodoTransicion = string.Format(StringTable.GetString(56209), new object[] { salidaProduccion.Year, salidaProduccion.Month, salidaProduccion.Day, cantidad });
                 }

@@ -21,7 +21,7 @@ namespace Reports
 			this.dalServices = dalServices;
 		}
 
-		public bool ProcessEmitted(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeEmitido cfeEmitido)
+		public override bool Ejecutar(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeEmitido cfeEmitido)
 		{
 			BelreVex.Cfe.Common.Entities.EtiquetaCfeEmitido etiqueta = dalServices.GetEtiquetaCfeEmitido(transaction, asignarEtiqueta.IdEtiqueta);
 			// A configured tag that does not exist throws BugException before anything is written.
@@ -48,7 +48,7 @@ namespace Reports
 			return true;
 		}
 
-		public bool ProcessReceived(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeRecibido cfeRecibido)
+		public override bool Ejecutar(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeRecibido cfeRecibido)
 		{
 			// This follows the same rules as ProcessEmitted, using the received-receipt tag
 			// tables.

@@ -14,33 +14,33 @@ namespace Reports
 			this.dalServices = dalServices;		}
 
 		/// <summary>
-		/// Only the create, update and email-sent triggers are accepted for emitted receipts. Any
+		/// Only the rejection and issue triggers (each with its notice type) are accepted for emitted receipts. Any
 		/// other throws before any write.
 		/// </summary>
-		public bool ProcessEmitted(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeEmitido cfeEmitido)
+		public override bool Ejecutar(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeEmitido cfeEmitido)
 		{
 			BelreVex.Cfe.Common.TipoNotificacion tipoNotificacion;
 			switch (accion.TipoDesencadenador)
 			{
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlCrearCfeEmitido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeEmitidoCreado;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeEmitidoRechazadoDgi:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AvisoCfeEmitidoRechazadoPorDgi;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlActualizarCfeEmitido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeEmitidoActualizado;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeEmitidoRechazadoReceptor:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AvisoCfeEmitidoRechazadoPorReceptor;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlEnviarEmailCfeEmitido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeEmitidoEmailEnviado;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeEmitido:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AvisoCfeEmitido;
 					break;
 
 				default:
 					throw new System.InvalidOperationException();
 			}
 
-			// Defaults match the other notification handler: Pendiente and zero attempts.
+			// Defaults match the other notification handler: EnCola and zero attempts.
 			BelreVex.Cfe.Common.Entities.Notificacion notificacion = new BelreVex.Cfe.Common.Entities.Notificacion
 			{
 				TipoNotificacion = tipoNotificacion,
-				Estado = BelreVex.Cfe.Common.EstadoNotificacion.Pendiente,
+				Estado = BelreVex.Cfe.Common.EstadoNotificacion.EnCola,
 				IdEmpresa = cfeEmitido.IdEmpresa,
 				IdRegistro = cfeEmitido.Id,
 				FechaAlta = System.DateTime.Now,
@@ -63,18 +63,18 @@ namespace Reports
 		}
 
 		/// <summary>
-		/// Only the create and update triggers are accepted for received receipts.
+		/// Only the receipt and annulment triggers are accepted for received receipts.
 		/// </summary>
-		public bool ProcessReceived(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeRecibido cfeRecibido)
+		public override bool Ejecutar(BelreVex.Cfe.Common.ITransactionDescriptor transaction, BelreVex.Cfe.Common.Entities.Accion accion, BelreVex.Cfe.Common.Entities.CfeRecibido cfeRecibido)
 		{
 			BelreVex.Cfe.Common.TipoNotificacion tipoNotificacion;
 			switch (accion.TipoDesencadenador)
 			{
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlCrearCfeRecibido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeRecibidoCreado;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.CfeRecibido:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AvisoCfeRecibido;
 					break;
-				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AlActualizarCfeRecibido:
-					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.CfeRecibidoActualizado;
+				case BelreVex.Cfe.Common.TipoDesencadenadorAccion.AnulacionCfeRecibido:
+					tipoNotificacion = BelreVex.Cfe.Common.TipoNotificacion.AvisoCfeRecibidoAnulado;
 					break;
 
 				default:
@@ -84,7 +84,7 @@ namespace Reports
 			BelreVex.Cfe.Common.Entities.Notificacion notificacion = new BelreVex.Cfe.Common.Entities.Notificacion
 			{
 				TipoNotificacion = tipoNotificacion,
-				Estado = BelreVex.Cfe.Common.EstadoNotificacion.Pendiente,
+				Estado = BelreVex.Cfe.Common.EstadoNotificacion.EnCola,
 				IdEmpresa = cfeRecibido.IdEmpresa,
 				IdRegistro = cfeRecibido.Id,
 				FechaAlta = System.DateTime.Now,

@@ -1,6 +1,5 @@
 using System;
 using System.Data.SqlClient;
-using Trx.Utils;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 

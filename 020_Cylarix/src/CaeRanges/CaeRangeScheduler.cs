@@ -69,7 +69,7 @@ namespace CaeRanges
         {
             // While disconnected, ticks are skipped but the timer keeps running, so work resumes
             // once the connection returns.
-            if (!UcfeServerController.Connected)
+            if (!UcfeServerController.IsActive)
             {
                 return;
             }
@@ -107,7 +107,7 @@ namespace CaeRanges
 
         private void TimerHandlerRangosCae(object sender, System.Timers.ElapsedEventArgs e)
         {
-            if (!UcfeServerController.Connected)
+            if (!UcfeServerController.IsActive)
             {
                 return;
             }
@@ -176,7 +176,7 @@ namespace CaeRanges
             {
                 if (solicitud != null)
                 {
-                    var solicitudProcesada = (RangoCae)UcfeServerController.RequestRangosCae(new CaeRangeRequest
+                    var solicitudProcesada = (RangoCae)UcfeServerController.SendRequest(new CaeRangeRequest
                     {
                         Solicitud = solicitud
                     }, 30000);

@@ -25,6 +25,7 @@ namespace CaeRanges
     using Cylarix.LibUcfe.Dal;
     using Cylarix.LibUcfe.Entities;
     using Cylarix.LibUcfe.Validation;
+    using TransaccionTarjeta = BelreVex.Cfe.Common.Entities.TransaccionTarjeta;
 
     internal class PendingCfeProcessor : IDisposable
     {

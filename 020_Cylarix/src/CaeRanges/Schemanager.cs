@@ -188,12 +188,12 @@ namespace CaeRanges
             // special-authorization properties left at their defaults.
             if (resMessage.Fields.Contains(60))
             {
-                XmlSerializer s = new XmlSerializer(typeof(CAEData));
+                XmlSerializer s = new XmlSerializer(typeof(CAEDataType));
                 // Any failure while reading the XML, including the int.Parse of the enum's XML
                 // value, is reported as one ApplicationException that carries the whole message.
                 try
                 {
-                    CAEData caeXml = (CAEData) s.Deserialize(new System.IO.StringReader(resMessage.Fields[60].ToString()));
+                    CAEDataType caeXml = (CAEDataType) s.Deserialize(new System.IO.StringReader(resMessage.Fields[60].ToString()));
                     // Special-authorization data is copied only when the XML marks CAEEspecial as
                     // present; a field 60 without it changes nothing.
                     if (caeXml.CAEEspecialSpecified)
@@ -330,10 +330,10 @@ namespace CaeRanges
             // copied only when CAEEspecial is specified.
             if (resMessage.Fields.Contains(60))
             {
-                XmlSerializer s = new XmlSerializer(typeof(CAEData));
+                XmlSerializer s = new XmlSerializer(typeof(CAEDataType));
                 try
                 {
-                    CAEData caeXml = (CAEData) s.Deserialize(new System.IO.StringReader(resMessage.Fields[60].ToString()));
+                    CAEDataType caeXml = (CAEDataType) s.Deserialize(new System.IO.StringReader(resMessage.Fields[60].ToString()));
                     if (caeXml.CAEEspecialSpecified)
                     {
                         rangoCae.CaeEspecial = true;

@@ -33,6 +33,7 @@ namespace DevExpress.Utils
         private BaseOptionChangedEventHandler changedCore;
         public event PropertyChangedEventHandler PropertyChanged;
         protected internal virtual void AddChangedCoreHandler(BaseOptionChangedEventHandler handler) { changedCore += handler; }
+        protected event BaseOptionChangedEventHandler ChangedCore { add { AddChangedCoreHandler(value); } remove { RemoveChangedCoreHandler(value); } }
         protected internal virtual void RemoveChangedCoreHandler(BaseOptionChangedEventHandler handler) { changedCore -= handler; }
         public virtual void BeginUpdate() { lockUpdate++; }
         public virtual void EndUpdate() { if (--lockUpdate == 0) RaiseOnChanged(new BaseOptionChangedEventArgs()); }
@@ -151,6 +152,42 @@ namespace DevExpress.Utils
         }
 
         public StringFormat GetStringFormat() { return GetStringFormat(DefaultOptions); }
+        public StringFormatFlags GetFormatFlags(WordWrap defaultWordWrap)
+        {
+            StringFormatFlags flags = (wordWrap == WordWrap.Default ? defaultWordWrap : wordWrap) == WordWrap.Wrap ? 0 : StringFormatFlags.NoWrap;
+            return rightToLeft ? flags | StringFormatFlags.DirectionRightToLeft : flags;
+        }
+        public StringAlignment GetHAlignment(HorzAlignment defaultAlignment)
+        {
+            HorzAlignment h = hAlignment == HorzAlignment.Default ? defaultAlignment : hAlignment;
+            return h == HorzAlignment.Center ? StringAlignment.Center : h == HorzAlignment.Far ? StringAlignment.Far : StringAlignment.Near;
+        }
+        public StringAlignment GetVAlignment(VertAlignment defaultAlignment)
+        {
+            VertAlignment v = vAlignment == VertAlignment.Default ? defaultAlignment : vAlignment;
+            return v == VertAlignment.Top ? StringAlignment.Near : v == VertAlignment.Bottom ? StringAlignment.Far : StringAlignment.Center;
+        }
+        public StringTrimming GetTrimming(Trimming defaultTrimming)
+        {
+            switch (trimming == Trimming.Default ? defaultTrimming : trimming)
+            {
+                case Trimming.None: return StringTrimming.None;
+                case Trimming.Character: return StringTrimming.Character;
+                case Trimming.Word: return StringTrimming.Word;
+                case Trimming.EllipsisWord: return StringTrimming.EllipsisWord;
+                case Trimming.EllipsisPath: return StringTrimming.EllipsisPath;
+                default: return StringTrimming.EllipsisCharacter;
+            }
+        }
+        public System.Drawing.Text.HotkeyPrefix GetHotkeyPrefix(HKeyPrefix defaultPrefix)
+        {
+            switch (hotkeyPrefix == HKeyPrefix.Default ? defaultPrefix : hotkeyPrefix)
+            {
+                case HKeyPrefix.Show: return System.Drawing.Text.HotkeyPrefix.Show;
+                case HKeyPrefix.Hide: return System.Drawing.Text.HotkeyPrefix.Hide;
+                default: return System.Drawing.Text.HotkeyPrefix.None;
+            }
+        }
         /// <summary>Values left at Default are taken from the given defaults.</summary>
         public StringFormat GetStringFormat(TextOptions defaultOptions)
         {

@@ -24,6 +24,7 @@ namespace System.ComponentModel
     [AttributeUsage(AttributeTargets.All)]
     public class DXDescriptionAttribute : DescriptionAttribute
     {
+        public DXDescriptionAttribute() { }
         public DXDescriptionAttribute(string description) : base(description) { }
     }
 

@@ -19,6 +19,12 @@ namespace DevExpress.LookAndFeel
     public delegate void LookAndFeelProgressEventHandler(object sender, LookAndFeelProgressEventArgs e);
 
     /// <summary>A control whose look and feel children follow.</summary>
+    /// <summary>A control whose look and feel its child controls follow.</summary>
+    public interface ILookAndFeelProvider
+    {
+        UserLookAndFeel LookAndFeel { get; }
+    }
+
     public interface ISupportLookAndFeel
     {
         bool IgnoreChildren { get; }
@@ -37,7 +43,7 @@ namespace DevExpress.LookAndFeel
     /// Paint style and skin of a control. Unless it has its own (UseDefaultLookAndFeel off), it takes them from its parent
     /// look and feel, or from Default.
     /// </summary>
-    public class UserLookAndFeel : IDisposable
+    public class UserLookAndFeel : IDisposable, DevExpress.Skins.ISkinProvider
     {
         public const string DefaultSkinName = "Basic";
         private static UserLookAndFeel defaultLookAndFeel;
@@ -62,6 +68,13 @@ namespace DevExpress.LookAndFeel
         }
 
         public object OwnerControl { get; private set; }
+        /// <summary>Makes the component (a DefaultLookAndFeel) the owner of the application-wide look and feel.</summary>
+        public static void DefaultInitialize(object owner) { Default.OwnerControl = owner; }
+        public static void DefaultResetOwner() { Default.OwnerControl = null; }
+        /// <summary>False when this look and feel does not follow its parent's changes.</summary>
+        public bool AllowParentEvents { get; set; } = true;
+        /// <summary>Drops the painters and caches made for the style; this stand-in keeps none.</summary>
+        protected void Purge() { }
         public bool IsDisposed { get; private set; }
 
         public LookAndFeelStyle Style { get { return style; } set { if (style == value) return; style = value; useDefaultLookAndFeel = false; OnStyleChanged(); } }
@@ -71,7 +84,7 @@ namespace DevExpress.LookAndFeel
         public UserLookAndFeel ParentLookAndFeel
         {
             get { return parentLookAndFeel; }
-            set { SetParentLookAndFeelCore(value); }
+            set { SetParentLookAndFeel(value); }
         }
 
         /// <summary>The look and feel whose settings count: this one, its parent's, or the default.</summary>
@@ -144,7 +157,11 @@ namespace DevExpress.LookAndFeel
             if (parentLookAndFeel != null) parentLookAndFeel.StyleChanged += OnParentStyleChanged;
             if (UseDefaultLookAndFeel) OnStyleChanged();
         }
-        public virtual void SetControlParentLookAndFeel(UserLookAndFeel value) { SetParentLookAndFeelCore(value); }
+        /// <summary>Sets the parent the user chose.</summary>
+        protected virtual void SetParentLookAndFeel(UserLookAndFeel value) { SetParentLookAndFeelCore(value); }
+        /// <summary>Sets the parent that the control tree gives.</summary>
+        protected internal virtual void SetControlParentLookAndFeel(UserLookAndFeel value) { SetParentLookAndFeelCore(value); }
+        public virtual void ResetParentLookAndFeel() { SetParentLookAndFeelCore(null); }
 
         public virtual bool GetTouchUI() { return this != Default && Default.GetTouchUI(); }
         public virtual float GetTouchScaleFactor() { return this != Default ? Default.GetTouchScaleFactor() : 1f; }
@@ -184,5 +201,14 @@ namespace DevExpress.Skins
     public interface IPerMonitorDpiProvider
     {
         float GetDpiScaleFactor(IntPtr hWnd);
+    }
+}
+
+namespace DevExpress.LookAndFeel.DesignService
+{
+    /// <summary>The designer service that holds the look and feel of a design surface.</summary>
+    public interface ILookAndFeelService
+    {
+        DevExpress.LookAndFeel.UserLookAndFeel LookAndFeel { get; }
     }
 }

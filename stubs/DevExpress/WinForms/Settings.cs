@@ -10,10 +10,10 @@ namespace DevExpress.XtraEditors
     /// <summary>Application-wide WinForms settings of the DevExpress controls.</summary>
     public static class WindowsFormsSettings
     {
-        public static DefaultBoolean AutoCorrectForeColor { get; set; }
-        public static DefaultBoolean AllowAutoScale { get; set; }
-        public static DefaultBoolean RightToLeft { get; set; }
-        public static DefaultBoolean AllowBackgroundColorBlending { get; set; }
+        public static DefaultBoolean AutoCorrectForeColor { get; set; } = DefaultBoolean.Default;
+        public static DefaultBoolean AllowAutoScale { get; set; } = DefaultBoolean.Default;
+        public static DefaultBoolean RightToLeft { get; set; } = DefaultBoolean.Default;
+        public static DefaultBoolean AllowBackgroundColorBlending { get; set; } = DefaultBoolean.Default;
 
         /// <summary>Fore colors are corrected for contrast unless switched off.</summary>
         public static bool GetAutoCorrectForeColor() { return AutoCorrectForeColor != DefaultBoolean.False; }

@@ -1,4 +1,4 @@
-using DevExpress.LookAndFeel.DXSkinColors;
+using static DevExpress.LookAndFeel.DXSkinColors;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;

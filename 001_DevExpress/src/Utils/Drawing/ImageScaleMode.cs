@@ -34,6 +34,7 @@ namespace DevExpress.Utils.Drawing
         // Summary:
         //     Stretches the image to cover the entire bounds of its destination
         //     along the larger of the two dimensions.
-        Squeeze = 6
+        Squeeze = 6,
+        NoneCrop = 7
     }
 }

@@ -1,15 +1,12 @@
 using GestionCFE.GestionLib.Entities;
 using GestionCFE.Models;
 using Cylarix.GestionLib.Business;
-using Trx.Utiles;
-using Trx.Utiles.Cfe;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Inbox;
-using BelreVex.Utiles;
 using Cylarix.GestionUcfe.Logging;
 using Cylarix.LibUcfe.Xml;
-using Cylarix.LibUcfe.Xml.Enumerations;
+using static Cylarix.LibUcfe.Xml.Enumerations;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -158,7 +155,7 @@ namespace GestionCFE.GestionLib.Business
             adoc.TipoMoneda = ((TipMonType)cfne.CfeBaseLocal.moneda).ToString();
             // An exchange rate is copied only for a currency other than MONEDA_DEFECTO and only
             // when it is present and non-zero; otherwise the entity keeps its previous TipoCambio.
-            if (adoc.TipoMoneda != BelreVex.Cfe.Common.Constantes.MONEDA_DEFECTO && cfne.CfeBaseLocal.TipoCambio != null && cfne.CfeBaseLocal.TipoCambio != 0)
+            if (adoc.TipoMoneda != GestionCFE.Utils.Constantes.MONEDA_DEFECTO && cfne.CfeBaseLocal.TipoCambio != null && cfne.CfeBaseLocal.TipoCambio != 0)
                 adoc.TipoCambio = cfne.CfeBaseLocal.TipoCambio.Value;
             adoc.TotalIvaTasaBasica = cfne.CfeBaseLocal.TotalIvaTasaBasica ?? 0;
             adoc.TotalIvaTasaMinima = cfne.CfeBaseLocal.TotalIvaTasaMinima ?? 0;

@@ -1639,6 +1639,8 @@ namespace BelreVex.Cfe.Common.Xml.Types
     [System.ComponentModel.DesignerCategoryAttribute("code")]
     public class TotalesRetencPercep
     {
+        public const string CODIGO_RETENCION_DGI_PREFIJO = "#D10";
+        public const string CODIGO_RETENCION_DGI_PREFIJO_ALTERNO = "#D15";
 
         private string codRetField;
 

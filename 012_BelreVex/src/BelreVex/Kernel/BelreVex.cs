@@ -22,6 +22,15 @@ namespace BelreVex
 
         public ILogger Logger { get; set; }
 
+        public Dictionary<string, IBelreVexTupleSpace> TupleSpaces { get; } = new Dictionary<string, IBelreVexTupleSpace>();
+
+        /// <summary>The tuple space of that name; null when the configuration holds none.</summary>
+        public IBelreVexTupleSpace GetTupleSpaceByName(string name)
+        {
+            IBelreVexTupleSpace tupleSpace;
+            return name != null && TupleSpaces.TryGetValue(name, out tupleSpace) ? tupleSpace : null;
+        }
+
         public void Add(ITrxService service)
         {
             if (service.Id == 0)
@@ -31,6 +40,16 @@ namespace BelreVex
         }
 
         public void Start()
+        {
+            ProtectedStart();
+        }
+
+        public void Stop()
+        {
+            ProtectedStop();
+        }
+
+        protected virtual void ProtectedStart()
         {
             foreach (var service in _services.Values.ToList())
             {
@@ -45,7 +64,7 @@ namespace BelreVex
             }
         }
 
-        public void Stop()
+        protected virtual void ProtectedStop()
         {
             foreach (var service in _services.Values.Reverse().ToList())
             {

@@ -26,6 +26,15 @@ namespace BelreVex
             _timer = new Timer(Run, null, Interval, Timeout.Infinite);
         }
 
+        /// <summary>
+        /// Runs the task now, out of its schedule (the verb the server sends asks for that run);
+        /// the next run is counted from its end.
+        /// </summary>
+        public void ExecuteVerb(string verb)
+        {
+            _timer.Change(0, Timeout.Infinite);
+        }
+
         protected override void ProtectedStop()
         {
             _timer.Dispose();

@@ -943,6 +943,9 @@ namespace Cylarix.LibUcfe
         /// "T1$$$pw". It must match the Terminal values stored in
         /// ConfiguracionesPosCfePersonalizadas exactly.
         /// </summary>
+        /// <summary>A helper known only by its hashed name (hidden): it decodes nothing and stops here.</summary>
+        internal static string c38c1100bb5bda63b6f490d24e8cb87e5(string value) => throw new NotSupportedException("Hidden helper: not available.");
+
         internal static string BuildTerminalKey(string pstrTerminal, string pstrContrasenia) => $"{pstrTerminal}$$${pstrContrasenia}";
 
         /// <summary>

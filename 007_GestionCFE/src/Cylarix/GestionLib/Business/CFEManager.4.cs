@@ -378,7 +378,7 @@ namespace Cylarix.GestionLib.Business
         {
             try
             {
-                return ParsearCfeInfo(cfeAlmacenado);
+                return ArmarCfeInfo(cfeAlmacenado);
             }
             catch (Exception e)
             {

@@ -225,7 +225,7 @@ namespace Cylarix.GestionLib.Business
                 // inherits both changes; moving this line earlier would give a copy without the
                 // prefix.
                 CfeAlmacenado aux = cfeA.Copiar(schema);
-                CfeInfo cfeInfo = cfeAToCfeInfo(aux);
+                CfeInfo cfeInfo = ArmarCfeInfo(aux);
                 return cfeInfo;
             }
             catch (FaultException e1)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GestionCFE.GestionLib;
 using GestionCFE.GestionLib.Entities;
-using GestionCFE.GestionLib.Enums;
 using GestionCFE.Utils;
 using LiquidTechnologies.Runtime.Net40;
 using BelreVex.Cfe.Common.Entities;
@@ -166,7 +165,7 @@ namespace Cylarix.GestionLib.Business
 			return Item_Det_Fact_IndFactFromString( IndicadorFacturacion.ToString() );
 		}
 
-		public static void agregarRetencionesPercepcionesDetalle( XmlObjectCollection<RetPerc> ItemRetencPercep, List<RetencionPercepcionDetalle> lista, Dictionary<string, decimal> retenciones )
+		public static void agregarRetencionesPercepcionesDetalle( Cylarix.LibUcfe.XmlObjectCollection<RetPerc> ItemRetencPercep, List<RetencionPercepcionDetalle> lista, Dictionary<string, decimal> retenciones )
 		{
 			foreach ( var item in lista )
 			{
@@ -270,7 +269,7 @@ namespace Cylarix.GestionLib.Business
 		/// Writes one global line per accumulated code and returns the sum of every value, using
 		/// the same 8-character code rule as the detail lines.
 		/// </summary>
-		public static decimal agregarRetencionesPercepcionesGlobal( XmlObjectCollection<RetencPercep> RetencPercep, Dictionary<string, decimal> retenciones )
+		public static decimal agregarRetencionesPercepcionesGlobal( Cylarix.LibUcfe.XmlObjectCollection<RetencPercep> RetencPercep, Dictionary<string, decimal> retenciones )
 		{
 			decimal totalRetencionesPercepciones = 0;
 
@@ -291,7 +290,7 @@ namespace Cylarix.GestionLib.Business
 		/// <summary>
 		/// Same as the overload above, but for the RetencPercepA collection type.
 		/// </summary>
-		public static decimal agregarRetencionesPercepcionesGlobal( XmlObjectCollection<RetencPercepA> RetencPercep, Dictionary<string, decimal> retenciones )
+		public static decimal agregarRetencionesPercepcionesGlobal( Cylarix.LibUcfe.XmlObjectCollection<RetencPercepA> RetencPercep, Dictionary<string, decimal> retenciones )
 		{
 			decimal totalRetencionesPercepciones = 0;
 

@@ -15,7 +15,7 @@ namespace BelreVex.Cfe.Core
     /// <summary>
     /// Descripcion de la tarea CfeRecibidoErpSender
     /// </summary>
-    public class CfeRecibidoErpSenderTask : BelreVex.ITask
+    public class CfeRecibidoErpSenderTask : global::BelreVex.ITask
     {
         #region ITask Members
 

@@ -15,7 +15,7 @@ namespace BelreVex.Cfe.Core
     /// </summary>
     public class ConciliacionTask : ITask
     {
-		private volatile BelreVex.Cfe.Dal.IDalServices _dalServices = null;
+		private volatile global::BelreVex.Cfe.Dal.IDalServices _dalServices = null;
 
         #region Constructors
         
@@ -162,7 +162,7 @@ namespace BelreVex.Cfe.Core
 		/// Double-checked lazy load. The field is volatile so the unlocked first check sees a fully
 		/// created instance published by another thread.
 		/// </summary>
-		private BelreVex.Cfe.Dal.IDalServices SqlDalServices
+		private global::BelreVex.Cfe.Dal.IDalServices SqlDalServices
 		{
 			get
 			{
@@ -173,7 +173,7 @@ namespace BelreVex.Cfe.Core
 						if (this._dalServices == null)
 						{
 							//Load IDalServices from corresponding DAL in BIN
-							BelreVex.Cfe.Dal.IDalFactory dalFactory = BelreVex.Cfe.Dal.DalFactoryProvider.GetInstance();
+							global::BelreVex.Cfe.Dal.IDalFactory dalFactory = global::BelreVex.Cfe.Dal.DalFactoryProvider.GetInstance();
 							this._dalServices = dalFactory.GetDalServices();
 						}
 					}
@@ -218,7 +218,7 @@ namespace BelreVex.Cfe.Core
 					{
 						// Checked before each request, so a request already in BeginProc finishes
 						// before shutdown exits the loop.
-						if (TrxService.State == BelreVex.TrxServiceState.Stopping)
+						if (TrxService.State == global::BelreVex.TrxServiceState.Stopping)
 							break;
 
 						CfeEmitidoFilter filter = null;
@@ -246,13 +246,13 @@ namespace BelreVex.Cfe.Core
 
 						// Reloaded after BeginProc so that Tiempo and Estado are written onto the
 						// current stored record.
-						emiTask = BelreVex.Cfe.Common.Entities.ConciliacionCfe.Get(emiTask.Id);
+						emiTask = global::BelreVex.Cfe.Common.Entities.ConciliacionCfe.Get(emiTask.Id);
 						// Wall-clock seconds as a decimal, so 2 s 500 ms is stored as 2.5.
 						emiTask.Tiempo = (decimal)((TimeSpan)end.Subtract(start)).TotalSeconds;
 						
 						// A false result means Error. An exception means ErrorInterno, set in the
 						// catch.
-						emiTask.Estado = result ? BelreVex.Cfe.Common.EstadoConciliacionCfe.Ok : BelreVex.Cfe.Common.EstadoConciliacionCfe.Error;
+						emiTask.Estado = result ? global::BelreVex.Cfe.Common.EstadoConciliacionCfe.Ok : global::BelreVex.Cfe.Common.EstadoConciliacionCfe.Error;
 						
 						emiTask.Update();
 
@@ -271,7 +271,7 @@ namespace BelreVex.Cfe.Core
 
 						// An exception from the mail send lands in the catch, which overwrites the
 						// Estado just stored with ErrorInterno.
-						emiTask = BelreVex.Cfe.Common.Entities.ConciliacionCfe.GetConciliacionCfeAGenerar(emiTask.Id);
+						emiTask = global::BelreVex.Cfe.Common.Entities.ConciliacionCfe.GetConciliacionCfeAGenerar(emiTask.Id);
 
                     }
 					catch (Exception procTaskE)
@@ -287,8 +287,8 @@ namespace BelreVex.Cfe.Core
 
 							// An exception in this recovery path escapes to the outer catch and
 							// ends the whole run.
-							emiTask = BelreVex.Cfe.Common.Entities.ConciliacionCfe.Get(emiTask.Id);
-							emiTask.Estado = BelreVex.Cfe.Common.EstadoConciliacionCfe.ErrorInterno;
+							emiTask = global::BelreVex.Cfe.Common.Entities.ConciliacionCfe.Get(emiTask.Id);
+							emiTask.Estado = global::BelreVex.Cfe.Common.EstadoConciliacionCfe.ErrorInterno;
 							emiTask.Update();
 
 							if (!string.IsNullOrEmpty(emiTask.Email))
@@ -296,7 +296,7 @@ namespace BelreVex.Cfe.Core
 
 							// Advances the same way as the success path, so one failing request
 							// does not stop the loop.
-							emiTask = BelreVex.Cfe.Common.Entities.ConciliacionCfe.GetConciliacionCfeAGenerar(emiTask.Id);
+							emiTask = global::BelreVex.Cfe.Common.Entities.ConciliacionCfe.GetConciliacionCfeAGenerar(emiTask.Id);
                         }
 
 					}

@@ -14,7 +14,6 @@ using Trx.Messaging.Iso8583;
 using BelreVex;
 using Trx.Utilities;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Comprobante;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Inbox;
 

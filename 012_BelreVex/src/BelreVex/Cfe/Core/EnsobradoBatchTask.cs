@@ -381,7 +381,7 @@ namespace BelreVex.Cfe.Core
                             CantidadComprobantes = cfesEmitidosAEnsobrar.Count,
                             RucEmisor = empresa.Rut,
                             FechaHoraSobre = timestampSobre,
-                            Estado = isEnsobradoMasivo ? EstadoSobreEmitido.NoEnviado : esCaeDeHomologacion ? EstadoSobreEmitido.Ok : EstadoSobreEmitido.NoEnviado
+                            Estado = isEnsobradoMasivo ? EstadoSobreEmitido.NoEnviado : esCaeDeHomologacion ? EstadoSobreEmitido.Aprobado : EstadoSobreEmitido.NoEnviado
                         };
                         // Inserted first so the row gets its Id. The audit entry and the envelope
                         // XML use that Id, and the XML is saved afterwards.
@@ -440,7 +440,7 @@ namespace BelreVex.Cfe.Core
                                     RucEmisor = empresa.Rut,
                                     CantidadComprobantes = cfesEmitidosAEnsobrar.Count,
                                     FechaHoraSobre = timestampSobre,
-                                    Estado = EstadoSobreEmitido.Iniciado,
+                                    Estado = EstadoSobreEmitido.EnEsperaPorSobreDgi,
                                     IdSobreEmitidoContraparte = sobreEmitidoDgi.Id
                                 };
                                 dalServices.InsertSobreEmitido(t, sobreEmitidoReceptor, idsCfesEmitidosConAdenda.ToArray());

@@ -7,7 +7,7 @@ using BelreVex.Cfe.Dal;
 namespace BelreVex.Cfe.Core
 {
     /// <summary>
-    /// Base for Quartz jobs. Subclasses implement Execute and use the shared DAL services and
+    /// Base for Quartz jobs. Subclasses implement Execute (a job that does not runs nothing) and use the shared DAL services and
     /// logger.
     /// </summary>
     public abstract class EsqueletoDeTrabajoPlanificable: IJob
@@ -15,7 +15,9 @@ namespace BelreVex.Cfe.Core
         private readonly IDalServices _dalServices;
         private ILogger _logger;
 
-        public abstract void Execute(IJobExecutionContext context);
+        public virtual void Execute(IJobExecutionContext context)
+        {
+        }
 
         /// <summary>
         /// Quartz 3 calls jobs asynchronously; the jobs here run synchronously on its thread.

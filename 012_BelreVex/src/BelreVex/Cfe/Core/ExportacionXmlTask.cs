@@ -18,7 +18,7 @@ namespace BelreVex.Cfe.Core
     /// This scheduled task creates the export records for recent days, then generates and sends
     /// them one at a time until the service stops.
     /// </summary>
-    public class ExportacionXmlTask : BelreVex.ITask
+    public class ExportacionXmlTask : global::BelreVex.ITask
     {
         public ExportacionXmlTask()
         {

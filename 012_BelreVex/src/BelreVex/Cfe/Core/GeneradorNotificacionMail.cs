@@ -18,7 +18,7 @@ namespace BelreVex.Cfe.Core
 {
     /// <summary>
     /// Builds the e-mail notifications of the invoicing server. Each public method composes a
-    /// subject, body, recipients and attachments, then stores a NotificacionMail in state SinEnviar
+    /// subject, body, recipients and attachments, then stores a NotificacionMail in state EnCola
     /// with CantidadDeEnvios 0. Categoria tells the kinds apart, and SubCategoria is the key the
     /// repeat checks look up together with Categoria and the company id. Every public method except
     /// EnviarPdfEmailReceptor catches and logs its own exceptions, so a failed notification never
@@ -138,9 +138,9 @@ namespace BelreVex.Cfe.Core
 
             var nonm = new NotificacionMail(subCategoria, message.ToString());
             nonm.IdEmpresa = reporte.IdEmpresa;
-            nonm.Tipo = TipoNotificacionMail.FacturacionElectronica;
+            nonm.Tipo = TipoNotificacionMail.Informacion;
             nonm.MailTo = empresa.DestinatariosCorreoMonitoreo;
-            nonm.Estado = EstadoNotificacionMail.SinEnviar;
+            nonm.Estado = EstadoNotificacionMail.EnCola;
             nonm.CantidadDeEnvios = 0;
             nonm.Categoria = categoria;
             // Accepted and rejected mails for the same report share this key, e.g.
@@ -254,9 +254,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, message.ToString())
                     {
                         IdEmpresa = empresa.Id,
-                        Tipo = TipoNotificacionMail.FacturacionElectronica,
+                        Tipo = TipoNotificacionMail.Informacion,
                         MailTo = empresa.DestinatariosCorreoMonitoreo,
-                        Estado = EstadoNotificacionMail.SinEnviar,
+                        Estado = EstadoNotificacionMail.EnCola,
                         CantidadDeEnvios = 0,
                         Categoria = 5,
                         SubCategoria = subCategoria
@@ -282,9 +282,9 @@ namespace BelreVex.Cfe.Core
                 AgregarInfoUtilIgualMensajeMinuta(message);
                 var nm = new NotificacionMail(subject, message.ToString())
                 {
-                    Tipo = TipoNotificacionMail.Error,
+                    Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                     MailTo = "000000000000@UY_USUARIO;usuario@correo.example;soporte@correo.example;tecnologia@correo.example",
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 14
                 };
@@ -315,13 +315,13 @@ namespace BelreVex.Cfe.Core
                 string subCategoria = string.Format("{0}-{1}", empresa.Id, string.IsNullOrEmpty(addSubCategoria) ? subjectSerieOUuidYnumero : subjectSerieOUuidYnumero + "-" + addSubCategoria);
                 NotificacionMail lastNotificacionMail = NotificacionMail.GetLastToSend(6, subCategoria, empresa.Id);
                 // Suppresses a repeat for the same key. No new mail is queued while the last
-                // category-6 notification for this SubCategoria is still SinEnviar. The same
-                // applies while it is FallidoIntentarMasAdelante with a send attempt less than 24
+                // category-6 notification for this SubCategoria is still EnCola (queued or to be
+                // retried) with a send attempt less than 24
                 // hours ago. A failed mail last tried 23 hours ago blocks a new one; one tried 25
                 // hours ago, or one with no FechaUltimoEnvio, lets a new mail through. So does any
                 // other state, and so does having no previous notification.
-                if (lastNotificacionMail != null && (lastNotificacionMail.Estado == EstadoNotificacionMail.SinEnviar || lastNotificacionMail.Estado == EstadoNotificacionMail.FallidoIntentarMasAdelante)
-                    && ((lastNotificacionMail.Estado == EstadoNotificacionMail.SinEnviar) || (lastNotificacionMail.FechaUltimoEnvio.HasValue && (DateTime.UtcNow - lastNotificacionMail.FechaUltimoEnvio.Value).TotalHours < 24)))
+                if (lastNotificacionMail != null && (lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola || lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola)
+                    && ((lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola) || (lastNotificacionMail.FechaUltimoEnvio.HasValue && (DateTime.UtcNow - lastNotificacionMail.FechaUltimoEnvio.Value).TotalHours < 24)))
                     return;
 
                 string subject = string.Format("{0} - CFE rechazado {1}-FirmaInválida", "Sistema UCFE", subjectSerieOUuidYnumero);
@@ -353,9 +353,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = empresa.Id,
-                    Tipo = TipoNotificacionMail.FacturacionElectronica,
+                    Tipo = TipoNotificacionMail.Informacion,
                     MailTo = empresa.DestinatariosCorreoMonitoreo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 6,
                     SubCategoria = subCategoria
@@ -384,8 +384,8 @@ namespace BelreVex.Cfe.Core
                 // Same suppression rule as for invalid signatures, here for category 7. No new
                 // mail is queued while the previous one for this key is unsent, or failed with its
                 // last attempt under 24 hours ago.
-                if (lastNotificacionMail != null && (lastNotificacionMail.Estado == EstadoNotificacionMail.SinEnviar || lastNotificacionMail.Estado == EstadoNotificacionMail.FallidoIntentarMasAdelante)
-                    && ((lastNotificacionMail.Estado == EstadoNotificacionMail.SinEnviar) || (lastNotificacionMail.FechaUltimoEnvio.HasValue && (DateTime.Now - lastNotificacionMail.FechaUltimoEnvio.Value).TotalHours < 24)))
+                if (lastNotificacionMail != null && (lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola || lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola)
+                    && ((lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola) || (lastNotificacionMail.FechaUltimoEnvio.HasValue && (DateTime.Now - lastNotificacionMail.FechaUltimoEnvio.Value).TotalHours < 24)))
                     return;
 
                 string subject = string.Format("{0} - CFE con estructura inválida {1}", "Sistema UCFE", serieOUuidYnumero);
@@ -407,9 +407,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = empresa.Id,
-                    Tipo = TipoNotificacionMail.FacturacionElectronica,
+                    Tipo = TipoNotificacionMail.Informacion,
                     MailTo = empresa.DestinatariosCorreoMonitoreo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 7,
                     SubCategoria = subCategoria
@@ -481,9 +481,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = cfeEmitido.IdEmpresa,
-                    Tipo = TipoNotificacionMail.FacturacionElectronica,
+                    Tipo = TipoNotificacionMail.Informacion,
                     MailTo = emisor.DestinatariosCorreoMonitoreo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 8,
                     SubCategoria = string.Format("{0}-{1}", cfeEmitido.IdEmpresa, subjectSerieOUuidYnumero)
@@ -511,8 +511,8 @@ namespace BelreVex.Cfe.Core
                 string subCategoria = string.Format("{0}-{1}", empresa.Id, serieOUuidYnumero);
                 NotificacionMail lastNotificacionMail = NotificacionMail.GetLastToSend(9, subCategoria, empresa.Id);
                 // Same suppression rule, category 9.
-                if (lastNotificacionMail != null && (lastNotificacionMail.Estado == EstadoNotificacionMail.SinEnviar || lastNotificacionMail.Estado == EstadoNotificacionMail.FallidoIntentarMasAdelante)
-                    && ((lastNotificacionMail.Estado == EstadoNotificacionMail.SinEnviar) || (lastNotificacionMail.FechaUltimoEnvio.HasValue && (DateTime.Now - lastNotificacionMail.FechaUltimoEnvio.Value).TotalHours < 24)))
+                if (lastNotificacionMail != null && (lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola || lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola)
+                    && ((lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola) || (lastNotificacionMail.FechaUltimoEnvio.HasValue && (DateTime.Now - lastNotificacionMail.FechaUltimoEnvio.Value).TotalHours < 24)))
                     return;
 
                 // Message
@@ -533,9 +533,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = empresa.Id,
-                    Tipo = TipoNotificacionMail.FacturacionElectronica,
+                    Tipo = TipoNotificacionMail.Informacion,
                     MailTo = empresa.DestinatariosCorreoMonitoreo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 9,
                     SubCategoria = subCategoria
@@ -562,8 +562,8 @@ namespace BelreVex.Cfe.Core
                 string subCategoria = string.Format("{0}-{1}", empresa.Id, serieOUuidYnumero);
                 NotificacionMail lastNotificacionMail = NotificacionMail.GetLastToSend(10, subCategoria, empresa.Id);
                 // Same suppression rule, category 10.
-                if (lastNotificacionMail != null && (lastNotificacionMail.Estado == EstadoNotificacionMail.SinEnviar || lastNotificacionMail.Estado == EstadoNotificacionMail.FallidoIntentarMasAdelante)
-                    && ((lastNotificacionMail.Estado == EstadoNotificacionMail.SinEnviar) || (lastNotificacionMail.FechaUltimoEnvio.HasValue && (DateTime.UtcNow - lastNotificacionMail.FechaUltimoEnvio.Value).TotalHours < 24)))
+                if (lastNotificacionMail != null && (lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola || lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola)
+                    && ((lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola) || (lastNotificacionMail.FechaUltimoEnvio.HasValue && (DateTime.UtcNow - lastNotificacionMail.FechaUltimoEnvio.Value).TotalHours < 24)))
                     return;
                 // Message
                 var message = new StringBuilder(string.Format("La configuración actual del sistema no permite la emisión de este CFE." + Environment.NewLine + "Por esta razón el sistema devolvió un error a la aplicación origen indicando que el CFE fue observado por los validadores." + Environment.NewLine + "Se adjunta en este correo el CFE en cuestión, y el detalle de validación de la respuesta." + Environment.NewLine + Environment.NewLine + "CFE rechazado: {0}" + Environment.NewLine + Environment.NewLine + "Mensajes retornados por los validadores:" + Environment.NewLine + " {1}", caja.CodigoTerminal, mensajes));
@@ -582,9 +582,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = empresa.Id,
-                    Tipo = TipoNotificacionMail.FacturacionElectronica,
+                    Tipo = TipoNotificacionMail.Informacion,
                     MailTo = empresa.DestinatariosCorreoMonitoreo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 10,
                     SubCategoria = subCategoria
@@ -643,9 +643,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = sobreEmitido.IdEmpresa,
-                    Tipo = TipoNotificacionMail.FacturacionElectronica,
+                    Tipo = TipoNotificacionMail.Informacion,
                     MailTo = emisor.DestinatariosCorreoMonitoreo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 11,
                     SubCategoria = string.Format("{0}-{1}", sobreEmitido.IdEmpresa, sobreEmitido.Id)
@@ -768,8 +768,7 @@ namespace BelreVex.Cfe.Core
                                 break;
 
                             case CfeTypes.EBoletaEntrada:
-                            case CfeTypes.EBoletaEntrada:
-                            case CfeTypes.eBoletaElectronicaContingencia:
+                            case CfeTypes.EBoletaEntradaContingencia:
                                 idTemplate = int.Parse(empresa.OpcionesPlantillaCorreo.PlantillaBoleta.Replace("plantillaCorreo", ""));
                                 break;
 
@@ -845,10 +844,10 @@ namespace BelreVex.Cfe.Core
                 body = string.Format(@"CFE:{0}{1}", cfeEmitido.Id, paramsExtendidos);
             var nonm = new NotificacionMail(subject, body);
             nonm.IdEmpresa = empresa.Id;
-            nonm.Tipo = TipoNotificacionMail.FacturacionElectronicaCliente;
+            nonm.Tipo = TipoNotificacionMail.Informacion;
             nonm.MailTo = mailTo;
             nonm.MailFrom = mailFrom;
-            nonm.Estado = EstadoNotificacionMail.SinEnviar;
+            nonm.Estado = EstadoNotificacionMail.EnCola;
             nonm.CantidadDeEnvios = 0;
             nonm.Categoria = 12;
             // The key uses the numeric value of TipoCfe, not its name. Company 12, serie "A" and
@@ -872,8 +871,8 @@ namespace BelreVex.Cfe.Core
                 string subCategoria = string.Format("{0}-{1}", empresa.Id, serieOUuidYnumero);
                 NotificacionMail lastNotificacionMail = NotificacionMail.GetLastToSend(13, subCategoria, empresa.Id);
                 // Same suppression rule, category 13.
-                if (lastNotificacionMail != null && (lastNotificacionMail.Estado == EstadoNotificacionMail.SinEnviar || lastNotificacionMail.Estado == EstadoNotificacionMail.FallidoIntentarMasAdelante)
-                    && ((lastNotificacionMail.Estado == EstadoNotificacionMail.SinEnviar) || (lastNotificacionMail.FechaUltimoEnvio.HasValue && (DateTime.UtcNow - lastNotificacionMail.FechaUltimoEnvio.Value).TotalHours < 24)))
+                if (lastNotificacionMail != null && (lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola || lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola)
+                    && ((lastNotificacionMail.Estado == EstadoNotificacionMail.EnCola) || (lastNotificacionMail.FechaUltimoEnvio.HasValue && (DateTime.UtcNow - lastNotificacionMail.FechaUltimoEnvio.Value).TotalHours < 24)))
                     return;
 
                 // Message
@@ -894,9 +893,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = empresa.Id,
-                    Tipo = TipoNotificacionMail.FacturacionElectronica,
+                    Tipo = TipoNotificacionMail.Informacion,
                     MailTo = empresa.DestinatariosCorreoMonitoreo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 13,
                     SubCategoria = subCategoria
@@ -923,9 +922,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = empresa.Id,
-                    Tipo = TipoNotificacionMail.FacturacionElectronica,
+                    Tipo = TipoNotificacionMail.Informacion,
                     MailTo = empresa.DestinatariosCorreoMonitoreo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 14,
                     SubCategoria = Guid.NewGuid().ToString()
@@ -963,9 +962,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = empresa.Id,
-                    Tipo = TipoNotificacionMail.Error,
+                    Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                     MailTo = empresa.DestinatariosCorreoMonitoreo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 15,
                     SubCategoria = Guid.NewGuid().ToString()
@@ -1033,9 +1032,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = sobreEmitido.IdEmpresa,
-                    Tipo = TipoNotificacionMail.FacturacionElectronica,
+                    Tipo = TipoNotificacionMail.Informacion,
                     MailTo = emisor.DestinatariosCorreoMonitoreo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 16,
                     SubCategoria = string.Format("{0}-{1}", sobreEmitido.IdEmpresa, sobreEmitido.Id)
@@ -1107,9 +1106,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = cfeEmitido.IdEmpresa,
-                    Tipo = TipoNotificacionMail.FacturacionElectronica,
+                    Tipo = TipoNotificacionMail.Informacion,
                     MailTo = emisor.DestinatariosCorreoMonitoreo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 17,
                     SubCategoria = string.Format("{0}-{1}", cfeEmitido.IdEmpresa, subjectSerieOUuidYnumero)
@@ -1137,9 +1136,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, body.ToString())
                 {
                     IdEmpresa = empresa.Id,
-                    Tipo = TipoNotificacionMail.Incidente,
+                    Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                     MailTo = empresa.DestinatariosCorreoResumen,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = (int)NotificacionMail.TipoCategoriasMail.ReporteDeEstadoDelEmisorCat18,
                     SubCategoria = string.Format("{0}-{1}", empresa.Id, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"))
@@ -1211,9 +1210,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, body.ToString())
                 {
                     IdEmpresa = null,
-                    Tipo = TipoNotificacionMail.Incidente,
+                    Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                     MailTo = ParametrosManager.GetInstance().GetParametros().DestinatariosCorreoSistema,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = (int)NotificacionMail.TipoCategoriasMail.ReporteDeEstadoDelEmisorCat18,
                     SubCategoria = string.Format("Reporte de estado del sistema del {0:yyyy-MM-dd HH:mm:ss}", DateTime.Now)
@@ -1256,9 +1255,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, body.ToString())
                 {
                     IdEmpresa = null,
-                    Tipo = TipoNotificacionMail.Incidente,
+                    Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                     MailTo = mailTo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = (int)NotificacionMail.TipoCategoriasMail.ReporteDeEstadoDelEmisorCat18,
                     SubCategoria = string.Format("Reporte de estado del sistema del {0:yyyy-MM-dd HH:mm:ss}", DateTime.Now)
@@ -1343,9 +1342,9 @@ namespace BelreVex.Cfe.Core
                 var nm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = sobreEmitido.IdEmpresa,
-                    Tipo = TipoNotificacionMail.FacturacionElectronica,
+                    Tipo = TipoNotificacionMail.Informacion,
                     MailTo = emisor.DestinatariosCorreoMonitoreo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 19,
                     SubCategoria = string.Format("{0}-{1}", sobreEmitido.IdEmpresa, sobreEmitido.Id)
@@ -1376,9 +1375,9 @@ namespace BelreVex.Cfe.Core
                 var nonm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = null,
-                    Tipo = TipoNotificacionMail.Error,
+                    Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                     MailTo = ParametrosManager.GetInstance().GetParametros().DestinatariosCorreoSistema,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 20,
                     SubCategoria = string.Format("Fin del proceso de actualización de datos desde DGI {0}", proceso.Nombre)
@@ -1409,9 +1408,9 @@ namespace BelreVex.Cfe.Core
                 var nonm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = null,
-                    Tipo = TipoNotificacionMail.FacturacionElectronica,
+                    Tipo = TipoNotificacionMail.Informacion,
                     MailTo = ParametrosManager.GetInstance().GetParametros().DestinatariosCorreoSistema,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 21,
                     SubCategoria = string.Format("Error al finalizar proceso de actualización {0}", proceso.Nombre)
@@ -1461,9 +1460,9 @@ namespace BelreVex.Cfe.Core
                 var nonm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = null,
-                    Tipo = TipoNotificacionMail.Error,
+                    Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                     MailTo = ParametrosManager.GetInstance().GetParametros().DestinatariosCorreoSistema,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 23,
                     SubCategoria = Guid.NewGuid().ToString()
@@ -1490,7 +1489,7 @@ namespace BelreVex.Cfe.Core
                 const string subject1 = "Sistema UCFE - CFE caducado en plataforma de pago";
                 // A null tipo gives the generic "la plataforma de pago". Banred gets one platform
                 // label, and any other value gets the other.
-                string subSubject2 = tipo.HasValue ? (tipo == TipoPlataformaPago.Banred ? "Prisma Web" : "Paganza") : "la plataforma de pago";
+                string subSubject2 = tipo.HasValue ? (tipo == TipoPlataformaPago.Sistarbanc ? "Prisma Web" : "Paganza") : "la plataforma de pago";
 
                 string subject = string.Format("{0}: {1}; {2}", subject1, subSubject1, subSubject2);
 
@@ -1500,9 +1499,9 @@ namespace BelreVex.Cfe.Core
                 var nonm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = empresa.Id,
-                    Tipo = TipoNotificacionMail.Error,
+                    Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                     MailTo = empresa.DestinatariosCorreoMonitoreo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 25,
                     SubCategoria = string.Format("{0}-{1}", cfeEmitido.IdEmpresa, subSubject1)
@@ -1526,7 +1525,7 @@ namespace BelreVex.Cfe.Core
                 string seriesUpperTrim = cfeEmitido.TipoCfe.ToString() + ((cfeEmitido.Cobranza.HasValue && cfeEmitido.Cobranza.Value) ? " (Cobranza)" : "");
                 string subSubject1 = string.Format("{0}-{1}-{2}", seriesUpperTrim, cfeEmitido.Serie.Trim(), cfeEmitido.Numero);
                 const string subject1 = "Sistema UCFE - CFE Vencido en Plataforma de pago";
-                string subSubject2 = tipo.HasValue ? (tipo == TipoPlataformaPago.Banred ? "Prisma Web" : "Paganza") : "la plataforma de pago";
+                string subSubject2 = tipo.HasValue ? (tipo == TipoPlataformaPago.Sistarbanc ? "Prisma Web" : "Paganza") : "la plataforma de pago";
 
                 string subject = string.Format("{0}: {1}; {2}", subject1, subSubject1, subSubject2);
 
@@ -1536,9 +1535,9 @@ namespace BelreVex.Cfe.Core
                 var nonm = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = empresa.Id,
-                    Tipo = TipoNotificacionMail.Error,
+                    Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                     MailTo = empresa.DestinatariosCorreoMonitoreo,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 26,
                     SubCategoria = string.Format("{0}-{1}", cfeEmitido.IdEmpresa, subSubject1)
@@ -1587,9 +1586,9 @@ namespace BelreVex.Cfe.Core
                     var nonm = new NotificacionMail(subject, message.ToString())
                     {
                         IdEmpresa = empresa.Id,
-                        Tipo = TipoNotificacionMail.Error,
+                        Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                         MailTo = distMail,
-                        Estado = EstadoNotificacionMail.SinEnviar,
+                        Estado = EstadoNotificacionMail.EnCola,
                         CantidadDeEnvios = 0,
                         Categoria = 27,
                         SubCategoria = string.Format("{0}-{1}", proceso.IdEmpresa, proceso.Id)
@@ -1627,9 +1626,9 @@ namespace BelreVex.Cfe.Core
                     new NotificacionMail(subject, message.ToString())
                     {
                         IdEmpresa = empresa.Id,
-                        Tipo = TipoNotificacionMail.Error,
+                        Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                         MailTo = distMail,
-                        Estado = EstadoNotificacionMail.SinEnviar,
+                        Estado = EstadoNotificacionMail.EnCola,
                         CantidadDeEnvios = 0,
                         Categoria = 28,
                         SubCategoria = string.Format("{0}-{1}", proceso.IdEmpresa, proceso.Id)
@@ -1670,9 +1669,9 @@ namespace BelreVex.Cfe.Core
                     new NotificacionMail(subject, message.ToString())
                     {
                         IdEmpresa = empresa.Id,
-                        Tipo = TipoNotificacionMail.Error,
+                        Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                         MailTo = distMail,
-                        Estado = EstadoNotificacionMail.SinEnviar,
+                        Estado = EstadoNotificacionMail.EnCola,
                         CantidadDeEnvios = 0,
                         Categoria = 29,
                         SubCategoria = string.Format("{0}-{1}", proceso.IdEmpresa, proceso.Id)
@@ -1709,9 +1708,9 @@ namespace BelreVex.Cfe.Core
                     new NotificacionMail(subject, message.ToString())
                     {
                         IdEmpresa = empresa.Id,
-                        Tipo = TipoNotificacionMail.Error,
+                        Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                         MailTo = distMail,
-                        Estado = EstadoNotificacionMail.SinEnviar,
+                        Estado = EstadoNotificacionMail.EnCola,
                         CantidadDeEnvios = 0,
                         Categoria = 32,
                         SubCategoria = string.Format("{0}-{1}", proceso.IdEmpresa, proceso.Id)
@@ -1748,9 +1747,9 @@ namespace BelreVex.Cfe.Core
                     new NotificacionMail(subject, message.ToString())
                     {
                         IdEmpresa = empresa.Id,
-                        Tipo = TipoNotificacionMail.Error,
+                        Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                         MailTo = distMail,
-                        Estado = EstadoNotificacionMail.SinEnviar,
+                        Estado = EstadoNotificacionMail.EnCola,
                         CantidadDeEnvios = 0,
                         Categoria = 30,
                         SubCategoria = string.Format("{0}-{1}", proceso.IdEmpresa, proceso.Id)
@@ -1792,9 +1791,9 @@ namespace BelreVex.Cfe.Core
                 new NotificacionMail(subject, message.ToString())
                     {
                         IdEmpresa = empresa.Id,
-                        Tipo = TipoNotificacionMail.Error,
+                        Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                         MailTo = empresa.DestinatariosCorreoResumen,
-                        Estado = EstadoNotificacionMail.SinEnviar,
+                        Estado = EstadoNotificacionMail.EnCola,
                         CantidadDeEnvios = 0,
                         Categoria = 30,
                         SubCategoria = string.Format("{0}-{1}", proceso.IdEmpresa, proceso.Id)
@@ -1821,9 +1820,9 @@ namespace BelreVex.Cfe.Core
                     new NotificacionMail(subject, message.ToString())
                     {
                         IdEmpresa = empresa.Id,
-                        Tipo = TipoNotificacionMail.Error,
+                        Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                         MailTo = distMail,
-                        Estado = EstadoNotificacionMail.SinEnviar,
+                        Estado = EstadoNotificacionMail.EnCola,
                         CantidadDeEnvios = 0,
                         Categoria = 30,
                         SubCategoria = string.Format("{0}-{1}", proceso.IdEmpresa, proceso.Id)
@@ -1853,9 +1852,9 @@ namespace BelreVex.Cfe.Core
                 new NotificacionMail(subject, message.ToString())
                     {
                         IdEmpresa = empresa.Id,
-                        Tipo = TipoNotificacionMail.Error,
+                        Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                         MailTo = empresa.DestinatariosCorreoResumen,
-                        Estado = EstadoNotificacionMail.SinEnviar,
+                        Estado = EstadoNotificacionMail.EnCola,
                         CantidadDeEnvios = 0,
                         Categoria = 30,
                         SubCategoria = string.Format("{0}-{1}", proceso.IdEmpresa, proceso.Id)
@@ -1886,9 +1885,9 @@ namespace BelreVex.Cfe.Core
                 new NotificacionMail(subject, message.ToString())
                     {
                         IdEmpresa = empresa.Id,
-                        Tipo = TipoNotificacionMail.Error,
+                        Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                         MailTo = empresa.DestinatariosCorreoResumen,
-                        Estado = EstadoNotificacionMail.SinEnviar,
+                        Estado = EstadoNotificacionMail.EnCola,
                         CantidadDeEnvios = 0,
                         Categoria = 30,
                         SubCategoria = string.Format("{0}-{1}", proceso.IdEmpresa, proceso.Id)
@@ -1919,9 +1918,9 @@ namespace BelreVex.Cfe.Core
                 new NotificacionMail(subject, message.ToString())
                     {
                         IdEmpresa = empresa.Id,
-                        Tipo = TipoNotificacionMail.Error,
+                        Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                         MailTo = empresa.DestinatariosCorreoResumen,
-                        Estado = EstadoNotificacionMail.SinEnviar,
+                        Estado = EstadoNotificacionMail.EnCola,
                         CantidadDeEnvios = 0,
                         Categoria = 30,
                         SubCategoria = string.Format("{0}-{1}", proceso.IdEmpresa, proceso.Id)
@@ -1938,7 +1937,7 @@ namespace BelreVex.Cfe.Core
         /// New data generated by recurring billing, category 33, keyed
         /// "&lt;IdEmpresa&gt;-&lt;recurring id&gt;".
         /// </summary>
-        public static void NotificarGeneracionRecurrente(ILogger logger, BelreVex.Cfe.Common.FacturacionRecurrente.FacturacionRecurrente recurrente, Empresa empresa, int cantidadCfe, int cantidadErrores)
+        public static void NotificarGeneracionRecurrente(ILogger logger, global::BelreVex.Cfe.Common.FacturacionRecurrente.FacturacionRecurrente recurrente, Empresa empresa, int cantidadCfe, int cantidadErrores)
         {
             try
             {
@@ -1967,9 +1966,9 @@ namespace BelreVex.Cfe.Core
                 var not = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = empresa.Id,
-                    Tipo = TipoNotificacionMail.Error,
+                    Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                     MailTo = empresa.DestinatariosCorreoResumen,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 33,
                     SubCategoria = string.Format("{0}-{1}", recurrente.IdEmpresa, recurrente.Id)
@@ -1987,7 +1986,7 @@ namespace BelreVex.Cfe.Core
         /// New data sent by recurring billing, category 34, with the same key and error wording as
         /// the generation notice.
         /// </summary>
-        public static void NotificarEnvioRecurrente(ILogger logger, BelreVex.Cfe.Common.FacturacionRecurrente.FacturacionRecurrente recurrente, Empresa empresa, int cantidadCfe, int cantidadErrores)
+        public static void NotificarEnvioRecurrente(ILogger logger, global::BelreVex.Cfe.Common.FacturacionRecurrente.FacturacionRecurrente recurrente, Empresa empresa, int cantidadCfe, int cantidadErrores)
         {
             try
             {
@@ -2013,9 +2012,9 @@ namespace BelreVex.Cfe.Core
                 var not = new NotificacionMail(subject, message.ToString())
                 {
                     IdEmpresa = empresa.Id,
-                    Tipo = TipoNotificacionMail.Error,
+                    Tipo = TipoNotificacionMail.AlarmaMonitoreo,
                     MailTo = empresa.DestinatariosCorreoResumen,
-                    Estado = EstadoNotificacionMail.SinEnviar,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 34,
                     SubCategoria = string.Format("{0}-{1}", recurrente.IdEmpresa, recurrente.Id)

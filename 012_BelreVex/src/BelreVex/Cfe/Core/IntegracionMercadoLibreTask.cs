@@ -62,7 +62,7 @@ namespace BelreVex.Cfe.Core
         /// <summary>
         /// Volatile because GetDalServices reads it outside the lock in a double-checked pattern.
         /// </summary>
-        volatile BelreVex.Cfe.Dal.IDalServices _dalServices;
+        volatile global::BelreVex.Cfe.Dal.IDalServices _dalServices;
 
         private readonly object padlock = new object();
 
@@ -239,7 +239,7 @@ namespace BelreVex.Cfe.Core
         /// ProcesarOrdenesValidadas then marks the meta order Error.
         /// </summary>
         private void FirmarCfeEEmitir(MetaOrdenMercadoLibre metaOrden, Empresa empresa, Sucursal sucursal, Caja caja,
-            BelreVex.Cfe.Dal.IDalServices dalServices)
+            global::BelreVex.Cfe.Dal.IDalServices dalServices)
         {
 
             // Carries the meta order id, plus a suffix when the company has ERP functions, in the
@@ -469,7 +469,7 @@ namespace BelreVex.Cfe.Core
         }
 
 
-        public BelreVex.ITrxService TrxService { get; set; }
+        public global::BelreVex.ITrxService TrxService { get; set; }
 
 
 
@@ -1490,8 +1490,8 @@ namespace BelreVex.Cfe.Core
         {
             // Series and number of the emitted document are read first, because both the item text
             // and the reference carry them.
-            BelreVex.Cfe.Common.Entities.CfeEmitido cfeEmitido =
-                BelreVex.Cfe.Common.Entities.CfeEmitido.Get(idCfeEmitido, false, false, false, false);
+            global::BelreVex.Cfe.Common.Entities.CfeEmitido cfeEmitido =
+                global::BelreVex.Cfe.Common.Entities.CfeEmitido.Get(idCfeEmitido, false, false, false, false);
             string serie = cfeEmitido.Serie;
             int numeroSeq = cfeEmitido.Numero;
 
@@ -1608,8 +1608,8 @@ namespace BelreVex.Cfe.Core
             MeliApiService meliApi, long idCfeEmitido,
             List<PackOrderItem> packOrderItems = null)
         {
-            BelreVex.Cfe.Common.Entities.CfeEmitido cfeEmitido =
-                BelreVex.Cfe.Common.Entities.CfeEmitido.Get(idCfeEmitido, false, false, false, false);
+            global::BelreVex.Cfe.Common.Entities.CfeEmitido cfeEmitido =
+                global::BelreVex.Cfe.Common.Entities.CfeEmitido.Get(idCfeEmitido, false, false, false, false);
             string serie = cfeEmitido.Serie;
             int numeroSeq = cfeEmitido.Numero;
 
@@ -1864,8 +1864,8 @@ namespace BelreVex.Cfe.Core
         /// Branch values take precedence over company values. Without a branch, city and department
         /// are empty and the DGI branch code is 0.
         /// </summary>
-        private void CargarEmisorConDatosDeBaseDatos(Cylarix.LibUcfe.Xml.Emisor emisor, BelreVex.Cfe.Common.Entities.Empresa empresaBd,
-         BelreVex.Cfe.Common.Entities.Sucursal sucursalBd = null)
+        private void CargarEmisorConDatosDeBaseDatos(Cylarix.LibUcfe.Xml.Emisor emisor, global::BelreVex.Cfe.Common.Entities.Empresa empresaBd,
+         global::BelreVex.Cfe.Common.Entities.Sucursal sucursalBd = null)
         {
 
             emisor.RUCEmisor = empresaBd.Rut;
@@ -2258,7 +2258,7 @@ namespace BelreVex.Cfe.Core
         /// <summary>
         /// Double-checked lock, so a single DAL instance is created even with concurrent callers.
         /// </summary>
-        private BelreVex.Cfe.Dal.IDalServices GetDalServices()
+        private global::BelreVex.Cfe.Dal.IDalServices GetDalServices()
         {
             if (_dalServices == null)
             {
@@ -2266,7 +2266,7 @@ namespace BelreVex.Cfe.Core
                 {
                     if (_dalServices == null)
                     {
-                        _dalServices = BelreVex.Cfe.Dal.DalFactoryProvider.GetInstance().GetDalServices();
+                        _dalServices = global::BelreVex.Cfe.Dal.DalFactoryProvider.GetInstance().GetDalServices();
 
                     }
                 }

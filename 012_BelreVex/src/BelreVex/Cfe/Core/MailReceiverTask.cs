@@ -11,7 +11,6 @@ using Trx.Logging;
 using BelreVex;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Helpers;
 using BelreVex.Cfe.Common.Mail;
 using BelreVex.Cfe.Common.Utils;
 using BelreVex.Cfe.Common.Xml;

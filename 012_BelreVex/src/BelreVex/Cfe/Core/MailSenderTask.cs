@@ -11,15 +11,15 @@ namespace BelreVex.Cfe.Core
 
     using Trx.Exceptions;
 
-    using BelreVex.Cfe.Common;
-    using BelreVex.Cfe.Common.Conectores;
-    using BelreVex.Cfe.Common.Mail;
-    using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Exportation;
-    using BelreVex.Cfe.Common.Xml.Types;
-    using BelreVex.Cfe.Dal;
-    using BelreVex.Cfe.Core.Conectores;
-    using BelreVex.Cfe.Core.Mail;
+    using global::BelreVex.Cfe.Common;
+    using global::BelreVex.Cfe.Common.Conectores;
+    using global::BelreVex.Cfe.Common.Mail;
+    using global::BelreVex.Cfe.Common.Entities;
+using global::BelreVex.Cfe.Common.Exportation;
+    using global::BelreVex.Cfe.Common.Xml.Types;
+    using global::BelreVex.Cfe.Dal;
+    using global::BelreVex.Cfe.Core.Conectores;
+    using global::BelreVex.Cfe.Core.Mail;
     using System.Security.Cryptography.X509Certificates;
 
     using PrintingServiceClient = RenlaNor.Client.Common.PrintingServiceClient;
@@ -29,7 +29,7 @@ using System.Diagnostics;
     /// <summary>
     /// ITask que se encarga del envıo de los mail de las distintas configuraciones existentes en el sistema.
     /// </summary>
-    public class MailSenderTask : BelreVex.ITask
+    public class MailSenderTask : global::BelreVex.ITask
     {
         #region Private Members
 
@@ -124,7 +124,7 @@ using System.Diagnostics;
             }
 
             // Enviamos los mail de las empresas.
-            if (!Equals(TrxService.State, BelreVex.TrxServiceState.Stopping))
+            if (!Equals(TrxService.State, global::BelreVex.TrxServiceState.Stopping))
             {
                 TrxService.Logger.Info(String.Format(Resources.Resources.ServiceTaskGettingEntity0, TrxService.Name));
 
@@ -211,7 +211,7 @@ using System.Diagnostics;
                     ConectorReceptorMail conectorReceptorMail = new ConectorReceptorMail();
                     this.EnviarMensajesMail(empresa, conectorReceptorMail);
 
-                    if (Equals(TrxService.State, BelreVex.TrxServiceState.Stopping))
+                    if (Equals(TrxService.State, global::BelreVex.TrxServiceState.Stopping))
                         return;
                 }
             }
@@ -252,7 +252,7 @@ using System.Diagnostics;
                     // Nothing to send to: an empty original address list expires the notification,
                     // otherwise it is cancelled as invalid. A missing SMTP host also lands here,
                     // and the state is then chosen only by the address list.
-                    notifMail.Estado = string.IsNullOrEmpty(mailToOriginal) ? EstadoNotificacionMail.EnviarCancelarCausaCaducidad : EstadoNotificacionMail.EnviarCancelarCausaDireccionInvalida;
+                    notifMail.Estado = string.IsNullOrEmpty(mailToOriginal) ? EstadoNotificacionMail.Descartado : EstadoNotificacionMail.DescartadoPorErrorDireccionCorreo;
                     notifMail.Update();
                 }
                 else
@@ -260,15 +260,15 @@ using System.Diagnostics;
                     DateTime now = DateTime.Now;
                     bool enviar = true;
 
-                    if (notifMail.Categoria.HasValue)
+                    if (notifMail.Categoria != 0)
                     {
                         CategoriaMail categoria;
-                        if (categorias.ContainsKey(notifMail.Categoria.Value))
-                            categoria = categorias[notifMail.Categoria.Value];
+                        if (categorias.ContainsKey(notifMail.Categoria))
+                            categoria = categorias[notifMail.Categoria];
                         else
                         {
-                            categoria = CategoriaMail.Get(notifMail.Categoria.Value);
-                            categorias.Add(notifMail.Categoria.Value, categoria);
+                            categoria = CategoriaMail.Get(notifMail.Categoria);
+                            categorias.Add(notifMail.Categoria, categoria);
                         }
 
                         // Example: a category with 3 sends and a 60-minute interval. Sends 1 and 2
@@ -289,7 +289,7 @@ using System.Diagnostics;
                         else
                         {
                             enviar = false;
-                            notifMail.Estado = EstadoNotificacionMail.CanceladoPorCantidadDeEnvios;
+                            notifMail.Estado = EstadoNotificacionMail.Descartado;
                         }
                     }
                     else
@@ -305,15 +305,15 @@ using System.Diagnostics;
 
                         try
                         {
-                            TrxService.Logger.Debug(string.Format(BelreVex.Cfe.Core.Resources.Resources.ServiceTaskInformativeMessage0012, TrxService.Name, notifMail.Subject, _mailTo, notifMail.Id));
+                            TrxService.Logger.Debug(string.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskInformativeMessage0012, TrxService.Name, notifMail.Subject, _mailTo, notifMail.Id));
                             List<AdjuntoNotificacionMail> attachments = notifMail.Attachments();
-                            if (notifMail.Tipo == TipoNotificacionMail.CFE || notifMail.Tipo == TipoNotificacionMail.CFEC)
+                            if (notifMail.Tipo == TipoNotificacionMail.PdfAReceptor || notifMail.Tipo == TipoNotificacionMail.PdfDeEmisor)
                             {
                                 // CFE attachments are not built for system notifications, so these
                                 // types are cancelled with a warning instead of being sent.
-                                notifMail.Estado = EstadoNotificacionMail.CanceladoPorCantidadDeEnvios;
+                                notifMail.Estado = EstadoNotificacionMail.Descartado;
                                 notifMail.Update();
-                                TrxService.Logger.Warn(string.Format(BelreVex.Cfe.Core.Resources.Resources.ServiceTaskWarningCancelMailAttachmentsType2, TrxService.Name, notifMail.Subject, notifMail.Id));
+                                TrxService.Logger.Warn(string.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskWarningCancelMailAttachmentsType2, TrxService.Name, notifMail.Subject, notifMail.Id));
                                 enviar = false;
                             }
                             else
@@ -332,10 +332,10 @@ using System.Diagnostics;
                                         mailFrom = SmtpUsername;
                                     else
                                     {
-                                        notifMail.Estado = EstadoNotificacionMail.EnviarCancelarCausaDireccionInvalida;
+                                        notifMail.Estado = EstadoNotificacionMail.DescartadoPorErrorDireccionCorreo;
                                         notifMail.Update();
 
-                                        TrxService.Logger.Warn(string.Format(BelreVex.Cfe.Core.Resources.Resources.ServiceTaskWarningMailCannotBeSendFromAEmailSettingContactYourAdmin, new object[] { TrxService.Name, notifMail.Subject, _mailTo, mailFrom, notifMail.Id }));
+                                        TrxService.Logger.Warn(string.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskWarningMailCannotBeSendFromAEmailSettingContactYourAdmin, new object[] { TrxService.Name, notifMail.Subject, _mailTo, mailFrom, notifMail.Id }));
                                         enviar = false;
                                     }
                                 }
@@ -347,7 +347,7 @@ using System.Diagnostics;
                                     {
                                         Subject = notifMail.Subject,
                                         Body = notifMail.Body,
-                                        BodyIsHtml = notifMail.Tipo == TipoNotificacionMail.RR
+                                        BodyIsHtml = notifMail.Tipo == TipoNotificacionMail.InformacionFormatoHtml
                                     };
                                     if (attachments != null && attachments.Count > 0)
                                     {
@@ -364,11 +364,11 @@ using System.Diagnostics;
                             // clears the counter and saves, without sending.
                             TrxService.Logger.Warn(e);
                             enviar = false;
-                            notifMail.Estado = EstadoNotificacionMail.ErrorMapeandoAdjuntos;
+                            notifMail.Estado = EstadoNotificacionMail.DescartadoPorErrorAlCrearElMensaje;
                             notifMail.FechaUltimoEnvio = DateTime.Now;
                             notifMail.CantidadDeEnvios = 0;
                             notifMail.Update();
-                            TrxService.Logger.Warn(String.Format(BelreVex.Cfe.Core.Resources.Resources.ServiceTaskQueuedEmailError0For1To2ToError3, TrxService.Name, notifMail.Subject, _mailTo, notifMail.Id));
+                            TrxService.Logger.Warn(String.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskQueuedEmailError0For1To2ToError3, TrxService.Name, notifMail.Subject, _mailTo, notifMail.Id));
                         }
 
                         if (msg != null && enviar)
@@ -378,7 +378,7 @@ using System.Diagnostics;
                             {
                                 if (mailResult.EsErrorTransitorio)
                                 {
-                                    notifMail.Estado = EstadoNotificacionMail.Listo;
+                                    notifMail.Estado = EstadoNotificacionMail.Enviado;
                                     // A transient failure is retried 10 minutes later, whatever
                                     // the category interval.
                                     notifMail.FechaSiguienteEnvio = DateTime.Now.AddMinutes(10);
@@ -389,7 +389,7 @@ using System.Diagnostics;
                                     // scheduled, which means the last allowed send or no category.
                                     // Otherwise the notification stays Listo for its scheduled
                                     // date.
-                                    notifMail.Estado = notifMail.FechaSiguienteEnvio == null ? EstadoNotificacionMail.CanceladoPorCantidadDeEnvios : EstadoNotificacionMail.Listo;
+                                    notifMail.Estado = notifMail.FechaSiguienteEnvio == null ? EstadoNotificacionMail.Descartado : EstadoNotificacionMail.Enviado;
                                 }
                                 // The counter restarts at 0, so the category limit is counted
                                 // afresh after a failed send.
@@ -402,13 +402,13 @@ using System.Diagnostics;
                     else
                     {
                         notifMail.Update();
-                        TrxService.Logger.Warn(string.Format(BelreVex.Cfe.Core.Resources.Resources.ServiceTaskWarningCloseMailAttachmentType0, new object[] { TrxService.Name, notifMail.Subject, _mailTo, notifMail.Id }));
+                        TrxService.Logger.Warn(string.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskWarningCloseMailAttachmentType0, new object[] { TrxService.Name, notifMail.Subject, _mailTo, notifMail.Id }));
                     }
                 }
 
                 // The stop check runs after each notification, so the one in progress is always
                 // finished and saved.
-                if (Equals(TrxService.State, BelreVex.TrxServiceState.Stopping))
+                if (Equals(TrxService.State, global::BelreVex.TrxServiceState.Stopping))
                     return;
 
                 notifMail = NotificacionMail.GetFirstSystemToSend();
@@ -434,7 +434,7 @@ using System.Diagnostics;
                 //Redmine Ticket: #209872
                 if (empresa.Deshabilitada.HasValue && empresa.Deshabilitada.Value)
                 {
-                    TrxService.Logger.Info(String.Format(BelreVex.Cfe.Core.Resources.Resources.ServiceTaskInfoDisabledCompany01, TrxService.Name, empresa.NombreFantasia ?? empresa.RazonSocial));
+                    TrxService.Logger.Info(String.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskInfoDisabledCompany01, TrxService.Name, empresa.NombreFantasia ?? empresa.RazonSocial));
                     return;
                 }
 
@@ -442,7 +442,7 @@ using System.Diagnostics;
                 // and emails alike.
                 if (empresa.FechaSalidaProduccion > DateTime.Now)
                 {
-                    TrxService.Logger.Info(String.Format(BelreVex.Cfe.Core.Resources.Resources.ServiceTaskError01For2LessThanPublishDate, new object[] { TrxService.Name, empresa.NombreFantasia ?? empresa.RazonSocial, empresa.FechaSalidaProduccion.Year, empresa.FechaSalidaProduccion.Month, empresa.FechaSalidaProduccion.Day }));
+                    TrxService.Logger.Info(String.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskError01For2LessThanPublishDate, new object[] { TrxService.Name, empresa.NombreFantasia ?? empresa.RazonSocial, empresa.FechaSalidaProduccion.Year, empresa.FechaSalidaProduccion.Month, empresa.FechaSalidaProduccion.Day }));
                     return;
                 }
 
@@ -459,12 +459,12 @@ using System.Diagnostics;
                 // notifications. Each later step is skipped once the service is stopping.
                 ProcessSobreEmitidos(TrxService, empresa, conector, "test", chnkTimeT);
 
-                if (!Equals(TrxService.State, BelreVex.TrxServiceState.Stopping))
+                if (!Equals(TrxService.State, global::BelreVex.TrxServiceState.Stopping))
                     ProcessSobreRecibidos(TrxService, empresa, conector, "test", chnkTimeT);
 
-                if (!Equals(TrxService.State, BelreVex.TrxServiceState.Stopping))
+                if (!Equals(TrxService.State, global::BelreVex.TrxServiceState.Stopping))
                 {
-                    TrxService.Logger.Info(String.Format(BelreVex.Cfe.Core.Resources.Resources.ServiceTaskNotificatingCompanyClients01, TrxService.Name, empresa.NombreFantasia ?? empresa.RazonSocial));
+                    TrxService.Logger.Info(String.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskNotificatingCompanyClients01, TrxService.Name, empresa.NombreFantasia ?? empresa.RazonSocial));
                     EnviarNotificacionesPendientes(empresa, chnkTimeT);
                 }
 
@@ -485,7 +485,7 @@ using System.Diagnostics;
             }
             catch (Exception e)
             {
-                TrxService.Logger.Warn(String.Format(BelreVex.Cfe.Core.Resources.Resources.ServiceTaskUnexpectedEmailSendErrorToEmpresa01, TrxService.Name, empresa.NombreFantasia ?? empresa.RazonSocial), e);
+                TrxService.Logger.Warn(String.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskUnexpectedEmailSendErrorToEmpresa01, TrxService.Name, empresa.NombreFantasia ?? empresa.RazonSocial), e);
             }
         }
 
@@ -513,7 +513,7 @@ using System.Diagnostics;
 					empresa.SmtpUsername = ConfiguracionSmtpSistema.Username;
 					empresa.SmtpHost = ConfiguracionSmtpSistema.Host;
 					empresa.SmtpAuthentication = ConfiguracionSmtpSistema.Authenticate;
-					empresa.SmtpEnableSslNuevo = ConfiguracionSmtpSistema.EnableSsl ? SeguridadCorreo.StartTls : SeguridadCorreo.SinMedidasDeSeguridad;
+					empresa.SmtpEnableSslNuevo = ConfiguracionSmtpSistema.EnableSsl ? SeguridadCorreo.StartTls : SeguridadCorreo.Ninguna;
 					empresa.SmtpPort = ConfiguracionSmtpSistema.Port;
 					empresa.SmtpTimeoutMs = ConfiguracionSmtpSistema.TimeoutMs;
 					empresa.SmtpPassword = ConfiguracionSmtpSistema.EncryptedPassword;
@@ -536,7 +536,7 @@ using System.Diagnostics;
             {
                 // Without its own recipients, a Monitoring notification goes to the monitoring
                 // list and every other type to the summary list.
-                string _mailTo = notifMail.MailTo ?? (notifMail.Tipo == TipoNotificacionMail.Monitoring ? empresa.DestinatariosCorreoMonitoreo : empresa.DestinatariosCorreoResumen);
+                string _mailTo = notifMail.MailTo ?? (notifMail.Tipo == TipoNotificacionMail.AlarmaMonitoreo ? empresa.DestinatariosCorreoMonitoreo : empresa.DestinatariosCorreoResumen);
                 string mailToOriginal = _mailTo;
 
                 _mailTo = UtilitariosMail.ObtenerListaDeDireccionesEmailValidas(_mailTo);
@@ -544,7 +544,7 @@ using System.Diagnostics;
                 {
                     // Same rule as the system path: an empty original list expires the
                     // notification, and a list with no valid address cancels it.
-                    notifMail.Estado = string.IsNullOrEmpty(mailToOriginal) ? EstadoNotificacionMail.EnviarCancelarCausaCaducidad : EstadoNotificacionMail.EnviarCancelarCausaDireccionInvalida;
+                    notifMail.Estado = string.IsNullOrEmpty(mailToOriginal) ? EstadoNotificacionMail.Descartado : EstadoNotificacionMail.DescartadoPorErrorDireccionCorreo;
                     notifMail.Update();
                 }
                 else
@@ -553,14 +553,14 @@ using System.Diagnostics;
                     bool enviar = true;
                     CategoriaMail categoria = null;
 
-                    if (notifMail.Categoria.HasValue)
+                    if (notifMail.Categoria != 0)
                     {
-                        if (categorias.ContainsKey(notifMail.Categoria.Value))
-                            categoria = categorias[notifMail.Categoria.Value];
+                        if (categorias.ContainsKey(notifMail.Categoria))
+                            categoria = categorias[notifMail.Categoria];
                         else
                         {
-                            categoria = CategoriaMail.Get(notifMail.Categoria.Value);
-                            categorias.Add(notifMail.Categoria.Value, categoria);
+                            categoria = CategoriaMail.Get(notifMail.Categoria);
+                            categorias.Add(notifMail.Categoria, categoria);
                         }
 
                         if (notifMail.CantidadDeEnvios < categoria.CantidadDeEnvios)
@@ -578,7 +578,7 @@ using System.Diagnostics;
                         else
                         {
                             enviar = false;
-                            notifMail.Estado = EstadoNotificacionMail.CanceladoPorCantidadDeEnvios;
+                            notifMail.Estado = EstadoNotificacionMail.Descartado;
                         }
                     }
                     else
@@ -606,11 +606,11 @@ using System.Diagnostics;
                         string nonReplacedBody = notifMail.Body;
                         try
                         {
-                            TrxService.Logger.Debug(string.Format(BelreVex.Cfe.Core.Resources.Resources.ServiceTaskInformativeMessage0, TrxService.Name, notifMail.Subject, _mailTo));
+                            TrxService.Logger.Debug(string.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskInformativeMessage0, TrxService.Name, notifMail.Subject, _mailTo));
                             List<AdjuntoNotificacionMail> attachments = notifMail.Attachments();
                             //Property body de notifMail contiene texto tipo "RefRespuestaNotificacionMail|153079|0|0|0|0|-"
-                            if (notifMail.Tipo == TipoNotificacionMail.CFE ||
-                                notifMail.Tipo == TipoNotificacionMail.CFEC)
+                            if (notifMail.Tipo == TipoNotificacionMail.PdfAReceptor ||
+                                notifMail.Tipo == TipoNotificacionMail.PdfDeEmisor)
                             {
                                 #region split
 
@@ -681,11 +681,11 @@ using System.Diagnostics;
                                     throw new ApplicationException(
                                         string.Format(
                                             Resources.Resources.ServiceTaskErrorInNotificationOfType0WithIDocumentOf1,
-                                            notifMail.Tipo == TipoNotificacionMail.CFE ? Resources.Resources.ServiceTaskCFE : Resources.Resources.ServiceTaskPrefixCFEC,
+                                            notifMail.Tipo == TipoNotificacionMail.PdfAReceptor ? Resources.Resources.ServiceTaskCFE : Resources.Resources.ServiceTaskPrefixCFEC,
                                             strIdCfeXml));
                                 #endregion
 
-                                if (notifMail.Tipo == TipoNotificacionMail.CFE)
+                                if (notifMail.Tipo == TipoNotificacionMail.PdfAReceptor)
                                 {
                                     // A CFE notification loads an emitted document and a CFEC
                                     // loads a received one. Exactly one of cfe and cfr is set
@@ -844,7 +844,7 @@ using System.Diagnostics;
                                     // Utilizamos el body que ya viene y es el viejo estilo.
                                     notifMail.Body = otherParameters;
                             }
-                            else if (notifMail.Tipo == TipoNotificacionMail.MovimientoCuentaCliente)
+                            else if (notifMail.Tipo == TipoNotificacionMail.EstadoDeCuenta)
                             {
                                 // SubCategoria holds five dot-separated parts: template id, client
                                 // id, a value passed on to ExportarEstadoCuenta, and two dates in
@@ -857,7 +857,7 @@ using System.Diagnostics;
                                 {
                                     // The "as" cast gives null for any other result type, and the
                                     // next use then throws into the catch below.
-                                    ResultadoExportacionComprimidaPdf pdf = MovimientoCuentaCliente.ExportarEstadoCuenta(cliente.Id, plantillaEC.IdEmpresa, parameters[2], DateTime.ParseExact(parameters[3], "dd-MM-yyyy", CultureInfo.InvariantCulture), DateTime.ParseExact(parameters[4], "dd-MM-yyyy", CultureInfo.InvariantCulture), FormatoGeneracionReporte.PDF) as ResultadoExportacionComprimidaPdf;
+                                    ResultadoExportacionComprimidaPdf pdf = MovimientoCuentaCliente.ExportarEstadoCuenta(cliente.Id, plantillaEC.IdEmpresa, parameters[2], DateTime.ParseExact(parameters[3], "dd-MM-yyyy", CultureInfo.InvariantCulture), DateTime.ParseExact(parameters[4], "dd-MM-yyyy", CultureInfo.InvariantCulture), FormatoGeneracionReporte.Pdf) as ResultadoExportacionComprimidaPdf;
 
                                     if (attachments == null)
                                         attachments = new List<AdjuntoNotificacionMail>();
@@ -877,7 +877,7 @@ using System.Diagnostics;
 
                                     attachments.Add(new AdjuntoNotificacionMail
                                     {
-                                        Name = string.Format(BelreVex.Cfe.Core.Resources.Resources.ServiceTaskEstadoCuentaCliente012, cliente.RazonSocial, parameters[3], parameters[4]),
+                                        Name = string.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskEstadoCuentaCliente012, cliente.RazonSocial, parameters[3], parameters[4]),
                                         Content = excel.Descomprimir()
                                     });
                                 }
@@ -897,10 +897,10 @@ using System.Diagnostics;
                                     mailFrom = empresa.SmtpUsername;
                                 else
                                 {
-                                    notifMail.Estado = EstadoNotificacionMail.EnviarCancelarCausaDireccionInvalida;
+                                    notifMail.Estado = EstadoNotificacionMail.DescartadoPorErrorDireccionCorreo;
                                     notifMail.Update();
 
-                                    TrxService.Logger.Warn(string.Format(BelreVex.Cfe.Core.Resources.Resources.ServiceTaskWarningMailCannotBeSendFromAEmailSettingContactYourAdmin, new object[] { TrxService.Name, notifMail.Subject, _mailTo, mailFrom, notifMail.Id }));
+                                    TrxService.Logger.Warn(string.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskWarningMailCannotBeSendFromAEmailSettingContactYourAdmin, new object[] { TrxService.Name, notifMail.Subject, _mailTo, mailFrom, notifMail.Id }));
                                     enviar = false;
                                 }
                             }
@@ -913,7 +913,7 @@ using System.Diagnostics;
                                 {
                                     Subject = notifMail.Subject,
                                     Body = notifMail.Body,
-                                    BodyIsHtml = notifMail.Tipo == TipoNotificacionMail.CFE || notifMail.Tipo == TipoNotificacionMail.RR || notifMail.Tipo == TipoNotificacionMail.Notificacion || notifMail.Tipo == TipoNotificacionMail.MovimientoCuentaCliente || notifMail.Tipo == TipoNotificacionMail.CFEC
+                                    BodyIsHtml = notifMail.Tipo == TipoNotificacionMail.PdfAReceptor || notifMail.Tipo == TipoNotificacionMail.InformacionFormatoHtml || notifMail.Tipo == TipoNotificacionMail.InformacionFormatoHtml || notifMail.Tipo == TipoNotificacionMail.EstadoDeCuenta || notifMail.Tipo == TipoNotificacionMail.PdfDeEmisor
                                 };
                                 if (attachments != null && attachments.Count > 0)
                                 {
@@ -930,11 +930,11 @@ using System.Diagnostics;
                             // not sent.
                             TrxService.Logger.Warn(e);
                             enviar = false;
-                            notifMail.Estado = EstadoNotificacionMail.ErrorMapeandoAdjuntos;
+                            notifMail.Estado = EstadoNotificacionMail.DescartadoPorErrorAlCrearElMensaje;
                             notifMail.FechaUltimoEnvio = DateTime.Now;
                             notifMail.CantidadDeEnvios = 0;
                             notifMail.Update();
-                            TrxService.Logger.Warn(String.Format(BelreVex.Cfe.Core.Resources.Resources.ServiceTaskQueuedEmailError0For1To2ToError3, TrxService.Name, notifMail.Subject, _mailTo, notifMail.Id));
+                            TrxService.Logger.Warn(String.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskQueuedEmailError0For1To2ToError3, TrxService.Name, notifMail.Subject, _mailTo, notifMail.Id));
                         }
                        
                         // Esto está en false solamente cuando se termino de mapear los adjuntos y se encuentra una situacion de error. En ese caso, no queremos enviar
@@ -948,7 +948,7 @@ using System.Diagnostics;
                             {
                                 if (mailResult.EsErrorTransitorioGmail)
                                 {
-                                    notifMail.Estado = EstadoNotificacionMail.Listo;
+                                    notifMail.Estado = EstadoNotificacionMail.Enviado;
                                     // A transient Gmail failure waits one category interval, or 10
                                     // minutes when the notification has no category.
                                     notifMail.FechaSiguienteEnvio = DateTime.Now.AddMinutes(categoria?.IntervaloEntreEnvios ?? 10);
@@ -959,8 +959,8 @@ using System.Diagnostics;
                                     // scheduled. Otherwise the notification stays Listo for its
                                     // scheduled date.
                                     notifMail.Estado = notifMail.FechaSiguienteEnvio == null
-                                        ? EstadoNotificacionMail.CanceladoPorCantidadDeEnvios
-                                        : EstadoNotificacionMail.Listo;
+                                        ? EstadoNotificacionMail.Descartado
+                                        : EstadoNotificacionMail.Enviado;
                                 }
                                 // Undo the increment made before sending, so a failed attempt does
                                 // not use up one of the category's allowed sends. The system path
@@ -983,10 +983,10 @@ using System.Diagnostics;
                                 // Cancelling a CFE or CFEC notification is recorded in that
                                 // document's audit log, listing which attachments had been
                                 // requested.
-                                if (notifMail.Estado == EstadoNotificacionMail.CanceladoPorCantidadDeEnvios
-                                    && ((notifMail.Tipo == TipoNotificacionMail.CFEC && cfr != null)
+                                if (notifMail.Estado == EstadoNotificacionMail.Descartado
+                                    && ((notifMail.Tipo == TipoNotificacionMail.PdfDeEmisor && cfr != null)
                                         ||
-                                        (notifMail.Tipo == TipoNotificacionMail.CFE && cfe != null)
+                                        (notifMail.Tipo == TipoNotificacionMail.PdfAReceptor && cfe != null)
                                         ))
                                 {
                                     IDalServices dalServices = DalServices;
@@ -1039,7 +1039,7 @@ using System.Diagnostics;
                                 notifMail.Estado = EstadoNotificacionMail.Enviado;
                                 notifMail.Update();
                                 // 16/09/2014: Cuando se envía la representación impresa de un CFE debemos guardar en la bitácora que adjuntamos la representación impresa y/o el XML
-                                if (notifMail.Tipo == TipoNotificacionMail.CFE && cfe != null)
+                                if (notifMail.Tipo == TipoNotificacionMail.PdfAReceptor && cfe != null)
                                 {
                                     // A sent CFE notification records its attachments in the
                                     // emitted document's audit log, in one transaction.
@@ -1073,7 +1073,7 @@ using System.Diagnostics;
                                 }
 
                                 // 24/11/2016: Cuando se envía la representación impresa de un CFEC debemos guardar en la bitácora que adjuntamos la representación impresa y/o el XML.
-                                if (notifMail.Tipo == TipoNotificacionMail.CFEC && cfr != null)
+                                if (notifMail.Tipo == TipoNotificacionMail.PdfDeEmisor && cfr != null)
                                 {
                                     // A sent CFEC notification records its attachments in the
                                     // received document's audit log, in the same way.
@@ -1112,13 +1112,13 @@ using System.Diagnostics;
                         // Reached when the category limit was already used up. The cancelled state
                         // is saved and a warning is logged.
                         notifMail.Update();
-                        TrxService.Logger.Warn(string.Format(BelreVex.Cfe.Core.Resources.Resources.ServiceTaskWarningCloseMailAttachmentType0, new object[] { TrxService.Name, notifMail.Subject, _mailTo, notifMail.Id }));
+                        TrxService.Logger.Warn(string.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskWarningCloseMailAttachmentType0, new object[] { TrxService.Name, notifMail.Subject, _mailTo, notifMail.Id }));
                     }
                 }
 
                 // The stop check runs after each notification, so the one in progress is always
                 // finished and saved.
-                if (Equals(TrxService.State, BelreVex.TrxServiceState.Stopping))
+                if (Equals(TrxService.State, global::BelreVex.TrxServiceState.Stopping))
                     return;
 
                 notifMail = NotificacionMail.GetFirstToSend(empresa.Id);
@@ -1283,7 +1283,7 @@ using System.Diagnostics;
         /// <summary>
         /// Represents the component of the application where this ITask runs.
         /// </summary>
-        public BelreVex.ITrxService TrxService { get; set; }
+        public global::BelreVex.ITrxService TrxService { get; set; }
         #endregion
 
         #region Private Methods
@@ -1296,7 +1296,7 @@ using System.Diagnostics;
         /// <param name="conectorSobre">Conector a utilizar para el envío.</param>
         /// <param name="rutReceptorDGI">RUT del receptor.</param>
         /// <param name="chnkTime">Cronómetro del procesamiento de la empresa.</param>
-        internal void ProcessSobreEmitidos(BelreVex.ITrxService trxService, Empresa empresa, IConectorReceptor conectorSobre, string rutReceptorDGI, Stopwatch chnkTime)
+        internal void ProcessSobreEmitidos(global::BelreVex.ITrxService trxService, Empresa empresa, IConectorReceptor conectorSobre, string rutReceptorDGI, Stopwatch chnkTime)
         {
             try
             {
@@ -1320,14 +1320,14 @@ using System.Diagnostics;
                             // as 0, so the first send makes it 1) and its consultation counter
                             // cleared. All of this is saved before the connector is called, so an
                             // envelope whose send is interrupted is already out of Encolado.
-                            if (sobreEmitido.Estado == EstadoSobreEmitido.Encolado)
+                            if (sobreEmitido.Estado == EstadoSobreEmitido.EnEsperaDeEnvio)
                             {
                                 sobreEmitido.CantidadDeEnviosSobre = sobreEmitido.CantidadDeEnviosSobre.HasValue
                                     ? sobreEmitido.CantidadDeEnviosSobre + 1
                                     : 1;
                                 sobreEmitido.CantidadDeEnviosConsulta = 0;
                                 sobreEmitido.FechaReintentoEnvio = DateTime.MaxValue;
-                                sobreEmitido.Estado = EstadoSobreEmitido.Enviado;
+                                sobreEmitido.Estado = EstadoSobreEmitido.EsperandoRespuesta;
                             }
                             else
                             {
@@ -1411,11 +1411,11 @@ using System.Diagnostics;
                                         // send on, the envelope is cancelled.
                                         if (sobreEmitido.CantidadDeEnviosSobre >= 5)
                                         {
-                                            sobreEmitido.Estado = EstadoSobreEmitido.Cancelado;
+                                            sobreEmitido.Estado = EstadoSobreEmitido.Descartado;
                                         }
                                         else
                                         {
-                                            sobreEmitido.Estado = EstadoSobreEmitido.Encolado;
+                                            sobreEmitido.Estado = EstadoSobreEmitido.EnEsperaDeEnvio;
 
                                             switch (sobreEmitido.CantidadDeEnviosSobre)
                                             {
@@ -1445,7 +1445,7 @@ using System.Diagnostics;
                                             IdSobreEmitido = sobreEmitido.Id,
                                             FechaEntrada = DateTime.Now,
                                             Usuario = Resources.Resources.ServiceTaskSincronization,
-                                            Comentario = sobreEmitido.Estado == EstadoSobreEmitido.Cancelado ? Resources.Resources.ServiceTaskErrorWasDetected + sobreEmitido.ErrorEnvio + Resources.Resources.ServiceTaskExport : string.Format(Resources.Resources.ServiceTaskGeneroErrorWhenSendingPosibleReintentoA0, sobreEmitido.ErrorEnvio, sobreEmitido.FechaReintentoEnvio, sobreEmitido.FechaReintentoEnvio)
+                                            Comentario = sobreEmitido.Estado == EstadoSobreEmitido.Descartado ? Resources.Resources.ServiceTaskErrorWasDetected + sobreEmitido.ErrorEnvio + Resources.Resources.ServiceTaskExport : string.Format(Resources.Resources.ServiceTaskGeneroErrorWhenSendingPosibleReintentoA0, sobreEmitido.ErrorEnvio, sobreEmitido.FechaReintentoEnvio, sobreEmitido.FechaReintentoEnvio)
                                         });
                                         transaction.Transaction.Commit();
 
@@ -1475,7 +1475,7 @@ using System.Diagnostics;
                     else
                         trxService.Logger.Warn(string.Format(Resources.Resources.ServiceTaskDidNotFindAReceptorForTheSobreEmitido01, trxService.Name, sobreEmitido.Id));
 
-                    if (Equals(trxService.State, BelreVex.TrxServiceState.Stopping))
+                    if (Equals(trxService.State, global::BelreVex.TrxServiceState.Stopping))
                         break;
                     else
                     {
@@ -1499,7 +1499,7 @@ using System.Diagnostics;
         /// <param name="conectorSobre">Conector a utilizar para el envío/confirmación.</param>
         /// <param name="rutReceptorDGI">RUT del receptor.</param>
         /// <param name="chnkTime">Cronómetro del procesamiento de la empresa.</param>
-        internal void ProcessSobreRecibidos(BelreVex.ITrxService trxService, Empresa empresa, IConectorReceptor conectorSobre, string rutReceptorDGI, Stopwatch chnkTime)
+        internal void ProcessSobreRecibidos(global::BelreVex.ITrxService trxService, Empresa empresa, IConectorReceptor conectorSobre, string rutReceptorDGI, Stopwatch chnkTime)
         {
             try
             {
@@ -1520,28 +1520,28 @@ using System.Diagnostics;
                     {
                         bool primeraRespuesta = false;
                         bool segundaRespuesta = false;
-                        // State table: Recibido sends the first answer and becomes Respondido.
-                        // ErrorEnPrimeraRespuesta sends both answers and becomes Finalizado.
-                        // ErrorEnSegundaRespuesta sends the second and becomes Finalizado.
-                        // RecibidoCfeIncluido sends the first and becomes RespondidoCfeIncluido.
+                        // State table: Recibido sends the first answer and becomes AceptadoPrimeraRespuestaEnviadaEsperandoErp.
+                        // AceptadoDebeEnviarsePrimeraYSegundaRespuesta sends both answers and becomes Aceptado.
+                        // AceptadoDebeEnviarseSegundaRespuesta sends the second and becomes Aceptado.
+                        // RechazadoDebeEnviarsePrimeraRespuesta sends the first and becomes Rechazado.
                         switch (sobreRecibido.Estado)
                         {
                             case EstadoSobreRecibido.Recibido:
                                 primeraRespuesta = true;
-                                sobreRecibido.Estado = EstadoSobreRecibido.Respondido;
+                                sobreRecibido.Estado = EstadoSobreRecibido.AceptadoPrimeraRespuestaEnviadaEsperandoErp;
                                 break;
-                            case EstadoSobreRecibido.ErrorEnPrimeraRespuesta:
+                            case EstadoSobreRecibido.AceptadoDebeEnviarsePrimeraYSegundaRespuesta:
                                 primeraRespuesta = true;
                                 segundaRespuesta = true;
-                                sobreRecibido.Estado = EstadoSobreRecibido.Finalizado;
+                                sobreRecibido.Estado = EstadoSobreRecibido.Aceptado;
                                 break;
-                            case EstadoSobreRecibido.ErrorEnSegundaRespuesta:
+                            case EstadoSobreRecibido.AceptadoDebeEnviarseSegundaRespuesta:
                                 segundaRespuesta = true;
-                                sobreRecibido.Estado = EstadoSobreRecibido.Finalizado;
+                                sobreRecibido.Estado = EstadoSobreRecibido.Aceptado;
                                 break;
-                            case EstadoSobreRecibido.RecibidoCfeIncluido:
+                            case EstadoSobreRecibido.RechazadoDebeEnviarsePrimeraRespuesta:
                                 primeraRespuesta = true;
-                                sobreRecibido.Estado = EstadoSobreRecibido.RespondidoCfeIncluido;
+                                sobreRecibido.Estado = EstadoSobreRecibido.Rechazado;
                                 break;
                             default:
                                 // An unexpected state throws out of the whole loop. The outer
@@ -1583,7 +1583,7 @@ using System.Diagnostics;
                     else
                         trxService.Logger.Warn(string.Format(Resources.Resources.ServiceTaskNotEmitterCouldNotBeFoundToRespondToTheSobreRecibido01, trxService.Name, sobreRecibido.Id));
 
-                    if (Equals(trxService.State, BelreVex.TrxServiceState.Stopping))
+                    if (Equals(trxService.State, global::BelreVex.TrxServiceState.Stopping))
                         break;
                     else
                         sobreRecibido = SobreRecibido.GetPrimerEncoladoEmisor(rutReceptorDGI, sobreRecibido.Id, empresa.Id, false);

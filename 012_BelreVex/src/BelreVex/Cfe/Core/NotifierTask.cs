@@ -15,7 +15,6 @@ using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Utils;
 using BelreVex.Cfe.Common.Xml;
 using BelreVex.Cfe.Dal;
-using BelreVex.Cfe.Common.Trx;
 using Trx.Exceptions;
 using BelreVex.Cfe.Core.Conectores;
 using BelreVex.Cfe.Common.Xml.Types;
@@ -99,7 +98,7 @@ namespace BelreVex.Cfe.Core
                     object notificador = GetNotificador(empresa, notificacion);
                     if (notificador == null)
                     {
-                        notificacion.Estado = EstadoNotificacion.Anulada;
+                        notificacion.Estado = EstadoNotificacion.DescartadoPorOtraNotificacion;
                         notificacion.Update();
                         notificacion = Notificacion.GetFirstToSend();
                         continue;
@@ -226,7 +225,7 @@ namespace BelreVex.Cfe.Core
                         // after a successful delivery, stores the full exception text and stops
                         // further attempts.
                         notificacion.Comentarios = ex.ToString();
-                        notificacion.Estado = EstadoNotificacion.ErrorNoRecuperable;
+                        notificacion.Estado = EstadoNotificacion.ErrorAlIntentarNotificar;
                         TrxService.Logger.Error(string.Format(Messages.Service0ErrorNotificador, TrxService.Name), ex);
                     }
                     notificacion.Update();
@@ -380,7 +379,7 @@ namespace BelreVex.Cfe.Core
                 if (receptor == null)
                 {
                     notificacion.Comentarios = Messages.CfeEmitidoAviso_NO_tiene_email_ni_webService_configurado_en_el_sistema;
-                    notificacion.Estado = EstadoNotificacion.Notificada;
+                    notificacion.Estado = EstadoNotificacion.Aceptada;
                     funcName = Messages.CfeEmitidoAviso_NO_tiene_email_ni_webService;
                 }
                 else
@@ -419,7 +418,7 @@ namespace BelreVex.Cfe.Core
                                 nota, receptor);
                         }
 
-                        notificacion.Estado = EstadoNotificacion.Notificada;
+                        notificacion.Estado = EstadoNotificacion.Aceptada;
                         nota.FechaEnvio = now;
                         dalServices.UpdateCfeEmitidoAvisoAnuladoAlReceptor(transaction, nota);
                         funcName += string.Format(Messages.Enviado_por_mail_al_receptor_a_traves_de_0_1, nota.Id, transf);
@@ -470,8 +469,8 @@ namespace BelreVex.Cfe.Core
         private static void SetEstado(ResultadoNotificacion resultado, Notificacion notificacion)
         {
             notificacion.Estado = resultado.AceptaronLaNotificacion
-                ? EstadoNotificacion.Notificada
-                : EstadoNotificacion.NoAceptaronLaNotificacion;
+                ? EstadoNotificacion.Aceptada
+                : EstadoNotificacion.Rechazada;
         }
 
         /// <summary>

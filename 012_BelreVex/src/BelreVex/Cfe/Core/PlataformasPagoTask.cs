@@ -174,7 +174,7 @@ namespace BelreVex.Cfe.Core
 
             try
             {
-                CfeEmitido cfe = BelreVex.Cfe.Common.Entities.CfeEmitido.Get(plataformaPago.IdCfeEmitido, true, true, false, false);
+                CfeEmitido cfe = global::BelreVex.Cfe.Common.Entities.CfeEmitido.Get(plataformaPago.IdCfeEmitido, true, true, false, false);
                 cfe.CargarReceptor();
 
                 if (cfe.Receptor == null)
@@ -196,7 +196,7 @@ namespace BelreVex.Cfe.Core
                         throw new BugException("Certificado de la empresa no encontrado.");
                     }
 
-                    certificatePfeSistarbanc = certificadoEmpresa.CertificadoDGIX509;
+                    certificatePfeSistarbanc = certificadoEmpresa.Certificate;
                 }
 
                 // Companies without payment-platform options get 10 retries.
@@ -298,7 +298,7 @@ namespace BelreVex.Cfe.Core
                 {
                     Dal.ActualizarPlataformaPagoCfeEmitido(td, plataformaPago);
 
-                    long idBitacoraCfeEmitido = Dal.InsertBitacoraCfeEmitido(td, new BelreVex.Cfe.Common.Entities.BitacoraCfeEmitido
+                    long idBitacoraCfeEmitido = Dal.InsertBitacoraCfeEmitido(td, new global::BelreVex.Cfe.Common.Entities.BitacoraCfeEmitido
                     {
                         IdCfeEmitido = plataformaPago.IdCfeEmitido,
                         FechaEntrada = DateTime.Now,
@@ -340,7 +340,7 @@ namespace BelreVex.Cfe.Core
 
                     Dal.ActualizarPlataformaPagoCfeEmitido(td, plataformaPago);
 
-                    Dal.InsertBitacoraCfeEmitido(td, new BelreVex.Cfe.Common.Entities.BitacoraCfeEmitido
+                    Dal.InsertBitacoraCfeEmitido(td, new global::BelreVex.Cfe.Common.Entities.BitacoraCfeEmitido
                     {
                         IdCfeEmitido = plataformaPago.IdCfeEmitido,
                         FechaEntrada = DateTime.Now,
@@ -387,7 +387,7 @@ namespace BelreVex.Cfe.Core
                     throw new BugException("Certificado de la empresa no encontrado.");
                 }
 
-                certificate = certificadoEmpresa.CertificadoDGIX509;
+                certificate = certificadoEmpresa.Certificate;
             }
 
             RespuestaPlataformaPago respuestaConsultaPFe = null, respuestaConsultaSistarbanc = null;
@@ -408,7 +408,7 @@ namespace BelreVex.Cfe.Core
                 // A null state is passed for any platform that was not queried.
                 dalServices.ActualizarEstadoPlataformaPagoCfeEmitido(td, id, respuestaConsultaPFe?.Estado, respuestaConsultaSistarbanc?.Estado, respuestaConsultaPFe?.Estado == EstadoPlataformaPago.SinConfirmar ? fechaActual : (DateTime?)null, respuestaConsultaSistarbanc?.Estado == EstadoPlataformaPago.SinConfirmar ? fechaActual : (DateTime?)null, respuestaConsultaPFe?.FechaPago, respuestaConsultaSistarbanc?.FechaPago);
 
-                long idBitacoraCfeEmitido = dalServices.InsertBitacoraCfeEmitido(td, new BelreVex.Cfe.Common.Entities.BitacoraCfeEmitido
+                long idBitacoraCfeEmitido = dalServices.InsertBitacoraCfeEmitido(td, new global::BelreVex.Cfe.Common.Entities.BitacoraCfeEmitido
                 {
                     IdCfeEmitido = id,
                     FechaEntrada = DateTime.Now,
@@ -436,7 +436,7 @@ namespace BelreVex.Cfe.Core
         /// </summary>
         private static RespuestaPlataformaPago ConsultarEstadoPfe(CfeEmitido cfeEmitido, string rutEmisor, X509Certificate2 certificatePfeSistarbanc, ILogger logger)
         {
-            string endpointPfeConsulta = BelreVex.Cfe.Common.Entities.ParametroNvDeSistema.Get(Constants.EndPointConsultaPfe)?.Valor;
+            string endpointPfeConsulta = global::BelreVex.Cfe.Common.Entities.ParametroNvDeSistema.Get(Constants.EndPointConsultaPfe)?.Valor;
 
             if (string.IsNullOrEmpty(endpointPfeConsulta))
             {
@@ -512,7 +512,7 @@ namespace BelreVex.Cfe.Core
 
         private RespuestaPlataformaPago EnviarSobrePfe(string xmlString, X509Certificate2 certificatePfeSistarbanc)
         {
-            string endpointPfe = BelreVex.Cfe.Common.Entities.ParametroNvDeSistema.Get(Constants.EndPointConsultaPfe)?.Valor;
+            string endpointPfe = global::BelreVex.Cfe.Common.Entities.ParametroNvDeSistema.Get(Constants.EndPointConsultaPfe)?.Valor;
 
             if (string.IsNullOrEmpty(endpointPfe))
             {
@@ -553,7 +553,7 @@ namespace BelreVex.Cfe.Core
 
         private RespuestaPlataformaPago EnviarSobreSistarbanc(string xmlString, OpcionesPlataformasPago opcionesPlataformasPago)
         {
-            string endpointSistarbanc = BelreVex.Cfe.Common.Entities.ParametroNvDeSistema.Get(Constants.EndPointSistarbanc)?.Valor;
+            string endpointSistarbanc = global::BelreVex.Cfe.Common.Entities.ParametroNvDeSistema.Get(Constants.EndPointSistarbanc)?.Valor;
 
             if (string.IsNullOrEmpty(endpointSistarbanc))
             {
@@ -585,7 +585,7 @@ namespace BelreVex.Cfe.Core
             };
         }
 
-        private string CrearEnvelope(BelreVex.Cfe.Common.Entities.CfeEmitido cfeEmitido, Empresa empresaPfeSistarbanc, byte[] certificateBytes)
+        private string CrearEnvelope(global::BelreVex.Cfe.Common.Entities.CfeEmitido cfeEmitido, Empresa empresaPfeSistarbanc, byte[] certificateBytes)
         {
             // Whitespace is preserved so the CFE text is embedded exactly as stored, since
             // reformatting could alter signed content.

@@ -22,7 +22,7 @@ namespace BelreVex.Cfe.Core
     /// <summary>
     /// Clase encargada de procesar mensajes provenientes del canal POS/ERP.
     /// </summary>
-    public partial class PosErpProcessor : BelreVex.IProcessor
+    public partial class PosErpProcessor : global::BelreVex.IProcessor
     {
         #region Privates
 

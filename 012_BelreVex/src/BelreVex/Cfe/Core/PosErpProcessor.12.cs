@@ -12,7 +12,7 @@ using BelreVex.Cfe.Common.Xml.Types;
 
 namespace BelreVex.Cfe.Core
 {
-    public partial class PosErpProcessor : BelreVex.IProcessor
+    public partial class PosErpProcessor : global::BelreVex.IProcessor
     {
         /// <summary>
         /// Copies the authorization range into whichever of the seven document types the CFE holds.
@@ -183,7 +183,7 @@ namespace BelreVex.Cfe.Core
             responseMessage.Fields.Add(5, cfeEmitido.Numero.ToString(CultureInfo.InvariantCulture));
             // The stored XML is deserialized again here. This is where the CAE data for fields 43
             // to 46 comes from.
-            var serializer = new XmlSerializer(typeof(BelreVex.Cfe.Common.Xml.Types.CFE));
+            var serializer = new XmlSerializer(typeof(global::BelreVex.Cfe.Common.Xml.Types.CFE));
             var cfeObj = GetCfeObject(cfeEmitido.Xml, serializer);
 
             // The seven document types are tried in the same order as in ApplyCaeData. Any other
@@ -271,7 +271,7 @@ namespace BelreVex.Cfe.Core
             }
         }
 
-        private Cae GetCaeForCfe(ITransactionDescriptor transactionDescriptor, Empresa empresa, CfeTypes cfeType, string serie, BelreVex.Cfe.Common.Xml.Types.CFE cfe, int numero)
+        private Cae GetCaeForCfe(ITransactionDescriptor transactionDescriptor, Empresa empresa, CfeTypes cfeType, string serie, global::BelreVex.Cfe.Common.Xml.Types.CFE cfe, int numero)
         {
             var caeDataTypeXml = XmlUtils.GetCaeDataType(cfe);
 

@@ -8,7 +8,6 @@ using Trx.Messaging;
 using Trx.Utilities;
 using BelreVex;
 using Trx.Messaging.Iso8583;
-using Trx.Messaging.Channels;
 using Trx.Logging;
 
 using BelreVex.Cfe.Common;
@@ -18,8 +17,6 @@ using BelreVex.Cfe.Common.Xml;
 using BelreVex.Cfe.Dal;
 using RenlaNor.Client.Common;
 using BelreVex.Cfe.Common.Xml.Types;
-using BelreVex.Cfe.Common.Xml.UCFE_X509;
-using BelreVex.Cfe.Common.Xml.Common;
 
 namespace BelreVex.Cfe.Core
     {

@@ -20,8 +20,6 @@ namespace BelreVex.Cfe.Core
     {
         #region /* Properties */
 
-        public ITrxService TrxService { get; set; }
-
         #endregion
 
         #region /* Methods */

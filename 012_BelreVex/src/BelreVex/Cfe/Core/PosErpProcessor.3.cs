@@ -2,7 +2,6 @@ using LiquidTechnologies.Runtime.Net40;
 using System;
 using System.Linq;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.DataContracts;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Core.Services;
 using BelreVex.Cfe.Dal;
@@ -10,7 +9,6 @@ using BelreVex;
 
 using Trx.Messaging.Iso8583;
 using Trx.Messaging;
-using BelreVex.Cfe.Common.Extensions;
 using Reports;
 
 namespace BelreVex.Cfe.Core

@@ -358,7 +358,7 @@ namespace BelreVex.Cfe.Core
                     // A type mismatch throws before the state is changed, so the notification
                     // stays pending.
                     if (!((int)notificacion.TipoNotificacion == tipoNotificacion)) throw new CfeMessageException(StringLookup.StringTable.GetString(143519), StringLookup.StringTable.GetString(150418));
-                    notificacion.Estado = EstadoNotificacion.Confirmado;
+                    notificacion.Estado = EstadoNotificacion.Aceptada;
                     notificacion.FechaUltimoEnvio = DateTime.Now;
                     dal.UpdateNotificacion(transaction, notificacion);
                 }

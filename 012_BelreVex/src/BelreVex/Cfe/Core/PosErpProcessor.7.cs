@@ -10,12 +10,9 @@ using BelreVex.Cfe.Common.Xml.Types;
 using System.Xml.Serialization;
 using System.Xml;
 using BelreVex.Cfe.Common.Xml;
-using Trx.Logger.HLog.V2;
 using System.CodeDom.Compiler;
 using LiquidTechnologies.Runtime.Net40;
 using Trx.Utilities;
-using BelreVex.Cfe.Core.Helper;
-using BelreVex.Cfe.Core.Filters;
 using System.Net.Http;
 using Polly;
 using Polly.Retry;
@@ -27,7 +24,7 @@ namespace BelreVex.Cfe.Core
         /// <summary>
         /// Runs every postprocessor configured for this receipt against the stored row and its XML.
         /// </summary>
-        private void RunPostprocessors(ITransactionDescriptor td, Empresa empresa, Sucursal sucursal, Caja caja, CfeEmitido cfeEmitido, BelreVex.Cfe.Common.Xml.Types.CFE cfe)
+        private void RunPostprocessors(ITransactionDescriptor td, Empresa empresa, Sucursal sucursal, Caja caja, CfeEmitido cfeEmitido, global::BelreVex.Cfe.Common.Xml.Types.CFE cfe)
         {
             #region Código
 
@@ -87,12 +84,12 @@ namespace BelreVex.Cfe.Core
         /// <summary>
         /// Stores at most one third-party billing row per issued receipt, linked by cfeEmitido.Id.
         /// </summary>
-        private void SaveComplementoFiscal(IDalServices dal, ITransactionDescriptor td, CfeEmitido cfeEmitido, BelreVex.Cfe.Common.Xml.Types.CFE cfe)
+        private void SaveComplementoFiscal(IDalServices dal, ITransactionDescriptor td, CfeEmitido cfeEmitido, global::BelreVex.Cfe.Common.Xml.Types.CFE cfe)
         {
             #region Código
             // Only e-Factura and e-Ticket bodies are checked for third-party billing data. Other
             // types store nothing.
-            BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEFact efact = cfe.Item as BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEFact;
+            global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEFact efact = cfe.Item as global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEFact;
 
             ComplementoFiscal compl = null;
 
@@ -120,7 +117,7 @@ namespace BelreVex.Cfe.Core
             }
             else
             {
-                BelreVex.Cfe.Common.Xml.Types.CFEDefTypeETck eticket = cfe.Item as BelreVex.Cfe.Common.Xml.Types.CFEDefTypeETck;
+                global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeETck eticket = cfe.Item as global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeETck;
 
                 if (eticket != null)
                 {
@@ -161,13 +158,13 @@ namespace BelreVex.Cfe.Core
         /// Stores the buyer details of an issued receipt. Nothing is stored when the XML has no
         /// receptor and no applicable SecProf fallback.
         /// </summary>
-        private void SaveReceptor(IDalServices dal, ITransactionDescriptor td, CfeEmitido cfeEmitido, BelreVex.Cfe.Common.Xml.Types.CFE cfe)
+        private void SaveReceptor(IDalServices dal, ITransactionDescriptor td, CfeEmitido cfeEmitido, global::BelreVex.Cfe.Common.Xml.Types.CFE cfe)
         {
             #region Código
 
             CfeEmitidoReceptor receptor = null;
 
-            BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEFact efact = cfe.Item as BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEFact;
+            global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEFact efact = cfe.Item as global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEFact;
 
             if (efact != null)
             {
@@ -198,7 +195,7 @@ namespace BelreVex.Cfe.Core
             }
             else
             {
-                BelreVex.Cfe.Common.Xml.Types.CFEDefTypeETck eticket = cfe.Item as BelreVex.Cfe.Common.Xml.Types.CFEDefTypeETck;
+                global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeETck eticket = cfe.Item as global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeETck;
 
                 if (eticket != null)
                 {
@@ -228,7 +225,7 @@ namespace BelreVex.Cfe.Core
                 }
                 else
                 {
-                    BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEResg eresguardo = cfe.Item as BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEResg;
+                    global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEResg eresguardo = cfe.Item as global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEResg;
                     if (eresguardo != null)
                     {
                         if (eresguardo.Encabezado.Receptor != null)
@@ -255,7 +252,7 @@ namespace BelreVex.Cfe.Core
                     }
                     else
                     {
-                        BelreVex.Cfe.Common.Xml.Types.CFEDefTypeERem erem = cfe.Item as BelreVex.Cfe.Common.Xml.Types.CFEDefTypeERem;
+                        global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeERem erem = cfe.Item as global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeERem;
                         if (erem != null)
                         {
                             if (erem.Encabezado.Receptor != null)
@@ -282,7 +279,7 @@ namespace BelreVex.Cfe.Core
                         }
                         else
                         {
-                            BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEFact_Exp efact_exp = cfe.Item as BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEFact_Exp;
+                            global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEFact_Exp efact_exp = cfe.Item as global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEFact_Exp;
                             if (efact_exp != null)
                             {
                                 if (efact_exp.Encabezado.Receptor != null)
@@ -309,7 +306,7 @@ namespace BelreVex.Cfe.Core
                             }
                             else
                             {
-                                BelreVex.Cfe.Common.Xml.Types.CFEDefTypeERem_Exp erem_exp = cfe.Item as BelreVex.Cfe.Common.Xml.Types.CFEDefTypeERem_Exp;
+                                global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeERem_Exp erem_exp = cfe.Item as global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeERem_Exp;
                                 if (erem_exp != null)
                                 {
                                     if (erem_exp.Encabezado.Receptor != null)
@@ -336,7 +333,7 @@ namespace BelreVex.Cfe.Core
                                 }
                                 else
                                 {
-                                    BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEBoleta ebol = cfe.Item as BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEBoleta;
+                                    global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEBoleta ebol = cfe.Item as global::BelreVex.Cfe.Common.Xml.Types.CFEDefTypeEBoleta;
                                     if (ebol != null)
                                     {
                                         if (ebol.Encabezado.Receptor != null)

@@ -396,7 +396,7 @@ namespace BelreVex.Cfe.Core
                 cf.InsertIfNotExists();
             }
 
-            if (cfe.TipoMoneda != BelreVex.Cfe.Common.CommonNames.MonedaUyu &&
+            if (cfe.TipoMoneda != global::BelreVex.Cfe.Common.CommonNames.MonedaUyu &&
                 message.Fields.Contains(58) &&
                 message.Fields[58].ToString().Contains("\"Exponente\":")) {
                 Regex r = new Regex("{\"Exponente\":\"(-?\\d+(.\\d{1,5})?)\",.*}}");
@@ -661,8 +661,8 @@ namespace BelreVex.Cfe.Core
                     LogUtils.AddToLu(lu, "Paso validación ENVELOPED");
 
                     if (GenerateEnvelopedAndSave(dgiParameters, emp.DgiWebServicesWaitToutMs)) {
-                        if (dgiParameters.SobreDgi.Estado != EstadoSobreEmitido.AceptadoPorDgi &&
-                            dgiParameters.SobreDgi.Estado != EstadoSobreEmitido.RecibidoPorDgi)
+                        if (dgiParameters.SobreDgi.Estado != EstadoSobreEmitido.AceptadoSegundaRespuestaRecibida &&
+                            dgiParameters.SobreDgi.Estado != EstadoSobreEmitido.EsperandoRespuesta)
                             message.Fields.Add(39, CRET.ER19049);
 
                         cfe = CfeEmitido.GetByEmpresaTipoSerieYNumero(emp.Id,

@@ -3,8 +3,8 @@ using System.Collections.Generic;
 
 namespace BelreVex.Cfe.Core
 {
-    using BelreVex.Cfe.Common.Entities;
-    using BelreVex.Cfe.Common.Exportation;
+    using global::BelreVex.Cfe.Common.Entities;
+    using global::BelreVex.Cfe.Common.Exportation;
     using System.IO;
     using iTextSharp.text;
     using iTextSharp.text.pdf;
@@ -14,11 +14,11 @@ namespace BelreVex.Cfe.Core
         static void FillDataCells(PdfPTable tableLayout, System.Data.DataTable tableData, int[] columnAlignments, bool fila = false) {
             var bF = new Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false), 9);
             var bFBold = new Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false), 9, Font.BOLD);
-            var colorFilaPar = new Color(240, 240, 240);
+            var colorFilaPar = new BaseColor(240, 240, 240);
             for (int j = 0; j < tableData.Rows.Count; j++) {
                 // The colour flips before each row, so the first data row is white and the rows
                 // then alternate with light grey.
-                colorFilaPar = colorFilaPar.B == 240 ? Color.WHITE : new Color(240, 240, 240);
+                colorFilaPar = colorFilaPar.B == 240 ? BaseColor.White : new BaseColor(240, 240, 240);
                 for (int k = 0; k < tableData.Columns.Count; k++) {
                     var cellText="";
                     // The runtime type of each value picks its format. DBNull and any other type
@@ -68,7 +68,7 @@ namespace BelreVex.Cfe.Core
                     SpacingAfter = 10f
                 };
                 table.SetWidthPercentage(headerwidths, PageSize.A4);
-                var currentcolor = Color.LIGHT_GRAY;
+                var currentcolor = BaseColor.LightGray;
                 foreach (string column in columns) {
                     PdfPCell cell = new PdfPCell(new Phrase(column, headerFont)) {
                         BackgroundColor = currentcolor,
@@ -85,7 +85,7 @@ namespace BelreVex.Cfe.Core
         /// The optional rightInfo lines go in a right-aligned block added before the title table.
         /// </summary>
         public static void GenerateCaratulaPdf(Document doc, string titulo, int cabezalWidth, int firstColumnCabezalWidth, string[,] cabezal, string [] rightInfo=null) {
-            var headerFont = new Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false), 12, Font.BOLD, Color.WHITE);
+            var headerFont = new Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false), 12, Font.BOLD, BaseColor.White);
             var tableitemFont = new Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false), 10, Font.BOLD);
             var bFBold = new Font(BaseFont.CreateFont(BaseFont.HELVETICA, BaseFont.CP1252, false), 10);
             PdfPTable tableLayout;
@@ -116,7 +116,7 @@ namespace BelreVex.Cfe.Core
             // between label and value.
             tableLayout.SetWidthPercentage(new float[] { firstColumnCabezalWidth, 100 - firstColumnCabezalWidth }, PageSize.A4);
             cell = new PdfPCell(new Phrase($@"{titulo}", headerFont)) {
-                BackgroundColor = Color.BLACK,
+                BackgroundColor = BaseColor.Black,
                 FixedHeight = 20f,
                 Colspan = 2,
                 HorizontalAlignment = Element.ALIGN_CENTER

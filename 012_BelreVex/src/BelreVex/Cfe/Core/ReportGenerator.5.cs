@@ -28,7 +28,7 @@ namespace BelreVex.Cfe.Core
 
             // One background color is shared by every cell in the row so the amount cells match
             // the label cell.
-            iTextSharp.text.Color colorFondo = iTextSharp.text.Color.WHITE;
+            iTextSharp.text.BaseColor colorFondo = iTextSharp.text.BaseColor.White;
             if (!string.IsNullOrEmpty(razonSocialContraparte))
             {
                 // Principal rows get the lighter gray (230). The totals row below gets the darker

@@ -39,7 +39,7 @@ namespace BelreVex.Cfe.Core
                           (filtro.Detallado ? " - Detallado" : " - Resumido") +
                           " - Emitidos" +
                           (tipoMonedaReporte == TipoMonedaReporte.Dolares ? " - Dólares" :
-                           (tipoMonedaReporte == TipoMonedaReporte.Ventas ? " - Pesos" : "")) +
+                           (tipoMonedaReporte == TipoMonedaReporte.Pesos ? " - Pesos" : "")) +
                           " - con Agrupación por PDV, TipoCFE y CFE-NE, según filtro: CFE Totales x Fecha del CFE";
                 }
                 else
@@ -50,7 +50,7 @@ namespace BelreVex.Cfe.Core
                           (filtro.Detallado ? " - Detallado" : " - Resumido") +
                           " - Emitidos" +
                           (tipoMonedaReporte == TipoMonedaReporte.Dolares ? " - Dólares" :
-                          (tipoMonedaReporte == TipoMonedaReporte.Ventas ? " - Pesos" : "")) +
+                          (tipoMonedaReporte == TipoMonedaReporte.Pesos ? " - Pesos" : "")) +
                           " - con Agrupación por TipoCFE y CFE-NE" +
                           (filtro.Emitidos ? ", según filtro: Receptor y CFE Totales x Fecha del CFE" : ", según filtro: Emisor y CFE Totales x Fecha del CFE");
                     }
@@ -60,7 +60,7 @@ namespace BelreVex.Cfe.Core
                               (filtro.Detallado ? " - Detallado" : " - Resumido") +
                               " - Emitidos" +
                               (tipoMonedaReporte == TipoMonedaReporte.Dolares ? " - Dólares" :
-                              (tipoMonedaReporte == TipoMonedaReporte.Ventas ? " - Pesos" : "")) +
+                              (tipoMonedaReporte == TipoMonedaReporte.Pesos ? " - Pesos" : "")) +
                               " - con Agrupación por TipoCFE y CFE-NE, según filtro: CFE Totales x Fecha del CFE" +
                               (filtro.Emitidos ? " - Emitidos" : " - Recibidos");
                     }

@@ -25,7 +25,7 @@ namespace BelreVex.Cfe.Core
 
                 // Currency types other than UYU and USD get no symbol, which leaves a trailing
                 // space in the title.
-                tit[0, 0] = $"Resumen {(filtro.Detallado ? "detallado" : "de Emitidos")} {(tipoMonedaReporte == TipoMonedaReporte.UYU ? "$" : (tipoMonedaReporte == TipoMonedaReporte.USD ? "U$S" : ""))}";
+                tit[0, 0] = $"Resumen {(filtro.Detallado ? "detallado" : "de Emitidos")} {(tipoMonedaReporte == TipoMonedaReporte.Pesos ? "$" : (tipoMonedaReporte == TipoMonedaReporte.Dolares ? "U$S" : ""))}";
 
                 tit[0, 1] = "";
                 tit[1, 0] = "";
@@ -49,7 +49,7 @@ namespace BelreVex.Cfe.Core
             {
                 tit = new string[5, 2];
 
-                tit[0, 0] = $"Resumen {(filtro.Detallado ? "detallado" : "de Emitidos")} {(tipoMonedaReporte == TipoMonedaReporte.UYU ? "$" : (tipoMonedaReporte == TipoMonedaReporte.USD ? "U$S" : ""))}";
+                tit[0, 0] = $"Resumen {(filtro.Detallado ? "detallado" : "de Emitidos")} {(tipoMonedaReporte == TipoMonedaReporte.Pesos ? "$" : (tipoMonedaReporte == TipoMonedaReporte.Dolares ? "U$S" : ""))}";
 
                 tit[0, 1] = "";
                 tit[1, 0] = "";
@@ -70,7 +70,7 @@ namespace BelreVex.Cfe.Core
             {
                 tit = new string[4, 2];
 
-                tit[0, 0] = $"Resumen {(filtro.Detallado ? "detallado" : "de Emitidos")} {(tipoMonedaReporte == TipoMonedaReporte.UYU ? "$" : (tipoMonedaReporte == TipoMonedaReporte.USD ? "U$S" : ""))}";
+                tit[0, 0] = $"Resumen {(filtro.Detallado ? "detallado" : "de Emitidos")} {(tipoMonedaReporte == TipoMonedaReporte.Pesos ? "$" : (tipoMonedaReporte == TipoMonedaReporte.Dolares ? "U$S" : ""))}";
 
                 tit[0, 1] = "";
                 tit[1, 0] = "";

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using iTextSharp.text;
 using iTextSharp.text.pdf;

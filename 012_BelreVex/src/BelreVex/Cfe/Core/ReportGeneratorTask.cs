@@ -6,10 +6,8 @@ using System.Xml;
 using System.Text;
 using System.Xml.Serialization;
 using System.IO;
-using Cylarix.LibUcfe.XmlSigning;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Xml.Helpers;
 using BelreVex.Cfe.Common.Xml.Types;
 using BelreVex.Cfe.Common.Xml;
 using System.Linq;
@@ -138,10 +136,10 @@ namespace BelreVex.Cfe.Core
                         {
                             if (Equals(TrxService.State, TrxServiceState.Stopping)) { break; }
 
-                            // Reports older than yesterday that are in Revisando or Enviando are
+                            // Reports older than yesterday that are in MarcadoEnGestionPorDgi or EnvioEnProgreso are
                             // regenerated only inside the morning window; in the afternoon window
                             // they are passed over.
-                            if (reporte.FechaReporte < yesterday && (reporte.Estado == EstadoReporte.Revisando || reporte.Estado == EstadoReporte.Enviando) && (hourMinute < HourFrom || hourMinute > HourTo))
+                            if (reporte.FechaReporte < yesterday && (reporte.Estado == EstadoReporte.MarcadoEnGestionPorDgi || reporte.Estado == EstadoReporte.EnvioEnProgreso) && (hourMinute < HourFrom || hourMinute > HourTo))
                             {
                                 reporte = Reporte.GetReporteAGenerar(reporte.Id);
                                 continue;
@@ -261,14 +259,14 @@ namespace BelreVex.Cfe.Core
         {
             // Every resend from these states takes a new sequence number; at 99 none is left and
             // the call counts as a failed attempt.
-            var incrementSequence = reporte.Estado == EstadoReporte.Revisando || reporte.Estado == EstadoReporte.Rechazado || reporte.Estado == EstadoReporte.Observado;
+            var incrementSequence = reporte.Estado == EstadoReporte.MarcadoEnGestionPorDgi || reporte.Estado == EstadoReporte.Rechazado || reporte.Estado == EstadoReporte.Error;
             if (incrementSequence)
             {
                 if (reporte.SecuenciaEnvio == 99) return false;
                 reporte.SecuenciaEnvio = reporte.SecuenciaEnvio + 1;
             }
 
-            if (reporte.Estado == EstadoReporte.Revisando || reporte.Estado == EstadoReporte.Enviando || reporte.Estado == EstadoReporte.Rechazado || reporte.Estado == EstadoReporte.Observado)
+            if (reporte.Estado == EstadoReporte.MarcadoEnGestionPorDgi || reporte.Estado == EstadoReporte.EnvioEnProgreso || reporte.Estado == EstadoReporte.Rechazado || reporte.Estado == EstadoReporte.Error)
             {
                 // Clearing the last version id makes the transaction below insert a new version
                 // instead of updating the previous one.
@@ -279,8 +277,8 @@ namespace BelreVex.Cfe.Core
             var keptPending = false;
             var parametros = ParametrosManager.GetInstance();
 
-            // In homologation a day with no signed, non-annulled CFE stays Pendiente; otherwise it
-            // goes to Revisando unless the caller asks to keep it pending.
+            // In homologation a day with no signed, non-annulled CFE stays EnEsperaDeEnvio; otherwise it
+            // goes to MarcadoEnGestionPorDgi unless the caller asks to keep it pending.
             if (parametros.EsInstalacionDeHomologacion())
             {
                 var filter = new CfeEmitidoFilterBySignDate
@@ -295,21 +293,21 @@ namespace BelreVex.Cfe.Core
                 var cfes = CfeEmitido.GetWithFilterBySignDateFirst(filter, 1, out total);
                 if (cfes == null || cfes.Count == 0)
                 {
-                    reporte.Estado = EstadoReporte.Pendiente;
+                    reporte.Estado = EstadoReporte.EnEsperaDeEnvio;
                 }
                 else
                 {
-                    reporte.Estado = EstadoReporte.Revisando;
+                    reporte.Estado = EstadoReporte.MarcadoEnGestionPorDgi;
                     if (keepPendingState)
                     {
-                        reporte.Estado = EstadoReporte.Pendiente;
+                        reporte.Estado = EstadoReporte.EnEsperaDeEnvio;
                         keptPending = true;
                     }
                 }
             }
             else
             {
-                reporte.Estado = EstadoReporte.Pendiente;
+                reporte.Estado = EstadoReporte.EnEsperaDeEnvio;
             }
 
             var empresa = Empresa.Get(reporte.IdEmpresa);
@@ -390,12 +388,12 @@ namespace BelreVex.Cfe.Core
 
                     result = dalServices.InsertOrUpdateReportVersionXml(transaction, reporte, DateTime.Now, signedXml, resumen);
 
-                    // The Revisando state is persisted in the same transaction as the signed
+                    // The MarcadoEnGestionPorDgi state is persisted in the same transaction as the signed
                     // version, unless it was kept pending above.
                     if (parametros.EsInstalacionDeHomologacion() && !keptPending)
                     {
                         reporte = dalServices.GetReporte(transaction, reporte.Id, false);
-                        dalServices.SetEstadoReporte(transaction, reporte, EstadoReporte.Revisando);
+                        dalServices.SetEstadoReporte(transaction, reporte, EstadoReporte.MarcadoEnGestionPorDgi);
                     }
 
                     if (isProduction)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Quartz;
 using Reports;
-using Trx.Utiles;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Trx.Utiles;
 using BelreVex.Cfe.Common.Entities;
 using Quartz;
 using BelreVex.Cfe.Common;

@@ -2,8 +2,6 @@ using Ionic.Zip;
 using Quartz;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Entities.Enums;
-using BelreVex.Cfe.Common.XMLSchema._20;
 
 
 

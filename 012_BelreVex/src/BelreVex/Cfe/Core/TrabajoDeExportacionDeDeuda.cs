@@ -192,7 +192,7 @@ namespace BelreVex.Cfe.Core
                     IdEmpresa = e.IdEmpresa,
                     Tipo = TipoNotificacionMail.Enviar,
                     MailTo = e.Emails,
-                    Estado = EstadoNotificacionMail.Pendiente,
+                    Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,
                     Categoria = 34,
                     SubCategoria = string.Format("Empresa: {0} - Fecha: {1}", e.IdEmpresa, DateTime.Now.ToString("dd/MM/yyyy")),

@@ -3,18 +3,14 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using System.IO;
 using System.Reflection;
-using DGI.CFE.Net.Utilities;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Quartz;
 using Trx.Logging;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Common.Contracts;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Dal;
 using BelreVex.Cfe.Entities;
-using BelreVex.Cfe.Extensions;
-using BelreVex.Cfe.Processes.TaskConfiguration;
 
 namespace BelreVex.Cfe.Core
 {

@@ -62,7 +62,7 @@ namespace BelreVex.Cfe.Core
         Logger.Info("INICIANDO HISTORIFICACION");
 
         //Obtiene las empresas para registrarlas en la base de cada período
-        List<Empresa> LasEmpresas = BelreVex.Cfe.Common.Entities.Empresa.GetAll();
+        List<Empresa> LasEmpresas = global::BelreVex.Cfe.Common.Entities.Empresa.GetAll();
         DataRow row;
         // Company list copied into every period database, so each archive database carries the
         // companies as of this run.

@@ -174,7 +174,7 @@ namespace BelreVex.Cfe.Core
                                         RucEmisor = currentEmpresa.Rut,
                                         CantidadComprobantes = cfesEmitidos.Count,
                                         FechaHoraSobre = DateTime.Now,
-                                        Estado = EstadoSobreEmitido.PendienteEnvio //Siempre se inicia en estado pendiente de envio.
+                                        Estado = EstadoSobreEmitido.EnEsperaDeEnvio //Siempre se inicia en estado pendiente de envio.
                                     };
 
                                     //Grabo el sobre en la base por primera vez y ahora ya tiene el Id de la base

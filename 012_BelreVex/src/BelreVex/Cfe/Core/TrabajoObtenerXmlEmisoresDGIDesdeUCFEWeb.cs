@@ -7,7 +7,6 @@ using Quartz;
 using Reports;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Core.Generic;
 using BelreVex.Cfe.Core.ServiciosWebVarios;
 using BelreVex.Cfe.Common.Utils;
 

@@ -16,6 +16,36 @@ namespace Cylarix.LibUcfe.Dal
         [Column(IsPrimaryKey = true, IsDbGenerated = true, DbType = "Int NOT NULL IDENTITY")]
         public int IdRangoCae { get; set; }
 
+        [Column]
+        public string Serie { get; set; }
+
+        [Column]
+        public long CaeId { get; set; }
+
+        [Column]
+        public int CaeNumeroDesde { get; set; }
+
+        [Column]
+        public int CaeNumeroHasta { get; set; }
+
+        [Column]
+        public System.DateTime CaeFechaVencimiento { get; set; }
+
+        [Column]
+        public int RangoNumeroDesde { get; set; }
+
+        [Column]
+        public int RangoNumeroHasta { get; set; }
+
+        [Column]
+        public bool CaeEspecial { get; set; }
+
+        [Column]
+        public string CausalCaeEsp { get; set; }
+
+        [Column]
+        public int? TipoCaeEspecial { get; set; }
+
         [Association(Name = "RangoCae_Cfe", Storage = "_Cfes", ThisKey = "IdRangoCae", OtherKey = "IdRangoCae")]
         public EntitySet<Cfe> Cfes => _Cfes;
     }

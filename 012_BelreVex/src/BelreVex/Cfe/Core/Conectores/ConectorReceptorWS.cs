@@ -11,7 +11,6 @@ using Reports;
 using Trx.Exceptions;
 using Trx.Logging;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Core.Configuracion;
 using BelreVex.Cfe.Core.DgiWebServices;
 using BelreVex.Cfe.Core.EmisorReceptorWebServices;
 using BelreVex.Cfe.Core.EnvioWebService;
@@ -61,7 +60,7 @@ namespace BelreVex.Cfe.Core.Conectores
                     channelFactory.Endpoint.Behaviors.Add(new ProtectionLevelBehavior(ProtectionLevel
                         .Sign)); //important to work with secure web services such as Dgi's.
                     if (channelFactory.Credentials == null) throw new BugException();
-                    channelFactory.Credentials.ClientCertificate.Certificate = c.CertPfx;
+                    channelFactory.Credentials.ClientCertificate.Certificate = c.Certificate;
                     channelFactory.Credentials.ServiceCertificate.DefaultCertificate =
                         channelFactory.Credentials.ClientCertificate.Certificate;
                     channelFactory.Credentials.ServiceCertificate.Authentication.CertificateValidationMode =
@@ -244,7 +243,7 @@ namespace BelreVex.Cfe.Core.Conectores
                     channelFactory.Endpoint.Behaviors.Add(new ProtectionLevelBehavior(ProtectionLevel
                         .Sign)); //important to work with secure web services such as Dgi's.
                     if (channelFactory.Credentials == null) throw new BugException();
-                    channelFactory.Credentials.ClientCertificate.Certificate = c.CertPfx;
+                    channelFactory.Credentials.ClientCertificate.Certificate = c.Certificate;
                     channelFactory.Credentials.ServiceCertificate.DefaultCertificate =
                         channelFactory.Credentials.ClientCertificate.Certificate;
                     channelFactory.Credentials.ServiceCertificate.Authentication.CertificateValidationMode =
@@ -433,7 +432,7 @@ namespace BelreVex.Cfe.Core.Conectores
                     channelFactory.Endpoint.Behaviors.Add(new ProtectionLevelBehavior(ProtectionLevel
                         .Sign)); //important to work with secure web services such as Dgi's.
                     if (channelFactory.Credentials == null) throw new BugException();
-                    channelFactory.Credentials.ClientCertificate.Certificate = c.CertPfx;
+                    channelFactory.Credentials.ClientCertificate.Certificate = c.Certificate;
                     channelFactory.Credentials.ServiceCertificate.DefaultCertificate =
                         channelFactory.Credentials.ClientCertificate.Certificate;
                     channelFactory.Credentials.ServiceCertificate.Authentication.CertificateValidationMode =

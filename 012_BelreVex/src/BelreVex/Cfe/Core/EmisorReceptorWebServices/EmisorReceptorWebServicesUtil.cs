@@ -65,35 +65,35 @@ namespace BelreVex.Cfe.Core.EmisorReceptorWebServices
             // Definir capa de caracteres
             if (customBinding)
                 cb.Elements.Add(new global::Reports.WsseStrippingBindingElement(
-                    BelreVex.Cfe.Common.UcfeInfo.Settings.DteReceptNamespace,
-                    BelreVex.Cfe.Common.UcfeInfo.Settings.EmisorRecpWsWcfBindingInfo.ContentType,
+                    global::BelreVex.Cfe.Common.UcfeInfo.Settings.DteReceptNamespace,
+                    global::BelreVex.Cfe.Common.UcfeInfo.Settings.EmisorRecpWsWcfBindingInfo.ContentType,
                     MessageVersion.Soap11, logger));
             else
                 cb.Elements.Add(new TextMessageEncodingBindingElement(MessageVersion.Soap11, Encoding.UTF8));
 
             // Definir capa de transporte
-            if (BelreVex.Cfe.Common.UcfeInfo.Settings.UseProxy)
+            if (global::BelreVex.Cfe.Common.UcfeInfo.Settings.UseProxy)
             {
                 WebProxy webProxy = null;
 
-                if (!string.IsNullOrEmpty(BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalUser)
-                    && !string.IsNullOrEmpty(BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalPassword)
-                    && !string.IsNullOrEmpty(BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalUri))
+                if (!string.IsNullOrEmpty(global::BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalUser)
+                    && !string.IsNullOrEmpty(global::BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalPassword)
+                    && !string.IsNullOrEmpty(global::BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalUri))
                 {
                     webProxy = new WebProxy
                     {
-                        Address = new Uri(BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalUri),
-                        Credentials = new NetworkCredential(BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalUser,
-                            BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalPassword),
-                        BypassProxyOnLocal = BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyBypassLocalAddress
+                        Address = new Uri(global::BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalUri),
+                        Credentials = new NetworkCredential(global::BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalUser,
+                            global::BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalPassword),
+                        BypassProxyOnLocal = global::BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyBypassLocalAddress
                     };
                 }
-                else if (!string.IsNullOrEmpty(BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalUri))
+                else if (!string.IsNullOrEmpty(global::BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalUri))
                 {
                     webProxy = new WebProxy
                     {
-                        Address = new Uri(BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalUri),
-                        BypassProxyOnLocal = BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyBypassLocalAddress
+                        Address = new Uri(global::BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyGlobalUri),
+                        BypassProxyOnLocal = global::BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyBypassLocalAddress
                     };
                 }
 
@@ -103,8 +103,8 @@ namespace BelreVex.Cfe.Core.EmisorReceptorWebServices
             var httpsTransport = new HttpsTransportBindingElement
             {
                 RequireClientCertificate = false,
-                UseDefaultWebProxy = BelreVex.Cfe.Common.UcfeInfo.Settings.UseProxy,
-                BypassProxyOnLocal = BelreVex.Cfe.Common.UcfeInfo.Settings.UseProxy && BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyBypassLocalAddress,
+                UseDefaultWebProxy = global::BelreVex.Cfe.Common.UcfeInfo.Settings.UseProxy,
+                BypassProxyOnLocal = global::BelreVex.Cfe.Common.UcfeInfo.Settings.UseProxy && global::BelreVex.Cfe.Common.UcfeInfo.Settings.ProxyBypassLocalAddress,
                 MaxBufferPoolSize = Int32.MaxValue,
                 MaxBufferSize = Int32.MaxValue,
                 MaxReceivedMessageSize =

@@ -2,8 +2,6 @@ using System.ComponentModel;
 using System.Collections.Specialized;
 using System.Diagnostics;
 using Trx.Logging;
-using Trx.Utils.ExceptionHandler;
-using Trx.Utils.Logging;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 

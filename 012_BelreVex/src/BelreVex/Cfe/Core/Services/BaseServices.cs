@@ -10,7 +10,7 @@ namespace BelreVex.Cfe.Core.Services
     {
         public static string LlaveTestUnitarios { get; set; }
 
-        private readonly SessionCache _usuarioDal = SessionCache.Instancia();
+        private readonly SessionCache _usuarioDal = SessionCache.GetInstance();
 
         /// <summary>
         /// With no OperationContext, as when called outside WCF, this returns LlaveTestUnitarios.

@@ -108,7 +108,7 @@ namespace BelreVex.Cfe.Core.Services
                 if (dc.IndicadorFacturacion == null)
                     r[j + 9] = DBNull.Value;
                 else
-                    r[j + 9] = XmlUtils.ObtenerIndicadorFacturacion((IndicadorFacturacion)dc.IndicadorFacturacion);
+                    r[j + 9] = XmlUtils.ObtenerIndicadorFacturacion((int)dc.IndicadorFacturacion);
             }
             else
             {
@@ -277,7 +277,7 @@ namespace BelreVex.Cfe.Core.Services
                             var li = dalServices.GetBitacoraStockWithFilterFirst(td,
                                 new BitacoraStockFilterByFechaValoracion() { FechaValoracionDesde = new DateTime(dtFrom.Year, dtFrom.Month, 1), FechaValoracionHasta = dtFrom, IdProducto = w.Id, IdSucursal = suc.Id },
                                 int.MaxValue, out tcount);
-                            var sumLi = li == null ? (decimal?)null : li.Sum(t => t.Cantidad);
+                            var sumLi = li == null ? (decimal?)null : li.Sum(t => t.StockIngresado);
                             decimal montoSum = sumLi ?? 0;
                             w.StockEnSucursal = (w.StockEnSucursal ?? 0) + montoSum;
                             // Each closed month is saved as a balance, so later runs start from
@@ -289,7 +289,7 @@ namespace BelreVex.Cfe.Core.Services
                         var li2 = dalServices.GetBitacoraStockWithFilterFirst(td,
                                 new BitacoraStockFilterByFechaValoracion() { FechaValoracionDesde = new DateTime(dtFrom.Year, dtFrom.Month, 1), FechaValoracionHasta = fecha, IdProducto = w.Id, IdSucursal = suc.Id },
                                 int.MaxValue, out tcount);
-						var sumLi2 = li2 == null ? (decimal?)null : li2.Sum(t => t.Cantidad);
+						var sumLi2 = li2 == null ? (decimal?)null : li2.Sum(t => t.StockIngresado);
                         decimal montoSum2 = sumLi2 ?? 0;
                         w.StockEnSucursal = (w.StockEnSucursal ?? 0) + montoSum2;
                     }
@@ -349,7 +349,7 @@ namespace BelreVex.Cfe.Core.Services
                     return;
                 }
             }
-            else if (formato == FormatoGeneracionReporte.PDF)
+            else if (formato == FormatoGeneracionReporte.Pdf)
             {
                 MemoryStream memStream;
                 ResultadoExportacion res = CreatePdfExportResult(out memStream);

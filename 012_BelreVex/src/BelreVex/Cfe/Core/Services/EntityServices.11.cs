@@ -13,7 +13,7 @@ public partial class EntityServices : BaseServices, IEntityServices
 {
     public ExportacionCfe ExportarReporteVentaPorArticulos(DateTime fechaDesde, DateTime fechaHasta, int idEmpresa, FormatoGeneracionReporte formato, int? idSucursal, int? idCaja, string codigo = null, string nombre = null, int? tipoDocumento = null, string numeroDocumento = null)
     {
-        IList<ListReportVentaPorArticulos> reporte;
+        List<CfeEmitido> reporte;
 
         Usuario usuario = GetSessionUser();
 
@@ -29,7 +29,7 @@ public partial class EntityServices : BaseServices, IEntityServices
                 NroDocumento = numeroDocumento,
                 TipoDocumento = tipoDocumento,
                 Tipo = Common.TipoCliente.Cliente
-            }, noCopy:false, noTracking:false);
+            });
 
             descripcion = listClientes?.FirstOrDefault()?.RazonSocial;
         }
@@ -38,7 +38,7 @@ public partial class EntityServices : BaseServices, IEntityServices
         int exportacionId = dalServices.InsertExportacionCfe(tran, exportacion);
         exportacion.Id = exportacionId;
 
-        System.Threading.Thread hilo = new System.Threading.Thread(() => LlenarExportacionReporteVentaPorArticulos(exportacion, reporte, formato, tran, fechaDesde, fechaHasta, idEmpresa, idSucursal, idCaja, descripcion, codigo, nombre, tipoDocumento, numeroDocumento));
+        System.Threading.Thread hilo = new System.Threading.Thread(() => GenerarExportacionReporteVentaArticulos(tran, reporte, exportacion, formato, fechaDesde, fechaHasta, idEmpresa, idSucursal, idCaja, codigo, nombre, tipoDocumento, numeroDocumento, descripcion));
         hilo.Start();
 
         return exportacion;

@@ -380,7 +380,7 @@ namespace BelreVex.Cfe.Core.Services
                     new List<float[]>() { columnWidthsPdf }, new List<int[]>() { new int[] { 0, 0, 2, 2, 2 } }, null, null, false, null, null, false
                     );
 
-                (pdfResult as Common.Exportation.ResultadoExportacionComprimidaPdf).PieExportacionFactura = ReportGenerator.CreateFooterBoletaYOtros(msPdfResult,false,false,true,false,false);
+                (pdfResult as Common.Exportation.ResultadoExportacionComprimidaPdf).PdfFooter = ReportGenerator.CreateFooterBoletaYOtros(msPdfResult,false,false,true,false,false);
 
                 SetExportedRecordCount(pdfResult as Common.Exportation.ResultadoExportacionFinalizada, rows);
 

@@ -262,7 +262,7 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (var td = dalServices.GetTransactionDescriptor())
             {
-                var cfe = dalServices.GetCfeEmitido(td, id, false, true, false, mostrarHistoricos: false);
+                var cfe = dalServices.GetCfeEmitido(td, id, false, true, false);
 
                 // The id must exist. A missing CFE is treated as an internal error, not as a user
                 // error.
@@ -359,10 +359,10 @@ namespace BelreVex.Cfe.Core.Services
                     var serializer = new XmlSerializer(typeof(CFE));
                     var cfeDes = (CFE)serializer.Deserialize(new StringReader(cfe.Xml));
 
-                    UpdateCuentaCliente(td, cfe, TipoReferencia.CfeEmitido, out cliente, true, cfeDes);
+                    UpdateCuentaCliente(td, cfe, TipoReferencia.CfeEmitido, out cliente, true, cfeDes, null);
 
                     // Indicators for this CFE are recomputed regardless of their timestamp.
-                    dalServices.AnularCfeIndicador(td, cfe.IdEmpresa, EntidadIndicador.CfeEmitido, cfe.Id, cfe.TipoCfe, ignorarMarcaDeTiempo: true);
+                    dalServices.AnularCfeIndicador(td, cfe.IdEmpresa, EntidadIndicador.CfeEmitido, cfe.Id, cfe.TipoCfe);
 
                     // Comparing dd/MM/yyyy strings ignores the time of day. A CFE signed yesterday
                     // at 23:59 marks yesterday's report, starting at midnight, for regeneration.
@@ -376,9 +376,8 @@ namespace BelreVex.Cfe.Core.Services
                         // taken from the register to control stock.
                         var caja = Caja.Get(cfe.IdCaja.Value);
 
-                        // Stock is controlled again with descomprometerStock false and the product
-                        // dependency check on, inside the same transaction as the state change.
-                        ServicesFactoryProvider.GetInstance().GetEntityServices().ControlarStock(td, cfeDes,(int)cfe.TipoCfe,cfe.IdEmpresa, caja.IdSucursal, cfe.Serie, cfe.Numero, descomprometerStock: false, stockAsociado: false, chequearDependenciaProducto: true);
+                        // Stock is controlled again inside the same transaction as the state change.
+                        ServicesFactoryProvider.GetInstance().GetEntityServices().ControlarStock(td, cfeDes,(int)cfe.TipoCfe,cfe.IdEmpresa, caja.IdSucursal, cfe.Serie, cfe.Numero, false);
                     }
 
                     dalServices.InsertBitacoraCfeEmitido(td, new BitacoraCfeEmitido

@@ -375,7 +375,7 @@ namespace BelreVex.Cfe.Core.Services
                     UpdateCuentaCliente(td, cfeEmitido, TipoReferencia.CfeEmitido, out cliente, false, cfeDeserializado, null, false);
                     InsertReferencias(td, cfeEmitido, TipoReferencia.CfeEmitido);
 
-                    if (cfeEmitido.TipoCfe == TipoCfe.eResguardo || cfeEmitido.TipoCfe == TipoCfe.eResguardoContingencia)
+                    if (cfeEmitido.TipoCfe == CfeTypes.EResguardo || cfeEmitido.TipoCfe == CfeTypes.EResguardoContingencia)
                     {
                         dalServices.CargarDatosRetencionResguardo(td, cfeEmitido.Xml, cfeEmitido.Id, Logger);
                     }

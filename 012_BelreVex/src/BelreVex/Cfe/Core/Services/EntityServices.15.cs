@@ -116,7 +116,7 @@ namespace BelreVex.Cfe.Core.Services
 
                                     //buscar saldo de la nota de debito
                                     var montoReferencia = (comprobante.MontoTotalAPagar ?? 0) >= (debito.MontoTotalAPagar ?? 0) ? (debito.MontoTotalAPagar ?? 0) : (comprobante.MontoTotalAPagar ?? 0);
-                                    var saldo = dalServices.GetSaldo(td, debito.Id);
+                                    var saldo = dalServices.GetSaldo(td, debito.Id, TipoReferencia.CfeEmitido);
                                     // A debit note's balance is reduced by min(credit total, debit
                                     // total), and only when the balance covers it. Otherwise it is
                                     // left as it is.
@@ -125,7 +125,7 @@ namespace BelreVex.Cfe.Core.Services
                                         var montoSaldo = (decimal)saldo.Item2 - montoReferencia;
                                         // The flag is true when the new balance equals the debit
                                         // note's full total.
-                                        dalServices.UpdateSaldo(td, debito.Id, (debito.MontoTotalAPagar == montoSaldo), (decimal)montoSaldo);
+                                        dalServices.UpdateSaldo(td, debito.Id, (debito.MontoTotalAPagar == montoSaldo), (decimal)montoSaldo, TipoReferencia.CfeEmitido);
                                     }
 
                                 }
@@ -177,7 +177,7 @@ namespace BelreVex.Cfe.Core.Services
                                 {
                                     continue;
                                 }
-                                var saldoAjuste = dalServices.GetSaldo(td, movimiento.IdComprobante);
+                                var saldoAjuste = dalServices.GetSaldo(td, movimiento.IdComprobante, TipoReferencia.CfeEmitido);
                                 if (saldoAjuste != null && saldoAjuste.Item2 != null)
                                 {
                                     // Applies min(remaining amount, document balance) and consumes
@@ -188,7 +188,7 @@ namespace BelreVex.Cfe.Core.Services
                                     if (montoAjuste > 0)
                                     {
                                         Trx.Logging.LogManager.GetLogger().Debug("El comprobante " + movimiento.IdComprobante + " se le ajusta su saldo debido a la " + (porNotaDebito ? "nota de debito": "nota de credito") +" con identificador " + comprobante.Id + " con saldo " + (porNotaDebito ? "ajustado":"en cero") + " a " + saldoAjuste.Item2 + ", a " + montoAjuste);
-                                        dalServices.UpdateSaldo(td, movimiento.IdComprobante, false, (decimal) saldoAjuste.Item2 - montoAjuste);
+                                        dalServices.UpdateSaldo(td, movimiento.IdComprobante, false, (decimal) saldoAjuste.Item2 - montoAjuste, TipoReferencia.CfeEmitido);
                                         montoACuenta = montoACuenta - montoAjuste;
                                     }
                                 }
@@ -311,7 +311,7 @@ namespace BelreVex.Cfe.Core.Services
                                     // Each live credit note referenced by this debit note returns
                                     // the covered amount to the customer's credit balance. The
                                     // balance row is created when missing.
-                                    List<CfeBase> debitos = GetCfesReferenciados(td, comprobante, true, false, false);
+                                    List<CfeBase> debitos = GetCfeReferenciados(td, comprobante, true, false, false);
                                     if (debitos != null)
                                     {
                                         foreach (CfeBase debito in debitos)
@@ -512,7 +512,7 @@ namespace BelreVex.Cfe.Core.Services
                                 var saldoCfe = dalServices.GetSaldo(td, comprobante.Id, TipoReferencia.CfeEmitido);
                                 if (saldoCfe != null && saldoCfe.Item2 != null)
                                 {
-                                    dalServices.UpdateSaldo(td, comprobante.Id, true, (decimal) comprobante.MontoTotalAPagar);
+                                    dalServices.UpdateSaldo(td, comprobante.Id, true, (decimal) comprobante.MontoTotalAPagar, TipoReferencia.CfeEmitido);
                                 }
                                 InvalidateDebtors(td, comprobante.IdEmpresa, cliente.Id, comprobante.TipoMoneda);
 

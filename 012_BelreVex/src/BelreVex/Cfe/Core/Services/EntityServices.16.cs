@@ -13,7 +13,7 @@ using BelreVex.Cfe.Dal;
 
 namespace BelreVex.Cfe.Core.Services
 {
-	using Lang = Resources.Services.EntityServices;
+	using Lang = global::Resources.Services.EntityServices;
 
 	public partial class EntityServices : BaseServices, IEntityServices
 	{

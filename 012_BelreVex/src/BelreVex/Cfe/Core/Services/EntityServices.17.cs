@@ -98,7 +98,7 @@ namespace BelreVex.Cfe.Core.Services
                     ((CfeEmitidoFilter)filter).IdEmpresa = c.IdEmpresa;
                     int total = 0;
                     // Only the total count matters here. The rows are limited to two.
-                    var pendientes = dalServices.GetCfeEmitidosPendientesWithFilterFirst(td, filter, 2, out total, incluirDatos: true);
+                    var pendientes = dalServices.GetCfeEmitidosPendientesWithFilterFirst(td, filter, 2, out total, datosAdicionales: true);
                     var cantTotalFacturasAUsar = 0;
 
                     if (tipo == TipoReferencia.CuentaPorPagerNet && !XmlUtils.EsNotaCredito(comprobante.TipoCfe) &&
@@ -478,7 +478,7 @@ namespace BelreVex.Cfe.Core.Services
                         {
                             // Only documents after the start date with a positive gathered amount
                             // are re-imputed.
-                            ReimputarSaldoACuentaCliente(td, comprobante, c, fechaSaldoInicial.Value, saldoACuenta);
+                            GenerarCobroUnicoRelacionado(td, comprobante, c, fechaSaldoInicial.Value, saldoACuenta);
                         }
                     }
                 }
@@ -508,7 +508,7 @@ namespace BelreVex.Cfe.Core.Services
                                 // Capped at the credit note's total. For example, with a debit
                                 // note of 500 and a credit note of 300, montoNC is 300.
                                 decimal montoNC = montoADescontar > cfeRef.MontoTotalAPagar ? cfeRef.MontoTotalAPagar ?? 0 : montoADescontar;
-                                decimal descuentoEfectivo = AnularCfeEstadoCuenta(td, cfeRef, anularSaldosACuenta: false, esNEReferenciadaAPeriodoActual: true, descontarAnularPagos: montoNC);
+                                decimal descuentoEfectivo = AnularCfeEstadoCuenta(td, cfeRef, false, true, montoNC);
                                 // If cancelling the note discounts 200, the example becomes 500 -
                                 // 300 + 200 = 400.
                                 montoADescontar = montoADescontar - montoNC + descuentoEfectivo;

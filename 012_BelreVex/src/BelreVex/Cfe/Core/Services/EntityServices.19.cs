@@ -135,7 +135,7 @@ namespace BelreVex.Cfe.Core.Services
                         // the integer CfeTypes value. This depends on how the enum members are
                         // named, and int.Parse throws if the remainder is not numeric.
                         CfeTypes? tipoRef = referencias[idxReferencias].TpoDocRefSpecified
-                            ? (CfeTypes?)int.Parse(((ReferenciaReferenciaTpoDocRef)referencias[idxReferencias].TpoDocRef).ToString().Substring(4))
+                            ? (CfeTypes?)int.Parse(((CFEType)referencias[idxReferencias].TpoDocRef).ToString().Substring(4))
                             : null;
 
                         // An eligible reference is not global, has a type that is an
@@ -243,7 +243,7 @@ namespace BelreVex.Cfe.Core.Services
                 {
                     ReferenciaReferencia referencia = referencias[idxReferencia];
                     CfeTypes? tipoRef = referencia.TpoDocRefSpecified
-                       ? (CfeTypes?)int.Parse(((ReferenciaReferenciaTpoDocRef)referencia.TpoDocRef).ToString().Substring(4))
+                       ? (CfeTypes?)int.Parse(((CFEType)referencia.TpoDocRef).ToString().Substring(4))
                        : null;
 
                     if ((!referencia.IndGlobalSpecified ||
@@ -279,7 +279,7 @@ namespace BelreVex.Cfe.Core.Services
                         {
                             CfeEmitido cfeFacturado = CfeEmitido.Get(cfeCobranzaEmitido.Id, false, true, false, false);
                             XmlSerializer serializer = new XmlSerializer(typeof(CFE));
-                            CFE xmlFacturado = CfeXmlRawToObject(cfeFacturado.Xml, serializer);
+                            CFE xmlFacturado = Deserializar(cfeFacturado.Xml, serializer);
                             e = xmlFacturado.Item as CFEDefTypeEFact;
                             if (e != null && e.Referencia != null)
                                 referencias.AddRange(e.Referencia);

@@ -56,7 +56,7 @@ namespace BelreVex.Cfe.Core.Services
             {
                 var serializer1 = new XmlSerializer(typeof(DgiTypes.CFE));
                 cfe = (DgiTypes.CFE)
-                    Deserialize(compRelacionada.Xml, serializer1);
+                    Deserializar(compRelacionada.Xml, serializer1);
             }
             // Numero stays 0 and IdCfeCobranza is set. The search near the end of the reference
             // loop only reuses receipts with Numero 0 and no IdCfeCobranza, so this receipt is
@@ -154,7 +154,7 @@ namespace BelreVex.Cfe.Core.Services
                             {
                                 CfeRecibido cfeRecibidoConCobranzaAsociada = dalServices.GetCfeRecibido(trxDesc, cfeRecibidoRef.Id, false, true, false);
                                 XmlSerializer serializer2 = new XmlSerializer(typeof(DgiTypes.CFE));
-                                DgiTypes.CFE cfeCorregido = (DgiTypes.CFE)Deserialize(cfeRecibidoConCobranzaAsociada.Xml, serializer2);
+                                DgiTypes.CFE cfeCorregido = (DgiTypes.CFE)Deserializar(cfeRecibidoConCobranzaAsociada.Xml, serializer2);
 
                                 ReciboProveedor reciboCorregidoPorCedenteCobranza = dalServices.GetReciboProveedorByIdCfeCobranza(trxDesc, cfeRecibidoRef.Id);
                                 if (reciboCorregidoPorCedenteCobranza != null)

@@ -12,6 +12,7 @@ using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Common.Xml;
+using BelreVex.Cfe.Core.Conectores;
 
 namespace BelreVex.Cfe.Core.Services
 {

@@ -2,6 +2,7 @@ namespace BelreVex.Cfe.Core.Services
 {
     using System;
     using Common.Entities;
+    using Common;
     using Common.Services;
     using Dal;
 
@@ -16,7 +17,7 @@ namespace BelreVex.Cfe.Core.Services
             // Without this parameter no system minimum is set and any policy is accepted. Its
             // Valor is parsed as a policy id, and int.Parse throws FormatException if it is not
             // numeric.
-            var parenv = GetParametroNvDeSistema((int)ParametrosNvEnum.PoliticaSeguridadMinima);
+            var parenv = GetParametroNvDeSistema(ParametrosNvEnum.PoliticaSeguridadMinima);
 
             // No debe permitir cargar politicas más laxas que las del sistema.
             if (parenv == null) return;

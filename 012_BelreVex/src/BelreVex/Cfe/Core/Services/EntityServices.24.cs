@@ -413,7 +413,7 @@ namespace BelreVex.Cfe.Core.Services
                 foreach (CfeEmitido cfeEmitido in lstCfeEmitidosCobranza)
                 {
                     var ser = new XmlSerializer(typeof(CFE));
-                    CFE cfe = getCFEFromXML(cfeEmitido.Xml, ser);
+                    CFE cfe = Deserializar(cfeEmitido.Xml, ser);
                     var recibo = BuildRecibo(td, cfe, cfeEmitido, entity, "", fechaSaldoInicial);
                 }
             }
@@ -421,8 +421,11 @@ namespace BelreVex.Cfe.Core.Services
 
             // Recalculation dates are set for both the client side and the supplier side of the
             // same entity and currency.
-            GenerarFechaRecalculo(entity.IdEmpresa, entity.Id, new[] { moneda }.ToList(), esCliente: true, incluirEnRecalculo: true, td: td);
-            GenerarFechaRecalculo(entity.IdEmpresa, entity.Id, new[] { moneda }.ToList(), esCliente: false, incluirEnRecalculo: true, td: td);
+            foreach (var porVencimiento in new[] { true, false })
+            {
+                GenerarFechaRecalculo(entity.IdEmpresa, entity.Id, new[] { moneda }.ToList(), porVencimiento, true, false, td);
+                GenerarFechaRecalculoProveedor(entity.IdEmpresa, entity.Id, new[] { moneda }.ToList(), porVencimiento, true, false, td);
+            }
 
             // The audit entry below is written after this commit. When the caller owns td, it is
             // written before the caller commits, so it can exist for a setup that is later rolled

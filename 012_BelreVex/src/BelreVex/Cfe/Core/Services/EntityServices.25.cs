@@ -294,7 +294,7 @@ namespace BelreVex.Cfe.Core.Services
 
                             CfeBase cfe;
                             if (notaCredito.Item3 == TipoReferencia.CfeRecibido)
-                                cfe = CfeRecibido.Get(idComp);
+                                cfe = CfeRecibido.Get(idComp, false, false);
                             else
                                 cfe = CfneRecibido.Get(idComp);
 
@@ -411,7 +411,7 @@ namespace BelreVex.Cfe.Core.Services
                         if (eToCreate.Xml != null)
                         {
                             var serializer = new XmlSerializer(typeof(CFE));
-                            CFE cfe = StringToCfe(eToCreate.Xml, serializer);
+                            CFE cfe = Deserializar(eToCreate.Xml, serializer);
                             ReciboProveedor recibo = CreateReciboProveedor(td, cfe, eToCreate, entity, fechaSaldoInicial);
                         }
                     }

@@ -95,7 +95,7 @@ namespace BelreVex.Cfe.Core.Services
         {
             // The first flag is true only for received CFEs. Every other reference type, including
             // CfneRecibido, takes the false branch.
-            var eventos = tipoRef == TipoReferencia.CfeRecibido? MarcarComprobantesEnviadosAEventos(td, comprobante, true, true, true): MarcarComprobantesEnviadosAEventos(td, comprobante, false, true, true);
+            var eventos = tipoRef == TipoReferencia.CfeRecibido? GetCfeReferenciados(td, comprobante, true, true, true): GetCfeReferenciados(td, comprobante, false, true, true);
 
             decimal montoRestar = 0;
             foreach (var evento in eventos)
@@ -274,8 +274,8 @@ namespace BelreVex.Cfe.Core.Services
         private void AllocateClienteOpeningBalance(ITransactionDescriptor td, CfeBase comprobante, Cliente cli, DateTime dateComputed, TipoReferencia tipoRef)
         {
             List<CfeBase> cfeBases = tipoRef == TipoReferencia.CfeEmitido
-? MarcarComprobantesEnviadosAEventos(td, comprobante, true, true, false)
-: MarcarComprobantesEnviadosAEventos(td, comprobante, false, true, false);
+? GetCfeReferenciados(td, comprobante, true, true, false)
+: GetCfeReferenciados(td, comprobante, false, true, false);
 
             decimal montoRestar = 0;
 

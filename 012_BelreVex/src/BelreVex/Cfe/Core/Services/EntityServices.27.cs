@@ -124,7 +124,7 @@ namespace BelreVex.Cfe.Core.Services
 				{
 					PagarComprobanteConSaldoACuentaCliente(item.Item1, TipoReferencia.CfeEmitido, item.Item2, comentario, td);
 					
-					var cfe = dalServices.GetCfeEmitido(td, item.Item1);
+					var cfe = dalServices.GetCfeEmitido(td, item.Item1, false, false);
 
 					if (mensaje.Length > 5)
 						mensaje += " ,";
@@ -226,7 +226,7 @@ namespace BelreVex.Cfe.Core.Services
 				{
 					case TipoReferencia.CfeRecibido:
 
-						var cfeRecibido = dalServices.GetCfeRecibido(td,item.Item1);
+						var cfeRecibido = dalServices.GetCfeRecibido(td,item.Item1, false, false);
 						var saldoDoc = dalServices.GetSaldoProv(td, cfeRecibido.Id, TipoReferencia.CfeRecibido);
 
 						// The amount must fit in what is still unpaid. For example, a total of
@@ -265,7 +265,7 @@ namespace BelreVex.Cfe.Core.Services
 						break;
 
 					case TipoReferencia.CfneRecibido:
-						var cfneRecibido = dalServices.GetCfneRecibido(td, item.Item1);
+						var cfneRecibido = dalServices.GetCfneRecibido(td, item.Item1, false);
 						var saldoCfneProveedor = dalServices.GetSaldoProv(td, cfneRecibido.Id, TipoReferencia.CfneRecibido);
 
 

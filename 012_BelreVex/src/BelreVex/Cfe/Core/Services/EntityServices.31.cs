@@ -51,7 +51,7 @@ namespace BelreVex.Cfe.Core.Services
                 if (!esNotaDeCredito)
                 {
                     List<Recibo> recibos = dalServices.GetRecibosRelacionados(t, tipoReferenciado,
-                        idComprobante);
+                        idComprobante, null);
                     if (recibos != null)
                     {
                         foreach (Recibo recibo in recibos)
@@ -203,7 +203,7 @@ namespace BelreVex.Cfe.Core.Services
                 if (!esNotaDeCredito)
                 {
                     List<ReciboProveedor> recibosProveedor = dalServices.GetRecibosProveedorRelacionados(t, tipoReferenciado,
-                        idComprobante);
+                        idComprobante, null);
                     if (recibosProveedor != null)
                     {
                         foreach (ReciboProveedor recibo in recibosProveedor)

@@ -92,7 +92,7 @@ namespace BelreVex.Cfe.Core.Services
                     {
                         if (movCuenta.TipoReferenciado == TipoReferencia.CfeEmitido)
                         {
-                            var cfeEmitidoReferenciado= dalServices.GetCfeEmitido(td, movCuenta.IdComprobante, false);
+                            var cfeEmitidoReferenciado= dalServices.GetCfeEmitido(td, movCuenta.IdComprobante, false, false);
 
                             ApplySaldoToComprobante(td, cfeEmitidoReferenciado, movCuenta.Monto, TipoReferencia.CfeEmitido);
                         }

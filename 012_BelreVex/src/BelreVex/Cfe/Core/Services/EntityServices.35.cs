@@ -148,7 +148,7 @@ namespace BelreVex.Cfe.Core.Services
 
             // Daily, weekly and monthly checks are independent, so a Sunday that is also a month
             // end sets up all three.
-            var exportacionesDiarias = exportacionesPlanificadas.Where(e => e.Periodicidad == PeriodicidadExportacionXml.Diaria).ToList();
+            var exportacionesDiarias = exportacionesPlanificadas.Where(e => e.Periodicidad == PeriodicidadExportacionXml.Diario).ToList();
             if (exportacionesDiarias.Count > 0)
                 SetupExportacionXmlPlanificadasForRange(idEmpresa, fecha, fecha, exportacionesDiarias);
 
@@ -414,7 +414,7 @@ namespace BelreVex.Cfe.Core.Services
                 }
 
                 var inSerializer = new XmlSerializer(typeof(CFE));
-                var xml = (CFEDefType)CfeChangeXml(cfeBase.Xml, inSerializer);
+                var xml = (CFEDefType)Deserializar(cfeBase.Xml, inSerializer);
                 var cfeDef = xml.Item;
 
                 // Only the EFact, ETck and EResg variants assign an array here. For any other

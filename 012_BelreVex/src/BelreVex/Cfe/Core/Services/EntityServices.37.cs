@@ -204,7 +204,7 @@ namespace BelreVex.Cfe.Core.Services
                                 case CfeTypes.EFactura:
                                 case CfeTypes.NotaCreditoEFactura:
                                 case CfeTypes.NotaDebitoEFactura:
-                                case CfeTypes.eFacturaElectronicaContingencia:
+                                case CfeTypes.EFacturaContingencia:
                                 case CfeTypes.NotaCreditoEFacturaContingencia:
                                 case CfeTypes.NotaDebitoEFacturaContingencia:
                                     tipoCfeLibro = CfeTypes.EFactura;
@@ -233,13 +233,13 @@ namespace BelreVex.Cfe.Core.Services
                                 case CfeTypes.NotaDebitoEFacturaCtaAjenaContingencia:
                                     tipoCfeLibro = CfeTypes.EFacturaCtaAjena;
                                     break;
-                                case CfeTypes.eExportacion:
-                                case CfeTypes.eExportacionNotaCredito:
-                                case CfeTypes.eExportacionNotaDebito:
-                                case CfeTypes.eExportacionContingencia:
-                                case CfeTypes.eExportacionNotaCreditoContingencia:
-                                case CfeTypes.eExportacionNotaDebitoContingencia:
-                                    tipoCfeLibro = CfeTypes.eExportacion;
+                                case CfeTypes.EFacturaExp:
+                                case CfeTypes.NotaCreditoEFacturaExp:
+                                case CfeTypes.NotaDebitoEFacturaExp:
+                                case CfeTypes.EFacturaExpContingencia:
+                                case CfeTypes.NotaCreditoEFacturaExpContingencia:
+                                case CfeTypes.NotaDebitoEFacturaExpContingencia:
+                                    tipoCfeLibro = CfeTypes.EFacturaExp;
                                     break;
                             }
                             libroFila = exportacionMemory.Libros?.Find(l => l.TipoCfe == tipoCfeLibro);

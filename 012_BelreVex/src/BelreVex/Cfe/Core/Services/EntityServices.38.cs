@@ -85,7 +85,7 @@ namespace BelreVex.Cfe.Core.Services
                     }
 
                     //PARA QUE UN CFE SE INGRESE AL EXPORTABLE LIBRO COMPRAS NO DEBE ESTAR ANULADO NI TENER UN TOTAL A PAGAR IGUAL A CERO.
-                    if (cfe.IdReporteCfeAnulado != null || cfe.Estado == EstadoCfeRecibido.EstadoCfeRecibidoAnulado)
+                    if (cfe.IdReporteCfeAnulado != null || cfe.Estado == EstadoCfeRecibido.Anulado)
                     {
                         // The zero-total part of the rule above is applied further down. It
                         // applies only to documents that are not withholding receipts, and only
@@ -478,7 +478,7 @@ namespace BelreVex.Cfe.Core.Services
                                 row[ExportacionMemoryCompras.COLUMN_MONEDA] = i;
                                 row[ExportacionMemoryCompras.COLUMN_FECHA] = cfe.FechaComprobante.ToString(ExportacionMemoryCompras.COLUMN_FECHA_FORMAT);
 
-                                var rubroDebeXRetencion = exportacion.RetencionDebe.Find(y => y.CodigoDGI == codRetencPercep);
+                                var rubroDebeXRetencion = exportacion.RetencionDebe.Find(y => y.Codigo == codRetencPercep);
                                 if (rubroDebeXRetencion == null)
                                     throw new ApplicationException(
                                         $"El exportable de contabilidad no tiene configurado el Debe para Retencion/Percepción '{codRetencPercep}'");
@@ -579,7 +579,7 @@ namespace BelreVex.Cfe.Core.Services
                             row[ExportacionMemoryCompras.COLUMN_MONEDA] = i;
                             row[ExportacionMemoryCompras.COLUMN_FECHA] = cfe.FechaComprobante.ToString(ExportacionMemoryCompras.COLUMN_FECHA_FORMAT);
 
-                            var rubroDebeXRetencion = exportacion.RetencionDebe.Find(y => y.CodigoDGI == codRetencPercep);
+                            var rubroDebeXRetencion = exportacion.RetencionDebe.Find(y => y.Codigo == codRetencPercep);
                             if (rubroDebeXRetencion == null)
                                 throw new ApplicationException(
                                     $"El exportable de contabilidad no tiene configurado el Debe para Retencion/Percepción '{codRetencPercep}'");

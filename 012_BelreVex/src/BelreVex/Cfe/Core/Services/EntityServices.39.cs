@@ -74,7 +74,7 @@ namespace BelreVex.Cfe.Core.Services
 
 					#endregion Obtengo los totales de retenciones y totales de resguardos si tuviera
 					// If Monedas is null, the result is null and raises the same error.
-					ExportacionMemoryMoneda monedaSegunCfe = memoryExport.Monedas?.Find(mon => mon.CodigoDgi == cfe.TipoMoneda);
+					ExportacionMemoryMoneda monedaSegunCfe = memoryExport.Monedas?.Find(mon => mon.TipoMoneda == cfe.TipoMoneda);
 					if (monedaSegunCfe == null) throw new ApplicationException("No se reconoce el codigo de moneda: " + cfe.TipoMoneda);
 					// This trims the code in place on the shared configuration, so later CFEs see
 					// the trimmed value.
@@ -181,7 +181,7 @@ namespace BelreVex.Cfe.Core.Services
 										// facturable, -5 export, -6 percepcion, -7 suspenso. A row
 										// is looked up on first use and reused for every later
 										// CFE, so a missing row only fails when some CFE needs it.
-										debeCompBasica = memoryExport.Debe.Find(deb => deb.Moneda == -1);
+										debeCompBasica = memoryExport.Debe.Find(deb => deb.IndFact == -1);
 										if (debeCompBasica == null)
 											throw new ApplicationException("No se reconoce el código de rubro de debe para CFE de Venta con alícuota básica.");
 									}
@@ -192,7 +192,7 @@ namespace BelreVex.Cfe.Core.Services
 								{
 									if (debeCompMinima == null)
 									{
-										debeCompMinima = memoryExport.Debe.Find(deb => deb.Moneda == -2);
+										debeCompMinima = memoryExport.Debe.Find(deb => deb.IndFact == -2);
 										if (debeCompMinima == null)
 											throw new ApplicationException("No se reconoce el código de rubro para CFE de Venta con alícuota mínima.");
 									}
@@ -203,7 +203,7 @@ namespace BelreVex.Cfe.Core.Services
 								{
 									if (debeCompNoGravado == null)
 									{
-										debeCompNoGravado = memoryExport.Debe.Find(deb => deb.Moneda == -3);
+										debeCompNoGravado = memoryExport.Debe.Find(deb => deb.IndFact == -3);
 										if (debeCompNoGravado == null)
 											throw new ApplicationException("No se reconoce el código de rubro para CFE de Venta sin alicuota");
 									}
@@ -214,7 +214,7 @@ namespace BelreVex.Cfe.Core.Services
 								{
 									if (debeCompNoFacturable == null)
 									{
-										debeCompNoFacturable = memoryExport.Debe.Find(deb => deb.Moneda == -4);
+										debeCompNoFacturable = memoryExport.Debe.Find(deb => deb.IndFact == -4);
 										if (debeCompNoFacturable == null)
 											throw new ApplicationException("No se reconoce el código de rubro para CFE de Venta No facturable");
 									}
@@ -225,7 +225,7 @@ namespace BelreVex.Cfe.Core.Services
 								{
 									if (debeCompExpoYAsimilados == null)
 									{
-										debeCompExpoYAsimilados = memoryExport.Debe.Find(deb => deb.Moneda == -5);
+										debeCompExpoYAsimilados = memoryExport.Debe.Find(deb => deb.IndFact == -5);
 										if (debeCompExpoYAsimilados == null)
 											throw new ApplicationException("No se reconoce el código de rubro para CFE de Venta con alícuota cero.");
 									}
@@ -236,7 +236,7 @@ namespace BelreVex.Cfe.Core.Services
 								{
 									if (debeCompPercepcionIVA == null)
 									{
-										debeCompPercepcionIVA = memoryExport.Debe.Find(deb => deb.Moneda == -6);
+										debeCompPercepcionIVA = memoryExport.Debe.Find(deb => deb.IndFact == -6);
 										if (debeCompPercepcionIVA == null)
 											throw new ApplicationException("No se reconoce el código de rubro para CFE de Venta con percepcion de IVA.");
 									}
@@ -247,7 +247,7 @@ namespace BelreVex.Cfe.Core.Services
 								{
 									if (debeCompIvaEnSuspenso == null)
 									{
-										debeCompIvaEnSuspenso = memoryExport.Debe.Find(deb => deb.Moneda == -7);
+										debeCompIvaEnSuspenso = memoryExport.Debe.Find(deb => deb.IndFact == -7);
 										if (debeCompIvaEnSuspenso == null)
 											throw new ApplicationException("No se reconoce el código de rubro para CFE de Venta con IVA en suspenso.");
 									}
@@ -438,7 +438,7 @@ namespace BelreVex.Cfe.Core.Services
 
 								// RetencionDebe rows are matched by Tasa, and no match aborts the
 								// whole export.
-								ExportacionMemoryDebeRetencionCompras debe = memoryExport.RetencionDebe.Find(dR => dR.Tasa == tasa);
+								ExportacionMemoryDebeRetencionCompras debe = memoryExport.RetencionDebe.Find(dR => dR.Codigo == tasa);
 								if (debe == null)
 									throw new ApplicationException($"No se reconoce el código de rubro para CFE de compra con retención o percepción con tasa {tasa}.");
 
@@ -550,7 +550,7 @@ namespace BelreVex.Cfe.Core.Services
 							swFile.Write(cfe.FechaComprobante.ToString("dd/MM/yyyy"));
 							swFile.Write(separador);
 
-							ExportacionMemoryDebeRetencionCompras debe = memoryExport.RetencionDebe.Find(dR => dR.Tasa == tasa);
+							ExportacionMemoryDebeRetencionCompras debe = memoryExport.RetencionDebe.Find(dR => dR.Codigo == tasa);
 							if (debe == null)
 								throw new ApplicationException($"No se reconoce el código de rubro para CFE de compra con retención o percepción con tasa {tasa}.");
 							swFile.Write(debe.Rubro);

@@ -72,7 +72,7 @@ namespace BelreVex.Cfe.Core.Services
                         IdSucursal = filter.IdSucursal
 
                     },int.MaxValue,out totalRows);
-                    var cantMesActual = stocks?.Sum(x => x.Cantidad);
+                    var cantMesActual = stocks?.Sum(x => x.StockIngresado);
                     stockFinal += cantMesActual.GetValueOrDefault() ;
 
                     dalServices.InsertarBalanceStock(td,filter.IdProducto,filter.IdSucursal,fechaHastaCalculo, stockFinal);
@@ -88,7 +88,7 @@ namespace BelreVex.Cfe.Core.Services
                 // start. This covers only day 1 of that month up to the day before the start; when
                 // the start is day 1 the range ends before it begins.
                 var stocksHastaUltimoBalance = dalServices.GetBitacoraStockWithFilterFirst(td, new BitacoraStockFilterByFechaValoracion() {FechaValoracionDesde = new DateTime(fechaHastaCalculo.Year, fechaHastaCalculo.Month, 1), FechaValoracionHasta = filter.FechaValoracionDesde.AddDays(-1), IdProducto = filter.IdProducto, IdSucursal = filter.IdSucursal }, int.MaxValue, out totalRows);
-                var cantMesActualHastaUltimoBalance = stocksHastaUltimoBalance?.Sum(x => x.Cantidad);
+                var cantMesActualHastaUltimoBalance = stocksHastaUltimoBalance?.Sum(x => x.StockIngresado);
                 stockFinal += cantMesActualHastaUltimoBalance.GetValueOrDefault();
                     // The opening stock is the total just before the requested range. The range's
                     // own movements are added after it to give the closing stock.
@@ -97,7 +97,7 @@ namespace BelreVex.Cfe.Core.Services
                 // Uses the caller's filter unchanged and runs last, so totalRows ends up as the
                 // row count for the requested range.
                 var stocksFechaFinal = dalServices.GetBitacoraStockWithFilterFirst(td, filter, int.MaxValue, out totalRows);
-                stockFinal += stocksFechaFinal?.Sum(x => x.Cantidad) ?? decimal.Zero;
+                stockFinal += stocksFechaFinal?.Sum(x => x.StockIngresado) ?? decimal.Zero;
 
                 // The loop inserts balance rows in this transaction, so this commit is what keeps
                 // them.
@@ -161,7 +161,7 @@ namespace BelreVex.Cfe.Core.Services
                         IdSucursal = filter.IdSucursal
 
                     }, int.MaxValue, out totalRows);
-                    var cantMesActual = stocks?.Sum(x => x.Cantidad);
+                    var cantMesActual = stocks?.Sum(x => x.StockIngresado);
                     stockFinal += cantMesActual.GetValueOrDefault();
 
                     dalServices.InsertarBalanceStock(td, filter.IdProducto, filter.IdSucursal, fechaHastaCalculo, stockFinal);
@@ -171,14 +171,14 @@ namespace BelreVex.Cfe.Core.Services
                 }
 
                 var stocksHastaUltimoBalance = dalServices.GetBitacoraStockWithFilterFirst(td, new BitacoraStockFilterByFechaValoracion() { FechaValoracionDesde = new DateTime(fechaHastaCalculo.Year, fechaHastaCalculo.Month, 1), FechaValoracionHasta = filter.FechaValoracionDesde.AddDays(-1), IdProducto = filter.IdProducto, IdSucursal = filter.IdSucursal }, int.MaxValue, out totalRows);
-                var cantMesActualHastaUltimoBalance = stocksHastaUltimoBalance?.Sum(x => x.Cantidad);
+                var cantMesActualHastaUltimoBalance = stocksHastaUltimoBalance?.Sum(x => x.StockIngresado);
                 stockFinal += cantMesActualHastaUltimoBalance.GetValueOrDefault();
 
 
                 stockInicial = stockFinal;
 
                 var stocksFechaFinal = dalServices.GetBitacoraStockWithFilterFirst(td, filter, int.MaxValue, out totalRows);
-                stockFinal += stocksFechaFinal != null ? stocksFechaFinal.Sum(x => x.Cantidad) : decimal.Zero;
+                stockFinal += stocksFechaFinal != null ? stocksFechaFinal.Sum(x => x.StockIngresado) : decimal.Zero;
 
 
                 BitacoraStockColumnasReporte bsReporte = new BitacoraStockColumnasReporte();
@@ -291,7 +291,7 @@ namespace BelreVex.Cfe.Core.Services
 
         public Dictionary<string,DeudaWs> GetDeudoresWs(string rucEmpresa)
         {
-            Empresa empresaSeleccionada = GetEmpresaByRut(rucEmpresa);
+            Empresa empresaSeleccionada = GetEmpresaByRut(rucEmpresa, false);
 
             var filterArticulo = new DeudoresFilter()
             {

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Net.Http;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
+using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Core.Services.Wcf;
 using BelreVex.Cfe.Dal;
 
@@ -83,7 +84,7 @@ namespace BelreVex.Cfe.Core.Services
                 using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor())
                 {
                     // A page of size 1 works as an existence probe. A null result counts as empty.
-                    List<Deudor> deudores = dalServices.GetDeudoresWithFilterPage(dalServices.GetTransactionDescriptor(), clifilter, 1, 1);
+                    List<Deudor> deudores = dalServices.GetDeudoresWithFilterPage(dalServices.GetTransactionDescriptor(), clifilter, 1, 1, null, null);
                     bool noHayRegistros = deudores == null || deudores.Count == 0;
                     if (noHayRegistros)
                     {
@@ -92,7 +93,7 @@ namespace BelreVex.Cfe.Core.Services
                             Logger.Info("CalculoInicialDeuda porVencimiento:" + porVencimiento.ToString() + " idEmpresa:" + idEmpresa.ToString());
                             // This overload takes no currency or id list, unlike the per-group
                             // call in recalcularClientes.
-                            dalServices.CalcularDeudaCliente(td2, idEmpresa, porVencimiento);
+                            dalServices.CalcularDeudaCliente(td2, idEmpresa, porVencimiento, null, null);
                             td2.Transaction.Commit();
                         }
                     }
@@ -116,7 +117,7 @@ namespace BelreVex.Cfe.Core.Services
             };
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor())
             {
-                List<Common.Entities.Deudor> deudores = dalServices.GetDeudoresWithFilterPage(dalServices.GetTransactionDescriptor(), clifilter, 1, 1);
+                List<Common.Entities.Deudor> deudores = dalServices.GetDeudoresWithFilterPage(dalServices.GetTransactionDescriptor(), clifilter, 1, 1, null, null);
                 return deudores == null || deudores.Count == 0;
             }
         }
@@ -331,14 +332,14 @@ namespace BelreVex.Cfe.Core.Services
                 };
                 using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor())
                 {
-                    List<ProveedorDeuda> deudores = dalServices.GetProveedorDeudaWithFilterPage(dalServices.GetTransactionDescriptor(), filter, 1, 1);
+                    List<ProveedorDeuda> deudores = dalServices.GetProveedorDeudaWithFilterPage(dalServices.GetTransactionDescriptor(), filter, 1, 1, null);
                     bool noHayRegistros = deudores == null || deudores.Count == 0;
                     if (noHayRegistros)
                     {
                         using (ITransactionDescriptor td2 = dalServices.GetTransactionDescriptor(true))
                         {
                             Logger.Info("CalculoInicialDeuda porVencimiento:" + porVencimiento.ToString() + " idEmpresa:" + idEmpresa.ToString());
-                            dalServices.CalcularDeudaProveedor(td2, idEmpresa, porVencimiento);
+                            dalServices.CalcularDeudaProveedor(td2, idEmpresa, porVencimiento, null, null);
                             td2.Transaction.Commit();
                         }
                     }
@@ -362,7 +363,7 @@ namespace BelreVex.Cfe.Core.Services
             };
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor())
             {
-                List<ProveedorDeuda> deudores = dalServices.GetProveedorDeudaWithFilterPage(dalServices.GetTransactionDescriptor(), filter, 1, 1);
+                List<ProveedorDeuda> deudores = dalServices.GetProveedorDeudaWithFilterPage(dalServices.GetTransactionDescriptor(), filter, 1, 1, null);
                 return deudores == null || deudores.Count == 0;
             }
         }

@@ -281,7 +281,7 @@ namespace BelreVex.Cfe.Core.Services
               anchoColumnasBalance
             };
             ReportGenerator.GenerarExportacionExcelXL(valoresPorTablaTotales, fileName, anchoColumnas,
-              sheetsNames: null, blocksData: blocksExcel, blocksFormat: null);
+              tabNames: null, informacionAdicional: blocksExcel);
 
             ResultadoExportacionComprimidaExcel retExcel = new ResultadoExportacionComprimidaExcel();
             // The file is read, Base64-encoded and then zlib-compressed for the response. The
@@ -409,8 +409,8 @@ namespace BelreVex.Cfe.Core.Services
           anchoColumnas
         };
 
-        ReportGenerator.GenerarExportacionExcelXL(valoresPorTabla, fileName, listaAnchos, sheetsNames: null,
-          blocksData: null, blocksFormat: null);
+        ReportGenerator.GenerarExportacionExcelXL(valoresPorTabla, fileName, listaAnchos, tabNames: null,
+          informacionAdicional: null);
         ResultadoExportacionComprimidaExcel ret = new ResultadoExportacionComprimidaExcel();
         ret.Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(System.IO.File.ReadAllBytes(fileName)));
         ret.CntRegistrosExportados = cntRegistrosExportados;
@@ -475,8 +475,8 @@ namespace BelreVex.Cfe.Core.Services
           anchoColumnas
         };
 
-        ReportGenerator.GenerarExportacionExcelXL(valoresPorTabla, fileName, listaAnchos, sheetsNames: null,
-          blocksData: null, blocksFormat: null);
+        ReportGenerator.GenerarExportacionExcelXL(valoresPorTabla, fileName, listaAnchos, tabNames: null,
+          informacionAdicional: null);
         ResultadoExportacionComprimidaExcel ret = new ResultadoExportacionComprimidaExcel();
         ret.Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(System.IO.File.ReadAllBytes(fileName)));
         ret.CntRegistrosExportados = cntRegistrosExportados;

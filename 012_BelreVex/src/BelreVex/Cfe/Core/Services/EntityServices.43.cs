@@ -18,6 +18,7 @@ using static BelreVex.Cfe.Common.Constants;
 using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Core.DgiWebServices;
 using BelreVex.Cfe.Core.Pfe;
+using BelreVex.Cfe.Core.Conectores;
 using Reports;
 
 
@@ -216,7 +217,7 @@ namespace BelreVex.Cfe.Core.Services
 			EnviarCfeEmitidoAPlataformaDePago(cfeEmitido.Id,
 				(enviarPfe && enviarSistarbanc)
 				? (TipoPlataformaPago?)null
-				: (enviarPfe ? TipoPlataformaPago.PFE : TipoPlataformaPago.SISTARBANC));
+				: (enviarPfe ? TipoPlataformaPago.Pfe : TipoPlataformaPago.Sistarbanc));
 		}
 
 		/// <summary>

@@ -25,7 +25,7 @@ namespace BelreVex.Cfe.Core.Services
 
 		public void DeleteFacturacionRecurrentePlantilla(FacturacionRecurrentePlantilla entity)
 		{
-			var planificadas = FacturacionRecurrentePlanificada.GetByIdEmpresa(entity.IdEmpresa);
+			var planificadas = FacturacionRecurrentePlanificada.GetByIdEmpresa(entity.IdEmpresa, null);
 			planificadas = planificadas?.Where(x => x.IdPlantillaFacturacionRecurrente == entity.Id).ToList();
 			// Deletion is refused while any planificada of the same company still uses this
 			// template. The message names only the first one found.
@@ -318,7 +318,7 @@ namespace BelreVex.Cfe.Core.Services
 				ReportGenerator.GenerarExportacionExcelXL(dts, fileName, widthCols);
 
 				// Empaquetar resultado
-				var resultado = new ResultadoExportacionComprimidaExcel { Datos = Utils.ZlibUtils.ZlibCodecCompress( Convert.ToBase64String(File.ReadAllBytes(fileName))) };
+				var resultado = new ResultadoExportacionComprimidaExcel { Datos = Common.Utils.ZlibUtils.ZlibCodecCompress( Convert.ToBase64String(File.ReadAllBytes(fileName))) };
 				resultado.CntRegistrosExportados = cantRegistros;
 				resultado.ExportacionExitosa = true;
 

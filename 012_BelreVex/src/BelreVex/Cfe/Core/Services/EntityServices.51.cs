@@ -10,6 +10,8 @@ public partial class EntityServices :  BaseServices, IEntityServices
 {
     private sealed partial class ClosingReportLastIssuedHolder
     {
+        public ReporteCierreDeOperacionesUltimoEmitido LastIssued;
+
         /// <summary>
         /// Matching uses string ==, so it is ordinal and case-sensitive, and a null Usuario matches
         /// only an entry with a null key.

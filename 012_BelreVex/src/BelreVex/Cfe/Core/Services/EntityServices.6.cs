@@ -36,7 +36,7 @@ namespace BelreVex.Cfe.Core.Services
                 cfeAnuladoResumido.IdEmpresa,
                 cfeAnuladoResumido.TipoCfe,
                 cfeAnuladoResumido.Serie,
-                cfeAnuladoResumido.Numero);
+                cfeAnuladoResumido.Numero, false, false);
             if (cfeEmi != null)
             {
                 throw new ApplicationException("El número ya existe");
@@ -54,7 +54,7 @@ namespace BelreVex.Cfe.Core.Services
             {
                 Cae cae = dalServices.GetCaeParaTipoSerieNumeroWithUpdLock(trxDescriptor,
                     cfeAnuladoResumido.IdEmpresa, cfeAnuladoResumido.TipoCfe, cfeAnuladoResumido.Serie,
-                    cfeAnuladoResumido.Numero);
+                    cfeAnuladoResumido.Numero, false);
                 if (cae == null)
                     throw new ApplicationException("Los datos de CAE para el comprobante no son válidos");
                 if (cae.TotalmenteUtilizado)
@@ -208,7 +208,7 @@ namespace BelreVex.Cfe.Core.Services
                 result = new ResultadoExportacionFlat();
 
             // The stream must be opened before Writer is read.
-            result.AbrirArchivoStream();
+            result.PrepararEstructurasDeArchivoVolatil();
 
             writer = result.Writer;
             // The header uses the same separator as the data lines.
@@ -221,7 +221,7 @@ namespace BelreVex.Cfe.Core.Services
         private static ResultadoExportacion CreateExcelExportResult(out MemoryStream stream)
         {
             var resultadoExportacion = new ResultadoExportacionComprimidaExcel();
-            resultadoExportacion.AbrirArchivoStream();
+            resultadoExportacion.PrepararEstructurasDeArchivoVolatil();
 
             stream = resultadoExportacion.StreamDatos;
             return resultadoExportacion;
@@ -230,18 +230,18 @@ namespace BelreVex.Cfe.Core.Services
         private static ResultadoExportacion CreatePdfExportResult(out MemoryStream stream)
         {
             var resultadoExportacion = new ResultadoExportacionComprimidaPdf();
-            resultadoExportacion.AbrirArchivoStream();
+            resultadoExportacion.PrepararEstructurasDeArchivoVolatil();
             stream = resultadoExportacion.StreamDatosPdf;
             return resultadoExportacion;
         }
 
         /// <summary>
-        /// The count is set before TerminarExportacion is called.
+        /// The count is set before FinalizarEscrituraDeArchivoVolatil is called.
         /// </summary>
         private static void SetExportedRecordCount(ResultadoExportacionFinalizada resultado, int wcc)
         {
             resultado.CntRegistrosExportados = wcc;
-            resultado.TerminarExportacion();
+            resultado.FinalizarEscrituraDeArchivoVolatil();
         }
 
         /// <summary>

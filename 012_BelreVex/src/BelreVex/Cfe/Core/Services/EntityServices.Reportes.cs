@@ -181,7 +181,7 @@ namespace BelreVex.Cfe.Core.Services
             if (x.TipoMoneda != "UYU")
             {
                 var tc = ParametrosManager.GetInstance().TipoCambioBCU(new DateTime(x.Year, x.Mes, x.Dia), x.TipoMoneda,
-                    Logger, allowsFresh: true);
+                    Logger);
                 // A missing rate, or one flagged as possibly not matching the date, aborts the
                 // whole report instead of mixing currencies.
                 if (tc == null) throw new ApplicationException("No se ha podido obtener el tipo de cambio interbancario para la moneda " + x.TipoMoneda);
@@ -271,7 +271,7 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(true))
             {
-                var cfe = dalServices.GetCfeEmitido(td, idCfeEmitido, true);
+                var cfe = dalServices.GetCfeEmitido(td, idCfeEmitido, true, true);
                 if (cfe == null || cfe.IdSobreEmitidoReceptor == null) 
                     return false;
                     
@@ -380,7 +380,7 @@ namespace BelreVex.Cfe.Core.Services
                 FechaEntrada = DateTime.Now,
                 Usuario = usuarioLogin,
                 Comentario = string.Format("Se reensobrra el comprobante en el sobre de recepción {0}", sobreNuevo.Id)
-            }, asincr:false);
+            });
         }
     }
 }

@@ -91,7 +91,7 @@ namespace BelreVex.Cfe.Core.Services
 									{
 										var cfeReferenciaDetalle = CfeEmitido.Get(cfeReferencia.Id, false, true, false, false);
 										var serializer = new XmlSerializer(typeof(Common.Xml.Types.CFE));
-										var cfe = GetCfeFromXml(cfeReferenciaDetalle.Xml, serializer);
+										var cfe = Deserializar(cfeReferenciaDetalle.Xml, serializer);
 										List<Common.Xml.Types.ReferenciaReferencia> referencedCfes = null;
 										if (cfe.Item is Common.Xml.Types.CFEDefTypeEFact eFactReferencia && eFactReferencia.Referencia != null)
 											referencedCfes = new List<Common.Xml.Types.ReferenciaReferencia>(eFactReferencia.Referencia);

@@ -178,7 +178,7 @@ namespace BelreVex.Cfe.Core.Services
 								cfeRecibido.IdReporteCfeAnulado = reporteCfeAnulado.Id;
 								cfeRecibido.Estado = EstadoCfeRecibido.ANUNCIADO_ANULACION_RECIBIDA;
 								dalServices.UpdateCfeRecibidoAnulado(td, cfeRecibido);
-								dalServices.AnularCfeIndicador(td, cfeRecibido.IdEmpresa, EntidadIndicador.CFE_RECIBIDO, cfeRecibido.Id, cfeRecibido.TipoCfe, false);
+								dalServices.AnularCfeIndicador(td, cfeRecibido.IdEmpresa, EntidadIndicador.CfeRecibido, cfeRecibido.Id, cfeRecibido.TipoCfe, false);
 								var importeTransaccionDescontarCtaCte = AnularCfeEstadoCuentaProveedor(td, cfeRecibido, TipoReferencia.AVISO_DE_ANULACION_DE_RECHAZO, false, false, null, false, estadoCfeRecibidoAnterior);
 
 								dalServices.InsertBitacoraCfeRecibido(td, new BitacoraCfeRecibido
@@ -228,7 +228,7 @@ namespace BelreVex.Cfe.Core.Services
 									else
 									{
 										var cantidadRechazada = cfes.Count(c => c.Estado == EstadoCfeRecibido.Rechazado);
-										var cantidadAprobada = cfes.Count(c => c.Estado == EstadoCfeRecibido.APROBADO);
+										var cantidadAprobada = cfes.Count(c => c.Estado == EstadoCfeRecibido.Aceptado);
 										// Example: 5 documents, 2 approved, 1 rejected and 2
 										// cancelled add up to 5, so the second response is built.
 										// With 4 of 5 settled, only the processed count is stored.
@@ -288,7 +288,7 @@ namespace BelreVex.Cfe.Core.Services
 				{
 					FechaEntrada = DateTime.Now,
 					ArchivoRecibido = archivo,
-					ModoDeRecepcion = ModoDeRecepcionBitacoraRecepcion.WS,
+					ModoDeRecepcion = ModoDeRecepcionBitacoraRecepcion.WebService,
 					NombreArchivoRecibido = StringTable.Get(256535)
 				};
 				if (empresa != null)

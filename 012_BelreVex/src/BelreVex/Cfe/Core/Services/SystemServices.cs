@@ -27,6 +27,11 @@ using BelreVex.Cfe.Common.Monitor;
 using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Common.Utils;
 using BelreVex.Cfe.Dal;
+using BelreVex.Cfe.Core.ServiciosLicenciamientoUcfe;
+using BelreVex.Cfe.Core.Mail;
+using SBMessages;
+using SBCustomCertStorage;
+using KellermanSoftware.NetSFtpLibrary;
 
 namespace BelreVex.Cfe.Core.Services
 {
@@ -477,7 +482,7 @@ namespace BelreVex.Cfe.Core.Services
                         CertStorage = new TElMemoryCertStorage(),
                         Algorithm = 28679
                     };
-                    encryptor.CertStorage.Add(obtenerPortadorPkcs7(holder).Certificate, true);
+                    encryptor.CertStorage.Add(obtenerPortadorPkcs7(holder).CertificateHandler, true);
 
                     byte[] cifrado = new byte[0];
                     int tamanio = 0;
@@ -678,7 +683,7 @@ namespace BelreVex.Cfe.Core.Services
                     {
                         CertStorage = new TElMemoryCertStorage()
                     };
-                    decryptor.CertStorage.Add(obtenerPortadorPkcs7(holder).Certificate, true);
+                    decryptor.CertStorage.Add(obtenerPortadorPkcs7(holder).CertificateHandler, true);
 
                     foreach (string archivo in archivos)
                     {
@@ -921,7 +926,7 @@ namespace BelreVex.Cfe.Core.Services
         {
             if (!EsInstalacionDeHomologacion())
                 throw new ApplicationException(StringTable.Get(194796));
-            using (BelreVex.Cfe.Common.ITransactionDescriptor trxDescriptor = myDalServices.GetTransactionDescriptor())
+            using (global::BelreVex.Cfe.Common.ITransactionDescriptor trxDescriptor = myDalServices.GetTransactionDescriptor())
             {
                 myDalServices.ReiniciarBaseHomologacion(trxDescriptor, empresa);
                 trxDescriptor.Transaction.Commit();
@@ -1126,16 +1131,16 @@ namespace BelreVex.Cfe.Core.Services
             StringBuilder texto = new StringBuilder(StringTable.Get(196060));
             switch (licencia.ProductoLicenciado)
             {
-                case ProductoUcfe.Nube:
+                case ProductoUcfe.UcfeIsv:
                     texto.Append(StringTable.Get(196077));
                     break;
-                case ProductoUcfe.Estandar:
+                case ProductoUcfe.UcfeEscritorio:
                     texto.Append(StringTable.Get(196100));
                     break;
-                case ProductoUcfe.Profesional:
+                case ProductoUcfe.UcfeProfesional:
                     texto.Append(StringTable.Get(196127));
                     break;
-                case ProductoUcfe.Corporativo:
+                case ProductoUcfe.UcfeEmpresarial:
                     texto.Append(StringTable.Get(196150));
                     break;
                 default:
@@ -1202,7 +1207,7 @@ namespace BelreVex.Cfe.Core.Services
         private LicenciaUcfe obtenerLicenciaInstalada()
         {
             Parametros parametros;
-            using (BelreVex.Cfe.Common.ITransactionDescriptor trxDescriptor = myDalServices.GetTransactionDescriptor(false))
+            using (global::BelreVex.Cfe.Common.ITransactionDescriptor trxDescriptor = myDalServices.GetTransactionDescriptor(false))
             {
                 parametros = myDalServices.GetParametros(trxDescriptor, 1);
                 if (parametros == null)
@@ -1233,7 +1238,7 @@ namespace BelreVex.Cfe.Core.Services
             // Production means not demo, not test and not homologation. The same rule is applied
             // to the new licence below.
             bool actualEsProduccion = !licenciaActual.EsDemo && !licenciaActual.EsTest && !licenciaActual.EsHomologacion;
-            using (BelreVex.Cfe.Common.ITransactionDescriptor trxDescriptor = myDalServices.GetTransactionDescriptor(true))
+            using (global::BelreVex.Cfe.Common.ITransactionDescriptor trxDescriptor = myDalServices.GetTransactionDescriptor(true))
             {
                 myDalServices.UpdateLicenseInfo(trxDescriptor, 1, licenciaEncriptada);
                 if (!licenciaNueva.EsDemo && !licenciaNueva.EsTest && !licenciaNueva.EsHomologacion)
@@ -1597,7 +1602,7 @@ namespace BelreVex.Cfe.Core.Services
         public void ActualizarInformacionEnvioCorreosSistema(string smtpHost, int smtpPort, int smtpTimeoutMs, bool smtpEnableSsl, bool smtpAuthentication, bool smtpUseDefaultCredentials, string smtpUsername, string smtpPassword, string mailFrom, string destinatariosCorreoSistema)
         {
             Parametros parametros = ParametrosManager.GetInstance().GetParametros();
-            using (BelreVex.Cfe.Common.ITransactionDescriptor trxDescriptor = myDalServices.GetTransactionDescriptor(true))
+            using (global::BelreVex.Cfe.Common.ITransactionDescriptor trxDescriptor = myDalServices.GetTransactionDescriptor(true))
             {
                 myDalServices.ActualizarInformacionEnvioCorreosSistema(trxDescriptor, parametros.Id, smtpHost, smtpPort, smtpTimeoutMs, smtpEnableSsl, smtpAuthentication, smtpUseDefaultCredentials, smtpUsername, smtpPassword, mailFrom, destinatariosCorreoSistema);
                 trxDescriptor.Transaction.Commit();
@@ -1894,7 +1899,7 @@ namespace BelreVex.Cfe.Core.Services
 
         public List<CfeCantidadFecha> ObtenerCantidadCfePorEmpresa(int? idEmpresa, int mesesHaciaAtras)
         {
-            using (BelreVex.Cfe.Common.ITransactionDescriptor trxDescriptor = myDalServices.GetTransactionDescriptor(false))
+            using (global::BelreVex.Cfe.Common.ITransactionDescriptor trxDescriptor = myDalServices.GetTransactionDescriptor(false))
             {
                 return myDalServices.ObtenerCantidadCfePorEmpresa(trxDescriptor, idEmpresa, mesesHaciaAtras);
             }
@@ -1903,7 +1908,7 @@ namespace BelreVex.Cfe.Core.Services
         public CfeCantidadFechaResponse ObtenerCantidadCfePorEmpresaMes(int mes, int anio)
         {
             CfeCantidadFechaResponse respuesta = null;
-            using (BelreVex.Cfe.Common.ITransactionDescriptor trxDescriptor = myDalServices.GetTransactionDescriptor(false))
+            using (global::BelreVex.Cfe.Common.ITransactionDescriptor trxDescriptor = myDalServices.GetTransactionDescriptor(false))
             {
                 respuesta = myDalServices.ObtenerCantidadCfePorEmpresaMes(trxDescriptor, mes, anio);
             }
@@ -1929,7 +1934,7 @@ namespace BelreVex.Cfe.Core.Services
         public List<EmpresaWs> ObtenerAltasYBajasDeEmpresas(DateTime fechaDesde, DateTime fechaHasta)
         {
             List<EmpresaWs> empresas = new List<EmpresaWs>();
-            using (BelreVex.Cfe.Common.ITransactionDescriptor trxDescriptor = myDalServices.GetTransactionDescriptor(false))
+            using (global::BelreVex.Cfe.Common.ITransactionDescriptor trxDescriptor = myDalServices.GetTransactionDescriptor(false))
             {
                 empresas = myDalServices.ObtenerAltasYBajasDeEmpresas(trxDescriptor, fechaDesde, fechaHasta);
             }

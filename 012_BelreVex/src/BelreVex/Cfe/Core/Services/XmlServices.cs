@@ -139,13 +139,13 @@ namespace BelreVex.Cfe.Core.Services
 					{ 
 						switch(caeEspecial)
 						{
-							case CAEdefTypeDACAEEspecial.computodio:
+							case CAEdefTypeDACAEEspecial.Item1:
 								return 1;
-							case CAEdefTypeDACAEEspecial.frontera:
+							case CAEdefTypeDACAEEspecial.Item2:
 								return 2;
-							case CAEdefTypeDACAEEspecial.multioficio:
+							case CAEdefTypeDACAEEspecial.Item3:
 								return 3;
-							case CAEdefTypeDACAEEspecial.cajachica:
+							case CAEdefTypeDACAEEspecial.Item4:
 								return 4;
 							default:
 							return 5;
@@ -472,12 +472,12 @@ namespace BelreVex.Cfe.Core.Services
 					if (cfeRecibidos[i].Estado == EstadoCfeRecibido.Aceptado)
 					{
 						cantidadComprobantesAceptados++;
-						det.Estado = ACKCFEdefType_PartesACKCFE_DetEstado.A_;
+						det.Estado = ACKCFEdefType_PartesACKCFE_DetEstado.AE;
 					}
 					else if (cfeRecibidos[i].Estado == EstadoCfeRecibido.Rechazado)
 					{
 						cantidadComprobantesRechazados++;
-						det.Estado = ACKCFEdefType_PartesACKCFE_DetEstado.R_;
+						det.Estado = ACKCFEdefType_PartesACKCFE_DetEstado.BE;
 
 						if (cfeRecibidos[i].MotivosRechazo != null && cfeRecibidos[i].MotivosRechazo.Count > 0)
 						{

@@ -63,6 +63,13 @@ namespace BelreVex.Cfe.Core.ServiciosWebVarios
                 }
             }
         }
+
+        // The payload read by TrabajoObtenerXmlEmisoresDGIDesdeUCFEWeb under its plain name.
+        public byte[] XmlEmisoresDeDGIComprimido {
+            get {
+                return this.XmlEmisoresDeDGIComprimidok__BackingField;
+            }
+        }
         
         public event System.ComponentModel.PropertyChangedEventHandler PropertyChanged;
         
@@ -76,7 +83,7 @@ namespace BelreVex.Cfe.Core.ServiciosWebVarios
 
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
-    public class ServiciosWebVariosCfeClient : System.ServiceModel.ClientBase<BelreVex.Cfe.Core.ServiciosWebVarios.IServiciosWebVariosCfe>, BelreVex.Cfe.Core.ServiciosWebVarios.IServiciosWebVariosCfe {
+    public class ServiciosWebVariosCfeClient : System.ServiceModel.ClientBase<global::BelreVex.Cfe.Core.ServiciosWebVarios.IServiciosWebVariosCfe>, global::BelreVex.Cfe.Core.ServiciosWebVarios.IServiciosWebVariosCfe {
         
         public ServiciosWebVariosCfeClient() {
         }
@@ -97,7 +104,7 @@ namespace BelreVex.Cfe.Core.ServiciosWebVarios
                 base(binding, remoteAddress) {
         }
 
-        public BelreVex.Cfe.Core.ServiciosWebVarios.RespuestaRequerimientoObtenerArchivoDeEmisores ObtenerArchivoEmisoresDeDGI(string tokenAcceso, string rut) {
+        public global::BelreVex.Cfe.Core.ServiciosWebVarios.RespuestaRequerimientoObtenerArchivoDeEmisores ObtenerArchivoEmisoresDeDGI(string tokenAcceso, string rut) {
             return base.Channel.ObtenerArchivoEmisoresDeDGI(tokenAcceso, rut);
         }
     }

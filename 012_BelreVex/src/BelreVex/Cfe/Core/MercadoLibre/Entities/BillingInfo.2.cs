@@ -15,6 +15,13 @@ namespace BelreVex.Cfe.Core.MercadoLibre.Entities
         [JsonProperty("doc_type")]
         public string DocType { get; set; }
 
+        /// <summary>
+        /// Buyer's billing info id (Order.Buyer.BuyerBillingInfo), used to fetch the billing info.
+        /// </summary>
+        [JsonProperty("id")]
+        [System.Text.Json.Serialization.JsonPropertyName("id")]
+        public string Id { get; set; }
+
         public string StreetName { get; set; }
 
         public string ZipCode { get; set; }

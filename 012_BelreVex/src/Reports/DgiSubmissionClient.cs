@@ -1,0 +1,72 @@
+using System;
+using BelreVex.Cfe.Common.Dgi;
+using BelreVex.Cfe.Common.Entities;
+using BelreVex.Cfe.Dal;
+using Trx.Logging;
+
+namespace Reports
+{
+    /// <summary>
+    /// The DGI gateway of the documents signed on a PKCS#11 device (LogKind). Stand-in: the
+    /// devices are not reached here (see LogKind), so every call fails with NotSupportedException.
+    /// </summary>
+    internal class DgiSubmissionClient : IDgiGateway
+    {
+        private readonly ILogger _logger;
+
+        public DgiSubmissionClient(ILogger logger)
+        {
+            _logger = logger;
+        }
+
+        private static NotSupportedException DeviceNotAvailable()
+        {
+            return new NotSupportedException("Firma con dispositivo PKCS#11 no disponible.");
+        }
+
+        public bool SendEnvelope(ILogger logger, IDalServices dalServices, ICfeDocument document, SobreEmitido sobre, SobreEmitido otherSobre, out RespuestasDgi respuestas)
+        {
+            throw DeviceNotAvailable();
+        }
+
+        public bool SendReport(ILogger logger, IDalServices dalServices, ICfeDocument document, Reporte reporte)
+        {
+            throw DeviceNotAvailable();
+        }
+
+        public string BuildSobreXml(ILogger logger, ICfeDocument document, DateTime fromDate)
+        {
+            throw DeviceNotAvailable();
+        }
+
+        public string BuildEnvelopeXml(ILogger logger, ICfeDocument document, DateTime fromDate)
+        {
+            throw DeviceNotAvailable();
+        }
+
+        public string BuildCfeXml(ILogger logger, ICfeDocument document, string content, bool firstFlag = false, bool secondFlag = false)
+        {
+            throw DeviceNotAvailable();
+        }
+
+        public DatosCfe[] QueryCfes(ILogger logger, ICfeDocument document, string rut, short cfeType, string series, int number, DateTime fromDate, DateTime toDate)
+        {
+            throw DeviceNotAvailable();
+        }
+
+        public DatosSobre[] QuerySobres(ILogger logger, ICfeDocument document, long id, DateTime fromDate, DateTime toDate)
+        {
+            throw DeviceNotAvailable();
+        }
+
+        public DatosReporte[] QueryReportes(ILogger logger, ICfeDocument document, DateTime date, int sequence, int id)
+        {
+            throw DeviceNotAvailable();
+        }
+
+        public string ComposeMessage(ILogger logger, ICfeDocument document, string content, string firstValue, string secondValue)
+        {
+            throw DeviceNotAvailable();
+        }
+    }
+}

@@ -1,0 +1,20 @@
+// Stand-in for the DevExpress WinForms context-button core that 001's context item files name: the alignment values and the
+// view info of an item collection (its layout engine is not rebuilt). Built into 001_DevExpress.
+namespace DevExpress.Utils
+{
+    public enum ContextItemAlignment { TopNear, TopFar, BottomNear, BottomFar, NearTop, NearCenter, NearBottom, FarTop, FarCenter, FarBottom, MiddleTop, MiddleBottom, CenterNear, CenterFar, Center }
+    public enum AnchorAlignment { Default, Left, Right, Top, Bottom }
+    /// <summary>An element placed next to another one (its anchor) at a side and distance.</summary>
+    public interface IAnchored
+    {
+        IAnchored AnchorElement { get; }
+        AnchorAlignment AnchorAlignment { get; }
+        System.Drawing.Rectangle AnchorBounds { get; }
+        int AnchorIndent { get; }
+        System.Drawing.Rectangle Bounds { get; }
+        System.Drawing.Point AnchorOffset { get; }
+        bool IsRightToLeft { get; }
+    }
+    /// <summary>The laid-out items of a context item collection.</summary>
+    public class ContextItemCollectionViewInfo { }
+}

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using System.Xml.Serialization;
+using Cylarix.LibUcfe;
+using Xunit;
+
+namespace UcfeSuite.Tests.Cfeinbox
+{
+    /// <summary>
+    /// The settings window of LibUcfeService (`/s`), opened in this process on its settings file
+    /// (UCFE_DATA): the message boxes it shows are read and closed as a user would.
+    /// </summary>
+    public class SettingsFormTests
+    {
+        private static readonly Assembly Service = Assembly.Load("LibUcfeService");
+
+        private static LibUcfeSettings Read(string carpeta)
+        {
+            using (var stream = File.OpenRead(Path.Combine(carpeta, "LibUcfeSettings.config")))
+                return (LibUcfeSettings)new XmlSerializer(typeof(LibUcfeSettings)).Deserialize(stream);
+        }
+
+        /// <summary>Clicks the control and returns the texts of the message boxes the click shows.</summary>
+        private static List<string> Click(Form form, string button)
+        {
+            var messages = new List<string>();
+            using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                timer.Tick += (s, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f != form).ToList())
+                    {
+                        messages.Add(box.Text + ": " + string.Join(" ", box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)
+                            .Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(box))));
+                        box.Close();
+                    }
+                };
+                timer.Start();
+                ((Button)form.Controls.Find(button, true)[0]).PerformClick();
+            }
+            return messages;
+        }
+
+        private static void Set(Form form, string control, string text)
+        {
+            form.Controls.Find(control, true)[0].Text = text;
+        }
+
+        [Fact]
+        public void SettingsWindowRefusesAnEmptyUcfeHostAndSavesAChangedOne()
+        {
+            string carpeta = Path.Combine(Path.GetTempPath(), "cfeinbox-settings-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(carpeta);
+            var settings = new LibUcfeSettings { Terminals = "S1:T1", HostUcfe = "ucfe.antes", PuertoUcfe = 7001, ListeningPort = 7002, ServiceInstanceName = "LibUcfeServiceTest" };
+            using (var stream = File.Create(Path.Combine(carpeta, "LibUcfeSettings.config")))
+                new XmlSerializer(typeof(LibUcfeSettings)).Serialize(stream, settings);
+
+            Exception error = null;
+            List<string> refused = null, saved = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    Environment.SetEnvironmentVariable("UCFE_DATA", carpeta);
+                    Service.GetType("CfeInbox.AppConfig").GetProperty("Settings").SetValue(null, null);
+                    var helper = Activator.CreateInstance(Service.GetType("CfeInbox.DatabaseHelper"), true);
+                    using (var form = (Form)Activator.CreateInstance(Service.GetType("CfeInbox.SettingsForm"),
+                               BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new[] { helper }, null))
+                    {
+                        // An exception in a handler of the window would otherwise close it unseen.
+                        Application.ThreadException += (o, e) => error = e.Exception;
+                        form.Show();
+                        Application.DoEvents();
+                        Assert.Equal("ucfe.antes", form.Controls.Find("bufferTextBox", true)[0].Text);
+
+                        Set(form, "bufferTextBox", " ");
+                        refused = Click(form, "saveButton");
+                        Set(form, "bufferTextBox", "ucfe.despues");
+                        saved = Click(form, "saveButton");
+                        form.Close();
+                    }
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(60000), "the settings window did not close");
+            Assert.True(error == null, error?.ToString());
+
+            Assert.Contains(refused, m => m.Contains("Falta ingresar UCFE HOST"));
+            Assert.Empty(saved);
+            var written = Read(carpeta);
+            Assert.Equal("ucfe.despues", written.HostUcfe);
+            Assert.Equal(7001, written.PuertoUcfe);
+            Directory.Delete(carpeta, true);
+        }
+    }
+}
