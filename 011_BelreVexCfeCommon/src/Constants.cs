@@ -64,13 +64,40 @@ namespace BelreVex.Cfe.Common
         public const string RESULT_OK = OK_VALUE;
         public const string RESULT_ERRO = ERROR_VALUE;
         public const string KEY_USUARIO = SessionUsuario;
+        public const string USUARIO_LOGUEADO_SESSION = SessionUsuario;
+        public const string usuario = SessionUsuario;
+        public const string idEmpresa = ViewBagIdEmpresa;
+        public const string SESSION_USER = SessionUsuario;
+        public const string SESSION_ID_EMPRESA = ViewBagIdEmpresa;
+        public const string SesionUsuario = SessionUsuario;
+        public const string SesionIdEmpresa = ViewBagIdEmpresa;
+        /// <summary>Session keys of the company editing screen and of the users screen (007 PagesController.18, .13): each its own.</summary>
+        public const string SESSION_MODO_CONF_MANUAL = "ModoConfManual";
+        public const string SESSION_MODO_CONF_MANUAL_DISABLED = "ModoConfManualDisabled";
+        public const string SESSION_NOMBRE_EMPRESA = "NombreEmpresa";
+        public const string SESSION_NOMBRE_FANTASIA_EMPRESA = "NombreFantasiaEmpresa";
+        public const string SESSION_DIRECCION_EMPRESA = "DireccionEmpresa";
+        public const string SESSION_CIUDAD_EMPRESA = "CiudadEmpresa";
+        public const string SESSION_DEPARTAMENTO_EMPRESA = "DepartamentoEmpresa";
+        public const string SESSION_TELEFONO_EMPRESA = "TelefonoEmpresa";
+        public const string SesionSoporte = "Soporte";
+        public const string SesionSoporteCylarix = "SoporteCylarix";
+        public const string SesionSoporteUwRestringido = "SoporteUwRestringido";
+        public const string SesionMail = "Mail";
+        public const string SesionSitioComision = "SitioComision";
+        public const string SesionNetPrueba = "NetPrueba";
+        public const string SesionRutCI = "RutCI";
+        public const string SesionUnidadNegocio = "UnidadNegocio";
+        /// <summary>Views the portal returns: the company editing partial, and the error page.</summary>
+        public const string VIEW_EDICION_EMPRESA = "EdicionEmpresa";
+        public const string PageError = "Error";
         public const string sesionUsuario = SessionUsuario;
         /// <summary>Session flags of the envelopes screen (007 PagesController.14).</summary>
         public const string claveSesionEsGalrator = "EsGalrator";
         public const string claveSesionHoraReseteoConAuditoriaRFCE = "HoraReseteoConAuditoriaRFCE";
         public const string claveSesionMaxEmailLength = "MaxEmailLength";
         public const string claveSesionHoraBatchRecurrenciaCFE = "HoraBatchRecurrenciaCFE";
-            /// <summary>Date without time, as the reports print it.</summary>
+        /// <summary>Date without time, as the reports print it.</summary>
         public const string DateFormatTypeNoTime = "dd/MM/yyyy";
 
         /// <summary>Type names of the report table columns (Type.GetType).</summary>
@@ -111,5 +138,15 @@ namespace BelreVex.Cfe.Common
         public const string COLUMN_CFE_IMPORTE_ORIGINAL = "Importe original";
         public const string COLUMN_CFE_IMPORTE_RESP_DGI = "Importe respondido DGI";
         public const string COLUMN_CFE_IMPORTE_RESP_DGI_OK = "Importe respondido DGI correcto";
+        /// <summary>User written in the audit logs for what the server does by itself.</summary>
+        public const string UsuarioSistema = "Sistema";
+
+        public const string espacio = " ";
+
+        /// <summary>The DGI CFE namespace declaration, taken out of an answer before it is deserialized.</summary>
+        public const string TextNS = " xmlns=\"http://cfe.dgi.gub.uy\"";
+        /// <summary>System parameters with the addresses of the payment platforms' services.</summary>
+        public const string EndPointConsultaPfe = "ENDPOINT_CONSULTA_PFE";
+        public const string EndPointSistarbanc = "ENDPOINT_SISTARBANC";
     }
 }

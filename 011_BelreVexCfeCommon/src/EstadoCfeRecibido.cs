@@ -35,5 +35,8 @@ namespace BelreVex.Cfe.Common
         RechazadaPorErp = Rechazado,
         RechazadaAutomaticamente = Rechazado,
         Anulada = Anulado,
+        // The received-CFE export filters (007 ExportacionExcelController): still open (not yet sent to the ERP), or wholly returned.
+        ABIERTO = DebeSerEnviadoAlErp,
+        DEVOLUCIONTOTAL = 7,
     }
 }

@@ -13,5 +13,13 @@ namespace BelreVex.Cfe.Common
         TransferenciaPendiente = 4,
         TransferenciaPendiente2 = 5,
         TransferenciaPendiente3 = 6
+        ,
+        // Stages of an export as the portal (007 ExportacionCFERecienteVm) shows them.
+        Inicialización = Pendiente,
+        Exportación_Datos = 7,
+        Generando_XML = 8,
+        Generando_Lote = 9,
+        Finalizado_Ok = Completada,
+        Finalizado_Con_Advertencia_Y_Link_Descarga = 10
     }
 }

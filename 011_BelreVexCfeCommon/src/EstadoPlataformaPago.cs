@@ -13,5 +13,13 @@ namespace BelreVex.Cfe.Common
         Cancelado = 4,
         Vencido = 5,
         PagadoExternamente = 6,  // Por el tmp de cobranza offline (empresa cuya facturacion se hace por un agente UCFE)
+        // Names the portal (007 Utils/CfeEmitidoVM) gives the payment platforms' states.
+        VtaEnvPendiente = Pendiente,
+        PagoEnViaje = Enviado,
+        Error = ErrorAlEnviar,
+        AplicadaPago = Pagado,
+        NoIdentificado = 7,
+        AplicadaPagoDemorado = 8,
+        PagoDemorado = 9,
     }
 }

@@ -26,5 +26,14 @@ namespace BelreVex.Cfe.Common
         Eliminado = 18,
         Postulacion = 19,
         SolicitadoModificacion = 20,
+        // Names the portal's homologation steps (007 StepsHomologacionController) use.
+        POSTULACION_1 = Postulacion1,
+        POSTULACION_2 = Postulacion2,
+        POSTULACION_2_PROCESO = Postulacion,
+        POSTULACION_3 = CertificadoDigital,
+        HOMOLOGACION_1 = Homologacion1,
+        EMISOR_ELECTRONICO_1 = Emisor1,
+        EMISOR_ELECTRONICO_2 = Emisor2,
+        EMISOR_ELECTRONICO_4 = HomologacionCompletada,
     }
 }

@@ -37,5 +37,15 @@ namespace BelreVex.Cfe.Common
         Listo = 19,
         Aprobado = 20,
         Procesado = 21,
+        // An envelope DGI rejected for its addenda (007 SobreEmitidoController.cs:99).
+        RechazadoAdenda = 22,
+        // Names the portal (007 Utils/CfeEmitidoVM) gives an envelope's states.
+        Nuevo = EnEsperaPorSobreDgi,
+        EnCola = EnEsperaDeEnvio,
+        Procesando = EsperandoRespuesta,
+        ErrorDeEnvio = Error,
+        Aceptado = AceptadoSegundaRespuestaRecibida,
+        AnuladoPorDGI = DescartadoCfesAnuladosPorDgi,
+        DesconocidoEnDGI = 23,
     }
 }

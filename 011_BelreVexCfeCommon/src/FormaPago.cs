@@ -11,5 +11,6 @@ namespace BelreVex.Cfe.Common
         ContadoAlPago = 4,
         PagoUR = 5,
         EnEfectivo = 6,
+        CONTADO = Contado,
     }
 }

@@ -6,6 +6,7 @@ namespace BelreVex.Cfe.Common
     public enum PeriodicidadExportacionXml
     {
         Diario = 0,
+        Diaria = Diario,
         Semanal = 1,
         Mensual = 2
     }

@@ -15,5 +15,13 @@ namespace BelreVex.Cfe.Common
         AgregarNotificacionPush = 4,
         AgregarNotificacionPull = 5,
         ConsultarEstadoDgiCfeRecibido = 6
+        ,
+        // Names the portal (007 ActionController) uses.
+        EnviarEmail = EnviarCorreoElectronico,
+        AceptarCfe = AceptarComercialmenteCfeRecibido,
+        RechazarCFe = RechazarComercialmenteCfeRecibido,
+        NotificarPush = AgregarNotificacionPush,
+        AgregarEnNotificacionPull = AgregarNotificacionPull,
+        ConsultarEstadoDgi = ConsultarEstadoDgiCfeRecibido
     }
 }

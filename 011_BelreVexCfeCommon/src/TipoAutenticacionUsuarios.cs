@@ -11,5 +11,8 @@ namespace BelreVex.Cfe.Common
         /// Autenticacion usuarios windows de AD
         /// </summary>
         Ads = 1
+        ,
+        // The name the portal (007 EmpresaController.6) uses.
+        UsadoActiveDirectory = Ads
     }
 }

@@ -9,5 +9,8 @@ namespace BelreVex.Cfe.Common
         ReglaSobreXmlCfe = 0,
         CfeRecibidoYaExiste = 1,
         CfeTieneEtiqueta = 2
+        ,
+        // The name the portal (007 ActionController) uses.
+        CumpleRegla = ReglaSobreXmlCfe
     }
 }

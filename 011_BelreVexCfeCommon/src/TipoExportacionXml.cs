@@ -31,5 +31,12 @@ namespace BelreVex.Cfe.Common
         Familia = 17,
         Producto = 18,
         Stock = 19,
+        // File formats of a CFE export as the portal (007 ExportacionCFEPlanificadaVm/RecienteVm) lists them: XML, CSV, CSV e-Factura, for SAE.Línea, for BillerPos, CSV e-Factura specific.
+        cfe = 20,
+        cfe_csv = 21,
+        csv_efactura = 22,
+        ce_sae = 23,
+        ce_biller = 24,
+        cfe_csv_efactura = 25,
     }
 }

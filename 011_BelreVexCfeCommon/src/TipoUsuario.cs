@@ -51,5 +51,7 @@ namespace BelreVex.Cfe.Common
         Supervisor = SupervisorDeEmpresa,
         // The server's own internal user, as the user log shows it (007 BitacoraController.cs:35,108).
         SISTEMA_INTERNO = 28,
+        // A support technician (007 PagesController.13.cs:47).
+        Tecnico = 29,
     }
 }

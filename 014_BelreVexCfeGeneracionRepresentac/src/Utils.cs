@@ -1153,7 +1153,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         // Este metodo obtiene todas las propiedades, el magico que se usa es que los atributos mas simples terminan
         // en instancias del tipo System.*, de esta forma puedo identificar de forma facil que atributo obtener.
 
-        private static void GetAttribs(ref Dictionary<string, object> attribs, object cfe, string attribName)
+        internal static void GetAttribs(ref Dictionary<string, object> attribs, object cfe, string attribName)
         {
             Type t = cfe.GetType();
             bool add = false;
@@ -1187,7 +1187,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         /// Returns null when the paired Specified flag exists and is false. With no flag present,
         /// the property value is returned as it is, and that value may also be null.
         /// </summary>
-        private static object ObtenerValorSpecified(PropertyInfo specified, Object value, PropertyInfo property)
+        internal static object ObtenerValorSpecified(PropertyInfo specified, Object value, PropertyInfo property)
         {
             if (specified != null)
             {
@@ -1201,7 +1201,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         /// Dispatches on the enum's type name, so renaming a generated enum type silently falls
         /// through to ToString() and prints the raw "ItemNNN" text.
         /// </summary>
-        private static string ObtenerEnumerado(string name, object c)
+        internal static string ObtenerEnumerado(string name, object c)
         {
             switch (name)
             {
@@ -1611,7 +1611,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             }
             return formatterADevolver;
         }
-        private static bool EsPortalDGI(string tipoCfe)
+        internal static bool EsPortalDGI(string tipoCfe)
         {
             // Any type whose name contains "e-Ticket", including its notes and contingency
             // variants, is not published on the DGI portal.

@@ -62,6 +62,7 @@ namespace UcfeSuite.Tests.Cfeinbox
 
             Exception error = null;
             List<string> refused = null, saved = null;
+            string hostAfterRefusal = null;
             var thread = new Thread(() =>
             {
                 try
@@ -80,6 +81,7 @@ namespace UcfeSuite.Tests.Cfeinbox
 
                         Set(form, "bufferTextBox", " ");
                         refused = Click(form, "saveButton");
+                        hostAfterRefusal = Read(carpeta).HostUcfe;
                         Set(form, "bufferTextBox", "ucfe.despues");
                         saved = Click(form, "saveButton");
                         form.Close();
@@ -96,6 +98,7 @@ namespace UcfeSuite.Tests.Cfeinbox
             Assert.True(error == null, error?.ToString());
 
             Assert.Contains(refused, m => m.Contains("Falta ingresar UCFE HOST"));
+            Assert.Equal("ucfe.antes", hostAfterRefusal);
             Assert.Empty(saved);
             var written = Read(carpeta);
             Assert.Equal("ucfe.despues", written.HostUcfe);

@@ -57,6 +57,18 @@ namespace UcfeSuite.Tests.Devexpress
         }
 
         [Fact]
+        public void ThePortalIndicatorControllerAnswersFromTheConfiguredStorageAndCreatesNoDashboards()
+        {
+            var storage = new DashboardInMemoryStorage();
+            storage.RegisterDashboard("3", XDocument.Parse("<Dashboard><Title Text=\"Indicador\" /></Dashboard>"));
+            DashboardConfigurator.Default.SetDashboardStorage(storage);
+            var controller = new GestionCFE.Controllers.IndicadoresController();
+
+            Assert.Equal("[{\"id\":\"3\",\"name\":\"Indicador\"}]", controller.GetDashboards().Content);
+            Assert.Throws<InvalidOperationException>(() => WithBody(controller, "{\"name\":\"Nuevo\",\"dashboard\":\"<Dashboard />\"}").CreateNewDashboard());
+        }
+
+        [Fact]
         public void ListsAndLoadsTheStoredDashboards()
         {
             var storage = new DashboardInMemoryStorage();

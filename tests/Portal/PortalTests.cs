@@ -117,5 +117,46 @@ namespace UcfeSuite.Tests.Portal
         {
             Assert.Equal(HttpStatusCode.Unauthorized, Get("/api/ProveedorDeuda/GetSaldos").StatusCode);
         }
+
+        [Fact]
+        public void PantallasDePagesSinSesion()
+        {
+            // A screen loaded by AJAX without the antiforgery header: the filter throws.
+            Assert.Equal(HttpStatusCode.InternalServerError, Get("/Pages/Sucursales").StatusCode);
+            // A screen behind a feature: no user in session, back to the login.
+            var respuesta = Get("/Pages/HtmlEditorPart");
+            Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
+            Assert.Contains("/Usuario/Login", respuesta.Headers.Location.OriginalString);
+            // A screen that reads the session user itself: it fails and answers its Error partial.
+            var error = Get("/Pages/FacturacionRecurrente");
+            Assert.Equal(HttpStatusCode.OK, error.StatusCode);
+            Assert.Contains("No fue posible mostrar la pantalla", error.Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
+        public void RecuperarContrasenaMuestraSuPaginaYRechazaUnUsuarioVacio()
+        {
+            var pagina = Get("/Usuario/RecuperarContrasena").Content.ReadAsStringAsync().Result;
+            Assert.Contains("action=\"/Usuario/RecuperarContrasena\"", pagina);
+            var post = new HttpRequestMessage(HttpMethod.Post, PortalFixture.Url + "/Usuario/RecuperarContrasena")
+            {
+                Content = new StringContent("username=&Rut=211111110019", System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")
+            };
+            var respuesta = _portal.Send(post);
+            var texto = respuesta.Content.ReadAsStringAsync().Result;
+            Assert.Equal(HttpStatusCode.OK, respuesta.StatusCode);
+            Assert.Contains("Recuperar: 1", texto);
+            Assert.Contains("value=\"211111110019\"", texto);
+        }
+
+        [Theory]
+        [InlineData("/api/Caja/GetCaja?id=1")]
+        [InlineData("/api/Empresa/GetEmpresasInstalacion")]
+        [InlineData("/api/Reporte/GetReporte?id=1")]
+        [InlineData("/api/Sucursal/GetSucursal?id=1")]
+        public void RutasApiDeLasPantallasSinSesionSeNiegan(string ruta)
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Get(ruta).StatusCode);
+        }
     }
 }

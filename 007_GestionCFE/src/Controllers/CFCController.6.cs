@@ -13,10 +13,20 @@ namespace GestionCFE.Controllers
     {
         public partial class DatosParaEmisionVm
         {
+            // Backing fields of the properties below.
+            private List<LeyendaObligatoria> c7c3552b3323a72e301dc04d5a9aaa7c1;
+            private List<LeyendaObligatoria> ccca90a77656f37dada373b8b73540a51;
+            private List<LeyendaObligatoria> c2f929610f607da96f3a98efeb41b83ce;
+            private List<DropDownListItem> cd7f0ef24d787bc41ea489320dd4221e0;
+            private ListaVM<Cae> cd89615d3ace8e8f89bd2aa4af79f546b;
+            private List<DropDownListItem> c072715056f11180c0339b2099b56839a;
+            private Comprobante c9b3e60a66a1a639858ce48bd1ba22b0f;
+            private bool c75758bacb5d874b77e3a20b23d7e4387;
+            private List<int> c6c6a70464414ce830c57ee4caefdc894;
+
             /// <summary>
-            /// Each property only forwards to a backing field declared in another part of this
-            /// partial class; nothing here checks or copies the value, so a null list reaches the
-            /// caller unchanged.
+            /// Each property only forwards to its backing field above; nothing here checks or
+            /// copies the value, so a null list reaches the caller unchanged.
             /// </summary>
             public List<LeyendaObligatoria> LeyendasCfe
             {

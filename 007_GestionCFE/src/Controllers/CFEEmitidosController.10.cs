@@ -30,6 +30,9 @@ namespace GestionCFE.Controllers
 {
     public partial class CFEEmitidosController : ApiController
     {
+        /// <summary>User parameter holding the user's saved CFE search filters.</summary>
+        private const string NOMBRE_PARAMETRO_DEFINICION_FILTROS_CFES = "DEFINICION_FILTROS_CFES";
+
         // -----------------------------------------------------------------------------------------------------------------
         // Con este webservice se permite cambiar el tipo de cambio en el grupo de monedas Fiscal
         // -----------------------------------------------------------------------------------------------------------------
@@ -42,7 +45,7 @@ namespace GestionCFE.Controllers
             try
             {
                 Usuario usuario = (Usuario)HttpContext.Current.Session[ApplicationConstants.User];
-                CfeEmitido cfe = CfeEmitido.Get(request.idCfe, traerXmlCFE: false, traerOtrosDatosAuditoria: false, traerEtiquetas: false, traerPago: false);
+                CfeEmitido cfe = CfeEmitido.Get(request.idCfe, false, false);
 
                 Logger.Instance.Log(LogType.Info, $"CambiarTipoCambioFiscal idCFE: {request.idCfe} tipoCambio { request.tipoCambioFiscal} Usuario: {usuario.Login}");
 

@@ -17,6 +17,9 @@ namespace GestionCFE.Controllers {
 		/// <summary>What the company screens show in place of a stored password (the same mark as SucursalController's claveInternalRep); a post that sends it back keeps the stored one.</summary>
 		private String c756187be61b8e6b3b85891aa4fa3fea4 = "0c8e4b0ef74f592017ee9a36637436c3";
 
+		/// <summary>The same mark under the name the mail settings use (EmpresaController.6).</summary>
+		private String HiddenPassword { get { return c756187be61b8e6b3b85891aa4fa3fea4; } }
+
 		/// <summary>
 		/// Fills the per-type templates of the options from the single template of all CFEs
 		/// ("id-0") when the company does not choose one per CFE type.

@@ -24,12 +24,12 @@ namespace GestionCFE.Controllers
         [HttpGet]
         public Utils.ListaVM<ListaPreciosItemVM> GetListaPreciosItemInicial(int tam, string codigo, int? familia, int id, string nombre, bool? precAsignado)
         {
-            var usuario = (Usuario)HttpContext.Current.Session[Utils.Constants.SESSION_USUARIO_LOGEADO];
+            var usuario = (Usuario)HttpContext.Current.Session[Utils.Constantes.SESSION_USUARIO_LOGEADO];
             Logger.Instance.Log(LogType.Info, String.Format(Resources.Messages.Log_GestionCFE_ListaPreciosItemController_getListaPreciosItem, id, usuario.NombreFantasiaEmpresa, usuario.Login));
 
             var resultado = new Utils.ListaVM<ListaPreciosItemVM>();
 
-            var idEmpresa = (int)HttpContext.Current.Session[Utils.Constants.SESSION_IDEMPRESA_SELECCIONADA];
+            var idEmpresa = (int)HttpContext.Current.Session[Utils.Constantes.SESSION_IDEMPRESA_SELECCIONADA];
 
             // The client sends the name URI-escaped; it is unescaped so the filter compares
             // against plain text.
@@ -65,7 +65,7 @@ namespace GestionCFE.Controllers
         [HttpGet]
         public Utils.ListaVM<ListaPreciosItemVM> GetListaPreciosItem(int tam, string codigo, int? familia, string nombre, bool? precAsignado, int id, int page)
         {
-            var usuario = (Usuario)HttpContext.Current.Session[Utils.Constants.SESSION_USUARIO_LOGEADO];
+            var usuario = (Usuario)HttpContext.Current.Session[Utils.Constantes.SESSION_USUARIO_LOGEADO];
             Logger.Instance.Log(LogType.Info, String.Format(Resources.Messages.Log_GestionCFE_ListaPreciosItemController_getListaPreciosItem, id, page, usuario.NombreFantasiaEmpresa, usuario.Login));
 
             nombre = nombre != null ? Uri.UnescapeDataString(nombre) : nombre;
@@ -77,7 +77,7 @@ namespace GestionCFE.Controllers
                 IdListaPrecios = id,
                 NombreProducto = nombre,
                 ConPrecioAsignado = precAsignado,
-                IdEmpresa = (int)HttpContext.Current.Session[Utils.Constants.SESSION_IDEMPRESA_SELECCIONADA]
+                IdEmpresa = (int)HttpContext.Current.Session[Utils.Constantes.SESSION_IDEMPRESA_SELECCIONADA]
             };
 
             var resultado = new Utils.ListaVM<ListaPreciosItemVM>();
@@ -100,7 +100,7 @@ namespace GestionCFE.Controllers
         {
             try
             {
-                var usuario = (Usuario)HttpContext.Current.Session[Utils.Constants.SESSION_USUARIO_LOGEADO];
+                var usuario = (Usuario)HttpContext.Current.Session[Utils.Constantes.SESSION_USUARIO_LOGEADO];
 
                 int idListaPreciosItem;
                 var res = int.TryParse(HttpContext.Current.Request.Form.Get("FieldId"), out idListaPreciosItem);
@@ -171,7 +171,7 @@ namespace GestionCFE.Controllers
         [Utils.ValidateJsonAntiForgeryToken]
         public Utils.ListaVM<BitacoraListaPrecios> GetHistorialPrecioProducto(int tam, int idProducto, int idListaPrecios, string fechaDesde, string fechaHasta)
         {
-            var usuario = (Usuario)HttpContext.Current.Session[Utils.Constants.SESSION_USUARIO_LOGEADO];
+            var usuario = (Usuario)HttpContext.Current.Session[Utils.Constantes.SESSION_USUARIO_LOGEADO];
             Logger.Instance.Log(LogType.Info, String.Format(Resources.Messages.Log_GestionCFE_ListaPreciosItemController_getHistorialPrecioProducto, idProducto, idListaPrecios, usuario.Login));
 
             // Authorization uses the list's company rather than the session's company, because the
@@ -219,7 +219,7 @@ namespace GestionCFE.Controllers
         [Utils.AuthorizeApi(feature = Features.ListasPreciosOperaciones)]
         public Utils.ListaVM<BitacoraListaPrecios> GetHistorialPrecioProductoPage(int tam, int page, int idProducto, int idListaPrecios, string fechaDesde, string fechaHasta)
         {
-            var usuario = (Usuario)HttpContext.Current.Session[Utils.Constants.SESSION_USUARIO_LOGEADO];
+            var usuario = (Usuario)HttpContext.Current.Session[Utils.Constantes.SESSION_USUARIO_LOGEADO];
             Logger.Instance.Log(LogType.Info, String.Format(Resources.Messages.Log_GestionCFE_ListaPreciosItemController_getHistorialPrecioProductoPage, idProducto, idListaPrecios, usuario.Login, page));
 
             var idEmpresa = ListaPrecios.Get(idListaPrecios, false).IdEmpresa;
@@ -258,9 +258,9 @@ namespace GestionCFE.Controllers
         [Utils.AuthorizeApi(features = new Features[] { Features.ListasPreciosOperaciones, Features.ListasPreciosImportarExportar })]
         public List<Utils.DropDownListItem> GetFamiliasProductos()
         {
-            var usuario = (Usuario)HttpContext.Current.Session[Utils.Constants.SESSION_USUARIO_LOGEADO];
+            var usuario = (Usuario)HttpContext.Current.Session[Utils.Constantes.SESSION_USUARIO_LOGEADO];
             Logger.Instance.Log(LogType.Info, String.Format(Resources.Messages.Log_GestionCFE_ListaPreciosItemController_getFamiliasProductos, usuario.NombreFantasiaEmpresa, usuario.Login));
-            var familias = BelreVex.Cfe.Common.Entities.FamiliaProductos.GetAll((int)HttpContext.Current.Session[Utils.Constants.SESSION_IDEMPRESA_SELECCIONADA]);
+            var familias = BelreVex.Cfe.Common.Entities.FamiliaProductos.GetAll((int)HttpContext.Current.Session[Utils.Constantes.SESSION_IDEMPRESA_SELECCIONADA]);
 
             if (familias == null)
             {

@@ -19,6 +19,12 @@ namespace GestionCFE.Utils
             return string.Equals(ConfigurationManager.AppSettings["EsInstanciaDeCylarix"], "true", StringComparison.OrdinalIgnoreCase);
         }
 
+        /// <summary>True when this portal is the maker's cloud service (appSettings EsServicioEnLaNubeCylarix).</summary>
+        public static bool EsServicioEnLaNubeCylarix()
+        {
+            return string.Equals(ConfigurationManager.AppSettings["EsServicioEnLaNubeCylarix"], "true", StringComparison.OrdinalIgnoreCase);
+        }
+
         /// <summary>True when the session's user holds the feature.</summary>
         public static bool autorizarFeatureUsuario(Features feature)
         {

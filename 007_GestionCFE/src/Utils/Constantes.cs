@@ -21,10 +21,17 @@ namespace GestionCFE.Utils
 
         /// <summary>The signed-in user's session key under the name the import screens use.</summary>
         public const string Clave_Usuario_Session = BelreVex.Cfe.Common.Constants.SessionUsuario;
+        public const string SCUSUARIO = BelreVex.Cfe.Common.Constants.SessionUsuario;
+        public const string SESSION_USUARIO_LOGEADO = BelreVex.Cfe.Common.Constants.SessionUsuario;
+        public const string SESSION_IDEMPRESA_SELECCIONADA = BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa;
 
         /// <summary>DGI codes of a receiver's document type (import files): RUT, identity card, and a foreigner's id (NIE).</summary>
         public const string tipoDocRUCcodigo = "2";
         public const string tipoDocCIcodigo = "3";
         public const string tipoDocNIEcodigo = "7";
+
+        /// <summary>Answers of the recurring-billing actions: empty when there was no error, else the message.</summary>
+        public const string No_hay_error = "";
+        public const string Hubo_un_error = "Hubo un error";
     }
 }

@@ -180,4 +180,69 @@ namespace GestionCFE
         public const string SimboloPesos = " $";
         public const string Separator = " - ";
     }
+
+    /// <summary>What a screen shows, and the browser sends back, in place of a stored secret (as EmpresaController and SucursalController mark their passwords).</summary>
+    public static class CodMasked
+    {
+        public const string Cod = "0c8e4b0ef74f592017ee9a36637436c3";
+    }
+
+    /// <summary>Names of company parameters (ParametroNvDeEmpresa) the screens read.</summary>
+    public static class ParametroNv
+    {
+        /// <summary>The company's mandatory legends (the server's PARAMETRO_LEYENDAS_OBLIGATORIAS).</summary>
+        public const string LEYENDAS_REQUERIDAS = "LEYENDAS_OBLIGATORIAS";
+    }
+
+    /// <summary>Session keys, view names and messages of the product families and mandatory legends screens.</summary>
+    public static class Const
+    {
+        public const string usuario = Constants.SessionUsuario;
+        public const string empresaAbonadaseleccionada = Constants.ViewBagIdEmpresa;
+        public const string SIN_AUTORIZACION = "No está autorizado a realizar esta operación.";
+        public const string ASSOCIATED_TREE = "FamiliaProductosArbol";
+        public const string FAMILIA_PRODUCTOS_EDIT_ADD = "FamiliaProductosEditAdd";
+        public const string RESULTADO = "Resultado";
+        public const string RESULTADO_ELIMINAR = "ResultadoEliminar";
+        public const string ERROR = "Error";
+        public const string MENSAJE_NODO_RAIZ_EXISTENTE = "Ya existe una familia de productos raíz.";
+    }
+
+    public static class Parameters
+    {
+        public const string SessionUsuario = Constants.SessionUsuario;
+    }
+
+    public static class AppResources
+    {
+        /// <summary>The answer of an API request that succeeded.</summary>
+        public const string RequestSuccess = "OK";
+    }
+
+    /// <summary>The envelope list's search kinds, as the screen posts them.</summary>
+    public enum FilterType
+    {
+        FilterByFecha = 0,
+        FilterByEstado = 1,
+        FilterByRutReceptor = 2,
+        FilterByEncolado = 3,
+    }
+
+    /// <summary>Texts of the portal's log lines.</summary>
+    public static class Resources
+    {
+        public static class Messages
+        {
+            public const string Log_GestionCFE_ListaPreciosItemController_getListaPreciosItem = "ListaPreciosItemController.getListaPreciosItem lista {0} ({1}) usuario {2}";
+            public const string Log_GestionCFE_ListaPreciosItemController_updateListaPreciosItem = "ListaPreciosItemController.updateListaPreciosItem item {0} usuario {1}";
+            public const string Log_GestionCFE_ListaPreciosItemController_getHistorialPrecioProducto = "ListaPreciosItemController.getHistorialPrecioProducto producto {0} lista {1} usuario {2}";
+            public const string Log_GestionCFE_ListaPreciosItemController_getHistorialPrecioProductoPage = "ListaPreciosItemController.getHistorialPrecioProductoPage producto {0} lista {1} usuario {2} página {3}";
+            public const string Log_GestionCFE_ListaPreciosItemController_getFamiliasProductos = "ListaPreciosItemController.getFamiliasProductos empresa {0} usuario {1}";
+        }
+    }
+
+    public static class ApplicationConstants
+    {
+        public const string User = Constants.SessionUsuario;
+    }
 }

@@ -29,6 +29,10 @@ namespace BelreVex.Cfe.Common.Entities
         [DataMember]
         public string CodigoTerminal { get; set; }
 
+        /// <summary>Names the portal's cash-register screen shows beside it (007 CajaController fills them); not stored.</summary>
+        public string NombreFantasiaEmpresa { get; set; }
+        public string NombreSucursal { get; set; }
+
         [DataMember]
         public string CodigoTerminalPos2000 { get; set; }
 

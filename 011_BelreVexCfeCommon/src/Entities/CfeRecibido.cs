@@ -109,6 +109,12 @@ namespace BelreVex.Cfe.Common.Entities
         [DataMember]
         public List<int> Etiquetas { get; set; }
 
+        /// <summary>Loads the ids of the tags this CFE carries into Etiquetas (007 CfeRecibidoController.3).</summary>
+        public void CargarEtiquetasCfeRecibido()
+        {
+            Etiquetas = EntityServices.ObtenerIdsEtiquetaDeCfeRecibido(Id);
+        }
+
         [DataMember]
         public Boolean? SecretoProfesionalValidado { get; set; }
 

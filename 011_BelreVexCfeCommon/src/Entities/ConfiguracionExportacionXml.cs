@@ -16,6 +16,9 @@ namespace BelreVex.Cfe.Common.Entities
 	/// </summary>
 	public class ConfiguracionExportacionXml
 	{
+		/// <summary>Name of the company parameter that holds the export settings (as 007 ExportarCFEController reads it).</summary>
+		public const string CLAVE_PARAMETRO = "CONFIGURACION_EXPORTACION";
+
 		public ConfiguracionExportacionXml()
 		{
 		}

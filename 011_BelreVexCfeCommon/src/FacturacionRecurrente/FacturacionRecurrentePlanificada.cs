@@ -77,7 +77,7 @@ namespace BelreVex.Cfe.Common.FacturacionRecurrente
         /// <summary>
         /// A null habilitada is passed through to the service rather than narrowed here.
         /// </summary>
-        public static List<FacturacionRecurrentePlanificada> GetByIdEmpresa(int idEmpresa, bool? habilitada)
+        public static List<FacturacionRecurrentePlanificada> GetByIdEmpresa(int idEmpresa, bool? habilitada = null)
         {
             return EntityServices.GetFacturacionRecurrentePlanificadaByIdEmpresa(idEmpresa, habilitada);
         }

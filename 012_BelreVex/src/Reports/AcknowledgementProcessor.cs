@@ -676,7 +676,7 @@ namespace Reports
 
 		    if (sobreEmitido.EsEnvioADgi || sobreEmitido.Estado == EstadoSobreEmitido.EsperandoRespuesta)
 			    sobreEmitido.Estado = EstadoSobreEmitido.AceptadoSegundaRespuestaRecibida;
-		    if (!sobreEmitido.EsEnvioADgi && sobreEmitido.ModoDeEnvio == Parameter.MODO_DE_ENVIO_EMAIL)
+		    if (!sobreEmitido.EsEnvioADgi && sobreEmitido.ModoDeEnvio == ModosDeEnvio.Pdf)
 			    sobreEmitido.FechaReintentoEnvio = DateTime.Now.AddDays(20.0);
 
 		    dalServices.UpdateSobreEmitidoPrimeraRespuesta(trxDesc, sobreEmitido);
@@ -1412,7 +1412,7 @@ namespace Reports
                                 continue;
                             }
 
-                            cfeEmitido.RechazadoPorReceptor = det.Estado == ACKCFEdefType_PartesACKCFE_DetEstado.RECHAZADO;
+                            cfeEmitido.RechazadoPorReceptor = det.Estado == ACKCFEdefType_PartesACKCFE_DetEstado.BE;
 
                             if (cfeEmitido.RechazadoPorReceptor.Value)
                             {
@@ -1477,7 +1477,7 @@ namespace Reports
                             long bitacoraCfeId = dalServices.InsertBitacoraCfeEmitido(trxDesc,bitCfeEmitido, false);
 
                             ActionRegistry.GetInstance().
-                                RunForEmittedCfe((cfeEmitido.RechazadoPorReceptor.Value ? TipoDesencadenadorAccion.OnCfeEmitidoRechazadoReceptor : TipoDesencadenadorAccion.OnCfeEmitidoRechazadoDgi), 
+                                RunForEmittedCfe((cfeEmitido.RechazadoPorReceptor.Value ? TipoDesencadenadorAccion.CfeEmitidoRechazadoReceptor : TipoDesencadenadorAccion.CfeEmitidoRechazadoDgi), 
                                     trxDesc, cfeEmitido, null);
                             #endregion
                         }

@@ -216,7 +216,7 @@ namespace Reports
 				// adopted instead of being emitted again.
 				if (sobreEmitido.CantidadDeEnviosSobre > 1)
 				{
-					using ITransactionDescriptor trxDesc = dalServices.GetTransactionDescriptor(startTransaction: true);
+					using ITransactionDescriptor trxDesc = dalServices.GetTransactionDescriptor(createTransaction: true);
 					cfesEmitidos = dalServices.GetCfeEmitidoByIdSobreEmitidoFirst(trxDesc, sobreEmitido.Id, int.MaxValue, out var _);
 					// An envelope with no CFEs has nothing to look up by. The BugException ends
 					// this attempt as a failure.
@@ -318,7 +318,7 @@ namespace Reports
 				// errores". From count 3 on, no entries are added for the envelope or its CFEs.
 				if (sobreEmitido.CantidadDeEnviosSobre < 3)
 				{
-					using ITransactionDescriptor trxDesc2 = dalServices.GetTransactionDescriptor(startTransaction: true);
+					using ITransactionDescriptor trxDesc2 = dalServices.GetTransactionDescriptor(createTransaction: true);
 					dalServices.InsertBitacoraSobreEmitido(trxDesc2, new BitacoraSobreEmitido
 					{
 						IdSobreEmitido = sobreEmitido.Id,
@@ -349,7 +349,7 @@ namespace Reports
 				}
 				// Timestamps and count are persisted before the network call, so they are stored
 				// even when the call throws or never returns.
-				using (ITransactionDescriptor trxDesc3 = dalServices.GetTransactionDescriptor(startTransaction: true))
+				using (ITransactionDescriptor trxDesc3 = dalServices.GetTransactionDescriptor(createTransaction: true))
 				{
 					dalServices.UpdateSobreEmitidoPrimeraRespuesta(trxDesc3, sobreEmitido);
 					trxDesc3.Transaction.Commit();
@@ -421,7 +421,7 @@ namespace Reports
 				{
 					sobreEmitido.XmlOErrorRespuestaSobre = text3;
 				}
-				using (ITransactionDescriptor trxDesc4 = dalServices.GetTransactionDescriptor(startTransaction: true))
+				using (ITransactionDescriptor trxDesc4 = dalServices.GetTransactionDescriptor(createTransaction: true))
 				{
 					dalServices.UpdateSobreEmitidoPrimeraRespuesta(trxDesc4, sobreEmitido);
 					trxDesc4.Transaction.Commit();
@@ -552,7 +552,7 @@ namespace Reports
 					sobreEmitido.FechaHoraRespuestaCons = DateTime.Now.AddHours(hours);
 				}
 				sobreEmitido.XmlOErrorSegundaRespuesta = text3 ?? $"Message:{exception.Message}\r\n\r\nXml Respuesta:{text2}";
-				using (ITransactionDescriptor trxDesc2 = dalServices.GetTransactionDescriptor(startTransaction: true))
+				using (ITransactionDescriptor trxDesc2 = dalServices.GetTransactionDescriptor(createTransaction: true))
 				{
 					dalServices.UpdateSobreEmitidoSegundaRespuesta(trxDesc2, sobreEmitido);
 					trxDesc2.Transaction.Commit();
@@ -596,8 +596,8 @@ namespace Reports
 			}
 			// Reloaded after the state change, so the current version and its children come from
 			// storage rather than from the caller's instance.
-			reporte = Reporte.Get(reporte.Id, loadChildreen: false);
-			VersionReporte currentVersion = reporte.GetCurrentVersion(loadChildreen: true);
+			reporte = Reporte.Get(reporte.Id, cargarPropiedadesExtendidas: false);
+			VersionReporte currentVersion = reporte.GetCurrentVersion(getXml: true);
 			if (currentVersion == null)
 			{
 				logger.Error($"La version del reporte de id {reporte.Id} con secuecia envio {reporte.SecuenciaEnvio} es null");
@@ -719,7 +719,7 @@ namespace Reports
 				{
 					currentVersion.XmlOErrorRespuesta = text5 ?? exception.ToString();
 				}
-				using (ITransactionDescriptor trxDesc = dalServices.GetTransactionDescriptor(startTransaction: true))
+				using (ITransactionDescriptor trxDesc = dalServices.GetTransactionDescriptor(createTransaction: true))
 				{
 					// When the report already carries ConError in memory, that state is written in
 					// the same transaction as the version update.

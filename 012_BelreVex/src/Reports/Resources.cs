@@ -76,5 +76,10 @@ namespace Reports
         public const string SobreReceptorSinCfeVigentes = "El sobre del receptor no tiene CFE vigentes.";
         public const string TimeoutValidarAgotarPoolXsdManejarCantidadDeRequestsSimultaneos = "Tiempo agotado esperando un validador de esquemas libre.";
         public const string Variante2DeDgiMajoraInformarChequearElCertificadoDgi = "Verifique el certificado de la DGI.";
+        public const string ErrorEnNroCfEnAckCfeErrorEnElFormato = "Número de CFE con formato erróneo en el acuse de recibo de CFE: {0}";
+        public const string ErrorTipoYSerieYNroAprobCfeRcfEnAckCfeNoPertenceAlSobreEmitidoIdSobreSun = "El CFE {0} {1}-{2} del acuse de recibo no pertenece al sobre emitido {3}.";
+        public const string ErrorEnSchemaDelRespXsdRespAckPartesCfeRecibidoXXXmlParaDebugYValida = "La respuesta no cumple el esquema: {0}";
+        public const string ErrorEnIdSobreEmitidoAckSobreLocalErradoOPendientesInstalUpdateMasiva = "El sobre emitido {0} no coincide con el del acuse de recibo del sobre ({1}).";
+        public const string ErrorEnIdSobreEmitidoAckCfeLocalErradoOPendientesInstalUpdateMasiva = "El sobre emitido {0} no coincide con el del acuse de recibo de CFE ({1}).";
     }
 }

@@ -399,13 +399,13 @@ namespace BelreVex.Cfe.Core
             finally
             {
                 // This store also saves the run count and first-run date set by the caller. It is
-                // skipped when there is no context or fire time.
-                if (context != null && context.FireTimeUtc.HasValue)
+                // skipped when there is no context (Quartz 3 always gives the fire time).
+                if (context != null)
                 {
                     // Elapsed time runs from the trigger's fire time, not from the start of this
                     // process, so it includes earlier processes run in the same firing. The int
                     // cast truncates: 2.9 minutes adds 2.
-                    TimeSpan transcurrido = DateTimeOffset.UtcNow - context.FireTimeUtc.Value;
+                    TimeSpan transcurrido = DateTimeOffset.UtcNow - context.FireTimeUtc;
                     using (ITransactionDescriptor transaccion = DalServices.GetTransactionDescriptor(IsolationLevel.ReadCommitted))
                     {
                         proceso.TiempoTotalEjecucionEnMin = proceso.TiempoTotalEjecucionEnMin.HasValue

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
 using Cylarix.LibUcfe.Entities;
-using RangoCae = Cylarix.LibUcfe.Dal.RangoCae;
+using System.Linq;
+using Cylarix.LibUcfe.Dal;
+using CfeInfo = Cylarix.LibUcfe.Entities.CfeInfo;
 
 namespace CaeRanges
 {
@@ -46,6 +48,25 @@ namespace CaeRanges
         public bool HasPendingRequest(int cfeType) => throw NoSchema();
         public int CountAvailableNumbers(int cfeType) => throw NoSchema();
         public void EnqueueRangeRequest(int cfeType) => throw NoSchema();
-        public void InsertRangeAndClearQueue(int cfeType, RangoCae range, SolicitudRangosCae request) => throw NoSchema();
+        public int InsertRangeAndClearQueue(int cfeType, RangoCae range, SolicitudRangosCae request) => throw NoSchema();
+        public int ConsumeTrace() => throw NoSchema();
+        public bool HasNoPendingCfes() => throw NoSchema();
+        public bool HasNoPendingCardTransactions() => throw NoSchema();
+        public bool IsCfeNumberFree(long cfeId) => throw NoSchema();
+        public CfeInfo GetCfeInfo(long cfeId) => throw NoSchema();
+        public CfeInfo FindCfeByUuid(string uuid) => throw NoSchema();
+
+        /// <summary>This point of sale's row.</summary>
+        public Pos GetPos()
+        {
+            using (var db = new PosContextDataContext(posContext.PosConfiguration.ConexionBaseDatos))
+                return db.GetTable<Pos>().Single(p => p.IdPos == posContext.PosId);
+        }
+
+        public RangoCae FindCaeRange(int rangeId)
+        {
+            using (var db = new PosContextDataContext(posContext.PosConfiguration.ConexionBaseDatos))
+                return db.GetTable<RangoCae>().SingleOrDefault(r => r.IdRangoCae == rangeId);
+        }
     }
 }

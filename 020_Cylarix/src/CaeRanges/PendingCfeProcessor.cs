@@ -462,7 +462,7 @@ namespace CaeRanges
                     }
                     else
                         // La carga del CFE es exactamente igual y por lo tanto se devuelve el estado almacenado
-                        state = responseMapper.FromStoredCfe(storedCfe);
+                        state = CfeResponseMapper.FromCfeInfo(storedCfe);
 
                     return state;
                 }
@@ -805,7 +805,7 @@ namespace CaeRanges
                 return;
             }
 
-            if (!CfeStructureValidator.Validate(cfe, cfeBase, pos, errors))
+            if (!CfeStructureValidator.ValidateTotales(cfe, cfeBase, pos, errors))
             {
                 state.Error = true;
                 state.CodigoRespuesta = StringTable.Get(160003);

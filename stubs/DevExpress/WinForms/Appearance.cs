@@ -41,6 +41,8 @@ namespace DevExpress.Utils
         protected bool IsLockUpdate { get { return lockUpdate != 0; } }
         public virtual void Assign(BaseOptions options) { }
 
+        /// <summary>True when the options are to be written for the owner (a component being designed or not).</summary>
+        public virtual bool ShouldSerialize(IComponent owner) { return ShouldSerialize(); }
         /// <summary>True when a property with a default value differs from it.</summary>
         public virtual bool ShouldSerialize()
         {

@@ -38,6 +38,8 @@ namespace DevExpress.XtraEditors
     public interface IDXControl
     {
         Control Control { get; }
+        void OnLookAndFeelStyleChanged(object sender);
+        void OnAppearanceChanged(object sender);
     }
 }
 
@@ -177,6 +179,16 @@ namespace DevExpress.Utils.Helpers
         public static System.Reflection.FieldInfo Try(string name)
         {
             return typeof(T).GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
+        }
+        /// <summary>The first instance field found under one of the names (they differ between frameworks); throws when none is.</summary>
+        public static System.Reflection.FieldInfo Ensure(params string[] names)
+        {
+            foreach (string name in names)
+            {
+                var field = Try(name);
+                if (field != null) return field;
+            }
+            throw new MissingFieldException(typeof(T).FullName, string.Join("/", names));
         }
     }
 }

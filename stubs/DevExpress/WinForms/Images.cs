@@ -204,7 +204,6 @@ namespace DevExpress.Utils
     }
     public static class AssemblyInfo { public const string SRAssemblyBarsSr = "DevExpress.XtraBars", SRAssemblyDataSr = "DevExpress.Data", SRAssemblyDesign = "DevExpress.Design", SRAssemblyDesignFull = "DevExpress.Design", SRAssemblyDesignSr = "DevExpress.Design", SRAssemblyEditorsDesignFull = "DevExpress.XtraEditors.Design", SRAssemblyEditorsSr = "DevExpress.XtraEditors", SRAssemblyGridSr = "DevExpress.XtraGrid", SRAssemblyLayoutSr = "DevExpress.XtraLayout", SRAssemblyNavBarSr = "DevExpress.XtraNavBar", SRAssemblyTreeListSr = "DevExpress.XtraTreeList", SRAssemblyUtilsSr = "DevExpress.Utils", SRVersionPostfixSr = ""; }
     public enum RoundMode { Down, Up, Round }
-    public class PopupArgs {  }
 }
 namespace DevExpress.Utils.Win
 {

@@ -152,7 +152,11 @@ namespace DevExpress.XtraEditors.ViewInfo
         }
 
         /// <summary>True only for a split button, whose arrow part takes its own clicks.</summary>
-        public bool IsArrowButtonContainsPoint(Point point) { return Button.IsSplitButtonVisible && ArrowButtonBounds.Contains(point); }
+        public bool IsArrowButtonContainsPoint(Point point)
+        {
+            if (!IsReady) CalcViewInfo(null, OwnerControl.ClientRectangle);
+            return Button.IsSplitButtonVisible && ArrowButtonBounds.Contains(point);
+        }
 
         public void UpdateArrowButtonState()
         {

@@ -54,36 +54,15 @@ namespace DevExpress.Utils.Drawing
     /// <summary>An appearance with the extra state of animated items.</summary>
     public class AppearanceObjectEx : AppearanceObject { }
     public enum ImageLayoutMode { BottomCenter, BottomLeft, BottomRight, MiddleCenter, MiddleLeft, MiddleRight, Original, Squeeze, Stretch, StretchHorizontal, StretchVertical, TopCenter, TopLeft, TopRight, ZoomInside, ZoomOutside }
-    public enum ImageAlignmentMode { BottomCenter, BottomLeft, BottomRight, MiddleCenter, MiddleLeft, MiddleRight, TopCenter, TopLeft, TopRight }
-    public enum GlyphTextSymbolCount { One, Two }
+    public enum GlyphTextSymbolCount { One }
     public enum GlyphTextCaseMode { Default }
     public enum GlyphBackgroundType { Rectangle }
     public enum GlyphColorMode { All }
+    public enum ImageAlignmentMode { BottomCenter, BottomLeft, BottomRight, MiddleCenter, MiddleLeft, MiddleRight, TopCenter, TopLeft, TopRight }
 }
 namespace DevExpress.Utils.Drawing.Animation
 {
-    public class BitmapFadeAnimationInfo {
-        protected virtual void DrawFrame(GraphicsCache cache) { }
-    }
     public struct SplineNode { public static readonly SplineNode Empty = new SplineNode(); }
-    public interface IAnimatedItem
-    {
-        Rectangle AnimationBounds { get; }
-        int AnimationInterval { get; }
-        int[] AnimationIntervals { get; }
-        AnimationType AnimationType { get; }
-        int FramesCount { get; }
-        int GetAnimationInterval(int frameIndex);
-        bool IsAnimated { get; }
-        void OnStart();
-        void OnStop();
-        object Owner { get; }
-        void UpdateAnimation(BaseAnimationInfo info);
-    }
-    public interface IImageAnimationProviderListener
-    {
-    }
-    public enum AnimatedImageLoopMode { UseSourceImageLoopCount }
 }
 namespace DevExpress.Utils.Menu
 {
@@ -234,12 +213,6 @@ namespace DevExpress.Utils
             return image == null || size.IsEmpty || image.Size == size ? image : new Bitmap(image, size);
         }
     }
-}
-namespace DevExpress.Utils.Text
-{
-    public class StringBlock {  }
-    public class StringCalculateArgsBase {  }
-    public class HyperlinkSettings {  }
 }
 namespace DevExpress.Data
 {

@@ -6,6 +6,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -102,6 +103,13 @@ namespace DevExpress.Utils
         }
     }
 
+    /// <summary>The halves of a Windows message parameter.</summary>
+    public static class Win32
+    {
+        public static int LoWord(IntPtr value) { return unchecked((short)(long)value); }
+        public static int HiWord(IntPtr value) { return unchecked((short)((long)value >> 16)); }
+    }
+
     public static class ControlUtils
     {
         /// <summary>Keeps a popup of the given size at the location on the screen that holds the owner.</summary>
@@ -137,6 +145,14 @@ namespace DevExpress.Utils
 
     public static class AssemblyHelper
     {
+        public static string GetPartialName(Assembly assembly) { return assembly.GetName().Name; }
+        /// <summary>The DevExpress assembly of that name, or null when it cannot be loaded.</summary>
+        public static Assembly LoadDXAssembly(string partialName)
+        {
+            try { return Assembly.Load(partialName); }
+            catch (IOException) { return null; }
+            catch (BadImageFormatException) { return null; }
+        }
         /// <summary>The manifest resource whose name ends with the path (dots for slashes), optionally ignoring case.</summary>
         public static Stream GetResourceStream(Assembly assembly, string path, bool ignoreCase)
         {
@@ -201,6 +217,7 @@ namespace DevExpress.Utils.Extensions
             foreach (T item in new List<T>(source)) action(item);
         }
         public static T CastTo<T>(this object obj) { return (T)obj; }
+        public static void Fill<T>(this Queue<T> queue, System.Collections.IEnumerable items) { foreach (T item in items) queue.Enqueue(item); }
         public static int IndexOf<T>(this IList<T> list, Func<T, bool> match)
         {
             for (int i = 0; i < list.Count; i++) if (match(list[i])) return i;
@@ -214,5 +231,35 @@ namespace DevExpress.Utils.Extensions
         }
         public static Size Scale(this Size size, double factor) { return new Size((int)Math.Round(size.Width * factor), (int)Math.Round(size.Height * factor)); }
         public static Size Scale(this Size size, float factor) { return Scale(size, (double)factor); }
+    }
+}
+
+namespace DevExpress.Data.Helpers
+{
+    public static class SyncHelper
+    {
+        /// <summary>The current thread's synchronization context, or null when it has none.</summary>
+        public static System.Threading.SynchronizationContext TryCaptureSynchronizationContext() { return System.Threading.SynchronizationContext.Current; }
+    }
+}
+
+namespace DevExpress.Data
+{
+    public static class ListDataControllerHelper
+    {
+        /// <summary>
+        /// The type of a data source's rows: the element type of an array or a generic list/enumerable, else the type of
+        /// its integer indexer. isTypedList tells that the source describes its own rows (ITypedList).
+        /// </summary>
+        public static Type GetRowType(Type dataSourceType, out bool isTypedList)
+        {
+            isTypedList = typeof(ITypedList).IsAssignableFrom(dataSourceType);
+            if (dataSourceType.IsArray) return dataSourceType.GetElementType();
+            foreach (Type type in new[] { dataSourceType }.Concat(dataSourceType.GetInterfaces()))
+                if (type.IsGenericType && (type.GetGenericTypeDefinition() == typeof(IList<>) || type.GetGenericTypeDefinition() == typeof(IEnumerable<>)))
+                    return type.GetGenericArguments()[0];
+            PropertyInfo indexer = dataSourceType.GetProperty("Item", new[] { typeof(int) });
+            return indexer != null && indexer.PropertyType != typeof(object) ? indexer.PropertyType : null;
+        }
     }
 }

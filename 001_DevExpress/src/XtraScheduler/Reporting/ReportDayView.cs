@@ -40,7 +40,7 @@ namespace DevExpress.XtraScheduler.Reporting {
 			return new ReportDayViewAppearance();
 		}
 		protected internal override global::DevExpress.XtraScheduler.Drawing.ViewPainter CreateViewPainter() {
-			return new DevExpress.XtraScheduler.Drawing.DayViewPainterFlat(false);
+			return new global::DevExpress.XtraScheduler.Drawing.DayViewPainterFlat(false);
 		}
 		/// <summary>
 		/// Builds one design-time interval from midnight of the given date spanning VisibleDayCount
@@ -49,7 +49,7 @@ namespace DevExpress.XtraScheduler.Reporting {
 		/// </summary>
 		protected internal override TimeIntervalCollection CreateFakeTimeIntervalsCore(DateTime date) {
 			TimeIntervalCollection result = CreateTimeIntervalCollection();
-			((DevExpress.Utils.DXCollectionBase<TimeInterval>)result).Add(new TimeInterval(date.Date, TimeSpan.FromDays(VisibleDayCount)));
+			((global::DevExpress.Utils.DXCollectionBase<TimeInterval>)result).Add(new TimeInterval(date.Date, TimeSpan.FromDays(VisibleDayCount)));
 			return result;
 		}
 		#endregion

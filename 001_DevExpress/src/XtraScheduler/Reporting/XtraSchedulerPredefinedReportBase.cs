@@ -55,11 +55,11 @@ namespace DevExpress.XtraScheduler.Reporting {
 			int result = Convert.ToInt32(Math.Round((double)e.Value));
 			switch (e.Side) {
 				case MarginSide.Left:
-					Margins = new DevExpress.Drawing.DXMargins((int)e.Value, Margins.Right, Margins.Top, Margins.Bottom);
+					Margins = new global::DevExpress.Drawing.DXMargins((int)e.Value, Margins.Right, Margins.Top, Margins.Bottom);
 					CreateDocument();
 					break;
 				case MarginSide.Right:
-					Margins = new DevExpress.Drawing.DXMargins(Margins.Left, (int)e.Value, Margins.Top, Margins.Bottom);
+					Margins = new global::DevExpress.Drawing.DXMargins(Margins.Left, (int)e.Value, Margins.Top, Margins.Bottom);
 					CreateDocument();
 					break;
 				case MarginSide.All:

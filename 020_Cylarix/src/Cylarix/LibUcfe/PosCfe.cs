@@ -1,6 +1,7 @@
 using System;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using Gma.QrCodeNet.Encoding;
 using Gma.QrCodeNet.Encoding.Windows.Render;
 using Trx.Communication.Channels;
@@ -23,6 +24,8 @@ namespace Cylarix.LibUcfe
         {
             Configuracion = configuracion ?? throw new ArgumentNullException(nameof(configuracion));
             Settings = new PosCfeSettings { PosConfiguration = configuracion, Logger = LogManager.GetLogger("PosCfe") };
+            Identificacion = new CaeRanges.PosSession { PosConfiguration = configuracion, Logger = Settings.Logger };
+            repository = new CaeRanges.CaeRangeRepository(Identificacion);
             ConfiguracionCfe = new PosCfeServer { UcfeServerController = new ServerController(configuracion.HostUcfe, configuracion.PuertoUcfe ?? 0) };
             if (!configuracion.HostUcfeEsBandejaWebService && !string.IsNullOrEmpty(configuracion.HostUcfe) && configuracion.PuertoUcfe.HasValue)
                 ConfiguracionCfe.UcfeServerController.Start();
@@ -35,6 +38,46 @@ namespace Cylarix.LibUcfe
         /// <summary>The requests answered by the UCFE server's own protocol, which the first commit does not hold.</summary>
         public PosCfeQueries Charlador => throw new NotSupportedException("UCFE server query protocol not available");
         public PosCfeQueries cd016a843b3bde56c7e7b28fcf17502c7 => throw new NotSupportedException("hidden member");
+
+        /// <summary>This point of sale's session in the client database (its id and configuration).</summary>
+        internal CaeRanges.PosSession Identificacion { get; private set; }
+
+        private readonly CaeRanges.CaeRangeRepository repository;
+
+        // Card transactions of this point of sale in the client database (Pos2000 link). States:
+        // 0 new, 1 pending, 4 approved, 5 closed (see Pos2000Gateway).
+        public Dal.TransaccionTarjeta RecuperarTransaccionTarjeta(int id) => ConsultarTransacciones(t => t.Id == id);
+        public Dal.TransaccionTarjeta RecuperarTransaccionTarjeta(string idTransaccion) => ConsultarTransacciones(t => t.IdTransaccion == idTransaccion);
+
+        /// <summary>The sale that a void or refund refers to: same terminal and merchant, its ticket and date.</summary>
+        public Dal.TransaccionTarjeta RecuperarTransaccionTarjetaOriginal(Dal.TransaccionTarjeta transaccion) =>
+            ConsultarTransacciones(t => t.Ticket == transaccion.TicketOriginal && t.NumeroTerminal == transaccion.NumeroTerminal && t.CodigoComercio == transaccion.CodigoComercio
+                && t.FechaHoraTransaccion.HasValue && transaccion.FechaOriginal.HasValue && t.FechaHoraTransaccion.Value.Date == transaccion.FechaOriginal.Value.Date);
+
+        public Dal.TransaccionTarjeta UltimaTransaccionTarjeta(int estado) => repository.GetFirstTransactionByState(estado);
+
+        public Dal.TransaccionTarjeta ObtenerUltimaTransaccionTarjeta()
+        {
+            using (var db = new Dal.PosContextDataContext(Configuracion.ConexionBaseDatos))
+                return db.TransaccionTarjetas.Where(t => t.IdPos == Identificacion.PosId).OrderByDescending(t => t.Id).FirstOrDefault();
+        }
+
+        public void InsertarTransaccionTarjeta(Dal.TransaccionTarjeta transaccion) => repository.InsertCardTransaction(transaccion, false);
+        public void ActualizarTransaccionTarjeta(Dal.TransaccionTarjeta transaccion, bool aplicarCondicion) => repository.InsertCardTransaction(transaccion, aplicarCondicion);
+        public void ActualizarEstadoTransaccionTarjeta(Dal.TransaccionTarjeta transaccion, bool aplicarCondicion) => repository.UpdateCardTransactionState(transaccion, aplicarCondicion);
+
+        /// <summary>A pending transaction (state 1) of the acquirer, or of any acquirer when none is named.</summary>
+        public bool TieneAccionPendiente(string idAdquirente = null) =>
+            ConsultarTransacciones(t => t.Estado == 1 && (idAdquirente == null || t.IdAdquirente == idAdquirente)) != null;
+
+        /// <summary>What an approved action of an acquirer changes in the client database is not in the first commit.</summary>
+        public void ProcesarNumeroAccion(string idAdquirente) => throw new NotSupportedException("Pos2000 action processing not available");
+
+        private Dal.TransaccionTarjeta ConsultarTransacciones(System.Linq.Expressions.Expression<Func<Dal.TransaccionTarjeta, bool>> condicion)
+        {
+            using (var db = new Dal.PosContextDataContext(Configuracion.ConexionBaseDatos))
+                return db.TransaccionTarjetas.Where(t => t.IdPos == Identificacion.PosId).Where(condicion).OrderBy(t => t.Id).FirstOrDefault();
+        }
 
         public bool ClaveCertificadoCargada { get; private set; }
         public string AsignarClaveDeCertificado(string clave) => throw new NotSupportedException("UCFE server certificate protocol not available");

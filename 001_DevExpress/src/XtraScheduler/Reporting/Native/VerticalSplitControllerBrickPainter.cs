@@ -42,7 +42,7 @@ namespace DevExpress.XtraScheduler.Reporting.Native {
 			// Anti-aliased text is forced so that table cell images render text the same way no
 			// matter what the caller's graphics defaults are.
 			return CreateTableCellImageCore(exportProvider, rect, false, x => {
-				x.TextRenderingHint = DevExpress.Drawing.DXTextRenderingHint.AntiAlias;
+				x.TextRenderingHint = global::DevExpress.Drawing.DXTextRenderingHint.AntiAlias;
 			});
 		}
 		protected internal override void FillXlTableCellInternal(IXlExportProvider exportProvider) {
@@ -87,7 +87,7 @@ namespace DevExpress.XtraScheduler.Reporting.Native {
 				// falls outside the smaller bitmap and is cut off.
 				g.DrawImage(image, clientBoundsWithoutBorders.X, clientBoundsWithoutBorders.Y);
 			}
-			return (DevExpress.XtraPrinting.Native.ImageHelper.ToDXImage(bitmapWithBorders));
+			return (global::DevExpress.XtraPrinting.Native.ImageHelper.ToDXImage(bitmapWithBorders));
 		}
 		/// <summary>
 		/// Returns a rectangle whose size is the bounds minus one border width per bordered side,

@@ -22,16 +22,16 @@ namespace DevExpress.XtraScheduler.Reporting.Native {
 			calendarControl1.SizeF = new SizeF(350f, 142f);
 		}
 		public static void InitTimeIntervalInfo(TimeIntervalInfo timeIntervalInfo1) {
-			timeIntervalInfo1.Font = new DevExpress.Drawing.DXFont("Times New Roman", 20f);
+			timeIntervalInfo1.Font = new global::DevExpress.Drawing.DXFont("Times New Roman", 20f);
 			timeIntervalInfo1.AutoScaleFont = false;
 			timeIntervalInfo1.ForeColor = Color.Navy;
 		}
 		public static void InitSmallTimeIntervalInfo(TimeIntervalInfo timeIntervalInfo1) {
-			timeIntervalInfo1.Font = new DevExpress.Drawing.DXFont("Times New Roman", 14f);
+			timeIntervalInfo1.Font = new global::DevExpress.Drawing.DXFont("Times New Roman", 14f);
 			timeIntervalInfo1.AutoScaleFont = false;
 		}
 		public static void InitResourceInfo(ResourceInfo resourceInfo1) {
-			resourceInfo1.Font = new DevExpress.Drawing.DXFont("Times New Roman", 20f);
+			resourceInfo1.Font = new global::DevExpress.Drawing.DXFont("Times New Roman", 20f);
 			resourceInfo1.ForeColor = Color.Navy;
 			resourceInfo1.AutoScaleFont = false;
 		}
@@ -258,30 +258,30 @@ namespace DevExpress.XtraScheduler.Reporting.Native {
 			XtraSchedulerReportHelper.ArrangeMonthly(this);
 		}
 		void InitializeComponent() {
-			this.calendarControl1 = new DevExpress.XtraScheduler.Reporting.CalendarControl();
-			this.dayOfWeekHeaders1 = new DevExpress.XtraScheduler.Reporting.DayOfWeekHeaders();
-			this.timeIntervalInfo1 = new DevExpress.XtraScheduler.Reporting.TimeIntervalInfo();
-			this.detail = new DevExpress.XtraReports.UI.DetailBand();
-			this.reportMonthView1 = new DevExpress.XtraScheduler.Reporting.ReportMonthView();
-			this.horizontalWeek1 = new DevExpress.XtraScheduler.Reporting.HorizontalWeek();
-			this.horizontalResourceHeaders1 = new DevExpress.XtraScheduler.Reporting.HorizontalResourceHeaders();
+			this.calendarControl1 = new global::DevExpress.XtraScheduler.Reporting.CalendarControl();
+			this.dayOfWeekHeaders1 = new global::DevExpress.XtraScheduler.Reporting.DayOfWeekHeaders();
+			this.timeIntervalInfo1 = new global::DevExpress.XtraScheduler.Reporting.TimeIntervalInfo();
+			this.detail = new global::DevExpress.XtraReports.UI.DetailBand();
+			this.reportMonthView1 = new global::DevExpress.XtraScheduler.Reporting.ReportMonthView();
+			this.horizontalWeek1 = new global::DevExpress.XtraScheduler.Reporting.HorizontalWeek();
+			this.horizontalResourceHeaders1 = new global::DevExpress.XtraScheduler.Reporting.HorizontalResourceHeaders();
 			((System.ComponentModel.ISupportInitialize)(this.reportMonthView1)).BeginInit();
 			((System.ComponentModel.ISupportInitialize)(this)).BeginInit();
-			this.calendarControl1.LocationFloat = new DevExpress.Utils.PointFloat(283F, 8F);
+			this.calendarControl1.LocationFloat = new global::DevExpress.Utils.PointFloat(283F, 8F);
 			this.calendarControl1.Name = "calendarControl1";
 			this.calendarControl1.SizeF = new System.Drawing.SizeF(358F, 142F);
 			this.calendarControl1.TimeCells = this.horizontalWeek1;
 			this.calendarControl1.View = this.reportMonthView1;
-			this.dayOfWeekHeaders1.LocationFloat = new DevExpress.Utils.PointFloat(0F, 175F);
+			this.dayOfWeekHeaders1.LocationFloat = new global::DevExpress.Utils.PointFloat(0F, 175F);
 			this.dayOfWeekHeaders1.Name = "dayOfWeekHeaders1";
 			this.dayOfWeekHeaders1.SizeF = new System.Drawing.SizeF(650F, 25F);
 			this.dayOfWeekHeaders1.TimeCells = this.horizontalWeek1;
 			this.dayOfWeekHeaders1.View = this.reportMonthView1;
-			this.timeIntervalInfo1.LocationFloat = new DevExpress.Utils.PointFloat(25F, 33F);
+			this.timeIntervalInfo1.LocationFloat = new global::DevExpress.Utils.PointFloat(25F, 33F);
 			this.timeIntervalInfo1.Name = "timeIntervalInfo1";
 			this.timeIntervalInfo1.SizeF = new System.Drawing.SizeF(233F, 92F);
 			this.timeIntervalInfo1.TimeCells = this.horizontalWeek1;
-			this.detail.Controls.AddRange(new DevExpress.XtraReports.UI.XRControl[] {
+			this.detail.Controls.AddRange(new global::DevExpress.XtraReports.UI.XRControl[] {
             this.horizontalResourceHeaders1,
             this.dayOfWeekHeaders1,
             this.timeIntervalInfo1,
@@ -289,20 +289,20 @@ namespace DevExpress.XtraScheduler.Reporting.Native {
             this.horizontalWeek1});
 			this.detail.HeightF = 906F;
 			this.detail.Name = "Detail";
-			this.detail.Padding = new DevExpress.XtraPrinting.PaddingInfo(0, 0, 0, 0, 100F);
-			this.detail.PageBreak = DevExpress.XtraReports.UI.PageBreak.BeforeBandExceptFirstEntry;
-			this.detail.TextAlignment = DevExpress.XtraPrinting.TextAlignment.TopLeft;
-			this.reportMonthView1.GroupType = DevExpress.XtraScheduler.SchedulerGroupType.Date;
+			this.detail.Padding = new global::DevExpress.XtraPrinting.PaddingInfo(0, 0, 0, 0, 100F);
+			this.detail.PageBreak = global::DevExpress.XtraReports.UI.PageBreak.BeforeBandExceptFirstEntry;
+			this.detail.TextAlignment = global::DevExpress.XtraPrinting.TextAlignment.TopLeft;
+			this.reportMonthView1.GroupType = global::DevExpress.XtraScheduler.SchedulerGroupType.Date;
 			this.horizontalWeek1.HorizontalHeaders = this.horizontalResourceHeaders1;
-			this.horizontalWeek1.LocationFloat = new DevExpress.Utils.PointFloat(0F, 200F);
+			this.horizontalWeek1.LocationFloat = new global::DevExpress.Utils.PointFloat(0F, 200F);
 			this.horizontalWeek1.Name = "horizontalWeek1";
 			this.horizontalWeek1.SizeF = new System.Drawing.SizeF(650F, 700F);
 			this.horizontalWeek1.View = this.reportMonthView1;
-			this.horizontalResourceHeaders1.LocationFloat = new DevExpress.Utils.PointFloat(0F, 150F);
+			this.horizontalResourceHeaders1.LocationFloat = new global::DevExpress.Utils.PointFloat(0F, 150F);
 			this.horizontalResourceHeaders1.Name = "horizontalResourceHeaders1";
 			this.horizontalResourceHeaders1.SizeF = new System.Drawing.SizeF(650F, 25F);
 			this.horizontalResourceHeaders1.View = this.reportMonthView1;
-			this.Bands.AddRange(new DevExpress.XtraReports.UI.Band[] {
+			this.Bands.AddRange(new global::DevExpress.XtraReports.UI.Band[] {
             this.detail});
 			this.Name = "MonthlyStyle";
 			this.Version = "13.1";

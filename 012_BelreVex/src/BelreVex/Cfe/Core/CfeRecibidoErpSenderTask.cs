@@ -102,7 +102,7 @@ namespace BelreVex.Cfe.Core
                     // object when UpdateEnviadoErp saves it.
                     ReservarProximoIntentoDeEnvioErp(cfeRecibido);
 
-                    cfeRecibido.Estado = EstadoCfeRecibido.EnviadoErp;
+                    cfeRecibido.Estado = EstadoCfeRecibido.EnviadoAlErpSeEsperaRespuesta;
 
                     // Crear mensaje de notificacion a sistemas ERP con espacio de tuplas ERP
                     Iso8583Message message = new Iso8583Message(400);

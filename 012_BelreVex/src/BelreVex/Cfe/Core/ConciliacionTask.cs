@@ -252,7 +252,7 @@ namespace BelreVex.Cfe.Core
 						
 						// A false result means Error. An exception means ErrorInterno, set in the
 						// catch.
-						emiTask.Estado = result ? global::BelreVex.Cfe.Common.EstadoConciliacionCfe.Ok : global::BelreVex.Cfe.Common.EstadoConciliacionCfe.Error;
+						emiTask.Estado = result ? global::BelreVex.Cfe.Common.EstadoConciliacionCfe.Generada : global::BelreVex.Cfe.Common.EstadoConciliacionCfe.GeneradaConErrores;
 						
 						emiTask.Update();
 
@@ -288,7 +288,7 @@ namespace BelreVex.Cfe.Core
 							// An exception in this recovery path escapes to the outer catch and
 							// ends the whole run.
 							emiTask = global::BelreVex.Cfe.Common.Entities.ConciliacionCfe.Get(emiTask.Id);
-							emiTask.Estado = global::BelreVex.Cfe.Common.EstadoConciliacionCfe.ErrorInterno;
+							emiTask.Estado = global::BelreVex.Cfe.Common.EstadoConciliacionCfe.ErrorAlGenerar;
 							emiTask.Update();
 
 							if (!string.IsNullOrEmpty(emiTask.Email))

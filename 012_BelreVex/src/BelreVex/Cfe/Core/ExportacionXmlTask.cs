@@ -147,12 +147,12 @@ namespace BelreVex.Cfe.Core
 
                             // The stop check ends the company loop, and the check after it ends
                             // the day loop.
-                            if (object.Equals(TrxService.State, LanteViotate.Stopping))
+                            if (object.Equals(TrxService.State, TrxServiceState.Stopping))
                                 break;
                         }
                         from = from.AddDays(1);
 
-                        if (object.Equals(TrxService.State, LanteViotate.Stopping))
+                        if (object.Equals(TrxService.State, TrxServiceState.Stopping))
                             break;
                     }
                     #endregion
@@ -165,7 +165,7 @@ namespace BelreVex.Cfe.Core
                     {
                         try
                         {
-                            if (object.Equals(TrxService.State, LanteViotate.Stopping))
+                            if (object.Equals(TrxService.State, TrxServiceState.Stopping))
                                 break;
 
                             // The call always runs before the retry count is checked. With Retries
@@ -302,7 +302,7 @@ namespace BelreVex.Cfe.Core
 
                     #region CFE`s
 
-                    if (exportacion.Tipo == TipoExportacionXml.CFEs || exportacion.Tipo == TipoExportacionXml.CFEsRecibidos || exportacion.Tipo == TipoExportacionXml.CFEsReportes || exportacion.Tipo == TipoExportacionXml.Completa)
+                    if (exportacion.Tipo == TipoExportacionXml.CfeEmitidos || exportacion.Tipo == TipoExportacionXml.CfeEmitidosRecibidos || exportacion.Tipo == TipoExportacionXml.CfeEmitidosReportes || exportacion.Tipo == TipoExportacionXml.Todo)
                     {
                         CfeEmitidoFilterBySignDate filter = new CfeEmitidoFilterBySignDate();
                         filter.Anulado = false;
@@ -319,7 +319,7 @@ namespace BelreVex.Cfe.Core
                         // saved to disk yet at this point.
                         if (totalfirst > MaxCfeEmitidoExport)
                         {
-                            exportacion.Estado = EstadoExportacionXml.ErrorManual;
+                            exportacion.Estado = EstadoExportacionXml.Error;
                             exportacion.Informacion = string.Format("Se superó la cantidad máxima de cfe's para exportar ({0})", MaxCfeEmitidoExport);
                             using (var desc = dalServices.GetTransactionDescriptor())
                             {
@@ -330,7 +330,7 @@ namespace BelreVex.Cfe.Core
                         }
                         else if (totalfirst > MaxCfeEmitidoMail && confExport != null && confExport.EnviarExportacionPorMail && !confExport.EnviarExportacionPorFtp)
                         {
-                            exportacion.Estado = EstadoExportacionXml.ErrorManual;
+                            exportacion.Estado = EstadoExportacionXml.Error;
                             exportacion.Informacion = "Se superó la cantidad máxima de cfe's para exportar por mail";
                             using (var desc = dalServices.GetTransactionDescriptor())
                             {
@@ -450,13 +450,13 @@ namespace BelreVex.Cfe.Core
 
                     #region Reportes
 
-                    if (exportacion.Tipo == TipoExportacionXml.Reportes || exportacion.Tipo == TipoExportacionXml.CFEsReportes || exportacion.Tipo == TipoExportacionXml.RecepcionReportes || exportacion.Tipo == TipoExportacionXml.Completa)
+                    if (exportacion.Tipo == TipoExportacionXml.Reportes || exportacion.Tipo == TipoExportacionXml.CfeEmitidosReportes || exportacion.Tipo == TipoExportacionXml.CfeRecibidosReportes || exportacion.Tipo == TipoExportacionXml.Todo)
                     {
                         // All reports in the range are fetched as a single page. Only the Acusado,
                         // ValidadoConErrores and ErrorValidacion states are kept, and if nothing
                         // is found the result is null.
                         var reportes = Reporte.GetWithFilterByDatePage(new ReporteFilterByDate { FechaFrom = exportacion.FechaFrom, FechaTo = exportacion.FechaTo, IdEmpresa = exportacion.IdEmpresa }, int.MaxValue - 1, 1)
-                                    ?.Where(x => x.Estado == EstadoReporte.Acusado || x.Estado == EstadoReporte.ValidadoConErrores || x.Estado == EstadoReporte.ErrorValidacion)
+                                    ?.Where(x => x.Estado == EstadoReporte.Aceptado || x.Estado == EstadoReporte.Rechazado || x.Estado == EstadoReporte.Error)
                                     ?.ToList();
 
                         if (reportes != null && reportes.Count > 0)
@@ -489,7 +489,7 @@ namespace BelreVex.Cfe.Core
 
                     #region CFE`s Recibidos
 
-                    if (exportacion.Tipo == TipoExportacionXml.Recepcion || exportacion.Tipo == TipoExportacionXml.CFEsRecibidos || exportacion.Tipo == TipoExportacionXml.RecepcionReportes || exportacion.Tipo == TipoExportacionXml.Completa)
+                    if (exportacion.Tipo == TipoExportacionXml.CfeRecibidos || exportacion.Tipo == TipoExportacionXml.CfeEmitidosRecibidos || exportacion.Tipo == TipoExportacionXml.CfeRecibidosReportes || exportacion.Tipo == TipoExportacionXml.Todo)
                     {
                         CfeRecibidoFilterByFechaAlta filterRec = new CfeRecibidoFilterByFechaAlta();
                         filterRec.Anulado = false;
@@ -565,14 +565,14 @@ namespace BelreVex.Cfe.Core
                     errorFtp = ExportcionPorFtp(sFile3, exportacion, confExport);
 
                 if (banderaElimEmpresa)
-                    exportacion.Estado = EstadoExportacionXml.Hecho;
+                    exportacion.Estado = EstadoExportacionXml.Completada;
                 else
                 {
                     // Each failed run moves the state one step, whichever channel failed:
                     // EnGeneracion, then ErrorExportacionMail, ErrorExportacionFtp,
                     // ErrorExportacionMailFtp, and finally ErrorManual. An export that starts in
                     // EnGeneracion therefore reaches ErrorManual after four failed runs.
-                    if (exportacion.Estado != EstadoExportacionXml.Hecho)
+                    if (exportacion.Estado != EstadoExportacionXml.Completada)
                     {
 
                         if (confExport.EnviarExportacionPorFtp && confExport.EnviarExportacionPorMail)
@@ -582,14 +582,14 @@ namespace BelreVex.Cfe.Core
                         else if (confExport.EnviarExportacionPorFtp)
                             exportacion.Informacion = string.Format("Intento: por FTP = {0}", errorFtp);
 
-                        if (exportacion.Estado == EstadoExportacionXml.EnGeneracion)
-                            exportacion.Estado = EstadoExportacionXml.ErrorExportacionMail;
-                        else if (exportacion.Estado == EstadoExportacionXml.ErrorExportacionMail)
-                            exportacion.Estado = EstadoExportacionXml.ErrorExportacionFtp;
-                        else if (exportacion.Estado == EstadoExportacionXml.ErrorExportacionFtp)
-                            exportacion.Estado = EstadoExportacionXml.ErrorExportacionMailFtp;
-                        else if (exportacion.Estado == EstadoExportacionXml.ErrorExportacionMailFtp)
-                            exportacion.Estado = EstadoExportacionXml.ErrorManual;
+                        if (exportacion.Estado == EstadoExportacionXml.Pendiente)
+                            exportacion.Estado = EstadoExportacionXml.TransferenciaPendiente;
+                        else if (exportacion.Estado == EstadoExportacionXml.TransferenciaPendiente)
+                            exportacion.Estado = EstadoExportacionXml.TransferenciaPendiente2;
+                        else if (exportacion.Estado == EstadoExportacionXml.TransferenciaPendiente2)
+                            exportacion.Estado = EstadoExportacionXml.TransferenciaPendiente3;
+                        else if (exportacion.Estado == EstadoExportacionXml.TransferenciaPendiente3)
+                            exportacion.Estado = EstadoExportacionXml.Error;
                     }
                     else
                     {
@@ -611,7 +611,7 @@ namespace BelreVex.Cfe.Core
                     // other state leaves the file on disk, so a later run finds it through
                     // File.Exists and sends it again without rebuilding it. In the
                     // company-deletion case the file is always kept.
-                    if (exportacion.Estado == EstadoExportacionXml.Hecho || exportacion.Estado == EstadoExportacionXml.ErrorManual)
+                    if (exportacion.Estado == EstadoExportacionXml.Completada || exportacion.Estado == EstadoExportacionXml.Error)
                     {
                         if (zip != null)
                             zip.Save(sFile3);
@@ -632,7 +632,7 @@ namespace BelreVex.Cfe.Core
 
                 using (var desc = dalServices.GetTransactionDescriptor())
                 {
-                    dalServices.SetEstadoExportacionXml(desc, exportacion, EstadoExportacionXml.ErrorManual);
+                    dalServices.SetEstadoExportacionXml(desc, exportacion, EstadoExportacionXml.Error);
                     desc.Transaction.Commit();
                 }
 
@@ -799,7 +799,7 @@ namespace BelreVex.Cfe.Core
                 }
                 // Setting Hecho here is the only way GenerarExportacionXml learns the mail went
                 // out. It is reached only after every part has been sent.
-                expXml.Estado = EstadoExportacionXml.Hecho;
+                expXml.Estado = EstadoExportacionXml.Completada;
                 return null;
             }
             catch (Exception ex)
@@ -955,7 +955,7 @@ namespace BelreVex.Cfe.Core
                 noti.IdEmpresa = expXml.IdEmpresa;
                 noti.Insert(true, null);
 
-                expXml.Estado = EstadoExportacionXml.Hecho;
+                expXml.Estado = EstadoExportacionXml.Completada;
                 return null;
             }
             catch (Exception ex)
@@ -1102,12 +1102,12 @@ namespace BelreVex.Cfe.Core
                 // listed, and for CFEs without XML, the document and name fields stay empty.
                 switch (cfe.TipoCfe)
                 {
-                    case TipoCfe.eTicket:
-                    case TipoCfe.eNotaDeCreditoDeETicket:
-                    case TipoCfe.eNotaDeDebitoDeETicket:
-                    case TipoCfe.eTicketVentaPorCuentaAjena:
-                    case TipoCfe.eNotaDeCreditoDeETicketVentaPorCuentaAjena:
-                    case TipoCfe.eNotaDeDebitoDeETicketVentaPorCuentaAjena:
+                    case CfeTypes.ETicket:
+                    case CfeTypes.NotaCreditoETicket:
+                    case CfeTypes.NotaDebitoETicket:
+                    case CfeTypes.ETicketCtaAjena:
+                    case CfeTypes.NotaCreditoETicketCtaAjena:
+                    case CfeTypes.NotaDebitoETicketCtaAjena:
                         var etck_ = ((Common.Xml.Types.CFEDefTypeETck)cfe_.Item).Encabezado.Receptor;
                         if (etck_ != null)
                         {
@@ -1116,12 +1116,12 @@ namespace BelreVex.Cfe.Core
                         }
                         break;
 
-                    case TipoCfe.eFactura:
-                    case TipoCfe.eNotaDeCreditoDeEFactura:
-                    case TipoCfe.eNotaDeDebitoDeEFactura:
-                    case TipoCfe.eFacturaVentaPorCuentaAjena:
-                    case TipoCfe.eNotaDeCreditoDeEFacturaVentaPorCuentaAjena:
-                    case TipoCfe.eNotaDeDebitoDeEFacturaVentaPorCuentaAjena:
+                    case CfeTypes.EFactura:
+                    case CfeTypes.NotaCreditoEFactura:
+                    case CfeTypes.NotaDebitoEFactura:
+                    case CfeTypes.EFacturaCtaAjena:
+                    case CfeTypes.NotaCreditoEFacturaCtaAjena:
+                    case CfeTypes.NotaDebitoEFacturaCtaAjena:
                         var efact_ = ((Common.Xml.Types.CFEDefTypeEFact)cfe_.Item).Encabezado.Receptor;
                         if (efact_ != null)
                         {
@@ -1130,7 +1130,7 @@ namespace BelreVex.Cfe.Core
                         }
                         break;
 
-                    case TipoCfe.eRemito:
+                    case CfeTypes.ERemito:
                         var erem_ = ((Common.Xml.Types.CFEDefTypeERem)cfe_.Item).Encabezado.Receptor;
                         if (erem_ != null)
                         {
@@ -1139,7 +1139,7 @@ namespace BelreVex.Cfe.Core
                         }
                         break;
 
-                    case TipoCfe.eResguardo:
+                    case CfeTypes.EResguardo:
                         var eresg_ = ((Common.Xml.Types.CFEDefTypeEResg)cfe_.Item).Encabezado.Receptor;
                         if (eresg_ != null)
                         {
@@ -1148,9 +1148,9 @@ namespace BelreVex.Cfe.Core
                         }
                         break;
 
-                    case TipoCfe.eFacturaDeExportacion:
-                    case TipoCfe.eNotaDeCreditoDeExportacion:
-                    case TipoCfe.eNotaDebitoDeExportacion:
+                    case CfeTypes.EFacturaExp:
+                    case CfeTypes.NotaCreditoEFacturaExp:
+                    case CfeTypes.NotaDebitoEFacturaExp:
                         var efacte_ = ((Common.Xml.Types.CFEDefTypeEFact_Exp)cfe_.Item).Encabezado.Receptor;
                         if (efacte_ != null)
                         {
@@ -1159,7 +1159,7 @@ namespace BelreVex.Cfe.Core
                         }
                         break;
 
-                    case TipoCfe.eRemitoDeExportacion:
+                    case CfeTypes.ERemitoExp:
                         var eremte_ = ((Common.Xml.Types.CFEDefTypeERem_Exp)cfe_.Item).Encabezado.Receptor;
                         if (eremte_ != null)
                         {

@@ -110,7 +110,7 @@ namespace BelreVex.Cfe.Core {
             if (parServidorCorreoRecepcion != null) {
                 //Obteniendo tecnología de servidor de mail
                 if (Enum.TryParse(parServidorCorreoRecepcion.Valor, true, out TecnologiaLecturaCorreo tecnologiaLecturaCorreo)) {
-                    if (tecnologiaLecturaCorreo != TecnologiaLecturaCorreo.NoLeerCorreos) {
+                    if (tecnologiaLecturaCorreo != TecnologiaLecturaCorreo.Ninguna) {
                         //Obtengo parametro de mail recibido
                         ParametroNvDeSistema parMailRecibido = ParametroNvDeSistema.Get(NombresParametrosSistema.PARAM_MAIL_RECIBIDO);
                         if (parMailRecibido != null) {
@@ -211,7 +211,7 @@ namespace BelreVex.Cfe.Core {
                         continue;
                     }
 
-                    if (empresa.TecnologiaLecturaCorreo == TecnologiaLecturaCorreo.NoLeerCorreos) {
+                    if (empresa.TecnologiaLecturaCorreo == TecnologiaLecturaCorreo.Ninguna) {
                         TrxService.Logger.Info($"{TrxService.Name}: Se saltea la empresa '{empresa.NombreFantasia ?? empresa.RazonSocial}' porque está configurada para no leer correos.");
                         continue;
                     }
@@ -328,7 +328,7 @@ namespace BelreVex.Cfe.Core {
                         TrxService.Logger.Info($"{TrxService.Name}: Conexión exitosa a la cuenta de mail de la empresa '{empresa.NombreFantasia ?? empresa.RazonSocial}' no se encontraron mails que procesar.");
                     }
                 } else
-                    TrxService.Logger.Warn($"{TrxService.Name}: Error al conectarse a la cuenta de mail de la empresa '{empresa.NombreFantasia ?? empresa.RazonSocial}': {result.ErrorDescription ?? result.Status.ToString()}.");
+                    TrxService.Logger.Warn($"{TrxService.Name}: Error al conectarse a la cuenta de mail de la empresa '{empresa.NombreFantasia ?? empresa.RazonSocial}': {result.ErrorDescription ?? result.Ok.ToString()}.");
             }
         }
 
@@ -395,7 +395,7 @@ namespace BelreVex.Cfe.Core {
                         }
                     }
                 } else
-                    TrxService.Logger.Warn($"{TrxService.Name}: Error al conectarse a la cuenta de mail de la empresa configurada en '{NombresParametrosSistema.PARAM_SERVIDOR_CORREO_RECEPCION}': {result.ErrorDescription ?? result.Status.ToString()}.");
+                    TrxService.Logger.Warn($"{TrxService.Name}: Error al conectarse a la cuenta de mail de la empresa configurada en '{NombresParametrosSistema.PARAM_SERVIDOR_CORREO_RECEPCION}': {result.ErrorDescription ?? result.Ok.ToString()}.");
             }
 
             return procesamientoOk;
@@ -453,7 +453,7 @@ namespace BelreVex.Cfe.Core {
                         }
                     }
                 } else
-                    TrxService.Logger.Warn($"{TrxService.Name}: Error al conectarse a la cuenta de mail de la empresa configurada en '{NombresParametrosSistema.PARAM_SERVIDOR_CORREO_RECEPCION}': {result.ErrorDescription ?? result.Status.ToString()}.");
+                    TrxService.Logger.Warn($"{TrxService.Name}: Error al conectarse a la cuenta de mail de la empresa configurada en '{NombresParametrosSistema.PARAM_SERVIDOR_CORREO_RECEPCION}': {result.ErrorDescription ?? result.Ok.ToString()}.");
             }
         }
 
@@ -476,7 +476,7 @@ namespace BelreVex.Cfe.Core {
                         empresa = Empresa.Get(empresa.Id);
                         // Only OauthGmail writes the Gmail field. Every other technology stores
                         // the token in the Microsoft field.
-                        if (empresa.TecnologiaLecturaCorreo == TecnologiaLecturaCorreo.OauthGmail) empresa.ImapRefreshTokenOauthGmail = CryptoHelper.EncryptString(result.CambioRefreshToken);
+                        if (empresa.TecnologiaLecturaCorreo == TecnologiaLecturaCorreo.ImapGmailOauth2) empresa.ImapRefreshTokenOauthGmail = CryptoHelper.EncryptString(result.CambioRefreshToken);
                         else empresa.ImapRefreshTokenOauthMicrosoft = CryptoHelper.EncryptString(result.CambioRefreshToken);
                         empresa.Update();
                     }
@@ -510,7 +510,7 @@ namespace BelreVex.Cfe.Core {
                                         // latest one received.
                                         if (result.CambioRefreshToken != null) {
                                             empresa = Empresa.Get(empresa.Id);
-                                            if (empresa.TecnologiaLecturaCorreo == TecnologiaLecturaCorreo.OauthGmail) empresa.ImapRefreshTokenOauthGmail = CryptoHelper.EncryptString(result.CambioRefreshToken);
+                                            if (empresa.TecnologiaLecturaCorreo == TecnologiaLecturaCorreo.ImapGmailOauth2) empresa.ImapRefreshTokenOauthGmail = CryptoHelper.EncryptString(result.CambioRefreshToken);
                                             else empresa.ImapRefreshTokenOauthMicrosoft = CryptoHelper.EncryptString(result.CambioRefreshToken);
                                             empresa.Update();
                                         }
@@ -545,7 +545,7 @@ namespace BelreVex.Cfe.Core {
                         TrxService.Logger.Info($"{TrxService.Name}: Conexión exitosa a la cuenta de mail de la empresa '{empresa.NombreFantasia ?? empresa.RazonSocial}' no se encontraron mails que procesar.");
                     }
                 } else
-                    TrxService.Logger.Warn($"{TrxService.Name}: Error al conectarse a la cuenta de mail de la empresa '{empresa.NombreFantasia ?? empresa.RazonSocial}': {result.ErrorDescription ?? result.Status.ToString()}.");
+                    TrxService.Logger.Warn($"{TrxService.Name}: Error al conectarse a la cuenta de mail de la empresa '{empresa.NombreFantasia ?? empresa.RazonSocial}': {result.ErrorDescription ?? result.Ok.ToString()}.");
             }
         }
 
@@ -647,7 +647,7 @@ namespace BelreVex.Cfe.Core {
                         }
                     }
                 } else
-                    TrxService.Logger.Warn($"{TrxService.Name}: Error al conectarse a la cuenta de mail de la empresa configurada en '{NombresParametrosSistema.PARAM_SERVIDOR_CORREO_RECEPCION}': {result.ErrorDescription ?? result.Status.ToString()}.");
+                    TrxService.Logger.Warn($"{TrxService.Name}: Error al conectarse a la cuenta de mail de la empresa configurada en '{NombresParametrosSistema.PARAM_SERVIDOR_CORREO_RECEPCION}': {result.ErrorDescription ?? result.Ok.ToString()}.");
             }
 
             return procesamientoOk;

@@ -112,10 +112,10 @@ namespace BelreVex.Cfe.Core
                     {
                         switch (notificacion.TipoNotificacion)
                         {
-                            case TipoNotificacion.CfeEmitido:
+                            case TipoNotificacion.AvisoCfeEmitido:
                                 INotificadorCfeEmitido notificadorCfeEmitido = notificador as INotificadorCfeEmitido;
                                 if (notificadorCfeEmitido == null)
-                                    throw new ApplicationException("Interfaz desconocida para TipoNotificacion.CfeEmitido");
+                                    throw new ApplicationException("Interfaz desconocida para TipoNotificacion.AvisoCfeEmitido");
                                 CfeEmitido cfeEmitido = GetCfeEmitidoFromNotificacion(notificacion, true);
                                 // SetEstado runs before the log entry is built, so the logged
                                 // description reflects the new state.
@@ -132,10 +132,10 @@ namespace BelreVex.Cfe.Core
                                     transaction.Transaction.Commit();
                                 }
                                 break;
-                            case TipoNotificacion.CfeEmitidoRechazadoDgi:
+                            case TipoNotificacion.AvisoCfeEmitidoRechazadoPorDgi:
                                 INotificadorCfeEmitidoRechazadoDgi notificadorCfeEmitidoRechazadoDgi = notificador as INotificadorCfeEmitidoRechazadoDgi;
                                 if (notificadorCfeEmitidoRechazadoDgi == null)
-                                    throw new ApplicationException("Interfaz desconocida para TipoNotificacion.CfeEmitidoRechazadoDgi");
+                                    throw new ApplicationException("Interfaz desconocida para TipoNotificacion.AvisoCfeEmitidoRechazadoPorDgi");
                                 CfeEmitido cfeEmitidoRechazadoDgi = GetCfeEmitidoFromNotificacion(notificacion, true);
                                 SetEstado(notificadorCfeEmitidoRechazadoDgi.NotificarCfeEmitidoRechazadoPorDgi(cfeEmitidoRechazadoDgi), notificacion);
                                 using (ITransactionDescriptor transaction = dalServices.GetTransactionDescriptor(true))
@@ -150,10 +150,10 @@ namespace BelreVex.Cfe.Core
                                     transaction.Transaction.Commit();
                                 }
                                 break;
-                            case TipoNotificacion.CfeEmitidoRechazadoReceptor:
+                            case TipoNotificacion.AvisoCfeEmitidoRechazadoPorReceptor:
                                 INotificadorCfeEmitidoRechazadoReceptor notificadorCfeEmitidoRechazadoReceptor = notificador as INotificadorCfeEmitidoRechazadoReceptor;
                                 if (notificadorCfeEmitidoRechazadoReceptor == null)
-                                    throw new ApplicationException("Interfaz desconocida para TipoNotificacion.CfeEmitidoRechazadoReceptor");
+                                    throw new ApplicationException("Interfaz desconocida para TipoNotificacion.AvisoCfeEmitidoRechazadoPorReceptor");
                                 CfeEmitido cfeEmitidoRechazadoReceptor = GetCfeEmitidoFromNotificacion(notificacion, false);
                                 SetEstado(notificadorCfeEmitidoRechazadoReceptor.NotificarCfeEmitidoRechazadoPorReceptor(cfeEmitidoRechazadoReceptor), notificacion);
                                 using (ITransactionDescriptor transaction = dalServices.GetTransactionDescriptor(true))
@@ -168,10 +168,10 @@ namespace BelreVex.Cfe.Core
                                     transaction.Transaction.Commit();
                                 }
                                 break;
-                            case TipoNotificacion.CfeRecibido:
+                            case TipoNotificacion.AvisoCfeRecibido:
                                 INotificadorCfeRecibido notificadorCfeRecibido = notificador as INotificadorCfeRecibido;
                                 if (notificadorCfeRecibido == null)
-                                    throw new ApplicationException("Interfaz desconocida para TipoNotificacion.CfeEmitidoRechazadoReceptor");
+                                    throw new ApplicationException("Interfaz desconocida para TipoNotificacion.AvisoCfeEmitidoRechazadoPorReceptor");
                                 CfeRecibido cfeRecibido = GetCfeRecibidoFromNotificacion(notificacion);
                                 SetEstado(notificadorCfeRecibido.NotificarCfeRecibido(cfeRecibido), notificacion);
                                 using (ITransactionDescriptor transaction = dalServices.GetTransactionDescriptor(true))
@@ -186,10 +186,10 @@ namespace BelreVex.Cfe.Core
                                     transaction.Transaction.Commit();
                                 }
                                 break;
-                            case TipoNotificacion.CfeRecibidoAnulado:
+                            case TipoNotificacion.AvisoCfeRecibidoAnulado:
                                 INotificadorCfeRecibidoAnulado notificadorCfeRecibidoAnulado = notificador as INotificadorCfeRecibidoAnulado;
                                 if (notificadorCfeRecibidoAnulado == null)
-                                    throw new ApplicationException("Interfaz desconocida para TipoNotificacion.CfeRecibidoAnulado");
+                                    throw new ApplicationException("Interfaz desconocida para TipoNotificacion.AvisoCfeRecibidoAnulado");
                                 CfeRecibido cfeRecibidoAnulado = GetCfeRecibidoFromNotificacion(notificacion);
                                 SetEstado(notificadorCfeRecibidoAnulado.NotificarCfeRecibidoAnulado(cfeRecibidoAnulado), notificacion);
                                 using (ITransactionDescriptor transaction = dalServices.GetTransactionDescriptor(true))
@@ -204,7 +204,7 @@ namespace BelreVex.Cfe.Core
                                     transaction.Transaction.Commit();
                                 }
                                 break;
-                            case TipoNotificacion.AvisoCfeEmitidoAnulado:
+                            case TipoNotificacion.AvisoAlReceptorCfeEmitidoRechazadoPorDgi:
                                 NotificarAvisoCfeEmitidoAnulado(empresa, notificacion);
                                 break;
                             default:
@@ -485,19 +485,19 @@ namespace BelreVex.Cfe.Core
             TipoNotificador tipoNotificador;
             switch (notificacion.TipoNotificacion)
             {
-                case TipoNotificacion.CfeEmitido:
+                case TipoNotificacion.AvisoCfeEmitido:
                     tipoNotificador = TipoNotificador.CfeEmitido;
                     break;
-                case TipoNotificacion.CfeEmitidoRechazadoDgi:
-                    tipoNotificador = TipoNotificador.CfeEmitidoRechazadoPorDgi;
+                case TipoNotificacion.AvisoCfeEmitidoRechazadoPorDgi:
+                    tipoNotificador = TipoNotificador.CfeEmitidoRechazadoDgi;
                     break;
-                case TipoNotificacion.CfeEmitidoRechazadoReceptor:
-                    tipoNotificador = TipoNotificador.CfeEmitidoRechazadoPorReceptor;
+                case TipoNotificacion.AvisoCfeEmitidoRechazadoPorReceptor:
+                    tipoNotificador = TipoNotificador.CfeEmitidoRechazadoReceptor;
                     break;
-                case TipoNotificacion.CfeRecibido:
+                case TipoNotificacion.AvisoCfeRecibido:
                     tipoNotificador = TipoNotificador.CfeRecibido;
                     break;
-                case TipoNotificacion.CfeRecibidoAnulado:
+                case TipoNotificacion.AvisoCfeRecibidoAnulado:
                     tipoNotificador = TipoNotificador.CfeRecibidoAnulado;
                     break;
                 default:
@@ -518,7 +518,7 @@ namespace BelreVex.Cfe.Core
         {
             // This task handles cancellation notices itself. Returning this only serves as a
             // non-null notifier so that Work does not cancel the notification.
-            if (notificacion.TipoNotificacion == TipoNotificacion.AvisoCfeEmitidoAnulado)
+            if (notificacion.TipoNotificacion == TipoNotificacion.AvisoAlReceptorCfeEmitidoRechazadoPorDgi)
             {
                 return this;
             }

@@ -16,6 +16,12 @@ namespace BelreVex.Cfe.Core
     public class ParametrosManager
     {
         private const int AnularHaceMasDeMinutos = 3;
+
+        /// <summary>
+        /// Currency code of the index unit (Unidad Indexada, ISO 4217 UYI) that TipoCambioBCU
+        /// queries for the UI value (BCU code 9800).
+        /// </summary>
+        public const string UI = "UYI";
         private static volatile ParametrosManager _instance;
         private volatile Parametros _parametros;
         private volatile UcfeSettings _ucfeSettings;
@@ -464,6 +470,9 @@ namespace BelreVex.Cfe.Core
                     {
                         case "UYU":
                             moneda = 501;
+                            break;
+                        case UI:
+                            moneda = 9800;
                             break;
                         case "USD":
                             moneda = 1001;

@@ -129,8 +129,8 @@ namespace BelreVex.Cfe.Core
                             {
                                 // The cutoff is taken once before the loop, so every record in
                                 // this pass is compared against the same instant.
-                                bool consultarPfe = plataformaPago.EstadoPfe == EstadoPlataformaPago.SinConfirmar && plataformaPago.FechaConsultaPfe < horaInicio;
-                                bool consultarSistarbanc = plataformaPago.EstadoSistarbanc == EstadoPlataformaPago.SinConfirmar && plataformaPago.FechaConsultaSistarbanc < horaInicio;
+                                bool consultarPfe = plataformaPago.EstadoPfe == EstadoPlataformaPago.Enviado && plataformaPago.FechaConsultaPfe < horaInicio;
+                                bool consultarSistarbanc = plataformaPago.EstadoSistarbanc == EstadoPlataformaPago.Enviado && plataformaPago.FechaConsultaSistarbanc < horaInicio;
 
                                 // A null type asks both platforms. Pfe is passed only when PFE
                                 // alone is due, and every other case passes Sistarbanc. The
@@ -169,8 +169,8 @@ namespace BelreVex.Cfe.Core
             // A Pendiente platform is always sent. An Error platform is sent only after its retry
             // date has passed. Once retries run out the retry date is null, and a lifted
             // comparison with null is false, so the platform is never resent through this path.
-            bool envioPfe = plataformaPago.EstadoPfe == EstadoPlataformaPago.Pendiente || (plataformaPago.EstadoPfe == EstadoPlataformaPago.Error && plataformaPago.FechaReintentoPfe < fechaActual);
-            bool envioSistarbanc = plataformaPago.EstadoSistarbanc == EstadoPlataformaPago.Pendiente || (plataformaPago.EstadoSistarbanc == EstadoPlataformaPago.Error && plataformaPago.FechaReintentoSistarbanc < fechaActual);
+            bool envioPfe = plataformaPago.EstadoPfe == EstadoPlataformaPago.Pendiente || (plataformaPago.EstadoPfe == EstadoPlataformaPago.ErrorAlEnviar && plataformaPago.FechaReintentoPfe < fechaActual);
+            bool envioSistarbanc = plataformaPago.EstadoSistarbanc == EstadoPlataformaPago.Pendiente || (plataformaPago.EstadoSistarbanc == EstadoPlataformaPago.ErrorAlEnviar && plataformaPago.FechaReintentoSistarbanc < fechaActual);
 
             try
             {
@@ -227,7 +227,7 @@ namespace BelreVex.Cfe.Core
 
                         // SinConfirmar means the platform accepted the envelope. There is no
                         // retry; the payment state is checked one day later.
-                        if (respuestaPfe.Estado == EstadoPlataformaPago.SinConfirmar)
+                        if (respuestaPfe.Estado == EstadoPlataformaPago.Enviado)
                         {
                             reintentarPfe = false;
                             plataformaPago.FechaConsultaPfe = fechaActual.AddDays(1);
@@ -235,7 +235,7 @@ namespace BelreVex.Cfe.Core
                     }
                     catch (Exception ex)
                     {
-                        plataformaPago.EstadoPfe = EstadoPlataformaPago.Error;
+                        plataformaPago.EstadoPfe = EstadoPlataformaPago.ErrorAlEnviar;
                         plataformaPago.CodigoErrorEnvioPfe = "Fallo interno del TRX";
                         plataformaPago.MensajeErrorEnvioPfe = ex.Message;
                     }
@@ -270,7 +270,7 @@ namespace BelreVex.Cfe.Core
                         plataformaPago.CodigoErrorEnvioSistarbanc = respuestaSistarbanc.CodigoError;
                         plataformaPago.MensajeErrorEnvioSistarbanc = respuestaSistarbanc.MensajeError;
 
-                        if (respuestaSistarbanc.Estado == EstadoPlataformaPago.SinConfirmar)
+                        if (respuestaSistarbanc.Estado == EstadoPlataformaPago.Enviado)
                         {
                             reintentarSistarbanc = false;
                             plataformaPago.FechaConsultaSistarbanc = fechaActual.AddDays(1);
@@ -279,7 +279,7 @@ namespace BelreVex.Cfe.Core
                     }
                     catch (Exception ex)
                     {
-                        plataformaPago.EstadoSistarbanc = EstadoPlataformaPago.Error;
+                        plataformaPago.EstadoSistarbanc = EstadoPlataformaPago.ErrorAlEnviar;
                         plataformaPago.CodigoErrorEnvioSistarbanc = "Fallo interno del TRX";
                         plataformaPago.MensajeErrorEnvioSistarbanc = ex.Message;
                     }
@@ -326,14 +326,14 @@ namespace BelreVex.Cfe.Core
                 {
                     if (plataformaPago.EstadoPfe.HasValue && plataformaPago.EstadoPfe.Value == EstadoPlataformaPago.Pendiente)
                     {
-                        plataformaPago.EstadoPfe = EstadoPlataformaPago.Error;
+                        plataformaPago.EstadoPfe = EstadoPlataformaPago.ErrorAlEnviar;
                         plataformaPago.CodigoErrorEnvioPfe = "Fallo interno del TRX";
                         plataformaPago.MensajeErrorEnvioPfe = ex.Message;
                     }
 
                     if (plataformaPago.EstadoSistarbanc.HasValue && plataformaPago.EstadoSistarbanc.Value == EstadoPlataformaPago.Pendiente)
                     {
-                        plataformaPago.EstadoSistarbanc = EstadoPlataformaPago.Error;
+                        plataformaPago.EstadoSistarbanc = EstadoPlataformaPago.ErrorAlEnviar;
                         plataformaPago.CodigoErrorEnvioSistarbanc = "Fallo interno del TRX";
                         plataformaPago.MensajeErrorEnvioSistarbanc = ex.Message;
                     }
@@ -406,7 +406,7 @@ namespace BelreVex.Cfe.Core
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor())
             {
                 // A null state is passed for any platform that was not queried.
-                dalServices.ActualizarEstadoPlataformaPagoCfeEmitido(td, id, respuestaConsultaPFe?.Estado, respuestaConsultaSistarbanc?.Estado, respuestaConsultaPFe?.Estado == EstadoPlataformaPago.SinConfirmar ? fechaActual : (DateTime?)null, respuestaConsultaSistarbanc?.Estado == EstadoPlataformaPago.SinConfirmar ? fechaActual : (DateTime?)null, respuestaConsultaPFe?.FechaPago, respuestaConsultaSistarbanc?.FechaPago);
+                dalServices.ActualizarEstadoPlataformaPagoCfeEmitido(td, id, respuestaConsultaPFe?.Estado, respuestaConsultaSistarbanc?.Estado, respuestaConsultaPFe?.Estado == EstadoPlataformaPago.Enviado ? fechaActual : (DateTime?)null, respuestaConsultaSistarbanc?.Estado == EstadoPlataformaPago.Enviado ? fechaActual : (DateTime?)null, respuestaConsultaPFe?.FechaPago, respuestaConsultaSistarbanc?.FechaPago);
 
                 long idBitacoraCfeEmitido = dalServices.InsertBitacoraCfeEmitido(td, new global::BelreVex.Cfe.Common.Entities.BitacoraCfeEmitido
                 {
@@ -476,7 +476,7 @@ namespace BelreVex.Cfe.Core
                 switch (response.GetDocumentInfoResponse1.Info.DPEStatus)
                 {
                     case DPEStatus.CANCELED:
-                        respuesta.Estado = EstadoPlataformaPago.Anulado;
+                        respuesta.Estado = EstadoPlataformaPago.Cancelado;
                         break;
 
                     // Both overdue and expired count as Vencido, which is what triggers the expiry
@@ -487,18 +487,18 @@ namespace BelreVex.Cfe.Core
                         break;
 
                     case DPEStatus.EXTERNALLY_PAID:
-                        respuesta.Estado = EstadoPlataformaPago.CanceladoPorOtro;
+                        respuesta.Estado = EstadoPlataformaPago.Cancelado;
                         break;
 
                     case DPEStatus.PAID:
-                        respuesta.Estado = EstadoPlataformaPago.Ok;
+                        respuesta.Estado = EstadoPlataformaPago.Pagado;
                         // The payment date is kept only when the service marks it as specified,
                         // and null otherwise.
                         respuesta.FechaPago = response.GetDocumentInfoResponse1.Info.PaidDateSpecified ? response.GetDocumentInfoResponse1.Info.PaidDate : (DateTime?)null;
                         break;
 
                     default:
-                        respuesta.Estado = EstadoPlataformaPago.SinConfirmar;
+                        respuesta.Estado = EstadoPlataformaPago.Enviado;
                         break;
                 }
 
@@ -545,7 +545,7 @@ namespace BelreVex.Cfe.Core
             // becomes Error with the platform's code and message, which leads to a retry.
             return new RespuestaPlataformaPago
             {
-                Estado = response.ReceiveDocumentResponse1.ErrorCode == 0 ? EstadoPlataformaPago.SinConfirmar : EstadoPlataformaPago.Error,
+                Estado = response.ReceiveDocumentResponse1.ErrorCode == 0 ? EstadoPlataformaPago.Enviado : EstadoPlataformaPago.ErrorAlEnviar,
                 CodigoError = response.ReceiveDocumentResponse1.ErrorCode == 0 ? "0" : response.ReceiveDocumentResponse1.ErrorCode.ToString(),
                 MensajeError = response.ReceiveDocumentResponse1.ErrorMessage,
             };
@@ -579,7 +579,7 @@ namespace BelreVex.Cfe.Core
             // As with PFE, only code 0 is treated as accepted.
             return new RespuestaPlataformaPago
             {
-                Estado = resultado.codigoError == 0 ? EstadoPlataformaPago.SinConfirmar : EstadoPlataformaPago.Error,
+                Estado = resultado.codigoError == 0 ? EstadoPlataformaPago.Enviado : EstadoPlataformaPago.ErrorAlEnviar,
                 CodigoError = resultado.codigoError.ToString(),
                 MensajeError = resultado.descripcionError,
             };
@@ -606,7 +606,7 @@ namespace BelreVex.Cfe.Core
 
             SobreEmitido sobreEmitido = new SobreEmitido
             {
-                ModoDeEnvio = SobreEmitido.ModosDeEnvioCfWeb,
+                ModoDeEnvio = ModosDeEnvio.WebService,
                 RutReceptor = cfeEmitido.Receptor.DocRecep,
                 RucEmisor = empresaPfeSistarbanc.Rut,
                 FechaHoraSobre = DateTime.Now,

@@ -82,10 +82,10 @@ namespace BelreVex.Cfe.Core
             switch (e.DiaMes)
             {
                 // Always the first of the following month, even when today is the 1st.
-                case DiaMes.PRIMERO: dia = new DateTime(now.Year, now.Month, 1).AddMonths(1);
+                case DiaMes.PrimerDiaMes: dia = new DateTime(now.Year, now.Month, 1).AddMonths(1);
                     break;
                 // Last day of the current month, e.g. on 10 Feb 2024 this gives 29 Feb 2024.
-                case DiaMes.ULTIMO: dia = new DateTime(now.Year, now.Month, 1).AddMonths(1).AddDays(-1);
+                case DiaMes.UltimoDiaMes: dia = new DateTime(now.Year, now.Month, 1).AddMonths(1).AddDays(-1);
                     // The time is stripped from now so the comparison with the midnight value
                     // matches. If today is already the last day, go to the last day of next month,
                     // e.g. on 31 Jan 2024 this gives 29 Feb 2024.
@@ -190,7 +190,7 @@ namespace BelreVex.Cfe.Core
                 var notificacion = new NotificacionMail(asunto, contenido.ToString())
                 {
                     IdEmpresa = e.IdEmpresa,
-                    Tipo = TipoNotificacionMail.Enviar,
+                    Tipo = TipoNotificacionMail.Informacion,
                     MailTo = e.Emails,
                     Estado = EstadoNotificacionMail.EnCola,
                     CantidadDeEnvios = 0,

@@ -10,6 +10,7 @@ using Trx.Logging;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Dal;
+using BelreVex.Cfe.Core.Services;
 using BelreVex.Cfe.Entities;
 
 namespace BelreVex.Cfe.Core
@@ -185,8 +186,8 @@ namespace BelreVex.Cfe.Core
                 IdEmpresa = proceso.IdEmpresa,
                 FechaFrom = startDate,
                 FechaTo = startDate.AddMonths(1).AddDays(-1),
-                Estado = EstadoExportacionXml.Programada,
-                Tipo = TipoExportacionXml.ExportarPorEmpresas,
+                Estado = EstadoExportacionXml.Pendiente,
+                Tipo = TipoExportacionXml.Todo,
                 FechaExportacion = DateTime.Now
             };
 

@@ -553,13 +553,13 @@ namespace BelreVex.Cfe.Core
                 row[2] = cfe.XmlComprimido;
                 dt.Rows.Add(row);
               }
-              DalServices.InsertXmlComprimido(td, dt, XmlComprimido.CfeEmitido);
+              DalServices.InsertXmlComprimido(td, dt, XmlComprimido.CfeEmitidoXmlComprimido);
               td.Transaction.Commit();
             }
 
             using (var td = DalServices.GetTransactionDescriptor(true))
             {
-              DalServices.DeleteXmlComprimido(td, dtBorrado, XmlComprimido.CfeEmitido);
+              DalServices.DeleteXmlComprimido(td, dtBorrado, XmlComprimido.CfeEmitidoXmlComprimido);
               td.Transaction.Commit();
             }
           }
@@ -643,13 +643,13 @@ namespace BelreVex.Cfe.Core
                   dt.Rows.Add(row);
                 }
 
-                DalServices.InsertXmlComprimido(td, dt, XmlComprimido.SobreEmitido);
+                DalServices.InsertXmlComprimido(td, dt, XmlComprimido.SobreEmitidoXmlComprimido);
                 td.Transaction.Commit();
               }
 
               using (var td = DalServices.GetTransactionDescriptor(true))
               {
-                DalServices.DeleteXmlComprimido(td, dtBorrado, XmlComprimido.SobreEmitido);
+                DalServices.DeleteXmlComprimido(td, dtBorrado, XmlComprimido.SobreEmitidoXmlComprimido);
                 td.Transaction.Commit();
               }
             }
@@ -719,13 +719,13 @@ namespace BelreVex.Cfe.Core
                   dt.Rows.Add(row);
                 }
 
-                DalServices.InsertXmlComprimido(td, dt, XmlComprimido.CfeRecibido);
+                DalServices.InsertXmlComprimido(td, dt, XmlComprimido.CfeRecibidoXmlComprimido);
                 td.Transaction.Commit();
               }
 
               using (var td = DalServices.GetTransactionDescriptor(true))
               {
-                DalServices.DeleteXmlComprimido(td, dtBorrado, XmlComprimido.CfeRecibido);
+                DalServices.DeleteXmlComprimido(td, dtBorrado, XmlComprimido.CfeRecibidoXmlComprimido);
                 td.Transaction.Commit();
               }
             }
@@ -795,13 +795,13 @@ namespace BelreVex.Cfe.Core
                   dt.Rows.Add(row);
                 }
 
-                DalServices.InsertXmlComprimido(td, dt, XmlComprimido.SobreRecibido);
+                DalServices.InsertXmlComprimido(td, dt, XmlComprimido.SobreRecibidoXmlComprimido);
                 td.Transaction.Commit();
               }
 
               using (var td = DalServices.GetTransactionDescriptor(true))
               {
-                DalServices.DeleteXmlComprimido(td, dtBorrado, XmlComprimido.SobreRecibido);
+                DalServices.DeleteXmlComprimido(td, dtBorrado, XmlComprimido.SobreRecibidoXmlComprimido);
                 td.Transaction.Commit();
               }
             }
@@ -875,13 +875,13 @@ namespace BelreVex.Cfe.Core
                   dt.Rows.Add(row);
                 }
 
-                DalServices.InsertXmlComprimido(td, dt, XmlComprimido.CfeParaFirmar);
+                DalServices.InsertXmlComprimido(td, dt, XmlComprimido.BitacoraCfeParaFirmar);
                 td.Transaction.Commit();
               }
 
               using (var td = DalServices.GetTransactionDescriptor(true))
               {
-                DalServices.DeleteXmlComprimido(td, dtBorrado, XmlComprimido.CfeParaFirmar);
+                DalServices.DeleteXmlComprimido(td, dtBorrado, XmlComprimido.BitacoraCfeParaFirmar);
                 td.Transaction.Commit();
               }
             }

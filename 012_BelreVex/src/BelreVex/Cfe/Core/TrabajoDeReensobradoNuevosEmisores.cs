@@ -164,10 +164,10 @@ namespace BelreVex.Cfe.Core
                                         //Envio por el WS en caso de tener informacion en el campo correspondiente de EmisorReceptor,
                                         //de lo contrario se realizara por mail o Ftp.
                                         ModoDeEnvio = esEnvioPorWebService
-                                            ? CfeConstantes.MODO_DE_ENVIO_WEB_SERVICE
+                                            ? ModosDeEnvio.WebService
                                             : (String.IsNullOrEmpty(emisorNuevo.Email)
-                                                ? CfeConstantes.MODO_DE_ENVIO_FTP
-                                                : CfeConstantes.MODO_DE_ENVIO_MAIL),
+                                                ? ModosDeEnvio.Ftp
+                                                : ModosDeEnvio.Pdf),
                                         EsEnvioADgi = false,
                                         IdEmpresa = currentEmpresa.Id,
                                         RutReceptor = emisorNuevo.Rut,
@@ -186,7 +186,7 @@ namespace BelreVex.Cfe.Core
                                         {
                                             IdSobreEmitido = sobreEmitido.Id,
                                             FechaEntrada = DateTime.Now,
-                                            Usuario = CfeConstantes.USUARIO_DEL_SERVICIO,
+                                            Usuario = Constants.UsuarioSistema,
                                             Comentario = "[INSERCION SObRE POR RENSOBRADO]"
                                         });
 
@@ -220,7 +220,7 @@ namespace BelreVex.Cfe.Core
                                             {
                                                 IdCfeEmitido = cfeModificado.Id,
                                                 FechaEntrada = DateTime.Now,
-                                                Usuario = CfeConstantes.USUARIO_DEL_SERVICIO,
+                                                Usuario = Constants.UsuarioSistema,
                                                 Comentario = string.Format("[INSERCION SOBRE REENSOBRADO {0} ", sobreEmitido.Id)
                                             }, false);
                                     }

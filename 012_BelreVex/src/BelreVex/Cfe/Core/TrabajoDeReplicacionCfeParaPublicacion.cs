@@ -97,7 +97,7 @@ namespace BelreVex.Cfe.Core
 
             // The whole string is lowercased, clave included, so the receiver must compare against
             // the same lowercased form.
-            var hash = String.Format("{0}{1}", clave, Convert.ToBase64String(CryptoHelper2.ComputeHash(ms.ToArray(), HashType.Sha256))).ToLower();
+            var hash = String.Format("{0}{1}", clave, Convert.ToBase64String(CryptoHelper3.ComputeHash(ms.ToArray(), HashType.Sha256))).ToLower();
 
             return hash;
         }
@@ -131,7 +131,7 @@ namespace BelreVex.Cfe.Core
             if (buff.Length > 0)
                 ms.Write(buff, 0, buff.Length);
 
-            var hash = String.Format("{0}{1}", clave, Convert.ToBase64String(CryptoHelper2.ComputeHash(ms.ToArray(), HashType.Sha256))).ToLower();
+            var hash = String.Format("{0}{1}", clave, Convert.ToBase64String(CryptoHelper3.ComputeHash(ms.ToArray(), HashType.Sha256))).ToLower();
 
             return hash;
         }
@@ -147,7 +147,7 @@ namespace BelreVex.Cfe.Core
             if (buff.Length > 0)
                 ms.Write(buff, 0, buff.Length);
 
-            var hash = String.Format("{0}{1}", clave, Convert.ToBase64String(CryptoHelper2.ComputeHash(ms.ToArray(), HashType.Sha256))).ToLower();
+            var hash = String.Format("{0}{1}", clave, Convert.ToBase64String(CryptoHelper3.ComputeHash(ms.ToArray(), HashType.Sha256))).ToLower();
 
             return hash;
         }
@@ -243,7 +243,7 @@ namespace BelreVex.Cfe.Core
                             }
                             // The cached entry holds the decrypted key from here on, so decryption
                             // happens once per company per run.
-                            e.ClaveAccesoPublicacionWebEnLaNube = CryptoHelper2.Descifrar(e.ClaveAccesoPublicacionWebEnLaNube);
+                            e.ClaveAccesoPublicacionWebEnLaNube = CryptoHelper.DecryptToString(e.ClaveAccesoPublicacionWebEnLaNube);
                         }
 
                         int tipoCfe = (int)c.TipoCfe;
@@ -283,7 +283,7 @@ namespace BelreVex.Cfe.Core
                                 codigoSeguridad, xmlComprimido, adendaComprimida, e.ClaveAccesoPublicacionWebEnLaNube);
 
                             // Invocacion del servicio remoto.
-                            int retVal = proxy.PublicarCfe(CryptoHelper2.Cifrar(tokenAcceso), rutEmisor, tipoCfe, serieCfe, numeroCfe,
+                            int retVal = proxy.PublicarCfe(CryptoHelper.EncryptString(tokenAcceso), rutEmisor, tipoCfe, serieCfe, numeroCfe,
                                 fechaFirma, fechaComprobante, emisorCertificadoFirma, serialCertificadoFirma, codigoSeguridad, xmlComprimido, adendaComprimida);
 
                             // After the certificate is registered, the CFE is published again once
@@ -300,7 +300,7 @@ namespace BelreVex.Cfe.Core
 
                                 string tokenAccesoRemoto = CalcularTokenAccesoRegistrarCertificadoDeFirma(rutEmisor,
                                     emisorCertificadoFirma, serialCertificadoFirma, cert.Description, cert.Certificado, e.ClaveAccesoPublicacionWebEnLaNube);
-                                retVal = proxy.RegistrarCertificadoDeFirma(CryptoHelper2.Cifrar(tokenAccesoRemoto), rutEmisor, emisorCertificadoFirma, serialCertificadoFirma,
+                                retVal = proxy.RegistrarCertificadoDeFirma(CryptoHelper.EncryptString(tokenAccesoRemoto), rutEmisor, emisorCertificadoFirma, serialCertificadoFirma,
                                     cert.Description, cert.Certificado);
 
                                 if (retVal != 0)
@@ -311,7 +311,7 @@ namespace BelreVex.Cfe.Core
                                     break;
                                 }
 
-                                retVal = proxy.PublicarCfe(CryptoHelper2.Cifrar(tokenAcceso), rutEmisor, tipoCfe, serieCfe, numeroCfe,
+                                retVal = proxy.PublicarCfe(CryptoHelper.EncryptString(tokenAcceso), rutEmisor, tipoCfe, serieCfe, numeroCfe,
                                     fechaFirma, fechaComprobante, emisorCertificadoFirma, serialCertificadoFirma, codigoSeguridad, xmlComprimido, adendaComprimida);
                             }
 
@@ -329,7 +329,7 @@ namespace BelreVex.Cfe.Core
                                 {
                                     IdCfeEmitido = idCfeEmitido.Value,
                                     FechaEntrada = DateTime.Now,
-                                    Usuario = CfeConstantes.USUARIO_DEL_SERVICIO,
+                                    Usuario = Constants.UsuarioSistema,
                                     Comentario = "[CFE EN LA NUBE] Se realizó la invocación al servicio remoto de publicación."
                                 }, false);
                         }
@@ -429,8 +429,8 @@ namespace BelreVex.Cfe.Core
                     if (proxy == null)
                         proxy = CrearProxy(parametros);
 
-                    proxy.EchoTest(CryptoHelper2.Cifrar(CalcularTokenAccesoEchoTest(e.Rut,
-                        CryptoHelper2.Descifrar(e.ClaveAccesoPublicacionWebEnLaNube))), e.Rut);
+                    proxy.EchoTest(CryptoHelper.EncryptString(CalcularTokenAccesoEchoTest(e.Rut,
+                        CryptoHelper.DecryptToString(e.ClaveAccesoPublicacionWebEnLaNube))), e.Rut);
                 }
             }
         }

@@ -37,7 +37,7 @@ namespace BelreVex.Cfe.Core
             // An empty rut writes nothing, so the hash covers empty input.
             if (bRut.Length > 0) ms.Write(bRut, 0, bRut.Length);
 
-            string token = string.Format("{0}.{1}", clave, Convert.ToBase64String(CryptoHelper2.Hash(ms.ToArray(), HashType.Sha256)));
+            string token = string.Format("{0}.{1}", clave, Convert.ToBase64String(CryptoHelper3.ComputeHash(ms.ToArray(), HashType.Sha256)));
             return token.ToLower();
         }
 
@@ -72,12 +72,12 @@ namespace BelreVex.Cfe.Core
                     {
                         // The stored key is encrypted, but the token embeds the plain key, so it
                         // is decrypted first.
-                        empresaActiva.ClaveAccesoPublicacionWebEnLaNube = CryptoHelper2.DecryptText(empresaActiva.ClaveAccesoPublicacionWebEnLaNube);
+                        empresaActiva.ClaveAccesoPublicacionWebEnLaNube = CryptoHelper.DecryptToString(empresaActiva.ClaveAccesoPublicacionWebEnLaNube);
                         string tokenAcceso = CalcularTokenAccesoRegistrarCertificadoDeFirma(empresaActiva.Rut, empresaActiva.ClaveAccesoPublicacionWebEnLaNube);
 
                         var svc = CrearServicioSoap(parametros);
                         RespuestaRequerimientoObtenerArchivoDeEmisores respuesta =
-                                svc.ObtenerArchivoEmisoresDeDGI(CryptoHelper2.ToStringDeGuid(tokenAcceso), empresaActiva.Rut);
+                                svc.ObtenerArchivoEmisoresDeDGI(CryptoHelper.EncryptString(tokenAcceso), empresaActiva.Rut);
 
                         // With no response or no payload, nothing is imported and the end is still
                         // logged.

@@ -155,9 +155,9 @@ namespace BelreVex.Cfe.Core.Mail
                     {
                         // SslManual, any other value and no value all start SSL on connect. Only
                         // Starttls upgrades after connecting.
-                        if ((parameters.SeguridadConexion.HasValue) && (parameters.SeguridadConexion.Value == SeguridadCorreo.SslManual))
+                        if ((parameters.SeguridadConexion.HasValue) && (parameters.SeguridadConexion.Value == SeguridadCorreo.SslTls))
                             _imap4.SslMode = MailBee.Security.SslStartupMode.OnConnect;
-                        else if ((parameters.SeguridadConexion.HasValue) && (parameters.SeguridadConexion.Value == SeguridadCorreo.Starttls))
+                        else if ((parameters.SeguridadConexion.HasValue) && (parameters.SeguridadConexion.Value == SeguridadCorreo.StartTls))
                             _imap4.SslMode = MailBee.Security.SslStartupMode.UseStartTls;
                         else
                             _imap4.SslMode = MailBee.Security.SslStartupMode.OnConnect;

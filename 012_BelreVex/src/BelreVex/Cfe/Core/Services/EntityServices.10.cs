@@ -170,7 +170,7 @@ namespace BelreVex.Cfe.Core.Services
             {
                 // The file has no extension and is keyed only by the export id, so Excel and PDF
                 // exports share one directory and name scheme.
-                string filePath = UcfeInfo.Settings.ExportExcelDirectory + "\\" + idExportacion.ToString();
+                string filePath = Path.Combine(UcfeInfo.Settings.ExportExcelDirectory, idExportacion.ToString());
 
                 // The client gets the file as Base64 text that is then zlib-compressed, and has to
                 // reverse both steps.
@@ -193,7 +193,7 @@ namespace BelreVex.Cfe.Core.Services
 
         public void CancelarExportacionCfe(int idExportacion)
         {
-            string filePath = UcfeInfo.Settings.ExportExcelDirectory + "\\" + idExportacion.ToString();
+            string filePath = Path.Combine(UcfeInfo.Settings.ExportExcelDirectory, idExportacion.ToString());
 
             using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
@@ -334,7 +334,7 @@ namespace BelreVex.Cfe.Core.Services
                 {
                     DirectoryInfo di = Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
                 }
-                var filePath = UcfeInfo.Settings.ExportExcelDirectory + "\\" + exportacion.Id.ToString();
+                var filePath = Path.Combine(UcfeInfo.Settings.ExportExcelDirectory, exportacion.Id.ToString());
                 List<List<DataTable>> list1 = new List<List<DataTable>>() { new List<DataTable>() { dt } };
                 List<List<int>> listRowIndex = new List<List<int>>() { lstRowIndex1 };
                 ReportGenerator.GenerarExportacionExcelXL(list1,
@@ -387,7 +387,7 @@ namespace BelreVex.Cfe.Core.Services
                 b = dalServices.UpdateExportacionCfe(td, exportacion);
                 if (!b)
                     return;
-                var filePath = UcfeInfo.Settings.ExportExcelDirectory + "\\" + exportacion.Id.ToString();
+                var filePath = Path.Combine(UcfeInfo.Settings.ExportExcelDirectory, exportacion.Id.ToString());
 
                 File.WriteAllBytes(filePath, (res as ResultadoExportacionComprimidaPdf).Descomprimir());
             }

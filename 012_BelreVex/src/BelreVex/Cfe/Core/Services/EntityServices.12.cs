@@ -272,7 +272,7 @@ namespace BelreVex.Cfe.Core.Services
                 }
 
                 // The file name is the export Id with no extension, for either format.
-                string resultFilePath = UcfeInfo.Settings.ExportExcelDirectory + "\\" + exportacion.Id.ToString();
+                string resultFilePath = Path.Combine(UcfeInfo.Settings.ExportExcelDirectory, exportacion.Id.ToString());
 
                 List<List<DataTable>> exportExcelDataTables = new List<List<DataTable>>()
                 {
@@ -395,7 +395,7 @@ namespace BelreVex.Cfe.Core.Services
                 if (!success)
                     return;
 
-                string resultFilePath = UcfeInfo.Settings.ExportExcelDirectory + "\\" + exportacion.Id.ToString();
+                string resultFilePath = Path.Combine(UcfeInfo.Settings.ExportExcelDirectory, exportacion.Id.ToString());
 
                 File.WriteAllBytes(resultFilePath, ((Common.Exportation.ResultadoExportacionComprimidaPdf)pdfResult).Descomprimir());
             }

@@ -256,7 +256,7 @@ namespace BelreVex.Cfe.Core.Services
               Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
             // A new GUID name, with no extension, keeps concurrent exports from overwriting each
             // other's temporary file.
-            string fileName = UcfeInfo.Settings.ExportExcelDirectory + @"\" + Guid.NewGuid().ToString();
+            string fileName = Path.Combine(UcfeInfo.Settings.ExportExcelDirectory, Guid.NewGuid().ToString());
 
             // Widths are built only from the balances table, and one width list is passed for all
             // tables on the sheet.
@@ -391,7 +391,7 @@ namespace BelreVex.Cfe.Core.Services
           DirectoryInfo directoryInfo = Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
         }
 
-        string fileName = UcfeInfo.Settings.ExportExcelDirectory + @"\" + Guid.NewGuid().ToString();
+        string fileName = Path.Combine(UcfeInfo.Settings.ExportExcelDirectory, Guid.NewGuid().ToString());
 
         List<int> anchoColumnas = GetAnchoColumnasDeuda();
 
@@ -457,7 +457,7 @@ namespace BelreVex.Cfe.Core.Services
         if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
           Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
 
-        string fileName = UcfeInfo.Settings.ExportExcelDirectory + @"\" + Guid.NewGuid().ToString();
+        string fileName = Path.Combine(UcfeInfo.Settings.ExportExcelDirectory, Guid.NewGuid().ToString());
 
         List<int> anchoColumnas = GetAnchoColumnasProveedorDeuda();
 

@@ -306,7 +306,7 @@ namespace BelreVex.Cfe.Core.Services
 					Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
 
 				// Pass variables to the Exporter
-				var fileName = UcfeInfo.Settings.ExportExcelDirectory + "\\" + Guid.NewGuid();
+				var fileName = Path.Combine(UcfeInfo.Settings.ExportExcelDirectory, Guid.NewGuid().ToString());
 				// These are the column widths of the single sheet, in column order.
 				var widthsColFacturas = new List<int> { 410, 175, 70, 90, 235, 80, 110 };
 				int cantRegistros;

@@ -28,15 +28,19 @@ namespace BelreVex.Cfe.Core.Services
         }
 
         /// <summary>
-        /// The documents that comprobante references, read from its stored references: received
-        /// ones when esRecibido, issued ones otherwise. The flags are passed on as getXml and
-        /// getAdenda; references whose document is not found are left out.
+        /// The documents that comprobante references, read from its stored references: issued
+        /// ones for an issued CFE, received ones otherwise. esCfe says whether the references are
+        /// stored under the CFE (true) or, for a received non-electronic document, under the CFNE
+        /// type; the other two flags are passed on as getXml and getAdenda. References whose
+        /// document is not found are left out.
         /// </summary>
-        private List<CfeBase> GetCfeReferenciados(ITransactionDescriptor td, CfeBase comprobante, bool esRecibido, bool getXml, bool getAdenda)
+        private List<CfeBase> GetCfeReferenciados(ITransactionDescriptor td, CfeBase comprobante, bool esCfe, bool getXml, bool getAdenda)
         {
-            var referencias = dalServices.GetReferencias(td, comprobante.Id, esRecibido ? TipoReferencia.CfeRecibido : TipoReferencia.CfeEmitido) ?? new List<ReferenciaCfe>();
+            bool emitido = comprobante is CfeEmitido;
+            var tipo = emitido ? TipoReferencia.CfeEmitido : esCfe ? TipoReferencia.CfeRecibido : TipoReferencia.CfneRecibido;
+            var referencias = dalServices.GetReferencias(td, comprobante.Id, tipo) ?? new List<ReferenciaCfe>();
             return referencias
-                .Select(r => esRecibido ? (CfeBase)dalServices.GetCfeRecibido(td, r.IdComprobante, getAdenda, getXml) : dalServices.GetCfeEmitido(td, r.IdComprobante, getAdenda, getXml))
+                .Select(r => emitido ? (CfeBase)dalServices.GetCfeEmitido(td, r.IdComprobante, getAdenda, getXml) : dalServices.GetCfeRecibido(td, r.IdComprobante, getAdenda, getXml))
                 .Where(c => c != null).ToList();
         }
 
@@ -241,6 +245,54 @@ namespace BelreVex.Cfe.Core.Services
             {
                 Owner.GenerarExportacionExcelCfeEmitido(Transaction, Emitidos, Exportacion, Filter, Columnas, Option, Destino);
             }
+        }
+
+        /// <summary>
+        /// Inserts an issued CFE inside the caller's transaction unless it is already stored:
+        /// returns its new id, or -1 when it existed. Enveloping stays with the caller, which
+        /// holds the enveloping parameters.
+        /// </summary>
+        internal long InsertCfeEmitidoIfNotExistsWithTd(ITransactionDescriptor td, CfeEmitido cfe, EnvelopingParameters dgiParameters, bool reportarADgi)
+        {
+            long id = dalServices.InsertCfeEmitidoIfNotExists(td, cfe);
+            if (id != -1)
+                cfe.Id = id;
+            return id;
+        }
+
+        /// <summary>
+        /// Stores cfe as a new version of the issued CFE already stored under the same company,
+        /// type, series and number, and returns it with its new id.
+        /// </summary>
+        internal CfeEmitido VersionarCFE(ITransactionDescriptor td, int idEmpresa, CfeTypes tipoCfe, string serie, int numero, CfeEmitido cfe, EnvelopingParameters dgiParameters, bool reportarADgi)
+        {
+            var original = dalServices.GetCfeEmitidoByEmpresaTipoSerieYNumero(td, idEmpresa, tipoCfe, serie, numero, false, false);
+            if (original == null)
+                throw new ApplicationException($"No existe el CFE {tipoCfe} {serie}-{numero} a versionar.");
+            cfe.Id = original.Id;
+            cfe.Id = dalServices.InsertCfeEmitidoIfNotExists(td, cfe, true, true);
+            return cfe;
+        }
+
+        internal void InsertarTransaccionTarjeta(ITransactionDescriptor td, TransaccionTarjeta transaccion, Sucursal sucursal)
+        {
+            transaccion.Id = dalServices.InsertTransaccionTarjeta(td, transaccion);
+        }
+
+        /// <summary>
+        /// First and second replies to an envelope, as the local connector hands them over (file
+        /// name and XML).
+        /// </summary>
+        internal ResultadoProcesamientoRtaSobre ProcesarRtaSobre(string nombreArchivo, string xml)
+        {
+            using (var reader = new StringReader(xml))
+                return InsertarRespuestaDeSobreRecibido(reader, nombreArchivo, null, DateTime.Now.Ticks, "Local", Logger, null);
+        }
+
+        internal ResultadoProcesamientoSdaRtaSobre ProcesarSdaRtaSobre(string nombreArchivo, string xml)
+        {
+            using (var reader = new StringReader(xml))
+                return RecibirSdaRtaSobre(reader, nombreArchivo, null, DateTime.Now.Ticks, "Local", Logger, null);
         }
 
         /// <summary>

@@ -9,6 +9,7 @@ using BelreVex.Cfe.Common.Exportation;
 using BelreVex.Cfe.Common.FacturacionRecurrente;
 using BelreVex.Cfe.Common.Inbox;
 using BelreVex.Cfe.Common.Utils;
+using BelreVex.Cfe.Common.Xml;
 using BelreVex.Cfe.Dal;
 using Trx.Exceptions;
 using Trx.Utilities;
@@ -39,12 +40,8 @@ namespace BelreVex.Cfe.Core.Services
         /// </summary>
         private static ResultadoExportacion ExportarTablasExcel(List<DataTable> tablas, List<int> anchos, int cantidad, string[,] informacionAdicional = null)
         {
-            if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
-                Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
-
             var path = Path.Combine(UcfeInfo.Settings.ExportExcelDirectory, Guid.NewGuid().ToString());
-            ReportGenerator.GenerarExportacionExcelXL(new List<List<DataTable>> { tablas }, path,
-                new List<List<int>> { anchos ?? new List<int>() }, null, informacionAdicional);
+            EscribirTablasExcel(tablas, anchos, path, informacionAdicional);
             var resultado = new ResultadoExportacionComprimidaExcel
             {
                 Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
@@ -53,6 +50,14 @@ namespace BelreVex.Cfe.Core.Services
             };
             File.Delete(path);
             return resultado;
+        }
+
+        private static void EscribirTablasExcel(List<DataTable> tablas, List<int> anchos, string path, string[,] informacionAdicional)
+        {
+            if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
+                Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
+            ReportGenerator.GenerarExportacionExcelXL(new List<List<DataTable>> { tablas }, path,
+                new List<List<int>> { anchos ?? new List<int>() }, null, informacionAdicional);
         }
 
         /// <summary>
@@ -144,31 +149,39 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
+        /// <summary>
+        /// The received CFE of the filter with their references, written as the spreadsheet of an
+        /// export record (file named after its id in the export directory, which
+        /// ObtenerArchivoExportacionCfe hands out); beyond maxRegExport CFE nothing is written and
+        /// the record says so.
+        /// </summary>
         public ExportacionCfe ExportarCfeRecibidoExcelConDetalle(CfeRecibidosColumnasReporte columnas, CfeRecibidoFilter filter, int maxRegExport)
         {
-            ExportacionCfe exportacion;
-            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(true))
-            {
-                exportacion = new ExportacionCfe(maxRegExport, GetSessionUser()?.Login, TipoExportacionXml.CfeRecibidos);
-                exportacion.Id = dalServices.InsertExportacionCfe(td, exportacion);
-                td.Transaction.Commit();
-            }
-
-            // The spreadsheet is built after the registration is committed, so the caller can
-            // follow its state while it runs.
-            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(true))
+            using (ITransactionDescriptor td = dalServices.GetTransactionDescriptor(false))
             {
                 int cnt;
-                exportacion.Estado = EstadoExportacionCfe.GenerandoArchivo;
                 var dt = dalServices.ExportarCfeRecibidoExcel(td, filter, columnas.ObtenerCabezal(','), out cnt);
-                var ids = string.Join(",", dt.AsEnumerable().Take(maxRegExport).Select(r => Convert.ToString(r[0])));
-                var detalle = dalServices.ExportarReferenciasFromCfeRecibidoIds(td, ids);
-                ExportarTablasExcel(new List<DataTable> { dt, detalle }, columnas.ObtenerAnchosColumnas(), cnt);
-                exportacion.CantidadCfeExportados = Math.Min(cnt, maxRegExport);
+                var exportacion = new ExportacionCfe(cnt, GetSessionUser()?.Login, TipoExportacionXml.CfeRecibidos);
+                exportacion.Id = dalServices.InsertExportacionCfe(td, exportacion);
+                if (cnt > maxRegExport)
+                {
+                    exportacion.Estado = EstadoExportacionCfe.ComprobantesEMasRegistrosQueElTopeMaximo;
+                    dalServices.UpdateExportacionCfe(td, exportacion);
+                    return exportacion;
+                }
+                exportacion.Estado = EstadoExportacionCfe.GenerandoArchivo;
                 dalServices.UpdateExportacionCfe(td, exportacion);
-                td.Transaction.Commit();
+
+                var ids = string.Join(",", dt.AsEnumerable().Select(r => Convert.ToString(r[0])));
+                var referencias = dalServices.ExportarReferenciasFromCfeRecibidoIds(td, ids);
+                EscribirTablasExcel(new List<DataTable> { dt, referencias }, columnas.ObtenerAnchosColumnas(),
+                    Path.Combine(UcfeInfo.Settings.ExportExcelDirectory, exportacion.Id.ToString()), null);
+
+                exportacion.CantidadCfeExportados = cnt;
+                exportacion.Estado = EstadoExportacionCfe.Completado;
+                dalServices.UpdateExportacionCfe(td, exportacion);
+                return exportacion;
             }
-            return exportacion;
         }
 
         public ResultadoExportacion ExportarEstadoCuenta(long idCliente, int idEmpresa, string moneda, DateTime fechaDesde, DateTime fechaHasta, FormatoGeneracionReporte formato)
@@ -209,7 +222,7 @@ namespace BelreVex.Cfe.Core.Services
                     MailFrom = empresa.MailFrom,
                     MailTo = mailTo
                 };
-                var adjunto = new AdjuntoNotificacionMail { Name = "EstadoDeCuenta.pdf", Content = pdf.Datos };
+                var adjunto = new AdjuntoNotificacionMail { Name = "EstadoDeCuenta.pdf", Content = pdf.Descomprimir() };
                 dalServices.InsertNotificacionMail(td, notificacion, false, new List<AdjuntoNotificacionMail> { adjunto });
                 td.Transaction.Commit();
             }
@@ -708,18 +721,66 @@ namespace BelreVex.Cfe.Core.Services
             }
         }
 
+        /// <summary>
+        /// Supplier side of AnularCfeEstadoCuenta: undoes a voided received document's effect on
+        /// the supplier account inside the caller's transaction (its own, committed, in testing).
+        /// A collection document voids its receipt; a credit note gives back to each document it
+        /// had settled what it took from it, and returns what was left on account; the document's
+        /// own movements and balance go. Without ERP functions, without an opening balance for
+        /// the supplier, or for a document already rejected, nothing changes and 0 is returned.
+        /// </summary>
         public decimal AnularCfeEstadoCuentaProveedor(ITransactionDescriptor td, CfeBase comprobante, TipoReferencia tipo, bool testing = false, bool porNotaDebito = false, decimal? montoAnularPorDebito = null, bool porRechazoComercial = false, EstadoCfeRecibido? estadoAnterior = null)
         {
-            // The voided document leaves the supplier's account: its movements are removed and
-            // the balance it had is given back to the account.
-            var saldo = dalServices.GetSaldoProv(td, comprobante.Id, tipo);
-            decimal montoAnulado = porNotaDebito && montoAnularPorDebito.HasValue ? montoAnularPorDebito.Value : (saldo.Item2 ?? 0);
-            foreach (var movimiento in dalServices.GetMovimientosPorComprobanteProv(td, comprobante.Id, (int)tipo, true))
-                dalServices.DeleteMovimientoPorComprobanteProv(td, movimiento);
-            dalServices.UpdateSaldoProv(td, comprobante.Id, true, 0, tipo);
-            if (porRechazoComercial && comprobante is CfeRecibido)
-                dalServices.UpdateCfeRecibidoRechazoEstadoCuenta(td, comprobante.Id, true);
-            return montoAnulado;
+            if (testing)
+                td = dalServices.GetTransactionDescriptor(true);
+            try
+            {
+                decimal montoACuenta = 0;
+                if (!ServiciosUcfe.TieneFuncionesErp() || estadoAnterior == EstadoCfeRecibido.Rechazado)
+                    return montoACuenta;
+
+                var proveedor = dalServices.GetClienteFromCfeRecibido(td, comprobante, tipo);
+                if (proveedor == null || comprobante.TipoMoneda == null || !dalServices.GetFechaBalanceInicialProveedor(td, proveedor.Id, comprobante.TipoMoneda).HasValue)
+                    return montoACuenta;
+
+                if (comprobante.Cobranza == true)
+                {
+                    var recibo = dalServices.GetReciboProveedorByIdCfeCobranza(td, comprobante.Id);
+                    if (recibo != null)
+                        AnularReciboProveedor(recibo, td);
+                }
+                else
+                {
+                    var movimientos = dalServices.GetMovimientosPorComprobanteProv(td, comprobante.Id, (int)tipo, true) ?? new List<MovimientoPorComprobanteProv>();
+                    if (XmlUtils.EsNotaCredito(comprobante.TipoCfe))
+                    {
+                        montoACuenta = montoAnularPorDebito ?? comprobante.MontoTotalAPagar ?? 0;
+                        foreach (var movimiento in movimientos)
+                        {
+                            // The settled document owes again what the credit note paid of it.
+                            var saldo = dalServices.GetSaldoProv(td, movimiento.IdReferencia, movimiento.TipoReferenciado);
+                            if (saldo != null && saldo.Item2 != null)
+                                dalServices.UpdateSaldoProv(td, movimiento.IdReferencia, false, Math.Max(0, saldo.Item2.Value - movimiento.Monto), movimiento.TipoReferenciado);
+                            montoACuenta -= movimiento.Monto;
+                        }
+                        montoACuenta = Math.Max(0, montoACuenta);
+                    }
+                    foreach (var movimiento in movimientos)
+                        dalServices.DeleteMovimientoPorComprobanteProv(td, movimiento);
+                    if (!porNotaDebito)
+                        dalServices.UpdateSaldoProv(td, comprobante.Id, true, 0, tipo);
+                }
+                if (porRechazoComercial)
+                    dalServices.UpdateCfeRecibidoRechazoEstadoCuenta(td, comprobante.Id, true);
+                if (testing)
+                    td.Transaction.Commit();
+                return montoACuenta;
+            }
+            finally
+            {
+                if (testing)
+                    td.Dispose();
+            }
         }
 
         public List<MovimientoCuentaCliente> GetReferenciasComoMovimientosRelacionados(int idEmpresa, long idComprobante, TipoReferencia tipoReferencia)

@@ -26,6 +26,19 @@ namespace BelreVex.Cfe.Core.Services
             throw NoEscrito(nameof(ProcesarSobre));
         }
 
+        /// <summary>
+        /// Envelope reception as the local connector and the mail reader call it.
+        /// </summary>
+        internal ResultadoProcesamientoSobre LoguearYProcesarSobre(TextReader archivo, string adjunto, string nombreArchivo, long rutEmisor, long idEmisor, string modulo, ILogger logger, ref Empresa empresa)
+        {
+            throw NoEscrito(nameof(LoguearYProcesarSobre));
+        }
+
+        internal ResultadoProcesamientoSobre InsertarSobreDesdeCfeString(TextReader archivo, string remitente, string nombreArchivo, long rutEmisor, long idEmisor, string modulo, ILogger logger, ref Empresa empresa)
+        {
+            throw NoEscrito(nameof(InsertarSobreDesdeCfeString));
+        }
+
         private void UpdateCuentaProveedor(ITransactionDescriptor td, CfeRecibido comprobante, TipoReferencia tipo, out Cliente proveedor, bool testing, bool marcarComoAceptado)
         {
             throw NoEscrito(nameof(UpdateCuentaProveedor));
