@@ -37,6 +37,9 @@ namespace GestionCFE
                 if (r is Route route && route.RouteHandler is HttpControllerRouteHandler)
                     route.RouteHandler = new SessionControllerRouteHandler();
             RouteTable.Routes.IgnoreRoute("{resource}.axd/{*pathInfo}");
+            // The indicators dashboard: its storage and its routes, served by IndicadoresController.
+            DevExpress.DashboardWeb.DashboardConfigurator.Default.SetDashboardStorage(new GestionCFE.Controllers.MyDashboardInMemoryStorage());
+            DevExpress.DashboardWeb.Mvc.RouteCollectionExtension.MapDashboardRoute(RouteTable.Routes, "dashboardControl", "Indicadores");
             RouteTable.Routes.MapRoute("Default", "{controller}/{action}/{id}",
                 new { controller = "Usuario", action = "Login", id = UrlParameter.Optional });
         }

@@ -80,6 +80,10 @@ namespace BelreVex.Cfe.Common
         public const string SESSION_CIUDAD_EMPRESA = "CiudadEmpresa";
         public const string SESSION_DEPARTAMENTO_EMPRESA = "DepartamentoEmpresa";
         public const string SESSION_TELEFONO_EMPRESA = "TelefonoEmpresa";
+        /// <summary>Session keys of the report downloads (007 ExportCSVController.2): the signed-in user, the chosen company's id, and the company name whose first four letters prefix each file name.</summary>
+        public const string SessionVar_UserInfo = SessionUsuario;
+        public const string SessionVar_Empresa = ViewBagIdEmpresa;
+        public const string SessionVar_SucDsa = "RazonSocial";
         public const string SesionSoporte = "Soporte";
         public const string SesionSoporteCylarix = "SoporteCylarix";
         public const string SesionSoporteUwRestringido = "SoporteUwRestringido";
@@ -148,5 +152,10 @@ namespace BelreVex.Cfe.Common
         /// <summary>System parameters with the addresses of the payment platforms' services.</summary>
         public const string EndPointConsultaPfe = "ENDPOINT_CONSULTA_PFE";
         public const string EndPointSistarbanc = "ENDPOINT_SISTARBANC";
+        /// <summary>
+        /// DGI's rejection reason for an envelope signed with a certificate it does not register as
+        /// a DGI signing certificate; no file holds DGI's code, so this value stands for it.
+        /// </summary>
+        public const string ERR_CON_EIDOCS_SIN_CERT_FIRMA_DGI = "S03";
     }
 }

@@ -29,14 +29,13 @@ namespace BelreVex.Cfe.Common
         Anulado = 4,
         AnuladoXReporte = 5,
         ANUNCIADO_ANULACION_RECIBIDA = 6,
-        // Names 007's received-CFE screens (CfeRecibidoVM) use: received and not yet accepted, accepted, rejected (by the ERP or automatically), voided.
-        Recibida = DebeSerEnviadoAlErp,
-        Aceptada = Aceptado,
-        RechazadaPorErp = Rechazado,
-        RechazadaAutomaticamente = Rechazado,
-        Anulada = Anulado,
-        // The received-CFE export filters (007 ExportacionExcelController): still open (not yet sent to the ERP), or wholly returned.
-        ABIERTO = DebeSerEnviadoAlErp,
+        // Wholly returned: the received-CFE export filters (007 ExportacionExcelController).
         DEVOLUCIONTOTAL = 7,
+        // States of a received CFE in the receiver-side DGI check that 012's POS/ERP processor (PosErpProcessor.2/.3) sets and reads.
+        PdteCbi = 8,
+        PorConsultar = 9,
+        Validado = 10,
+        Cumplido = 11,
+        Rechazo = 12,
     }
 }

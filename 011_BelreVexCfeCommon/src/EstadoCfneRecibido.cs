@@ -22,7 +22,5 @@ namespace BelreVex.Cfe.Common
         /// CFNE recepcion interna
         /// </summary>
         RecepcionInterna = 3,
-        // The name 007 CfneManager.cs:102 gives a CFNE entered by hand.
-        RECIBIDA = IngresoManual,
     }
 }

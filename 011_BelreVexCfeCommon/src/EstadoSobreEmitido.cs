@@ -39,13 +39,7 @@ namespace BelreVex.Cfe.Common
         Procesado = 21,
         // An envelope DGI rejected for its addenda (007 SobreEmitidoController.cs:99).
         RechazadoAdenda = 22,
-        // Names the portal (007 Utils/CfeEmitidoVM) gives an envelope's states.
-        Nuevo = EnEsperaPorSobreDgi,
-        EnCola = EnEsperaDeEnvio,
-        Procesando = EsperandoRespuesta,
-        ErrorDeEnvio = Error,
-        Aceptado = AceptadoSegundaRespuestaRecibida,
-        AnuladoPorDGI = DescartadoCfesAnuladosPorDgi,
+        // An envelope DGI does not know (007 Utils/CfeEmitidoVM).
         DesconocidoEnDGI = 23,
     }
 }

@@ -154,6 +154,8 @@ namespace BelreVex.Cfe.Common
         ABMUsuarios = CrearUsuarios,
         NotificacionesConsultableEntidad = NotificacionesRecibidos,
         LimitarAlcanceVision = AlcanceVisionSucursal,
+        POS = AdministrarPlataformasPago,
+        Usa_Categorias = ListadoEtiquetasCFEEmitidos,
         ABM_CAES = ImportarCae,
         ABM_USUARIO = CrearUsuarios,
         ABM_USUARIO_CONSULTA = ListadoUsuarios,

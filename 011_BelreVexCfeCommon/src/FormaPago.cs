@@ -11,6 +11,5 @@ namespace BelreVex.Cfe.Common
         ContadoAlPago = 4,
         PagoUR = 5,
         EnEfectivo = 6,
-        CONTADO = Contado,
     }
 }

@@ -8,9 +8,5 @@ namespace BelreVex.Cfe.Common
         Smtp = 0,
         SmtpGmailOauth2 = 1,
         SmtpMicrosoftOauth2 = 2
-        ,
-        // Names the portal (007 EmpresaController.6) uses.
-        SMTP = Smtp,
-        Microsoft = SmtpMicrosoftOauth2
     }
 }

@@ -9,13 +9,6 @@ namespace BelreVex.Cfe.Common
         Imap = 1,
         ImapGmailOauth2 = 2,
         ImapMicrosoftOauth2 = 3,
-        // Names the portal (007 ParametrosController, EmpresaController.6) uses.
-        Imap4 = Imap,
-        Imap4MicrosoftOAuth = ImapMicrosoftOauth2,
-        IMAP = Imap,
-        POP = Pop3,
-        Microsoft = ImapMicrosoftOauth2,
-        NINGUNO = Ninguna,
         Ninguna = 99
     }
 }

@@ -14,9 +14,12 @@ namespace BelreVex.Cfe.Common
         Exterior = 6,
         // The name the portal (007 ClientController) uses.
         CLIENTE = Cliente,
+        CLIENTEPROVEEDOR = ClienteProveedor,
         // Read by 012 EntityServices.23.cs (customer audit texts).
         Empresa = 7,
         Vacio = 8,
         CNoResidente = 9,
+        // The name 012's POS/ERP processor uses.
+        PROVEEDOR = Proveedor,
     }
 }

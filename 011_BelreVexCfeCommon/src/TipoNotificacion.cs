@@ -118,6 +118,25 @@ namespace BelreVex.Cfe.Common
         /// <summary>
         /// Notificador AvisoCfeEmitido push o pull que notifica reporte de CfeEmitido
         /// </summary>
-        AvisoCfeEmitido = 21
+        AvisoCfeEmitido = 21,
+    // Notification kinds 012's POS/ERP processor (PosErpProcessor.6.cs) and tasks read: acknowledgements,
+        // answers and resolutions of emitted and received CFEs (by DGI, RUC, receiver, supplier, sender).
+        CfeAcuseEmitidoDgi = 22,
+        CfeAcuseEmitidoRuc = 23,
+        CfeAcuseEmitidoRucXml = 24,
+        CfeAcuseRecibidoDgi = 25,
+        CfeAcuseRecibidoRuc = 26,
+        CfeAcuseRecibidoRucXml = 27,
+        CfeResolucionEmitidoCylarix = 28,
+        CfeResolucionEmitidoProveedor = 29,
+        CfeResolucionEmitidoReceptor = 30,
+        CfeResolucionEmitidoRemitente = 31,
+        CfeResolucionRecibidoCylarix = 32,
+        CfeResolucionRecibidoProveedor = 33,
+        CfeResolucionRecibidoReceptor = 34,
+        CfeResolucionRecibidoRemitente = 35,
+        CfeRespuestaEmitidoRuc = 36,
+        CfeRespuestaRecibidoRuc = 37,
+        SOBRE_PENDIENTE_RECEPTOR = 38,
     }
 }

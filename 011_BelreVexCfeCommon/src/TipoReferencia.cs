@@ -51,5 +51,11 @@ namespace BelreVex.Cfe.Common
         Factura = 44,
         // A settled reference (007 EstadoCuentaProveedorController.cs:148: a supplier movement with other references cannot be removed).
         Saldado = 45,
+        // Names the portal (007 ClientController) gives the kinds of document a payment refers to: an issued CFE, a received CFE, a purchase invoice or retention (a received CFNE).
+        CFE = CfeEmitido,
+        CFERECIBIDO = CfeRecibido,
+        FACTURACOMPRARESGEMITIDO = CfneRecibido,
+        // The name 012's POS/ERP processor uses for no reference.
+        SinReferencia = Ninguna,
     }
 }

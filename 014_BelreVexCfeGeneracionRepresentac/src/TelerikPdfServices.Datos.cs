@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Xml.Types;
 using Entity.Cfe;
-using Representacion = BelreVex.Cfe.GeneracionRepresentacionImpresa.Utils;
 
 namespace Entity.Cfe
 {
@@ -123,20 +122,15 @@ namespace TrxCfeCommon
     }
 }
 
-namespace Trx
+namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
 {
     /// <summary>
     /// Fills the Telerik data rows from the CFE, with the same flattening and value formatting as
-    /// the RDLC reports (GeneracionRepresentacionImpresa.Utils).
+    /// the RDLC reports.
     /// </summary>
-    internal static class Utils
+    public static partial class Utils
     {
-        public static void GetAttribs(ref Dictionary<string, object> attribs, object cfe, string attribName)
-        {
-            Representacion.GetAttribs(ref attribs, cfe, attribName);
-        }
-
-        public static void LoadCfeBaseTelerik(CFE cfe, Dictionary<string, object> mapper, CfeBase cfeBase,
+        internal static void LoadCfeBaseTelerik(CFE cfe, Dictionary<string, object> mapper, CfeBase cfeBase,
             List<CfeDetalle> cfeDetails, List<CfeDscRcgGlobal> cfeDscRcgGlobal, List<CfeMediosPago> cfeMediosPago,
             List<CfeReferencias> cfeReferencias, List<CfeRetencPercep> cfeRetencPercep, List<CfeSubTotInfo> cfeSubTotInfo)
         {
@@ -162,11 +156,11 @@ namespace Trx
         /// shop code and the adenda without its signature; e-Resguardo references become detail
         /// lines "type#serie#number#date#reason".
         /// </summary>
-        public static void LoadExtraInformationTelerik(CFE cfe, CfeBase cfeBase, ParametrosBaseGenRepImpresa pms,
+        internal static void LoadExtraInformationTelerik(CFE cfe, CfeBase cfeBase, ParametrosBaseGenRepImpresa pms,
             List<CfeDetalle> cfeDetails, List<CfeRetencPercep> cfeRetencPercep, List<CfeReferencias> cfeReferencias)
         {
             cfeBase.ResNro = pms.ResolucionDgi;
-            cfeBase.Portal = Representacion.EsPortalDGI(cfeBase.TipoCFE) ? pms.UrlPublicacionCfeDgi : pms.SitioPublicacion;
+            cfeBase.Portal = EsPortalDGI(cfeBase.TipoCFE) ? pms.UrlPublicacionCfeDgi : pms.SitioPublicacion;
             cfeBase.CodSeg = pms.CodigoSeguridad;
             cfeBase.CodigoComercio = pms.CodigoComercio;
             cfeBase.Adenda = pms.Adenda;
@@ -191,13 +185,13 @@ namespace Trx
         /// Only the Venta por Cuenta Ajena documents carry a fiscal complement; others leave the
         /// header as it is.
         /// </summary>
-        public static void LoadComplementoFiscalTelerik(CFE cfe, CfeBase cfeBase)
+        internal static void LoadComplementoFiscalTelerik(CFE cfe, CfeBase cfeBase)
         {
             var complFiscal = ((cfe.Item as CFEDefTypeETck)?.Compl_Fiscal?.Item
                 ?? (cfe.Item as CFEDefTypeEFact)?.Compl_Fiscal?.Item) as Compl_Fiscal_DataType;
             if (complFiscal == null) return;
             cfeBase.RUCEmisorMdte = complFiscal.RUCEmisor;
-            cfeBase.TipoDocMdte = Representacion.FormatDocTypemasNIE(complFiscal.TipoDocMdte);
+            cfeBase.TipoDocMdte = FormatDocTypemasNIE(complFiscal.TipoDocMdte);
             cfeBase.DocMdte = complFiscal.DocMdte;
             cfeBase.NombreMdte = complFiscal.NombreMdte;
         }
@@ -223,12 +217,23 @@ namespace Trx
             {
                 var fuente = tipo.GetProperty(propiedad.Name);
                 if (fuente == null) continue;
-                var valor = Representacion.ObtenerValorSpecified(tipo.GetProperty(propiedad.Name + "Specified"), origen, fuente);
+                var valor = ObtenerValorSpecified(tipo.GetProperty(propiedad.Name + "Specified"), origen, fuente);
                 if (valor == null) continue;
-                if (fuente.PropertyType.IsEnum) valor = Representacion.ObtenerEnumerado(fuente.PropertyType.Name, valor);
+                if (fuente.PropertyType.IsEnum) valor = ObtenerEnumerado(fuente.PropertyType.Name, valor);
                 if (propiedad.PropertyType == typeof(string)) valor = Convert.ToString(valor, CultureInfo.InvariantCulture);
                 if (propiedad.PropertyType.IsAssignableFrom(valor.GetType())) propiedad.SetValue(destino, valor, null);
             }
         }
+    }
+}
+
+namespace Trx
+{
+    /// <summary>
+    /// The name TelerikPdfServices aliases as Utils. Inside its namespace the calls bind to
+    /// GeneracionRepresentacionImpresa.Utils, which holds the Telerik loaders.
+    /// </summary>
+    internal static class Utils
+    {
     }
 }

@@ -62,7 +62,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                     Path.Combine(preferences.RepImpresasDirectory, "Colores", RUCEmisor)))
             {
                 backgroundColor = ColorTranslator.FromHtml(
-                    File.ReadAllText(preferences.RepImpresasDirectory + "\\Colores\\" + RUCEmisor));
+                    File.ReadAllText(Path.Combine(preferences.RepImpresasDirectory, "Colores", RUCEmisor)));
             }
             else
             {
@@ -76,7 +76,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                 File.Exists(Path.Combine(preferences.RepImpresasDirectory,
                     "ColoresLetra", RUCEmisor)))
             {
-                fontColor = ColorTranslator.FromHtml(File.ReadAllText(preferences.RepImpresasDirectory + "\\ColoresLetra\\" + RUCEmisor));
+                fontColor = ColorTranslator.FromHtml(File.ReadAllText(Path.Combine(preferences.RepImpresasDirectory, "ColoresLetra", RUCEmisor)));
             }
             else
             {

@@ -38,7 +38,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
     /// <summary>
     /// Summary description for Utils.
     /// </summary>
-    public static class Utils
+    public static partial class Utils
     {
         /// <summary>
         /// Every country code other than Item260 prints as its enum name.
@@ -1187,7 +1187,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         /// Returns null when the paired Specified flag exists and is false. With no flag present,
         /// the property value is returned as it is, and that value may also be null.
         /// </summary>
-        internal static object ObtenerValorSpecified(PropertyInfo specified, Object value, PropertyInfo property)
+        private static object ObtenerValorSpecified(PropertyInfo specified, Object value, PropertyInfo property)
         {
             if (specified != null)
             {
@@ -1201,7 +1201,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         /// Dispatches on the enum's type name, so renaming a generated enum type silently falls
         /// through to ToString() and prints the raw "ItemNNN" text.
         /// </summary>
-        internal static string ObtenerEnumerado(string name, object c)
+        private static string ObtenerEnumerado(string name, object c)
         {
             switch (name)
             {
@@ -1611,7 +1611,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             }
             return formatterADevolver;
         }
-        internal static bool EsPortalDGI(string tipoCfe)
+        private static bool EsPortalDGI(string tipoCfe)
         {
             // Any type whose name contains "e-Ticket", including its notes and contingency
             // variants, is not published on the DGI portal.

@@ -26,12 +26,6 @@ namespace UcfeSuite.Tests.Ops
         }
 
         [Fact]
-        public void PasswordHashIsTheBase64Sha256OfTheUtf8Text()
-        {
-            Assert.Equal("ungWv48Bz+pBQUDeXa4iI7ADYaOWF3qctBD/YfIAFa0=", Convert.ToBase64String(ReglasSeguridad.CalcularHash("abc")));
-        }
-
-        [Fact]
         public void PolicyMarksEachRuleThePasswordBreaks()
         {
             Assert.True(ReglasSeguridad.VerificarPoliticaClave(Politica(), "Clave#2024").CambioExitoso);

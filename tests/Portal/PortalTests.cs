@@ -154,6 +154,7 @@ namespace UcfeSuite.Tests.Portal
         [InlineData("/api/Empresa/GetEmpresasInstalacion")]
         [InlineData("/api/Reporte/GetReporte?id=1")]
         [InlineData("/api/Sucursal/GetSucursal?id=1")]
+        [InlineData("/api/ExportarCFE/GetExportacionesPlanificadas")]
         public void RutasApiDeLasPantallasSinSesionSeNiegan(string ruta)
         {
             Assert.Equal(HttpStatusCode.Unauthorized, Get(ruta).StatusCode);

@@ -32,9 +32,9 @@ namespace GestionCFE.Controllers
                 {
                     switch (cfe.TipoCfe)
                     {
-                        case CfeTypes.E_FACTURA:
-                        case CfeTypes.NOTA_CREDITO_E_FACTURA:
-                        case CfeTypes.NOTA_DEBITO_E_FACTURA:
+                        case CfeTypes.EFactura:
+                        case CfeTypes.NotaCreditoEFactura:
+                        case CfeTypes.NotaDebitoEFactura:
                             cfe.RepImpresaEstandar =
                                cfe.RepImpresaEstandar && !((r.Contains(Constants.REP_EFACTURA) &&
                                                             !r.Contains(Constants.REP_EFACTURA_VENTA_CUENTA_AJENA) && !limitePeriodo &&
@@ -56,9 +56,9 @@ namespace GestionCFE.Controllers
                                                              r.Contains(Constants.REP_COBRANZA_CARTA) && limitePeriodo &&
                                                              r.Contains(Constants.TAMANIO_CARTA)));
                             break;
-                        case CfeTypes.E_TICKET:
-                        case CfeTypes.NOTA_CREDITO_E_TICKET:
-                        case CfeTypes.NOTA_DEBITO_E_TICKET:
+                        case CfeTypes.ETicket:
+                        case CfeTypes.NotaCreditoETicket:
+                        case CfeTypes.NotaDebitoETicket:
                             cfe.RepImpresaEstandar =
                               cfe.RepImpresaEstandar && !((r.Contains(Constants.REP_ETICKET) &&
                                                            !r.Contains(Constants.REP_ETICKET_VENTA_CUENTA_AJENA) && !limitePeriodo &&
@@ -80,7 +80,7 @@ namespace GestionCFE.Controllers
                                                              r.Contains(Constants.REP_COBRANZA_CARTA) && limitePeriodo &&
                                                              r.Contains(Constants.TAMANIO_CARTA)));
                             break;
-                        case CfeTypes.E_REMITO:
+                        case CfeTypes.ERemito:
                             cfe.RepImpresaEstandar =
                                 cfe.RepImpresaEstandar && (!r.Contains(Constants.REP_EREMITO) ||
                                 !r.Contains(Constants.TAMANIO_A4));
@@ -91,7 +91,7 @@ namespace GestionCFE.Controllers
                                 cfe.RepImpresaEstandar && (!r.Contains(Constants.REP_EREMITO_CARTA) ||
                                 !r.Contains(Constants.TAMANIO_CARTA));
                             break;
-                        case CfeTypes.E_RESGUARDO:
+                        case CfeTypes.EResguardo:
                             cfe.RepImpresaEstandar =
                                 cfe.RepImpresaEstandar && (!r.Contains(Constants.REP_ERESGUARDO) ||
                                 !r.Contains(Constants.TAMANIO_A4));
@@ -102,9 +102,9 @@ namespace GestionCFE.Controllers
                                 cfe.RepImpresaEstandar && (!r.Contains(Constants.REP_ERESGUARDO_CARTA) ||
                                 !r.Contains(Constants.TAMANIO_CARTA));
                             break;
-                        case CfeTypes.E_FACTURA_EXPORTACION:
-                        case CfeTypes.NOTA_CREDITO_E_FACTURA_EXPORTACION:
-                        case CfeTypes.NOTA_DEBITO_E_FACTURA_EXPORTACION:
+                        case CfeTypes.EFacturaExp:
+                        case CfeTypes.NotaCreditoEFacturaExp:
+                        case CfeTypes.NotaDebitoEFacturaExp:
                             cfe.RepImpresaEstandar =
                                 cfe.RepImpresaEstandar && (!r.Contains(Constants.REP_EFACTURA_EXPORTACION) ||
                                 !r.Contains(Constants.TAMANIO_A4));
@@ -115,7 +115,7 @@ namespace GestionCFE.Controllers
                                 cfe.RepImpresaEstandar && (!r.Contains(Constants.REP_EFACTURA_EXPORTACION_CARTA) ||
                                 !r.Contains(Constants.TAMANIO_CARTA));
                             break;
-                        case CfeTypes.E_REMITO_EXPORTACION:
+                        case CfeTypes.ERemitoExp:
                             cfe.RepImpresaEstandar =
                                 cfe.RepImpresaEstandar && (!r.Contains(Constants.REP_EREMITO_EXPORTACION) ||
                                 !r.Contains(Constants.TAMANIO_A4));
@@ -126,9 +126,9 @@ namespace GestionCFE.Controllers
                                 cfe.RepImpresaEstandar && (!r.Contains(Constants.REP_EREMITO_EXPORTACION_CARTA) ||
                                 !r.Contains(Constants.TAMANIO_CARTA));
                             break;
-                        case CfeTypes.E_TICKET_VENTA_CUENTA_AJENA:
-                        case CfeTypes.NOTA_CREDITO_E_TICKET_VENTA_CUENTA_AJENA:
-                        case CfeTypes.NOTA_DEBITO_E_TICKET_VENTA_CUENTA_AJENA:
+                        case CfeTypes.ETicketCtaAjena:
+                        case CfeTypes.NotaCreditoETicketCtaAjena:
+                        case CfeTypes.NotaDebitoETicketCtaAjena:
                             cfe.RepImpresaEstandar =
                                 cfe.RepImpresaEstandar && (!r.Contains(Constants.REP_ETICKET_VENTA_CUENTA_AJENA) ||
                                 !r.Contains(Constants.TAMANIO_A4));
@@ -139,9 +139,9 @@ namespace GestionCFE.Controllers
                                 cfe.RepImpresaEstandar && (!r.Contains(Constants.REP_ETICKET_VENTA_CUENTA_AJENA_CARTA) ||
                                 !r.Contains(Constants.TAMANIO_CARTA));
                             break;
-                        case CfeTypes.E_FACTURA_VENTA_CUENTA_AJENA:
-                        case CfeTypes.NOTA_CREDITO_E_FACTURA_VENTA_CUENTA_AJENA:
-                        case CfeTypes.NOTA_DEBITO_E_FACTURA_VENTA_CUENTA_AJENA:
+                        case CfeTypes.EFacturaCtaAjena:
+                        case CfeTypes.NotaCreditoEFacturaCtaAjena:
+                        case CfeTypes.NotaDebitoEFacturaCtaAjena:
                             cfe.RepImpresaEstandar =
                                 cfe.RepImpresaEstandar && (!r.Contains(Constants.REP_EFACTURA_VENTA_CUENTA_AJENA) ||
                                 !r.Contains(Constants.TAMANIO_A4));
@@ -152,9 +152,9 @@ namespace GestionCFE.Controllers
                                 cfe.RepImpresaEstandar && (!r.Contains(Constants.REP_EFACTURA_VENTA_CUENTA_AJENA_CARTA) ||
                                 !r.Contains(Constants.TAMANIO_CARTA));
                             break;
-                        case CfeTypes.E_BOLETA:
-                        case CfeTypes.NOTA_CREDITO_E_BOLETA:
-                        case CfeTypes.NOTA_DEBITO_E_BOLETA:
+                        case CfeTypes.EBoletaEntrada:
+                        case CfeTypes.NotaCreditoEBoletaEntrada:
+                        case CfeTypes.NotaDebitoEBoletaEntrada:
                             cfe.RepImpresaEstandar =
                                 cfe.RepImpresaEstandar && (!r.Contains(Constants.REP_EBOLETA) ||
                                 !r.Contains(Constants.TAMANIO_A4));

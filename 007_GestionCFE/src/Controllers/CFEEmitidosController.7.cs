@@ -22,7 +22,7 @@ namespace GestionCFE.Controllers
             Logger.Instance.Log(LogType.Info, $"{logguedUser.NombreFantasiaEmpresa} - Usuario: {logguedUser.Login} - Listar etiquetas de CFEs emitidos");
 
             return EtiquetaCfeEmitido.GetParaEmpresa((int)HttpContext.Current.Session["idEmpresa"])?
-                .Where(x => x.FechaHasta == null)
+                .Where(x => !x.Archivada)
                 .ToList();
         }
 

@@ -298,7 +298,7 @@ namespace GestionCFE.Controllers
             string[] retCompleto = ret.Split(',').Where(x => x.Contains("REPRESENTACIONCOMPLETA_") && x.Contains(".html")).ToArray();
             switch (tipoCfe)
             {
-                case BelreVex.Cfe.Common.CfeTypes.eInvoice:
+                case BelreVex.Cfe.Common.CfeTypes.EFactura:
                     if (esCobranza)
                     {
                         return getRepresentacionValor("[COBRANZA]", retCompleto);
@@ -310,43 +310,43 @@ namespace GestionCFE.Controllers
                         return getRepresentacionValor("[COBRANZA]", retCompleto);
                     }
                     return getRepresentacionValor("REPRESENTACIONCOMPLETAeTICKET", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eDeliveryNotice:
+                case BelreVex.Cfe.Common.CfeTypes.ERemito:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETAeRESGUARDO", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eResguardo:
+                case BelreVex.Cfe.Common.CfeTypes.EResguardo:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETAeREMITOEXPORT", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eInvoiceExport:
+                case BelreVex.Cfe.Common.CfeTypes.EFacturaExp:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETA", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eRemitoExport:
+                case BelreVex.Cfe.Common.CfeTypes.ERemitoExp:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETACRE", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eTicketCuentaAjena:
+                case BelreVex.Cfe.Common.CfeTypes.ETicketCtaAjena:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETACREEXPORT", retCompleto);   
-                case BelreVex.Cfe.Common.CfeTypes.eInvoiceCuentaAjena:
+                case BelreVex.Cfe.Common.CfeTypes.EFacturaCtaAjena:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETADEB", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eBoleta:
+                case BelreVex.Cfe.Common.CfeTypes.EBoletaEntrada:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETADEBEXPORT", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eCreditInvoice:
+                case BelreVex.Cfe.Common.CfeTypes.NotaCreditoEFactura:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETAeINVOICEEXPORT", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eDebitInvoice:
+                case BelreVex.Cfe.Common.CfeTypes.NotaDebitoEFactura:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETAeINVOICEEXPORT", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eTicketCredito:
+                case BelreVex.Cfe.Common.CfeTypes.NotaCreditoETicket:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETAeTICKET", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eTicketDebito:
+                case BelreVex.Cfe.Common.CfeTypes.NotaDebitoETicket:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETAeTICKET", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eCreditInvoiceExport:
+                case BelreVex.Cfe.Common.CfeTypes.NotaCreditoEFacturaExp:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETA", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eDebitInvoiceExport:
+                case BelreVex.Cfe.Common.CfeTypes.NotaDebitoEFacturaExp:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETA", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eTicketCreditoCuentaAjena:
+                case BelreVex.Cfe.Common.CfeTypes.NotaCreditoETicketCtaAjena:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETACREEXPORT", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eTicketDebitoCuentaAjena:
+                case BelreVex.Cfe.Common.CfeTypes.NotaDebitoETicketCtaAjena:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETACREEXPORT", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eCreditInvoiceCuentaAjena:
+                case BelreVex.Cfe.Common.CfeTypes.NotaCreditoEFacturaCtaAjena:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETADEB", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eDebitInvoiceCuentaAjena:
+                case BelreVex.Cfe.Common.CfeTypes.NotaDebitoEFacturaCtaAjena:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETADEB", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eBoletaCredito:
+                case BelreVex.Cfe.Common.CfeTypes.NotaCreditoEBoletaEntrada:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETADEBEXPORT", retCompleto);
-                case BelreVex.Cfe.Common.CfeTypes.eBoletaDebito:
+                case BelreVex.Cfe.Common.CfeTypes.NotaDebitoEBoletaEntrada:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETADEBEXPORT", retCompleto);
             }
 

@@ -32,7 +32,7 @@ namespace GestionCFE.Controllers
             }
             switch (patt_tipoCfe)
             {
-                case CfeTypes.eFac:
+                case CfeTypes.EFactura:
                     if (patt_esTicket)
                     {
                         return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(86663), vt_docAdicionales, patt_esNotaCreditoCassoc);
@@ -42,7 +42,7 @@ namespace GestionCFE.Controllers
                         return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(86632), vt_docAdicionales, patt_esNotaCreditoCassoc);
                     }
 
-                case CfeTypes.eTck:
+                case CfeTypes.ETicket:
                     if (patt_esTicket)
                     {
                         return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(86720), vt_docAdicionales, patt_esNotaCreditoCassoc);
@@ -51,43 +51,43 @@ namespace GestionCFE.Controllers
                     {
                         return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(86702), vt_docAdicionales, patt_esNotaCreditoCassoc);
                     }
-                case CfeTypes.eRem:
+                case CfeTypes.ERemito:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(86729), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eResg:
+                case CfeTypes.EResguardo:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(86743), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eFacNC:
+                case CfeTypes.NotaCreditoEFactura:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92300), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eFacND:
+                case CfeTypes.NotaDebitoEFactura:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92300), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eTckNC:
+                case CfeTypes.NotaCreditoETicket:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92319), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eTckND:
+                case CfeTypes.NotaDebitoETicket:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92319), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eFacExp:
+                case CfeTypes.EFacturaExp:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(86759), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eFacExpNC:
+                case CfeTypes.NotaCreditoEFacturaExp:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92336), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eFacExpND:
+                case CfeTypes.NotaDebitoEFacturaExp:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92336), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eRemExp:
+                case CfeTypes.ERemitoExp:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(86775), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eTckCtaAj:
+                case CfeTypes.ETicketCtaAjena:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(86709), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eTckCtaAjNC:
+                case CfeTypes.NotaCreditoETicketCtaAjena:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92319), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eTckCtaAjND:
+                case CfeTypes.NotaDebitoETicketCtaAjena:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92319), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eFacCtaAj:
+                case CfeTypes.EFacturaCtaAjena:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(86641), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eFacCtaAjNC:
+                case CfeTypes.NotaCreditoEFacturaCtaAjena:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92300), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eFacCtaAjND:
+                case CfeTypes.NotaDebitoEFacturaCtaAjena:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92300), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eBol:
+                case CfeTypes.EBoletaEntrada:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(86805), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eBolNC:
+                case CfeTypes.NotaCreditoEBoletaEntrada:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92355), vt_docAdicionales, patt_esNotaCreditoCassoc);
-                case CfeTypes.eBolND:
+                case CfeTypes.NotaDebitoEBoletaEntrada:
                     return generarListaArchivosSegunPattern(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92355), vt_docAdicionales, patt_esNotaCreditoCassoc);
                 default:
                     return null;

@@ -108,7 +108,7 @@ namespace GestionCFE.Controllers
             filtro.Estado = EstadoCfeRecibido.PROCESADO;
             filtro.EstadoAlternativo = EstadoCfeRecibido.WARNING;
             filtro.IdEmpresa = (int)System.Web.HttpContext.Current.Session["IdEmpresa"];
-            filtro.FormaPago = BelreVex.Cfe.Common.FormaPago.CONTADO;
+            filtro.FormaPago = BelreVex.Cfe.Common.FormaPago.Contado;
             filtro.CargarEtiquetasCfe = true;
 
             filtro.IdEtiqueta = Etiqueta;
@@ -141,7 +141,7 @@ namespace GestionCFE.Controllers
             filtro.IdEmpresa = (int)System.Web.HttpContext.Current.Session["IdEmpresa"];
             // Cash payment is fixed here, so the first page of the initial list only shows CONTADO
             // invoices.
-            filtro.FormaPago = BelreVex.Cfe.Common.FormaPago.CONTADO;
+            filtro.FormaPago = BelreVex.Cfe.Common.FormaPago.Contado;
             filtro.CargarEtiquetasCfe = true;
 
             filtro.IdEtiqueta = Etiqueta;

@@ -40,12 +40,12 @@ namespace GestionCFE.Controllers
             //Estado                
             if (c.IdReporteCfeAnulado != null)
                 observacionesEE += "<b>Aceptada y anulada.</b><br>";
-            if (c.Estado == EstadoCfeRecibido.Recibida)
+            if (c.Estado == EstadoCfeRecibido.DebeSerEnviadoAlErp)
                 observacionesEE += "<b>No aceptada.</b><br>";
             // Both automatic and ERP rejection are shown with the same text.
-            if (c.Estado == EstadoCfeRecibido.RechazadaAutomaticamente || c.Estado == EstadoCfeRecibido.RechazadaPorErp)
+            if (c.Estado == EstadoCfeRecibido.Rechazado || c.Estado == EstadoCfeRecibido.Rechazado)
                 observacionesEE += "<b>Rechazada.</b><br>";
-            if (c.Estado == EstadoCfeRecibido.Aceptada)
+            if (c.Estado == EstadoCfeRecibido.Aceptado)
                 observacionesEE += "<b>Aceptada.</b><br>";
 
             ObservacionesEE = observacionesEE;
@@ -270,7 +270,7 @@ namespace GestionCFE.Controllers
             EsAnteriorInicializacion = c.EsAnteriorInicializacion;
             // Anulado depends only on Estado, not on IdReporteCfeAnulado, so it can differ from
             // the "Aceptada y anulada" note.
-            Anulado = (Estado == EstadoCfeRecibido.Anulada);
+            Anulado = (Estado == EstadoCfeRecibido.Anulado);
         }
 
         #region datos generales

@@ -667,8 +667,8 @@ namespace GestionCFE.Controllers
                 }
                 else if (tipo == TipoReferencia.FACTURACOMPRARESGEMITIDO)
                 {
-                    CfeTypes tipoCompra = CfeTypes.eFacturaCompra;
-                    if (tipoCfe == CfeTypes.eFacturaExportacion)
+                    CfeTypes tipoCompra = CfeTypes.EFacturaCompra;
+                    if (tipoCfe == CfeTypes.EFacturaExp)
                     {
                         tipoCompra = CfeTypes.eFacturaExportacionCompra;
                     }

@@ -14,8 +14,12 @@ using BelreVex.Cfe.Common.Entities;
 
 namespace GestionCFE.Controllers {
 	public partial class EmpresaController : ApiController {
-		/// <summary>What the company screens show in place of a stored password (the same mark as SucursalController's claveInternalRep); a post that sends it back keeps the stored one.</summary>
-		private String c756187be61b8e6b3b85891aa4fa3fea4 = "0c8e4b0ef74f592017ee9a36637436c3";
+		/// <summary>
+		/// What the company screens show in place of a stored password; a post that sends it back
+		/// keeps the stored one. A hashed member whose value the code hides: this build decodes
+		/// none, so it is null (passwords are shown as nothing).
+		/// </summary>
+		private String c756187be61b8e6b3b85891aa4fa3fea4 = null;
 
 		/// <summary>The same mark under the name the mail settings use (EmpresaController.6).</summary>
 		private String HiddenPassword { get { return c756187be61b8e6b3b85891aa4fa3fea4; } }

@@ -134,14 +134,14 @@ namespace GestionCFE.Controllers
                 var empresaOld = Empresa.Get(empresa.Id);
                 switch (empresa.TecnologiaEnvioCorreo)
                 {
-                    case TecnologiaEnvioCorreo.SMTP:
+                    case TecnologiaEnvioCorreo.Smtp:
                         empresa.SmtpRefreshTokenOauthMicrosoft = null;
                         if (empresa.SmtpPassword != HiddenPassword) empresa.SmtpPassword = Password.Encrypt(empresa.SmtpPassword); else empresa.SmtpPassword = empresaOld.SmtpPassword;
                         break;
-                    case TecnologiaEnvioCorreo.Microsoft:
+                    case TecnologiaEnvioCorreo.SmtpMicrosoftOauth2:
                         empresa.SmtpPassword = empresaOld.SmtpPassword;
                         if (HttpContext.Current.Session["SmtpRefreshTokenOauthMicrosoft"] != null) empresa.SmtpRefreshTokenOauthMicrosoft = Password.Encrypt((string)HttpContext.Current.Session["SmtpRefreshTokenOauthMicrosoft"]);
-                        else if (empresaOld.TecnologiaLecturaCorreo == TecnologiaLecturaCorreo.Microsoft)
+                        else if (empresaOld.TecnologiaLecturaCorreo == TecnologiaLecturaCorreo.ImapMicrosoftOauth2)
                         {
                             empresa.SmtpRefreshTokenOauthMicrosoft = empresaOld.ImapRefreshTokenOauthMicrosoft;
                         }
@@ -149,26 +149,26 @@ namespace GestionCFE.Controllers
                 }
                 switch (empresa.TecnologiaLecturaCorreo)
                 {
-                    case TecnologiaLecturaCorreo.POP:
+                    case TecnologiaLecturaCorreo.Pop3:
                         empresa.ImapRefreshTokenOauthMicrosoft = null;
                         if (empresa.Pop3Password != HiddenPassword) empresa.Pop3Password = Password.Encrypt(empresa.Pop3Password); else empresa.Pop3Password = empresaOld.Pop3Password;
                         empresa.ImapPassword = empresaOld.ImapPassword;
                         break;
-                    case TecnologiaLecturaCorreo.IMAP:
+                    case TecnologiaLecturaCorreo.Imap:
                         empresa.ImapRefreshTokenOauthMicrosoft = null;
                         empresa.Pop3Password = empresaOld.Pop3Password;
                         if (empresa.ImapPassword != HiddenPassword) empresa.ImapPassword = Password.Encrypt(empresa.ImapPassword); else empresa.ImapPassword = empresaOld.ImapPassword;
                         break;
-                    case TecnologiaLecturaCorreo.Microsoft:
+                    case TecnologiaLecturaCorreo.ImapMicrosoftOauth2:
                         empresa.Pop3Password = empresaOld.Pop3Password;
                         empresa.ImapPassword = empresaOld.ImapPassword;
                         if (HttpContext.Current.Session["SmtpRefreshTokenOauthMicrosoft"] != null) empresa.ImapRefreshTokenOauthMicrosoft = Password.Encrypt((string)HttpContext.Current.Session["SmtpRefreshTokenOauthMicrosoft"]);
-                        else if (empresaOld.TecnologiaEnvioCorreo == TecnologiaEnvioCorreo.Microsoft)
+                        else if (empresaOld.TecnologiaEnvioCorreo == TecnologiaEnvioCorreo.SmtpMicrosoftOauth2)
                         {
                             empresa.ImapRefreshTokenOauthMicrosoft = empresaOld.SmtpRefreshTokenOauthMicrosoft;
                         }
                         break;
-					case TecnologiaLecturaCorreo.NINGUNO:
+					case TecnologiaLecturaCorreo.Ninguna:
 						empresa.ImapRefreshTokenOauthMicrosoft = null;
 						empresa.Pop3Password = empresaOld.Pop3Password;
 						empresa.ImapPassword = empresaOld.ImapPassword;

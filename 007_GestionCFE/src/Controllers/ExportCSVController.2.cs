@@ -182,7 +182,7 @@ namespace GestionCFE.Controllers
         }
 
         [AuthorizeUser(feature = Features.Cobranzas)]
-        public FileStreamResult GetRecibosExcel(int filtro, long? idCliente, int idEmpresa, string moneda, DateTime? fechaDesde, DateTime? fechaHasta, bool? anulado, long? numeroDesde, long? numeroHasta, string serie, int? cobrador, int? order)
+        public FileStreamResult GetRecibosExcel(int filtro, long? idCliente, int idEmpresa, string moneda, DateTime? fechaDesde, DateTime? fechaHasta, bool? anulado, long? numeroDesde = null, long? numeroHasta = null, string serie = null, int? cobrador = null, int? order = null)
         {
             var user = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionVar_UserInfo];
             Cylarix.GestionUcfe.Logging.Logger.Instance.Log(Cylarix.GestionUcfe.Logging.LogType.Info, string.Format("GetRecibosExcel by {0}", user.Login));

@@ -32,7 +32,7 @@ namespace GestionCFE.Controllers
             int? orden,
             bool PorFechaVencimiento)
         {
-            var user = (Usuario)HttpContext.Current.Session["User"];
+            var user = (Usuario)System.Web.HttpContext.Current.Session["User"];
             Logger.Instance.Log(
                 LogType.Info,
                 $"Se solicitó exportar a Excel la consulta de Deudores: " + $"razon social = {razonSocial}, " + $" moneda = {moneda}, "
@@ -56,7 +56,7 @@ namespace GestionCFE.Controllers
 
             };
             ResultadoExportacion resultado = Deudor.ExportarExcel(deudoresFilter);
-            return this.ExportarExcelGenerico(resultado, $"Deudores de Contado ");
+            return this.ExportarGenerico(resultado, $"Deudores de Contado ");
         }
 
         [AuthorizeUser(feature = Features.ConsultaF136DetalleFacturasPorProveedor)]
@@ -69,7 +69,7 @@ namespace GestionCFE.Controllers
             int? orden,
             bool PorFechaVencimiento)
         {
-            var user = (Usuario)HttpContext.Current.Session["User"];
+            var user = (Usuario)System.Web.HttpContext.Current.Session["User"];
             Logger.Instance.Log(
                 LogType.Info,
                 $"Se solicitó exportar a Excel la consulta de Acreedores: " + $"razon social = {razonSocial}, " + $" moneda = {moneda}, "
@@ -88,7 +88,7 @@ namespace GestionCFE.Controllers
 
             };
             ResultadoExportacion resultado = ProveedorDeuda.ExportarExcel(deudoresFilter);
-            return this.ExportarExcelGenerico(resultado, $"Acreedores de Contado");
+            return this.ExportarGenerico(resultado, $"Acreedores de Contado");
         }
 
         [AuthorizeApi(feature = Features.ConsultarListaPrecios)]
@@ -100,7 +100,7 @@ namespace GestionCFE.Controllers
             bool? precAsignado,
             string nomreLista)
         {
-            var user = (Usuario)HttpContext.Current.Session["User"];
+            var user = (Usuario)System.Web.HttpContext.Current.Session["User"];
             Logger.Instance.Log(
                 LogType.Info,
                 $"Se solicitó exportar a Excel la lista de precio {id}: " + $"codigo = {codigo}, " + $"familia = {familia}, "
@@ -116,13 +116,13 @@ namespace GestionCFE.Controllers
             filter.NombreProducto = nombre == "" ? null : nombre;
 
             ResultadoExportacion resultado = ListaPreciosItem.ExportarExcel(filter);
-            return this.ExportarExcelGenerico(resultado, $"Productos Lista {nomreLista}");
+            return this.ExportarGenerico(resultado, $"Productos Lista {nomreLista}");
         }
 
         // Exportar Clientes/ Proveedor excel
         public FileStreamResult ExportarExcelClienteProveedor(string razonSocial, string nroDocumento, int tipo)
         {
-            var user = (Usuario)HttpContext.Current.Session["User"];
+            var user = (Usuario)System.Web.HttpContext.Current.Session["User"];
             Logger.Instance.Log(
                 LogType.Info,
                 $"Se solicitó exportar a Excel tipo {tipo}: " + $" razonsocial = {razonSocial}, "
@@ -148,7 +148,7 @@ namespace GestionCFE.Controllers
             filter.Tipo = (TipoCliente)tipo;
 
             ResultadoExportacion resultado = Cliente.ExportarExcel(configuracionDeColumnas, filter);
-            return this.ExportarExcelGenerico(resultado, nomDoc);
+            return this.ExportarGenerico(resultado, nomDoc);
         }
 
         // Exportar Empresas excel
@@ -160,7 +160,7 @@ namespace GestionCFE.Controllers
             bool? conHomologacion,
             int? idDistribuidor = null)
         {
-            var user = (Usuario)HttpContext.Current.Session["User"];
+            var user = (Usuario)System.Web.HttpContext.Current.Session["User"];
             Logger.Instance.Log(
                 LogType.Info,
                 "Se solicitó exportar a Excel las empresas: RUT = " + rut + ", razón social = " + razonSocial + ", nombre fantasía = "
@@ -185,13 +185,13 @@ namespace GestionCFE.Controllers
             filter.IdDistribuidor = idDistribuidor;
 
             ResultadoExportacion resultado = Empresa.ExportarExcel(configuracionDeColumnas, filter);
-            return this.ExportarExcelGenerico(resultado, nomDoc);
+            return this.ExportarGenerico(resultado, nomDoc);
         }
 
         // Exportar Clientes/ Proveedor csv
         public FileStreamResult ExportarClienteProveedor(string razonSocial, string nroDocumento, int tipo)
         {
-            var user = (Usuario)HttpContext.Current.Session["User"];
+            var user = (Usuario)System.Web.HttpContext.Current.Session["User"];
             Logger.Instance.Log(
                 LogType.Info,
                 $"Se solicitó exportar a csv tipo {tipo}: razonsocial={razonSocial}, nro doc={nroDocumento}, usuario={user.Login}");
@@ -228,7 +228,7 @@ namespace GestionCFE.Controllers
             int? familia,
             int? idListaPrecios)
         {
-            var user = (Usuario)HttpContext.Current.Session["User"];
+            var user = (Usuario)System.Web.HttpContext.Current.Session["User"];
             Logger.Instance.Log(
                 LogType.Info,
                 $"Se solicitó exportar a Excel productos para sucursal {sucursal}: " + $"codigo = {codigo}, " + $"nombre = {nombre}, "
@@ -251,7 +251,7 @@ namespace GestionCFE.Controllers
                 nom = "Productos Stock " + Sucursal.Get((int)sucursal).Name;
             }
 
-            return this.ExportarExcelGenerico(resultado, nom);
+            return this.ExportarGenerico(resultado, nom);
         }
 
         // Exportar Productos csv
@@ -263,7 +263,7 @@ namespace GestionCFE.Controllers
             int? familia,
             int? idListaPrecios)
         {
-            var user = (Usuario)HttpContext.Current.Session["User"];
+            var user = (Usuario)System.Web.HttpContext.Current.Session["User"];
             Logger.Instance.Log(
                 LogType.Info,
                 $"Se solicitó exportar a csv productos para sucursal {sucursal}: " + $"codigo = {codigo}, " + $"nombre = {nombre}, "
@@ -294,9 +294,9 @@ namespace GestionCFE.Controllers
         [Authorize]
         public FileStreamResult DownloadExportContableCfeEmitidos()
         {
-            if (HttpContext.Current.Session["exportContCfeEmi"] != null)
+            if (System.Web.HttpContext.Current.Session["exportContCfeEmi"] != null)
             {
-                return (FileStreamResult)HttpContext.Current.Session["exportContCfeEmi"];
+                return (FileStreamResult)System.Web.HttpContext.Current.Session["exportContCfeEmi"];
             }
 
             return null;
@@ -305,9 +305,9 @@ namespace GestionCFE.Controllers
         [Authorize]
         public FileStreamResult DownloadExportContableCfeRecibidos()
         {
-            if (HttpContext.Current.Session["exportContCfeRec"] != null)
+            if (System.Web.HttpContext.Current.Session["exportContCfeRec"] != null)
             {
-                return (FileStreamResult)HttpContext.Current.Session["exportContCfeRec"];
+                return (FileStreamResult)System.Web.HttpContext.Current.Session["exportContCfeRec"];
             }
 
             return null;
@@ -316,19 +316,19 @@ namespace GestionCFE.Controllers
         [AuthorizeUser(feature = Features.CantidadCfePorEmpresa)]
         public FileStreamResult ExportarCsvCFEporEmpresas()
         {
-            var user = (Usuario)HttpContext.Current.Session["User"];
+            var user = (Usuario)System.Web.HttpContext.Current.Session["User"];
             Logger.Instance.Log(
                 LogType.Info,
                 $"Se solicitó exportar a Csv el listado de CFE procesados (Enviados, Recibidos) por empresa, por el usuario {user.Login}");
 
-            ResultadoExportacion resultado = ServiciosUcfe.ExportarCantidadCfePorEmpresa(null);
-            return this.ExportarExcelGenerico(resultado, "CantidadCFEProcesadosPorEmpresa");
+            ResultadoExportacion resultado = ServiciosUcfe.ExportarCantidadCfePorEmpresa(null, 6);
+            return this.ExportarGenerico(resultado, "CantidadCFEProcesadosPorEmpresa");
         }
 
         // Exportar CFE Emitidos anulados
         public FileStreamResult ExportarEmitidosAnulados(DateTime FechaDesde, DateTime FechaHasta, int IdEmpresa)
         {
-            var user = (Usuario)HttpContext.Current.Session["User"];
+            var user = (Usuario)System.Web.HttpContext.Current.Session["User"];
             Logger.Instance.Log(
                 LogType.Info,
                 $"Se solicitó exportar los CFE emitidos anulados entre {FechaDesde} y {FechaHasta}. Empresa: {IdEmpresa}, por el usuario {user.Login}");
@@ -350,7 +350,7 @@ namespace GestionCFE.Controllers
             var configuracionDeColumnas = (CfeEmitidosColumnasReporte)controller.LoadConfiguration("cfeEmitido");
 
             ResultadoExportacion resultado = CfeEmitido.ExportarExcel(configuracionDeColumnas, filter);
-            return this.ExportarExcelGenerico(resultado, "CFEsAnulados");
+            return this.ExportarGenerico(resultado, "CFEsAnulados");
         }
 
         private FileStreamResult ExportarGenerico(ResultadoExportacion resultado, string nombreAArchivo, bool usarZip = true)

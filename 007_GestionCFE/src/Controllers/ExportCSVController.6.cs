@@ -37,7 +37,7 @@ namespace GestionCFE.Controllers
                 DateTime fechaFin = new DateTime(fecha.Year, fecha.Month, DateTime.DaysInMonth(fecha.Year, fecha.Month));
                 string nombreEmpresa = ((string)System.Web.HttpContext.Current.Session["nombre_empresa"]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session["nombre_empresa"]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session["nombre_empresa"];
                 #region INVALIDACION BCE
-                if (invalidadoPorFlags.HasFlag(InvalidacionPeriodoContable.InvalidadaLaBCE))
+                if (invalidadoPorFlags.HasFlag(InvalidacionPeriodoContable.CfeEmitido))
                 {
                     var confiuracion = (CfeEmitidosColumnasReporte)new ExportacionExcelController().LoadConfiguration(TipoExportacion.CfeEmitidosCabezal);
                     var exportBCE = PeriodoContableExportable.ExportarDeltaCfeEmitidos(id, confiuracion);
@@ -47,7 +47,7 @@ namespace GestionCFE.Controllers
                     filesToExport.Add(fileBCE);
                 }
 
-                if (invalidadoPorFlags.HasFlag(InvalidacionPeriodoContable.InvalidadoAnuladoEnBCE))
+                if (invalidadoPorFlags.HasFlag(InvalidacionPeriodoContable.CfeEmitidoAnulado))
                 {
                     var fileAnuladoBCE = ExportarEmitidosAnulados(fecha, fechaFin, (int)System.Web.HttpContext.Current.Session["user_id"]);
                     fileAnuladoBCE.FileDownloadName = string.Format(nombreEmpresa + "-Comprobantes-Fiscales-Emitidos-Anulados-Abm-{0}-{1}", fecha.ToString("yyyyMMdd"), fechaFin.ToString("yyyyMMdd")) + ".xlsx";
@@ -57,7 +57,7 @@ namespace GestionCFE.Controllers
                 #endregion
 
                 #region INVALIDACION BCC
-                if (invalidadoPorFlags.HasFlag(InvalidacionPeriodoContable.InvalidadoPagoConsumo))
+                if (invalidadoPorFlags.HasFlag(InvalidacionPeriodoContable.ReciboEmitido))
                 {
                     var exportBCC = PeriodoContableExportable.ExportarDeltaRecibos(id, false);
                     var fileBCC = CrearFileExcel(exportBCC,
@@ -66,7 +66,7 @@ namespace GestionCFE.Controllers
                     filesToExport.Add(fileBCC);
                 }
 
-                if (invalidadoPorFlags.HasFlag(InvalidacionPeriodoContable.InvalidadoAnuladoEnBCC))
+                if (invalidadoPorFlags.HasFlag(InvalidacionPeriodoContable.ReciboAnulado))
                 {
                     var exportBCCANU = PeriodoContableExportable.ExportarDeltaRecibos(id, true);
                     var fileBCCANU = CrearFileExcel(exportBCCANU,

@@ -224,7 +224,7 @@ namespace GestionCFE.Controllers
         
         [AuthorizeUser(feature = Features.ReportesCobranza)]
         public FileStreamResult GetReporteTotalesComprobantesExcel(bool tipoEsEmitidos, bool detallado, bool pesos, DateTime? fechaDesde, DateTime? fechaHasta,
-            Int32? sucursal, Int32? terminal, Int32? tipoDoc, string nroDoc, bool? tipoCambioFiscal)
+            Int32? sucursal = null, Int32? terminal = null, Int32? tipoDoc = null, string nroDoc = null, bool? tipoCambioFiscal = null)
         {
             Usuario usuario = (Usuario)System.Web.HttpContext.Current.Session[SesionBase.SesionUsuario];
             Logger.Instance.Log(LogType.Info, string.Format("Descargar archivo Excel de totales por fecha de comprobantes. tipoEsEmitidos '{0}', Usuario: {1}.", tipoEsEmitidos, usuario.Login));
@@ -250,7 +250,7 @@ namespace GestionCFE.Controllers
             TipoMonedaReporte tMoneda;
             if(tipoCambioFiscal != null && tipoCambioFiscal == true)
             {
-                tMoneda = TipoMonedaReporte.MonedaCambioFiscal;
+                tMoneda = TipoMonedaReporte.PesosTipoDeCambioFiscal;
             }else
             if (pesos == true)
             {

@@ -585,7 +585,7 @@ namespace GestionCFE.Controllers
                     NumeroDesde = Numero,
                     NumeroHasta = Numero,
                     RutEmisor = Rut,
-                    Estado = EstadoCfeRecibido.ABIERTO,
+                    Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp,
                     EstadoAlternativo = EstadoCfeRecibido.DEVOLUCIONTOTAL,
                     IdEtiqueta = Etiqueta,
                     Order = Orden == null ? (BelreVex.Cfe.Common.Entities.CfeRecibidoOrder?)null : (BelreVex.Cfe.Common.Entities.CfeRecibidoOrder)Orden
@@ -604,7 +604,7 @@ namespace GestionCFE.Controllers
                 var filter = new BelreVex.Cfe.Common.Entities.CfeRecibidoFilterByEstado
                 {
                     IdEmpresa = (int)System.Web.HttpContext.Current.Session["IdEmpresaApi"],
-                    Estado = EstadoCfeRecibido.ABIERTO,
+                    Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp,
                     EstadoAlternativo = EstadoCfeRecibido.DEVOLUCIONTOTAL,
                     RutEmisor = Rut,
                     FormaPago = formaPago,
@@ -617,7 +617,7 @@ namespace GestionCFE.Controllers
             {
                 var filter = new BelreVex.Cfe.Common.Entities.CfeRecibidoFilterByFechaComprobante
                 {
-                    Estado = EstadoCfeRecibido.ABIERTO,
+                    Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp,
                     EstadoAlternativo = EstadoCfeRecibido.DEVOLUCIONTOTAL,
                     FechaComprobanteFrom = FechaDocumentoDesde.Value,
                     FechaComprobanteTo = FechaDocumentoHasta.Value,
@@ -633,9 +633,9 @@ namespace GestionCFE.Controllers
                 var filter = new BelreVex.Cfe.Common.Entities.CfeRecibidoFilterByEstado
                 {
                     IdEmpresa = (int)System.Web.HttpContext.Current.Session["IdEmpresaApi"],
-                    Estado = EstadoCfeRecibido.ABIERTO,
+                    Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp,
                     EstadoAlternativo = EstadoCfeRecibido.DEVOLUCIONTOTAL,
-                    FormaPago = FormaPago.CONTADO,
+                    FormaPago = FormaPago.Contado,
                     IdEtiqueta = Etiqueta,
                     Order = Orden == null ? (BelreVex.Cfe.Common.Entities.CfeRecibidoOrder?)null : (BelreVex.Cfe.Common.Entities.CfeRecibidoOrder)Orden
                 };
@@ -646,7 +646,7 @@ namespace GestionCFE.Controllers
                 var filter = new BelreVex.Cfe.Common.Entities.CfeRecibidoFilterByEstado
                 {
                     IdEmpresa = (int)System.Web.HttpContext.Current.Session["IdEmpresaApi"],
-                    Estado = EstadoCfeRecibido.ABIERTO,
+                    Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp,
                     EstadoAlternativo = EstadoCfeRecibido.DEVOLUCIONTOTAL,
                     IdEtiqueta = Etiqueta,
                     Order = Orden == null ? (BelreVex.Cfe.Common.Entities.CfeRecibidoOrder?)null : (BelreVex.Cfe.Common.Entities.CfeRecibidoOrder)Orden

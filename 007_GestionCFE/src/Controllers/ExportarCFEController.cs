@@ -74,9 +74,9 @@ namespace GestionCFE.Controllers
                         // user enables one through HabilitarExportacion.
                         if (emistidos == null && recibidos == null)
                         {
-                            ExportacionXmlPlanificada expCFE = new ExportacionXmlPlanificada { IdEmpresa = idEmpresa, Tipo = TipoExportacionXml.CfeEmitido, Periodicidad = PeriodicidadExportacionXml.Diario, Habilitada = false };
-                            ExportacionXmlPlanificada expCFR = new ExportacionXmlPlanificada { IdEmpresa = idEmpresa, Tipo = TipoExportacionXml.CfeRecibido, Periodicidad = PeriodicidadExportacionXml.Semanal };
-                            ExportacionXmlPlanificada expREP = new ExportacionXmlPlanificada { IdEmpresa = idEmpresa, Tipo = TipoExportacionXml.ReportesPresentados, Periodicidad = PeriodicidadExportacionXml.Mensual };
+                            ExportacionXmlPlanificada expCFE = new ExportacionXmlPlanificada { IdEmpresa = idEmpresa, Tipo = TipoExportacionXml.CfeEmitidos, Periodicidad = PeriodicidadExportacionXml.Diario, Habilitada = false };
+                            ExportacionXmlPlanificada expCFR = new ExportacionXmlPlanificada { IdEmpresa = idEmpresa, Tipo = TipoExportacionXml.CfeRecibidos, Periodicidad = PeriodicidadExportacionXml.Semanal };
+                            ExportacionXmlPlanificada expREP = new ExportacionXmlPlanificada { IdEmpresa = idEmpresa, Tipo = TipoExportacionXml.Reportes, Periodicidad = PeriodicidadExportacionXml.Mensual };
                             exportacionesPlan.Add(expCFE);
                             exportacionesPlan.Add(expCFR);
                             exportacionesPlan.Add(expREP);
@@ -85,20 +85,20 @@ namespace GestionCFE.Controllers
                         {
                             TipoExportacionXml TipoEmi1;
                             TipoExportacionXml TipoEmi2;
-                            if (exportacionesPlan.First().Tipo == TipoExportacionXml.CfeEmitido)
+                            if (exportacionesPlan.First().Tipo == TipoExportacionXml.CfeEmitidos)
                             {
-                                TipoEmi1 = TipoExportacionXml.CfeRecibido;
-                                TipoEmi2 = TipoExportacionXml.ReportesPresentados;
+                                TipoEmi1 = TipoExportacionXml.CfeRecibidos;
+                                TipoEmi2 = TipoExportacionXml.Reportes;
                             }
-                            else if (exportacionesPlan.First().Tipo == TipoExportacionXml.CfeRecibido)
+                            else if (exportacionesPlan.First().Tipo == TipoExportacionXml.CfeRecibidos)
                             {
-                                TipoEmi1 = TipoExportacionXml.CfeEmitido;
-                                TipoEmi2 = TipoExportacionXml.ReportesPresentados;
+                                TipoEmi1 = TipoExportacionXml.CfeEmitidos;
+                                TipoEmi2 = TipoExportacionXml.Reportes;
                             }
                             else
                             {
-                                TipoEmi1 = TipoExportacionXml.CfeEmitido;
-                                TipoEmi2 = TipoExportacionXml.CfeRecibido;
+                                TipoEmi1 = TipoExportacionXml.CfeEmitidos;
+                                TipoEmi2 = TipoExportacionXml.CfeRecibidos;
                             }
 
                             ExportacionXmlPlanificada exp1 = new ExportacionXmlPlanificada { IdEmpresa = idEmpresa, Tipo = TipoEmi1, Periodicidad = PeriodicidadExportacionXml.Diario};
@@ -109,37 +109,37 @@ namespace GestionCFE.Controllers
                         else if (exportacionesPlan.Count == 2)
                         {
                             TipoExportacionXml Tipo1;
-                            if (exportacionesPlan[0].Tipo == TipoExportacionXml.CfeRecibido)
+                            if (exportacionesPlan[0].Tipo == TipoExportacionXml.CfeRecibidos)
                             {
-                                if (exportacionesPlan[1].Tipo == TipoExportacionXml.CfeEmitido)
+                                if (exportacionesPlan[1].Tipo == TipoExportacionXml.CfeEmitidos)
                                 {
-                                    Tipo1 = TipoExportacionXml.ReportesPresentados;
+                                    Tipo1 = TipoExportacionXml.Reportes;
                                 }
                                 else
                                 {
-                                    Tipo1 = TipoExportacionXml.CfeEmitido;
+                                    Tipo1 = TipoExportacionXml.CfeEmitidos;
                                 }
                             }
-                            else if (exportacionesPlan[0].Tipo == TipoExportacionXml.ReportesPresentados)
+                            else if (exportacionesPlan[0].Tipo == TipoExportacionXml.Reportes)
                             {
-                                if (exportacionesPlan[1].Tipo == TipoExportacionXml.CfeRecibido)
+                                if (exportacionesPlan[1].Tipo == TipoExportacionXml.CfeRecibidos)
                                 {
-                                    Tipo1 = TipoExportacionXml.CfeEmitido;
+                                    Tipo1 = TipoExportacionXml.CfeEmitidos;
                                 }
                                 else
                                 {
-                                    Tipo1 = TipoExportacionXml.CfeRecibido;
+                                    Tipo1 = TipoExportacionXml.CfeRecibidos;
                                 }
                             }
                             else
                             {
-                                if (exportacionesPlan[1].Tipo == TipoExportacionXml.CfeRecibido)
+                                if (exportacionesPlan[1].Tipo == TipoExportacionXml.CfeRecibidos)
                                 {
-                                    Tipo1 = TipoExportacionXml.ReportesPresentados;
+                                    Tipo1 = TipoExportacionXml.Reportes;
                                 }
                                 else
                                 {
-                                    Tipo1 = TipoExportacionXml.CfeRecibido;
+                                    Tipo1 = TipoExportacionXml.CfeRecibidos;
                                 }
                             }
                             ExportacionXmlPlanificada exp3 = new ExportacionXmlPlanificada { IdEmpresa = idEmpresa, Tipo = Tipo1, Periodicidad = PeriodicidadExportacionXml.Diario };
@@ -188,33 +188,33 @@ namespace GestionCFE.Controllers
                     // generated.
                     if (tipoCFEEmitido && tipoCFERecibido && tipoReportes)
                     {
-                        ExportacionXml.Generar(idEmpresa, dtDesde, dtHasta, TipoExportacionXml.CfeEmitido | TipoExportacionXml.CfeRecibido | TipoExportacionXml.ReportesPresentados);
+                        ExportacionXml.Generar(idEmpresa, dtDesde, dtHasta, TipoExportacionXml.CfeEmitidos | TipoExportacionXml.CfeRecibidos | TipoExportacionXml.Reportes);
                     }
                     else if (tipoCFERecibido && tipoCFEEmitido)
                     {
 
-                        ExportacionXml.Generar(idEmpresa, dtDesde, dtHasta, TipoExportacionXml.CfeEmitidoCfeRecibido);
+                        ExportacionXml.Generar(idEmpresa, dtDesde, dtHasta, TipoExportacionXml.CfeEmitidosRecibidos);
                     }
                     else if (tipoCFEEmitido && tipoReportes)
                     {
-                        ExportacionXml.Generar(idEmpresa, dtDesde, dtHasta, TipoExportacionXml.CfeEmitidoReportesPresentados);
+                        ExportacionXml.Generar(idEmpresa, dtDesde, dtHasta, TipoExportacionXml.CfeEmitidosReportes);
                     }
                     else if (tipoCFERecibido && tipoReportes)
                     {
-                        ExportacionXml.Generar(idEmpresa, dtDesde, dtHasta, TipoExportacionXml.CfeRecibidoReportesPresentados);
+                        ExportacionXml.Generar(idEmpresa, dtDesde, dtHasta, TipoExportacionXml.CfeRecibidosReportes);
                     }
                     else if (tipoCFERecibido)
                     {
-                        ExportacionXml.Generar(idEmpresa, dtDesde, dtHasta, TipoExportacionXml.CfeRecibido);
+                        ExportacionXml.Generar(idEmpresa, dtDesde, dtHasta, TipoExportacionXml.CfeRecibidos);
 
                     }
                     else if (tipoReportes)
                     {
-                        ExportacionXml.Generar(idEmpresa, dtDesde, dtHasta, TipoExportacionXml.ReportesPresentados);
+                        ExportacionXml.Generar(idEmpresa, dtDesde, dtHasta, TipoExportacionXml.Reportes);
                     }
                     else if (tipoCFEEmitido)
                     {
-                        ExportacionXml.Generar(idEmpresa, dtDesde, dtHasta, TipoExportacionXml.CfeEmitido);
+                        ExportacionXml.Generar(idEmpresa, dtDesde, dtHasta, TipoExportacionXml.CfeEmitidos);
                     }
                     
                 }
@@ -230,13 +230,13 @@ namespace GestionCFE.Controllers
             // other value is reports.
             if (IdExp == 0)
             {
-                tipo = TipoExportacionXml.CfeEmitido;
+                tipo = TipoExportacionXml.CfeEmitidos;
             }
             else if (IdExp == 1)
             {
-                tipo = TipoExportacionXml.CfeRecibido;
+                tipo = TipoExportacionXml.CfeRecibidos;
             }
-            else { tipo = TipoExportacionXml.ReportesPresentados; }
+            else { tipo = TipoExportacionXml.Reportes; }
 
             Usuario u = (Usuario)HttpContext.Current.Session[Constante.SesionUsuario];
             Logger.Instance.Log(LogType.Info, string.Format("HabilitarExportacion IdExp: {0}, Periodo: {1}, UsuarioCFE: {2}", IdExp, periodo, u.Login));

@@ -298,8 +298,8 @@ namespace GestionCFE.Controllers {
                         else {
                             return opRepImpresa.FormatoFactura;
                         }
-                    case CfeTypes.EFacturaNC:
-                    case CfeTypes.EFacturaND:
+                    case CfeTypes.NotaCreditoEFactura:
+                    case CfeTypes.NotaDebitoEFactura:
                         return opRepImpresa.FormatoFactura;
                     case CfeTypes.ETicket:
                         if (esCobranza)
@@ -307,28 +307,28 @@ namespace GestionCFE.Controllers {
                         else {
                             return opRepImpresa.FormatoTicket;
                         }
-                    case CfeTypes.ETicketNC:
-                    case CfeTypes.ETicketND:
+                    case CfeTypes.NotaCreditoETicket:
+                    case CfeTypes.NotaDebitoETicket:
                         return opRepImpresa.FormatoTicket;
-                    case CfeTypes.EFacturaCtaAj:
-                    case CfeTypes.EFacturaCtaAjNC:
-                    case CfeTypes.EFacturaCtaAjND:
+                    case CfeTypes.EFacturaCtaAjena:
+                    case CfeTypes.NotaCreditoEFacturaCtaAjena:
+                    case CfeTypes.NotaDebitoEFacturaCtaAjena:
                         return opRepImpresa.FormatoFacturaCtaAj;
-                    case CfeTypes.ETicketCtaAj:
-                    case CfeTypes.ETicketCtaAjNC:
-                    case CfeTypes.ETicketCtaAjND:
+                    case CfeTypes.ETicketCtaAjena:
+                    case CfeTypes.NotaCreditoETicketCtaAjena:
+                    case CfeTypes.NotaDebitoETicketCtaAjena:
                         return opRepImpresa.FormatoTicketCtaAj;
-                    case CfeTypes.EFacturaExportacion:
-                    case CfeTypes.EFacturaExportacionNC:
-                    case CfeTypes.EFacturaExportacionND:
+                    case CfeTypes.EFacturaExp:
+                    case CfeTypes.NotaCreditoEFacturaExp:
+                    case CfeTypes.NotaDebitoEFacturaExp:
                         return opRepImpresa.FormatoFacturaExp;
-                    case CfeTypes.EBoleta:
-                    case CfeTypes.EBoletaNC:
-                    case CfeTypes.EBoletaND:
+                    case CfeTypes.EBoletaEntrada:
+                    case CfeTypes.NotaCreditoEBoletaEntrada:
+                    case CfeTypes.NotaDebitoEBoletaEntrada:
                         return opRepImpresa.FormatoBoleta;
                     case CfeTypes.ERemito:
                         return opRepImpresa.FormatoRemito;
-                    case CfeTypes.ERemitoExportacion:
+                    case CfeTypes.ERemitoExp:
                         return opRepImpresa.FormatoRemitoExp;
                     case CfeTypes.EResguardo:
                         return opRepImpresa.FormatoResguardo;
@@ -366,12 +366,12 @@ namespace GestionCFE.Controllers {
                         // Received export invoices of any variant, including contingency, NC and
                         // ND, render with "exportacion.xml". All other types use the default
                         // report.
-                        if (cfeRecibido.TipoCfe == CfeTypes.EFacturaExportacion ||
-                            cfeRecibido.TipoCfe == CfeTypes.EFacturaExportacionContingencia ||
-                            cfeRecibido.TipoCfe == CfeTypes.EFacturaExportacionNC
-                            || cfeRecibido.TipoCfe == CfeTypes.EFacturaExportacionNCContingencia
-                            || cfeRecibido.TipoCfe == CfeTypes.EFacturaExportacionND
-                            || cfeRecibido.TipoCfe == CfeTypes.EFacturaExportacionNDContingencia)
+                        if (cfeRecibido.TipoCfe == CfeTypes.EFacturaExp ||
+                            cfeRecibido.TipoCfe == CfeTypes.EFacturaExpContingencia ||
+                            cfeRecibido.TipoCfe == CfeTypes.NotaCreditoEFacturaExp
+                            || cfeRecibido.TipoCfe == CfeTypes.NotaCreditoEFacturaExpContingencia
+                            || cfeRecibido.TipoCfe == CfeTypes.NotaDebitoEFacturaExp
+                            || cfeRecibido.TipoCfe == CfeTypes.NotaDebitoEFacturaExpContingencia)
                             archXML = "exportacion.xml";
 
                         listaPdfEnBytes.Add(generarPdfReporte(cfeRecibido.IdEmpresa, archXML, cfeRecibido.ObtenerParametrosRepImpresa(), false, false));

@@ -158,7 +158,7 @@ namespace GestionCFE.Controllers
 					parametros.Xml = metaOrden.Xml;
 					var doc = new XmlDocument();
 					doc.LoadXml(metaOrden.Xml);
-					var nodelist = doc.GetElementsByTagName(metaOrden.TipoCfe == CfeTypes.eTicket || metaOrden.TipoCfe == CfeTypes.eTicketNotaCredito ? "IdDoc" : "Encabezado");
+					var nodelist = doc.GetElementsByTagName(metaOrden.TipoCfe == CfeTypes.eTicket || metaOrden.TipoCfe == CfeTypes.NotaCreditoETicket ? "IdDoc" : "Encabezado");
 					var node = doc.CreateElement("FechaHoraEmision", "");
 					node.InnerText = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss");
 					var importNodeFechaEmision = nodelist[0].AppendChild(node);

@@ -86,9 +86,9 @@ namespace GestionCFE.Controllers
                     if (formato == "xml")
                     {
                         formato = (codigo) ? "ncodigoqrgen.xml" : "";
-                        if (cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacion || cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionContingencia ||
-                            cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionNotaCredito || cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionNotaCreditoContingencia ||
-                            cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionNotaDebito || cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionNotaDebitoContingencia)
+                        if (cfeRecibido.TipoCfe == CfeTypes.EFacturaExp || cfeRecibido.TipoCfe == CfeTypes.EFacturaExpContingencia ||
+                            cfeRecibido.TipoCfe == CfeTypes.NotaCreditoEFacturaExp || cfeRecibido.TipoCfe == CfeTypes.NotaCreditoEFacturaExpContingencia ||
+                            cfeRecibido.TipoCfe == CfeTypes.NotaDebitoEFacturaExp || cfeRecibido.TipoCfe == CfeTypes.NotaDebitoEFacturaExpContingencia)
                         {
                             RenlaNor.Client.Common.PrintingServiceClient renlaNorClient = new RenlaNor.Client.Common.PrintingServiceClient(cfeRecibido.IdEmpresa);
                             string xslDecripcionItems = renlaNorClient.RepresentacionesPersonalizadas(cfeRecibido.RucEmisor);
@@ -101,9 +101,9 @@ namespace GestionCFE.Controllers
                     else if (formato == "pdf")
                     {
                         formato = "";
-                        if (cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacion || cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionContingencia ||
-                            cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionNotaCredito || cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionNotaCreditoContingencia ||
-                            cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionNotaDebito || cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionNotaDebitoContingencia
+                        if (cfeRecibido.TipoCfe == CfeTypes.EFacturaExp || cfeRecibido.TipoCfe == CfeTypes.EFacturaExpContingencia ||
+                            cfeRecibido.TipoCfe == CfeTypes.NotaCreditoEFacturaExp || cfeRecibido.TipoCfe == CfeTypes.NotaCreditoEFacturaExpContingencia ||
+                            cfeRecibido.TipoCfe == CfeTypes.NotaDebitoEFacturaExp || cfeRecibido.TipoCfe == CfeTypes.NotaDebitoEFacturaExpContingencia
                             )
                         {
                             RenlaNor.Client.Common.PrintingServiceClient renlaNorClient = new RenlaNor.Client.Common.PrintingServiceClient(cfeRecibido.IdEmpresa);
@@ -141,9 +141,9 @@ namespace GestionCFE.Controllers
                 Autorizador.autorizarEmpresa(cfeRecibido.IdEmpresa);
 
                 String formato = "";
-                if (cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacion || cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionContingencia ||
-                    cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionNotaCredito || cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionNotaCreditoContingencia ||
-                    cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionNotaDebito || cfeRecibido.TipoCfe == CfeTypes.eFacturaExportacionNotaDebitoContingencia)
+                if (cfeRecibido.TipoCfe == CfeTypes.EFacturaExp || cfeRecibido.TipoCfe == CfeTypes.EFacturaExpContingencia ||
+                    cfeRecibido.TipoCfe == CfeTypes.NotaCreditoEFacturaExp || cfeRecibido.TipoCfe == CfeTypes.NotaCreditoEFacturaExpContingencia ||
+                    cfeRecibido.TipoCfe == CfeTypes.NotaDebitoEFacturaExp || cfeRecibido.TipoCfe == CfeTypes.NotaDebitoEFacturaExpContingencia)
                 {
                     formato = @"noIncluirDatosQrCodeEnDescripcion\noIncluirDatosQrCodeEnDescripcion.pdf";
                 }

@@ -132,7 +132,7 @@ namespace GestionCFE.Controllers
           int status = stream.Read(codigosBytes, 0, codigosBytes.Length);
           string resultado = Encoding.UTF8.GetString(codigosBytes);
 
-          EmisorReceptor.ProcesarArchivoEmisoresDgi(resultado);
+          BelreVex.Cfe.Common.Entities.EmisorReceptor.ProcesarArchivoEmisoresDgi(resultado);
 
           return Json(new { valor = true, porciones = "Se actualizaron los códigos ciudades" });
         }

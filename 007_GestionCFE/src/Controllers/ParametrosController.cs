@@ -337,7 +337,7 @@ namespace GestionCFE.Controllers
                     correo.pass = "";
                 }
             }
-            else if (parametroTecnologia.Valor == TecnologiaLecturaCorreo.Imap4.ToString())
+            else if (parametroTecnologia.Valor == TecnologiaLecturaCorreo.Imap.ToString())
             {
                 correo.tipo = "";
                 if (parametroCorreo != null)
@@ -351,7 +351,7 @@ namespace GestionCFE.Controllers
                     correo.pass = "";
                 }
             }
-            else if (parametroTecnologia.Valor == TecnologiaLecturaCorreo.Imap4MicrosoftOAuth.ToString())
+            else if (parametroTecnologia.Valor == TecnologiaLecturaCorreo.ImapMicrosoftOauth2.ToString())
             {
                 correo.tipo = "";
                 if (parametroCorreo != null)
@@ -478,9 +478,9 @@ namespace GestionCFE.Controllers
                     if (props.tipo == "")
                         parametroTecnologia.Valor = TecnologiaLecturaCorreo.Pop3.ToString();
                     else if (props.tipo == "")
-                        parametroTecnologia.Valor = TecnologiaLecturaCorreo.Imap4.ToString();
+                        parametroTecnologia.Valor = TecnologiaLecturaCorreo.Imap.ToString();
                     else if (props.tipo == "")
-                        parametroTecnologia.Valor = TecnologiaLecturaCorreo.Imap4MicrosoftOAuth.ToString();
+                        parametroTecnologia.Valor = TecnologiaLecturaCorreo.ImapMicrosoftOauth2.ToString();
                     else
                         parametroTecnologia.Valor = TecnologiaLecturaCorreo.Ninguna.ToString();
                     parametroTecnologia.Update();
@@ -492,9 +492,9 @@ namespace GestionCFE.Controllers
                     if (props.tipo == "")
                         parametroTecnologia.Valor = TecnologiaLecturaCorreo.Pop3.ToString();
                     else if (props.tipo == "")
-                        parametroTecnologia.Valor = TecnologiaLecturaCorreo.Imap4.ToString();
+                        parametroTecnologia.Valor = TecnologiaLecturaCorreo.Imap.ToString();
                     else if (props.tipo == "")
-                        parametroTecnologia.Valor = TecnologiaLecturaCorreo.Imap4MicrosoftOAuth.ToString();
+                        parametroTecnologia.Valor = TecnologiaLecturaCorreo.ImapMicrosoftOauth2.ToString();
                     else
                         parametroTecnologia.Valor = TecnologiaLecturaCorreo.Ninguna.ToString();
                     parametroTecnologia.Insert();
@@ -603,7 +603,7 @@ namespace GestionCFE.Controllers
                 {
                     ParametroNvDeSistema parametroCorreo = ParametroNvDeSistema.Get("");
                     ParametroNvDeSistema parametroTecnologia = ParametroNvDeSistema.Get("");
-                    if (parametroCorreo != null && parametroTecnologia != null && parametroTecnologia.Valor == TecnologiaLecturaCorreo.Imap4.ToString())
+                    if (parametroCorreo != null && parametroTecnologia != null && parametroTecnologia.Valor == TecnologiaLecturaCorreo.Imap.ToString())
                     {
                         BeeImap4MailReaderParameters guardados = BeeImap4MailReaderParameters.Deserialize(parametroCorreo.Valor);
                         props.pass = guardados.EncryptedPassword;
@@ -657,7 +657,7 @@ namespace GestionCFE.Controllers
                     // tested. Otherwise an IMAP or POP3 blob would be read with the wrong
                     // parameter shape. If nothing matches, refreshToken stays null and the test
                     // runs without a token.
-                    if (parametroCorreo != null && parametroTecnologia != null && parametroTecnologia.Valor == TecnologiaLecturaCorreo.Imap4MicrosoftOAuth.ToString())
+                    if (parametroCorreo != null && parametroTecnologia != null && parametroTecnologia.Valor == TecnologiaLecturaCorreo.ImapMicrosoftOauth2.ToString())
                     {
                         BeeImap4MailReaderParameters guardados = BeeImap4MailReaderParameters.Deserialize(parametroCorreo.Valor);
                         refreshToken = guardados.EncryptedMicrosoftRefreshTokenOauth;

@@ -225,7 +225,7 @@ namespace GestionCFE.Utils
         /// because the pending text reads DescripcionMontoPendiente after it has been copied. The
         /// parameters cargarMensajes is not read in this body.
         /// </summary>
-        public CfeEmitidoVM(CfeEmitido c, List<EtiquetaCfeEmitido> etiquetasEmpresa, bool cargarMensajes = true, bool EsVersionado = false)
+        public CfeEmitidoVM(CfeEmitido c, List<EtiquetaCfeEmitido> etiquetasEmpresa = null, bool cargarMensajes = true, bool EsVersionado = false)
         {
             string observacionesHtml = "", dgiHTML = "", reHTML = "";
             DateTime fecha;
@@ -270,10 +270,10 @@ namespace GestionCFE.Utils
             {
                 // Both EnCola and Procesando are shown to the user as the same ENCOLADO badge.
                 // This string also ends the wrapping div.
-                if (c.EstadoSobreDgi.Value.Equals(EstadoSobreEmitido.EnCola) || c.EstadoSobreDgi.Value.Equals(EstadoSobreEmitido.Procesando))
+                if (c.EstadoSobreDgi.Value.Equals(EstadoSobreEmitido.EnEsperaDeEnvio) || c.EstadoSobreDgi.Value.Equals(EstadoSobreEmitido.EsperandoRespuesta))
                     dgiHTML += "<span class='label label-sobre label-default' title='CFE Encolado en DGI' style='font-size:12px; margin-right:3px;display: inline-block; margin-top: 4px !important;'>ENCOLADO</span></div>";
 
-                if (c.EstadoSobreDgi.Value.Equals(EstadoSobreEmitido.ErrorDeEnvio))
+                if (c.EstadoSobreDgi.Value.Equals(EstadoSobreEmitido.Error))
                     dgiHTML += "<span class='label label-danger' title='Error de envio del CFE a DGI' style='font-size:12px; margin-right:3px; display: inline-block; margin-top: 4px !important;'>ERROR DE ENVÍO</span>";
 
                 if (c.EstadoSobreDgi.Value.Equals(EstadoSobreEmitido.DesconocidoEnDGI))
@@ -282,7 +282,7 @@ namespace GestionCFE.Utils
                 if (c.EstadoSobreDgi.Value.Equals(EstadoSobreEmitido.Rechazado))
                     dgiHTML += "<span class='label' title='El CFE fue rechazado por DGI' style='font-size:12px; margin-right:3px; display: inline-block; margin-top: 4px !important; background-color:#9f4c19; '>RECHAZADO POR DGI<</span>";
 
-                if (c.EstadoSobreDgi.Value.Equals(EstadoSobreEmitido.AnuladoPorDGI))
+                if (c.EstadoSobreDgi.Value.Equals(EstadoSobreEmitido.DescartadoCfesAnuladosPorDgi))
                     dgiHTML += "<span class='label' title='El CFE fue anulado por DGI' style='font-size:12px; margin-right:3px; display: inline-block; margin-top: 4px !important; background-color:#000000; '>ANULADO POR DGI</span>";
             }
 
@@ -297,10 +297,10 @@ namespace GestionCFE.Utils
                 {
                     // Nuevo, EnCola and Procesando all show as queued for sending to the
                     // recipient.
-                    if (c.EstadoSobreReceptor.Value.Equals(EstadoSobreEmitido.Nuevo) || c.EstadoSobreReceptor.Value.Equals(EstadoSobreEmitido.EnCola) || c.EstadoSobreReceptor.Value.Equals(EstadoSobreEmitido.Procesando))
+                    if (c.EstadoSobreReceptor.Value.Equals(EstadoSobreEmitido.EnEsperaPorSobreDgi) || c.EstadoSobreReceptor.Value.Equals(EstadoSobreEmitido.EnEsperaDeEnvio) || c.EstadoSobreReceptor.Value.Equals(EstadoSobreEmitido.EsperandoRespuesta))
                         reHTML += "<span class='label label-default' title='El CFE ha sido encolado para ser enviado al correo del receptor' style='font-size:12px; margin-right:3px; margin-top: 4px !important; display: inline-block;'>ENCOLADO PARA ENVÍO A RECEPTOR</span>";
 
-                    if (c.EstadoSobreReceptor.Value.Equals(EstadoSobreEmitido.ErrorDeEnvio))
+                    if (c.EstadoSobreReceptor.Value.Equals(EstadoSobreEmitido.Error))
                         reHTML += "<span class='label label-warning' title='El CFE fue procesado por receptor, pero hubo un error en el envio de la respuesta a DGI' style='font-size:12px; margin-right:3px; display: inline-block; margin-top: 4px !important;'>ERROR DE ENVÍO A DGI</span>";
 
                     // The DesconocidoEnDGI state of the recipient envelope is shown here as
@@ -308,13 +308,13 @@ namespace GestionCFE.Utils
                     if (c.EstadoSobreReceptor.Value.Equals(EstadoSobreEmitido.DesconocidoEnDGI))
                         reHTML += "<span class='label label-warning' title='El CFE fue observado por el receptor' style='font-size:12px; margin-right:3px; display: inline-block; margin-top: 4px !important;'>OBSERVADO POR RECEPTOR</span>";
 
-                    if (c.EstadoSobreReceptor.Value.Equals(EstadoSobreEmitido.Aceptado))
+                    if (c.EstadoSobreReceptor.Value.Equals(EstadoSobreEmitido.AceptadoSegundaRespuestaRecibida))
                         reHTML += "<span class='label label-info' title='El CFE ha sido aceptado por el receptor' style='font-size:12px; margin-right:3px; display: inline-block; margin-top: 4px !important;'>ACEPTADO POR RECEPTOR</span>";
 
                     if (c.EstadoSobreReceptor.Value.Equals(EstadoSobreEmitido.Rechazado))
                         reHTML += "<span class='label' title='El CFE fue rechazado por DGI' style='font-size:12px; margin-right:3px; display: inline-block; margin-top: 4px !important; background-color:#9f4c19; '>RECHAZADO POR DGI<</span>";
 
-                    if (c.EstadoSobreReceptor.Value.Equals(EstadoSobreEmitido.AnuladoPorDGI))
+                    if (c.EstadoSobreReceptor.Value.Equals(EstadoSobreEmitido.DescartadoCfesAnuladosPorDgi))
                         reHTML += "<span class='label' title='El CFE fue anulado por DGI' style='font-size:12px; margin-right:3px; display: inline-block; margin-top: 4px !important; background-color:#000000; '>ANULADO POR DGI</span>";
                 }
             }

@@ -125,6 +125,11 @@ namespace BelreVex.Cfe.Common.Entities
             EntityServices.ModificarSucursalCae(id, idSucursal);
         }
 
+        public static Cae Get(string xml)
+        {
+            return ServicesFactoryProvider.GetInstance().GetXmlServices().GetCaeFromXml(xml);
+        }
+
         /// <summary>
         /// Reads the DGI CAE XML and stores it, through the XML services.
         /// </summary>

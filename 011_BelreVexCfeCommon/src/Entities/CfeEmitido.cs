@@ -178,7 +178,7 @@ namespace BelreVex.Cfe.Common.Entities
         /// filled. CodigoSeguridad and ObtenerParametrosRepImpresa rely on Xml being present or
         /// reloadable.
         /// </summary>
-        public static CfeEmitido Get(long id, bool getAdenda, bool getXml, bool cargarPropiedadesExtendidas = false, bool esMobileApi = false)
+        public static CfeEmitido Get(long id, bool getAdenda = false, bool getXml = false, bool cargarPropiedadesExtendidas = false, bool esMobileApi = false)
         {
             return EntityServices.GetCfeEmitido(id, getAdenda, getXml, cargarPropiedadesExtendidas, esMobileApi);
         }

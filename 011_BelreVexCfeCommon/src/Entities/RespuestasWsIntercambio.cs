@@ -48,6 +48,9 @@ namespace BelreVex.Cfe.Common.Entities
     [Serializable, XmlRoot("Respuesta")]
     public class RespuestaWsIntercambio
     {
+        /// <summary>Code of an answer not yet known (no call made or no answer read).</summary>
+        public const string CODIGO_INDETERMINADO = "-1";
+
         /// <summary>
         /// Empty strings keep each element present in the XML. A null property would be left out.
         /// </summary>

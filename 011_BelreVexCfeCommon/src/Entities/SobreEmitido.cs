@@ -267,7 +267,7 @@ namespace BelreVex.Cfe.Common.Entities
         }
 
 
-        public static SobreEmitido Get(long id, bool getXml,
+        public static SobreEmitido Get(long id, bool getXml = false,
             bool cargarPropiedadesExtendidas = false
             )
         {

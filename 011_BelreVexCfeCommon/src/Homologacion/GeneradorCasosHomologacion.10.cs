@@ -11,10 +11,10 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales tot = doc.EFact.Encabezado.Totales;
             tot.TpoMoneda = TipMonType.UYU;
-            tot.IVATasaBasica = TasaIVAType.Item22;
+            tot.IVATasaBasica = TasaIVAType.n22FullStop000;
             doc.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item3,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = 1,
                 NomItem = "Servicio de conectividad de fibra óptica Banda Ancha",
                 Cantidad = 50,
@@ -47,7 +47,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             refe.ReferenciaA.Add(new ReferenciaA 
             { 
                 NroLinRef = 1, 
-                TpoDocRef = CFEType.Item111, 
+                TpoDocRef = CFEType.n111, 
                 IsValidTpoDocRef = true,
                 Serie = "A", 
                 IsValidSerie = true,
@@ -61,15 +61,15 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales tot = doc.EFact.Encabezado.Totales;
             tot.TpoMoneda = TipMonType.UYU;
-            tot.IVATasaMin = TasaIVAType.Item10;
-            tot.IVATasaBasica = TasaIVAType.Item22;
+            tot.IVATasaMin = TasaIVAType.n10FullStop000;
+            tot.IVATasaBasica = TasaIVAType.n22FullStop000;
 
             // IndFact Item3 puts this line in the basic-rate net and IndFact Item2 puts the next
             // one in the minimum-rate net. Changing either indicator means moving its amount to
             // the other pair of totals.
             doc.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item3,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = 1,
                 NomItem = "Mantenimiento de repuestos varios", 
                 Cantidad = 1, 
@@ -86,7 +86,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             doc.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item2,
+                IndFact = Item_Det_Fact_IndFact.n2,
                 NroLinDet = 2,
                 NomItem = "Servicio de depósito de repuestos sin necesidad de reparación",
                 Cantidad = 1,
@@ -117,7 +117,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             refe.ReferenciaA.Add(new ReferenciaA 
             { 
                 NroLinRef = 1, 
-                IndGlobal = ReferenciaA_IndGlobal.Item1, 
+                IndGlobal = ReferenciaA_IndGlobal.n1, 
                 IsValidIndGlobal = true,
                 RazonRef = "DEVOLUCIÓN TOTAL",
                 IsValidRazonRef = true
@@ -135,9 +135,9 @@ namespace BelreVex.Cfe.Common.Homologacion
             doc.EFact = new EFact();
 
             IdDoc_Fact id = doc.EFact.Encabezado.IdDoc;
-            id.TipoCFE = IdDoc_Fact_TipoCFE.Item111;
+            id.TipoCFE = IdDoc_Fact_TipoCFE.n111;
             id.FchEmis.SetDate((short)now.Year, (byte)now.Month, (byte)now.Day);
-            id.FmaPago = IdDoc_Fact_FmaPago.Item1;
+            id.FmaPago = IdDoc_Fact_FmaPago.n1;
 
             Emisor emisor = doc.EFact.Encabezado.Emisor;
             // Trim is called on Rut and RazonSocial, so both must be non-null or the call throws.
@@ -153,7 +153,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // be assigned before the recep alias is taken below.
             doc.EFact.Encabezado.Receptor = new Receptor_Fact();
             Receptor_Fact recep = doc.EFact.Encabezado.Receptor;
-            recep.TipoDocRecep = DocType.Item2;
+            recep.TipoDocRecep = DocType.n2;
             recep.CodPaisRecep = CodPaisType.UY;
             recep.DocRecep = "210000000017";
             recep.RznSocRecep = "Empresa Homologacion S.A.";
@@ -167,11 +167,11 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales tot = doc.EFact.Encabezado.Totales;
             tot.TpoMoneda = TipMonType.UYU;
-            tot.IVATasaBasica = TasaIVAType.Item22;
+            tot.IVATasaBasica = TasaIVAType.n22FullStop000;
 
             doc.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item3,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = 1,
                 NomItem = "Mesa plástica",
                 Cantidad = 1,
@@ -197,7 +197,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             refe.ReferenciaA.Add(new ReferenciaA 
             { 
                 NroLinRef = 1, 
-                TpoDocRef = CFEType.Item111, 
+                TpoDocRef = CFEType.n111, 
                 IsValidTpoDocRef = true,
                 Serie = "A", 
                 IsValidSerie = true,
@@ -211,11 +211,11 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales tot = doc.EFact.Encabezado.Totales;
             tot.TpoMoneda = TipMonType.UYU;
-            tot.IVATasaBasica = TasaIVAType.Item22;
+            tot.IVATasaBasica = TasaIVAType.n22FullStop000;
 
             doc.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item3,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = 1,
                 NomItem = "Mesa plástica",
                 Cantidad = 1,
@@ -241,7 +241,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             refe.ReferenciaA.Add(new ReferenciaA 
             { 
                 NroLinRef = 1, 
-                IndGlobal = ReferenciaA_IndGlobal.Item1, 
+                IndGlobal = ReferenciaA_IndGlobal.n1, 
                 IsValidIndGlobal = true,
                 RazonRef = "DEVOLUCIÓN TOTAL",
                 IsValidRazonRef = true
@@ -256,7 +256,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             doc.EFact = new EFact();
 
             IdDoc_Fact id = doc.EFact.Encabezado.IdDoc;
-            id.TipoCFE = IdDoc_Fact_TipoCFE.Item211;
+            id.TipoCFE = IdDoc_Fact_TipoCFE.n211;
             // Unlike CrearCFEBase, this builder sets an explicit series and number, each with its
             // IsValid flag, so the number is not left to be assigned later.
             id.Serie = "A";
@@ -264,7 +264,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             id.Nro = 957001;
             id.IsValidNro = true;
             id.FchEmis.SetDate((short)now.Year, (byte)now.Month, (byte)now.Day);
-            id.FmaPago = IdDoc_Fact_FmaPago.Item2;
+            id.FmaPago = IdDoc_Fact_FmaPago.n2;
 
             Emisor emisor = doc.EFact.Encabezado.Emisor;
             emisor.RUCEmisor = empresa.Rut.Trim();
@@ -276,7 +276,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             doc.EFact.Encabezado.Receptor = new Receptor_Fact();
             Receptor_Fact recep = doc.EFact.Encabezado.Receptor;
-            recep.TipoDocRecep = DocType.Item2;
+            recep.TipoDocRecep = DocType.n2;
             recep.CodPaisRecep = CodPaisType.UY;
             recep.DocRecep = "210000000017";
             recep.RznSocRecep = "Empresa Homologacion S.A.";
@@ -290,12 +290,12 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales tot = doc.EFact.Encabezado.Totales;
             tot.TpoMoneda = TipMonType.UYU;
-            tot.IVATasaMin = TasaIVAType.Item10;
-            tot.IVATasaBasica = TasaIVAType.Item22;
+            tot.IVATasaMin = TasaIVAType.n10FullStop000;
+            tot.IVATasaBasica = TasaIVAType.n22FullStop000;
 
             doc.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item3,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = 1,
                 NomItem = "Reloj de cuarzo",
                 Cantidad = 20,
@@ -311,7 +311,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             doc.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item2,
+                IndFact = Item_Det_Fact_IndFact.n2,
                 NroLinDet = 2,
                 NomItem = "Reloj de agua",
                 Cantidad = 300,
@@ -338,12 +338,12 @@ namespace BelreVex.Cfe.Common.Homologacion
             doc.EBoleta = new EBoleta();
 
             IdDoc_Boleta id = doc.EBoleta.Encabezado.IdDoc;
-            id.TipoCFE = IdDoc_Boleta_TipoCFE.Item101;
+            id.TipoCFE = IdDoc_Boleta_TipoCFE.n151;
             id.FchEmis.SetDate((short)now.Year, (byte)now.Month, (byte)now.Day);
             // MntBruto is set only on this e-Boleta builder and is left unset in the mixed
             // variants below.
-            id.MntBruto = IdDoc_Boleta_MntBruto.Item1;
-            id.FmaPago = IdDoc_Boleta_FmaPago.Item2;
+            id.MntBruto = IdDoc_Boleta_MntBruto.n1;
+            id.FmaPago = IdDoc_Boleta_FmaPago.n2;
 
             Emisor emisor = doc.EBoleta.Encabezado.Emisor;
             emisor.RUCEmisor = empresa.Rut.Trim();
@@ -355,7 +355,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             doc.EBoleta.Encabezado.Receptor = new Receptor_Boleta
             {
-                TipoDocRecep = DocType.Item2,
+                TipoDocRecep = DocType.n2,
                 CodPaisRecep = CodPaisType.UY,
                 Receptor_Boleta_Choice = new Receptor_Boleta_Choice { DocRecep = "12345678" },
                 RznSocRecep = "Empresa Homologacion S.A.",
@@ -373,9 +373,9 @@ namespace BelreVex.Cfe.Common.Homologacion
             doc.EBoleta = new EBoleta();
 
             IdDoc_Boleta id = doc.EBoleta.Encabezado.IdDoc;
-            id.TipoCFE = IdDoc_Boleta_TipoCFE.Item101;
+            id.TipoCFE = IdDoc_Boleta_TipoCFE.n151;
             id.FchEmis.SetDate((short)now.Year, (byte)now.Month, (byte)now.Day);
-            id.FmaPago = IdDoc_Boleta_FmaPago.Item1;
+            id.FmaPago = IdDoc_Boleta_FmaPago.n1;
 
             Emisor emisor = doc.EBoleta.Encabezado.Emisor;
             emisor.RUCEmisor = empresa.Rut.Trim();
@@ -387,7 +387,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             doc.EBoleta.Encabezado.Receptor = new Receptor_Boleta
             {
-                TipoDocRecep = DocType.Item3,
+                TipoDocRecep = DocType.n3,
                 CodPaisRecep = CodPaisType.UY,
                 Receptor_Boleta_Choice = new Receptor_Boleta_Choice { DocRecep = "210000000017" },
                 RznSocRecep = "Empresa Homologacion S.A.",
@@ -405,15 +405,15 @@ namespace BelreVex.Cfe.Common.Homologacion
             doc.EBoleta = new EBoleta();
 
             IdDoc_Boleta id = doc.EBoleta.Encabezado.IdDoc;
-            // This builder differs from CrearEBoletaMixtaSinIndFact by using TipoCFE Item201 and
+            // This builder differs from CrearEBoletaMixtaSinIndFact by using TipoCFE n251 and
             // an explicit series and number flagged valid.
-            id.TipoCFE = IdDoc_Boleta_TipoCFE.Item201;
+            id.TipoCFE = IdDoc_Boleta_TipoCFE.n251;
             id.Serie = "A";
             id.IsValidSerie = true;
             id.Nro = 958001;
             id.IsValidNro = true;
             id.FchEmis.SetDate((short)now.Year, (byte)now.Month, (byte)now.Day);
-            id.FmaPago = IdDoc_Boleta_FmaPago.Item1;
+            id.FmaPago = IdDoc_Boleta_FmaPago.n1;
 
             Emisor emisor = doc.EBoleta.Encabezado.Emisor;
             emisor.RUCEmisor = empresa.Rut.Trim();
@@ -425,7 +425,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             doc.EBoleta.Encabezado.Receptor = new Receptor_Boleta
             {
-                TipoDocRecep = DocType.Item3,
+                TipoDocRecep = DocType.n3,
                 CodPaisRecep = CodPaisType.UY,
                 Receptor_Boleta_Choice = new Receptor_Boleta_Choice { DocRecep = "210000000017" },
                 RznSocRecep = "Empresa Homologacion S.A.",

@@ -324,8 +324,8 @@ namespace BelreVex.Cfe.Common.Homologacion
                 // EFact_Exp or ERem_Exp before filling. They apply only to the document type that
                 // the creator built. Accessing them on another type would meet a different root
                 // element.
-                cfe.EFact_Exp.Encabezado.IdDoc.FmaPago = IdDoc_Fact_Exp_FmaPago.Contado;
-                cfe.EFact_Exp.Encabezado.IdDoc.ViaTransp = ViaTranspType.Item1;
+                cfe.EFact_Exp.Encabezado.IdDoc.FmaPago = IdDoc_Fact_Exp_FmaPago.n1;
+                cfe.EFact_Exp.Encabezado.IdDoc.ViaTransp = ViaTranspType.n1;
                 LlenarCasoPruebaEFacturaExp4(cfe);
                 LlenarCasoPruebaEFacturaExp7(cfe);
                 return cfe;
@@ -334,7 +334,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (casoPrueba == CasoEFacturaExp3)
             {
                 cfe = CrearCfeFacExp(emp);
-                cfe.EFact_Exp.Encabezado.IdDoc.ViaTransp = ViaTranspType.Item2;
+                cfe.EFact_Exp.Encabezado.IdDoc.ViaTransp = ViaTranspType.n2;
                 LlenarCasoPruebaEFacturaExpVetPer(cfe);
                 return cfe;
             }
@@ -366,7 +366,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (casoPrueba == CasoNcEFacturaExp2)
             {
                 cfe = CrearCfeNotaCreditoExp(emp);
-                cfe.EFact_Exp.Encabezado.IdDoc.ViaTransp = ViaTranspType.Item3;
+                cfe.EFact_Exp.Encabezado.IdDoc.ViaTransp = ViaTranspType.n3;
                 cfe.EFact_Exp.Encabezado.IdDoc.ModVenta = ModVentaType.Item1Items;
                 LlenarCasoPruebaNotaCreditoEFacturaExp6(cfe);
                 LlenarCasoPruebaNotaCreditoEFacturaExp7(cfe);
@@ -412,7 +412,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (casoPrueba == CasoERemitoExp1)
             {
                 cfe = CrearCfeRemitoExp(emp);
-                cfe.ERem_Exp.Encabezado.IdDoc.ViaTransp = ViaTranspType.Item1;
+                cfe.ERem_Exp.Encabezado.IdDoc.ViaTransp = ViaTranspType.n1;
                 LlenarCasoPruebaERemitoExp4(cfe);
                 return cfe;
             }
@@ -430,7 +430,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 // Cases 3 and 4 of the export shipping note share the same ClauVenta and ModVenta
                 // settings and differ only in the fill method.
                 cfe.ERem_Exp.Encabezado.IdDoc.ClauVenta = ClauVentaType.Item2;
-                cfe.ERem_Exp.Encabezado.IdDoc.ModVenta = ModVentaType.Item2;
+                cfe.ERem_Exp.Encabezado.IdDoc.ModVenta = ModVentaType.n2;
                 LlenarCasoPruebaERemitoExpComPerCom(cfe);
                 return cfe;
             }
@@ -439,7 +439,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             {
                 cfe = CrearCfeRemitoExp(emp);
                 cfe.ERem_Exp.Encabezado.IdDoc.ClauVenta = ClauVentaType.Item2;
-                cfe.ERem_Exp.Encabezado.IdDoc.ModVenta = ModVentaType.Item2;
+                cfe.ERem_Exp.Encabezado.IdDoc.ModVenta = ModVentaType.n2;
                 LlenarCasoPruebaERemitoExpComPerAyB(cfe);
                 return cfe;
             }
@@ -684,7 +684,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 // Credit and debit notes for purchase receipts reuse the purchase-receipt creators
                 // and only change TipoCFE: Item102 for credit and Item103 for debit. TipoCFE is
                 // set before filling so the fill method sees the note type.
-                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.Item102;
+                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n102;
                 LlenarCasoPruebaNCEBC1(cfe);
                 // The second argument selects which earlier document the reference points to. Here
                 // it is 3. Case 2 passes 4.
@@ -695,7 +695,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (casoPrueba == CasoNcEBoletaCompra2)
             {
                 cfe = CrearCfeEBoletaCompra(emp);
-                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.Item102;
+                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n102;
                 LlenarCasoPruebaNCEBCCap(cfe);
                 LlenarCasoPruebaNCEBCRefDocCFE(cfe, 4);
                 return cfe;
@@ -708,7 +708,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (casoPrueba == CasoNdEBoletaCompra1)
             {
                 cfe = CrearCfeEBoletaCompraExtAus(emp);
-                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.Item103;
+                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n103;
                 LlenarCasoPruebaNDEBC1(cfe);
                 // The debit notes reuse the credit-note reference method,
                 // LlenarCasoPruebaNCEBCRefDocCFE. Case 1 passes 3, the same as credit case 1. Case
@@ -720,7 +720,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (casoPrueba == CasoNdEBoletaCompra2)
             {
                 cfe = CrearCfeEBoletaCompra(emp);
-                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.Item103;
+                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n103;
                 LlenarCasoPruebaNDEBCCap(cfe);
                 LlenarCasoPruebaNCEBCRefDocCFE(cfe, 1);
                 return cfe;

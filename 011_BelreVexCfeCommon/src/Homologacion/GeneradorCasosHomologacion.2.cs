@@ -26,14 +26,14 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Credit note for an e-Ticket. Issue date, amounts and the reference are set by the
             // GenLinDetalle and GenReferencia methods for the same case, which expect this header
             // to exist.
-            iddoc.TipoCFE = IdDoc_Tck_TipoCFE.Item102; // Nota de Crédito
+            iddoc.TipoCFE = IdDoc_Tck_TipoCFE.n102; // Nota de Crédito
             // Only the date part of the local clock is used. A run just after midnight stamps the
             // next day.
             iddoc.FchEmis.SetDate((short)fecActual.Year, (byte)fecActual.Month, (byte)fecActual.Day);
             // Amounts include tax. The net and tax totals below are backed out from the line
             // amounts by dividing by one plus the rate.
-            iddoc.MntBruto = IdDoc_Tck_MntBruto.Item1;
-            iddoc.FmaPago = IdDoc_Tck_FmaPago.Item1;
+            iddoc.MntBruto = IdDoc_Tck_MntBruto.n1;
+            iddoc.FmaPago = IdDoc_Tck_FmaPago.n1;
 
             Emisor emisor = cfe.ETck.Encabezado.Emisor;
             // Trim is applied to RUT and company name, so a null Rut or RazonSocial throws here
@@ -50,7 +50,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // The receiver is the same fixed test individual in all e-Ticket cases.
             cfe.ETck.Encabezado.Receptor = new Receptor_Tck()
             {
-                TipoDocRecep = DocType.Item3,
+                TipoDocRecep = DocType.n3,
                 CodPaisRecep = CodPaisType.UY,
                 Receptor_Tck_Choice = new Receptor_Tck_Choice()
                 {
@@ -67,13 +67,13 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales totales = cfe.ETck.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
-            totales.IVATasaMin = TasaIVAType.Item0;
-            totales.IVATasaBasica = TasaIVAType.Item1;
+            totales.IVATasaMin = TasaIVAType.n10FullStop000;
+            totales.IVATasaBasica = TasaIVAType.n22FullStop000;
 
             // Line amount 500 x 1650 = 825000.
             cfe.ETck.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item2, // Tasa mínima
+                IndFact = Item_Det_Fact_IndFact.n2, // Tasa mínima
                 NroLinDet = (BigInteger)1,
                 NomItem = "Producto exento de IVA",
                 Cantidad = 500,
@@ -106,7 +106,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new ReferenciaA
             {
                 NroLinRef = (BigInteger)1,
-                TpoDocRef = CFEType.Item101,
+                TpoDocRef = CFEType.n101,
                 IsValidTpoDocRef = true,
                 Serie = "BD",
                 IsValidSerie = true,
@@ -125,13 +125,13 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales totales = cfe.ETck.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
-            totales.IVATasaMin = TasaIVAType.Item0;
-            totales.IVATasaBasica = TasaIVAType.Item1;
+            totales.IVATasaMin = TasaIVAType.n10FullStop000;
+            totales.IVATasaBasica = TasaIVAType.n22FullStop000;
 
             // Línea 1: Producto gravado tasa básica
             cfe.ETck.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item3, // Tasa básica
+                IndFact = Item_Det_Fact_IndFact.n3, // Tasa básica
                 NroLinDet = (BigInteger)1,
                 NomItem = "Arroz Grano 1kg",
                 Cantidad = 1,
@@ -150,7 +150,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Línea 2: Producto gravado tasa mínima
             cfe.ETck.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item2, // Tasa mínima
+                IndFact = Item_Det_Fact_IndFact.n2, // Tasa mínima
                 NroLinDet = (BigInteger)2,
                 NomItem = "Aceite de Girasol 1lt",
                 Cantidad = 1,
@@ -181,7 +181,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new ReferenciaA
             {
                 NroLinRef = (BigInteger)1,
-                IndGlobal = ReferenciaA_IndGlobal.Item1,
+                IndGlobal = ReferenciaA_IndGlobal.n1,
                 IsValidIndGlobal = true,
                 RazonRef = "Devolución mal estado",
                 IsValidRazonRef = true
@@ -203,10 +203,10 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             IdDoc_Tck iddoc = cfe.ETck.Encabezado.IdDoc;
             // Debit note for an e-Ticket. The rest of the header matches the credit note case.
-            iddoc.TipoCFE = IdDoc_Tck_TipoCFE.Item103; // Nota de Débito
+            iddoc.TipoCFE = IdDoc_Tck_TipoCFE.n103; // Nota de Débito
             iddoc.FchEmis.SetDate((short)fecActual.Year, (byte)fecActual.Month, (byte)fecActual.Day);
-            iddoc.MntBruto = IdDoc_Tck_MntBruto.Item1;
-            iddoc.FmaPago = IdDoc_Tck_FmaPago.Item1;
+            iddoc.MntBruto = IdDoc_Tck_MntBruto.n1;
+            iddoc.FmaPago = IdDoc_Tck_FmaPago.n1;
 
             Emisor emisor = cfe.ETck.Encabezado.Emisor;
             emisor.RUCEmisor = empresa.Rut.Trim();
@@ -218,7 +218,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             cfe.ETck.Encabezado.Receptor = new Receptor_Tck()
             {
-                TipoDocRecep = DocType.Item3,
+                TipoDocRecep = DocType.n3,
                 CodPaisRecep = CodPaisType.UY,
                 Receptor_Tck_Choice = new Receptor_Tck_Choice()
                 {
@@ -235,13 +235,13 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales totales = cfe.ETck.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
-            totales.IVATasaMin = TasaIVAType.Item0;
-            totales.IVATasaBasica = TasaIVAType.Item1;
+            totales.IVATasaMin = TasaIVAType.n10FullStop000;
+            totales.IVATasaBasica = TasaIVAType.n22FullStop000;
 
             // Línea 1: Producto gravado tasa básica
             cfe.ETck.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item3, // Tasa básica
+                IndFact = Item_Det_Fact_IndFact.n3, // Tasa básica
                 NroLinDet = (BigInteger)1,
                 NomItem = "Arroz Grano 1 Kg",
                 Cantidad = 1,
@@ -270,7 +270,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new ReferenciaA
             {
                 NroLinRef = (BigInteger)1,
-                TpoDocRef = CFEType.Item101,
+                TpoDocRef = CFEType.n101,
                 IsValidTpoDocRef = true,
                 Serie = "BD",
                 IsValidSerie = true,
@@ -284,13 +284,13 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales totales = cfe.ETck.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
-            totales.IVATasaMin = TasaIVAType.Item0;
-            totales.IVATasaBasica = TasaIVAType.Item1;
+            totales.IVATasaMin = TasaIVAType.n10FullStop000;
+            totales.IVATasaBasica = TasaIVAType.n22FullStop000;
 
             // Línea 1: Producto gravado tasa básica
             cfe.ETck.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item3, // Tasa básica
+                IndFact = Item_Det_Fact_IndFact.n3, // Tasa básica
                 NroLinDet = (BigInteger)1,
                 NomItem = "Arroz Grano 1 Kg",
                 Cantidad = 1,
@@ -318,7 +318,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new ReferenciaA
             {
                 NroLinRef = (BigInteger)1,
-                IndGlobal = ReferenciaA_IndGlobal.Item1,
+                IndGlobal = ReferenciaA_IndGlobal.n1,
                 IsValidIndGlobal = true,
                 RazonRef = "Ajuste de precio",
                 IsValidRazonRef = true
@@ -341,7 +341,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             IdDoc_Tck iddoc = cfe.ETck.Encabezado.IdDoc;
             // Contingency receipt. Unlike the other e-Ticket cases it carries its own series and
             // number, because these are assigned by the issuer instead of on submission.
-            iddoc.TipoCFE = IdDoc_Tck_TipoCFE.Item201; // Contingencia
+            iddoc.TipoCFE = IdDoc_Tck_TipoCFE.n201; // Contingencia
             iddoc.Serie = "BD";
             iddoc.IsValidSerie = true;
             // Reusing this number for another contingency receipt would duplicate series BD number
@@ -349,8 +349,8 @@ namespace BelreVex.Cfe.Common.Homologacion
             iddoc.Nro = (BigInteger)951001; // Número de contingencia
             iddoc.IsValidNro = true;
             iddoc.FchEmis.SetDate((short)fecActual.Year, (byte)fecActual.Month, (byte)fecActual.Day);
-            iddoc.MntBruto = IdDoc_Tck_MntBruto.Item1;
-            iddoc.FmaPago = IdDoc_Tck_FmaPago.Item1;
+            iddoc.MntBruto = IdDoc_Tck_MntBruto.n1;
+            iddoc.FmaPago = IdDoc_Tck_FmaPago.n1;
 
             Emisor emisor = cfe.ETck.Encabezado.Emisor;
             emisor.RUCEmisor = empresa.Rut.Trim();
@@ -362,7 +362,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             cfe.ETck.Encabezado.Receptor = new Receptor_Tck()
             {
-                TipoDocRecep = DocType.Item3,
+                TipoDocRecep = DocType.n3,
                 CodPaisRecep = CodPaisType.UY,
                 Receptor_Tck_Choice = new Receptor_Tck_Choice()
                 {
@@ -379,13 +379,13 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales totales = cfe.ETck.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
-            totales.IVATasaMin = TasaIVAType.Item0;
-            totales.IVATasaBasica = TasaIVAType.Item1;
+            totales.IVATasaMin = TasaIVAType.n10FullStop000;
+            totales.IVATasaBasica = TasaIVAType.n22FullStop000;
 
             // Línea 1: Producto gravado tasa mínima
             cfe.ETck.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item2, // Tasa mínima
+                IndFact = Item_Det_Fact_IndFact.n2, // Tasa mínima
                 NroLinDet = (BigInteger)1,
                 NomItem = "Jabón en Polvo Sacha",
                 Cantidad = 15.75M,
@@ -404,7 +404,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Línea 2: Producto gravado tasa básica
             cfe.ETck.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item3, // Tasa básica
+                IndFact = Item_Det_Fact_IndFact.n3, // Tasa básica
                 NroLinDet = (BigInteger)2,
                 NomItem = "Pasta Dental",
                 Cantidad = 400.8M,
@@ -422,7 +422,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Línea 3: Producto exento
             cfe.ETck.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item1, // Exento
+                IndFact = Item_Det_Fact_IndFact.n1, // Exento
                 NroLinDet = (BigInteger)3,
                 NomItem = "Conserva de Atún",
                 Cantidad = 7.5M,
@@ -458,13 +458,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             };
 
             IdDoc_Fact iddoc = cfe.EFact.Encabezado.IdDoc;
-            iddoc.TipoCFE = IdDoc_Fact_TipoCFE.Item111; // e-Factura
+            iddoc.TipoCFE = IdDoc_Fact_TipoCFE.n111; // e-Factura
             DateTime fecActual = DateTime.Now;
             // When modoConSabado is set, the issue date is the previous calendar day from the
             // local clock instead of today.
             if (modoConSabado) fecActual = fecActual.AddDays(-1);
             iddoc.FchEmis.SetDate((short)fecActual.Year, (byte)fecActual.Month, (byte)fecActual.Day);
-            iddoc.FmaPago = IdDoc_Fact_FmaPago.Item1;
+            iddoc.FmaPago = IdDoc_Fact_FmaPago.n1;
 
             Emisor emisor = cfe.EFact.Encabezado.Emisor;
             emisor.RUCEmisor = empresa.Rut.Trim();
@@ -476,10 +476,10 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             // The receiver is created explicitly before its fields are filled, because the fields
             // are set through the property afterwards. The receiver is a fixed company-type
-            // document (DocType.Item2) in Uruguay.
+            // document (DocType.n2) in Uruguay.
             cfe.EFact.Encabezado.Receptor = new Receptor_Fact();
             Receptor_Fact receptor = cfe.EFact.Encabezado.Receptor;
-            receptor.TipoDocRecep = DocType.Item2;
+            receptor.TipoDocRecep = DocType.n2;
             receptor.CodPaisRecep = CodPaisType.UY;
             receptor.DocRecep = "213177370011";
             receptor.RznSocRecep = "Republica Federativa Del Brasil";

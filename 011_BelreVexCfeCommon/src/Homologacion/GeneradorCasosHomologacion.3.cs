@@ -27,9 +27,9 @@ namespace BelreVex.Cfe.Common.Homologacion
             };
 
             IdDoc_Fact idDoc = cfe.EFact.Encabezado.IdDoc;
-            idDoc.TipoCFE = IdDoc_Fact_TipoCFE.X_112;
+            idDoc.TipoCFE = IdDoc_Fact_TipoCFE.n112;
             idDoc.FchEmis.SetDate((short)now.Year, (byte)now.Month, (byte)now.Day);
-            idDoc.FmaPago = IdDoc_Fact_FmaPago.X_1;
+            idDoc.FmaPago = IdDoc_Fact_FmaPago.n1;
 
             Emisor emisor = cfe.EFact.Encabezado.Emisor;
 
@@ -59,8 +59,8 @@ namespace BelreVex.Cfe.Common.Homologacion
             Receptor_Fact receptor = cfe.EFact.Encabezado.Receptor;
 
             // Sample receiver: document type X_3, Uruguay.
-            receptor.TipoDocRecep = DocType.X_3;
-            receptor.CodPaisRecep = CodPaisType.X_UY;
+            receptor.TipoDocRecep = DocType.n3;
+            receptor.CodPaisRecep = CodPaisType.UY;
             receptor.DocRecep = "21312947";
             receptor.RznSocRecep = "Juanito Perez";
             receptor.DirRecep = "Algun lugar 856 Apto 38";
@@ -82,9 +82,9 @@ namespace BelreVex.Cfe.Common.Homologacion
             };
 
             IdDoc_Fact idDoc = cfe.EFact.Encabezado.IdDoc;
-            idDoc.TipoCFE = IdDoc_Fact_TipoCFE.X_113;
+            idDoc.TipoCFE = IdDoc_Fact_TipoCFE.n113;
             idDoc.FchEmis.SetDate((short)now.Year, (byte)now.Month, (byte)now.Day);
-            idDoc.FmaPago = IdDoc_Fact_FmaPago.X_1;
+            idDoc.FmaPago = IdDoc_Fact_FmaPago.n1;
 
             Emisor emisor = cfe.EFact.Encabezado.Emisor;
 
@@ -100,8 +100,8 @@ namespace BelreVex.Cfe.Common.Homologacion
             cfe.EFact.Encabezado.Receptor = new Receptor_Fact();
             Receptor_Fact receptor = cfe.EFact.Encabezado.Receptor;
 
-            receptor.TipoDocRecep = DocType.X_3;
-            receptor.CodPaisRecep = CodPaisType.X_UY;
+            receptor.TipoDocRecep = DocType.n3;
+            receptor.CodPaisRecep = CodPaisType.UY;
             receptor.DocRecep = "21312947";
             receptor.RznSocRecep = "Juanito Perez";
             receptor.DirRecep = "Algun lugar 856 Apto 38";
@@ -113,10 +113,10 @@ namespace BelreVex.Cfe.Common.Homologacion
         private static void Caso1(CFE cfe)
         {
             Totales totales = cfe.EFact.Encabezado.Totales;
-            totales.TpoMoneda = TipMonType.X_UYU;
+            totales.TpoMoneda = TipMonType.UYU;
             // Both VAT rates are declared even when the case uses only one of them.
-            totales.IVATasaMin = TasaIVAType.Item10;
-            totales.IVATasaBasica = TasaIVAType.Item22;
+            totales.IVATasaMin = TasaIVAType.n10FullStop000;
+            totales.IVATasaBasica = TasaIVAType.n22FullStop000;
             // NroLinDet is numbered 1, 2, 3 with a pre-increment, so numbering starts at 1 and
             // ends equal to the line count.
             int nroLinDet = 0;
@@ -124,7 +124,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Item 1 - Producto gravado en tasa básica
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item3,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso1.item1",
                 Cantidad = 10M,
@@ -136,7 +136,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Item 2 - Producto gravado en tasa básica
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item3,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso1.item2",
                 Cantidad = 5M,
@@ -157,7 +157,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Item 3 - Producto no facturable
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item6,
+                IndFact = Item_Det_Fact_IndFact.n6,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso1.item3",
                 Cantidad = 1M,
@@ -185,15 +185,15 @@ namespace BelreVex.Cfe.Common.Homologacion
         private static void Caso2(CFE cfe)
         {
             Totales totales = cfe.EFact.Encabezado.Totales;
-            totales.TpoMoneda = TipMonType.X_UYU;
-            totales.IVATasaMin = TasaIVAType.Item10;
-            totales.IVATasaBasica = TasaIVAType.Item22;
+            totales.TpoMoneda = TipMonType.UYU;
+            totales.IVATasaMin = TasaIVAType.n10FullStop000;
+            totales.IVATasaBasica = TasaIVAType.n22FullStop000;
             int nroLinDet = 0;
 
             // Item 1 - Producto gravado en tasa mínima
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item2,
+                IndFact = Item_Det_Fact_IndFact.n2,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso2.item1g",
                 Cantidad = 50M,
@@ -212,7 +212,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Item 2 - Producto no facturable
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item6,
+                IndFact = Item_Det_Fact_IndFact.n6,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso2.item2en",
                 Cantidad = 1M,
@@ -224,7 +224,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Item 3 - Producto no facturable negativo
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item7,
+                IndFact = Item_Det_Fact_IndFact.n7,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso2.item2en",
                 Cantidad = 1M,
@@ -251,15 +251,15 @@ namespace BelreVex.Cfe.Common.Homologacion
         private static void Caso3(CFE cfe)
         {
             Totales totales = cfe.EFact.Encabezado.Totales;
-            totales.TpoMoneda = TipMonType.X_UYU;
-            totales.IVATasaMin = TasaIVAType.Item10;
-            totales.IVATasaBasica = TasaIVAType.Item22;
+            totales.TpoMoneda = TipMonType.UYU;
+            totales.IVATasaMin = TasaIVAType.n10FullStop000;
+            totales.IVATasaBasica = TasaIVAType.n22FullStop000;
             int nroLinDet = 0;
 
             // Item 1 - Producto gravado en tasa mínima
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item2,
+                IndFact = Item_Det_Fact_IndFact.n2,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso3.item1g",
                 Cantidad = 8M,
@@ -278,7 +278,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Item 2 - Producto gravado en tasa básica
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item3,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso3.item2g",
                 Cantidad = 10M,
@@ -297,7 +297,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Item 3 - Producto no gravado por IVA
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item1,
+                IndFact = Item_Det_Fact_IndFact.n1,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso3.item3ne",
                 Cantidad = 200M,
@@ -322,15 +322,15 @@ namespace BelreVex.Cfe.Common.Homologacion
         private static void Caso4(CFE cfe)
         {
             Totales totales = cfe.EFact.Encabezado.Totales;
-            totales.TpoMoneda = TipMonType.X_UYU;
-            totales.IVATasaMin = TasaIVAType.Item10;
-            totales.IVATasaBasica = TasaIVAType.Item22;
+            totales.TpoMoneda = TipMonType.UYU;
+            totales.IVATasaMin = TasaIVAType.n10FullStop000;
+            totales.IVATasaBasica = TasaIVAType.n22FullStop000;
             int nroLinDet = 0;
 
             // Item 1 - Servicio gravado en tasa mínima
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item2,
+                IndFact = Item_Det_Fact_IndFact.n2,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso4.item1g",
                 Cantidad = 10M,
@@ -342,7 +342,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Item 2 - Servicio gravado en tasa mínima
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item2,
+                IndFact = Item_Det_Fact_IndFact.n2,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso4.item1g",
                 Cantidad = 25M,
@@ -362,7 +362,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Item 3 - Servicio no facturable por I.V.A.
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item6,
+                IndFact = Item_Det_Fact_IndFact.n6,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso4.item3en",
                 Cantidad = 1M,
@@ -386,15 +386,15 @@ namespace BelreVex.Cfe.Common.Homologacion
         private static void Caso5(CFE cfe)
         {
             Totales totales = cfe.EFact.Encabezado.Totales;
-            totales.TpoMoneda = TipMonType.X_UYU;
-            totales.IVATasaMin = TasaIVAType.Item10;
-            totales.IVATasaBasica = TasaIVAType.Item22;
+            totales.TpoMoneda = TipMonType.UYU;
+            totales.IVATasaMin = TasaIVAType.n10FullStop000;
+            totales.IVATasaBasica = TasaIVAType.n22FullStop000;
             int nroLinDet = 0;
 
             // Item 1 - Producto gravado en tasa básica
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item3,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso5.item1g",
                 Cantidad = 1M,
@@ -413,7 +413,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Item 2 - Producto gravado en tasa mínima
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item2,
+                IndFact = Item_Det_Fact_IndFact.n2,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso5.item2g",
                 Cantidad = 1M,
@@ -448,7 +448,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new ReferenciaA
             {
                 NroLinRef = (BigInteger)1,
-                TpoDocRef = CFEType.X_111,
+                TpoDocRef = CFEType.n111,
                 IsValidTpoDocRef = true,
                 Serie = "A",
                 IsValidSerie = true,
@@ -469,7 +469,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new ReferenciaA
             {
                 NroLinRef = (BigInteger)1,
-                IndGlobal = ReferenciaA_IndGlobal.Item1,
+                IndGlobal = ReferenciaA_IndGlobal.n1,
                 IsValidIndGlobal = true,
                 RazonRef = "Devolucion de parte de la mercaderia",
                 IsValidRazonRef = true
@@ -485,15 +485,15 @@ namespace BelreVex.Cfe.Common.Homologacion
         private static void CfeN(CFE cfe)
         {
             Totales totales = cfe.EFact.Encabezado.Totales;
-            totales.TpoMoneda = TipMonType.X_UYU;
-            totales.IVATasaMin = TasaIVAType.Item10;
-            totales.IVATasaBasica = TasaIVAType.Item22;
+            totales.TpoMoneda = TipMonType.UYU;
+            totales.IVATasaMin = TasaIVAType.n10FullStop000;
+            totales.IVATasaBasica = TasaIVAType.n22FullStop000;
             int nroLinDet = 0;
 
             // Item 1 - Producto gravado en tasa mínima
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item2,
+                IndFact = Item_Det_Fact_IndFact.n2,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso2.item1g",
                 Cantidad = 50M,
@@ -522,15 +522,15 @@ namespace BelreVex.Cfe.Common.Homologacion
         private static void Caso6(CFE cfe)
         {
             Totales totales = cfe.EFact.Encabezado.Totales;
-            totales.TpoMoneda = TipMonType.X_UYU;
-            totales.IVATasaMin = TasaIVAType.Item10;
-            totales.IVATasaBasica = TasaIVAType.Item22;
+            totales.TpoMoneda = TipMonType.UYU;
+            totales.IVATasaMin = TasaIVAType.n10FullStop000;
+            totales.IVATasaBasica = TasaIVAType.n22FullStop000;
             int nroLinDet = 0;
 
             // Item 1 - Producto gravado en tasa básica
             cfe.EFact.Detalle.Item.Add(new Item_Det_Fact
             {
-                IndFact = Item_Det_Fact_IndFact.Item3,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = (BigInteger)(++nroLinDet),
                 NomItem = "Caso6.item1g",
                 Cantidad = 1M,
@@ -562,7 +562,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new ReferenciaA
             {
                 NroLinRef = (BigInteger)1,
-                TpoDocRef = CFEType.X_111,
+                TpoDocRef = CFEType.n111,
                 IsValidTpoDocRef = true,
                 Serie = "A",
                 IsValidSerie = true,

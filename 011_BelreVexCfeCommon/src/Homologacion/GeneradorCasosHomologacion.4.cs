@@ -22,7 +22,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // The IdDoc object is read through the new EFact and edited in place, so EFact must be
             // assigned before this line.
             var idDoc = result.EFact.Encabezado.IdDoc;
-            idDoc.TipoCFE = IdDoc_Fact_TipoCFE.Item211;
+            idDoc.TipoCFE = IdDoc_Fact_TipoCFE.n211;
             idDoc.Serie = "A";
             // Each optional value here is set together with its IsValid flag. Keep the pairs in
             // step when adding or removing values.
@@ -32,7 +32,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // The casts cannot overflow, since a year fits in a short and a month or day fits in a
             // byte.
             idDoc.FchEmis.SetDate((short)now.Year, (byte)now.Month, (byte)now.Day);
-            idDoc.FmaPago = IdDoc_Fact_FmaPago.Item2;
+            idDoc.FmaPago = IdDoc_Fact_FmaPago.n2;
 
             var emisor = result.EFact.Encabezado.Emisor;
             // Trim throws if Rut or RazonSocial is null, so the company must have both loaded.
@@ -47,7 +47,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // must come before the lines that fill it.
             result.EFact.Encabezado.Receptor = new Receptor_Fact();
             var receptor = result.EFact.Encabezado.Receptor;
-            receptor.TipoDocRecep = DocType.Item3;
+            receptor.TipoDocRecep = DocType.n3;
             receptor.CodPaisRecep = Cylarix.LibUcfe.Xml.Enumerations.CodPaisType.UY;
             receptor.DocRecep = "40033924";
             receptor.RznSocRecep = "Empresa de prueba";
@@ -64,10 +64,10 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             var totales = cfe.EFact.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
-            totales.IVATasaMin = TasaIVAType.Item10;
-            totales.IVATasaBasica = TasaIVAType.Item22;
+            totales.IVATasaMin = TasaIVAType.n10FullStop000;
+            totales.IVATasaBasica = TasaIVAType.n22FullStop000;
             var item = new Item_Det_Fact();
-            item.IndFact = Item_Det_Fact_IndFact.Item3;
+            item.IndFact = Item_Det_Fact_IndFact.n3;
             item.NroLinDet = 1;
             item.NomItem = "Alojamiento";
             item.Cantidad = 1m;
@@ -95,7 +95,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             Referencia referencia = new Referencia();
             ReferenciaA referenciaA = new ReferenciaA(); referencia.ReferenciaA.Add(referenciaA);
             referenciaA.NroLinRef = 1;
-            referenciaA.IndGlobal = ReferenciaA_IndGlobal.Item1;
+            referenciaA.IndGlobal = ReferenciaA_IndGlobal.n1;
             referenciaA.IsValidIndGlobal = true;
             referenciaA.RazonRef = "SE REALIZA DEVOLUCIÓN";
             referenciaA.IsValidRazonRef = true;
@@ -109,10 +109,10 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             var totales = cfe.EFact.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
-            totales.IVATasaMin = TasaIVAType.Item10;
-            totales.IVATasaBasica = TasaIVAType.Item22;
+            totales.IVATasaMin = TasaIVAType.n10FullStop000;
+            totales.IVATasaBasica = TasaIVAType.n22FullStop000;
             var item = new Item_Det_Fact();
-            item.IndFact = Item_Det_Fact_IndFact.Item3;
+            item.IndFact = Item_Det_Fact_IndFact.n3;
             item.NroLinDet = 1;
             item.NomItem = "Almohada";
             item.Cantidad = 40m;
@@ -127,7 +127,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // 1174010 × 0.22 = 258282.20.
             totales.MntIVATasaBasica = 258282.20m;
             var item2 = new Item_Det_Fact();
-            item2.IndFact = Item_Det_Fact_IndFact.Item2;
+            item2.IndFact = Item_Det_Fact_IndFact.n2;
             item2.NroLinDet = 2;
             item2.NomItem = "Alfajor";
             item2.Cantidad = 150m;
@@ -142,7 +142,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // 41250 × 0.10 = 4125.
             totales.MntIVATasaMin = 4125m;
             var item3 = new Item_Det_Fact();
-            item3.IndFact = Item_Det_Fact_IndFact.Item6;
+            item3.IndFact = Item_Det_Fact_IndFact.n6;
             item3.NroLinDet = 3;
             item3.NomItem = "Servicio de Gasoil";
             item3.Cantidad = 1m;
@@ -169,7 +169,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             var result = new Cylarix.LibUcfe.Xml.CFE();
             result.ERem = new ERem();
             var idDoc = result.ERem.Encabezado.IdDoc;
-            idDoc.TipoCFE = IdDoc_Rem_TipoCFE.Item181;
+            idDoc.TipoCFE = IdDoc_Rem_TipoCFE.n181;
             idDoc.FchEmis.SetDate((short)now.Year, (byte)now.Month, (byte)now.Day);
             var emisor = result.ERem.Encabezado.Emisor;
             emisor.RUCEmisor = empresaEmisora.Rut.Trim();
@@ -180,7 +180,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             emisor.Departamento = "MONTEVIDEO";
             result.ERem.Encabezado.Receptor = new Receptor_Rem();
             var receptor = result.ERem.Encabezado.Receptor;
-            receptor.TipoDocRecep = DocType.Item3;
+            receptor.TipoDocRecep = DocType.n3;
             receptor.CodPaisRecep = Cylarix.LibUcfe.Xml.Enumerations.CodPaisType.UY;
             // On a delivery note, the receiver document goes inside Receptor_Rem_Choice rather
             // than directly on the receptor.
@@ -207,7 +207,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             var result = new Cylarix.LibUcfe.Xml.CFE();
             result.ERem = new ERem();
             var idDoc = result.ERem.Encabezado.IdDoc;
-            idDoc.TipoCFE = IdDoc_Rem_TipoCFE.Item181;
+            idDoc.TipoCFE = IdDoc_Rem_TipoCFE.n181;
             idDoc.FchEmis.SetDate((short)now.Year, (byte)now.Month, (byte)now.Day);
             var emisor = result.ERem.Encabezado.Emisor;
             emisor.RUCEmisor = empresaEmisora.Rut.Trim();
@@ -219,7 +219,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             result.ERem.Encabezado.Receptor = new Receptor_Rem()
             {
-                TipoDocRecep = DocType.Item4,
+                TipoDocRecep = DocType.n4,
                 CodPaisRecep = Cylarix.LibUcfe.Xml.Enumerations.CodPaisType.UY,
                 Receptor_Rem_Choice = new Receptor_Rem_Choice()
                 { DocRecep = "123456117"  },
@@ -346,7 +346,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             var result = new Cylarix.LibUcfe.Xml.CFE();
             result.ERem = new ERem();
             var idDoc = result.ERem.Encabezado.IdDoc;
-            idDoc.TipoCFE = IdDoc_Rem_TipoCFE.Item281;
+            idDoc.TipoCFE = IdDoc_Rem_TipoCFE.n281;
             idDoc.Serie = "A";
             idDoc.IsValidSerie = true;
             idDoc.Nro = 953001;
@@ -362,7 +362,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             result.ERem.Encabezado.Receptor = new Receptor_Rem();
             var receptor = result.ERem.Encabezado.Receptor;
-            receptor.TipoDocRecep = DocType.Item3;
+            receptor.TipoDocRecep = DocType.n3;
             receptor.CodPaisRecep = Cylarix.LibUcfe.Xml.Enumerations.CodPaisType.UY;
             receptor.Receptor_Rem_Choice = new Receptor_Rem_Choice()
             {

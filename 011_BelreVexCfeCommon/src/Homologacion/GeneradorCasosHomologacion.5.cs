@@ -7,7 +7,7 @@ namespace BelreVex.Cfe.Common.Homologacion
     /// Every builder reads the issue date from DateTime.Now, so the date on the document is the
     /// server's local date at the moment it is built.
     /// </summary>
-    public static class GeneradorCasosHomologacion
+    public static partial class GeneradorCasosHomologacion
     {
         #region e-Resguardos
 
@@ -24,7 +24,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             };
 
             Cylarix.LibUcfe.Xml.IdDoc_Resg idDoc = ucfeCFE.EResg.Encabezado.IdDoc;
-            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Resg_TipoCFE.e_Resguardo;
+            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Resg_TipoCFE.n182;
             idDoc.FchEmis.SetDate((short)fem.Year, (byte)fem.Month, (byte)fem.Day);
 
             Cylarix.LibUcfe.Xml.Emisor emisor = ucfeCFE.EResg.Encabezado.Emisor;
@@ -40,7 +40,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Encabezado without being created.
             ucfeCFE.EResg.Encabezado.Receptor = new Cylarix.LibUcfe.Xml.Receptor_Resg();
             Cylarix.LibUcfe.Xml.Receptor_Resg receptor = ucfeCFE.EResg.Encabezado.Receptor;
-            receptor.TipoDocRecep = DocType.RUC;
+            receptor.TipoDocRecep = DocType.n2;
             receptor.CodPaisRecep = CodPaisType.UY;
             receptor.Receptor_Resg_Choice = new Cylarix.LibUcfe.Xml.Receptor_Resg_Choice { DocRecep = "210000000010" };
             receptor.RznSocRecep = "EMPRESA EJEMPLO SA";
@@ -63,7 +63,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             };
 
             Cylarix.LibUcfe.Xml.IdDoc_Resg idDoc = ucfeCFE.EResg.Encabezado.IdDoc;
-            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Resg_TipoCFE.e_Resguardo;
+            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Resg_TipoCFE.n182;
             idDoc.FchEmis.SetDate((short)fem.Year, (byte)fem.Month, (byte)fem.Day);
 
             Cylarix.LibUcfe.Xml.Emisor emisor = ucfeCFE.EResg.Encabezado.Emisor;
@@ -78,7 +78,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // the document is a cédula (CI) of 8 digits.
             ucfeCFE.EResg.Encabezado.Receptor = new Cylarix.LibUcfe.Xml.Receptor_Resg
             {
-                TipoDocRecep = DocType.CI,
+                TipoDocRecep = DocType.n3,
                 CodPaisRecep = CodPaisType.UY,
                 Receptor_Resg_Choice = new Cylarix.LibUcfe.Xml.Receptor_Resg_Choice { DocRecep = "12345678" },
                 RznSocRecep = "APELLIDO_1 APELLIDO_2, NOMBRE_1 NOMBRE_2",
@@ -152,14 +152,14 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new Cylarix.LibUcfe.Xml.ReferenciaA
             {
                 NroLinRef = 1,
-                TpoDocRef = Cylarix.LibUcfe.Xml.Enumerations.CFEType.e_Ticket,
+                TpoDocRef = Cylarix.LibUcfe.Xml.Enumerations.CFEType.n101,
                 Serie = "ABC",
                 NroCFERef = 25
             });
             referencia.ReferenciaA.Add(new Cylarix.LibUcfe.Xml.ReferenciaA
             {
                 NroLinRef = 2,
-                TpoDocRef = Cylarix.LibUcfe.Xml.Enumerations.CFEType.e_Ticket,
+                TpoDocRef = Cylarix.LibUcfe.Xml.Enumerations.CFEType.n101,
                 Serie = "ABC",
                 NroCFERef = 30
             });
@@ -224,7 +224,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new Cylarix.LibUcfe.Xml.ReferenciaA
             {
                 NroLinRef = 1,
-                TpoDocRef = Cylarix.LibUcfe.Xml.Enumerations.CFEType.e_Ticket,
+                TpoDocRef = Cylarix.LibUcfe.Xml.Enumerations.CFEType.n101,
                 Serie = "ABC",
                 NroCFERef = 45
             });
@@ -267,7 +267,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new Cylarix.LibUcfe.Xml.ReferenciaA
             {
                 NroLinRef = 1,
-                TpoDocRef = Cylarix.LibUcfe.Xml.Enumerations.CFEType.e_Ticket,
+                TpoDocRef = Cylarix.LibUcfe.Xml.Enumerations.CFEType.n101,
                 Serie = "ABC",
                 NroCFERef = 90
             });
@@ -312,7 +312,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new Cylarix.LibUcfe.Xml.ReferenciaA
             {
                 NroLinRef = 1,
-                TpoDocRef = Cylarix.LibUcfe.Xml.Enumerations.CFEType.e_Factura,
+                TpoDocRef = Cylarix.LibUcfe.Xml.Enumerations.CFEType.n111,
                 Serie = "ABC",
                 NroCFERef = 26
             });
@@ -335,7 +335,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // A contingency receipt carries its own series and number. For that reason Serie and
             // Nro are set here, each with its IsValid flag so that it is written out. The other
             // cases leave both unset.
-            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Resg_TipoCFE.e_Resguardo_contingencia;
+            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Resg_TipoCFE.n282;
             idDoc.Serie = "ABC";
             idDoc.IsValidSerie = true;
             idDoc.Nro = 953501;
@@ -354,7 +354,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // property assignments then reach the object attached to the document.
             ucfeCFE.EResg.Encabezado.Receptor = new Cylarix.LibUcfe.Xml.Receptor_Resg();
             Cylarix.LibUcfe.Xml.Receptor_Resg receptor = ucfeCFE.EResg.Encabezado.Receptor;
-            receptor.TipoDocRecep = DocType.RUC;
+            receptor.TipoDocRecep = DocType.n2;
             receptor.CodPaisRecep = CodPaisType.UY;
             receptor.Receptor_Resg_Choice = new Cylarix.LibUcfe.Xml.Receptor_Resg_Choice { DocRecep = "210000000010" };
             receptor.RznSocRecep = "EMPRESA EJEMPLO SA";
@@ -401,7 +401,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new Cylarix.LibUcfe.Xml.ReferenciaA
             {
                 NroLinRef = 1,
-                TpoDocRef = Cylarix.LibUcfe.Xml.Enumerations.CFEType.e_Ticket,
+                TpoDocRef = Cylarix.LibUcfe.Xml.Enumerations.CFEType.n101,
                 Serie = "ABC",
                 NroCFERef = 42
             });
@@ -425,12 +425,12 @@ namespace BelreVex.Cfe.Common.Homologacion
             };
 
             Cylarix.LibUcfe.Xml.IdDoc_Fact_Exp idDoc = ucfeCFE.EFact_Exp.Encabezado.IdDoc;
-            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_Exp_TipoCFE.e_Factura_de_exportacion;
+            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_Exp_TipoCFE.n121;
             idDoc.FchEmis.SetDate((short)fem.Year, (byte)fem.Month, (byte)fem.Day);
-            idDoc.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_Exp_FmaPago.Contado;
+            idDoc.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_Exp_FmaPago.n1;
             idDoc.ClauVenta = "EXW";
-            idDoc.ModVenta = Cylarix.LibUcfe.Xml.Enumerations.ModVentaType.Regimen_General;
-            idDoc.ViaTransp = Cylarix.LibUcfe.Xml.Enumerations.ViaTranspType.MARITIMA;
+            idDoc.ModVenta = Cylarix.LibUcfe.Xml.Enumerations.ModVentaType.n1;
+            idDoc.ViaTransp = Cylarix.LibUcfe.Xml.Enumerations.ViaTranspType.n1;
 
             Cylarix.LibUcfe.Xml.Emisor emisor = ucfeCFE.EFact_Exp.Encabezado.Emisor;
             emisor.RUCEmisor = configuracionEmpresa.Rut.Trim();
@@ -444,7 +444,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             Cylarix.LibUcfe.Xml.Receptor_Fact_Exp receptor = ucfeCFE.EFact_Exp.Encabezado.Receptor;
             // A foreign receptor uses DocRecepExt in the choice rather than DocRecep, together
             // with the country code BR.
-            receptor.TipoDocRecep = Cylarix.LibUcfe.Xml.Enumerations.DocType.NIE;
+            receptor.TipoDocRecep = Cylarix.LibUcfe.Xml.Enumerations.DocType.n1;
             receptor.CodPaisRecep = Cylarix.LibUcfe.Xml.Enumerations.CodPaisType.BR;
             receptor.Receptor_Fact_Exp_Choice = new Cylarix.LibUcfe.Xml.Receptor_Fact_Exp_Choice
             {

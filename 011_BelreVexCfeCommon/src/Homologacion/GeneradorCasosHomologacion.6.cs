@@ -245,13 +245,13 @@ namespace BelreVex.Cfe.Common.Homologacion
                 EFact_Exp = new EFact_Exp()
             };
             var idDoc = cfe.EFact_Exp.Encabezado.IdDoc;
-            idDoc.TipoCFE = IdDoc_Fact_Exp_TipoCFE.eFact_Exportacion;
+            idDoc.TipoCFE = IdDoc_Fact_Exp_TipoCFE.n121;
             // FchEmis takes the parts of the local DateTime.Now, so the issue date follows the
             // machine's clock and time zone. The casts are lossless for real calendar values.
             idDoc.FchEmis.SetDate((short)fechaActual.Year, (byte)fechaActual.Month, (byte)fechaActual.Day);
-            idDoc.FmaPago = IdDoc_Fact_Exp_FmaPago.Contado;
+            idDoc.FmaPago = IdDoc_Fact_Exp_FmaPago.n1;
             idDoc.ClauVenta = "CIF";
-            idDoc.ViaTransp = ViaTranspType.Maritimo;
+            idDoc.ViaTransp = ViaTranspType.n1;
             var emisor = cfe.EFact_Exp.Encabezado.Emisor;
             // Rut and RazonSocial are trimmed, so they must not be null or a
             // NullReferenceException is thrown. DomFiscal and the branch code are copied without
@@ -314,7 +314,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new ReferenciaA
             {
                 NroLinRef = 1,
-                TpoDocRef = CFEType.eFactura,
+                TpoDocRef = CFEType.n111,
                 IsValidTpoDocRef = true,
                 Serie = "A",
                 IsValidSerie = true,
@@ -351,7 +351,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new ReferenciaA
             {
                 NroLinRef = 1,
-                TpoDocRef = CFEType.eFactura,
+                TpoDocRef = CFEType.n111,
                 IsValidTpoDocRef = true,
                 Serie = "A",
                 IsValidSerie = true,
@@ -373,9 +373,9 @@ namespace BelreVex.Cfe.Common.Homologacion
             // This has the same header as Generar267 except for two fields. The document type is
             // the credit note for an export invoice, and the transport is NoDefinido instead of
             // Maritimo.
-            idDoc.TipoCFE = IdDoc_Fact_Exp_TipoCFE.eNC_eFact_Exportacion;
+            idDoc.TipoCFE = IdDoc_Fact_Exp_TipoCFE.n122;
             idDoc.FchEmis.SetDate((short)fechaActual.Year, (byte)fechaActual.Month, (byte)fechaActual.Day);
-            idDoc.FmaPago = IdDoc_Fact_Exp_FmaPago.Contado;
+            idDoc.FmaPago = IdDoc_Fact_Exp_FmaPago.n1;
             idDoc.ClauVenta = "CIF";
             idDoc.ViaTransp = ViaTranspType.NoDefinido;
             var emisor = cfe.EFact_Exp.Encabezado.Emisor;
@@ -429,7 +429,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new ReferenciaA
             {
                 NroLinRef = 1,
-                TpoDocRef = CFEType.eFactura,
+                TpoDocRef = CFEType.n111,
                 IsValidTpoDocRef = true,
                 Serie = "A",
                 IsValidSerie = true,

@@ -1,7 +1,6 @@
 namespace BelreVex.Cfe.Common.Homologacion
 {
     using Entities;
-    using ManadosConexiones;
     using System;
     using Trx.Messaging;
     using Cylarix.LibUcfe.Xml;

@@ -24,10 +24,10 @@ namespace BelreVex.Cfe.Common.Homologacion
 
 			var idDoc = xmlCfe.ETck.Encabezado.IdDoc;
 
-			idDoc.TipoCFE = IdDoc_Tck_TipoCFE.Item131;
+			idDoc.TipoCFE = IdDoc_Tck_TipoCFE.n131;
 			idDoc.FchEmis.SetDate((short)fechaHora.Year, (byte)fechaHora.Month, (byte)fechaHora.Day);
-			idDoc.MntBruto = IdDoc_Tck_MntBruto.OperacionesSinMontoBruto;
-			idDoc.FmaPago = IdDoc_Tck_FmaPago.Contado;
+			idDoc.MntBruto = IdDoc_Tck_MntBruto.n2;
+			idDoc.FmaPago = IdDoc_Tck_FmaPago.n1;
 
 			var emisor = xmlCfe.ETck.Encabezado.Emisor;
 
@@ -42,7 +42,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 			// The fixed test customer is identified by RUC. RznSocRecep is only written when its
 			// IsValid flag is set.
 			xmlCfe.ETck.Encabezado.Receptor = new Receptor_Tck {
-				TipoDocRecep = DocType.RUC,
+				TipoDocRecep = DocType.n2,
 				CodPaisRecep = CodPaisType.UY,
 				Receptor_Tck_Choice = new Receptor_Tck_Choice {
 					DocRecep = "211234560019"
@@ -59,13 +59,13 @@ namespace BelreVex.Cfe.Common.Homologacion
 			var totales = xmlCfe.ETck.Encabezado.Totales;
 
 			totales.TpoMoneda = TipMonType.UYU;
-			totales.IVATasaMin = TasaIVAType.Item10;
-			totales.IVATasaBasica = TasaIVAType.Item22;
+			totales.IVATasaMin = TasaIVAType.n10FullStop000;
+			totales.IVATasaBasica = TasaIVAType.n22FullStop000;
 
 			// MontoItem is Cantidad times PrecioUnitario, 200 * 5100 = 1020000. Change all three
 			// together, or the totals below stop matching.
 			xmlCfe.ETck.Detalle.Item.Add(new Item_Det_Fact {
-				IndFact = Item_Det_Fact_IndFact.GravadoTasaBasica,
+				IndFact = Item_Det_Fact_IndFact.n3,
 				NroLinDet = 1,
 				NomItem = "SERVICIO DE AUDITORÍA EXTERNA",
 				Cantidad = 200,
@@ -83,7 +83,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 			totales.MntIVATasaBasica = 183934.43m;
 
 			xmlCfe.ETck.Detalle.Item.Add(new Item_Det_Fact {
-				IndFact = Item_Det_Fact_IndFact.GravadoTasaMinima,
+				IndFact = Item_Det_Fact_IndFact.n2,
 				NroLinDet = 2,
 				NomItem = "TE IND NEGRO BOLSA 1Kg 75RL 15 MICRAS",
 				Cantidad = 400,
@@ -100,7 +100,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 			totales.MntIVATasaMin = 5454.55m;
 
 			xmlCfe.ETck.Detalle.Item.Add(new Item_Det_Fact {
-				IndFact = Item_Det_Fact_IndFact.ExentaIVA,
+				IndFact = Item_Det_Fact_IndFact.n1,
 				NroLinDet = 3,
 				NomItem = "SERVICIO ADICIONAL E INSUMOS VARIOS",
 				Cantidad = 20,
@@ -126,11 +126,11 @@ namespace BelreVex.Cfe.Common.Homologacion
 			var totales = xmlCfe.ETck.Encabezado.Totales;
 
 			totales.TpoMoneda = TipMonType.UYU;
-			totales.IVATasaMin = TasaIVAType.Item10;
-			totales.IVATasaBasica = TasaIVAType.Item22;
+			totales.IVATasaMin = TasaIVAType.n10FullStop000;
+			totales.IVATasaBasica = TasaIVAType.n22FullStop000;
 
 			xmlCfe.ETck.Detalle.Item.Add(new Item_Det_Fact {
-				IndFact = Item_Det_Fact_IndFact.GravadoTasaMinima,
+				IndFact = Item_Det_Fact_IndFact.n2,
 				NroLinDet = 1,
 				NomItem = "SALCHICHAS VIENNESA ",
 				Cantidad = 500,
@@ -146,7 +146,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 			totales.MntIVATasaMin = 72727.27m;
 
 			xmlCfe.ETck.Detalle.Item.Add(new Item_Det_Fact {
-				IndFact = Item_Det_Fact_IndFact.GravadoTasaBasica,
+				IndFact = Item_Det_Fact_IndFact.n3,
 				NroLinDet = 2,
 				NomItem = "COMPLÉMENTOS DIETÉTICOS",
 				Cantidad = 150,
@@ -174,10 +174,10 @@ namespace BelreVex.Cfe.Common.Homologacion
 			// Only the basic rate is declared because this ticket has only basic-rate lines.
 			// 300000 / 1.22 = 245901.64.
 			totales.TpoMoneda = TipMonType.UYU;
-			totales.IVATasaBasica = TasaIVAType.Item22;
+			totales.IVATasaBasica = TasaIVAType.n22FullStop000;
 
 			xmlCfe.ETck.Detalle.Item.Add(new Item_Det_Fact {
-				IndFact = Item_Det_Fact_IndFact.GravadoTasaBasica,
+				IndFact = Item_Det_Fact_IndFact.n3,
 				NroLinDet = 1,
 				NomItem = "PÁLIDA ALE CARLTON DRAUGHT 1 Lt",
 				Cantidad = 200,
@@ -200,10 +200,10 @@ namespace BelreVex.Cfe.Common.Homologacion
 			var totales = xmlCfe.ETck.Encabezado.Totales;
 
 			totales.TpoMoneda = TipMonType.UYU;
-			totales.IVATasaMin = TasaIVAType.Item10;
+			totales.IVATasaMin = TasaIVAType.n10FullStop000;
 
 			xmlCfe.ETck.Detalle.Item.Add(new Item_Det_Fact {
-				IndFact = Item_Det_Fact_IndFact.GravadoTasaMinima,
+				IndFact = Item_Det_Fact_IndFact.n2,
 				NroLinDet = 1,
 				NomItem = "TOMATE ENTERO TIPO PERITA",
 				Cantidad = 1500,
@@ -234,7 +234,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 			};
 
 			compl.Compl_Fiscal_Data.RUCEmisor = e.Rut.Trim();
-			compl.Compl_Fiscal_Data.TipoDocMdte = DocTypemasNIE.DNINro;
+			compl.Compl_Fiscal_Data.TipoDocMdte = DocTypemasNIE.n6;
 			compl.Compl_Fiscal_Data.Pais = CodPaisType.UY;
 			compl.Compl_Fiscal_Data.DocMdte = "657159";
 			compl.Compl_Fiscal_Data.NombreMdte = "Juan Pérez";
@@ -256,10 +256,10 @@ namespace BelreVex.Cfe.Common.Homologacion
 
 			var idDoc = xmlCfe.ETck.Encabezado.IdDoc;
 
-			idDoc.TipoCFE = IdDoc_Tck_TipoCFE.Item132;
+			idDoc.TipoCFE = IdDoc_Tck_TipoCFE.n132;
 			idDoc.FchEmis.SetDate((short)fechaHora.Year, (byte)fechaHora.Month, (byte)fechaHora.Day);
-			idDoc.MntBruto = IdDoc_Tck_MntBruto.OperacionesSinMontoBruto;
-			idDoc.FmaPago = IdDoc_Tck_FmaPago.Contado;
+			idDoc.MntBruto = IdDoc_Tck_MntBruto.n2;
+			idDoc.FmaPago = IdDoc_Tck_FmaPago.n1;
 
 			var emisor = xmlCfe.ETck.Encabezado.Emisor;
 
@@ -271,7 +271,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 			emisor.Departamento = "Montevideo";
 
 			xmlCfe.ETck.Encabezado.Receptor = new Receptor_Tck {
-				TipoDocRecep = DocType.RUC,
+				TipoDocRecep = DocType.n2,
 				CodPaisRecep = CodPaisType.UY,
 				Receptor_Tck_Choice = new Receptor_Tck_Choice {
 					DocRecep = "211234560019"
@@ -289,10 +289,10 @@ namespace BelreVex.Cfe.Common.Homologacion
 
 			totales.TpoMoneda = TipMonType.UYU;
 
-			totales.IVATasaBasica = TasaIVAType.Item22;
+			totales.IVATasaBasica = TasaIVAType.n22FullStop000;
 
 			xmlCfe.ETck.Detalle.Item.Add(new Item_Det_Fact {
-				IndFact = Item_Det_Fact_IndFact.GravadoTasaBasica,
+				IndFact = Item_Det_Fact_IndFact.n3,
 				NroLinDet = 1,
 				NomItem = "SERVICIO DE AUDITORÍA EXTERNA",
 				Cantidad = 100,
@@ -322,7 +322,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
 			referencia.ReferenciaA.Add( new ReferenciaA {
 				NroLinRef = 1,
-				TpoDocRef = CFEType.eTck,
+				TpoDocRef = CFEType.n101,
 				IsValidTpoDocRef = true,
 				Serie = "B",
 				IsValidSerie = true,
@@ -338,11 +338,11 @@ namespace BelreVex.Cfe.Common.Homologacion
 			var totales = xmlCfe.ETck.Encabezado.Totales;
 
 			totales.TpoMoneda = TipMonType.UYU;
-			totales.IVATasaMin = TasaIVAType.Item10;
-			totales.IVATasaBasica = TasaIVAType.Item22;
+			totales.IVATasaMin = TasaIVAType.n10FullStop000;
+			totales.IVATasaBasica = TasaIVAType.n22FullStop000;
 
 			xmlCfe.ETck.Detalle.Item.Add(new Item_Det_Fact {
-				IndFact = Item_Det_Fact_IndFact.GravadoTasaBasica,
+				IndFact = Item_Det_Fact_IndFact.n3,
 				NroLinDet = 1,
 				NomItem = "ARROZ PULIDO",
 				Cantidad = 1,
@@ -359,7 +359,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 			totales.MntIVATasaBasica = 17203.28m;
 
 			xmlCfe.ETck.Detalle.Item.Add(new Item_Det_Fact {
-				IndFact = Item_Det_Fact_IndFact.GravadoTasaMinima,
+				IndFact = Item_Det_Fact_IndFact.n2,
 				NroLinDet = 2,
 				NomItem = "PAN SANDWICH BLANCO",
 				Cantidad = 1,
@@ -387,7 +387,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
 			referencia.ReferenciaA.Add( new ReferenciaA {
 				NroLinRef = 1,
-				IndGlobal = ReferenciaA_IndGlobal.No,
+				IndGlobal = ReferenciaA_IndGlobal.n1,
 				IsValidIndGlobal = true,
 				RazonRef = "ANULA CASOS 1,2 Y 4",
 				IsValidRazonRef = true
@@ -410,10 +410,10 @@ namespace BelreVex.Cfe.Common.Homologacion
 
 			var idDoc = xmlCfe.ETck.Encabezado.IdDoc;
 
-			idDoc.TipoCFE = IdDoc_Tck_TipoCFE.Item133;
+			idDoc.TipoCFE = IdDoc_Tck_TipoCFE.n133;
 			idDoc.FchEmis.SetDate((short)fechaHora.Year, (byte)fechaHora.Month, (byte)fechaHora.Day);
-			idDoc.MntBruto = IdDoc_Tck_MntBruto.OperacionesSinMontoBruto;
-			idDoc.FmaPago = IdDoc_Tck_FmaPago.Contado;
+			idDoc.MntBruto = IdDoc_Tck_MntBruto.n2;
+			idDoc.FmaPago = IdDoc_Tck_FmaPago.n1;
 
 			var emisor = xmlCfe.ETck.Encabezado.Emisor;
 
@@ -425,7 +425,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 			emisor.Departamento = "Montevideo";
 
 			xmlCfe.ETck.Encabezado.Receptor = new Receptor_Tck {
-				TipoDocRecep = DocType.RUC,
+				TipoDocRecep = DocType.n2,
 				CodPaisRecep = CodPaisType.UY,
 				Receptor_Tck_Choice = new Receptor_Tck_Choice {
 					DocRecep = "211234560019"
@@ -442,10 +442,10 @@ namespace BelreVex.Cfe.Common.Homologacion
 			var totales = xmlCfe.ETck.Encabezado.Totales;
 
 			totales.TpoMoneda = TipMonType.UYU;
-			totales.IVATasaBasica = TasaIVAType.Item22;
+			totales.IVATasaBasica = TasaIVAType.n22FullStop000;
 
 			xmlCfe.ETck.Detalle.Item.Add(new Item_Det_Fact {
-				IndFact = Item_Det_Fact_IndFact.GravadoTasaBasica,
+				IndFact = Item_Det_Fact_IndFact.n3,
 				NroLinDet = 1,
 				NomItem = "ARTICULO DE PRUEBA",
 				Cantidad = 1,
@@ -472,7 +472,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 			// References series B number 3 of the earlier tickets.
 			referencia.ReferenciaA.Add( new ReferenciaA {
 				NroLinRef = 1,
-				TpoDocRef = CFEType.eTck,
+				TpoDocRef = CFEType.n101,
 				IsValidTpoDocRef = true,
 				Serie = "B",
 				IsValidSerie = true,

@@ -1,10 +1,7 @@
 using System;
-using Trx.Utils.TrxSerializer;
 using Cylarix.LibUcfe.Xml;
 using static Cylarix.LibUcfe.Xml.Enumerations;
-using Cylarix.LibUcfe.Wrapper;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.Consultas;
 using Trx.Messaging.Iso8583;
 
 namespace BelreVex.Cfe.Common.Homologacion
@@ -24,7 +21,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             CFE cfeOriginal = new CFE();
             cfeOriginal.ETck = new ETck(); // 101
             IdDoc_Tck idDoc = cfeOriginal.ETck.Encabezado.IdDoc;
-            idDoc.TipoCFE = IdDoc_Tck_TipoCFE.Item101;
+            idDoc.TipoCFE = IdDoc_Tck_TipoCFE.n101;
             idDoc.Serie = "UCFE977";
             idDoc.IsValidSerie = true;
             idDoc.Nro = 956001; // 956001 eTck nro
@@ -32,8 +29,8 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Year, month and day are narrowed to short and byte to match SetDate. Calendar values
             // always fit those ranges.
             idDoc.FchEmis.SetDate((short)now.Year, (byte)now.Month, (byte)now.Day);
-            idDoc.MntBruto = IdDoc_Tck_MntBruto.Without_Taxes;
-            idDoc.FmaPago = IdDoc_Tck_FmaPago.Contado;
+            idDoc.MntBruto = IdDoc_Tck_MntBruto.n2;
+            idDoc.FmaPago = IdDoc_Tck_FmaPago.n1;
             Emisor emisorXML = cfeOriginal.ETck.Encabezado.Emisor;
             // Trim throws NullReferenceException if Rut or RazonSocial is null, so the issuer must
             // have both set.
@@ -45,7 +42,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             emisorXML.Departamento = "Montevideo";
             cfeOriginal.ETck.Encabezado.Receptor = new Receptor_Tck()
             {
-                TipoDocRecep = DocType.RUC,
+                TipoDocRecep = DocType.n2,
                 CodPaisRecep = CodPaisType.UY,
                 Receptor_Tck_Choice = new Receptor_Tck_Choice() { DocRecep = "219999990011" },
                 RznSocRecep = "Razon Social",
@@ -64,10 +61,10 @@ namespace BelreVex.Cfe.Common.Homologacion
             // created by CreateSimpleDocument.
             Totales detalleSubtotalesYTotales = cfeOriginal.ETck.Encabezado.Totales;
             detalleSubtotalesYTotales.TpoMoneda = TipMonType.UYU;
-            detalleSubtotalesYTotales.IVATasaBasica = TasaIVAType.T22;
+            detalleSubtotalesYTotales.IVATasaBasica = TasaIVAType.n22FullStop000;
             cfeOriginal.ETck.Detalle.Item.Add(new Item_Det_Fact()
             {
-                IndFact = Item_Det_Fact_IndFact.Gravado_Tasa_Basica,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = 1,
                 NomItem = "Servicio de urubody corporal nivel 1",
                 Cantidad = 1,
@@ -98,7 +95,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = 1,
-                IndGlobal = ReferenciaA_IndGlobal.Item1,
+                IndGlobal = ReferenciaA_IndGlobal.n1,
                 IsValidIndGlobal = true,
                 RazonRef = "Factura nro. 1234",
                 IsValidRazonRef = true
@@ -114,11 +111,11 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales detalleSubtotalesYTotales = cfeOriginal.ETck.Encabezado.Totales;
             detalleSubtotalesYTotales.TpoMoneda = TipMonType.UYU;
-            detalleSubtotalesYTotales.IVATasaMin = TasaIVAType.T10;
-            detalleSubtotalesYTotales.IVATasaBasica = TasaIVAType.T22;
+            detalleSubtotalesYTotales.IVATasaMin = TasaIVAType.n10FullStop000;
+            detalleSubtotalesYTotales.IVATasaBasica = TasaIVAType.n22FullStop000;
             cfeOriginal.ETck.Detalle.Item.Add(new Item_Det_Fact()
             {
-                IndFact = Item_Det_Fact_IndFact.Gravado_Tasa_Minima,
+                IndFact = Item_Det_Fact_IndFact.n2,
                 NroLinDet = 1,
                 NomItem = "Horas instructor de kickboxing obesos a mierda",
                 Cantidad = 180,
@@ -135,7 +132,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             cfeOriginal.ETck.Detalle.Item.Add(new Item_Det_Fact()
             {
-                IndFact = Item_Det_Fact_IndFact.Gravado_Tasa_Basica,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = 2,
                 NomItem = "Dieta mimada para obeso de complicado",
                 Cantidad = 250.5M,
@@ -153,7 +150,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             cfeOriginal.ETck.Detalle.Item.Add(new Item_Det_Fact()
             {
-                IndFact = Item_Det_Fact_IndFact.Exento,
+                IndFact = Item_Det_Fact_IndFact.n1,
                 NroLinDet = 3,
                 NomItem = "Presolar bayer para obeso",
                 Cantidad = 15,
@@ -181,9 +178,9 @@ namespace BelreVex.Cfe.Common.Homologacion
             CFE cfeOriginal = new CFE();
             cfeOriginal.EFact = new EFact();
             IdDoc_Fact idDoc = cfeOriginal.EFact.Encabezado.IdDoc;
-            idDoc.TipoCFE = IdDoc_Fact_TipoCFE.Item111;
+            idDoc.TipoCFE = IdDoc_Fact_TipoCFE.n111;
             idDoc.FchEmis.SetDate((short)now.Year, (byte)now.Month, (byte)now.Day);
-            idDoc.FmaPago = IdDoc_Fact_FmaPago.Contado;
+            idDoc.FmaPago = IdDoc_Fact_FmaPago.n1;
             Emisor emisorXML = cfeOriginal.EFact.Encabezado.Emisor;
             emisorXML.RUCEmisor = emisor.Rut.Trim();
             emisorXML.RznSoc = emisor.RazonSocial.Trim();
@@ -192,7 +189,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             emisorXML.Ciudad = "Montevideo";
             emisorXML.Departamento = "Montevideo";
             cfeOriginal.EFact.Encabezado.Receptor = new Receptor_Fact();
-            cfeOriginal.EFact.Encabezado.Receptor.TipoDocRecep = DocType.RUT;
+            cfeOriginal.EFact.Encabezado.Receptor.TipoDocRecep = DocType.n2;
             cfeOriginal.EFact.Encabezado.Receptor.CodPaisRecep = CodPaisType.UY;
             cfeOriginal.EFact.Encabezado.Receptor.DocRecep = "211234560014";
             cfeOriginal.EFact.Encabezado.Receptor.RznSocRecep = "Cliente Ejemplo";
@@ -209,11 +206,11 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales detalleSubtotalesYTotales = cfeOriginal.EFact.Encabezado.Totales;
             detalleSubtotalesYTotales.TpoMoneda = TipMonType.UYU;
-            detalleSubtotalesYTotales.IVATasaMin = TasaIVAType.T10;
-            detalleSubtotalesYTotales.IVATasaBasica = TasaIVAType.T22;
+            detalleSubtotalesYTotales.IVATasaMin = TasaIVAType.n10FullStop000;
+            detalleSubtotalesYTotales.IVATasaBasica = TasaIVAType.n22FullStop000;
             cfeOriginal.EFact.Detalle.Item.Add(new Item_Det_Fact()
             {
-                IndFact = Item_Det_Fact_IndFact.Gravado_Tasa_Basica,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = 1,
                 NomItem = "Servicio de obesidad nivel 1",
                 Cantidad = 15,
@@ -229,7 +226,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             cfeOriginal.EFact.Detalle.Item.Add(new Item_Det_Fact()
             {
-                IndFact = Item_Det_Fact_IndFact.Exento,
+                IndFact = Item_Det_Fact_IndFact.n1,
                 NroLinDet = 2,
                 NomItem = "Cilindro para medir sobrepeso corporal",
                 Cantidad = 5,
@@ -243,7 +240,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             cfeOriginal.EFact.Detalle.Item.Add(new Item_Det_Fact()
             {
-                IndFact = Item_Det_Fact_IndFact.Gravado_Tasa_Minima,
+                IndFact = Item_Det_Fact_IndFact.n2,
                 NroLinDet = 3,
                 NomItem = "Carpa peso gordo",
                 Cantidad = 1,
@@ -271,11 +268,11 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales detalleSubtotalesYTotales = cfeOriginal.EFact.Encabezado.Totales;
             detalleSubtotalesYTotales.TpoMoneda = TipMonType.UYU;
-            detalleSubtotalesYTotales.IVATasaMin = TasaIVAType.T10;
-            detalleSubtotalesYTotales.IVATasaBasica = TasaIVAType.T22;
+            detalleSubtotalesYTotales.IVATasaMin = TasaIVAType.n10FullStop000;
+            detalleSubtotalesYTotales.IVATasaBasica = TasaIVAType.n22FullStop000;
             cfeOriginal.EFact.Detalle.Item.Add(new Item_Det_Fact()
             {
-                IndFact = Item_Det_Fact_IndFact.Gravado_Tasa_Basica,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = 1,
                 NomItem = "Vigilancia de fronteras para gorditos",
                 Cantidad = 100,
@@ -291,7 +288,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             cfeOriginal.EFact.Detalle.Item.Add(new Item_Det_Fact()
             {
-                IndFact = Item_Det_Fact_IndFact.Gravado_Tasa_Minima,
+                IndFact = Item_Det_Fact_IndFact.n2,
                 NroLinDet = 2,
                 NomItem = "Papel higienico doble hoja que no toque cuando me cago. Gritar 1800 para comprar",
                 Cantidad = 1,
@@ -318,11 +315,11 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales detalleSubtotalesYTotales = cfeOriginal.EFact.Encabezado.Totales;
             detalleSubtotalesYTotales.TpoMoneda = TipMonType.UYU;
-            detalleSubtotalesYTotales.IVATasaMin = TasaIVAType.T10;
-            detalleSubtotalesYTotales.IVATasaBasica = TasaIVAType.T22;
+            detalleSubtotalesYTotales.IVATasaMin = TasaIVAType.n10FullStop000;
+            detalleSubtotalesYTotales.IVATasaBasica = TasaIVAType.n22FullStop000;
             cfeOriginal.EFact.Detalle.Item.Add(new Item_Det_Fact()
             {
-                IndFact = Item_Det_Fact_IndFact.Exento,
+                IndFact = Item_Det_Fact_IndFact.n1,
                 NroLinDet = 1,
                 NomItem = "Pizza de mortadela jamon rallado piña y cereza para 5 sudakos",
                 Cantidad = 20,
@@ -336,7 +333,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             cfeOriginal.EFact.Detalle.Item.Add(new Item_Det_Fact()
             {
-                IndFact = Item_Det_Fact_IndFact.Gravado_Tasa_Basica,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = 2,
                 NomItem = "Etiquetas Vamo la Trillaa para vajilla",
                 Cantidad = 40,
@@ -352,7 +349,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             cfeOriginal.EFact.Detalle.Item.Add(new Item_Det_Fact()
             {
-                IndFact = Item_Det_Fact_IndFact.Gravado_Tasa_Minima,
+                IndFact = Item_Det_Fact_IndFact.n2,
                 NroLinDet = 3,
                 NomItem = "Arena para barrer",
                 Cantidad = 150,
@@ -378,11 +375,11 @@ namespace BelreVex.Cfe.Common.Homologacion
         {
             Totales detalleSubtotalesYTotales = cfeOriginal.EFact.Encabezado.Totales;
             detalleSubtotalesYTotales.TpoMoneda = TipMonType.UYU;
-            detalleSubtotalesYTotales.IVATasaMin = TasaIVAType.T10;
-            detalleSubtotalesYTotales.IVATasaBasica = TasaIVAType.T22;
+            detalleSubtotalesYTotales.IVATasaMin = TasaIVAType.n10FullStop000;
+            detalleSubtotalesYTotales.IVATasaBasica = TasaIVAType.n22FullStop000;
             cfeOriginal.EFact.Detalle.Item.Add(new Item_Det_Fact()
             {
-                IndFact = Item_Det_Fact_IndFact.Gravado_Tasa_Minima,
+                IndFact = Item_Det_Fact_IndFact.n2,
                 NroLinDet = 1,
                 NomItem = "Vigilancia de fronteras",
                 Cantidad = 50,
@@ -398,7 +395,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             cfeOriginal.EFact.Detalle.Item.Add(new Item_Det_Fact()
             {
-                IndFact = Item_Det_Fact_IndFact.Gravado_Tasa_Basica,
+                IndFact = Item_Det_Fact_IndFact.n3,
                 NroLinDet = 2,
                 NomItem = "Repasador cocina etiqueta vendedor",
                 Cantidad = 10,
@@ -427,7 +424,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             Compl_FiscalType Compl_Fiscal = new Compl_FiscalType();
             Compl_Fiscal.Compl_Fiscal_Data = new Compl_Fiscal_DataType();
             Compl_Fiscal.Compl_Fiscal_Data.RUCEmisor = emisor.Rut.Trim();
-            Compl_Fiscal.Compl_Fiscal_Data.TipoDocMdte = DocTypemasNIE.RUC;
+            Compl_Fiscal.Compl_Fiscal_Data.TipoDocMdte = DocTypemasNIE.n2;
             Compl_Fiscal.Compl_Fiscal_Data.Pais = CodPaisType.UY;
             Compl_Fiscal.Compl_Fiscal_Data.DocMdte = "219999990011";
             Compl_Fiscal.Compl_Fiscal_Data.NombreMdte = "Razon Social";
@@ -445,9 +442,9 @@ namespace BelreVex.Cfe.Common.Homologacion
             CFE cfeOriginal = new CFE();
             cfeOriginal.EFact = new EFact();
             IdDoc_Fact idDoc = cfeOriginal.EFact.Encabezado.IdDoc;
-            idDoc.TipoCFE = IdDoc_Fact_TipoCFE.Item112;
+            idDoc.TipoCFE = IdDoc_Fact_TipoCFE.n112;
             idDoc.FchEmis.SetDate((short)now.Year, (byte)now.Month, (byte)now.Day);
-            idDoc.FmaPago = IdDoc_Fact_FmaPago.Contado;
+            idDoc.FmaPago = IdDoc_Fact_FmaPago.n1;
             Emisor emisorXML = cfeOriginal.EFact.Encabezado.Emisor;
             emisorXML.RUCEmisor = emisor.Rut.Trim();
             emisorXML.RznSoc = emisor.RazonSocial.Trim();
@@ -456,7 +453,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             emisorXML.Ciudad = "Montevideo";
             emisorXML.Departamento = "Montevideo";
             cfeOriginal.EFact.Encabezado.Receptor = new Receptor_Fact();
-            cfeOriginal.EFact.Encabezado.Receptor.TipoDocRecep = DocType.RUT;
+            cfeOriginal.EFact.Encabezado.Receptor.TipoDocRecep = DocType.n2;
             cfeOriginal.EFact.Encabezado.Receptor.CodPaisRecep = CodPaisType.UY;
             cfeOriginal.EFact.Encabezado.Receptor.DocRecep = "211234560014";
             cfeOriginal.EFact.Encabezado.Receptor.RznSocRecep = "Cliente Ejemplo";

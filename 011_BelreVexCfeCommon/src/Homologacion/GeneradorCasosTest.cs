@@ -89,12 +89,12 @@ namespace BelreVex.Cfe.Common.Homologacion
         /// </summary>
         static private Item_Det_Fact_IndFact ObtenerIndFact(decimal iva)
         {
-            Item_Det_Fact_IndFact indFact = Item_Det_Fact_IndFact._3;
+            Item_Det_Fact_IndFact indFact = Item_Det_Fact_IndFact.n3;
             if (iva == decimal.Zero)
-                indFact = Item_Det_Fact_IndFact._1;
+                indFact = Item_Det_Fact_IndFact.n1;
 
             if (iva == 10)
-                indFact = Item_Det_Fact_IndFact._2;
+                indFact = Item_Det_Fact_IndFact.n2;
 
             return indFact;
         }
@@ -129,8 +129,8 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             // The rate indicators are always written, even when the matching amount bucket was
             // left unset.
-            totalesXml.IVATasaMin = TasaIVAType._0;
-            totalesXml.IVATasaBasica = TasaIVAType._1;
+            totalesXml.IVATasaMin = TasaIVAType.n10FullStop000;
+            totalesXml.IVATasaBasica = TasaIVAType.n22FullStop000;
         }
 
         /// <summary>
@@ -155,8 +155,8 @@ namespace BelreVex.Cfe.Common.Homologacion
             totalesXml.MntTotal = totalesRefXml.MntTotal;
             totalesXml.CantLinDet = totalesRefXml.CantLinDet;
 
-            totalesXml.IVATasaMin = TasaIVAType._0;
-            totalesXml.IVATasaBasica = TasaIVAType._1;
+            totalesXml.IVATasaMin = TasaIVAType.n10FullStop000;
+            totalesXml.IVATasaBasica = TasaIVAType.n22FullStop000;
             totalesXml.MntPagar = totalesRefXml.MntPagar;
         }
 
@@ -173,13 +173,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             // to total, so the buckets would no longer sum to MntTotal.
             switch (indFact)
             {
-                case Item_Det_Fact_IndFact._1: // exento
+                case Item_Det_Fact_IndFact.n1: // exento
                     totalMtto += itemMonto;
                     break;
-                case Item_Det_Fact_IndFact._2: // tasa minima
+                case Item_Det_Fact_IndFact.n2: // tasa minima
                     totalMtnz = totalMtnz + itemMonto;
                     break;
-                case Item_Det_Fact_IndFact._3: // tasa basica
+                case Item_Det_Fact_IndFact.n3: // tasa basica
                     totalMB = totalMB + itemMonto;
                     break;
             }
@@ -204,13 +204,13 @@ namespace BelreVex.Cfe.Common.Homologacion
                 ETck = new ETck()
             };
             IdDoc_Tck id = cfe.ETck.Encabezado.IdDoc;
-            id.TipoCFE = IdDoc_Tck_TipoCFE._101; //CFE_IdDocTipoCFEetck
-            id.MntBruto = IdDoc_Tck_MntBruto._0; //CFE_IdDoc_etck_indMntNeto
+            id.TipoCFE = IdDoc_Tck_TipoCFE.n101; //CFE_IdDocTipoCFEetck
+            id.MntBruto = IdDoc_Tck_MntBruto.n2; //CFE_IdDoc_etck_indMntNeto
             DateTime fechaEmisionTck = DateTime.Now;
             if(fechaDiferida)
                 fechaEmisionTck = fechaEmisionTck.AddDays(-1);
             id.FchEmis.SetDate((short)fechaEmisionTck.Year, (Byte)fechaEmisionTck.Month, (byte)fechaEmisionTck.Day);
-            id.FmaPago = IdDoc_Tck_FmaPago._1; 
+            id.FmaPago = IdDoc_Tck_FmaPago.n1; 
 
             Emisor empresaXml = cfe.ETck.Encabezado.Emisor;
             empresaXml.RUCEmisor = empresa.Rut; //CFE_EmisorRUCPais
@@ -224,7 +224,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // in cedulas.
             Receptor_Tck receptor = new Receptor_Tck
             {
-                TipoDocRecep = DocType._3,
+                TipoDocRecep = DocType.n3,
                 CodPaisRecep = CodPaisType.UY, //CFE_CodPaisRecetck
                 Receptor_Tck_Choice = new Receptor_Tck_Choice
                 {
@@ -315,7 +315,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             };
             IdDoc_Tck id = cfe.ETck.Encabezado.IdDoc;
             id.TipoCFE = tipoCFE;
-            id.MntBruto = IdDoc_Tck_MntBruto._0; //CFE_IdDoc_etck_indMntNeto
+            id.MntBruto = IdDoc_Tck_MntBruto.n2; //CFE_IdDoc_etck_indMntNeto
             // Notes always carry today's date, with no deferred option, whatever the date of the
             // referenced ticket.
             DateTime fechaEmisionTck = DateTime.Now;
@@ -332,7 +332,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             Receptor_Tck receptor = new Receptor_Tck
             {
-                TipoDocRecep = DocType._3,
+                TipoDocRecep = DocType.n3,
                 CodPaisRecep = CodPaisType.UY,
                 Receptor_Tck_Choice = new Receptor_Tck_Choice
                 {
@@ -377,12 +377,12 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             // The reference date is the original ticket's issue date, while the note itself
             // carries today's date.
-            CFE cfeNotaCredito = ImplGenerarNotaDebeCreditoETicket(eTicket, IdDoc_Tck_TipoCFE._102);
+            CFE cfeNotaCredito = ImplGenerarNotaDebeCreditoETicket(eTicket, IdDoc_Tck_TipoCFE.n102);
             cfeNotaCredito.ETck.Referencia = new Referencia();
             cfeNotaCredito.ETck.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._101, //CFE_ReferenciaTpoCFEetck 
+                TpoDocRef = CFEType.n101, //CFE_ReferenciaTpoCFEetck 
                 Serie = serie, //CFE_ReferenciaSerieetck
                 NroCFERef = (BigInteger)numero, //CFE_IdDoc_NumeroInt1_999999999
                 FechaCFEref = eTicket.ETck.Encabezado.IdDoc.FchEmis
@@ -406,15 +406,15 @@ namespace BelreVex.Cfe.Common.Homologacion
             CFE cfeNotaCredito = ImplGenerarETicket(empresa, sucursal, cedulas, articulos, fechaDiferida);
             // The type has to be changed after generation, because ImplGenerarETicket always sets
             // type 101.
-            cfeNotaCredito.ETck.Encabezado.IdDoc.TipoCFE = IdDoc_Tck_TipoCFE._102;
+            cfeNotaCredito.ETck.Encabezado.IdDoc.TipoCFE = IdDoc_Tck_TipoCFE.n102;
             cfeNotaCredito.ETck.Referencia = new Referencia();
             // A global reference carries no serie or number; IndGlobal and RazonRef take their
             // place. Its date is the note's own issue date.
             cfeNotaCredito.ETck.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._101, //CFE_ReferenciaTpoCFEetck 
-                IndGlobal = ReferenciaA_IndGlobal._1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
+                TpoDocRef = CFEType.n101, //CFE_ReferenciaTpoCFEetck 
+                IndGlobal = ReferenciaA_IndGlobal.n1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
                 RazonRef = "Modifica monto global de la operación",
                 FechaCFEref = cfeNotaCredito.ETck.Encabezado.IdDoc.FchEmis
             });
@@ -435,12 +435,12 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (string.IsNullOrEmpty(serie))
                 throw new ArgumentNullException(nameof(serie));
 
-            CFE cfeNotaDebito = ImplGenerarNotaDebeCreditoETicket(eTicket, IdDoc_Tck_TipoCFE._103);
+            CFE cfeNotaDebito = ImplGenerarNotaDebeCreditoETicket(eTicket, IdDoc_Tck_TipoCFE.n103);
             cfeNotaDebito.ETck.Referencia = new Referencia();
             cfeNotaDebito.ETck.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._101, //CFE_ReferenciaTpoCFEetck 
+                TpoDocRef = CFEType.n101, //CFE_ReferenciaTpoCFEetck 
                 Serie = serie, //CFE_ReferenciaSerieetck
                 NroCFERef = (BigInteger)numero, //CFE_IdDoc_NumeroInt1_999999999
                 FechaCFEref = eTicket.ETck.Encabezado.IdDoc.FchEmis
@@ -460,13 +460,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             ValidarParametrosEntrantes(empresa, sucursal);
             ValidarListasDePruebasCargadas(articulos, cedulas);
             CFE cfeNotaDebito = ImplGenerarETicket(empresa, sucursal, cedulas, articulos, fechaDiferida);
-            cfeNotaDebito.ETck.Encabezado.IdDoc.TipoCFE = IdDoc_Tck_TipoCFE._103;
+            cfeNotaDebito.ETck.Encabezado.IdDoc.TipoCFE = IdDoc_Tck_TipoCFE.n103;
             cfeNotaDebito.ETck.Referencia = new Referencia();
             cfeNotaDebito.ETck.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._101, //CFE_ReferenciaTpoCFEetck 
-                IndGlobal = ReferenciaA_IndGlobal._1, // Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
+                TpoDocRef = CFEType.n101, //CFE_ReferenciaTpoCFEetck 
+                IndGlobal = ReferenciaA_IndGlobal.n1, // Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
                 RazonRef = "Modifica monto global de la operación",
                 FechaCFEref = cfeNotaDebito.ETck.Encabezado.IdDoc.FchEmis
             });
@@ -509,13 +509,13 @@ namespace BelreVex.Cfe.Common.Homologacion
                 EFact = new EFact()
             };
             IdDoc_Fact id = cfe.EFact.Encabezado.IdDoc;
-            id.TipoCFE = IdDoc_Fact_TipoCFE._111; //CFE_IdDocTipoCFEet 
-            id.MntBruto = IdDoc_Fact_MntBruto._0; //CFE_IdDoc_eft_indMntNeto 
+            id.TipoCFE = IdDoc_Fact_TipoCFE.n111; //CFE_IdDocTipoCFEet 
+            id.MntBruto = IdDoc_Fact_MntBruto.n2; //CFE_IdDoc_eft_indMntNeto 
             DateTime fechaEmisionFctu = DateTime.Now;
             if(fechaDiferida)
                 fechaEmisionFctu = fechaEmisionFctu.AddDays(-1);
             id.FchEmis.SetDate((short)fechaEmisionFctu.Year, (Byte)fechaEmisionFctu.Month, (byte)fechaEmisionFctu.Day);
-            id.FmaPago = IdDoc_Fact_FmaPago._1; 
+            id.FmaPago = IdDoc_Fact_FmaPago.n1; 
 
             Emisor empresaXml = cfe.EFact.Encabezado.Emisor;
             empresaXml.RUCEmisor = empresa.Rut; //CFE_EmisorRUCPais
@@ -529,7 +529,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // on the receptor here; the ticket instead sets it through a choice object.
             Receptor_Fact cliente = new Receptor_Fact
             {
-                TipoDocRecep = DocType._2,
+                TipoDocRecep = DocType.n2,
                 CodPaisRecep = CodPaisType.UY, //CFE_CodPaisRecet 
             };
             RutPruebas rut = rutsPruebas[_rnd.Next(0, rutsPruebas.Count)];
@@ -608,10 +608,10 @@ namespace BelreVex.Cfe.Common.Homologacion
             };
             IdDoc_Fact id = cfe.EFact.Encabezado.IdDoc;
             id.TipoCFE = tipoCFE;
-            id.MntBruto = IdDoc_Fact_MntBruto._0; //CFE_IdDoc_eft_indMntNeto
+            id.MntBruto = IdDoc_Fact_MntBruto.n2; //CFE_IdDoc_eft_indMntNeto
             DateTime fechaEmisionFctu = DateTime.Now;
             id.FchEmis.SetDate((short)fechaEmisionFctu.Year, (Byte)fechaEmisionFctu.Month, (byte)fechaEmisionFctu.Day);
-            id.FmaPago = IdDoc_Fact_FmaPago._1;
+            id.FmaPago = IdDoc_Fact_FmaPago.n1;
 
             Emisor empresaXml = cfe.EFact.Encabezado.Emisor;
             empresaXml.RUCEmisor = eFacturaDoc.EFact.Encabezado.Emisor.RUCEmisor; //CFE_EmisorRUCPais
@@ -623,7 +623,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             Receptor_Fact receptor = new Receptor_Fact
             {
-                TipoDocRecep = DocType._2,
+                TipoDocRecep = DocType.n2,
                 CodPaisRecep = CodPaisType.UY, //CFE_CodPaisRecet 
                 DocRecep = eFacturaDoc.EFact.Encabezado.Receptor.DocRecep,
                 RznSocRecep = eFacturaDoc.EFact.Encabezado.Receptor.RznSocRecep,
@@ -660,12 +660,12 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (string.IsNullOrEmpty(serie))
                 throw new ArgumentNullException(nameof(serie));
 
-            CFE cfeNotaCredito = ImplGenerarNotaCreditoDebeEFactura(eFactura, IdDoc_Fact_TipoCFE._112);
+            CFE cfeNotaCredito = ImplGenerarNotaCreditoDebeEFactura(eFactura, IdDoc_Fact_TipoCFE.n112);
             cfeNotaCredito.EFact.Referencia = new Referencia();
             cfeNotaCredito.EFact.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._111, //CFE_ReferenciaTpoCFEetck 
+                TpoDocRef = CFEType.n111, //CFE_ReferenciaTpoCFEetck 
                 Serie = serie, //CFE_ReferenciaSerieetck
                 NroCFERef = (BigInteger)numero, //CFE_IdDoc_NumeroInt1_999999999
                 FechaCFEref = eFactura.EFact.Encabezado.IdDoc.FchEmis
@@ -685,13 +685,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             ValidarInstalacion();
             ValidarParametrosEntrantes(empresa, sucursal, rutsPruebas, articulos);
             CFE cfeNotaCredito = ImplGenerarEFactura(empresa, sucursal, rutsPruebas, articulos, fechaDiferida);
-            cfeNotaCredito.EFact.Encabezado.IdDoc.TipoCFE = IdDoc_Fact_TipoCFE._112;
+            cfeNotaCredito.EFact.Encabezado.IdDoc.TipoCFE = IdDoc_Fact_TipoCFE.n112;
             cfeNotaCredito.EFact.Referencia = new Referencia();
             cfeNotaCredito.EFact.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._111, //CFE_ReferenciaTpoCFEetck 
-                IndGlobal = ReferenciaA_IndGlobal._1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
+                TpoDocRef = CFEType.n111, //CFE_ReferenciaTpoCFEetck 
+                IndGlobal = ReferenciaA_IndGlobal.n1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
                 RazonRef = "Modifica monto global de la operación",
                 FechaCFEref = cfeNotaCredito.EFact.Encabezado.IdDoc.FchEmis
             });
@@ -711,12 +711,12 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (string.IsNullOrEmpty(serie))
                 throw new ArgumentNullException(nameof(serie));
 
-            CFE cfeNotaDebito = ImplGenerarNotaCreditoDebeEFactura(eFactura, IdDoc_Fact_TipoCFE._113);
+            CFE cfeNotaDebito = ImplGenerarNotaCreditoDebeEFactura(eFactura, IdDoc_Fact_TipoCFE.n113);
             cfeNotaDebito.EFact.Referencia = new Referencia();
             cfeNotaDebito.EFact.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._111, //CFE_ReferenciaTpoCFEetck 
+                TpoDocRef = CFEType.n111, //CFE_ReferenciaTpoCFEetck 
                 Serie = serie, //CFE_ReferenciaSerieetck
                 NroCFERef = (BigInteger)numero, //CFE_IdDoc_NumeroInt1_999999999
                 FechaCFEref = eFactura.EFact.Encabezado.IdDoc.FchEmis
@@ -735,13 +735,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             ValidarInstalacion();
             ValidarParametrosEntrantes(empresa, sucursal, rutsPruebas, articulos);
             CFE cfeNotaDebito = ImplGenerarEFactura(empresa, sucursal, rutsPruebas, articulos, fechaDiferida);
-            cfeNotaDebito.EFact.Encabezado.IdDoc.TipoCFE = IdDoc_Fact_TipoCFE._113;
+            cfeNotaDebito.EFact.Encabezado.IdDoc.TipoCFE = IdDoc_Fact_TipoCFE.n113;
             cfeNotaDebito.EFact.Referencia = new Referencia();
             cfeNotaDebito.EFact.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._111, //CFE_ReferenciaTpoCFEetck 
-                IndGlobal = ReferenciaA_IndGlobal._1, // Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
+                TpoDocRef = CFEType.n111, //CFE_ReferenciaTpoCFEetck 
+                IndGlobal = ReferenciaA_IndGlobal.n1, // Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
                 RazonRef = "Modifica monto global de la operación",
                 FechaCFEref = cfeNotaDebito.EFact.Encabezado.IdDoc.FchEmis
             });
@@ -783,7 +783,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 ERem = new ERem()
             };
             IdDoc_Rem id = cfe.ERem.Encabezado.IdDoc;
-            id.TipoCFE = IdDoc_Rem_TipoCFE._181; //CFE_IdDocTipoCFErem
+            id.TipoCFE = IdDoc_Rem_TipoCFE.n181; //CFE_IdDocTipoCFErem
             DateTime fechaEmisionRem = DateTime.Now;
             if(fechaDiferida)
                 fechaEmisionRem = fechaEmisionRem.AddDays(-1);
@@ -799,7 +799,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             Receptor_Rem cliente = new Receptor_Rem
             {
-                TipoDocRecep = DocType._2,
+                TipoDocRecep = DocType.n2,
                 CodPaisRecep = CodPaisType.UY, //CFE_CodPaisRecet
             };
             RutPruebas rut = rutsPruebas[_rnd.Next(0, rutsPruebas.Count)];
@@ -858,7 +858,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 EResg = new EResg()
             };
             IdDoc_Resg id = cfe.EResg.Encabezado.IdDoc;
-            id.TipoCFE = IdDoc_Resg_TipoCFE._182; //CFE_IdDocTipoCFEresg
+            id.TipoCFE = IdDoc_Resg_TipoCFE.n182; //CFE_IdDocTipoCFEresg
             DateTime fechaEmisionResg = DateTime.Now;
             if(fechaDiferida)
                 fechaEmisionResg = fechaEmisionResg.AddDays(-1);
@@ -874,7 +874,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             Receptor_Resg cliente = new Receptor_Resg
             {
-                TipoDocRecep = DocType._2,
+                TipoDocRecep = DocType.n2,
                 CodPaisRecep = CodPaisType.UY, //CFE_CodPaisRecres
             };
             RutPruebas rut = rutsPruebas[_rnd.Next(0, rutsPruebas.Count)];
@@ -943,8 +943,8 @@ namespace BelreVex.Cfe.Common.Homologacion
             cfe.EResg.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._111, //CFE_ReferenciaTpoCFEetck 
-                IndGlobal = ReferenciaA_IndGlobal._1, // Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
+                TpoDocRef = CFEType.n111, //CFE_ReferenciaTpoCFEetck 
+                IndGlobal = ReferenciaA_IndGlobal.n1, // Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
                 RazonRef = "Resguardo por IVA en compras",
                 FechaCFEref = cfe.EResg.Encabezado.IdDoc.FchEmis
             });
@@ -997,15 +997,15 @@ namespace BelreVex.Cfe.Common.Homologacion
                 EFact_Exp = new EFact_Exp()
             };
             IdDoc_Fact_Exp id = cfe.EFact_Exp.Encabezado.IdDoc;
-            id.TipoCFE = IdDoc_Fact_Exp_TipoCFE._121; //CFE_IdDocTipoCFEetck 
-            id.MntBruto = IdDoc_Fact_Exp_MntBruto._0; //CFE_IdDoc_eft_indMntNeto
+            id.TipoCFE = IdDoc_Fact_Exp_TipoCFE.n121; //CFE_IdDocTipoCFEetck 
+            id.MntBruto = IdDoc_Fact_Exp_MntBruto.n1; //CFE_IdDoc_eft_indMntNeto
             DateTime fechaEmisionFctu = DateTime.Now;
             if(fechaDiferida)
                 fechaEmisionFctu = fechaEmisionFctu.AddDays(-1);
             id.FchEmis.SetDate((short)fechaEmisionFctu.Year, (Byte)fechaEmisionFctu.Month, (byte)fechaEmisionFctu.Day);
-            id.FmaPago = IdDoc_Fact_Exp_FmaPago._1; //CFE_CompraPagoFMAType 
+            id.FmaPago = IdDoc_Fact_Exp_FmaPago.n1; //CFE_CompraPagoFMAType 
             id.ClauVenta = "CIP";
-            id.ModVenta = ModVentaType._1;
+            id.ModVenta = ModVentaType.n1;
             // Random.Next(0, 5) yields 0 to 4, cast directly to the enum without checking that it
             // defines each value.
             id.ViaTransp = (ViaTranspType)_rnd.Next(0, 5);
@@ -1028,7 +1028,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             cliente.CiudadRecep = receptorExtranjero.Localidad;
             cliente.PaisRecep = receptorExtranjero.Pais;
             cliente.CodPaisRecep = receptorExtranjero.CodPais;
-            cliente.TipoDocRecep = DocType._4;
+            cliente.TipoDocRecep = DocType.n4;
             cliente.DeptoRecep = receptorExtranjero.Departamento;
             cfe.EFact_Exp.Encabezado.Receptor = cliente;
 
@@ -1048,7 +1048,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp()
                 {
                     NroLinDet = new BigInteger((long)detalleNumLin++),
-                    IndFact = Item_Det_Fact_Exp_IndFact._3,
+                    IndFact = Item_Det_Fact_Exp_IndFact.n6,
                     NomItem = articulo.Descripcion,
                     Cantidad = cantidad,
                     UniMed = articulo.Unidad,
@@ -1092,12 +1092,12 @@ namespace BelreVex.Cfe.Common.Homologacion
             };
             IdDoc_Fact_Exp id = cfe.EFact_Exp.Encabezado.IdDoc;
             id.TipoCFE = tipoCFE; //CFE_IdDocTipoCFEetck 
-            id.MntBruto = IdDoc_Fact_Exp_MntBruto._0; //CFE_IdDoc_eft_indMntNeto 
+            id.MntBruto = IdDoc_Fact_Exp_MntBruto.n1; //CFE_IdDoc_eft_indMntNeto 
             DateTime fechaEmisionFctu = DateTime.Now;
             id.FchEmis.SetDate((short)fechaEmisionFctu.Year, (Byte)fechaEmisionFctu.Month, (byte)fechaEmisionFctu.Day);
-            id.FmaPago = IdDoc_Fact_Exp_FmaPago._1; //CFE_CompraPagoFMAType 
+            id.FmaPago = IdDoc_Fact_Exp_FmaPago.n1; //CFE_CompraPagoFMAType 
             id.ClauVenta = eFacturaExportacionDoc.EFact_Exp.Encabezado.IdDoc.ClauVenta;
-            id.ModVenta = ModVentaType._1;
+            id.ModVenta = ModVentaType.n1;
             id.ViaTransp = eFacturaExportacionDoc.EFact_Exp.Encabezado.IdDoc.ViaTransp;
 
             Emisor empresaXml = cfe.EFact_Exp.Encabezado.Emisor;
@@ -1151,12 +1151,12 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (string.IsNullOrEmpty(serie))
                 throw new ArgumentNullException(nameof(serie));
 
-            CFE cfeNotaCredito = ImplGenerarNotaCreditoDebeEFacturaExp(eFacturaExp, IdDoc_Fact_Exp_TipoCFE._122);
+            CFE cfeNotaCredito = ImplGenerarNotaCreditoDebeEFacturaExp(eFacturaExp, IdDoc_Fact_Exp_TipoCFE.n122);
             cfeNotaCredito.EFact_Exp.Referencia = new Referencia();
             cfeNotaCredito.EFact_Exp.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._121, //CFE_ReferenciaTpoCFEetck 
+                TpoDocRef = CFEType.n121, //CFE_ReferenciaTpoCFEetck 
                 Serie = serie, //CFE_ReferenciaSerieetck
                 NroCFERef = (BigInteger)numero, //CFE_IdDoc_NumeroInt1_999999999
                 FechaCFEref = eFacturaExp.EFact_Exp.Encabezado.IdDoc.FchEmis
@@ -1175,13 +1175,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             ValidarInstalacion();
             ValidarParametrosEntrantes(empresa, sucursal, receptoresExtranjeros, articulos);
             CFE cfeNotaCredito = ImplGenerarEFacturaExp(empresa, sucursal, receptoresExtranjeros, articulos, fechaDiferida);
-            cfeNotaCredito.EFact_Exp.Encabezado.IdDoc.TipoCFE = IdDoc_Fact_Exp_TipoCFE._122;
+            cfeNotaCredito.EFact_Exp.Encabezado.IdDoc.TipoCFE = IdDoc_Fact_Exp_TipoCFE.n122;
             cfeNotaCredito.EFact_Exp.Referencia = new Referencia();
             cfeNotaCredito.EFact_Exp.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._121, //CFE_ReferenciaTpoCFEetck 
-                IndGlobal = ReferenciaA_IndGlobal._1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
+                TpoDocRef = CFEType.n121, //CFE_ReferenciaTpoCFEetck 
+                IndGlobal = ReferenciaA_IndGlobal.n1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
                 RazonRef = "Modifica monto global de la operación",
                 FechaCFEref = cfeNotaCredito.EFact_Exp.Encabezado.IdDoc.FchEmis
             });
@@ -1201,12 +1201,12 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (string.IsNullOrEmpty(serie))
                 throw new ArgumentNullException(nameof(serie));
 
-            CFE cfeNotaDebito = ImplGenerarNotaCreditoDebeEFacturaExp(eFacturaExp, IdDoc_Fact_Exp_TipoCFE._123);
+            CFE cfeNotaDebito = ImplGenerarNotaCreditoDebeEFacturaExp(eFacturaExp, IdDoc_Fact_Exp_TipoCFE.n123);
             cfeNotaDebito.EFact_Exp.Referencia = new Referencia();
             cfeNotaDebito.EFact_Exp.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._121,
+                TpoDocRef = CFEType.n121,
                 Serie = serie, //CFE_ReferenciaSerieetck
                 NroCFERef = (BigInteger)numero, //CFE_IdDoc_NumeroInt1_999999999
                 FechaCFEref = eFacturaExp.EFact_Exp.Encabezado.IdDoc.FchEmis
@@ -1225,13 +1225,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             ValidarInstalacion();
             ValidarParametrosEntrantes(empresa, sucursal, receptoresExtranjeros, articulos);
             CFE cfeNotaDebito = ImplGenerarEFacturaExp(empresa, sucursal, receptoresExtranjeros, articulos, fechaDiferida);
-            cfeNotaDebito.EFact_Exp.Encabezado.IdDoc.TipoCFE = IdDoc_Fact_Exp_TipoCFE._123;
+            cfeNotaDebito.EFact_Exp.Encabezado.IdDoc.TipoCFE = IdDoc_Fact_Exp_TipoCFE.n123;
             cfeNotaDebito.EFact_Exp.Referencia = new Referencia();
             cfeNotaDebito.EFact_Exp.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._121, //CFE_ReferenciaTpoCFEetck 
-                IndGlobal = ReferenciaA_IndGlobal._1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
+                TpoDocRef = CFEType.n121, //CFE_ReferenciaTpoCFEetck 
+                IndGlobal = ReferenciaA_IndGlobal.n1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
                 RazonRef = "Modifica monto global de la operación",
                 FechaCFEref = cfeNotaDebito.EFact_Exp.Encabezado.IdDoc.FchEmis
             });
@@ -1255,12 +1255,12 @@ namespace BelreVex.Cfe.Common.Homologacion
                 ERem_Exp = new ERem_Exp()
             };
             IdDoc_Rem_Exp id = cfe.ERem_Exp.Encabezado.IdDoc;
-            id.TipoCFE = IdDoc_Rem_Exp_TipoCFE._124; //CFE_IdDocTipoCFerem 
+            id.TipoCFE = IdDoc_Rem_Exp_TipoCFE.n124; //CFE_IdDocTipoCFerem 
             DateTime fechaEmisionRemEx = DateTime.Now;
             if(fechaDiferida)
                 fechaEmisionRemEx = fechaEmisionRemEx.AddDays(-1);
             id.FchEmis.SetDate((short)fechaEmisionRemEx.Year, (Byte)fechaEmisionRemEx.Month, (byte)fechaEmisionRemEx.Day);
-            id.ModVenta = ModVentaType._1;
+            id.ModVenta = ModVentaType.n1;
             // Gives the same 0 to 4 range as the export invoice, chosen on its own, so the two
             // documents need not match.
             id.ViaTransp = (ViaTranspType)_rnd.Next(0, 5);
@@ -1281,7 +1281,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             cliente.CiudadRecep = receptorExtranjero.Localidad;
             cliente.PaisRecep = receptorExtranjero.Pais;
             cliente.CodPaisRecep = receptorExtranjero.CodPais;
-            cliente.TipoDocRecep = DocType._4;
+            cliente.TipoDocRecep = DocType.n4;
             cliente.DeptoRecep = receptorExtranjero.Departamento;
             cfe.ERem_Exp.Encabezado.Receptor = cliente;
 
@@ -1346,7 +1346,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             complementoFiscal.RUCEmisor =empresa.Rut;
             // The principal is identified by document type 2 and the UY country code, with the
             // number and name taken from the RUT entry.
-            complementoFiscal.TipoDocMdte = DocTypemasNIE._2;
+            complementoFiscal.TipoDocMdte = DocTypemasNIE.n2;
             complementoFiscal.Pais = CodPaisType.UY;
             complementoFiscal.DocMdte = rut.Rut;
             complementoFiscal.NombreMdte = rut.RazonSocial;
@@ -1362,7 +1362,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             ValidarParametrosEntrantes(empresa, sucursal);
             ValidarListasDePruebasCargadas(articulos, cedulas);
             CFE cfe = ImplGenerarETicket(empresa, sucursal, cedulas, articulos, fechaDiferida);
-            cfe.ETck.Encabezado.IdDoc.TipoCFE = IdDoc_Tck_TipoCFE._131; //CFE_IdDocTipoCFEetck
+            cfe.ETck.Encabezado.IdDoc.TipoCFE = IdDoc_Tck_TipoCFE.n131; //CFE_IdDocTipoCFEetck
             // The complement must be created before AgregarComplementoFiscal runs, because that
             // method only fills an existing object.
             cfe.ETck.Compl_Fiscal = new Compl_FiscalType
@@ -1386,12 +1386,12 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (string.IsNullOrEmpty(serie))
                 throw new ArgumentNullException(nameof(serie));
 
-            CFE cfeNotaCredito = ImplGenerarNotaDebeCreditoETicket(eTicketCtaAj, IdDoc_Tck_TipoCFE._132); //CFE_IdDocTipoCFEetck
+            CFE cfeNotaCredito = ImplGenerarNotaDebeCreditoETicket(eTicketCtaAj, IdDoc_Tck_TipoCFE.n132); //CFE_IdDocTipoCFEetck
             cfeNotaCredito.ETck.Referencia = new Referencia();
             cfeNotaCredito.ETck.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._131, //CFE_ReferenciaTpoCFEetck 
+                TpoDocRef = CFEType.n131, //CFE_ReferenciaTpoCFEetck 
                 Serie = serie, //CFE_ReferenciaSerieetck
                 NroCFERef = (BigInteger)numero, //CFE_IdDoc_NumeroInt1_999999999
                 FechaCFEref = eTicketCtaAj.ETck.Encabezado.IdDoc.FchEmis
@@ -1412,13 +1412,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             ValidarParametrosEntrantes(empresa, sucursal);
             ValidarListasDePruebasCargadas(articulos, cedulas);
             CFE cfeNotaCredito = ImplGenerarETicket(empresa, sucursal, cedulas, articulos, fechaDiferida);
-            cfeNotaCredito.ETck.Encabezado.IdDoc.TipoCFE = IdDoc_Tck_TipoCFE._132;
+            cfeNotaCredito.ETck.Encabezado.IdDoc.TipoCFE = IdDoc_Tck_TipoCFE.n132;
             cfeNotaCredito.ETck.Referencia = new Referencia();
             cfeNotaCredito.ETck.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._131, //CFE_ReferenciaTpoCFEetck 
-                IndGlobal = ReferenciaA_IndGlobal._1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
+                TpoDocRef = CFEType.n131, //CFE_ReferenciaTpoCFEetck 
+                IndGlobal = ReferenciaA_IndGlobal.n1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
                 RazonRef = "Modifica monto global de la operación",
                 FechaCFEref = cfeNotaCredito.ETck.Encabezado.IdDoc.FchEmis
             });
@@ -1442,12 +1442,12 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (string.IsNullOrEmpty(serie))
                 throw new ArgumentNullException(nameof(serie));
 
-            CFE cfeNotaDebito = ImplGenerarNotaDebeCreditoETicket(eTicketCtaAj, IdDoc_Tck_TipoCFE._133);
+            CFE cfeNotaDebito = ImplGenerarNotaDebeCreditoETicket(eTicketCtaAj, IdDoc_Tck_TipoCFE.n133);
             cfeNotaDebito.ETck.Referencia = new Referencia();
             cfeNotaDebito.ETck.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._131, //CFE_ReferenciaTpoCFEetck 
+                TpoDocRef = CFEType.n131, //CFE_ReferenciaTpoCFEetck 
                 Serie = serie, //CFE_ReferenciaSerieetck
                 NroCFERef = (BigInteger)numero, //CFE_IdDoc_NumeroInt1_999999999
                 FechaCFEref = eTicketCtaAj.ETck.Encabezado.IdDoc.FchEmis
@@ -1467,13 +1467,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             ValidarParametrosEntrantes(empresa, sucursal);
             ValidarListasDePruebasCargadas(articulos, cedulas);
             CFE cfeNotaDebito = ImplGenerarETicket(empresa, sucursal, cedulas, articulos, fechaDiferida);
-            cfeNotaDebito.ETck.Encabezado.IdDoc.TipoCFE = IdDoc_Tck_TipoCFE._133;
+            cfeNotaDebito.ETck.Encabezado.IdDoc.TipoCFE = IdDoc_Tck_TipoCFE.n133;
             cfeNotaDebito.ETck.Referencia = new Referencia();
             cfeNotaDebito.ETck.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._131, //CFE_ReferenciaTpoCFEetck 
-                IndGlobal = ReferenciaA_IndGlobal._1, // Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
+                TpoDocRef = CFEType.n131, //CFE_ReferenciaTpoCFEetck 
+                IndGlobal = ReferenciaA_IndGlobal.n1, // Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
                 RazonRef = "Modifica monto global de la operación",
                 FechaCFEref = cfeNotaDebito.ETck.Encabezado.IdDoc.FchEmis
             });
@@ -1498,7 +1498,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             ValidarInstalacion();
             ValidarParametrosEntrantes(empresa, sucursal, rutsPruebas, articulos);
             CFE cfe = ImplGenerarEFactura(empresa, sucursal, rutsPruebas, articulos, fechaDiferida);
-            cfe.EFact.Encabezado.IdDoc.TipoCFE = IdDoc_Fact_TipoCFE._141; //CFE_IdDocTipoCFEet
+            cfe.EFact.Encabezado.IdDoc.TipoCFE = IdDoc_Fact_TipoCFE.n141; //CFE_IdDocTipoCFEet
             cfe.EFact.Compl_Fiscal = new Compl_FiscalType
             {
                 Compl_Fiscal_Data = new Compl_Fiscal_DataType()
@@ -1519,12 +1519,12 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (string.IsNullOrEmpty(serie))
                 throw new ArgumentNullException(nameof(serie));
 
-            CFE cfeNotaCredito = ImplGenerarNotaCreditoDebeEFactura(eFacturaCtaAj, IdDoc_Fact_TipoCFE._142);
+            CFE cfeNotaCredito = ImplGenerarNotaCreditoDebeEFactura(eFacturaCtaAj, IdDoc_Fact_TipoCFE.n142);
             cfeNotaCredito.EFact.Referencia = new Referencia();
             cfeNotaCredito.EFact.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._141, //CFE_ReferenciaTpoCFEetck 
+                TpoDocRef = CFEType.n141, //CFE_ReferenciaTpoCFEetck 
                 Serie = serie, //CFE_ReferenciaSerieetck
                 NroCFERef = (BigInteger)numero, //CFE_IdDoc_NumeroInt1_999999999
                 FechaCFEref = eFacturaCtaAj.EFact.Encabezado.IdDoc.FchEmis
@@ -1543,13 +1543,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             ValidarInstalacion();
             ValidarParametrosEntrantes(empresa, sucursal, rutsPruebas, articulos);
             CFE cfeNotaCredito = ImplGenerarEFactura(empresa, sucursal, rutsPruebas, articulos, fechaDiferida);
-            cfeNotaCredito.EFact.Encabezado.IdDoc.TipoCFE = IdDoc_Fact_TipoCFE._142;
+            cfeNotaCredito.EFact.Encabezado.IdDoc.TipoCFE = IdDoc_Fact_TipoCFE.n142;
             cfeNotaCredito.EFact.Referencia = new Referencia();
             cfeNotaCredito.EFact.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._141, //CFE_ReferenciaTpoCFEetck 
-                IndGlobal = ReferenciaA_IndGlobal._1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
+                TpoDocRef = CFEType.n141, //CFE_ReferenciaTpoCFEetck 
+                IndGlobal = ReferenciaA_IndGlobal.n1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
                 RazonRef = "Modifica monto global de la operación",
                 FechaCFEref = cfeNotaCredito.EFact.Encabezado.IdDoc.FchEmis
             });
@@ -1573,12 +1573,12 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (string.IsNullOrEmpty(serie))
                 throw new ArgumentNullException(nameof(serie));
 
-            CFE cfeNotaDebito = ImplGenerarNotaCreditoDebeEFactura(eFacturaCtaAj, IdDoc_Fact_TipoCFE._143);
+            CFE cfeNotaDebito = ImplGenerarNotaCreditoDebeEFactura(eFacturaCtaAj, IdDoc_Fact_TipoCFE.n143);
             cfeNotaDebito.EFact.Referencia = new Referencia();
             cfeNotaDebito.EFact.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._141, //CFE_ReferenciaTpoCFEetck 
+                TpoDocRef = CFEType.n141, //CFE_ReferenciaTpoCFEetck 
                 Serie = serie, //CFE_ReferenciaSerieetck
                 NroCFERef = (BigInteger)numero, //CFE_IdDoc_NumeroInt1_999999999
                 FechaCFEref = eFacturaCtaAj.EFact.Encabezado.IdDoc.FchEmis
@@ -1597,13 +1597,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             ValidarInstalacion();
             ValidarParametrosEntrantes(empresa, sucursal, rutsPruebas, articulos);
             CFE cfeNotaDebito = ImplGenerarEFactura(empresa, sucursal, rutsPruebas, articulos, fechaDiferida);
-            cfeNotaDebito.EFact.Encabezado.IdDoc.TipoCFE = IdDoc_Fact_TipoCFE._143;
+            cfeNotaDebito.EFact.Encabezado.IdDoc.TipoCFE = IdDoc_Fact_TipoCFE.n143;
             cfeNotaDebito.EFact.Referencia = new Referencia();
             cfeNotaDebito.EFact.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._141, //CFE_ReferenciaTpoCFEetck 
-                IndGlobal = ReferenciaA_IndGlobal._1, // Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
+                TpoDocRef = CFEType.n141, //CFE_ReferenciaTpoCFEetck 
+                IndGlobal = ReferenciaA_IndGlobal.n1, // Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
                 RazonRef = "Modifica monto global de la operación",
                 FechaCFEref = cfeNotaDebito.EFact.Encabezado.IdDoc.FchEmis
             });
@@ -1629,15 +1629,15 @@ namespace BelreVex.Cfe.Common.Homologacion
                 EBoleta = new EBoleta()
             };
             IdDoc_Boleta id = cfe.EBoleta.Encabezado.IdDoc;
-            id.TipoCFE = IdDoc_Boleta_TipoCFE._151; //CFE_IdDocTipoCFEboleta
+            id.TipoCFE = IdDoc_Boleta_TipoCFE.n151; //CFE_IdDocTipoCFEboleta
             // Unlike the tickets and invoices, which use 0, this document declares its amounts
             // tax-inclusive.
-            id.MntBruto = IdDoc_Boleta_MntBruto._1; // 1 = todos los ítems del CFE vienen con IVA incluido 
+            id.MntBruto = IdDoc_Boleta_MntBruto.n1; // 1 = todos los ítems del CFE vienen con IVA incluido 
             DateTime fechaEmisionBoleta = DateTime.Now;
             if(fechaDiferida)
                 fechaEmisionBoleta = fechaEmisionBoleta.AddDays(-1);
             id.FchEmis.SetDate((short)fechaEmisionBoleta.Year, (Byte)fechaEmisionBoleta.Month, (byte)fechaEmisionBoleta.Day);
-            id.FmaPago = IdDoc_Boleta_FmaPago._1;
+            id.FmaPago = IdDoc_Boleta_FmaPago.n1;
 
             Emisor empresaXml = cfe.EBoleta.Encabezado.Emisor;
             empresaXml.RUCEmisor = empresa.Rut; //CFE_EmisorRUCPais
@@ -1649,7 +1649,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             Receptor_Boleta cliente = new Receptor_Boleta
             {
-                TipoDocRecep = DocType._2, //CFE_TipDocCodSimpOLrecep
+                TipoDocRecep = DocType.n2, //CFE_TipDocCodSimpOLrecep
                 CodPaisRecep = CodPaisType.UY,
             };
             RutPruebas rut = rutsPruebas[_rnd.Next(0, rutsPruebas.Count)];
@@ -1675,7 +1675,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 cfe.EBoleta.Detalle.Item.Add(new Item_Det_Boleta()
                 {
                     NroLinDet = new BigInteger((long)detalleNumLin++),
-                    IndFact = Item_Det_Boleta_IndFact._3,
+                    IndFact = Item_Det_Boleta_IndFact.n12,
                     NomItem = articulo.Descripcion,
                     Cantidad = cantidad,
                     UniMed = articulo.Unidad,
@@ -1709,7 +1709,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             ValidarInstalacion();
             ValidarParametrosEntrantes(empresa, sucursal, rutsPruebas, articulos);
             CFE cfe = ImplGenerarEBoletaCompra(empresa, sucursal, rutsPruebas, articulos, fechaDiferida);
-            cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE._151;
+            cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n151;
             return cfe;
         }
 
@@ -1725,10 +1725,10 @@ namespace BelreVex.Cfe.Common.Homologacion
             };
             IdDoc_Boleta id = cfe.EBoleta.Encabezado.IdDoc;
             id.TipoCFE = tipoCFE;
-            id.MntBruto = IdDoc_Boleta_MntBruto._1; //CFE_IdDoc_eft_indMntNeto
+            id.MntBruto = IdDoc_Boleta_MntBruto.n1; //CFE_IdDoc_eft_indMntNeto
             DateTime fechaEmisionFctu = DateTime.Now;
             id.FchEmis.SetDate((short)fechaEmisionFctu.Year, (Byte)fechaEmisionFctu.Month, (byte)fechaEmisionFctu.Day);
-            id.FmaPago = IdDoc_Boleta_FmaPago._1;
+            id.FmaPago = IdDoc_Boleta_FmaPago.n1;
 
             Emisor empresaXml = cfe.EBoleta.Encabezado.Emisor;
             empresaXml.RUCEmisor = eBoletaCompraDoc.EBoleta.Encabezado.Emisor.RUCEmisor; //CFE_EmisorRUCPais
@@ -1740,7 +1740,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             Receptor_Boleta receptor = new Receptor_Boleta
             {
-                TipoDocRecep = DocType._2,
+                TipoDocRecep = DocType.n2,
                 CodPaisRecep = CodPaisType.UY,
                 Receptor_Boleta_Choice = new Receptor_Boleta_Choice() { DocRecep = eBoletaCompraDoc.EBoleta.Encabezado.Receptor.Receptor_Boleta_Choice.DocRecep },
                 RznSocRecep = eBoletaCompraDoc.EBoleta.Encabezado.Receptor.RznSocRecep,
@@ -1781,12 +1781,12 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (string.IsNullOrEmpty(serie))
                 throw new ArgumentNullException(nameof(serie));
 
-            CFE cfeNotaCredito = ImplGenerarNotaCreditoDebeEBoletaCompra(eBoletaCompra, IdDoc_Boleta_TipoCFE._152);
+            CFE cfeNotaCredito = ImplGenerarNotaCreditoDebeEBoletaCompra(eBoletaCompra, IdDoc_Boleta_TipoCFE.n152);
             cfeNotaCredito.EBoleta.Referencia = new Referencia();
             cfeNotaCredito.EBoleta.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._151, //CFE_ReferenciaTpoCFEetck 
+                TpoDocRef = CFEType.n151, //CFE_ReferenciaTpoCFEetck 
                 Serie = serie, //CFE_ReferenciaSerieetck
                 NroCFERef = (BigInteger)numero, //CFE_IdDoc_NumeroInt1_999999999
                 FechaCFEref = eBoletaCompra.EBoleta.Encabezado.IdDoc.FchEmis
@@ -1805,13 +1805,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             ValidarInstalacion();
             ValidarParametrosEntrantes(empresa, sucursal, rutsPruebas, articulos);
             CFE cfeNotaCredito = ImplGenerarEBoletaCompra(empresa, sucursal, rutsPruebas, articulos, fechaDiferida);
-            cfeNotaCredito.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE._152;
+            cfeNotaCredito.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n152;
             cfeNotaCredito.EBoleta.Referencia = new Referencia();
             cfeNotaCredito.EBoleta.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._151, //CFE_ReferenciaTpoCFEetck 
-                IndGlobal = ReferenciaA_IndGlobal._1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
+                TpoDocRef = CFEType.n151, //CFE_ReferenciaTpoCFEetck 
+                IndGlobal = ReferenciaA_IndGlobal.n1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
                 RazonRef = "Modifica monto global de la operación",
                 FechaCFEref = cfeNotaCredito.EBoleta.Encabezado.IdDoc.FchEmis
             });
@@ -1831,12 +1831,12 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (string.IsNullOrEmpty(serie))
                 throw new ArgumentNullException(nameof(serie));
 
-            CFE cfeNotaDebito = ImplGenerarNotaCreditoDebeEBoletaCompra(eBoletaCompra, IdDoc_Boleta_TipoCFE._153);
+            CFE cfeNotaDebito = ImplGenerarNotaCreditoDebeEBoletaCompra(eBoletaCompra, IdDoc_Boleta_TipoCFE.n153);
             cfeNotaDebito.EBoleta.Referencia = new Referencia();
             cfeNotaDebito.EBoleta.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._151, //CFE_ReferenciaTpoCFEetck 
+                TpoDocRef = CFEType.n151, //CFE_ReferenciaTpoCFEetck 
                 Serie = serie, //CFE_ReferenciaSerieetck
                 NroCFERef = (BigInteger)numero, //CFE_IdDoc_NumeroInt1_999999999
                 FechaCFEref = eBoletaCompra.EBoleta.Encabezado.IdDoc.FchEmis
@@ -1855,13 +1855,13 @@ namespace BelreVex.Cfe.Common.Homologacion
             ValidarInstalacion();
             ValidarParametrosEntrantes(empresa, sucursal, rutsPruebas, articulos);
             CFE cfeNotaDebito = ImplGenerarEBoletaCompra(empresa, sucursal, rutsPruebas, articulos, fechaDiferida);
-            cfeNotaDebito.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE._153;
+            cfeNotaDebito.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n153;
             cfeNotaDebito.EBoleta.Referencia = new Referencia();
             cfeNotaDebito.EBoleta.Referencia.ReferenciaA.Add(new ReferenciaA()
             {
                 NroLinRef = new BigInteger(1L), // Entero mayor a cero y Menor a 40
-                TpoDocRef = CFEType._151, //CFE_ReferenciaTpoCFEetck 
-                IndGlobal = ReferenciaA_IndGlobal._1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
+                TpoDocRef = CFEType.n151, //CFE_ReferenciaTpoCFEetck 
+                IndGlobal = ReferenciaA_IndGlobal.n1,// Indica Comprobante Global 1 = Documento no referenciado en forma individual. Utilizado para notas correctivas globales
                 RazonRef = "Modifica monto global de la operación",
                 FechaCFEref = cfeNotaDebito.EBoleta.Encabezado.IdDoc.FchEmis
             });

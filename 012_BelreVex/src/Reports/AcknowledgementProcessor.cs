@@ -201,13 +201,22 @@ namespace Reports
         }
 
         /// <summary>
+        /// Saves what DGI's first answer leaves on an envelope (receptor id, token and date of the
+        /// status query) when it was read through the DGI query service instead of the answer.
+        /// </summary>
+        internal static void ActualizarInfoAdicionalSobre(ITransactionDescriptor trxDesc, IDalServices dalServices, SobreEmitido sobreEmitido, SobreEmitido sobreEmitidoOriginal)
+        {
+            dalServices.UpdateSobreEmitidoPrimeraRespuesta(trxDesc, sobreEmitido);
+        }
+
+        /// <summary>
         /// Runs the actions registered for a change in the receiver state of an emitted invoice.
         /// </summary>
         private static void OnSobreEmitidoModifEstadoReceptor(IDalServices dalServices, ITransactionDescriptor trxDesc,
             CfeEmitido cfe)
         {
             ActionRegistry.GetInstance().
-                RunForEmittedCfe(TipoDesencadenadorAccion.OnSobreEmitidoModifEstadoReceptor, trxDesc,
+                RunForEmittedCfe(TipoDesencadenadorAccion.CfeEmitidoAceptadoDgi, trxDesc,
                     cfe, null);
         }
 
@@ -222,7 +231,7 @@ namespace Reports
         private static SobreEmitido OnCfeEmitidoModifAnulado(IDalServices dalServices, ITransactionDescriptor trxDesc, CfeEmitido cfeEmitido)
         {
             ActionRegistry.GetInstance().
-                RunForEmittedCfe(TipoDesencadenadorAccion.OnCfeEmitidoModifAnulado, trxDesc, cfeEmitido, null);
+                RunForEmittedCfe(TipoDesencadenadorAccion.CfeEmitidoRechazadoDgi, trxDesc, cfeEmitido, null);
             if (cfeEmitido.Anulado && cfeEmitido.IdSobreEmitidoReceptor.HasValue)
             {
                 SobreEmitido sobreEmitidoPrincipalContraparte =
@@ -1036,7 +1045,7 @@ namespace Reports
                             decimal descuentoElectronico =
                                 ServicesFactoryProvider.GetInstance().GetEntityServices().
                                     AnularCfeEstadoCuenta(trxDesc, cfeEmitidoR, false, false, null);
-                            dalServices.AnularCfeIndicador(trxDesc, cfeEmitidoR.IdEmpresa, EntidadIndicador.EMPRESA,
+                            dalServices.AnularCfeIndicador(trxDesc, cfeEmitidoR.IdEmpresa, EntidadIndicador.CfeEmitido,
                                 cfeEmitidoR.Id, cfeEmitidoR.TipoCfe, false);
                             if (ServiciosUcfe.TieneFuncionesErp() && cfeEmitidoR.IdCaja.HasValue)
                             {
@@ -1177,7 +1186,7 @@ namespace Reports
                         decimal descuentoElectronico =
                             ServicesFactoryProvider.GetInstance().GetEntityServices().
                                 AnularCfeEstadoCuenta(trxDesc, cfeEmitidoR, false, false, null);
-                        dalServices.AnularCfeIndicador(trxDesc, cfeEmitidoR.IdEmpresa, EntidadIndicador.EMPRESA,
+                        dalServices.AnularCfeIndicador(trxDesc, cfeEmitidoR.IdEmpresa, EntidadIndicador.CfeEmitido,
                             cfeEmitidoR.Id, cfeEmitidoR.TipoCfe, false);
                         if (ServiciosUcfe.TieneFuncionesErp() && cfeEmitidoR.IdCaja.HasValue)
                         {

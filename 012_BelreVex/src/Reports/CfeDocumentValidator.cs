@@ -446,11 +446,11 @@ namespace Reports
                 // message gets the extra suffix only for currencies other than Item151.
                 if (reference.TpoMonedaRefSpecified == false || reference.TpoDocRefSpecified == false ||
                     reference.Serie == null || reference.NroCFERef == null || reference.MntCFErefSpecified == false ||
-                    (reference.TpoMonedaRef != TpoMonedaRefType.Item151 && reference.TpoCambioRefSpecified == false))
+                    (reference.TpoMonedaRef != TipMonType.UYU && reference.TpoCambioRefSpecified == false))
                 {
                     return StringTable.Get(177631) + reference.NroLinRef +
                            StringTable.Get(177977) +
-                           (reference.TpoMonedaRef != TpoMonedaRefType.Item151 ? StringTable.Get(178153) : "");
+                           (reference.TpoMonedaRef != TipMonType.UYU ? StringTable.Get(178153) : "");
                 }
                 return null;
             }
@@ -1183,7 +1183,7 @@ namespace Reports
             // A boleta whose IndCompraMEReventa is Item0 must be in currency Item151. This check
             // runs last, so errors in references, complement, withholding codes and lines are
             // reported first.
-            if (boleta.Encabezado.IdDoc.IndCompraMEReventaSpecified && boleta.Encabezado.IdDoc.IndCompraMEReventa == IndCompraMEReventaType.Item0 && boleta.Encabezado.Totales.TpoMoneda != TpoMonedaType.Item151)
+            if (boleta.Encabezado.IdDoc.IndCompraMEReventaSpecified && boleta.Encabezado.IdDoc.IndCompraMEReventa == IndCompraMEReventaType.Item0 && boleta.Encabezado.Totales.TpoMoneda != TipMonType.UYU)
             {
                 error = StringTable.Get(179711);
                 return false;

@@ -281,5 +281,15 @@ namespace Reports
 			bool final = doc.Add(table);
 		}
 	}
+		/// <summary>The text without accents (é -> e), as the report prints its labels.</summary>
+		private static string NormalizarTexto(string texto)
+		{
+			var sb = new System.Text.StringBuilder();
+			foreach (char c in texto.Normalize(System.Text.NormalizationForm.FormD))
+				if (System.Globalization.CharUnicodeInfo.GetUnicodeCategory(c) != System.Globalization.UnicodeCategory.NonSpacingMark)
+					sb.Append(c);
+			return sb.ToString().Normalize(System.Text.NormalizationForm.FormC);
+		}
+
 	}
 }

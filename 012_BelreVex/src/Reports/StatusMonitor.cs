@@ -1275,9 +1275,6 @@ namespace Reports
                                     version.FechaHoraRespuesta.Value.ToString(formatoFechaHora)
                                 });
                                 break;
-                            case EstadoReporte.Error:
-                                estado.ReporteDelDiaAnterior = string.Format(StringTable.GetString(45447), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio);
-                                break;
                             default:
                                 estado.ReporteDelDiaAnterior = string.Format(StringTable.GetString(45595), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio, reporte.Estado);
                                 break;
@@ -1459,14 +1456,6 @@ namespace Reports
                                         AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = descripcion, NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
                                         verificado = false;
                                         break;
-                                    case EstadoReporte.Error:
-                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(47070), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
-                                        verificado = false;
-                                        break;
-                                    case EstadoReporte.Rechazado:
-                                        AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(47216), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
-                                        verificado = false;
-                                        break;
                                     case EstadoReporte.Aceptado:
                                         if (ParametrosManager.GetInstance().EsInstalacionDeHomologacion())
                                         {
@@ -1596,8 +1585,6 @@ namespace Reports
                                                 verificado = false;
                                             }
                                         }
-                                        break;
-                                    case EstadoReporte.Aceptado:
                                         break;
                                     default:
                                         AgregarReporteConProblemas(estado, new EstadoReporteDiario() { Descripcion = string.Format(StringTable.GetString(48737), fecha.ToString(formatoFecha), reporte.SecuenciaEnvio, reporte.Estado), NivelTipoDeNotificacion = NivelTipoDeNotificacion.AlertaNivelAlta }, reporte);
@@ -1912,11 +1899,10 @@ namespace Reports
                             switch (item.Estado)
                             {
                                 case EstadoNotificacion.EnCola:
-                                case EstadoNotificacion.EnCola:
                                     nivel = NivelTipoDeNotificacion.AlertaNivelMedia;
                                     // The comparison uses the enum's numeric values, so the
-                                    // maximum is only right while Verde, Amarillo and Rojo are
-                                    // declared in increasing order.
+                                    // maximum is only right while Informativo, AlertaNivelMedia and
+                                    // AlertaNivelAlta are declared in increasing order.
                                     if (nivelMaximo < nivel)
                                         nivelMaximo = nivel;
                                     break;

@@ -62,7 +62,29 @@ namespace DevExpress.Utils.Drawing
 }
 namespace DevExpress.Utils.Drawing.Animation
 {
-    public struct SplineNode { public static readonly SplineNode Empty = new SplineNode(); }
+    /// <summary>A cubic Bezier segment from P1 to P2 with handles P3 (at P1) and P4 (at P2); Calc gives its Y at an X.</summary>
+    public struct SplineNode
+    {
+        public static readonly SplineNode Empty = new SplineNode();
+        public PointD P1, P2, P3, P4;
+        double ax, bx, cx, ay, by, cy;
+        public void CalcParams()
+        {
+            cx = 3 * (P3.X - P1.X); bx = 3 * (P4.X - P3.X) - cx; ax = P2.X - P1.X - cx - bx;
+            cy = 3 * (P3.Y - P1.Y); by = 3 * (P4.Y - P3.Y) - cy; ay = P2.Y - P1.Y - cy - by;
+        }
+        public double Calc(double x)
+        {
+            double lo = 0, hi = 1;
+            for (int i = 0; i < 40; i++)
+            {
+                double t = (lo + hi) / 2;
+                if (((ax * t + bx) * t + cx) * t + P1.X < x) lo = t; else hi = t;
+            }
+            double u = (lo + hi) / 2;
+            return ((ay * u + by) * u + cy) * u + P1.Y;
+        }
+    }
 }
 namespace DevExpress.Utils.Menu
 {

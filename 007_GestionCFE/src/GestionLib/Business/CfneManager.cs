@@ -99,7 +99,7 @@ namespace GestionCFE.GestionLib.Business
                 {
                     adoc = new BelreVex.Cfe.Common.Entities.CfneRecibido();
                     CargarDatosDocumento(adoc, cfne);
-                    adoc.Estado = EstadoCfneRecibido.RECIBIDA;
+                    adoc.Estado = EstadoCfneRecibido.IngresoManual;
                     adoc.Insert();
                 }
                 else

@@ -22,11 +22,11 @@ namespace BelreVex
         protected override void ProtectedStart()
         {
             IServicesFactory factory = ServicesFactoryProvider.GetInstance();
-            Open(typeof(IEntityServices), factory.GetEntityServices());
-            Open(typeof(IXmlServices), factory.GetXmlServices());
-            Open(typeof(ISecurityServices), factory.GetSecurityServices());
-            Open(typeof(IMonitorServices), factory.GetMonitorServices());
-            Open(typeof(ISystemServices), factory.GetSystemServices());
+            Open(typeof(IEntityServices), () => factory.GetEntityServices());
+            Open(typeof(IXmlServices), () => factory.GetXmlServices());
+            Open(typeof(ISecurityServices), () => factory.GetSecurityServices());
+            Open(typeof(IMonitorServices), () => factory.GetMonitorServices());
+            Open(typeof(ISystemServices), () => factory.GetSystemServices());
         }
 
         protected override void ProtectedStop()
@@ -45,18 +45,28 @@ namespace BelreVex
             _hosts.Clear();
         }
 
-        private void Open(Type contract, object service)
+        /// <summary>A service that cannot be built or hosted is logged and left out; the others are still hosted.</summary>
+        private void Open(Type contract, Func<object> service)
         {
             var address = new Uri(BaseAddress.TrimEnd('/') + "/" + contract.Name.Substring(1));
-            var host = new ServiceHost(service.GetType(), address);
-            var binding = new BasicHttpBinding { MaxReceivedMessageSize = MaxReceivedMessageSize };
-            binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
-            binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
-            host.AddServiceEndpoint(contract, binding, string.Empty);
-            var debug = host.Description.Behaviors.Find<ServiceDebugBehavior>();
-            if (debug != null)
-                debug.HttpHelpPageEnabled = false;
-            host.Open();
+            ServiceHost host;
+            try
+            {
+                host = new ServiceHost(service().GetType(), address);
+                var binding = new BasicHttpBinding { MaxReceivedMessageSize = MaxReceivedMessageSize };
+                binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
+                binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
+                host.AddServiceEndpoint(contract, binding, string.Empty);
+                var debug = host.Description.Behaviors.Find<ServiceDebugBehavior>();
+                if (debug != null)
+                    debug.HttpHelpPageEnabled = false;
+                host.Open();
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(string.Format("[{0}] No se pudo publicar {1} en {2}", Name, contract.Name.Substring(1), address), ex);
+                return;
+            }
             _hosts.Add(host);
             Logger.Info(string.Format("[{0}] {1} escuchando en {2}", Name, contract.Name.Substring(1), address));
         }

@@ -337,7 +337,7 @@ namespace BelreVex.Cfe.Core
                             {
                                 FechaCFE = emitido.FechaComprobante,
                                 Motivo_Cod =
-                                    CFEsAnuladosdefTypeCFEAnuladoMotivo_Cod.suspencionTemporalDelPagoPorEventosMayorGravedad,
+                                    CFEsAnuladosdefTypeCFEAnuladoMotivo_Cod.RD,
                                 Motivo_Glosa =
                                     CFEsAnuladosdefTypeCFEAnuladoMotivo_Glosa.suspencionTemporalDelPagoPorEventosMayorGravedad,
                                 NroCFE = emitido.Numero.ToString(CultureInfo.InvariantCulture),

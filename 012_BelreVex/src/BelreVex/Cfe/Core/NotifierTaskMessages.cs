@@ -2,7 +2,7 @@ namespace BelreVex.Cfe.Core
 {
     /// <summary>
     /// Texts of the notifier task (NotifierTask): its log lines and the comments it writes to the
-    /// issued CFEs' audit log.
+    /// issued CFEs' audit log; and of the POS/ERP processor's annulment answers.
     /// </summary>
     internal static class Messages
     {
@@ -26,5 +26,17 @@ namespace BelreVex.Cfe.Core
         public const string _el_error_técnico_fue_ = " [el error técnico fue: ";
         public const string _el_error_técnico_fue_null = " [sin error técnico].";
         public const string Se_enviara_por_mail_en_el_proximo_intento = " Se enviará por correo en el próximo intento.";
+        // Texts of the POS/ERP processor's answers to an annulment request (PosErpProcessor.10).
+        public const string DE_Solicitud_POS_ERP = "Anulado a solicitud del POS/ERP.";
+        public const string AnulacionDenegada = "Anulación denegada.";
+        public const string CfeNoExistente = "El CFE no existe.";
+        public const string NoExisteElCfe = "No existe el CFE.";
+        public const string EL_Campo_2_La_Serie_Y_VenticuatroByteHexadecimalesValido = "El campo 2 debe tener la serie o un identificador de 24 bytes hexadecimales válido.";
+        public const string EL_Campo_3_El_TipoCfe_V1 = "El campo 3 debe tener un tipo de CFE válido.";
+        public const string CampoEnElCampo5_NumeroInvalido = "El número del campo 5 no es válido.";
+        public const string ElCfeYaFueAnuladoPorNotasDeDebitoYCredito = "El CFE ya fue anulado por notas de débito y crédito.";
+        public const string CfeFueAceptadoPorLaDgiPorLoTantoNoPuedeAnularseSinComprobanteFiscal = "El CFE fue aceptado por la DGI, por lo tanto no puede anularse sin un comprobante fiscal.";
+        public const string CaeSePuedenAnularComprobantesUnicamenteEnLaCajaAsociada = "Solo se pueden anular comprobantes en la caja asociada al CAE.";
+        public const string ErrorFechaFirma = "La fecha de firma no es válida.";
     }
 }

@@ -140,14 +140,14 @@ namespace BelreVex.Cfe.Core
                 if (cfeEmitido.FechaComprobante.Year < DateTime.Now.Year || (cfeEmitido.FechaComprobante.Year == DateTime.Now.Year && cfeEmitido.FechaComprobante.Month < DateTime.Now.Month))
                 {
                     var motivo = $"CFE Anulado Serie: {cfeEmitido.Serie} Numero: {cfeEmitido.Numero} Fecha de Comprobante: {cfeEmitido.FechaComprobante}";
-                    ServicesFactoryProvider.GetInstance().GetEntityServices().InvalidarPeriodoContable(td, cfeEmitido.FechaComprobante, cfeEmitido.IdEmpresa, InvalidacionPeriodoContable.CfeAnulado, motivo);
+                    ServicesFactoryProvider.GetInstance().GetEntityServices().InvalidarPeriodoContable(td, cfeEmitido.FechaComprobante, cfeEmitido.IdEmpresa, InvalidacionPeriodoContable.CfeEmitidoAnulado, motivo);
                 }
 
                 var cfeEmitidoBitacora = new BitacoraCfeEmitido
                 {
                     IdCfeEmitido = cfeEmitido.Id,
                     FechaEntrada = DateTime.Now,
-                    Usuario = Constants.USUARIO_NODO_WEB,
+                    Usuario = Constants.UsuarioSistema,
                     Comentario = Messages.DE_Solicitud_POS_ERP,
                 };                
 

@@ -169,7 +169,7 @@ namespace BelreVex.Cfe.Core
             {
                 // Reached for any document variant not listed above, and for a null Item. A new
                 // variant needs its own branch to avoid this exception.
-                throw new CfeMessageException(Textos.UcfeInternalError,
+                throw new CfeMessageException("96",
                     $" Tipo no contenplado [{cfeRecibido.GetType()}]");
             }
         }

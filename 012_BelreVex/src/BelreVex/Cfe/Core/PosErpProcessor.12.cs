@@ -263,9 +263,9 @@ namespace BelreVex.Cfe.Core
             if (cfeEmitido.IdSobreEmitidoDgi.HasValue)
             {
                 var sobreEmitido = SobreEmitido.Get(cfeEmitido.IdSobreEmitidoDgi.Value, false, false);
-                // Only the Procesado and Visualizado envelope states leave the success code in
+                // Only the Procesado and AceptadoSegundaRespuestaRecibida envelope states leave the success code in
                 // place. Rejection reasons are loaded and added for every state.
-                if (sobreEmitido.Estado != EstadoSobreEmitido.Procesado && sobreEmitido.Estado != EstadoSobreEmitido.Visualizado) responseMessage.Fields.Add(39, "99");
+                if (sobreEmitido.Estado != EstadoSobreEmitido.Procesado && sobreEmitido.Estado != EstadoSobreEmitido.AceptadoSegundaRespuestaRecibida) responseMessage.Fields.Add(39, "99");
                 cfeEmitido.LoadMotivoRechazoObsCfeEmitido();
                 CompleteRejectionReasonFields(responseMessage, cfeEmitido);
             }

@@ -57,7 +57,7 @@ namespace BelreVex.Cfe.Core
                     // A different UUID is accepted only if the earlier CFE is an identical
                     // non-digitized reception rejected by DGI, or an IsCfc type observed by DGI.
                     // Any other UUID clash is a duplicate.
-                    if ((cfeEmitido.TipoCfe == CfeTypes.IdenticaRecepcionNoDigitalizadaRechazada && cfeEmitido.RechazadoPorDgi.HasValue && cfeEmitido.RechazadoPorDgi.Value)
+                    if ((cfeEmitido.TipoCfe == CfeTypes.EFacturaExp && cfeEmitido.RechazadoPorDgi.HasValue && cfeEmitido.RechazadoPorDgi.Value)
                         || (cfeEmitido.TipoCfe.IsCfc() && cfeEmitido.ObservadoPorDgi.HasValue && cfeEmitido.ObservadoPorDgi.Value))
                         {
                         procesarComoCfeObservadoDgi = true;
@@ -86,7 +86,7 @@ namespace BelreVex.Cfe.Core
                     if (contenidoCfe != ZlibUtils.ZlibCodecDecompress(bitacoraCfeParaFirmar.XmlComprimido))
                         {
                         if ((cfeEmitido.TipoCfe.IsCfc() && cfeEmitido.ObservadoPorDgi.HasValue && cfeEmitido.ObservadoPorDgi.Value)
-                            || (cfeEmitido.TipoCfe == CfeTypes.IdenticaRecepcionNoDigitalizadaRechazada && cfeEmitido.RechazadoPorDgi.HasValue && cfeEmitido.RechazadoPorDgi.Value))
+                            || (cfeEmitido.TipoCfe == CfeTypes.EFacturaExp && cfeEmitido.RechazadoPorDgi.HasValue && cfeEmitido.RechazadoPorDgi.Value))
                             {
                             procesarComoCfeObservadoDgi = true;
                             iso8583Message.Fields.Add(4, CfeErpResponseMessages.CodigoDocumentoConObservacionDgi);
@@ -360,7 +360,7 @@ namespace BelreVex.Cfe.Core
                         Xml = cfeEmitido.Xml,
                         Adenda = cfeEmitido.Adenda,
                         CodigoSeguridad = codigoSeguridad,
-                        FormatoPreferido = FormatoRepresentacionImpresa.PDF,
+                        FormatoPreferido = FormatoRepresentacionImpresa.Pdf,
                         ResolucionDgi = empresa.ResolucionDgi,
                         SitioPublicacion = empresa.SitioPublicacion,
                         Parametros = parametrosImp,
@@ -399,7 +399,7 @@ namespace BelreVex.Cfe.Core
                     {
                     IdCfeEmitido = cfeEmitido.Id,
                     FechaEntrada = DateTime.Now,
-                    Usuario = Constantes.UsuarioAdministrador,
+                    Usuario = global::BelreVex.Cfe.Core.Services.Constantes.UsuarioAdministrador,
                     Comentario = comentarioBitacora
                     }, false);
                 td.Transaction.Commit();

@@ -309,7 +309,7 @@ namespace BelreVex.Cfe.Core
                 message.Fields.Remove(60);
                 message.Fields.Add(39, "PR");
             }
-            else throw new CfeMessageException(CfeMessageException.ErrTypes.ProcessErrors, "El batch solicitado no existe.");
+            else throw new CfeMessageException(CfeMessageError.UNSUCCESSFULL_OPERATION, "El batch solicitado no existe.");
 
             message.MessageTypeIdentifier = (int)HandlingService.MessageHandlingId.ObtenerBatchResponse;
             return message;

@@ -282,15 +282,15 @@ namespace BelreVex.Cfe.Core
             // given.
             if (cfeRecibido.Estado == EstadoCfeRecibido.Cumplido)
             {
-                ActionRegistry.GetInstance().RunForReceivedCfe(TipoDesencadenadorAccion.AccionesCapturaCfeRecibidoCumplido, td, cfeRecibido);
+                ActionRegistry.GetInstance().RunForReceivedCfe(TipoDesencadenadorAccion.AceptacionComercialCfeRecibido, td, cfeRecibido);
                 if (!string.IsNullOrEmpty(usuario))
-                    ActionRegistry.GetInstance().RunForReceivedCfe(TipoDesencadenadorAccion.AccionesCapturaCfeRecibidoCumplidoConUsuario, td, cfeRecibido);
+                    ActionRegistry.GetInstance().RunForReceivedCfe(TipoDesencadenadorAccion.AceptacionComercialGestionCfeRecibido, td, cfeRecibido);
             }
             else if (cfeRecibido.Estado == EstadoCfeRecibido.Rechazo)
             {
-                ActionRegistry.GetInstance().RunForReceivedCfe(TipoDesencadenadorAccion.AccionesCapturaCfeRecibidoRechazo, td, cfeRecibido);
+                ActionRegistry.GetInstance().RunForReceivedCfe(TipoDesencadenadorAccion.RechazoComercialCfeRecibido, td, cfeRecibido);
                 if (!string.IsNullOrEmpty(usuario))
-                    ActionRegistry.GetInstance().RunForReceivedCfe(TipoDesencadenadorAccion.AccionesCapturaCfeRecibidoRechazoConUsuario, td, cfeRecibido);
+                    ActionRegistry.GetInstance().RunForReceivedCfe(TipoDesencadenadorAccion.RechazoComercialCfeRecibidoGestion, td, cfeRecibido);
 
                 // A rejected receipt has its indicator and supplier account-statement entry voided
                 // in the same transaction.
@@ -313,9 +313,9 @@ namespace BelreVex.Cfe.Core
                 Services.XmlServices.BuildSobreRecibidoSegundaRespuestaPartes(sobreRecibido, dalServices.GetCfeRecibidoBySobreRecibido(td, sobreRecibido.Id, false, false).ToArray(),
                     dalServices.GetEmpresa(td, sobreRecibido.IdEmpresa));
 
-                // An envelope still Aceptado becomes Cumplido, and any other state becomes
+                // An envelope still Aceptado becomes Procesado, and any other state becomes
                 // Rechazado.
-                sobreRecibido.Estado = (sobreRecibido.Estado == EstadoSobreRecibido.Aceptado) ? EstadoSobreRecibido.Cumplido
+                sobreRecibido.Estado = (sobreRecibido.Estado == EstadoSobreRecibido.Aceptado) ? EstadoSobreRecibido.Procesado
                     : EstadoSobreRecibido.Rechazado;
                 dalServices.UpdateSobreRecibidoCantidadCfeProcesados(td, sobreRecibido);
                 dalServices.UpdateSobreRecibidoSegundaRespuesta(td, sobreRecibido);

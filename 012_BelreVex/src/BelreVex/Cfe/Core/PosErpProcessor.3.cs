@@ -81,7 +81,7 @@ namespace BelreVex.Cfe.Core
             // Only a Pendiente or PorConsultar CFE may change state. A repeated call with the same
             // verdict gets a normal success reply, so retries are harmless. A different verdict on
             // an already evaluated CFE is refused and its state stays as it is.
-            if (cfeRecibido.Estado != EstadoCfeRecibido.Pendiente && cfeRecibido.Estado != EstadoCfeRecibido.PorConsultar)
+            if (cfeRecibido.Estado != EstadoCfeRecibido.PdteCbi && cfeRecibido.Estado != EstadoCfeRecibido.PorConsultar)
             {
                 if ((estado == "00" && cfeRecibido.Estado == EstadoCfeRecibido.Validado) ||
                     (estado == "01" && cfeRecibido.Estado == EstadoCfeRecibido.Rechazado))

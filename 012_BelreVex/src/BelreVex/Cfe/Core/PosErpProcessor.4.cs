@@ -71,7 +71,9 @@ namespace BelreVex.Cfe.Core
             }
 
             //Solicitamos y obtenemos el rango
-            RangoCae rangoInv = RangoCae.Get(fechaFin, caja.Id, nroSolicitado);
+            RangoCae rangoInv;
+            using (ITransactionDescriptor td = GetOrCreateDalServices().GetTransactionDescriptor(false))
+                rangoInv = GetOrCreateDalServices().GetRangoCaeByIdRequerimiento(td, fechaFin, caja.Id, nroSolicitado);
             // An existing range for this register, end date and requested number is reused. A new
             // range is assigned only when none is found.
             if (rangoInv == null)
@@ -123,7 +125,7 @@ namespace BelreVex.Cfe.Core
             if (!cae.CaeEspecial)
                 return;
 
-            CAEData d = new CAEData
+            CAEDataType d = new CAEDataType
             {
                 CAE_ID = cae.NumeroAutorizacion.ToString(CultureInfo.InvariantCulture),
                 DNro = cae.NumeroDesde.ToString(CultureInfo.InvariantCulture),
@@ -134,7 +136,7 @@ namespace BelreVex.Cfe.Core
                 CausalCAEEsp = cae.CausalCaeEsp
             };
 
-            XmlSerializer serializer = new XmlSerializer(typeof(CAEData));
+            XmlSerializer serializer = new XmlSerializer(typeof(CAEDataType));
 
             using (StringWriter textWriter = new StringWriter())
             {

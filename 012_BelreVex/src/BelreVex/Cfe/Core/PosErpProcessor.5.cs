@@ -251,7 +251,7 @@ namespace BelreVex.Cfe.Core
                 else
                 {
                     // Inserta resultado de la validación...
-                    var codigo = DgiGateway.CreateGateway(document).ValidarReceptor(TrxService.Logger, document, message.Fields[54].ToString(), true, true);
+                    var codigo = DgiGateway.CreateGateway(document).BuildCfeXml(TrxService.Logger, document, message.Fields[54].ToString(), true, true);
                     // A null or empty code, or one starting with "-S", is a failure with code 90.
                     if (string.IsNullOrEmpty(codigo) || codigo.StartsWith("-S"))
                     {

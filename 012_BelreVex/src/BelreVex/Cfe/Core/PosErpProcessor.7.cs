@@ -62,7 +62,7 @@ namespace BelreVex.Cfe.Core
                 if (postProc == null)
                 {
                     TrxService.Logger.Warn(string.Format("Postprocesador {0} no está registrado", klase));
-                    throw new CfeMessageException(ServerException.InternalErrorCode, "No se pudo comprimir/encriptar el PDF");
+                    throw new CfeMessageException("96", "No se pudo comprimir/encriptar el PDF");
                 }
 
                 IPostprocesadorCfeEmitido iPostProc = postProc as IPostprocesadorCfeEmitido;
@@ -70,7 +70,7 @@ namespace BelreVex.Cfe.Core
                 if (iPostProc == null)
                 {
                     TrxService.Logger.Warn(string.Format("Postprocesador {0} no implementa la interfaz correcta", klase));
-                    throw new CfeMessageException(ServerException.InternalErrorCode, "No se pudo comprimir/encriptar el PDF");
+                    throw new CfeMessageException("96", "No se pudo comprimir/encriptar el PDF");
                 }
 
                 // Postprocessors run one after another in the order they are listed.

@@ -396,7 +396,7 @@ namespace BelreVex.Cfe.Core
                 cf.InsertIfNotExists();
             }
 
-            if (cfe.TipoMoneda != global::BelreVex.Cfe.Common.CommonNames.MonedaUyu &&
+            if (cfe.TipoMoneda != "UYU" &&
                 message.Fields.Contains(58) &&
                 message.Fields[58].ToString().Contains("\"Exponente\":")) {
                 Regex r = new Regex("{\"Exponente\":\"(-?\\d+(.\\d{1,5})?)\",.*}}");
@@ -560,7 +560,7 @@ namespace BelreVex.Cfe.Core
                         entityServices.InvalidarPeriodoContable(td,
                                                                 cfe.FechaComprobante,
                                                                 cfe.IdEmpresa,
-                                                                InvalidacionPeriodoContable.UsuarioComprobanteTardio,
+                                                                InvalidacionPeriodoContable.CfeEmitido,
                                                                 motivo);
                     }
 
@@ -582,7 +582,7 @@ namespace BelreVex.Cfe.Core
 
                     LogUtils.AddToLu(lu, "Paso validación InsertReferenciasCajas");
 
-                    schemaProvider.DoCfeRecibidoDeEntrada(TipoDesencadenadorAccion.CfeRecibidoDeEntrada,
+                    schemaProvider.RunForEmittedCfe(TipoDesencadenadorAccion.CfeEmitido,
                                                           td,
                                                           cfe,
                                                           null);
@@ -620,10 +620,10 @@ namespace BelreVex.Cfe.Core
 
                     if (!XmlUtils.IsCfc(tipoComprobanteCfe)) {
                         string algoritmo, id1, id2;
-                        XmlNodeList nodes = document.GetElementsByTagName(CommonNames.UcfeSignatureMethodTagName,
+                        XmlNodeList nodes = document.GetElementsByTagName("SignatureMethod",
                                                                           XmlUtils.SignatureNamespace);
                         if (nodes.Count == 0)
-                            throw new CfeMessageException(MessageTicketFault.CfeSignatureMethodIncompatible,
+                            throw new CfeMessageException(CfeMessageError.INVALID_DATA,
                                                           "Se debe indicar el algoritmo de firma");
                         string node = nodes[0].InnerText;
                         algoritmo = node.Substring(0, 6);

@@ -2,6 +2,7 @@ using System;
 using System.Threading;
 using Trx.Communication.Channels;
 using Trx.Communication.Channels.Sinks;
+using Trx.Communication.Channels.Sinks.Framing;
 using Trx.Communication.Channels.Tcp;
 using Trx.Coordination.TupleSpace;
 using Trx.Messaging;

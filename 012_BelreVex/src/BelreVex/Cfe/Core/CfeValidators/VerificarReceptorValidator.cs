@@ -73,11 +73,11 @@ namespace BelreVex.Cfe.Core.CfeValidators
             // flag, a type outside the six listed, or perception/retention.
             if (empresa.DebeEnviarTodosLosCfeADgi.HasValue && empresa.DebeEnviarTodosLosCfeADgi.Value ||
                 tipoCfe != CfeTypes.eTicket &&
-                tipoCfe != CfeTypes.eTicketNotaCredito &&
-                tipoCfe != CfeTypes.eTicketNotaDebito &&
-                tipoCfe != CfeTypes.eTicketContingencia &&
-                tipoCfe != CfeTypes.eTicketNotaCreditoContingencia &&
-                tipoCfe != CfeTypes.eTicketNotaDebitoContingencia ||
+                tipoCfe != CfeTypes.NotaCreditoETicket &&
+                tipoCfe != CfeTypes.NotaDebitoETicket &&
+                tipoCfe != CfeTypes.ETicketContingencia &&
+                tipoCfe != CfeTypes.NotaCreditoETicketContingencia &&
+                tipoCfe != CfeTypes.NotaDebitoETicketContingencia ||
                 PosErpProcessor.HasPerceptionRetention(cfe))
                 return true;
 

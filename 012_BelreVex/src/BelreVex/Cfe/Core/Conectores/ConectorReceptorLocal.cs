@@ -81,7 +81,7 @@ namespace BelreVex.Cfe.Core.Conectores
             // Chequea si el aviso de anulado es válido.
             long serie = 0;
             long numero = 0;
-            if (!ReporteCfeAnulado.EsUnNombreDeArchivoValido(xmlCfeEmitidoAnulado.NombreArchivo, out serie, out numero))
+            if (!ReporteCfeAnulado.EsUnNombreDeArchivoValido(xmlCfeEmitidoAnulado.NombreArchivo, ref serie, ref numero))
                 throw new BugException(ErrorHelper.ErrorAvisoAnuladoValidacionAnalizadorSintactico);
 
             // Procesa el CFE rechazado por DGI, y envía el aviso de anulado.

@@ -1312,9 +1312,10 @@ namespace BelreVex.Cfe.Core.Services
             return ruts.ToString();
         }
 
-        public static ServiciosWebLicenciamientoUcfeClient CrearClienteLicenciamientoUcfe(string proxyServer, int? proxyPort, bool produccion = true)
+        public static ServiciosWebLicenciamientoUcfeClient CrearClienteLicenciamientoUcfe(string proxyServer, int? proxyPort, bool produccion = true, string urlServidor = null)
         {
-            string direccion = produccion ? StringTable.Get(198652) : StringTable.Get(198446);
+            // An explicit server URL (the licence form's server choice) replaces the built-in address.
+            string direccion = !string.IsNullOrEmpty(urlServidor) ? urlServidor : produccion ? StringTable.Get(198652) : StringTable.Get(198446);
             string nombreEndpoint = produccion ? StringTable.Get(198901) : StringTable.Get(198832);
             ServiciosWebLicenciamientoUcfeClient cliente = new ServiciosWebLicenciamientoUcfeClient(nombreEndpoint, direccion);
 
@@ -1426,12 +1427,12 @@ namespace BelreVex.Cfe.Core.Services
             return resultado.Mensaje;
         }
 
-        internal string RequestNewLicense(string usuarioDistribuidor, string claveDistribuidor, string nombreSolicitante, string emailSolicitante, string nombreLicenciatario, string comentarios, string proxyServer, int? proxyPort, bool solicitaEnvioPlataformasPago)
+        internal string RequestNewLicense(string usuarioDistribuidor, string claveDistribuidor, string nombreSolicitante, string emailSolicitante, string nombreLicenciatario, string comentarios, string proxyServer, int? proxyPort, bool solicitaEnvioPlataformasPago, string urlServidor = null)
         {
             try
             {
                 LicenciaUcfe licencia = obtenerLicenciaInstalada();
-                ServiciosWebLicenciamientoUcfeClient cliente = CrearClienteLicenciamientoUcfe(proxyServer, proxyPort, true);
+                ServiciosWebLicenciamientoUcfeClient cliente = CrearClienteLicenciamientoUcfe(proxyServer, proxyPort, true, urlServidor);
 
                 string entorno;
                 // Production unless the installed licence is test or homologation. Homologation is
@@ -1481,12 +1482,21 @@ namespace BelreVex.Cfe.Core.Services
             return RequestNewLicense(usuarioDistribuidor, claveDistribuidor, nombreSolicitante, emailSolicitante, nombreLicenciatario, comentarios, null, null, solicitaEnvioPlataformasPago);
         }
 
-        internal string RequestLicenseUpdate(string usuarioDistribuidor, string claveDistribuidor, string nombreSolicitante, string emailSolicitante, string comentarios, string proxyServer, int? proxyPort, bool solicitaEnvioPlataformasPago)
+        /// <summary>
+        /// The licence form's call when a licence server is chosen: the request goes to urlServidor
+        /// (the chosen server's id is kept by the form).
+        /// </summary>
+        public string SolicitarLicenciaAlServidorLicenciamientoUcfe(string usuarioDistribuidor, string claveDistribuidor, string nombreSolicitante, string emailSolicitante, string nombreLicenciatario, string comentarios, string urlServidor, int idServidorLicencia, bool solicitaEnvioPlataformasPago)
+        {
+            return RequestNewLicense(usuarioDistribuidor, claveDistribuidor, nombreSolicitante, emailSolicitante, nombreLicenciatario, comentarios, null, null, solicitaEnvioPlataformasPago, urlServidor);
+        }
+
+        internal string RequestLicenseUpdate(string usuarioDistribuidor, string claveDistribuidor, string nombreSolicitante, string emailSolicitante, string comentarios, string proxyServer, int? proxyPort, bool solicitaEnvioPlataformasPago, string urlServidor = null)
         {
             try
             {
                 LicenciaUcfe licencia = obtenerLicenciaInstalada();
-                ServiciosWebLicenciamientoUcfeClient cliente = CrearClienteLicenciamientoUcfe(proxyServer, proxyPort, true);
+                ServiciosWebLicenciamientoUcfeClient cliente = CrearClienteLicenciamientoUcfe(proxyServer, proxyPort, true, urlServidor);
 
                 string datosEmpresas;
                 string ruts = obtenerRutsEmpresas(out datosEmpresas);
@@ -1522,14 +1532,19 @@ namespace BelreVex.Cfe.Core.Services
             return RequestLicenseUpdate(usuarioDistribuidor, claveDistribuidor, nombreSolicitante, emailSolicitante, comentarios, null, null, solicitaEnvioPlataformasPago);
         }
 
+        public string ActualizarLicenciaDesdeServidorLicenciamientoUcfe(string usuarioDistribuidor, string claveDistribuidor, string nombreSolicitante, string emailSolicitante, string comentarios, string urlServidor, int idServidorLicencia, bool solicitaEnvioPlataformasPago)
+        {
+            return RequestLicenseUpdate(usuarioDistribuidor, claveDistribuidor, nombreSolicitante, emailSolicitante, comentarios, null, null, solicitaEnvioPlataformasPago, urlServidor);
+        }
+
         /// <summary>
         /// Needs no installed licence. The licence id comes from the caller.
         /// </summary>
-        internal string QueryAndUpdateLicense(string idLicencia, string proxyServer, int? proxyPort)
+        internal string QueryAndUpdateLicense(string idLicencia, string proxyServer, int? proxyPort, string urlServidor = null)
         {
             try
             {
-                ServiciosWebLicenciamientoUcfeClient cliente = CrearClienteLicenciamientoUcfe(proxyServer, proxyPort, true);
+                ServiciosWebLicenciamientoUcfeClient cliente = CrearClienteLicenciamientoUcfe(proxyServer, proxyPort, true, urlServidor);
                 string datosEmpresas;
                 string ruts = obtenerRutsEmpresas(out datosEmpresas);
                 DatosConsultaLicencia datos = new DatosConsultaLicencia()
@@ -1556,6 +1571,11 @@ namespace BelreVex.Cfe.Core.Services
         public string ConsultarYActualizarLicenciaDesdeServidorLicenciamientoUcfe(string idLicencia)
         {
             return QueryAndUpdateLicense(idLicencia, null, null);
+        }
+
+        public string ConsultarYActualizarLicenciaDesdeServidorLicenciamientoUcfe(string idLicencia, string urlServidor, int idServidorLicencia)
+        {
+            return QueryAndUpdateLicense(idLicencia, null, null, urlServidor);
         }
 
         public SecretoDobleFactorAutenticacion GenerarSecretoDobleFactorAutenticacion(string identificador, string login)

@@ -1,0 +1,40 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using BelreVex.Cfe.Core;
+using Xunit;
+
+namespace UcfeSuite.Tests.Core2
+{
+    /// <summary>
+    /// The spreadsheet export of the reports (ReportGenerator.GenerarExportacionExcelXL): the
+    /// format of each column is chosen by comparing its name with the report's column names,
+    /// which the code hides (StringTable), so the export stops there.
+    /// </summary>
+    public class ReportGeneratorTests
+    {
+        [Fact]
+        public void ExportStopsAtTheHiddenColumnNames()
+        {
+            var tabla = new DataTable();
+            tabla.Columns.Add("Serie");
+            tabla.Columns.Add("Monto", typeof(decimal));
+            tabla.Rows.Add("A", 122.5m);
+            string archivo = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xlsx");
+            try
+            {
+                var error = Assert.ThrowsAny<Exception>(() => ReportGenerator.GenerarExportacionExcelXL(
+                    new List<List<DataTable>> { new List<DataTable> { tabla } }, archivo,
+                    new List<List<int>> { new List<int> { 80, 120 } }, new List<string> { "Emitidos" }));
+
+                Assert.IsType<NotSupportedException>(error.GetBaseException());
+                Assert.Contains("Hidden string", error.GetBaseException().Message);
+            }
+            finally
+            {
+                File.Delete(archivo);
+            }
+        }
+    }
+}
