@@ -36,7 +36,7 @@ namespace UcfeSuite.Tests.Srv
         /// </summary>
         public class Fixture : IDisposable
         {
-            private readonly Host host;
+            private readonly Host host, hostCfe;
 
             public Fixture()
             {
@@ -46,6 +46,7 @@ namespace UcfeSuite.Tests.Srv
                     configuration = Path.Combine(directory, "UcfeSrv.dll.config");
                 var domain = AppDomain.CreateDomain("UcfeSrv", null, new AppDomainSetup { ApplicationBase = directory, ConfigurationFile = configuration });
                 host = (Host)domain.CreateInstanceAndUnwrap(typeof(Host).Assembly.FullName, typeof(Host).FullName);
+                hostCfe = (Host)domain.CreateInstanceAndUnwrap(typeof(Host).Assembly.FullName, typeof(Host).FullName);
 
                 var listener = new TcpListener(IPAddress.Loopback, 0);
                 listener.Start();
@@ -53,21 +54,27 @@ namespace UcfeSuite.Tests.Srv
                 listener.Stop();
                 BaseAddress = "http://127.0.0.1:" + port + "/ConsultaReporte";
                 host.Open(typeof(ConsultaReporte).FullName, BaseAddress);
+                BaseAddressCfe = "http://127.0.0.1:" + port + "/ConsultaCfe";
+                hostCfe.Open(typeof(ConsultaCfe).FullName, BaseAddressCfe);
             }
 
             public string BaseAddress { get; private set; }
 
+            public string BaseAddressCfe { get; private set; }
+
             public void Dispose()
             {
                 host.Close();
+                hostCfe.Close();
             }
         }
 
-        private readonly string baseAddress;
+        private readonly string baseAddress, baseAddressCfe;
 
         public ConsultaWebServicesTests(Fixture fixture)
         {
             baseAddress = fixture.BaseAddress;
+            baseAddressCfe = fixture.BaseAddressCfe;
         }
 
         private IConsultaReporte Client()
@@ -87,6 +94,16 @@ namespace UcfeSuite.Tests.Srv
         {
             // No database answers here: the lookup of the company fails inside the service.
             var fault = Assert.Throws<FaultException<ExceptionDetail>>(() => Client().ObtenerXml("211234560018", DateTime.Today));
+            Assert.Equal("Imposible procesar requerimiento, se produjo un error interno.", fault.Detail.Message);
+        }
+
+        [Fact]
+        public void ConsultaCfeAnswersAnEmptyRutWithItsOwnErrorAndAFailureWithItsMappedFault()
+        {
+            var client = new ChannelFactory<IConsultaCfe>(new BasicHttpBinding(), baseAddressCfe).CreateChannel();
+            var fault = Assert.Throws<FaultException<ExceptionDetail>>(() => client.ComprobantesPorEmpresaPorSerEnviadosADgi(null, DateTime.Today));
+            Assert.Equal("No se ha encontrado la empresa por el RUT indicado.", fault.Detail.Message);
+            fault = Assert.Throws<FaultException<ExceptionDetail>>(() => client.ComprobantesPorEmpresaPorSerEnviadosADgi("211234560018", DateTime.Today));
             Assert.Equal("Imposible procesar requerimiento, se produjo un error interno.", fault.Detail.Message);
         }
     }
