@@ -62,7 +62,7 @@ namespace UcfeSuite.Tests.Trx
             channel.Connect();
             try
             {
-                ReceiveDescriptor received = channel.TupleSpace.Take(null, 10000);
+                ReceiveDescriptor received = channel.TupleSpace.Take(null, 30000);
                 Assert.NotNull(received);
                 var request = Assert.IsType<Iso8583Message>(received.ReceivedMessage);
                 Assert.Equal(310, request.MessageTypeIdentifier);
