@@ -50,7 +50,10 @@ namespace UcfeSuite.Tests.Common
             pkcs12.GetMethod("AddPkcs8ShroudedKeyBag", new[] { typeof(AsymmetricAlgorithm) }).Invoke(archivo, new object[] { rsa });
             var pfx = (byte[])pkcs12.GetMethod("GetBytes", Type.EmptyTypes).Invoke(archivo, null);
             var certificado = new X509Certificate2(pfx, "prueba", X509KeyStorageFlags.Exportable);
-            // Under a full parallel run Mono may come back without the key: attach it directly.
+            // Mono may now and then come back without the key: read the file again, and only then
+            // attach the key directly.
+            for (int intento = 0; intento < 5 && !certificado.HasPrivateKey; intento++)
+                certificado = new X509Certificate2(pfx, "prueba", X509KeyStorageFlags.Exportable);
             if (!certificado.HasPrivateKey)
                 certificado.PrivateKey = rsa;
             return certificado;

@@ -11,7 +11,7 @@ namespace UcfeSuite.Tests.Trx
     /// <summary>Needs the MariaDB of scripts/services/mariadb.sh.</summary>
     public class MySqlDatabaseChannelTests
     {
-        private const string ConnectionString = "Server=127.0.0.1;Port=3306;Database=ucfe_test;User ID=ucfe;Password=ucfe";
+        private const string ConnectionString = "Server=127.0.0.1;Port=3306;Database=ucfe_test;User ID=ucfe;Password=ucfe;AutoEnlist=false";
 
         private static MySqlDatabaseChannel CreateChannel()
         {
