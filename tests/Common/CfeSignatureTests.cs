@@ -55,7 +55,7 @@ namespace UcfeSuite.Tests.Common
             for (int intento = 0; intento < 5 && !certificado.HasPrivateKey; intento++)
                 certificado = new X509Certificate2(pfx, "prueba", X509KeyStorageFlags.Exportable);
             if (!certificado.HasPrivateKey)
-                certificado.PrivateKey = rsa;
+                try { certificado.PrivateKey = rsa; } catch (PlatformNotSupportedException) { }
             return certificado;
         }
 

@@ -22,7 +22,7 @@ namespace UcfeSuite.Tests.Ops
     public class MonitorServicesTests
     {
         // Nothing listens on port 1 of this machine, so the connection is refused at once.
-        internal const string Unreachable = "Data Source=127.0.0.1,1;Initial Catalog=Ucfe;User ID=ucfe;Password=secreto;Connect Timeout=5";
+        internal const string Unreachable = "Data Source=127.0.0.1,1;Initial Catalog=Ucfe;User ID=ucfe;Password=secreto;Connect Timeout=5;Enlist=false";
 
         [Fact]
         public void QueueCountWithoutSqlServerFailsWithTheFaultTheServiceMapsItTo()
