@@ -18,7 +18,7 @@ namespace UcfeSuite.Tests.Core1
     [Collection("Ops global settings")]
     public class WcfFacadeServicesTests
     {
-        private const string Unreachable = "Data Source=127.0.0.1,1;Initial Catalog=Ucfe;User ID=ucfe;Password=secreto;Connect Timeout=5;Enlist=false";
+        private const string Unreachable = Ops.MonitorServicesTests.Unreachable;
 
         private static int FreePort()
         {

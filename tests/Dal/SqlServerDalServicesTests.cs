@@ -12,7 +12,7 @@ namespace UcfeSuite.Tests.Dal
     public class SqlServerDalServicesTests
     {
         // Nothing listens on port 1 of this machine, so the connection is refused at once.
-        private const string Unreachable = "Data Source=127.0.0.1,1;Initial Catalog=Ucfe;User ID=ucfe;Password=secreto;Connect Timeout=5;Enlist=false";
+        private const string Unreachable = Ops.MonitorServicesTests.Unreachable;
 
         [Fact]
         public void ConnectionStringHelpersNameTheDatabaseAndDropThePassword()
