@@ -157,5 +157,28 @@ namespace BelreVex.Cfe.Common
         /// a DGI signing certificate; no file holds DGI's code, so this value stands for it.
         /// </summary>
         public const string ERR_CON_EIDOCS_SIN_CERT_FIRMA_DGI = "S03";
+
+        /// <summary>
+        /// Portal (007) user administration (ApiUsuarioController): the session key of the company
+        /// whose users an installation user manages, and the companies the user may access (the
+        /// login's list, under the name the user edit reads).
+        /// </summary>
+        public const string IDEmpresaGestionada = "IDEmpresaGestionada";
+        public const string SessionUserUcfes = ViewBagEmpresasQuePuedeAcceder;
+
+        /// <summary>Portal (007) product catalogue (ProductController): the signed-in user, the active branch, the user's automatic stock dispatch setting and its messages.</summary>
+        public const string USUARIO_LOGIN = SessionUsuario;
+        public const string SUC_ACTIVA = "SucursalActiva";
+        public const string CONFIG_DESPACHO_AUTO_STOCK = "DespachoAutomaticoStock";
+        public const string NO_SE_PUEDE_BORRAR_DOCUMENTO = "No se puede borrar el producto: hay documentos que lo usan.";
+        public const string ERROR_DELETE_PRODUCTO = "Error al borrar el producto.";
+        public const string ERROR_TRANSFERIR_STOCK = "Error al transferir el stock.";
+        public const string ERROR_GET_STOCK_PRODUCTO = "Error al obtener el stock del producto {0} en la sucursal {1}.";
+
+        /// <summary>Session key of the chosen company under the name the portal's CFE drafts read (007 CfeManager.2).</summary>
+        public static class ComptadorValues
+        {
+            public const string EmpresaId = ViewBagIdEmpresa;
+        }
     }
 }

@@ -8,6 +8,11 @@ namespace BelreVex.Cfe.Common
         Ninguno = 0,
         RequiereAprobacionParaEmision = 1,
         ListoParaEmitir = 2,
-        RequiereRevision = 3
+        RequiereRevision = 3,
+        /// <summary>Draft states the portal's CFE drafts show (007 CFEManager.5).</summary>
+        SinValidar = 4,
+        Invalido = 5,
+        Valido = 6,
+        Emitido = 7
     }
 }

@@ -51,6 +51,8 @@ namespace BelreVex.Cfe.Common
         Factura = 44,
         // A settled reference (007 EstadoCuentaProveedorController.cs:148: a supplier movement with other references cannot be removed).
         Saldado = 45,
+        // A reference typed by hand, to no stored document (007 ReciboProveedorController.cs:408).
+        Manual = 46,
         // Names the portal (007 ClientController) gives the kinds of document a payment refers to: an issued CFE, a received CFE, a purchase invoice or retention (a received CFNE).
         CFE = CfeEmitido,
         CFERECIBIDO = CfeRecibido,

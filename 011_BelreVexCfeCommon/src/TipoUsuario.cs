@@ -53,5 +53,23 @@ namespace BelreVex.Cfe.Common
         SISTEMA_INTERNO = 28,
         // A support technician (007 PagesController.13.cs:47).
         Tecnico = 29,
+        // The user list filter's roles (007 UsuarioController.9), and the user with a chosen set of permissions (007 ApiUsuarioController).
+        PorEmpresa = 30,
+        ConsultorTrx = 31,
+        AdministradorEmpresaPAE = 32,
+        AdministradorEmpresaPAESub = 33,
+        ConsultorEmpresasPAE = 34,
+        ConsultaPrevio = 35,
+        AdministradorSucursalPAE = 36,
+        Desarrollador = 37,
+        ConsultaVision = 38,
+        ConsultorAsistidoPae = 39,
+        ConsultorLimiteCredito = 40,
+        USUARIO_EXTERNO = Personalizado,
+        // An electronic issuer's own user (with and without a signature device), a dashboard-only user and the lead company of a group (007 HomeController.3, CFEEmitidosController).
+        EmisorElectronico = 41,
+        EmisorElectronicoSD = 42,
+        UsuarioKPI = 43,
+        EmpresaConductora = 44,
     }
 }

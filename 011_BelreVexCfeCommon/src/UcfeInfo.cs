@@ -48,10 +48,10 @@ namespace BelreVex.Cfe.Common
                     {
                         var path = AppDomain.CurrentDomain.BaseDirectory;
                         // Forces the path to end in bin\Debug\ (bin/Debug/ on Mono), so a base
-                        // directory such as C:\app\ becomes C:\app\bin\Debug\.
+                        // directory such as C:\app\ (or C:\app, as mono-service gives it) becomes C:\app\bin\Debug\.
                         var binDebug = System.IO.Path.Combine("bin", "Debug") + System.IO.Path.DirectorySeparatorChar;
                         if (!path.EndsWith(binDebug))
-                            path += binDebug;
+                            path = System.IO.Path.Combine(path, binDebug);
                         rootPath = path;
                     }
                     catch

@@ -24,6 +24,8 @@ namespace LiquidTechnologies.Runtime.Net40
 
         public void SetDate(DateTime value) { _value = value.Date; }
 
+        public void SetDateTime(DateTime value) { _value = value.Date; }
+
         public void SetDateTime(XmlDateTime value, DateType type)
         {
             Type = type;

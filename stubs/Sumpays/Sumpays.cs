@@ -39,6 +39,12 @@ namespace Sumpays
         public List<CustomFieldValueIntegrationDto> CustomFieldValues { get; set; }
     }
 
+    /// <summary>A plan feature with its usage limit (null: no limit).</summary>
+    public class FeatureSumpays
+    {
+        public int? Limit { get; set; }
+    }
+
     public class DebtStatusUYU
     {
         public decimal TotalDebt { get; set; }

@@ -53,9 +53,21 @@ namespace UcfeSuite.Tests.Core1
                 Assert.IsType<XmlServices>(factory.GetXmlServices());
                 Assert.IsType<SecurityServices>(factory.GetSecurityServices());
                 Assert.IsType<MonitorServices>(factory.GetMonitorServices());
-                // The system service's static fields are hidden strings (StringTable): it stops there.
-                var ex = Assert.Throws<TypeInitializationException>(() => factory.GetSystemServices());
-                Assert.IsType<NotSupportedException>(ex.InnerException);
+                Assert.IsType<SystemServices>(factory.GetSystemServices());
+            });
+        }
+
+        [Fact]
+        public void InProcessSystemAndXmlOperationsOnGivenInputAnswerWithoutSqlServer()
+        {
+            WithServerFactories(() =>
+            {
+                var tipos = ServicesFactoryProvider.GetInstance().GetSystemServices()
+                    .ObtenerTiposQueImplementanInterfaz(typeof(IServicesFactory).AssemblyQualifiedName);
+                Assert.Contains(tipos, t => t.TypeQualifiedName == typeof(InProcServicesFactory).FullName + ", BelreVex.Cfe.Core");
+
+                var ex = Assert.Throws<ApplicationException>(() => ServicesFactoryProvider.GetInstance().GetXmlServices().GetCaeFromXml("<CAE/>"));
+                Assert.Equal("El XML del CAE no es válido", ex.Message);
             });
         }
 

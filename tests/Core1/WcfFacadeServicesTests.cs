@@ -1,10 +1,13 @@
+using System;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
 using BelreVex;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Services;
+using BelreVex.Cfe.Common.Services.Wcf;
 using BelreVex.Cfe.Core;
+using BelreVex.Cfe.Core.Services.InProc;
 using BelreVex.Cfe.Dal;
 using Xunit;
 
@@ -12,10 +15,10 @@ namespace UcfeSuite.Tests.Core1
 {
     /// <summary>
     /// The services of the in-process factory hosted over WCF by the kernel service the server
-    /// configures, called by a client on a local endpoint with no SQL Server answering. Runs in
-    /// the collection that runs alone: it sets the global factories and opens WCF hosts.
+    /// configures, called by a client on a local endpoint with no SQL Server answering. It sets
+    /// the global factories and opens WCF hosts.
     /// </summary>
-    [Collection("Ops global settings")]
+    [Collection(UcfeSuite.Tests.Common.ServiciosWcfLocales.Nombre)]
     public class WcfFacadeServicesTests
     {
         private const string Unreachable = Ops.MonitorServicesTests.Unreachable;
@@ -29,8 +32,12 @@ namespace UcfeSuite.Tests.Core1
             return port;
         }
 
-        [Fact]
-        public void ClientsReachTheHostedServicesAndGetAFaultWithoutSqlServer()
+        private static T Client<T>(WcfFacadeServicesService facade)
+        {
+            return new ChannelFactory<T>(new BasicHttpBinding(), facade.BaseAddress + "/" + typeof(T).Name.Substring(1)).CreateChannel();
+        }
+
+        private static void WithHostedServices(Action<WcfFacadeServicesService> action)
         {
             var settings = UcfeInfo.Settings;
             var services = ServicesFactoryProvider.Factory;
@@ -43,18 +50,7 @@ namespace UcfeSuite.Tests.Core1
             {
                 InitializationUtils.InitializeDalAndBrl();
                 facade.Start();
-
-                var xml = new ChannelFactory<IXmlServices>(new BasicHttpBinding(), facade.BaseAddress + "/XmlServices").CreateChannel();
-                // Building the XML service reads the system parameters (no SQL Server): the call
-                // fails on the server and comes back as a fault.
-                Assert.ThrowsAny<FaultException>(() => xml.GetCaeFromXml("<CAE/>"));
-
-                var entity = new ChannelFactory<IEntityServices>(new BasicHttpBinding(), facade.BaseAddress + "/EntityServices").CreateChannel();
-                Assert.ThrowsAny<FaultException>(() => entity.GetCaja(1, null, false));
-
-                // The system service stops at its hidden strings, so it is left unpublished.
-                var system = new ChannelFactory<ISystemServices>(new BasicHttpBinding(), facade.BaseAddress + "/SystemServices").CreateChannel();
-                Assert.ThrowsAny<System.Net.WebException>(() => system.EsInstanciaDeCylarix());
+                action(facade);
             }
             finally
             {
@@ -64,6 +60,31 @@ namespace UcfeSuite.Tests.Core1
                 ServicesFactoryProvider.Factory = services;
                 DalFactoryProvider.Factory = dal;
             }
+        }
+
+        [Fact]
+        public void ACallThatNeedsTheDatabaseGetsTheServiceMappedFault()
+        {
+            WithHostedServices(facade =>
+            {
+                // The SQL error is no ApplicationException, so only the service's own
+                // ErrorHandlingBehavior maps it to the ApplicationFault its operations declare.
+                var fault = Assert.Throws<FaultException<ApplicationFault>>(() => Client<IEntityServices>(facade).GetCaja(1, null, false));
+                Assert.False(string.IsNullOrEmpty(fault.Detail.Message));
+            });
+        }
+
+        [Fact]
+        public void SystemAndXmlOperationsOnGivenInputAnswerWithoutSqlServer()
+        {
+            WithHostedServices(facade =>
+            {
+                var tipos = Client<ISystemServices>(facade).ObtenerTiposQueImplementanInterfaz(typeof(IServicesFactory).AssemblyQualifiedName);
+                Assert.Contains(tipos, t => t.TypeQualifiedName == typeof(InProcServicesFactory).FullName + ", BelreVex.Cfe.Core");
+
+                var fault = Assert.Throws<FaultException<ApplicationFault>>(() => Client<IXmlServices>(facade).GetCaeFromXml("<CAE/>"));
+                Assert.Equal("El XML del CAE no es válido", fault.Detail.Message);
+            });
         }
     }
 }

@@ -55,5 +55,41 @@ namespace UcfeSuite.Tests.Ent
             Assert.False(resultado.ProcesamientoExitoso);
             Assert.Equal("El nombre del archivo no es válido.", resultado.Mensaje);
         }
+
+        /// <summary>
+        /// An envelope between companies (EnvioCFE_entreEmpresas) from 210000000017, envelope id
+        /// 7, for 219999830019, holding the printing tests' signed e-Ticket.
+        /// </summary>
+        private static string Sobre(string rutReceptor = "219999830019", string cfe = null)
+        {
+            cfe = cfe ?? UcfeSuite.Tests.Printing.PrintingHostTests.Cfe().Substring("<?xml version=\"1.0\" encoding=\"utf-8\"?>".Length);
+            return "<EnvioCFE_entreEmpresas version=\"1.0\" xmlns=\"http://cfe.dgi.gub.uy\"><Caratula version=\"1.0\"><RutReceptor>" + rutReceptor +
+                "</RutReceptor><RUCEmisor>210000000017</RUCEmisor><Idemisor>7</Idemisor><CantCFE>1</CantCFE><Fecha>2026-12-01T10:05:00-03:00</Fecha></Caratula>" +
+                "<CFE_Adenda>" + cfe + "<Adenda>Orden 55</Adenda></CFE_Adenda></EnvioCFE_entreEmpresas>";
+        }
+
+        [Fact]
+        public void AReceivedEnvelopeIsReadUpToTheDatabaseWhoseFailureReachesTheCallerAsTheMappedFault()
+        {
+            var ex = Assert.Throws<SqlException>(() => ConServidorSinSqlServer(s => s.ProcesarSobreRecibidoWs(new Empresa { Rut = "219999830019" }, Sobre())));
+            Assert.IsType<ApplicationFault>(new CfeServiceFaultProvider().ConvertExceptionToFaultDetail(ex));
+        }
+
+        [Fact]
+        public void AReceivedEnvelopeIsRejectedWithoutTheDatabaseWhenItsHeaderOrItsCfesDoNotFit()
+        {
+            var otraEmpresa = ConServidorSinSqlServer(s => s.ProcesarSobreRecibidoWs(new Empresa { Rut = "211111110010" }, Sobre()));
+            Assert.False(otraEmpresa.ProcesamientoExitoso);
+            Assert.True(otraEmpresa.EmpresaDistinta);
+
+            var otroEnvio = ConServidorSinSqlServer(s => s.ProcesarSobreRecibido(new Empresa { Rut = "219999830019" }, "CFE_210000000017_20261201_8.zip", Sobre()));
+            Assert.False(otroEnvio.ProcesamientoExitoso);
+            Assert.Contains("no corresponde con la carátula", otroEnvio.Mensaje);
+
+            var cfeDesconocido = ConServidorSinSqlServer(s => s.ProcesarSobreRecibidoWs(new Empresa { Rut = "219999830019" }, Sobre(cfe: "<CFE version=\"1.0\"><eTck/></CFE>")));
+            Assert.False(cfeDesconocido.ProcesamientoExitoso);
+            Assert.False(cfeDesconocido.ExcepcionInterna);
+            Assert.StartsWith("Los CFE del sobre", cfeDesconocido.Mensaje);
+        }
     }
 }

@@ -1,10 +1,15 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Web;
+using System.Web.Mvc;
+using System.Web.Routing;
 using System.Web.SessionState;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
+using BelreVex.Cfe.Common.Services;
+using BelreVex.Cfe.Common.Services.Wcf;
 using GestionCFE.Controllers;
 using Xunit;
 
@@ -29,6 +34,65 @@ namespace UcfeSuite.Tests.Portal
                 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
             SessionStateUtility.AddHttpSessionStateToContext(contexto, sesion);
             HttpContext.Current = contexto;
+        }
+
+        /// <summary>Runs a call with the services factory the portal sets at start (WCF to UcfeSrv on this machine; none runs here).</summary>
+        static T ConServiciosDelPortal<T>(Func<T> llamada)
+        {
+            var anterior = ServicesFactoryProvider.Factory;
+            ServicesFactoryProvider.Factory = new WebWcfServicesFactory();
+            try { return llamada(); }
+            finally { ServicesFactoryProvider.Factory = anterior; }
+        }
+
+        [Fact]
+        public void PendientesDeCfeRecibidosConsultanAlServicio()
+        {
+            ConSesion(TipoUsuario.AdministradorDeEmpresa);
+            HttpContext.Current.Session[Constants.ViewBagIdEmpresa] = 7;
+            // Filtro 0, the pending list: it asks the entity service for its first page.
+            var error = ConServiciosDelPortal(() => Record.Exception(() =>
+                new CfeRecibidoController().GetCfeRecibidoPendientesInicial(10, 0, null, null, null, null, null, null, null, null, null)));
+            Assert.NotNull(error);
+            Assert.Equal("", error.ToString());
+        }
+
+        [Fact]
+        public void InicioSinServidorMuestraLaPaginaDeError()
+        {
+            ConSesion(TipoUsuario.AdministradorDeEmpresa);
+            var home = new HomeController();
+            home.ControllerContext = new ControllerContext(new HttpContextWrapper(HttpContext.Current), new RouteData(), home);
+            var vista = (ViewResult)ConServiciosDelPortal(() => home.IndexSecond());
+            Assert.Equal("~/Views/Error/ErrorGenerico.cshtml", vista.ViewName);
+            Assert.True(File.Exists(Path.Combine(Raiz(), "007_GestionCFE", vista.ViewName.Substring(2))));
+        }
+
+        [Fact]
+        public void CasoDeHomologacionDevuelveElErrorDelServicio()
+        {
+            ConSesion(TipoUsuario.AdministradorDeEmpresa);
+            var resultado = ConServiciosDelPortal(() => new HomologacionController().GenerarCasoHomologacion("T1", "1.1.1"));
+            Assert.False(resultado.Key);
+            Assert.False(string.IsNullOrEmpty(resultado.Value));
+        }
+
+        [Fact]
+        public void AlmacenDeCertificadoIlegibleEsNinguno()
+        {
+            // The store prefixes are hidden strings: the lookup stops there and the screen gets "none".
+            // The controller reads its settings when built, before a request context is in place.
+            HttpContext.Current = null;
+            var empresa = new EmpresaController();
+            ConSesion(TipoUsuario.AdministradorDeEmpresa);
+            Assert.Equal((int)AlmacenCertificado.Ninguno, empresa.obtenerOpcionCertificado("PK12:archivo.p12"));
+        }
+
+        static string Raiz()
+        {
+            var raiz = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(raiz, "UcfeSuite.sln"))) raiz = Path.GetDirectoryName(raiz.TrimEnd('/'));
+            return raiz;
         }
 
         [Fact]

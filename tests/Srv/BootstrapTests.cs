@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using BelreVex;
+using BelreVex.Cfe.Core;
 using Trx.Logging;
+using Trx.Utilities;
 using Xunit;
 
 namespace UcfeSuite.Tests.Srv
@@ -88,6 +90,25 @@ namespace UcfeSuite.Tests.Srv
                 while (!(server.Kernel?.Services.Values.Any(s => s.State == TrxServiceState.Started) ?? false) && clock.Elapsed < TimeSpan.FromSeconds(15))
                     Thread.Sleep(100);
                 Assert.Equal("Planificador", server.Kernel.Services.Values.Single().Name);
+            }
+            finally
+            {
+                server.Shutdown();
+            }
+        }
+
+        /// <summary>The shipped kernel file makes the kernel a UcfeKernel, registered where the services look it up.</summary>
+        [Fact]
+        public void TheShippedKernelFileGivesTheServerItsUcfeKernel()
+        {
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "00-Kernel.xml"), Path.Combine(configDirectory, "00-Kernel.xml"));
+            var server = new Bootstrap(LogManager.GetLogger("srv"), configDirectory, false, false, 1000, false);
+
+            server.Start();
+            try
+            {
+                Assert.IsType<UcfeKernel>(server.Kernel);
+                Assert.Same(server.Kernel, ObjectRegistrar.GetInstance()[UcfeKernel.ObjectRegistrarKernelName]);
             }
             finally
             {

@@ -6,6 +6,7 @@ using DevExpress.XtraEditors;
 using System.Drawing;
 using System.Drawing.Design;
 using System.ComponentModel;
+using RatingItemOrientation = System.Windows.Forms.Orientation;
 namespace DevExpress.Utils {
 	public class RatingContextButtonImageOptionsCollection : ContextItemImageOptionsCollection {
 		ImageOptions itemChecked;

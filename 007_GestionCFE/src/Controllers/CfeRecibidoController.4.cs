@@ -88,7 +88,7 @@ namespace GestionCFE.Controllers
                             // Only the cash voucher's amount goes into MontoHaber, and it is 0
                             // when there is no cash voucher. When Item2 is null, MontoHaber keeps
                             // whatever value the movement was loaded with.
-                            MovimientoPorComprobanteProv mov_comprobante_efectivo = mov.Item2.Find(m => m.Comprobante.TipoMovimiento == BelreVex.Cfe.Common.TipoMovimiento.Efectivo);
+                            MovimientoPorComprobanteProv mov_comprobante_efectivo = mov.Item2.Find(m => m.TipoReferenciado == TipoReferencia.PagoContado);
                             movimiento.MontoHaber = mov_comprobante_efectivo != null ? mov_comprobante_efectivo.Monto : 0;
                         }
                         // Related movements are shown on the credit side only, so the debit is
@@ -367,8 +367,8 @@ namespace GestionCFE.Controllers
             // is passed through as a nullable enum, and null leaves ordering to the filter.
             BelreVex.Cfe.Common.Entities.CfeRecibidoFilterByEstado filter = new BelreVex.Cfe.Common.Entities.CfeRecibidoFilterByEstado()
             {
-                Estado = EstadoCfeRecibido.Nuevos,
-                EstadoAlternativo = EstadoCfeRecibido.Etiquetados,
+                Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp,
+                EstadoAlternativo = EstadoCfeRecibido.EnviadoAlErpSeEsperaRespuesta,
                 IdEmpresa = (int)HttpContext.Current.Session[Utils.Constantes.SESSION_EMPRESA],
                 CargarEtiquetasCfe = true,
                 IdEtiqueta = IdEtiqueta,

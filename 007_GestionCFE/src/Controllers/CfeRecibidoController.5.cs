@@ -17,15 +17,15 @@ namespace GestionCFE.Controllers
         private ListaVM<CfeRecibidoVM> ObtenerComunGetByFechaComprobanteFirstPage(int pageSize, string RutEmisor, DateTime? FechaComprobanteDesde, DateTime? FechaComprobanteHasta, int? Etiqueta, int? Orden)
         {
             
-            Usuario user = ((Usuario)System.Web.HttpContext.Current.Session["UsuarioSesion"]);
+            Usuario user = ((Usuario)System.Web.HttpContext.Current.Session[Constants.SessionUsuario]);
             // The date bounds are written to the log under the pageSize and page labels, so read
             // those entries by position, not by label.
             Logger.Instance.Log(LogType.Info, $"Empresa[{user.NombreFantasiaEmpresa}] -> pageSize:{FechaComprobanteDesde}, page:{FechaComprobanteHasta}, Etiqueta:{Etiqueta}, usuario:{user.Login}");
             CfeRecibidoFilterByFechaComprobante filtro = new CfeRecibidoFilterByFechaComprobante();
             // Processed invoices and those with warnings are both listed; the filter carries the
             // second state as an alternative.
-            filtro.Estado = EstadoCfeRecibido.PROCESADO;
-            filtro.EstadoAlternativo = EstadoCfeRecibido.WARNING;
+            filtro.Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp;
+            filtro.EstadoAlternativo = EstadoCfeRecibido.EnviadoAlErpSeEsperaRespuesta;
             // Both date bounds are read with .Value, so a request with a missing bound throws
             // InvalidOperationException instead of running an unbounded query.
             filtro.FechaComprobanteFrom = FechaComprobanteDesde.Value;
@@ -68,11 +68,11 @@ namespace GestionCFE.Controllers
         private ListaVM<CfeRecibidoVM> ObtenerComunGetByFechaComprobantePage(int pageSize, int page, string RutEmisor, DateTime? FechaComprobanteDesde, DateTime? FechaComprobanteHasta, int? Etiqueta, int? Orden)
         {
 
-            Usuario user = ((Usuario)System.Web.HttpContext.Current.Session["UsuarioSesion"]);
+            Usuario user = ((Usuario)System.Web.HttpContext.Current.Session[Constants.SessionUsuario]);
             Logger.Instance.Log(LogType.Info, $"Empresa[{user.NombreFantasiaEmpresa}] -> pageSize:{FechaComprobanteDesde}, page:{FechaComprobanteHasta}, Etiqueta:{Etiqueta}, page:{page}, usuario:{user.Login}");
             CfeRecibidoFilterByFechaComprobante filtro = new CfeRecibidoFilterByFechaComprobante();
-            filtro.Estado = EstadoCfeRecibido.PROCESADO;
-            filtro.EstadoAlternativo = EstadoCfeRecibido.WARNING;
+            filtro.Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp;
+            filtro.EstadoAlternativo = EstadoCfeRecibido.EnviadoAlErpSeEsperaRespuesta;
             filtro.FechaComprobanteFrom = FechaComprobanteDesde.Value;
             filtro.FechaComprobanteTo = FechaComprobanteHasta.Value;
             filtro.IdEmpresa = (int)System.Web.HttpContext.Current.Session["IdEmpresa"];
@@ -102,11 +102,11 @@ namespace GestionCFE.Controllers
         private ListaVM<CfeRecibidoVM> ObtenerComunGetListaInicialPage(int pageSize, int page, int? Etiqueta, int? Orden)
         {
 
-            Usuario user = ((Usuario)System.Web.HttpContext.Current.Session["UsuarioSesion"]);
+            Usuario user = ((Usuario)System.Web.HttpContext.Current.Session[Constants.SessionUsuario]);
             Logger.Instance.Log(LogType.Info, $"Empresa[{user.NombreFantasiaEmpresa}] -> Etiqueta:{Etiqueta}, page:{page}, usuario:{user.Login}");
             CfeRecibidoFilterByEstado filtro = new CfeRecibidoFilterByEstado();
-            filtro.Estado = EstadoCfeRecibido.PROCESADO;
-            filtro.EstadoAlternativo = EstadoCfeRecibido.WARNING;
+            filtro.Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp;
+            filtro.EstadoAlternativo = EstadoCfeRecibido.EnviadoAlErpSeEsperaRespuesta;
             filtro.IdEmpresa = (int)System.Web.HttpContext.Current.Session["IdEmpresa"];
             filtro.FormaPago = BelreVex.Cfe.Common.FormaPago.Contado;
             filtro.CargarEtiquetasCfe = true;
@@ -133,11 +133,11 @@ namespace GestionCFE.Controllers
         private ListaVM<CfeRecibidoVM> ObtenerComunGetByEstadoFirstPage(int pageSize, int? Etiqueta, int? Orden)
         {
 
-            Usuario user = ((Usuario)System.Web.HttpContext.Current.Session["UsuarioSesion"]);
+            Usuario user = ((Usuario)System.Web.HttpContext.Current.Session[Constants.SessionUsuario]);
             Logger.Instance.Log(LogType.Info, $"Empresa[{user.NombreFantasiaEmpresa}] -> Etiqueta:{Etiqueta}, usuario:{user.Login}");
             CfeRecibidoFilterByEstado filtro = new CfeRecibidoFilterByEstado();
-            filtro.Estado = EstadoCfeRecibido.PROCESADO;
-            filtro.EstadoAlternativo = EstadoCfeRecibido.WARNING;
+            filtro.Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp;
+            filtro.EstadoAlternativo = EstadoCfeRecibido.EnviadoAlErpSeEsperaRespuesta;
             filtro.IdEmpresa = (int)System.Web.HttpContext.Current.Session["IdEmpresa"];
             // Cash payment is fixed here, so the first page of the initial list only shows CONTADO
             // invoices.
@@ -167,11 +167,11 @@ namespace GestionCFE.Controllers
         private ListaVM<CfeRecibidoVM> ObtenerComunGetByEstadoPage(int pageSize, int page, int? Etiqueta, int? Orden)
         {
 
-            Usuario user = ((Usuario)System.Web.HttpContext.Current.Session["UsuarioSesion"]);
+            Usuario user = ((Usuario)System.Web.HttpContext.Current.Session[Constants.SessionUsuario]);
             Logger.Instance.Log(LogType.Info, $"Empresa[{user.NombreFantasiaEmpresa}] -> Etiqueta:{Etiqueta}, page:{page}, usuario:{user.Login}");
             CfeRecibidoFilterByEstado filtro = new CfeRecibidoFilterByEstado();
-            filtro.Estado = EstadoCfeRecibido.PROCESADO;
-            filtro.EstadoAlternativo = EstadoCfeRecibido.WARNING;
+            filtro.Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp;
+            filtro.EstadoAlternativo = EstadoCfeRecibido.EnviadoAlErpSeEsperaRespuesta;
             filtro.IdEmpresa = (int)System.Web.HttpContext.Current.Session["IdEmpresa"];
             filtro.CargarEtiquetasCfe = true;
 
@@ -231,10 +231,10 @@ namespace GestionCFE.Controllers
             switch (Filtro)
             {
                 case (int)TipoFiltroCfeRecibido.CONSULTAR_CFE:
-                    return ObtenerComunGet1(tam, TipoCfe, Serie, Numero, Rut, Etiqueta, Orden, EsEticket);
+                    return BuscarPorNumeroPrimeraPagina(tam, TipoCfe, Serie, Numero, Rut, Etiqueta, Orden, EsEticket);
                 
                 case (int)TipoFiltroCfeRecibido.BUSCAR_POR_FORMA_PAGO:
-                    return ObtenerComunGetByFormaPagoFirstPage(tam, Rut, FormaPago, Etiqueta, Orden);
+                    return BuscarPorFormaDePagoPrimeraPagina(tam, Rut, FormaPago, Etiqueta, Orden);
 
                 case (int)TipoFiltroCfeRecibido.BUSCAR_POR_FECHA_COMPROBANTE:
                     return ObtenerComunGetByFechaComprobanteFirstPage(tam, Rut, FechaDocumentoDesde, FechaDocumentoHasta, Etiqueta, Orden);

@@ -20,8 +20,8 @@ namespace GestionCFE.Controllers
             Logger.Instance.Log(LogType.Info, "Filtrado CFE Recibidos de la Empresa: " + objUser.NombreFantasiaEmpresa + ". " + "Rut: " + rut + ". Forma de pago: " + formapago + ". Etiqueta: " + Convert.ToString(idEtiqueta) + " Usuario Login: " + objUser.Login);
             CfeRecibidoFilterByEstado filtro = new CfeRecibidoFilterByEstado()
             {
-                Estado = EstadoCfeRecibido.Nuevo,
-                EstadoAlternativo = EstadoCfeRecibido.Archivado,
+                Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp,
+                EstadoAlternativo = EstadoCfeRecibido.EnviadoAlErpSeEsperaRespuesta,
                 IdEmpresa = (int)System.Web.HttpContext.Current.Session["IdEmpresa"],
                 RutEmisor = rut,
                 FormaPago = formapago != null ? (FormaPago?)formapago.Value : null,
@@ -50,8 +50,8 @@ namespace GestionCFE.Controllers
             Logger.Instance.Log(LogType.Info, "Filtrado CFE Recibidos de la Empresa: " + objUser.NombreFantasiaEmpresa + ". " + "Serie: " + serie + ". Numero: " + Convert.ToString(numero) + ". Tipo CFE: " + Convert.ToString(tipoCfe) + ". Rut: " + rut + ". Etiqueta: " + Convert.ToString(idEtiqueta) + " Usuario Login: " + objUser.Login);
             CfeRecibidoFilterByEstado filtro = new CfeRecibidoFilterByEstado()
             {
-                Estado = EstadoCfeRecibido.Nuevo,
-                EstadoAlternativo = EstadoCfeRecibido.Archivado,
+                Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp,
+                EstadoAlternativo = EstadoCfeRecibido.EnviadoAlErpSeEsperaRespuesta,
                 IdEmpresa = (int)System.Web.HttpContext.Current.Session["IdEmpresa"],
                 TipoCfe = tipoCfe == null ? null : (CfeTypes?)tipoCfe.Value,
                 Cobranza = cobranza,
@@ -85,8 +85,8 @@ namespace GestionCFE.Controllers
             Logger.Instance.Log(LogType.Info, "Filtrado CFE Recibidos de la Empresa: " + objUser.NombreFantasiaEmpresa + ". " + "Serie: " + serie + ". Numero: " + Convert.ToString(numero) + ". Tipo CFE: " + Convert.ToString(tipoCfe) + ". Rut: " + rut + ". Etiqueta: " + Convert.ToString(idEtiqueta) + " Pagina: " + page.ToString() + " Usuario Login: " + objUser.Login);
             CfeRecibidoFilterByEstado filtro = new CfeRecibidoFilterByEstado()
             {
-                Estado = EstadoCfeRecibido.Nuevo,
-                EstadoAlternativo = EstadoCfeRecibido.Archivado,
+                Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp,
+                EstadoAlternativo = EstadoCfeRecibido.EnviadoAlErpSeEsperaRespuesta,
                 IdEmpresa = (int)System.Web.HttpContext.Current.Session["IdEmpresa"],
                 TipoCfe = tipoCfe == null ? null : (CfeTypes?)tipoCfe.Value,
                 Cobranza = cobranza,
@@ -118,8 +118,8 @@ namespace GestionCFE.Controllers
             Logger.Instance.Log(LogType.Info, "Filtrado CFE Recibidos de la Empresa: " + objUser.NombreFantasiaEmpresa + ". " + "Forma de pago: " + formapago + ". Rut: " + rut + ". Etiqueta: " + Convert.ToString(idEtiqueta) + " Pagina: " + page.ToString() + " Usuario Login: " + objUser.Login);
             CfeRecibidoFilterByEstado filtro = new CfeRecibidoFilterByEstado()
             {
-                Estado = EstadoCfeRecibido.Nuevo,
-                EstadoAlternativo = EstadoCfeRecibido.Archivado,
+                Estado = EstadoCfeRecibido.DebeSerEnviadoAlErp,
+                EstadoAlternativo = EstadoCfeRecibido.EnviadoAlErpSeEsperaRespuesta,
                 IdEmpresa = (int)System.Web.HttpContext.Current.Session["IdEmpresa"],
                 FormaPago = formapago != null ? (FormaPago?)formapago.Value : null,
                 RutEmisor = rut,
@@ -159,11 +159,11 @@ namespace GestionCFE.Controllers
                 case 2: //buscar por forma de pago
                     return BuscarPorFormaDePago(tam, page, FormaPago, Rut, Etiqueta, Orden);
                 case 4:
-                    return BuscarPorRangoDeFechas(tam, page, Rut, FechaDocumentoDesde, FechaDocumentoHasta, Etiqueta, Orden);
+                    return ObtenerComunGetByFechaComprobantePage(tam, page, Rut, FechaDocumentoDesde, FechaDocumentoHasta, Etiqueta, Orden);
                 case 5:
-                    return BuscarPorConfirmacionesPendientes(tam, page, Etiqueta, Orden);
+                    return ObtenerComunGetListaInicialPage(tam, page, Etiqueta, Orden);
                 default:
-                    return ObtenerTodos(tam, page, Etiqueta, Orden);
+                    return ObtenerComunGetByEstadoPage(tam, page, Etiqueta, Orden);
             }
         }
 
@@ -190,7 +190,7 @@ namespace GestionCFE.Controllers
             Logger.Instance.Log(LogType.Info, "Etiquetas No Archivadas CFE Recibidos Empresa: " + objUser.NombreFantasiaEmpresa + " - Usuario Login: " + objUser.Login);
 
             return EtiquetaCfeRecibido.GetParaEmpresa((int)System.Web.HttpContext.Current.Session["IdEmpresa"])?.
-                Where(e => e.Etiqueta != Labels.Archivado)?.ToList();
+                Where(e => !e.Archivada)?.ToList();
         }
     }
 }

@@ -95,20 +95,20 @@ namespace GestionCFE.Controllers
                     return GetByNumbersFirst(tam,TipoCfe, Serie, NumeroDesde, NumeroHasta, IdEmpresa, Rut, Etiqueta, ImporteDesde, ImporteHasta, Orden, EsExportacion);
 
                 case 2:
-                    return GetByDateFirst(tam, IdEmpresa, FechaComprobanteHasta, FechaComprobanteDesde, Rut, Estado, Etiqueta, TipoCfe, ImporteDesde, ImporteHasta, Orden, EsExportacion, CuentaTerceros);
+                    return ListarFiltradoFecha(tam, IdEmpresa, FechaComprobanteHasta, FechaComprobanteDesde, Rut, Estado, Etiqueta, TipoCfe, ImporteDesde, ImporteHasta, Orden, EsExportacion, CuentaTerceros);
 
                 case 5:
-                    return GetByDateAltaFirst(tam, IdEmpresa, FechaAltaHasta, FechaAltaDesde, Rut, Estado, Etiqueta, TipoCfe, Orden, EsExportacion, CuentaTerceros);
+                    return ListarFiltradoAlta(tam, IdEmpresa, FechaAltaHasta, FechaAltaDesde, Rut, Estado, Etiqueta, TipoCfe, Orden, EsExportacion, CuentaTerceros);
 
                 case 6:
-                    return GetByDateFirst(tam, IdEmpresa, (FechaComprobanteHasta ?? DateTime.Now.AddMonths(2)),
+                    return ListarFiltradoFecha(tam, IdEmpresa, (FechaComprobanteHasta ?? DateTime.Now.AddMonths(2)),
                         (FechaComprobanteDesde ?? new DateTime(2012, 01, 01)), Rut, Estado, Etiqueta, null, null, null, Orden, null, null);
 
                 case 7:
-                    return GetByDateCobranzaFirst(tam, IdEmpresa, FechaComprobanteHasta.Value, FechaComprobanteDesde.Value, TipoCfe, moneda, pendienteDePago, proveedorDeuda, tieneRecibo, vencidos, Etiqueta, Orden);
+                    return ListarFiltradoPagosPend(tam, IdEmpresa, FechaComprobanteHasta.Value, FechaComprobanteDesde.Value, TipoCfe, moneda, pendienteDePago, proveedorDeuda, tieneRecibo, vencidos, Etiqueta, Orden);
 
                 default:
-                    return GetByDateAnuladosIndistintoFirst(tam, IdEmpresa, FechaComprobanteHasta, FechaComprobanteDesde, 
+                    return ConsultarPageFechaEnvioERPFirst(tam, IdEmpresa, FechaComprobanteHasta, FechaComprobanteDesde, 
                         Rut, Anulado, Etiqueta, Orden);
             }
         }
@@ -156,20 +156,20 @@ namespace GestionCFE.Controllers
                     return GetByNumbers(tam, page, TipoCfe, Serie, NumeroDesde, NumeroHasta, IdEmpresa, Rut, Etiqueta, ImporteDesde, ImporteHasta, Orden, EsExportacion);
 
                 case 2:
-                    return GetByDates(tam, page, IdEmpresa, FechaComprobanteHasta, FechaComprobanteDesde, Rut, Estado, Etiqueta, TipoCfe, ImporteDesde, ImporteHasta, Orden, EsExportacion, CuentaTerceros);
+                    return ConsultarPage(tam, page, IdEmpresa, FechaComprobanteHasta, FechaComprobanteDesde, Rut, Estado, Etiqueta, TipoCfe, ImporteDesde, ImporteHasta, Orden, EsExportacion, CuentaTerceros);
 
                 case 5:
-                    return GetByDatesAlta(tam, page, IdEmpresa, FechaAltaHasta, FechaAltaDesde, Rut, Estado, Etiqueta, TipoCfe, Orden, EsExportacion, CuentaTerceros);
+                    return ConsultarPageFechaAlta(tam, page, IdEmpresa, FechaAltaHasta, FechaAltaDesde, Rut, Estado, Etiqueta, TipoCfe, Orden, EsExportacion, CuentaTerceros);
 
                 case 6:
-                    return GetByDates(tam, page, IdEmpresa, (FechaComprobanteHasta ?? DateTime.Now.AddMonths(2)),
+                    return ConsultarPage(tam, page, IdEmpresa, (FechaComprobanteHasta ?? DateTime.Now.AddMonths(2)),
                         (FechaComprobanteDesde ?? new DateTime(2012, 01, 01)), Rut, Estado, Etiqueta, null, null, null, Orden, null, null);
 
                 case 7:
-                    return GetByDatesCobranza(tam, page, IdEmpresa, FechaComprobanteHasta.Value, FechaComprobanteDesde.Value, TipoCfe, moneda, pendienteDePago, proveedorDeuda, tieneRecibo, vencidos, Etiqueta, Orden);
+                    return ListarFiltradoPagosPag(tam, page, IdEmpresa, FechaComprobanteHasta.Value, FechaComprobanteDesde.Value, TipoCfe, moneda, pendienteDePago, proveedorDeuda, tieneRecibo, vencidos, Etiqueta, Orden);
 
                 default:
-                    return GetByDatesAnuladosIndistinto(tam, page, IdEmpresa, FechaComprobanteHasta, FechaComprobanteDesde,
+                    return ConsultarPageFechaEnvioERP(tam, page, IdEmpresa, FechaComprobanteHasta, FechaComprobanteDesde,
                         Rut, Anulado, Etiqueta, Orden);
 
             }

@@ -31,6 +31,13 @@ namespace GestionCFE.Controllers
             return new CfeRecibidoVM(c, etiquetasEmpresa);
         }
 
+        /// <summary>A row without the company's tags (the envelope's CFE list).</summary>
+        public CfeRecibidoVM(CfeRecibido c, bool cargarMensajes) : this(c, null, cargarMensajes) { }
+
+        /// <summary>A row with the company's tags given as an array (the number search).</summary>
+        public CfeRecibidoVM(CfeRecibido c, bool cargarMensajes, bool cargarEtiquetas, bool cargarMovimientos, params EtiquetaCfeRecibido[] etiquetasEmpresa)
+            : this(c, etiquetasEmpresa?.ToList(), cargarMensajes) { }
+
         public CfeRecibidoVM(CfeRecibido c, List<EtiquetaCfeRecibido> etiquetasEmpresa, bool cargarMensajes = true)
         {
             var observacionesHtml = "";

@@ -46,7 +46,7 @@ namespace GestionCFE.Controllers
 			                TimeoutMs = props.timeout,
 							SeguridadConexion=props.seguridadConexion,
 			                Authenticate = props.authenticate,
-			                EnableSsl = (props.seguridadConexion == SeguridadCorreo.Tls || props.seguridadConexion == SeguridadCorreo.SslTls)
+			                EnableSsl = (props.seguridadConexion == SeguridadCorreo.StartTls || props.seguridadConexion == SeguridadCorreo.SslTls)
 			            },
 			            mailFrom,
 			            props.destination, true);
@@ -119,7 +119,7 @@ namespace GestionCFE.Controllers
 				AuthenticationMethod = props.authMetod,
 				SeguridadConexion=props.seguridadConexion,
 				
-				EnableSsl = (props.seguridadConexion == SeguridadCorreo.Tls || props.seguridadConexion == SeguridadCorreo.SslTls)
+				EnableSsl = (props.seguridadConexion == SeguridadCorreo.StartTls || props.seguridadConexion == SeguridadCorreo.SslTls)
 			});
 
 			return resultado.Mensaje + " || " + resultado.ProcesamientoExitoso;
@@ -150,7 +150,7 @@ namespace GestionCFE.Controllers
 				AuthenticationMethod = props.authMetod,
 				SeguridadConexion=props.seguridadConexion,
 
-				EnableSsl = (props.seguridadConexion == SeguridadCorreo.Tls || props.seguridadConexion == SeguridadCorreo.SslTls)
+				EnableSsl = (props.seguridadConexion == SeguridadCorreo.StartTls || props.seguridadConexion == SeguridadCorreo.SslTls)
 			});
 
 			return resultado.Mensaje + " || " + resultado.ProcesamientoExitoso;
@@ -249,7 +249,7 @@ namespace GestionCFE.Controllers
 			
 			Autorizador.autorizarEmpresa(idEmpresa);
 		
-			if(certActivo == (int)CertAlmacenado.EDTDOC_DISPOSITIVO2)
+			if(certActivo == (int)AlmacenCertificado.ContenedorLlavesCylarix)
 			{
 				if(uri != null)
 				{
@@ -273,7 +273,7 @@ namespace GestionCFE.Controllers
 				return new List<InfoCertificado>();
 
 			}
-			else if(certActivo == (int)CertAlmacenado.EDTDOC_DISPOSITIVO1)
+			else if(certActivo == (int)AlmacenCertificado.Pkcs11)
 			{
 
 				if(uri != null && clave != null) {
@@ -314,7 +314,7 @@ namespace GestionCFE.Controllers
 			
 			Autorizador.autorizarEmpresa(idEmpresa);
 
-			if(certActivo == (int)CertAlmacenado.EDTDOC_DISPOSITIVO2)
+			if(certActivo == (int)AlmacenCertificado.ContenedorLlavesCylarix)
 			{
 				try
 				{
@@ -330,7 +330,7 @@ namespace GestionCFE.Controllers
 					return new List<InfoCertificado>(new[]{ new InfoCertificado{ Cn = "Selección de certificado incorrecta", Sn = t.Message}});
 				}
 			}
-			else if(certActivo == (int)CertAlmacenado.EDTDOC_DISPOSITIVO1)
+			else if(certActivo == (int)AlmacenCertificado.Pkcs11)
 			{
 
 				if(clave == c756187be61b8e6b3b85891aa4fa3fea4) clave = obtenerClaveCertificadoPropiedadesEmpresa(indexCert,idEmpresa);
@@ -382,7 +382,7 @@ namespace GestionCFE.Controllers
 			catch(Exception t)
 			{
 				Logger.Instance.Log(LogType.Error,t);
-				return (int)CertAlmacenado.Unknown;
+				return (int)AlmacenCertificado.Ninguno;
 			}
 		}
 
@@ -422,21 +422,21 @@ namespace GestionCFE.Controllers
 		
 			Autorizador.autorizarEmpresa(idEmpresa);
 			InfoCertificado infoCert;
-			if(type == (int)CertAlmacenado.EDTDOC_DISPOSITIVO1)
+			if(type == (int)AlmacenCertificado.Pkcs11)
 			{
 				if(clave == c756187be61b8e6b3b85891aa4fa3fea4) clave = obtenerClaveCertificadoPropiedadesEmpresa(indexCert,idEmpresa);
 				else clave = Password.Encrypt(clave);
 				
 				infoCert = ServiciosUcfe.ObtenerCertificadosValidosPkcs11(rut, libreria, (int)numeroSlot, clave)[cont];
 			}
-			else if(type == (int) CertAlmacenado.EDTDOC_DISPOSITIVO2)
+			else if(type == (int) AlmacenCertificado.ContenedorLlavesCylarix)
 			{
 				infoCert = ServiciosUcfe.ObtenerCertificadosValidosContenedorCylarix(rut, contenedor)[cont];
 			}
 			else 
 			{
 				infoCert = ServiciosUcfe.ObtenerCertificadosValidos(rut)[cont];
-				if(type == (int)CertAlmacenado.CSP)
+				if(type == (int)AlmacenCertificado.CryptoServiceProvider)
 				{
 					infoCert.CspProvider = ServiciosUcfe.ObtenerListaProveedoresCsp()[(int)dispositivo];
 					infoCert.CspContainer = contenedor;

@@ -147,8 +147,8 @@ namespace GestionCFE.Controllers
                     // These calls return strings directly, so each call blocks until the token
                     // comes back. The connect token must be obtained first because the ASM token
                     // request takes it.
-                    string _SumpaysConnectToken = Sumpays.GetConnectTokenAsync(parametros.SumpaysEndpoint, parametros.SumpaysSecret); 
-                    string _SumpaysToken = Sumpays.GetAsmTokenAsync(parametros.SumpaysEndpoint, _SumpaysConnectToken, parametros.Empresa.Rut, user.Login);
+                    string _SumpaysConnectToken = Utils.Sumpays.GetConnectTokenAsync(parametros.SumpaysEndpoint, parametros.SumpaysSecret); 
+                    string _SumpaysToken = Utils.Sumpays.GetAsmTokenAsync(parametros.SumpaysEndpoint, _SumpaysConnectToken, parametros.Empresa.Rut, user.Login);
 
                     //BENEFICIO FISCAL
                     Session["PlanesConControlDeEmision"] = parametros.PlanesConControlDeEmision;

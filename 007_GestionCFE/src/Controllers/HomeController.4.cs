@@ -193,7 +193,10 @@ namespace GestionCFE.Controllers
                                 {
                                     Empresa emp = Empresa.Get(empresaRut);
                                     if (emp != null)
+                                    {
                                         Session[Constantes.SesIdEmpresa] = emp.Id;
+                                        Session["TipoPOS"] = emp.TipoPos; // the POS kind PosController dispatches on
+                                    }
                                 }
                                 catch(Exception)
                                 {

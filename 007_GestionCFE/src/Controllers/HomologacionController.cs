@@ -168,7 +168,7 @@ namespace GestionCFE.Controllers
                     var _cfe = lstTickets[opcion];
                     // The referenced document's Serie and number come from the values written back
                     // from the service response, not from the values generated locally.
-                    cfe = GeneradorCasosTest.GenerarNotaCreditoETicket(_cfe, _cfe.ETck.Encabezado.IdDoc.Serie, _cfe.ETck.Encabezado.IdDoc.Nro.IntValue());
+                    cfe = GeneradorCasosTest.GenerarNotaCreditoETicket(_cfe, _cfe.ETck.Encabezado.IdDoc.Serie, _cfe.ETck.Encabezado.IdDoc.Nro.IntValue);
                 }
                 
             }
@@ -186,7 +186,7 @@ namespace GestionCFE.Controllers
                     var lstTickets = (List<CFE>)System.Web.HttpContext.Current.Session["eTickets"];
                     var opcion = rnd.Next(0, lstTickets.Count);
                     var _cfe = lstTickets[opcion];
-                    cfe = GeneradorCasosTest.GenerarNotaDebitoETicket(_cfe, _cfe.ETck.Encabezado.IdDoc.Serie, _cfe.ETck.Encabezado.IdDoc.Nro.IntValue());
+                    cfe = GeneradorCasosTest.GenerarNotaDebitoETicket(_cfe, _cfe.ETck.Encabezado.IdDoc.Serie, _cfe.ETck.Encabezado.IdDoc.Nro.IntValue);
                 }
             }
             else if (tipoCFE == 111)
@@ -209,7 +209,7 @@ namespace GestionCFE.Controllers
                     var lstFacturas = (List<CFE>)System.Web.HttpContext.Current.Session["eFacturas"];
                     var opcion = rnd.Next(0, lstFacturas.Count);
                     var _cfe = lstFacturas[opcion];
-                    cfe = GeneradorCasosTest.GenerarNotaCreditoEFactura(_cfe, _cfe.EFact.Encabezado.IdDoc.Serie, _cfe.EFact.Encabezado.IdDoc.Nro.IntValue());
+                    cfe = GeneradorCasosTest.GenerarNotaCreditoEFactura(_cfe, _cfe.EFact.Encabezado.IdDoc.Serie, _cfe.EFact.Encabezado.IdDoc.Nro.IntValue);
                 }
                 
             }
@@ -227,7 +227,7 @@ namespace GestionCFE.Controllers
                     var lstFacturas = (List<CFE>)System.Web.HttpContext.Current.Session["eFacturas"];
                     var opcion = rnd.Next(0, lstFacturas.Count);
                     var _cfe = lstFacturas[opcion];
-                    cfe = GeneradorCasosTest.GenerarNotaDebitoEFactura(_cfe, _cfe.EFact.Encabezado.IdDoc.Serie, _cfe.EFact.Encabezado.IdDoc.Nro.IntValue());
+                    cfe = GeneradorCasosTest.GenerarNotaDebitoEFactura(_cfe, _cfe.EFact.Encabezado.IdDoc.Serie, _cfe.EFact.Encabezado.IdDoc.Nro.IntValue);
                 }
                
             }
@@ -262,7 +262,7 @@ namespace GestionCFE.Controllers
                     var lstFacturasExp = (List<CFE>)System.Web.HttpContext.Current.Session["eFacturasExp"];
                     var opcion = rnd.Next(0, lstFacturasExp.Count);
                     var _cfe = lstFacturasExp[opcion];
-                    cfe = GeneradorCasosTest.GenerarNotaCreditoEFacturaExp(_cfe, _cfe.EFact_Exp.Encabezado.IdDoc.Serie, _cfe.EFact_Exp.Encabezado.IdDoc.Nro.IntValue());
+                    cfe = GeneradorCasosTest.GenerarNotaCreditoEFacturaExp(_cfe, _cfe.EFact_Exp.Encabezado.IdDoc.Serie, _cfe.EFact_Exp.Encabezado.IdDoc.Nro.IntValue);
                 }
                 
             }
@@ -280,7 +280,7 @@ namespace GestionCFE.Controllers
                     var lstFacturasExp = (List<CFE>)System.Web.HttpContext.Current.Session["eFacturasExp"];
                     var opcion = rnd.Next(0, lstFacturasExp.Count);
                     var _cfe = lstFacturasExp[opcion];
-                    cfe = GeneradorCasosTest.GenerarNotaDebitoEFacturaExp(_cfe, _cfe.EFact_Exp.Encabezado.IdDoc.Serie, _cfe.EFact_Exp.Encabezado.IdDoc.Nro.IntValue());
+                    cfe = GeneradorCasosTest.GenerarNotaDebitoEFacturaExp(_cfe, _cfe.EFact_Exp.Encabezado.IdDoc.Serie, _cfe.EFact_Exp.Encabezado.IdDoc.Nro.IntValue);
                 }
                 
             }
@@ -310,7 +310,7 @@ namespace GestionCFE.Controllers
                     var lstTickets = (List<CFE>)System.Web.HttpContext.Current.Session["eTicketsCtaAj"];
                     var opcion = rnd.Next(0, lstTickets.Count);
                     var _cfe = lstTickets[opcion];
-                    cfe = GeneradorCasosTest.GenerarNotaCreditoETicketCtaAj(_cfe, _cfe.ETck.Encabezado.IdDoc.Serie, _cfe.ETck.Encabezado.IdDoc.Nro.IntValue());
+                    cfe = GeneradorCasosTest.GenerarNotaCreditoETicketCtaAj(_cfe, _cfe.ETck.Encabezado.IdDoc.Serie, _cfe.ETck.Encabezado.IdDoc.Nro.IntValue);
                 }
             }
             else if (tipoCFE == 133)
@@ -327,7 +327,7 @@ namespace GestionCFE.Controllers
                     var lstTickets = (List<CFE>)System.Web.HttpContext.Current.Session["eTicketsCtaAj"];
                     var opcion = rnd.Next(0, lstTickets.Count);
                     var _cfe = lstTickets[opcion];
-                    cfe = GeneradorCasosTest.GenerarNotaDebitoETicketCtaAj(_cfe, _cfe.ETck.Encabezado.IdDoc.Serie, _cfe.ETck.Encabezado.IdDoc.Nro.IntValue());
+                    cfe = GeneradorCasosTest.GenerarNotaDebitoETicketCtaAj(_cfe, _cfe.ETck.Encabezado.IdDoc.Serie, _cfe.ETck.Encabezado.IdDoc.Nro.IntValue);
                 }
             }
 
@@ -352,7 +352,7 @@ namespace GestionCFE.Controllers
                     var lstFacturas = (List<CFE>)System.Web.HttpContext.Current.Session["eFacturasCtaAj"];
                     var opcion = rnd.Next(0, lstFacturas.Count);
                     var _cfe = lstFacturas[opcion];
-                    cfe = GeneradorCasosTest.GenerarNotaCreditoEFacturaCtaAj(_cfe, _cfe.EFact.Encabezado.IdDoc.Serie, _cfe.EFact.Encabezado.IdDoc.Nro.IntValue());
+                    cfe = GeneradorCasosTest.GenerarNotaCreditoEFacturaCtaAj(_cfe, _cfe.EFact.Encabezado.IdDoc.Serie, _cfe.EFact.Encabezado.IdDoc.Nro.IntValue);
                 }
             }
             else if (tipoCFE == 143)
@@ -369,7 +369,7 @@ namespace GestionCFE.Controllers
                     var lstFacturas = (List<CFE>)System.Web.HttpContext.Current.Session["eFacturasCtaAj"];
                     var opcion = rnd.Next(0, lstFacturas.Count);
                     var _cfe = lstFacturas[opcion];
-                    cfe = GeneradorCasosTest.GenerarNotaDebitoEFacturaCtaAj(_cfe, _cfe.EFact.Encabezado.IdDoc.Serie, _cfe.EFact.Encabezado.IdDoc.Nro.IntValue());
+                    cfe = GeneradorCasosTest.GenerarNotaDebitoEFacturaCtaAj(_cfe, _cfe.EFact.Encabezado.IdDoc.Serie, _cfe.EFact.Encabezado.IdDoc.Nro.IntValue);
                 }
             }
             else if (tipoCFE == 151)
@@ -393,7 +393,7 @@ namespace GestionCFE.Controllers
                     var lstBoleta = (List<CFE>)System.Web.HttpContext.Current.Session["eBoletaCompra"];
                     var opcion = rnd.Next(0, lstBoleta.Count);
                     var _cfe = lstBoleta[opcion];
-                    cfe = GeneradorCasosTest.GenerarNotaCreditoEBoletaCompra(_cfe, _cfe.EBoleta.Encabezado.IdDoc.Serie, _cfe.EBoleta.Encabezado.IdDoc.Nro.IntValue());
+                    cfe = GeneradorCasosTest.GenerarNotaCreditoEBoletaCompra(_cfe, _cfe.EBoleta.Encabezado.IdDoc.Serie, _cfe.EBoleta.Encabezado.IdDoc.Nro.IntValue);
                 }
             }
             else if (tipoCFE == 153)
@@ -410,7 +410,7 @@ namespace GestionCFE.Controllers
                     var lstBoleta = (List<CFE>)System.Web.HttpContext.Current.Session["eBoletaCompra"];
                     var opcion = rnd.Next(0, lstBoleta.Count);
                     var _cfe = lstBoleta[opcion];
-                    cfe = GeneradorCasosTest.GenerarNotaDebitoEBoletaCompra(_cfe, _cfe.EBoleta.Encabezado.IdDoc.Serie, _cfe.EBoleta.Encabezado.IdDoc.Nro.IntValue());
+                    cfe = GeneradorCasosTest.GenerarNotaDebitoEBoletaCompra(_cfe, _cfe.EBoleta.Encabezado.IdDoc.Serie, _cfe.EBoleta.Encabezado.IdDoc.Nro.IntValue);
                 }
             }
 

@@ -23,6 +23,8 @@ using PurchaseResponse = GestionCFE.POSInterfaceService.PurchaseResponse;
 using PurchaseVoidRequest = GestionCFE.POSInterfaceService.PurchaseVoidRequest;
 using PurchaseVoidResponse = GestionCFE.POSInterfaceService.PurchaseVoidResponse;
 using ReverseResponse = GestionCFE.POSInterfaceService.ReverseResponse;
+// The Lannora POS is reached through the same POS interface proxy (POSInterfaceService), at its own URL.
+using POSLannora = GestionCFE.POSInterfaceService;
 
 namespace GestionCFE.Controllers
 {
@@ -31,7 +33,7 @@ namespace GestionCFE.Controllers
   public class PosController : ApiController
   {
     public static POSInterfaceServiceClient client { get; set; }
-    public static GestionCFE.POSLannora.POSInterfaceServiceClient clientLannora { get; set; }
+    public static POSLannora.POSInterfaceServiceClient clientLannora { get; set; }
 
     public PosController()
     {
@@ -67,7 +69,7 @@ namespace GestionCFE.Controllers
 
           Logger.Instance.Log(LogType.Info, string.Format("Url LannoraPos:" + url));
 
-          clientLannora = new GestionCFE.POSLannora.POSInterfaceServiceClient(
+          clientLannora = new POSLannora.POSInterfaceServiceClient(
             new System.ServiceModel.BasicHttpBinding() { Security = new System.ServiceModel.BasicHttpSecurity() { Mode = System.ServiceModel.BasicHttpSecurityMode.Transport } },
             new System.ServiceModel.EndpointAddress(url));
         }
@@ -86,11 +88,11 @@ namespace GestionCFE.Controllers
       TipoPOS tipo = (TipoPOS)System.Web.HttpContext.Current.Session["TipoPOS"];
       switch (tipo)
       {
-        case TipoPOS.LANNORA:
+        case TipoPOS.Lannora:
         {
           return ProcessFinancialPurchaseLannora(request);
         }
-        case TipoPOS.MISANEX:
+        case TipoPOS.Pos2000:
         {
           return ProcessFinancialPurchaseMisanex(request);
         }
@@ -140,7 +142,7 @@ namespace GestionCFE.Controllers
         return response;
       }
 
-      if ((FormaPago?)cfeEmitido.FormaPago == FormaPago.CreditoVencimiento)
+      if ((FormaPago?)cfeEmitido.FormaPago == FormaPago.Credito)
       {
         response.Success = false;
         response.Message = "No se puede pagar un comprobante a crédito con el POS";
@@ -172,8 +174,8 @@ namespace GestionCFE.Controllers
           Quotas = 0,
           Plan = empresa.PosPlan.Value,
           Currency = cfeEmitido.TipoMoneda == "UYU" ? "858" : "858",
-          TaxRefound = 0,
-          AmountToApplyTax = Math.Round(Math.Round(((decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
+          TaxRefund = 0,
+          TaxableAmount = Math.Round(Math.Round(((decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
                                           (decimal)cfeEmitido.MontoNetoIvaTasaBasica.GetValueOrDefault() +
                                           (decimal)cfeEmitido.MontoNetoIvaTasaMinima.GetValueOrDefault()), 2) * 100)
             .ToString(),
@@ -187,7 +189,7 @@ namespace GestionCFE.Controllers
             (decimal)cfeEmitido.TotalIvaTasaBasica.GetValueOrDefault() +
             (decimal)cfeEmitido.TotalIvaTasaMinima.GetValueOrDefault(), 2) * 100).ToString() != "0" &&
             (cfeEmitido.Receptor == null || (cfeEmitido.Receptor.TipoDocRecep.GetValueOrDefault() != 2)))
-          request1.TaxRefound = empresa.TaxRefund.GetValueOrDefault();
+          request1.TaxRefund = empresa.TaxRefund.GetValueOrDefault();
 
         POSLannora.PurchaseResponse result = clientLannora.processFinancialPurchase(request1);
 
@@ -195,14 +197,14 @@ namespace GestionCFE.Controllers
         ConfirmPurchase conf = new ConfirmPurchase
         {
           IVAAmount = request1.IVAAmount,
-          TaxableAmount = request1.AmountToApplyTax,
+          TaxableAmount = request1.TaxableAmount,
           InvoiceAmount = request1.InvoiceAmount,
           Amount = request1.Amount,
           Quotas = request1.Quotas,
           Plan = request1.Plan,
           Currency = request1.Currency,
           InvoiceNumber = request1.InvoiceNumber,
-          TaxRefound = request1.TaxRefound,
+          TaxRefound = request1.TaxRefund,
           MidesAmount = Math.Round(Math.Round((decimal)cfeEmitido.MontoNetoIvaTasaBasica.GetValueOrDefault() +
                                     (decimal)cfeEmitido.MontoNetoIvaTasaMinima.GetValueOrDefault() +
                                     (decimal)cfeEmitido.MontoNoGravado.GetValueOrDefault(), 2) * 100).ToString(),
@@ -212,9 +214,9 @@ namespace GestionCFE.Controllers
 
         return new PosResponse
         {
-          STransactionId = result.TransacctionId.ToString(),
+          STransactionId = result.TransactionId.ToString(),
           TransactionDateTime = transactionDate,
-          TransactionId = result.TransacctionId.ToString(),
+          TransactionId = result.TransactionId.ToString(),
           PosID = terminal,
           SystemId = empresa.SystemId,
           Branch = sucursal.CodigoComercio,
@@ -286,7 +288,7 @@ namespace GestionCFE.Controllers
         return response;
       }
 
-      if ((FormaPago?) cfeEmitido.FormaPago == FormaPago.CreditoVencimiento)
+      if ((FormaPago?) cfeEmitido.FormaPago == FormaPago.Credito)
       {
         response.Success = false;
         response.Message = "No se puede pagar un comprobante a crédito con el POS";
@@ -523,12 +525,12 @@ namespace GestionCFE.Controllers
       TipoPOS tipo = (TipoPOS)System.Web.HttpContext.Current.Session["TipoPOS"];
       switch (tipo)
       {
-        case TipoPOS.LANNORA:
+        case TipoPOS.Lannora:
         {
           return ProcessFinancialPurchaseQueryLannora(posId, systemId, branch, clientAppId, transactionId,
             sTransactionId, transactionDateTime, idCfeEmitido);
         }
-        case TipoPOS.MISANEX:
+        case TipoPOS.Pos2000:
         {
           return ProcessFinancialPurchaseQueryMisanex(posId, systemId, branch, clientAppId, transactionId,
             sTransactionId, transactionDateTime, idCfeEmitido);
@@ -556,7 +558,7 @@ namespace GestionCFE.Controllers
                                                           UserId = usuario.Login,
                                                           TransactionDateTimeyyyyMMddHHmmssSSS =
                                                             transactionDateTime,
-                                                          TransacctionId = long.Parse(transactionId)
+                                                          TransactionId = long.Parse(transactionId)
                                                         });
 
         Logger.Instance.Log(LogType.Debug,
@@ -577,7 +579,7 @@ namespace GestionCFE.Controllers
             ClientAppId = clientAppId,
             UserId = usuario.Login,
             TransactionDateTimeyyyyMMddHHmmssSSS = transactionDateTime,
-            TransacctionId = long.Parse(transactionId)
+            TransactionId = long.Parse(transactionId)
           });
           string resultadoReverso = reverseResponse.ResponseCode == 0
             ? "Reverso realizado"
@@ -601,7 +603,7 @@ namespace GestionCFE.Controllers
         {
           if (!confirmPurchase.Confirmed)
           {
-            if (response.AcquirerId == "57" && response.Issuer == "57")
+            if (response.Acquirer == 57 && response.Issuer == 57)
             {
               Logger.Instance.Log(LogType.Debug,
                 string.Format("Confirmación MIDES: TransactionId: {0}, solicitado por: {1}, monto: {2}",
@@ -619,14 +621,14 @@ namespace GestionCFE.Controllers
                 ClientAppId = clientAppId,
                 UserId = usuario.Login,
                 TransactionDateTimeyyyyMMddHHmmssSSS = transactionDateTime,
-                TransacctionId = long.Parse(transactionId),
-                TaxRefound = confirmPurchase.TaxRefound,
+                TransactionId = long.Parse(transactionId),
+                TaxRefund = confirmPurchase.TaxRefound,
                 Amount = confirmPurchase.Amount,
                 Quotas = confirmPurchase.Quotas,
                 Plan = confirmPurchase.Plan,
                 Currency = confirmPurchase.Currency,
                 InvoiceNumber = confirmPurchase.InvoiceNumber,
-                AmountToApplyTax = confirmPurchase.TaxableAmount,
+                TaxableAmount = confirmPurchase.TaxableAmount,
                 InvoiceAmount = confirmPurchase.InvoiceAmount
               });
             if (resultConf.ResponseCode == 10)
@@ -662,7 +664,7 @@ namespace GestionCFE.Controllers
                                           {
                                             PosPlan = response.Plan,
                                             TransactionId = long.Parse(transactionId),
-                                            Acquirer = response.AcquirerId != null ? int.Parse(response.AcquirerId) : (int?) null,
+                                            Acquirer = response.Acquirer,
                                             AuthorizationCode = response.AuthorizationCode,
                                             Batch = response.Batch,
                                             CardAccountType = response.CardAccountType,
@@ -671,7 +673,7 @@ namespace GestionCFE.Controllers
                                             Currency = response.Currency,
                                             ExpirationDate = response.ExpirationDate,
                                             IdCfeEmitido = idCfeEmitido,
-                                            Issuer = response.Issuer != null ? int.Parse(response.Issuer) : (int?) null,
+                                            Issuer = response.Issuer,
                                             PosResponseCode = response.PosResponseCode,
                                             Quota = response.Quota,
                                             TaxAmount = response.TaxAmount,
@@ -681,9 +683,9 @@ namespace GestionCFE.Controllers
                                             TransactionDate = response.TransactionDate,
                                             TransactionHour = response.TransactionHour,
                                             TransactionString = sTransactionId,
-                                            TransactionType = response.TransaccionType,
+                                            TransactionType = response.TransactionType,
                                             PosID = response.PosID,
-                                            TipoPos = TipoPOS.LANNORA
+                                            TipoPos = TipoPOS.Lannora
                                           };
           transaccionPos.Insert();
           System.Web.HttpContext.Current.Session["ResultsConfirm"] = null;
@@ -840,7 +842,7 @@ namespace GestionCFE.Controllers
                                             TransactionString = sTransactionId,
                                             TransactionType = response.TransactionType,
                                             PosID = response.PosID,
-                                            TipoPos = TipoPOS.MISANEX
+                                            TipoPos = TipoPOS.Pos2000
                                           };
           transaccionPos.Insert();
           System.Web.HttpContext.Current.Session["ResultsConfirm"] = null;
@@ -880,12 +882,12 @@ namespace GestionCFE.Controllers
       TipoPOS tipo = (TipoPOS)System.Web.HttpContext.Current.Session["TipoPOS"];
       switch (tipo)
       {
-        case TipoPOS.LANNORA:
+        case TipoPOS.Lannora:
         {
           return CancelFinancialPurchaseLannora(posId, systemId, branch, clientAppId, transactionId,
             sTransactionId, transactionDateTime);
         }
-        case TipoPOS.MISANEX:
+        case TipoPOS.Pos2000:
         {
           return CancelFinancialPurchaseMisanex(posId, systemId, branch, clientAppId, transactionId,
             sTransactionId, transactionDateTime);
@@ -914,7 +916,7 @@ namespace GestionCFE.Controllers
           ClientAppId = clientAppId,
           UserId = usuario.Login,
           TransactionDateTimeyyyyMMddHHmmssSSS = transactionDateTime,
-          TransacctionId = long.Parse(transactionId)
+          TransactionId = long.Parse(transactionId)
         });
 
         POSLannora.CancelPurchaseResponse response = task;
@@ -979,11 +981,11 @@ namespace GestionCFE.Controllers
       TipoPOS tipo = (TipoPOS)System.Web.HttpContext.Current.Session["TipoPOS"];
       switch (tipo)
       {
-        case TipoPOS.LANNORA:
+        case TipoPOS.Lannora:
         {
           return ProcessNotaCreditoLannora(request);
         }
-        case TipoPOS.MISANEX:
+        case TipoPOS.Pos2000:
         {
           return ProcessNotaCreditoMisanex(request);
         }
@@ -1024,7 +1026,7 @@ namespace GestionCFE.Controllers
         return response;
       }
 
-      if ((FormaPago?) cfeEmitido.FormaPago == FormaPago.CreditoVencimiento)
+      if ((FormaPago?) cfeEmitido.FormaPago == FormaPago.Credito)
       {
         response.Success = false;
         response.Message = "No se puede pagar un comprobante a crédito con el POS";
@@ -1059,7 +1061,7 @@ namespace GestionCFE.Controllers
 
       TransaccionPos transaccion = transaccionPosList[0];
 
-      if (transaccion.TipoPos.GetValueOrDefault() != TipoPOS.LANNORA)
+      if (transaccion.TipoPos.GetValueOrDefault() != TipoPOS.Lannora)
       {
         response.Success = false;
         response.Message = "No se puede devolver el monto del pago del comprobante original mediante el POS";
@@ -1088,7 +1090,7 @@ namespace GestionCFE.Controllers
         {
           foreach (var transaction in response1.Transactions)
           {
-            if ((transaction.Ticket == ticket) && (transaction.AcquirerId == acquirer.ToString()))
+            if ((transaction.Ticket == ticket) && (transaction.Acquirer == acquirer))
             {
               ticketFound = true;
             }
@@ -1159,7 +1161,7 @@ namespace GestionCFE.Controllers
         return response;
       }
 
-      if ((FormaPago?) cfeEmitido.FormaPago == FormaPago.CreditoVencimiento)
+      if ((FormaPago?) cfeEmitido.FormaPago == FormaPago.Credito)
       {
         response.Success = false;
         response.Message = "No se puede pagar un comprobante a crédito con el POS";
@@ -1194,7 +1196,7 @@ namespace GestionCFE.Controllers
 
       TransaccionPos transaccion = transaccionPosList[0];
 
-      if (transaccion.TipoPos.GetValueOrDefault() == TipoPOS.LANNORA)
+      if (transaccion.TipoPos.GetValueOrDefault() == TipoPOS.Lannora)
       {
         response.Success = false;
         response.Message = "No se puede devolver el monto del pago del comprobante original mediante el POS";
@@ -1311,7 +1313,7 @@ namespace GestionCFE.Controllers
         return new PosResponse
                {
                  TransactionDateTime = transactionDate,
-                 TransactionId = result.TransacctionId.ToString(),
+                 TransactionId = result.TransactionId.ToString(),
                  PosID = transaccion.PosID,
                  SystemId = empresa.SystemId,
                  Branch = sucursal.CodigoComercio,
@@ -1441,7 +1443,7 @@ namespace GestionCFE.Controllers
                         Plan = empresa.PosPlan.Value,
                         Currency = cfeEmitido.TipoMoneda == "UYU" ? "858" : "858",
                         TaxRefund = int.Parse(transaccion.TaxRefund.Substring(0,1)),
-                        AmountToApplyTax = Math.Round(Math.Round(((decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
+                        TaxableAmount = Math.Round(Math.Round(((decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
                                                       (decimal)cfeEmitido.MontoNetoIvaTasaBasica.GetValueOrDefault() +
                                                       (decimal)cfeEmitido.MontoNetoIvaTasaMinima.GetValueOrDefault()), 2) * 100).ToString(),
                         InvoiceAmount = Math.Round(Math.Round((decimal) cfeEmitido.MontoTotalAPagar, 2) * 100).ToString(),
@@ -1464,7 +1466,7 @@ namespace GestionCFE.Controllers
         return new PosResponse
                {
                  TransactionDateTime = transactionDate,
-                 TransactionId = result.TransacctionId.ToString(),
+                 TransactionId = result.TransactionId.ToString(),
                  PosID = terminal,
                  SystemId = empresa.SystemId,
                  Branch = sucursal.CodigoComercio,

@@ -444,7 +444,7 @@ namespace GestionCFE.Controllers
 
                 var res = productoVM.producto.Import(esAutofactura, idListaPrecios);
 
-                resultado.resultado = res == BelreVex.Cfe.Common.Entities.ResultadoImportacion.Ok ? ImportacionController.ResultadoImportacion.Ok : ImportacionController.ResultadoImportacion.Error;
+                resultado.resultado = (ImportacionController.ResultadoImportacion)res; // Insertado and Actualizado have the same values in both enums
             }
             catch (Exception ex)
             {

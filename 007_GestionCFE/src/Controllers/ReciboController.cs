@@ -556,7 +556,7 @@ namespace GestionCFE.Controllers
                 var itemNuevo = new Item_Det_Fact
                 {
                     NroLinDet = item,
-                    IndFact = esCorreccion ? Item_Det_FactIndFact.Item7 : Item_Det_FactIndFact.Item6,
+                    IndFact = esCorreccion ? Item_Det_FactIndFact.n7 : Item_Det_FactIndFact.n6,
                     NomItem = cfeCobranza.Descripcion,
                     Cantidad = 1,
                     UniMed = "N/A",
@@ -582,7 +582,7 @@ namespace GestionCFE.Controllers
                 {
                     string description;
                     ReferenciaA referenciaA = null;
-                    if (cfeCobranza.Referencias[i].TipoReferenciado == BelreVex.Cfe.Common.TipoReferencia.ANTICIPO)
+                    if (cfeCobranza.Referencias[i].TipoReferenciado == BelreVex.Cfe.Common.TipoReferencia.AnticipoCliente)
                     {
                         description = "REN-Recibo de Anticipo";
                     }
@@ -623,7 +623,7 @@ namespace GestionCFE.Controllers
                     var itemNuevo = new Item_Det_Fact
                     {
                         NroLinDet = item,
-                        IndFact = esCorreccion ? Item_Det_FactIndFact.Item7 : Item_Det_FactIndFact.Item6,
+                        IndFact = esCorreccion ? Item_Det_FactIndFact.n7 : Item_Det_FactIndFact.n6,
                         NomItem = description,
                         Cantidad = 1,
                         UniMed = "N/A",
@@ -672,7 +672,7 @@ namespace GestionCFE.Controllers
                     var refHeader = new ReferenciaA
                     {
                         NroLinRef = 1,
-                        IndGlobal = Cylarix.LibUcfe.Xml.Enumerations.ReferenciaA_IndGlobal.Item1,
+                        IndGlobal = Cylarix.LibUcfe.Xml.Enumerations.ReferenciaA_IndGlobal.n1,
                         RazonRef = "Total CFE a Cobrar"
                     };
 
@@ -688,7 +688,7 @@ namespace GestionCFE.Controllers
                     var refHeader = new ReferenciaA
                     {
                         NroLinRef = 1,
-                        IndGlobal = Cylarix.LibUcfe.Xml.Enumerations.ReferenciaA_IndGlobal.Item1,
+                        IndGlobal = Cylarix.LibUcfe.Xml.Enumerations.ReferenciaA_IndGlobal.n1,
                         RazonRef = "Total CFE a Cobrar"
                     };
 
@@ -707,7 +707,7 @@ namespace GestionCFE.Controllers
                 var itemNuevo = new Item_Det_Fact
                 {
                     NroLinDet = item,
-                    IndFact = esCorreccion ? Item_Det_FactIndFact.Item7 : Item_Det_FactIndFact.Item6,
+                    IndFact = esCorreccion ? Item_Det_FactIndFact.n7 : Item_Det_FactIndFact.n6,
                     NomItem = "Otro",
                     Cantidad = 1,
                     UniMed = "N/A",
@@ -784,11 +784,11 @@ namespace GestionCFE.Controllers
                     cfe.EFact = new EFact();
                     var encabezadoFact = cfe.EFact.Encabezado.IdDoc;
 
-                    encabezadoFact.IndCobPropia = Cylarix.LibUcfe.Xml.Enumerations.IndCobPropiaType.Item1;
+                    encabezadoFact.IndCobPropia = Cylarix.LibUcfe.Xml.Enumerations.IndCobPropiaType.n1;
                     encabezadoFact.IsValidIndCobPropia = true;
-                    encabezadoFact.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_TipoCFE.Item111;
+                    encabezadoFact.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_TipoCFE.n111;
                     encabezadoFact.FchEmis.SetDate(cfeCobranza.Fecha); //DateTime "yyyy-MM-dd"
-                    encabezadoFact.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_FmaPago.Item1;
+                    encabezadoFact.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_FmaPago.n1;
                     SetDatosCasaMatriz(cfe, empresa, sucursal);
                     SetDatosFact(cfe, cliente, cfeCobranza);
                     SetTotales(cfe, cfeCobranza, tipoCambio, esCorreccion);
@@ -804,11 +804,11 @@ namespace GestionCFE.Controllers
                     cfe.ETck = new ETck();
                     var encabezadoTck = cfe.ETck.Encabezado.IdDoc;
 
-                    encabezadoTck.IndCobPropia = Cylarix.LibUcfe.Xml.Enumerations.IndCobPropiaType.Item1;
+                    encabezadoTck.IndCobPropia = Cylarix.LibUcfe.Xml.Enumerations.IndCobPropiaType.n1;
                     encabezadoTck.IsValidIndCobPropia = true;
-                    encabezadoTck.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_TipoCFE.Item101;
+                    encabezadoTck.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_TipoCFE.n101;
                     encabezadoTck.FchEmis.SetDate(cfeCobranza.Fecha); //DateTime "yyyy-MM-dd"
-                    encabezadoTck.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_FmaPago.Item1;
+                    encabezadoTck.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_FmaPago.n1;
                     SetDatosCasaMatriz(cfe, empresa, sucursal);
                     SetDatosTck(cfe, cliente, cfeCobranza);
                     SetTotales(cfe, cfeCobranza, tipoCambio, esCorreccion);

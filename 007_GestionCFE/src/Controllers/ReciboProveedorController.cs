@@ -383,7 +383,7 @@ namespace GestionCFE.Controllers
             {
                 det = new Cylarix.LibUcfe.Xml.Item_Det_Fact();
                 det.NroLinDet = nroLinDet;
-                det.IndFact = esNotaCredito ? Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item11 : Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item5;
+                det.IndFact = esNotaCredito ? Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n11 : Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n5;
                 det.NomItem = recibo.Descripcion;
                 det.Cantidad = 1;
                 det.UniMed = "N/A";
@@ -423,7 +423,7 @@ namespace GestionCFE.Controllers
 
                     det = new Cylarix.LibUcfe.Xml.Item_Det_Fact();
                     det.NroLinDet = nroLinDet;
-                    det.IndFact = esNotaCredito ? Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item11 : Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item5;
+                    det.IndFact = esNotaCredito ? Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n11 : Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n5;
                     det.NomItem = nombreItem;
                     det.Cantidad = 1;
                     det.UniMed = "N/A";
@@ -487,7 +487,7 @@ namespace GestionCFE.Controllers
                 montoItem = montoItem > 0 ? (recibo.Monto - montoEnDetallesMasReferencias) : 0;
                 det = new Cylarix.LibUcfe.Xml.Item_Det_Fact();
                 det.NroLinDet = nroLinDet;
-                det.IndFact = esNotaCredito ? Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item11 : Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.Item5;
+                det.IndFact = esNotaCredito ? Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n11 : Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n5;
                 det.NomItem = "Otros conceptos";
                 det.Cantidad = 1;
                 det.UniMed = "N/A";
@@ -544,11 +544,11 @@ namespace GestionCFE.Controllers
                 case 101:
                     cfe.ETck = new Cylarix.LibUcfe.Xml.ETck();
                     var idDoc_Tck = cfe.ETck.Encabezado.IdDoc;
-                    idDoc_Tck.IndCobPropia=Cylarix.LibUcfe.Xml.Enumerations.IndCobPropiaType.Item1;
+                    idDoc_Tck.IndCobPropia=Cylarix.LibUcfe.Xml.Enumerations.IndCobPropiaType.n1;
                     idDoc_Tck.IsValidIndCobPropia=true;
-                    idDoc_Tck.TipoCFE=Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_TipoCFE.Item101;
+                    idDoc_Tck.TipoCFE=Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_TipoCFE.n101;
                     idDoc_Tck.FchEmis.SetDate(recibo.Fecha);
-                    idDoc_Tck.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_FmaPago.Item1;
+                    idDoc_Tck.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_FmaPago.n1;
                     completarEncabezadoEmisor(cfe, empresa, sucursal);
                     completarEncabezadoReceptor_ETck(cfe, cliente, recibo);
                     completarEncabezadoTotales(cfe, recibo, tipoCambio, esNotaCredito);
@@ -557,11 +557,11 @@ namespace GestionCFE.Controllers
                 case 111:
                     cfe.EFact = new Cylarix.LibUcfe.Xml.EFact();
                     var idDoc_Fact = cfe.EFact.Encabezado.IdDoc;
-                    idDoc_Fact.IndCobPropia=Cylarix.LibUcfe.Xml.Enumerations.IndCobPropiaType.Item1;
+                    idDoc_Fact.IndCobPropia=Cylarix.LibUcfe.Xml.Enumerations.IndCobPropiaType.n1;
                     idDoc_Fact.IsValidIndCobPropia=true;
-                    idDoc_Fact.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_TipoCFE.Item111;
+                    idDoc_Fact.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_TipoCFE.n111;
                     idDoc_Fact.FchEmis.SetDate(recibo.Fecha);
-                    idDoc_Fact.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_FmaPago.Item1;
+                    idDoc_Fact.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_FmaPago.n1;
                     completarEncabezadoEmisor(cfe, empresa, sucursal);
                     completarEncabezadoReceptor_Fact(cfe, cliente, recibo);
                     completarEncabezadoTotales(cfe, recibo, tipoCambio, esNotaCredito);

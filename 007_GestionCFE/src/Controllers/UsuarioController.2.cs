@@ -247,6 +247,9 @@ namespace GestionCFE.Controllers
 
                 FormsAuthentication.SetAuthCookie(username, false);
                 Session[Constants.SessionUsuario] = usuario;
+                // The names the POS, Mercado Libre and account screens read the signed-in user under.
+                Session["UsuarioIniciado"] = usuario;
+                Session["CurrentUsuario"] = usuario;
                 Session[Constants.SessionPermisos] = usuario.GetFeatures();
 
                 strLog = string.Format("Usuario '{0}' logueado!", username);
@@ -260,7 +263,12 @@ namespace GestionCFE.Controllers
                         Session[Constants.ViewBagInstalacionesQuePuedeAcceder] = (new[] { inst }).ToList();
                 }
 
-                if (usuario.RutEmpresa != null) Session[Constants.ViewBagIdEmpresa] = Empresa.Get(usuario.RutEmpresa).Id;
+                if (usuario.RutEmpresa != null)
+                {
+                    Empresa empresaUsuario = Empresa.Get(usuario.RutEmpresa);
+                    Session[Constants.ViewBagIdEmpresa] = empresaUsuario.Id;
+                    Session["TipoPOS"] = empresaUsuario.TipoPos; // the POS kind PosController dispatches on
+                }
                 ReGenerateSessionId();
                 stopwatch.Stop();
                 Session[Constants.LoginExecutionTime] = stopwatch.Elapsed;

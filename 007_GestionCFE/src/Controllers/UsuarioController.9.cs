@@ -300,7 +300,7 @@ namespace GestionCFE.Controllers
                 // always gets an array.
                 if (usuarios != null)
                 {
-                    usuarios.ForEach(us => retorno.rows.Add(new UsuarioVM() { Apellidos = us.Apellidos, Bloqueado = us.Bloqueado, Email = us.Email, Login = us.Login, Nombres = us.Nombres, Tipo = us.Tipo.ToString(), RutEmpresa = us.RutEmpresa, Id = us.Id }));
+                    usuarios.ForEach(us => retorno.rows.Add(new UsuarioVM() { Apellidos = us.Apellidos, Bloqueado = us.Bloqueado, Email = us.Email, Login = us.Login, Nombres = us.Nombres, Tipo = us.Tipo, RutEmpresa = us.RutEmpresa }));
                 }
                 retorno.total = cantidadTotal;
 

@@ -49,6 +49,24 @@ namespace GestionCFE.Utils
                 if (!permitidas.Contains(rut)) throw new UnauthorizedAccessException("No está autorizado a acceder a la empresa " + rut + ".");
         }
 
+        /// <summary>
+        /// Throws UnauthorizedAccessException unless the session's user is a system administrator
+        /// or every installation id given is one the login let it choose; none given checks none.
+        /// </summary>
+        public static void autorizarInstancias(string[] instalaciones)
+        {
+            var session = HttpContext.Current?.Session;
+            var usuario = session?[Constants.SessionUsuario] as Usuario;
+            if (usuario == null) throw new UnauthorizedAccessException("No hay usuario en la sesión.");
+            if (usuario.Tipo == TipoUsuario.AdministradorDelSistema || instalaciones == null) return;
+            var permitidas = new HashSet<string>();
+            if (session[Constants.InstalacionSesion] is InstalacionUcfe actual) permitidas.Add(actual.Id);
+            if (session[Constants.ViewBagInstalacionesQuePuedeAcceder] is IEnumerable<InstalacionUcfe> lista)
+                permitidas.UnionWith(lista.Select(i => i.Id));
+            foreach (var id in instalaciones)
+                if (!permitidas.Contains(id)) throw new UnauthorizedAccessException("No está autorizado a acceder a la instalación " + id + ".");
+        }
+
         /// <summary>autorizarEmpresas for the company of this id; no id names no company to check.</summary>
         public static void autorizarEmpresa(int? idEmpresa)
         {

@@ -33,5 +33,33 @@ namespace GestionCFE.Utils
         /// <summary>Answers of the recurring-billing actions: empty when there was no error, else the message.</summary>
         public const string No_hay_error = "";
         public const string Hubo_un_error = "Hubo un error";
+
+        /// <summary>Session keys under the names the received-CFE, home and company screens read: the login's user and company keys (portal).</summary>
+        public const string SESSION_USUARIO = BelreVex.Cfe.Common.Constants.SessionUsuario;
+        public const string SesUsuario = BelreVex.Cfe.Common.Constants.SessionUsuario;
+        public const string Session_Usuario = BelreVex.Cfe.Common.Constants.SessionUsuario;
+        public const string SESSION_KEY_LOGGED_USER = BelreVex.Cfe.Common.Constants.SessionUsuario;
+        public const string SESSION_EMPRESA = BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa;
+        public const string SesIdEmpresa = BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa;
+        public const string SESSION_KEY_EMPRESA_ACCEDIDA_ID = BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa;
+        public const string SesEmpresaSeleccionada = BelreVex.Cfe.Common.Constants.EmpresaSesion;
+        public const string SesInstalacion = BelreVex.Cfe.Common.Constants.InstalacionSesion;
+        public const string SesEmpresasInstalacionesUcfe = BelreVex.Cfe.Common.Constants.ViewBagEmpresasQuePuedeAcceder;
+        /// <summary>The mail account's OAuth refresh token the company screen saves (its own key).</summary>
+        public const string Session_OauthRefreshToken = "OauthRefreshToken";
+        /// <summary>Cache key of the news feed the home page shows.</summary>
+        public const string NoticiasDesdePublicidadFeedUrl = "NoticiasDesdePublicidadFeedUrl";
+        /// <summary>Company parameters (ParametroNvDeEmpresa) of the welcome guide: whether it shows, and the step it is at.</summary>
+        public const string ParamBienvenidaMostrarID = "BienvenidaMostrar";
+        public const string ParamBienvenidaPasoSeccion = "BienvenidaPasoSeccion";
+        /// <summary>Content types of the PDF and text downloads.</summary>
+        public const string EXTENSION_ARCHIVO_PDF = "application/pdf";
+        public const string EXTENSION_ARCHIVO_TXT = "text/plain";
+        /// <summary>Keys and message of the receipt screens (pos: ReciboController, ReciboProveedorController): the login's user and company, the print format and request of the receipt just issued, and the general error text.</summary>
+        public const string sesion_Usuario = BelreVex.Cfe.Common.Constants.SessionUsuario;
+        public const string idEmpresa = BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa;
+        public const string sesion_TipoCfeImprimirEmpresa = "TipoCfeImprimirEmpresa";
+        public const string SESSION_REQUERIMIENTO_PARA_UCFE = "RequerimientoParaUcfe";
+        public const string MensajeBase = "Ocurrió un error inesperado. Intente nuevamente.";
     }
 }

@@ -188,6 +188,10 @@ namespace GestionCFE
     {
         public const string SimboloPesos = " $";
         public const string Separator = " - ";
+        /// <summary>Session keys of the home page: the login's user and company id (portal).</summary>
+        public const string Session_User = Constants.SessionUsuario;
+        public const string Session_EmpresaCodigo = Constants.ViewBagIdEmpresa;
+        public const string MensajeErrorGeneral = "Ocurrió un error inesperado.";
     }
 
     /// <summary>What a screen shows, and the browser sends back, in place of a stored secret (the mark SucursalController gives its passwords).</summary>

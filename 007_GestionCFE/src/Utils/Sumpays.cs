@@ -18,6 +18,18 @@ namespace GestionCFE.Utils
             return response != null && response.Debts.TryGetValue("UYU", out var debt) ? debt : null;
         }
 
+        /// <summary>The service's connect token (portal: HomeController.3).</summary>
+        public static string GetConnectTokenAsync(string endpoint, string clientSecret)
+        {
+            throw new InvalidOperationException("El servicio de suscripciones no está disponible.");
+        }
+
+        /// <summary>The customer's sign-in token for the billing site (portal: HomeController.3).</summary>
+        public static string GetAsmTokenAsync(string endpoint, string connectToken, string rut, string login)
+        {
+            throw new InvalidOperationException("El servicio de suscripciones no está disponible.");
+        }
+
         public static void PostCustomFieldValues(string endpoint, string clientSecret, int subscriptionId, UpdateSubscriptionIntegrationDto data)
         {
             throw new InvalidOperationException("El servicio de suscripciones no está disponible.");

@@ -17,6 +17,9 @@ namespace BelreVex.Cfe.Common.Entities
     {
         public CfeEmitido() : base() { }
 
+        /// <summary>The id AnularCfeEmitido answers when no voided CFE was stored (the DAL's insert returned -1).</summary>
+        public const long DB_ID_FAILED_VALUE = -1;
+
         /// <summary>
         /// Sets only Id. Other properties stay at their defaults until the entity is loaded through
         /// one of the Get methods.

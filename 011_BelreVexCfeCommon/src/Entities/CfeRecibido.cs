@@ -186,7 +186,7 @@ namespace BelreVex.Cfe.Common.Entities
             return EntityServices.GetCfeRecibidoByUuid(idEmpresa, uuid, getAdenda, getXml, cargarPropiedadesExtendidas);
         }
 
-        public static CfeRecibido Get(Int32 idEmpresa, String rutEmisor, CfeTypes tipoCfe, String serie, Int32 numero, Boolean getAdenda, Boolean getXml, Boolean cargarPropiedadesExtendidas = false)
+        public static CfeRecibido Get(Int32 idEmpresa, String rutEmisor, CfeTypes tipoCfe, String serie, Int32 numero, Boolean getAdenda, Boolean getXml = false, Boolean cargarPropiedadesExtendidas = false)
         {
             return EntityServices.GetCfeRecibidoByTipoSerieNumero(idEmpresa, rutEmisor, tipoCfe, serie, numero, getAdenda, getXml, cargarPropiedadesExtendidas);
         }

@@ -10,6 +10,9 @@ namespace BelreVex.Cfe.Common.Entities
         Usuario
         ,
         // A company with no policy of its own (007 EmpresaController.cs:311).
-        SinPolitica
+        SinPolitica,
+        // Names 007 ApiUsuarioController uses: the user's own policy, and none configured.
+        ENTIDAD = Usuario,
+        SIN_CONFIGURAR = SinPolitica
     }
 }

@@ -11,6 +11,10 @@ namespace BelreVex.Cfe.Common.Entities
     [DataContract]
     public class Producto : EntityBase
     {
+        /// <summary>The branch whose stock an update or delete of the product refers to (007 ProductController sets it from the session).</summary>
+        [DataMember]
+        public int? IdSucursalOrigenStock { get; set; }
+
         [DataMember]
         public long Id { get; set; }
 
@@ -175,7 +179,7 @@ namespace BelreVex.Cfe.Common.Entities
             return EntityServices.BuscarProductos(filtro);
         }
 
-        public static Producto BuscarProductoPorCodigoNombre(int idEmpresa, string codigo, string nombre, int? idSucursal = default(int?), bool? cargarRetenciones = false)
+        public static Producto BuscarProductoPorCodigoNombre(int idEmpresa, string codigo, string nombre = null, int? idSucursal = default(int?), bool? cargarRetenciones = false)
         {
             return EntityServices.BuscarProductoPorCodigoNombre(idEmpresa, codigo, nombre, idSucursal, cargarRetenciones);
         }

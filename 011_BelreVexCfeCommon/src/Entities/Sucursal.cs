@@ -26,6 +26,10 @@ namespace BelreVex.Cfe.Common.Entities
         [DataMember]
         public int IdEmpresa { get; set; }
 
+        /// <summary>The branch's own price list, when it has one (007 ProductController: a client's list comes first, then the branch's, then the company's).</summary>
+        [DataMember]
+        public int? IdListaPrecios { get; set; }
+
         [DataMember]
         public string CodigoComercio { get; set; }
 

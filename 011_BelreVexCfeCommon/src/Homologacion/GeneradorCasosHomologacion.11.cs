@@ -9,7 +9,7 @@ namespace BelreVex.Cfe.Common.Homologacion
     /// Each method fills one fixed test receipt: a single detail line, any withholdings, and totals
     /// that must agree with that line to the cent.
     /// </summary>
-    public static class GeneradorCasosHomologacion
+    public static partial class GeneradorCasosHomologacion
     {
         /// <summary>
         /// Exempt line with three withholdings. Tasa is a percentage: 0.10 on 2803786.42 gives
@@ -24,14 +24,14 @@ namespace BelreVex.Cfe.Common.Homologacion
             // 5.8172 = 2823412.9232, so 2823412.92.
             Item_Det_Boleta item = new Item_Det_Boleta
             {
-                IndFact = Item_Det_Boleta_IndFact.Exenta,
+                IndFact = Item_Det_Boleta_IndFact.n7,
                 NroLinDet = 1,
                 NomItem = "Item exento",
                 Cantidad = 485356m,
                 UniMed = "unidad",
                 PrecioUnitario = 5.8172m,
                 MontoItem = 2823412.92m,
-                IndAgenteResp = Item_Det_Boleta_IndAgenteResp.No,
+                IndAgenteResp = Item_Det_Boleta_IndAgenteResp.R,
             };
 
             // Every withholding on the line shares the same subject amount, so each value is the
@@ -108,14 +108,14 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             Item_Det_Boleta item = new Item_Det_Boleta
             {
-                IndFact = Item_Det_Boleta_IndFact.NoGrabado_RetenedorIVA,
+                IndFact = Item_Det_Boleta_IndFact.n12,
                 NroLinDet = 1,
                 NomItem = "ITEM A RETENER IVA",
                 Cantidad = 3000,
                 UniMed = "unidad",
                 PrecioUnitario = 60,
                 MontoItem = 180000,
-                IndAgenteResp = Item_Det_Boleta_IndAgenteResp.No,
+                IndAgenteResp = Item_Det_Boleta_IndAgenteResp.R,
             };
             // Here the subject amount equals the final amount to pay: 180000 - 5412.22 =
             // 174587.78.
@@ -182,7 +182,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             Item_Det_Boleta item = new Item_Det_Boleta
             {
-                IndFact = Item_Det_Boleta_IndFact.NoGrabado,
+                IndFact = Item_Det_Boleta_IndFact.n12,
                 NroLinDet = 1,
                 NomItem = "Item no gravado",
                 Cantidad = 100,
@@ -209,14 +209,14 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             Item_Det_Boleta item = new Item_Det_Boleta
             {
-                IndFact = Item_Det_Boleta_IndFact.Exenta,
+                IndFact = Item_Det_Boleta_IndFact.n7,
                 NroLinDet = 1,
                 NomItem = "Item exento",
                 Cantidad = 4000,
                 UniMed = "unidad",
                 PrecioUnitario = 5.8172m,
                 MontoItem = 23268.8m,
-                IndAgenteResp = Item_Det_Boleta_IndAgenteResp.No,
+                IndAgenteResp = Item_Det_Boleta_IndAgenteResp.R,
             };
 
             // 23107.05 x 0.10% = 23.107, rounded to 23.11. The 0.20% and 0.40% rates give 46.2141
@@ -286,7 +286,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             Item_Det_Boleta item = new Item_Det_Boleta
             {
-                IndFact = Item_Det_Boleta_IndFact.NoGrabado,
+                IndFact = Item_Det_Boleta_IndFact.n12,
                 NroLinDet = 1,
                 NomItem = "Item no gravado",
                 Cantidad = 50,
@@ -316,7 +316,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             Item_Det_Boleta item = new Item_Det_Boleta
             {
-                IndFact = Item_Det_Boleta_IndFact.Exenta,
+                IndFact = Item_Det_Boleta_IndFact.n7,
                 NroLinDet = 1,
                 NomItem = "Item exento",
                 Cantidad = 2000m,
@@ -346,14 +346,14 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             Item_Det_Boleta item = new Item_Det_Boleta
             {
-                IndFact = Item_Det_Boleta_IndFact.Exenta,
+                IndFact = Item_Det_Boleta_IndFact.n7,
                 NroLinDet = 1,
                 NomItem = "Item exento",
                 Cantidad = 485356m,
                 UniMed = "unidad",
                 PrecioUnitario = 0.213m,
                 MontoItem = 103380.83m,
-                IndAgenteResp = Item_Det_Boleta_IndAgenteResp.No,
+                IndAgenteResp = Item_Det_Boleta_IndAgenteResp.R,
             };
 
             // The rates are applied to 102662.19: 102.66, 205.32 and 410.65 once rounded to cents.
@@ -425,7 +425,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             Item_Det_Boleta item = new Item_Det_Boleta
             {
-                IndFact = Item_Det_Boleta_IndFact.NoGrabado,
+                IndFact = Item_Det_Boleta_IndFact.n12,
                 NroLinDet = 1,
                 NomItem = "ITEM A RETENER IVA",
                 Cantidad = 10,
@@ -454,7 +454,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             Item_Det_Boleta item = new Item_Det_Boleta
             {
-                IndFact = Item_Det_Boleta_IndFact.NoGrabado,
+                IndFact = Item_Det_Boleta_IndFact.n12,
                 NroLinDet = 1,
                 NomItem = "Item no gravado",
                 Cantidad = 10,
@@ -484,7 +484,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new ReferenciaA
             {
                 NroLinRef = 1,
-                TpoDocRef = CFEType._eTicketNotaDeCredito,
+                TpoDocRef = CFEType.n102,
                 IsValidTpoDocRef = true,
                 Serie = "998",
                 IsValidSerie = true,

@@ -2,14 +2,12 @@ using System;
 using System.Text;
 using Cylarix.LibUcfe.Xml;
 using BelreVex.Cfe.Common.Entities;
-using BelreVex.Cfe.Common.AxWrapperSobreDSGen31;
 using log4net;
 using log4net.Config;
 using Trx;
 using Trx.Exceptions;
 using Cylarix.LibUcfe;
 using BelreVex.Cfe.Common.Inbox;
-using BelreVex.Cfe.Common.SistemaCentral;
 using System.Windows.Forms;
 
 namespace BelreVex.Cfe.Common.Homologacion

@@ -2,30 +2,16 @@ using Cylarix.LibUcfe.Xml;
 using static Cylarix.LibUcfe.Xml.Enumerations;
 using System.Xml.Serialization;
 using BelreVex.Cfe.Common.Entities;
-using Trx.Utils;
 using Trx.Exceptions;
 
-using Cylarix.LibUcfe.Xml.Errors;
-using Cylarix.LibUcfe.Util;
 using log4net;
-using BelreVex.Common;
-using Cylarix.LibUcfe.Envelope;
 using System.Data.SqlClient;
 using Trx.Messaging;
 using System.Resources;
 using System.ServiceModel;
 using System.Security.Cryptography;
-using Cylarix.LibUcfe.Messages;
-using SecureBlackbox.XML;
-using Cylarix.LibUcfe.Util.WS_DNF;
-using Cylarix.LibUcfe.Persistence;
 using System.ServiceModel.Web;
 using System.Xml;
-using Cylarix.LibUcfe.Web;
-using SecureBlackbox.XMLSecurity;
-using IdDoc_CAE = Cylarix.LibUcfe.Xml.IdDoc_CAE;
-using Totales_Encabezado = Cylarix.LibUcfe.Xml.Totales_Encabezado;
-using Cylarix.LibUcfe.Xml.Adenda;
 
 namespace BelreVex.Cfe.Common.Homologacion
 {
@@ -61,7 +47,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 // FmaPago is set before the fill method runs. A value the fill method writes
                 // afterwards would overwrite this one, so the order decides which payment form
                 // ends up in the document.
-                cfe.ETck.Encabezado.IdDoc.FmaPago = IdDoc_Tck_FmaPago.Contado;
+                cfe.ETck.Encabezado.IdDoc.FmaPago = IdDoc_Tck_FmaPago.n1;
                 LlenarCasoPruebaETck5(cfe);
                 return cfe;
             }
@@ -89,7 +75,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 // For two-step credit notes, the first fill call runs before the second one. If
                 // both write the same field, the second call's value is the one that stays.
                 // Swapping the calls can change the resulting document.
-                cfe.ETck.Encabezado.IdDoc.FmaPago = IdDoc_Tck_FmaPago.Contado;
+                cfe.ETck.Encabezado.IdDoc.FmaPago = IdDoc_Tck_FmaPago.n1;
                 LlenarCasoPruebaNotaCreditoETck6(cfe);
                 LlenarCasoPruebaNotaCreditoETck1(cfe);
                 return cfe;
@@ -153,7 +139,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 // Uses false even when the caller asked for filiales, so these cases always build
                 // the document without that option.
                 cfe = CrearCfeEFactura(emp, false);
-                cfe.EFact.Encabezado.IdDoc.FmaPago = IdDoc_Fact_FmaPago.Contado;
+                cfe.EFact.Encabezado.IdDoc.FmaPago = IdDoc_Fact_FmaPago.n1;
                 LlenarCasoPruebaEFact8(cfe);
                 return cfe;
             }
@@ -182,7 +168,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 cfe = CrearCfeNotaCreditoEFactura(emp);
                 // Payment form is preset before filling, the same as in the ticket credit-note
                 // case. A later write by a fill method would take precedence.
-                cfe.EFact.Encabezado.IdDoc.FmaPago = IdDoc_Fact_FmaPago.Contado;
+                cfe.EFact.Encabezado.IdDoc.FmaPago = IdDoc_Fact_FmaPago.n1;
                 LlenarCasoPruebaNotaCreditoEFact8(cfe);
                 LlenarCasoPruebaNotaCreditoEFact1(cfe);
                 return cfe;
@@ -357,7 +343,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 cfe = CrearCfeNotaCreditoExp(emp);
                 // Both export credit notes force ModVenta to Item1Items before filling. Case 2
                 // also sets ViaTransp.
-                cfe.EFact_Exp.Encabezado.IdDoc.ModVenta = ModVentaType.Item1Items;
+                cfe.EFact_Exp.Encabezado.IdDoc.ModVenta = ModVentaType.n1;
                 LlenarCasoPruebaNotaCreditoEFacturaExp1(cfe);
                 LlenarCasoPruebaNotaCreditoEFacturaExp2(cfe);
                 return cfe;
@@ -367,7 +353,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             {
                 cfe = CrearCfeNotaCreditoExp(emp);
                 cfe.EFact_Exp.Encabezado.IdDoc.ViaTransp = ViaTranspType.n3;
-                cfe.EFact_Exp.Encabezado.IdDoc.ModVenta = ModVentaType.Item1Items;
+                cfe.EFact_Exp.Encabezado.IdDoc.ModVenta = ModVentaType.n1;
                 LlenarCasoPruebaNotaCreditoEFacturaExp6(cfe);
                 LlenarCasoPruebaNotaCreditoEFacturaExp7(cfe);
                 return cfe;
@@ -382,7 +368,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 cfe = CrearCfeNotaDebitoExp(emp);
                 // Both export debit-note cases set ModVenta identically before their two fill
                 // calls.
-                cfe.EFact_Exp.Encabezado.IdDoc.ModVenta = ModVentaType.Item1Items;
+                cfe.EFact_Exp.Encabezado.IdDoc.ModVenta = ModVentaType.n1;
                 LlenarCasoPruebaNotaDebitoEFacturaExp1(cfe);
                 LlenarCasoPruebaNotaDebitoEFacturaExp3(cfe);
                 return cfe;
@@ -391,7 +377,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (casoPrueba == CasoNdEFacturaExp2)
             {
                 cfe = CrearCfeNotaDebitoExp(emp);
-                cfe.EFact_Exp.Encabezado.IdDoc.ModVenta = ModVentaType.Item1Items;
+                cfe.EFact_Exp.Encabezado.IdDoc.ModVenta = ModVentaType.n1;
                 LlenarCasoPruebaNotaDebitoEFacturaExp6(cfe);
                 LlenarCasoPruebaNotaDebitoEFacturaExp8(cfe);
                 return cfe;
@@ -472,7 +458,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             {
                 cfe = CrearCfeCtaAj(emp);
                 // Preset payment form, mirroring CasoETicket2. The fill method runs after it.
-                cfe.ETck.Encabezado.IdDoc.FmaPago = IdDoc_Tck_FmaPago.Contado;
+                cfe.ETck.Encabezado.IdDoc.FmaPago = IdDoc_Tck_FmaPago.n1;
                 LlenarCasoPruebaETckCtaAj5(cfe);
                 AdjuntarAjustesETicketCtaAj(emp, cfe);
                 return cfe;
@@ -500,7 +486,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (casoPrueba == CasoNcETicketCtaAj1)
             {
                 cfe = CrearCfeCtaAjNotaCredito(emp);
-                cfe.ETck.Encabezado.IdDoc.FmaPago = IdDoc_Tck_FmaPago.Contado;
+                cfe.ETck.Encabezado.IdDoc.FmaPago = IdDoc_Tck_FmaPago.n1;
                 LlenarCasoPruebaNotaCreditoETckCtaAj6(cfe);
                 LlenarCasoPruebaNotaCreditoETckCtaAj1(cfe);
                 AdjuntarAjustesETicketCtaAj(emp, cfe);
@@ -566,7 +552,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (casoPrueba == CasoEFacturaCtaAj2)
             {
                 cfe = CrearCfeEFacturaCtaAj(emp);
-                cfe.EFact.Encabezado.IdDoc.FmaPago = IdDoc_Fact_FmaPago.Contado;
+                cfe.EFact.Encabezado.IdDoc.FmaPago = IdDoc_Fact_FmaPago.n1;
                 LlenarCasoPruebaEFacturaCtaAj8(cfe);
                 AdjuntarAjustesEFacturaCtaAj(emp, cfe);
                 return cfe;
@@ -594,7 +580,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (casoPrueba == CasoNcEFacturaCtaAj1)
             {
                 cfe = CrearCfeEFacturaCtaAjNotaCredito(emp);
-                cfe.EFact.Encabezado.IdDoc.FmaPago = IdDoc_Fact_FmaPago.Contado;
+                cfe.EFact.Encabezado.IdDoc.FmaPago = IdDoc_Fact_FmaPago.n1;
                 LlenarCasoPruebaNotaCreditoEFacturaCtaAj8(cfe);
                 LlenarCasoPruebaNotaCreditoEFacturaCtaAj1(cfe);
                 AdjuntarAjustesEFacturaCtaAj(emp, cfe);
@@ -684,7 +670,7 @@ namespace BelreVex.Cfe.Common.Homologacion
                 // Credit and debit notes for purchase receipts reuse the purchase-receipt creators
                 // and only change TipoCFE: Item102 for credit and Item103 for debit. TipoCFE is
                 // set before filling so the fill method sees the note type.
-                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n102;
+                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n152;
                 LlenarCasoPruebaNCEBC1(cfe);
                 // The second argument selects which earlier document the reference points to. Here
                 // it is 3. Case 2 passes 4.
@@ -695,7 +681,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (casoPrueba == CasoNcEBoletaCompra2)
             {
                 cfe = CrearCfeEBoletaCompra(emp);
-                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n102;
+                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n152;
                 LlenarCasoPruebaNCEBCCap(cfe);
                 LlenarCasoPruebaNCEBCRefDocCFE(cfe, 4);
                 return cfe;
@@ -708,7 +694,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (casoPrueba == CasoNdEBoletaCompra1)
             {
                 cfe = CrearCfeEBoletaCompraExtAus(emp);
-                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n103;
+                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n153;
                 LlenarCasoPruebaNDEBC1(cfe);
                 // The debit notes reuse the credit-note reference method,
                 // LlenarCasoPruebaNCEBCRefDocCFE. Case 1 passes 3, the same as credit case 1. Case
@@ -720,7 +706,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             if (casoPrueba == CasoNdEBoletaCompra2)
             {
                 cfe = CrearCfeEBoletaCompra(emp);
-                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n103;
+                cfe.EBoleta.Encabezado.IdDoc.TipoCFE = IdDoc_Boleta_TipoCFE.n153;
                 LlenarCasoPruebaNDEBCCap(cfe);
                 LlenarCasoPruebaNCEBCRefDocCFE(cfe, 1);
                 return cfe;

@@ -19,7 +19,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             var totales = cfe.EFact_Exp.Encabezado.Totales;
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 1,
                 NomItem = "PRODUCTO 1",
                 Cantidad = 2500,
@@ -30,7 +30,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 2,
                 NomItem = "PRODUCTO 2",
                 Cantidad = 50,
@@ -41,7 +41,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 3,
                 NomItem = "PRODUCTO 3",
                 Cantidad = 1000,
@@ -66,7 +66,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             var totales = cfe.EFact_Exp.Encabezado.Totales;
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 1,
                 NomItem = "PRODUCTO 1",
                 Cantidad = 5000,
@@ -77,7 +77,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 2,
                 NomItem = "PRODUCTO 2",
                 Cantidad = 50,
@@ -88,7 +88,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 3,
                 NomItem = "PRODUCTO 3",
                 Cantidad = 2000,
@@ -116,7 +116,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new ReferenciaA
             {
                 NroLinRef = 1,
-                TpoDocRef = CFEType.eBoleta,
+                TpoDocRef = CFEType.n151,
                 IsValidTpoDocRef = true,
                 Serie = "A",
                 IsValidSerie = true,
@@ -135,7 +135,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             var totales = cfe.EFact_Exp.Encabezado.Totales;
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 1,
                 NomItem = "PRODUCTO AGRUPADO 1",
                 Cantidad = 1000,
@@ -145,7 +145,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             });
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 2,
                 NomItem = "PRODUCTO AGRUPADO 2",
                 Cantidad = 100,
@@ -155,7 +155,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             });
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 3,
                 NomItem = "PRODUCTO AGRUPADO 3",
                 Cantidad =200,
@@ -179,7 +179,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             var totales = cfe.EFact_Exp.Encabezado.Totales;
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 1,
                 NomItem = "PRODUCTO AGRUPADO 1",
                 Cantidad = 10000,
@@ -189,7 +189,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             });
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 2,
                 NomItem = "PRODUCTO AGRUPADO 2",
                 Cantidad = 100,
@@ -199,7 +199,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             });
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 3,
                 NomItem = "PRODUCTO AGRUPADO 3",
                 Cantidad = 1,
@@ -222,7 +222,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             referencia.ReferenciaA.Add(new ReferenciaA
             {
                 NroLinRef = 1,
-                TpoDocRef = CFEType.eBoleta,
+                TpoDocRef = CFEType.n151,
                 IsValidTpoDocRef = true,
                 Serie = "A",
                 IsValidSerie = true,
@@ -266,7 +266,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // any field of it is set.
             cfe.EFact_Exp.Encabezado.Receptor = new Receptor_Fact_Exp();
             var receptor = cfe.EFact_Exp.Encabezado.Receptor;
-            receptor.TipoDocRecep = DocType.Tax_number;
+            receptor.TipoDocRecep = DocType.n7;
             receptor.CodPaisRecep = CodPaisType.US;
             // The buyer is foreign, so its identifier goes in DocRecepExt inside the choice
             // element, together with Tax_number as the document type and US as the country code.
@@ -292,7 +292,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             var totales = cfe.EFact_Exp.Encabezado.Totales;
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 1,
                 NomItem = "PRODUCTO 1",
                 Cantidad = 50,
@@ -331,7 +331,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             var totales = cfe.EFact_Exp.Encabezado.Totales;
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 1,
                 NomItem = "PRODUCTO 1",
                 Cantidad = 1,
@@ -377,7 +377,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             idDoc.FchEmis.SetDate((short)fechaActual.Year, (byte)fechaActual.Month, (byte)fechaActual.Day);
             idDoc.FmaPago = IdDoc_Fact_Exp_FmaPago.n1;
             idDoc.ClauVenta = "CIF";
-            idDoc.ViaTransp = ViaTranspType.NoDefinido;
+            idDoc.ViaTransp = ViaTranspType.n8;
             var emisor = cfe.EFact_Exp.Encabezado.Emisor;
             emisor.RUCEmisor = empresaRequest.Rut.Trim();
             emisor.RznSoc = empresaRequest.RazonSocial.Trim();
@@ -387,7 +387,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             emisor.Departamento = "MONTEVIDEO";
             cfe.EFact_Exp.Encabezado.Receptor = new Receptor_Fact_Exp();
             var receptor = cfe.EFact_Exp.Encabezado.Receptor;
-            receptor.TipoDocRecep = DocType.Tax_number;
+            receptor.TipoDocRecep = DocType.n7;
             receptor.CodPaisRecep = CodPaisType.US;
             receptor.Receptor_Fact_Exp_Choice = new Receptor_Fact_Exp_Choice { DocRecepExt = "EEUU-123" };
             receptor.RznSocRecep = "NAME_OF_THE_COMPANY";
@@ -406,7 +406,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             var totales = cfe.EFact_Exp.Encabezado.Totales;
             cfe.EFact_Exp.Detalle.Item.Add(new Item_Det_Fact_Exp
             {
-                IndFact = Item_Det_Fact_Exp_IndFact.Gravado_a_Tasa_Minima,
+                IndFact = Item_Det_Fact_Exp_IndFact.n6,
                 NroLinDet = 1,
                 NomItem = "PRODUCTO 1",
                 Cantidad = 1,

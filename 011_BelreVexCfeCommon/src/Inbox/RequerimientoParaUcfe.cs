@@ -10,6 +10,10 @@ namespace BelreVex.Cfe.Common.Inbox
     [DataContract(Namespace = "http://www.cylarix.com/ucfe/inbox/webservice")]
     public class RequerimientoParaUcfe
     {
+        /// <summary>Yes/no values of the flag fields (CifrarComplementoFiscal, RechCom): the server reads field 55 as "TRUE", case aside (012 PosErpProcessor.9).</summary>
+        public const string ssiSi = "TRUE";
+        public const string ssiNo = "FALSE";
+
         /// <summary>
         /// DataMember without Order or Name serializes each property under its own name in
         /// alphabetical order, so renaming or adding a property changes the wire shape.

@@ -44,9 +44,9 @@ namespace BelreVex.Cfe.Common.Utils
             if (interfaz == null)
                 return null;
 
-            // BaseDirectory ends with a separator, so GetDirectoryName returns that same folder
-            // without it.
-            string path = Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory);
+            // The program's folder without its final separator: Mono keeps an AppDomain's base as
+            // it was set, with or without one.
+            string path = AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar);
             if (string.IsNullOrEmpty(path))
                 return null;
 

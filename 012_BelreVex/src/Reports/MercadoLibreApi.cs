@@ -11,6 +11,7 @@ namespace Reports
     using System.Web;
     using Trx.Logging;
     using BelreVex.Cfe.Common.Entities;
+    using BelreVex.Cfe.Core;
     using BelreVex.Cfe.Core.MercadoLibre.Entities;
 
     /// <summary>
@@ -88,7 +89,7 @@ namespace Reports
 
 			 LogRequest(logger, StringTable.Get(142756), request, parameters.ToString(), response.StatusCode, responseContent);
 
-			 result = JsonConvert.DeserializeObject<OrderSearchPage>(responseContent);
+			 result = MeliApiService.Deserialize<OrderSearchPage>(responseContent);
 
 			 return result;
 		  }
@@ -124,7 +125,7 @@ namespace Reports
 			 string responseContent = await response.Content.ReadAsStringAsync();
 
 			 LogRequest(logger, StringTable.Get(142756), request, "", response.StatusCode, responseContent);
-			 result = JsonConvert.DeserializeObject<OrderSearchPage>(responseContent);
+			 result = MeliApiService.Deserialize<OrderSearchPage>(responseContent);
 		  }
 		  else if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
 		  {
@@ -173,7 +174,7 @@ namespace Reports
 
 			 LogRequest(logger, StringTable.Get(142756), request, "", response.StatusCode, responseContent);
 
-			 return JsonConvert.DeserializeObject<Order>(responseContent);
+			 return MeliApiService.Deserialize<Order>(responseContent);
 		  }
 		  else
 		  {
@@ -228,7 +229,7 @@ namespace Reports
 
 			 LogRequest(logger, StringTable.Get(142756), request, "", response.StatusCode, responseContent);
 
-			 shipment = JsonConvert.DeserializeObject<Shipment>(responseContent);
+			 shipment = MeliApiService.Deserialize<Shipment>(responseContent);
 
 		  }
 		  else if (response.StatusCode == System.Net.HttpStatusCode.NotFound)
@@ -268,7 +269,7 @@ namespace Reports
 			 string responseContent = await response.Content.ReadAsStringAsync();
 
 			 LogRequest(logger, StringTable.Get(142756), request, "", response.StatusCode, responseContent);
-			 packOrderItems = JsonConvert.DeserializeObject<List<PackOrderItem>>(responseContent);
+			 packOrderItems = MeliApiService.Deserialize<List<PackOrderItem>>(responseContent);
 
 		  }
 		  else if (response.StatusCode == System.Net.HttpStatusCode.NotFound)

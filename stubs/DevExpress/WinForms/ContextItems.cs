@@ -1,5 +1,5 @@
 // Stand-in for the DevExpress WinForms context-button core that 001's context item files name: the alignment values and the
-// view info of an item collection (its layout engine is not rebuilt). Built into 001_DevExpress.
+// anchoring contract. Built into 001_DevExpress.
 namespace DevExpress.Utils
 {
     public enum ContextItemAlignment { TopNear, TopFar, BottomNear, BottomFar, NearTop, NearCenter, NearBottom, FarTop, FarCenter, FarBottom, MiddleTop, MiddleBottom, CenterNear, CenterFar, Center }
@@ -15,6 +15,9 @@ namespace DevExpress.Utils
         System.Drawing.Point AnchorOffset { get; }
         bool IsRightToLeft { get; }
     }
-    /// <summary>The laid-out items of a context item collection.</summary>
-    public class ContextItemCollectionViewInfo { }
+}
+namespace DevExpress.Utils.Editors
+{
+    /// <summary>The designer's converter of a free-form object property (an item's Tag); at run time a plain TypeConverter.</summary>
+    public class ObjectEditorTypeConverter : System.ComponentModel.TypeConverter { }
 }

@@ -77,8 +77,21 @@ namespace DevExpress.Utils.Text
     {
         public string SourceString { get; set; }
         public Rectangle OriginalBounds { get; set; }
+        public AppearanceObject Appearance { get; set; }
         /// <summary>This stand-in lays out no links: none is under any point.</summary>
         public object GetLinkByPoint(Point point) { return null; }
+    }
+    /// <summary>Stand-in for the formatted-text painter: the markup tags are dropped and the plain text is drawn in the string's appearance.</summary>
+    public class StringPainter
+    {
+        public static readonly StringPainter Default = new StringPainter();
+        public static string RemoveFormat(string text) { return System.Text.RegularExpressions.Regex.Replace(text ?? string.Empty, "<[^>]*>", string.Empty); }
+        public void UpdateLocation(StringInfo info, Point location) { info.OriginalBounds = new Rectangle(location, info.OriginalBounds.Size); }
+        public void DrawString(GraphicsCache cache, StringInfo info)
+        {
+            AppearanceObject appearance = info.Appearance ?? AppearanceObject.EmptyAppearance;
+            appearance.DrawString(cache, RemoveFormat(info.SourceString), info.OriginalBounds);
+        }
     }
 }
 

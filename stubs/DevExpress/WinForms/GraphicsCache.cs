@@ -161,10 +161,12 @@ namespace DevExpress.Utils.Paint
         public XPaint() { DeviceDpi = 96; }
 
         public virtual void FillRectangle(Graphics g, Brush brush, Rectangle r) { if (r.Width > 0 && r.Height > 0) g.FillRectangle(brush, r); }
+        public virtual void FillRectangle(Graphics g, Brush brush, RectangleF r) { if (r.Width > 0 && r.Height > 0) g.FillRectangle(brush, r); }
         public virtual void DrawRectangle(Graphics g, Pen pen, Rectangle r) { g.DrawRectangle(pen, r); }
         public virtual void FillPolygon(Graphics g, Brush brush, Point[] points) { g.FillPolygon(brush, points); }
         public virtual void FillPolygon(DevExpress.Utils.Drawing.GraphicsCache cache, Color color, Point[] points) { cache.FillPolygon(points, color); }
         public virtual void DrawImage(Graphics g, Image image, Rectangle r) { g.DrawImage(image, r); }
+        public virtual void DrawImage(Graphics g, Image image, RectangleF r) { g.DrawImage(image, r); }
         public virtual void DrawImage(Graphics g, Image image, Rectangle dest, Rectangle src, ImageAttributes attributes)
         {
             if (attributes == null) g.DrawImage(image, dest, src, GraphicsUnit.Pixel);

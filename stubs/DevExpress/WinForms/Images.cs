@@ -23,7 +23,7 @@ namespace DevExpress.Utils
         Image GetImage(IDPIAwareImage image);
         int GetImageID(IDPIAwareImage image);
     }
-    public interface IImageInfo<T>
+    public interface IImageInfo<out T>
     {
         string Name { get; set; }
         T Image { get; }
@@ -48,7 +48,7 @@ namespace DevExpress.Utils
         void AddRange(IEnumerable<ImageInfo> images);
         bool Remove(ImageInfo imageInfo);
     }
-    public interface IImageCollection<TImage, TInfo> where TImage : class where TInfo : IImageInfo<TImage>
+    public interface IImageCollection<out TImage, out TInfo> where TImage : class where TInfo : IImageInfo<TImage>
     {
         IEditableCollection<TInfo> ImageInfos { get; }
         float? ForcedScaleFactor { get; set; }
@@ -82,7 +82,7 @@ namespace DevExpress.Utils
     public interface IImageCollectionBase
     {
     }
-    public interface IEditableCollection<T> : IList<T>
+    public interface IEditableCollection<out T> : IEnumerable<T>
     {
         int FindIndex(Predicate<T> match);
     }

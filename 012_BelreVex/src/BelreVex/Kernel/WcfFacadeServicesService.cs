@@ -57,6 +57,11 @@ namespace BelreVex
                 binding.ReaderQuotas.MaxStringContentLength = int.MaxValue;
                 binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
                 host.AddServiceEndpoint(contract, binding, string.Empty);
+                // Mono's ServiceHost takes no service behavior from the class's attributes but
+                // ServiceBehavior: without this the ErrorHandlingBehavior fault mapping is lost.
+                foreach (IServiceBehavior behavior in host.Description.ServiceType.GetCustomAttributes(typeof(IServiceBehavior), true))
+                    if (!host.Description.Behaviors.Contains(behavior.GetType()))
+                        host.Description.Behaviors.Add(behavior);
                 var debug = host.Description.Behaviors.Find<ServiceDebugBehavior>();
                 if (debug != null)
                     debug.HttpHelpPageEnabled = false;

@@ -138,6 +138,14 @@ namespace MercadoLibre.SDK
             return httpClient.SendAsync(request);
         }
 
+        /// <summary>
+        /// Reads an answer of the API into the entities, which name their fields for System.Text.Json.
+        /// </summary>
+        public static T Deserialize<T>(string json)
+        {
+            return JsonSerializer.Deserialize<T>(json, ReadOptions);
+        }
+
         private static async Task<T> ReadAsync<T>(HttpResponseMessage response)
         {
             using (response)

@@ -27,5 +27,15 @@ namespace App.UcfeConfiguration
             get { return captionLabel.Text; }
             set { captionLabel.Text = value; }
         }
+
+        /// <summary>
+        /// The start works on the UI thread before any message loop runs; Mono paints a window only
+        /// when its messages are pumped, so a refresh pumps them.
+        /// </summary>
+        public override void Refresh()
+        {
+            base.Refresh();
+            Application.DoEvents();
+        }
     }
 }

@@ -213,12 +213,12 @@ namespace Cylarix.GestionLib.Business
 
             //Tipo de Monto de la suma de las Lineas de Detalle (MntBruto) es opcional, 0: CFE emitido con IVA incluido , 2: CFE emitido como exportación y asimilados
             if (cfb.detalleConIVA == 1)
-                idDoc.MntBruto = IdDoc_Fact_Exp_MntBruto.Item0;
+                idDoc.MntBruto = IdDoc_Fact_Exp_MntBruto.n1;
 
             // This runs after the IVA-included check, so a literal E document always ends with
             // Item2, even when detalleConIVA is 1.
             if (c.EsLiteralE)
-                idDoc.MntBruto = IdDoc_Fact_Exp_MntBruto.Item2;
+                idDoc.MntBruto = IdDoc_Fact_Exp_MntBruto.n2;
 
             if (cfb.fechaVencimiento != null)
             {
@@ -285,18 +285,18 @@ namespace Cylarix.GestionLib.Business
             {
                 // Item0 is written only when the flag is set. Otherwise the field keeps its
                 // default.
-                idDoc.SecProf = SecProfType.Item0;
+                idDoc.SecProf = SecProfType.n1;
             }
 
             if (c.NoTieneIvaAlDia)
             {
                 // Item0 is set only when the document lacks IVA up to date.
-                idDoc.IVAalDia = IndIVAalDiaType.Item0;
+                idDoc.IVAalDia = IndIVAalDiaType.n1;
             }
 
             //Cuenta de Terceros
             if (c.TieneCuentaTerceros)
-                idDoc.IndPagCta3ros = IndPagCta3rosType.Item0;
+                idDoc.IndPagCta3ros = IndPagCta3rosType.n1;
             #endregion
             #region Emisor 
 
@@ -527,7 +527,7 @@ namespace Cylarix.GestionLib.Business
             #region ItemDetalle
             //Detalle de los bienes y/o servicios
 
-            XmlObjectCollection<Item_Det_Fact_Exp> itemDetalle = TCFE.EFact_Exp.Detalle.Item;
+            var itemDetalle = TCFE.EFact_Exp.Detalle.Item;
             // Detail, informative subtotal and payment lines are each numbered from 1. That is why
             // linea is reset before every section.
             int linea = 1;

@@ -127,11 +127,11 @@ namespace Cylarix.GestionLib.Business
             // enum member.
             id.FmaPago = (IdDoc_Fact_FmaPago)(p.formaPago - 1);
             if (p.detalleConIVA == 1)
-                id.MntBruto = IdDoc_Fact_MntBruto.Item1;
+                id.MntBruto = IdDoc_Fact_MntBruto.n1;
             // This assignment comes after the detalleConIVA check, so a literal E voucher always
             // ends up with Item3 whatever detalleConIVA says.
             if (localComprobante.EsLiteralE)
-                id.MntBruto = IdDoc_Fact_MntBruto.Item3;
+                id.MntBruto = IdDoc_Fact_MntBruto.n3;
 
             if (p.fechaVencimiento != null) {
                 id.FchVenc = new LiquidTechnologies.Runtime.Net40.XmlDateTime(p.fechaVencimiento.Value);
@@ -147,26 +147,26 @@ namespace Cylarix.GestionLib.Business
                 // Professional secrecy is marked Item1 when the voucher is on behalf of a third
                 // party, otherwise Item0. It is only emitted when the voucher has secrecy at all.
                 if (localComprobante.porCuentaAjena)
-                    id.SecProf = SecProfType.Item1;
+                    id.SecProf = SecProfType.n1;
                 else
-                    id.SecProf = SecProfType.Item0;
+                    id.SecProf = SecProfType.n1;
             }
 
             if (localComprobante.TieneExportacionServicios)
             {
-                id.ModVenta = ModVentaType.Item6;
+                id.ModVenta = ModVentaType.n90;
             }
             if (localComprobante.NoTieneIvaAlDia)
             {
-                id.IVAalDia = IndIVAalDiaType.Item1;
+                id.IVAalDia = IndIVAalDiaType.n1;
             }
 
             if (localComprobante.esCobranza)
-                id.IndCobPropia = IndCobPropiaType.Item1;
+                id.IndCobPropia = IndCobPropiaType.n1;
 
             if (localComprobante.TieneCuentaTerceros)
             {
-                id.IndPagCta3ros = IndPagCta3rosType.Item1;
+                id.IndPagCta3ros = IndPagCta3rosType.n1;
             }
 
             /* Datos del emisor */
@@ -236,7 +236,7 @@ namespace Cylarix.GestionLib.Business
                     // Item3 and country UY, regardless of voucher data.
                     receptorF.CodPaisRecep = CodPaisType.UY;
                     receptorF.DocRecep = emp.Rut;
-                    receptorF.TipoDocRecep = DocType.Item3;
+                    receptorF.TipoDocRecep = DocType.n3;
                     receptorF.RznSocRecep = emp.RazonSocial;
                     receptorF.DirRecep = emp.DomicilioFiscal;
                     if (!String.IsNullOrEmpty(p.CompraID)) receptorF.CompraID = p.CompraID;
@@ -408,8 +408,8 @@ namespace Cylarix.GestionLib.Business
 
             xmlTotales = cfe.EFact.Encabezado.Totales;
 
-            xmlTotales.IVATasaBasica = TasaIVAType.Item1;
-            xmlTotales.IVATasaMin = TasaIVAType.Item0;
+            xmlTotales.IVATasaBasica = TasaIVAType.n22FullStop000;
+            xmlTotales.IVATasaMin = TasaIVAType.n10FullStop000;
             // The currency enum is cast directly from p.moneda, so the stored value must equal the
             // enum's numeric code.
             xmlTotales.TpoMoneda = (TipMonType)p.moneda;

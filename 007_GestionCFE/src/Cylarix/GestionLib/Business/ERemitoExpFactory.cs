@@ -107,13 +107,13 @@ namespace Cylarix.GestionLib.Business
             // holds only one of these.
             if (comprobante.TieneMercaderiaTerceros)
             {
-                iD.IndPropiedad = Cylarix.LibUcfe.Xml.Enumerations.IndPropiedadType.Value0;
+                iD.IndPropiedad = Cylarix.LibUcfe.Xml.Enumerations.IndPropiedadType.n1;
                 Cylarix.LibUcfe.Xml.IdDoc_Rem_Exp tipoDocProp = iD;
                 Int32 tipoDocProp1 = (Int32)comprobante.TipoDocProp;
                 tipoDocProp.TipoDocProp = Cylarix.LibUcfe.Xml.Enumerations.DocTypeFromString(tipoDocProp1.ToString());
                 iD.CodPaisProp = Cylarix.LibUcfe.Xml.Enumerations.CodPaisTypeFromString(comprobante.CodPaisProp.Code);
                 iD.IdDoc_Rem_Exp_Choice = new Cylarix.LibUcfe.Xml.IdDoc_Rem_Exp_Choice();
-                if (iD.TipoDocProp == Cylarix.LibUcfe.Xml.Enumerations.DocType.Value1 || iD.TipoDocProp == Cylarix.LibUcfe.Xml.Enumerations.DocType.Value2)
+                if (iD.TipoDocProp == Cylarix.LibUcfe.Xml.Enumerations.DocType.n2 || iD.TipoDocProp == Cylarix.LibUcfe.Xml.Enumerations.DocType.n3)
                 {
                     iD.IdDoc_Rem_Exp_Choice.DocProp = comprobante.DocProp;
                 }
@@ -125,7 +125,7 @@ namespace Cylarix.GestionLib.Business
             }
             if (comprobante.TieneSecretoProfesional)
             {
-                iD.SecProf = Cylarix.LibUcfe.Xml.Enumerations.SecProfType.Value0;
+                iD.SecProf = Cylarix.LibUcfe.Xml.Enumerations.SecProfType.n1;
             }
             Cylarix.LibUcfe.Xml.Emisor emisor = cfe.ERem_Exp.Encabezado.Emisor;
             if (comprobante.NombreSucursalEnXml)
@@ -345,7 +345,7 @@ namespace Cylarix.GestionLib.Business
                 // Otherwise an indicator of 0 leaves IndFact unset.
                 if (itemRemExp.PrecioUnitario == decimal.Zero)
                 {
-                    itemRemExp.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Rem_Exp_IndFact.Value0;
+                    itemRemExp.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Rem_Exp_IndFact.n8;
                 }
                 else if (item.IndicadorFacturacion != 0)
                 {

@@ -105,13 +105,13 @@ namespace Cylarix.GestionLib.Business
             if (comprobante.TieneMercaderiaTerceros)
             {
                 // All owner fields are written only when the goods belong to a third party.
-                eIdDoc.IndPropiedad = IndPropiedadType.Item0;
+                eIdDoc.IndPropiedad = IndPropiedadType.n1;
                 eIdDoc.TipoDocProp = DocTypeFromString(comprobante.TipoDocProp.ToString());
                 eIdDoc.CodPaisProp = CodPaisTypeFromString(comprobante.CodPaisProp.Code);
                 eIdDoc.IdDoc_Rem_Choice = new IdDoc_Rem_Choice();
                 // For these two owner document types the number goes in DocProp; every other type
                 // uses DocPropExt.
-                if (eIdDoc.TipoDocProp == DocType.Item1 || eIdDoc.TipoDocProp == DocType.Item2)// RUT o CI
+                if (eIdDoc.TipoDocProp == DocType.n1 || eIdDoc.TipoDocProp == DocType.n2)// RUT o CI
                     eIdDoc.IdDoc_Rem_Choice.DocProp = comprobante.DocProp;
                 else
                     eIdDoc.IdDoc_Rem_Choice.DocPropExt = comprobante.DocProp;
@@ -120,7 +120,7 @@ namespace Cylarix.GestionLib.Business
 
             if (comprobante.TieneSecretoProfesional)
             {
-                eIdDoc.SecProf = SecProfType.Item0;
+                eIdDoc.SecProf = SecProfType.n1;
             }
 
             #region Emisor

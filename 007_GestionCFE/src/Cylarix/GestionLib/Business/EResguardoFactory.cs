@@ -112,7 +112,7 @@ namespace Cylarix.GestionLib.Business
 
             if (comprobante.TieneSecretoProfesional)
             {
-                idDoc.SecProf = SecProfType.Item0;
+                idDoc.SecProf = SecProfType.n1;
             }
 
             // *****************************************
@@ -189,7 +189,7 @@ namespace Cylarix.GestionLib.Business
                     }
 
                     receptor.CodPaisRecep = CodPaisType.UY;
-                    receptor.TipoDocRecep = DocType.OtroNum;
+                    receptor.TipoDocRecep = DocType.n4;
                     receptor.RznSocRecep = empresa.RazonSocial;
                     receptor.DirRecep = empresa.DomicilioFiscal;
                     receptor.Receptor_Resg_Choice = new Receptor_Resg_Choice { DocRecep = empresa.Rut };

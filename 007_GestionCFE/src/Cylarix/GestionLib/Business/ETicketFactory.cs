@@ -134,12 +134,12 @@ namespace Cylarix.GestionLib.Business
             IdDocCFE.FmaPago = (IdDoc_Tck_FmaPago) (cfeBase.formaPago - 1);
 
             if (cfeBase.detalleConIVA == 1)
-                IdDocCFE.MntBruto = IdDoc_Tck_MntBruto.Item1_Si;
+                IdDocCFE.MntBruto = IdDoc_Tck_MntBruto.n1;
 
             // This check comes after the detalleConIVA check, so a literal E ticket always ends up
             // with Item3_Literal_E even when the detail includes IVA.
             if (cfeConcreto.EsLiteralE)
-                IdDocCFE.MntBruto = IdDoc_Tck_MntBruto.Item3_Literal_E;
+                IdDocCFE.MntBruto = IdDoc_Tck_MntBruto.n3;
 
             if (cfeBase.fechaVencimiento.HasValue)
             {
@@ -155,13 +155,13 @@ namespace Cylarix.GestionLib.Business
             }
             if (cfeConcreto.TieneExportacionServicios)
             {
-                IdDocCFE.ModVenta = ModVentaType.Item5_Exportacion_e_importacion_de_servicios;
+                IdDocCFE.ModVenta = ModVentaType.n90;
             }
             // Tax free is checked after services export, so when both flags are set the sale mode
             // ends up as tax free.
             if (cfeConcreto.TieneTaxFree)
             {
-                IdDocCFE.ModVenta = ModVentaType.Item4_Entrega_gratuita_a_turistas__TAX_FREE_;
+                IdDocCFE.ModVenta = ModVentaType.n4;
             }
             if (cfeConcreto.TieneSecretoProfesional)
             {
@@ -169,19 +169,19 @@ namespace Cylarix.GestionLib.Business
                 // that case it is marked present only for third-party sales, and marked absent
                 // otherwise.
                 if (cfeConcreto.porCuentaAjena)
-                    IdDocCFE.SecProf = SecProfType.Item1_Indica_la_presencia_de_Secreto_Profesional;
+                    IdDocCFE.SecProf = SecProfType.n1;
                 else
-                    IdDocCFE.SecProf = SecProfType.Item0_Sin_Secreto_Profesional;
+                    IdDocCFE.SecProf = SecProfType.n2;
             }
             if (cfeConcreto.NoTieneIvaAlDia)
             {
-                IdDocCFE.IVAalDia = IndIVAalDiaType.Item0_Sin_IVA_al_día;
+                IdDocCFE.IVAalDia = IndIVAalDiaType.n1;
             }
             if (cfeConcreto.esCobranza)
-                IdDocCFE.IndCobPropia = IndCobPropiaType.Item0_Cobranza_Propia;
+                IdDocCFE.IndCobPropia = IndCobPropiaType.n1;
 
             if (cfeConcreto.TieneCuentaTerceros)
-                IdDocCFE.IndPagCta3ros = IndPagCta3rosType.Item0_Paga_derechos_e_impuestos_correspondientes_a_cta_de_terceros;
+                IdDocCFE.IndPagCta3ros = IndPagCta3rosType.n1;
 
             #endregion
 
@@ -271,7 +271,7 @@ namespace Cylarix.GestionLib.Business
                     receptorETck.CodPaisRecep = CodPaisType.UY;
                     receptorETck.Receptor_Tck_Choice = new Receptor_Tck_Choice();
                     receptorETck.Receptor_Tck_Choice.DocRecep = empresa.Rut;
-                    receptorETck.TipoDocRecep = DocType.Item2_RUC;
+                    receptorETck.TipoDocRecep = DocType.n2;
                     receptorETck.RznSocRecep = empresa.RazonSocial;
                     receptorETck.DirRecep = empresa.DomicilioFiscal;
 
@@ -591,8 +591,8 @@ namespace Cylarix.GestionLib.Business
 
             // The basic and minimum IVA rates are fixed at 22 and 10 whatever the stored sale
             // holds.
-            totalesETck.IVATasaBasica = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.Item22;
-            totalesETck.IVATasaMin = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.Item10;
+            totalesETck.IVATasaBasica = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.n22FullStop000;
+            totalesETck.IVATasaMin = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.n10FullStop000;
             // The stored currency number is cast directly, so it must match the enum's numeric
             // values.
             totalesETck.TpoMoneda = (Cylarix.LibUcfe.Xml.Enumerations.TipMonType)cfeBase.moneda;

@@ -89,11 +89,11 @@ namespace Cylarix.GestionLib.Business
 
 			if ( dd.EsAgenteResponsableProducto )
 			{
-				ItemDetalle.IndAgenteResp = Item_Det_Fact_IndAgenteResp.Item1;
+				ItemDetalle.IndAgenteResp = Item_Det_Fact_IndAgenteResp.R;
 			}
 			else if ( dd.EsAgenteResponsableConcepto )
 			{
-				ItemDetalle.IndAgenteResp = Item_Det_Fact_IndAgenteResp.Item2;
+				ItemDetalle.IndAgenteResp = Item_Det_Fact_IndAgenteResp.A;
 			}
 
 			return ItemDetalle;
@@ -216,7 +216,7 @@ namespace Cylarix.GestionLib.Business
 				IndFactDR = ObtenerIndicadorDescuento( descuentoRecargo.IndicadorFacturacion ),
 				NroLinDR = descuentoRecargo.NroLinea,
 				TpoDR = (TipoDRType) ( descuentoRecargo.TipoDescuento == 1 ? 0 : 1 ),
-				TpoMovDR = ( descuentoRecargo.TipoMovimiento == 'D' ? DRG_Item_TpoMovDR.DESCUENTO : DRG_Item_TpoMovDR.RECARGO ),
+				TpoMovDR = ( descuentoRecargo.TipoMovimiento == 'D' ? DRG_Item_TpoMovDR.D : DRG_Item_TpoMovDR.R ),
 				ValorDR = descuentoRecargo.Valor,
 			};
 
@@ -241,25 +241,25 @@ namespace Cylarix.GestionLib.Business
 				case 4:
 					return (DRG_Item_IndFactDR) ( indicador - 1 );
 				case 6:
-					return DRG_Item_IndFactDR.Item6;
+					return DRG_Item_IndFactDR.n6;
 				case 7:
-					return DRG_Item_IndFactDR.Item7;
+					return DRG_Item_IndFactDR.n7;
 				case 10:
-					return DRG_Item_IndFactDR.Item10;
+					return DRG_Item_IndFactDR.n10;
 				case 11:
-					return DRG_Item_IndFactDR.Item11;
+					return DRG_Item_IndFactDR.n11;
 				case 12:
-					return DRG_Item_IndFactDR.Item12;
+					return DRG_Item_IndFactDR.n12;
 				case 13:
-					return DRG_Item_IndFactDR.Item13;
+					return DRG_Item_IndFactDR.n13;
 				case 14:
-					return DRG_Item_IndFactDR.Item14;
+					return DRG_Item_IndFactDR.n14;
 				case 15:
-					return DRG_Item_IndFactDR.Item15;
+					return DRG_Item_IndFactDR.n15;
 				case 16:
-					return DRG_Item_IndFactDR.Item16;
+					return DRG_Item_IndFactDR.n16;
 				case 17:
-					return DRG_Item_IndFactDR.Item17;
+					return DRG_Item_IndFactDR.n17;
 			}
 
 			throw new LtInvalidValueException( string.Format( "Indicador de descuento/recargo no válido para UCFE {0}", indicador ) );
@@ -380,7 +380,7 @@ namespace Cylarix.GestionLib.Business
 					{
 						LR.NroLinRef = cantidad;
 						LR.RazonRef = v.RazonReferencia;
-						LR.IndGlobal = ReferenciaA_IndGlobal.Item1;
+						LR.IndGlobal = ReferenciaA_IndGlobal.n1;
 
 						if ( v.FechaCFEReferencia.HasValue )
 						{

@@ -76,7 +76,7 @@ namespace BelreVex.Cfe.Core
             // Taken before the try so the finally block can always report the run's duration, even
             // when the run fails.
             DateTime start = DateTime.Now;
-            TrxService.Logger.Info(String.Format(Resources.TitleStartTask, TrxService.Name));
+            TrxService.Logger.Info(String.Format(Resources.Resources.TitleStartTask, TrxService.Name));
             try
             {
                 List<Empresa> empresas = Empresa.GetAll();
@@ -111,7 +111,7 @@ namespace BelreVex.Cfe.Core
                         }
                         catch (Exception e)
                         {
-                            TrxService.Logger.Error(String.Format(Resources.ErrorTask, TrxService.Name, empresa.RazonSocial), e);
+                            TrxService.Logger.Error(String.Format(Resources.Resources.ErrorTask, TrxService.Name, empresa.RazonSocial), e);
                         }
                     }
 
@@ -136,20 +136,20 @@ namespace BelreVex.Cfe.Core
             }
             catch (Exception e)
             {
-                TrxService.Logger.Error(String.Format(Resources.ErrorTask, TrxService.Name), e);
+                TrxService.Logger.Error(String.Format(Resources.Resources.ErrorTask, TrxService.Name), e);
             }
             finally
             {
                 DateTime end = DateTime.Now;
                 TimeSpan span = end.Subtract(start);
                 // Milliseconds / 10 gives hundredths of a second, e.g. 345 ms is reported as 34.
-                string duracionEjecucion = String.Format(Resources.FormatDuracionEjecucion, span.Hours, span.Minutes, span.Seconds, span.Milliseconds / 10);
+                string duracionEjecucion = String.Format(Resources.Resources.FormatDuracionEjecucion, span.Hours, span.Minutes, span.Seconds, span.Milliseconds / 10);
 
-                TrxService.Logger.Info(String.Format(Resources.TitleEndTask, TrxService.Name) +
-                                        String.Format(Resources.InitDateTaskEnd, start) +
-                                        Resources.PassedDateTaskEnd + end.ToString(Resources.DateFormat) +
-                                        Resources.ExecTimeTaskEnd + duracionEjecucion +
-                                        Resources.DescripcionFinalProceso);
+                TrxService.Logger.Info(String.Format(Resources.Resources.TitleEndTask, TrxService.Name) +
+                                        String.Format(Resources.Resources.InitDateTaskEnd, start) +
+                                        Resources.Resources.PassedDateTaskEnd + end.ToString(Resources.Resources.DateFormat) +
+                                        Resources.Resources.ExecTimeTaskEnd + duracionEjecucion +
+                                        Resources.Resources.DescripcionFinalProceso);
             }
         }
 
@@ -162,7 +162,7 @@ namespace BelreVex.Cfe.Core
         {
             TrxService.Logger.Info(String.Format("{0} Procesando las metaordenes de la base de datos que están validadas", TrxService.Name));
 
-            var estado = EstadoMetaOrdenMercadoLibre.Validada;
+            var estado = EstadoMetaOrdenMercadoLibre.ValidadaParaEmitir;
             MetaOrdenMercadoLibre metaOrden = MetaOrdenMercadoLibre.GetMetaOrdenMercadoLibreValidadaParaEmitir(estado);
 
             while (metaOrden != null)
@@ -190,7 +190,7 @@ namespace BelreVex.Cfe.Core
                     FirmarCfeEEmitir(metaOrden, empresa, sucursal, caja, dalServices);
 
                     //buscar la siguiente orden para emitir
-                    metaOrden = MetaOrdenMercadoLibre.GetMetaOrdenMercadoLibreValidadaParaEmitir(EstadoMetaOrdenMercadoLibre.Validada, metaOrden.Id);
+                    metaOrden = MetaOrdenMercadoLibre.GetMetaOrdenMercadoLibreValidadaParaEmitir(EstadoMetaOrdenMercadoLibre.ValidadaParaEmitir, metaOrden.Id);
 
                 }
                 catch (Exception e)
@@ -216,12 +216,12 @@ namespace BelreVex.Cfe.Core
                         {
                             IdMetaOrden = metaOrden.Id,
                             FechaEntrada = DateTime.Now,
-                            Usuario = Resources.UsuarioSistema,
-                            Comentario = Resources.ErrorProcesarMetaOrden
+                            Usuario = Resources.Resources.UsuarioSistema,
+                            Comentario = Resources.Resources.ErrorProcesarMetaOrden
                         };
 
                         ActualizarMetaOrdenMercadoLibre(GetDalServices(),metaOrden, bitacora);
-                        metaOrden = MetaOrdenMercadoLibre.GetMetaOrdenMercadoLibreValidadaParaEmitir(EstadoMetaOrdenMercadoLibre.Validada, metaOrden.Id);
+                        metaOrden = MetaOrdenMercadoLibre.GetMetaOrdenMercadoLibreValidadaParaEmitir(EstadoMetaOrdenMercadoLibre.ValidadaParaEmitir, metaOrden.Id);
 
                     }
                 }
@@ -262,9 +262,9 @@ namespace BelreVex.Cfe.Core
                     TipoMensaje = 310,
                     Uuid = uuid,
                     TipoCfe = ((int)metaOrden.TipoCfe.Value).ToString(),
-                    IdReq = Resources.LocalHost,
-                    HoraReq = now.ToString(Resources.HourStringFormat),
-                    FechaReq = now.ToString(Resources.DateFormat),
+                    IdReq = Resources.Resources.LocalHost,
+                    HoraReq = now.ToString(Resources.Resources.HourStringFormat),
+                    FechaReq = now.ToString(Resources.Resources.DateFormat),
                     CodTerminal = metaOrden.CodTerminal,
                     CodComercio = metaOrden.CodComercio,
                     CfeXmlOTexto = metaOrden.Xml,
@@ -274,7 +274,7 @@ namespace BelreVex.Cfe.Core
 
             // An already-emitted answer counts as success, so submitting the same document again
             // is not treated as a failure.
-            if (respuestaRequerimiento.CodRta != Resources.CodRtaOk && respuestaRequerimiento.CodRta != Resources.CodRtaComprobanteYaEmitido)
+            if (respuestaRequerimiento.CodRta != Resources.Resources.CodRtaOk && respuestaRequerimiento.CodRta != Resources.Resources.CodRtaComprobanteYaEmitido)
             {
                 throw new ApplicationException(respuestaRequerimiento.MensajeRta);
             }
@@ -301,13 +301,13 @@ namespace BelreVex.Cfe.Core
             if (lastSyncDate.HasValue && RemoverMinutosDeFechaHoraYAjustarADesdeInformeDia(lastSyncDate.Value) < RemoverMinutosDeFechaHoraYAjustarADesdeInformeDia(syncStartUtc))
             {
                 //iniciamos obtener ordenes
-                var meliApi = MercadoLibreApi.ObtenerServicioMeli(empresa);
+                var meliApi = MercadoLibreApi.RefreshActualsTokenAndGetMeliApiService(empresa);
                 // Page size for the order search. The offset of each next page is a multiple of
                 // it.
                 int pageLimit = 50;
 
                 var respuesta = Task.Run(() =>
-                    MercadoLibreApi.ObtenerMetaOrdenesADescargarPaginada(meliApi, empresa.UserIdMercadoLibre.ToString(), lastSyncDate.Value, syncStartUtc, 0, pageLimit, TrxService.Logger)).Result;
+                    MercadoLibreApi.BuscarOrdenes(meliApi, empresa.UserIdMercadoLibre.ToString(), lastSyncDate.Value, syncStartUtc, 0, pageLimit, TrxService.Logger)).Result;
 
                 Paging pagingInfo = respuesta.Paging;
                 List<Order> orders = respuesta.Result;
@@ -341,7 +341,7 @@ namespace BelreVex.Cfe.Core
                                 {
                                     if (order.Shipping != null && !String.IsNullOrEmpty(order.Shipping.Id))
                                     {
-                                        packOrderTask = Task.Run(() => MercadoLibreApi.ObtenerPackOrderDescargarPaginadaAsync(meliApi, order.Shipping.Id, TrxService.Logger));
+                                        packOrderTask = Task.Run(() => MercadoLibreApi.ConsultarPackaging(meliApi, order.Shipping.Id, TrxService.Logger));
                                         packOrderItems = packOrderTask.Result;
                                     }
 
@@ -378,7 +378,7 @@ namespace BelreVex.Cfe.Core
                         {
                             // Fetch Next Values
                             respuesta = Task.Run(() =>
-                                MercadoLibreApi.ObtenerMetaOrdenesADescargarPaginada(meliApi, empresa.UserIdMercadoLibre.ToString(),
+                                MercadoLibreApi.BuscarOrdenes(meliApi, empresa.UserIdMercadoLibre.ToString(),
                                     lastSyncDate.Value, syncStartUtc, (pageIndex + 1) * pageLimit, pageLimit, TrxService.Logger)).Result;
                             pagingInfo = respuesta.Paging;
                             orders = respuesta.Result;
@@ -440,7 +440,7 @@ namespace BelreVex.Cfe.Core
             var bitacora = new BitacoraMetaOrdenMercadoLibre()
             {
                 FechaEntrada = DateTime.Now,
-                Usuario = Resources.UsuarioSistema,
+                Usuario = Resources.Resources.UsuarioSistema,
                 Comentario = metaOrdenMercadoLibre.MensajeError
             };
 
@@ -449,7 +449,7 @@ namespace BelreVex.Cfe.Core
             if (metaOrdenMercadoLibreBd != null)
             {
                 if (metaOrdenMercadoLibreBd.Estado != EstadoMetaOrdenMercadoLibre.Emitida &&
-                    metaOrdenMercadoLibreBd.Estado != EstadoMetaOrdenMercadoLibre.Resuelta &&
+                    metaOrdenMercadoLibreBd.Estado != EstadoMetaOrdenMercadoLibre.Cancelada &&
                     metaOrdenMercadoLibreBd.Estado != EstadoMetaOrdenMercadoLibre.Enviada)
                 {
                     bitacora.IdMetaOrden = metaOrdenMercadoLibreBd.Id;
@@ -496,8 +496,8 @@ namespace BelreVex.Cfe.Core
                     {
                         IdMetaOrden = idMetaOrden,
                         FechaEntrada = DateTime.Now,
-                        Usuario = Resources.UsuarioSistema,
-                        Comentario = Resources.InsercionInicial
+                        Usuario = Resources.Resources.UsuarioSistema,
+                        Comentario = Resources.Resources.InsercionInicial
                     };
                 }
                 else
@@ -759,7 +759,7 @@ namespace BelreVex.Cfe.Core
                             bitacora = new BitacoraMetaOrdenMercadoLibre()
                             {
                                 FechaEntrada = DateTime.Now,
-                                Usuario = Resources.UsuarioSistema,
+                                Usuario = Resources.Resources.UsuarioSistema,
                                 Comentario = metaOrdenMercadoLibre.MensajeError
                             };
                         }
@@ -771,15 +771,15 @@ namespace BelreVex.Cfe.Core
                 {
                     // Si la orden se canceló y la MetaOrden aún no fue emitida, se resuelve.
                     if (metaOrden != null && IsFullyCancelled(order) &&
-                        (metaOrden.Estado == EstadoMetaOrdenMercadoLibre.Pendiente || metaOrden.Estado == EstadoMetaOrdenMercadoLibre.Validada ||
+                        (metaOrden.Estado == EstadoMetaOrdenMercadoLibre.SinValidar || metaOrden.Estado == EstadoMetaOrdenMercadoLibre.ValidadaParaEmitir ||
                          metaOrden.Estado == EstadoMetaOrdenMercadoLibre.Enviada || metaOrden.Estado == EstadoMetaOrdenMercadoLibre.Error))
                     {
-                        metaOrden.Estado = EstadoMetaOrdenMercadoLibre.Resuelta;
+                        metaOrden.Estado = EstadoMetaOrdenMercadoLibre.Cancelada;
                         var metaBitacoraCancel = new BitacoraMetaOrdenMercadoLibre()
                         {
                             IdMetaOrden = metaOrden.Id,
                             FechaEntrada = DateTime.Now,
-                            Usuario = Resources.UsuarioSistema,
+                            Usuario = Resources.Resources.UsuarioSistema,
                             Comentario = "El comprobante fiscal que había sido planificado se resolvió automáticamente porque la orden se canceló en MercadoLibre"
                         };
 
@@ -804,7 +804,7 @@ namespace BelreVex.Cfe.Core
                                     bitacora = new BitacoraMetaOrdenMercadoLibre()
                                     {
                                         FechaEntrada = DateTime.Now,
-                                        Usuario = Resources.UsuarioSistema,
+                                        Usuario = Resources.Resources.UsuarioSistema,
                                         Comentario = metaOrdenNCEmitida.MensajeError
                                     };
                                 }
@@ -815,7 +815,7 @@ namespace BelreVex.Cfe.Core
                             {
                                 if (OrderHasChanged(metaOrdenNCEmitida, order))
                                 {
-                                    if (metaOrdenNCEmitida.Estado == EstadoMetaOrdenMercadoLibre.Pendiente || metaOrdenNCEmitida.Estado == EstadoMetaOrdenMercadoLibre.Error)
+                                    if (metaOrdenNCEmitida.Estado == EstadoMetaOrdenMercadoLibre.SinValidar || metaOrdenNCEmitida.Estado == EstadoMetaOrdenMercadoLibre.Error)
                                     {
                                         metaOrdenNCEmitida = ActualizarMetaOrden(order, metaOrdenNCEmitida, meliApi, empresa, metaOrden.IdCfeEmitido.Value);
 
@@ -826,7 +826,7 @@ namespace BelreVex.Cfe.Core
                                             {
                                                 IdMetaOrden = metaOrdenNCEmitida.Id,
                                                 FechaEntrada = DateTime.Now,
-                                                Usuario = Resources.UsuarioSistema,
+                                                Usuario = Resources.Resources.UsuarioSistema,
                                                 Comentario = metaOrdenNCEmitida.MensajeError
                                             };
                                         }
@@ -836,7 +836,7 @@ namespace BelreVex.Cfe.Core
                                             {
                                                 IdMetaOrden = metaOrdenNCEmitida.Id,
                                                 FechaEntrada = DateTime.Now,
-                                                Usuario = Resources.UsuarioSistema,
+                                                Usuario = Resources.Resources.UsuarioSistema,
                                                 Comentario = "El estado de la orden cambió en MercadoLibre. Se actualiza según estado de la orden"
                                             };
                                         }
@@ -877,7 +877,7 @@ namespace BelreVex.Cfe.Core
                         bitacora = new BitacoraMetaOrdenMercadoLibre()
                         {
                             FechaEntrada = DateTime.Now,
-                            Usuario = Resources.UsuarioSistema,
+                            Usuario = Resources.Resources.UsuarioSistema,
                             Comentario = metaOrden.MensajeError
                         };
                     }
@@ -889,7 +889,7 @@ namespace BelreVex.Cfe.Core
                 {
                     if (OrderHasChanged(metaOrden, order))
                     {
-                        if (metaOrden.Estado == EstadoMetaOrdenMercadoLibre.Pendiente || metaOrden.Estado == EstadoMetaOrdenMercadoLibre.Error)
+                        if (metaOrden.Estado == EstadoMetaOrdenMercadoLibre.SinValidar || metaOrden.Estado == EstadoMetaOrdenMercadoLibre.Error)
                         {
 
                             metaOrden=
@@ -901,7 +901,7 @@ namespace BelreVex.Cfe.Core
                                 {
                                     IdMetaOrden = metaOrden.Id,
                                     FechaEntrada = DateTime.Now,
-                                    Usuario = Resources.UsuarioSistema,
+                                    Usuario = Resources.Resources.UsuarioSistema,
                                     Comentario = metaOrden.MensajeError
                                 };
                             }
@@ -911,7 +911,7 @@ namespace BelreVex.Cfe.Core
                                 {
                                     IdMetaOrden = metaOrden.Id,
                                     FechaEntrada = DateTime.Now,
-                                    Usuario = Resources.UsuarioSistema,
+                                    Usuario = Resources.Resources.UsuarioSistema,
                                     Comentario = "El estado de la orden cambió en MercadoLibre. Se actualiza según estado de la orden"
                                 };
                             }
@@ -961,7 +961,7 @@ namespace BelreVex.Cfe.Core
                             bitacora = new BitacoraMetaOrdenMercadoLibre()
                             {
                                 FechaEntrada = DateTime.Now,
-                                Usuario = Resources.UsuarioSistema,
+                                Usuario = Resources.Resources.UsuarioSistema,
                                 Comentario = metaOrdenMercadoLibre.MensajeError
                             };
                         }
@@ -973,15 +973,15 @@ namespace BelreVex.Cfe.Core
                 {
                     // Si la orden se canceló y la MetaOrden aún no fue emitida, se resuelve.
                     if (metaOrden != null && IsFullyCancelled(order) &&
-                        (metaOrden.Estado == EstadoMetaOrdenMercadoLibre.Pendiente || metaOrden.Estado == EstadoMetaOrdenMercadoLibre.Validada ||
+                        (metaOrden.Estado == EstadoMetaOrdenMercadoLibre.SinValidar || metaOrden.Estado == EstadoMetaOrdenMercadoLibre.ValidadaParaEmitir ||
                          metaOrden.Estado == EstadoMetaOrdenMercadoLibre.Enviada || metaOrden.Estado == EstadoMetaOrdenMercadoLibre.Error))
                     {
-                        metaOrden.Estado = EstadoMetaOrdenMercadoLibre.Resuelta;
+                        metaOrden.Estado = EstadoMetaOrdenMercadoLibre.Cancelada;
                         var metaBitacoraCancel = new BitacoraMetaOrdenMercadoLibre()
                         {
                             IdMetaOrden = metaOrden.Id,
                             FechaEntrada = DateTime.Now,
-                            Usuario = Resources.UsuarioSistema,
+                            Usuario = Resources.Resources.UsuarioSistema,
                             Comentario = "El comprobante fiscal que había sido planificado se resolvió automáticamente porque la orden se canceló en MercadoLibre"
                         };
 
@@ -1006,7 +1006,7 @@ namespace BelreVex.Cfe.Core
                                     bitacora = new BitacoraMetaOrdenMercadoLibre()
                                     {
                                         FechaEntrada = DateTime.Now,
-                                        Usuario = Resources.UsuarioSistema,
+                                        Usuario = Resources.Resources.UsuarioSistema,
                                         Comentario = metaOrdenNCEmitida.MensajeError
                                     };
                                 }
@@ -1017,7 +1017,7 @@ namespace BelreVex.Cfe.Core
                             {
                                 if (OrderHasChanged(metaOrdenNCEmitida, order))
                                 {
-                                    if (metaOrdenNCEmitida.Estado == EstadoMetaOrdenMercadoLibre.Pendiente || metaOrdenNCEmitida.Estado == EstadoMetaOrdenMercadoLibre.Error)
+                                    if (metaOrdenNCEmitida.Estado == EstadoMetaOrdenMercadoLibre.SinValidar || metaOrdenNCEmitida.Estado == EstadoMetaOrdenMercadoLibre.Error)
                                     {
                                         metaOrdenNCEmitida = ActualizarMetaOrden(order, metaOrdenNCEmitida, meliApi,
                                             empresa, metaOrden.IdCfeEmitido.Value, packOrderItems, numeroOrden);
@@ -1029,7 +1029,7 @@ namespace BelreVex.Cfe.Core
                                             {
                                                 IdMetaOrden = metaOrdenNCEmitida.Id,
                                                 FechaEntrada = DateTime.Now,
-                                                Usuario = Resources.UsuarioSistema,
+                                                Usuario = Resources.Resources.UsuarioSistema,
                                                 Comentario = metaOrdenNCEmitida.MensajeError
                                             };
                                         }
@@ -1039,7 +1039,7 @@ namespace BelreVex.Cfe.Core
                                             {
                                                 IdMetaOrden = metaOrdenNCEmitida.Id,
                                                 FechaEntrada = DateTime.Now,
-                                                Usuario = Resources.UsuarioSistema,
+                                                Usuario = Resources.Resources.UsuarioSistema,
                                                 Comentario = "El estado de la orden cambió en MercadoLibre. Se actualiza según estado de la orden"
                                             };
                                         }
@@ -1077,7 +1077,7 @@ namespace BelreVex.Cfe.Core
                         bitacora = new BitacoraMetaOrdenMercadoLibre()
                         {
                             FechaEntrada = DateTime.Now,
-                            Usuario = Resources.UsuarioSistema,
+                            Usuario = Resources.Resources.UsuarioSistema,
                             Comentario = metaOrden.MensajeError
                         };
                     }
@@ -1089,7 +1089,7 @@ namespace BelreVex.Cfe.Core
                 {
                     if (OrderHasChanged(metaOrden, order))
                     {
-                        if (metaOrden.Estado == EstadoMetaOrdenMercadoLibre.Pendiente || metaOrden.Estado == EstadoMetaOrdenMercadoLibre.Error)
+                        if (metaOrden.Estado == EstadoMetaOrdenMercadoLibre.SinValidar || metaOrden.Estado == EstadoMetaOrdenMercadoLibre.Error)
                         {
 
                             metaOrden =
@@ -1103,7 +1103,7 @@ namespace BelreVex.Cfe.Core
                                 {
                                     IdMetaOrden = metaOrden.Id,
                                     FechaEntrada = DateTime.Now,
-                                    Usuario = Resources.UsuarioSistema,
+                                    Usuario = Resources.Resources.UsuarioSistema,
                                     Comentario = metaOrden.MensajeError
                                 };
                             }
@@ -1113,7 +1113,7 @@ namespace BelreVex.Cfe.Core
                                 {
                                     IdMetaOrden = metaOrden.Id,
                                     FechaEntrada = DateTime.Now,
-                                    Usuario = Resources.UsuarioSistema,
+                                    Usuario = Resources.Resources.UsuarioSistema,
                                     Comentario = "El estado de la orden cambió en MercadoLibre. Se actualiza según estado de la orden"
                                 };
                             }
@@ -1144,15 +1144,15 @@ namespace BelreVex.Cfe.Core
             // The full order is fetched to get the billing info id. Items and status are still
             // read from the order passed in.
             Order ordenCompleta =
-                MercadoLibreApi.ObtenerOrderPaginadaAsync(meliApi, order.Id, TrxService.Logger).Result;
-            BillingInfo billingInfo = MercadoLibreApi.ObtenerBillingInfoPaginadaAsync(meliApi,
+                MercadoLibreApi.ConsultarOrderDetail(meliApi, order.Id, TrxService.Logger).Result;
+            BillingInfo billingInfo = MercadoLibreApi.ConsultaBillingInfo(meliApi,
                 ordenCompleta.Buyer.BuyerBillingInfo.Id, TrxService.Logger).Result;
 
             Shipment shipment = null;
 
             if (HasShipment(order))
             {
-                System.Threading.Tasks.Task<Shipment> shipmenttask = Task.Run(() => MercadoLibreApi.ObtenerShipmentPaginadaAsync(meliApi, order.Shipping.Id, TrxService.Logger));
+                System.Threading.Tasks.Task<Shipment> shipmenttask = Task.Run(() => MercadoLibreApi.ConsultarCostoEnvio(meliApi, order.Shipping.Id, TrxService.Logger));
                 shipment = shipmenttask.Result;
                 // Shipping is billed only for "me2" logistics; otherwise no shipping line is
                 // added.
@@ -1168,12 +1168,12 @@ namespace BelreVex.Cfe.Core
 
             metaOrdenMercadoLibre.IdEmpresa = empresa.Id;
             metaOrdenMercadoLibre.NumeroOrden = "NotaCr" + (!String.IsNullOrEmpty(numeroOrden) ? numeroOrden : order.Id);
-            metaOrdenMercadoLibre.Estado = EstadoMetaOrdenMercadoLibre.Pendiente;
+            metaOrdenMercadoLibre.Estado = EstadoMetaOrdenMercadoLibre.SinValidar;
             metaOrdenMercadoLibre.FechaComprobante = order.DateCreated.Value;
             metaOrdenMercadoLibre.Moneda = order.CurrencyId;
 
             metaOrdenMercadoLibre.Monto = IsFactura(billingInfo) ? GetMontoTotalAPagarFactura(cfe) : GetMontoTotalAPagarTicket(cfe);
-            metaOrdenMercadoLibre.TipoCfe = IsFactura(billingInfo) ? CfeTypes.NotaCreditoEFactura : CfeTypes.NotaCredito;
+            metaOrdenMercadoLibre.TipoCfe = IsFactura(billingInfo) ? CfeTypes.NotaCreditoEFactura : CfeTypes.NotaCreditoETicket;
 
             metaOrdenMercadoLibre.Xml = cfe.ToXml();
 
@@ -1215,7 +1215,7 @@ namespace BelreVex.Cfe.Core
                         cfe.EFact.Referencia.ReferenciaA[0].IsValidTpoMonedaRef = false;
                     }
                 }
-                else if (metaOrdenMercadoLibre.TipoCfe == CfeTypes.NotaCredito)
+                else if (metaOrdenMercadoLibre.TipoCfe == CfeTypes.NotaCreditoETicket)
                 {
                     if (cfe.ETck.Referencia != null && cfe.ETck.Referencia.ReferenciaA != null && cfe.ETck.Referencia.ReferenciaA.Count > 0)
                     {
@@ -1243,15 +1243,15 @@ namespace BelreVex.Cfe.Core
 
             decimal montoAPagar = default(decimal);
             Order ordenCompleta =
-                MercadoLibreApi.ObtenerOrderPaginadaAsync(meliApi, order.Id, TrxService.Logger).Result;
-            BillingInfo billingInfo = MercadoLibreApi.ObtenerBillingInfoPaginadaAsync(meliApi,
+                MercadoLibreApi.ConsultarOrderDetail(meliApi, order.Id, TrxService.Logger).Result;
+            BillingInfo billingInfo = MercadoLibreApi.ConsultaBillingInfo(meliApi,
                 ordenCompleta.Buyer.BuyerBillingInfo.Id, TrxService.Logger).Result;
 
             Shipment shipment = null;
 
             if (HasShipment(order))
             {
-                System.Threading.Tasks.Task<Shipment> shipmenttask = Task.Run(() => MercadoLibreApi.ObtenerShipmentPaginadaAsync(meliApi, order.Shipping.Id, TrxService.Logger));
+                System.Threading.Tasks.Task<Shipment> shipmenttask = Task.Run(() => MercadoLibreApi.ConsultarCostoEnvio(meliApi, order.Shipping.Id, TrxService.Logger));
                 shipment = shipmenttask.Result;
                 if (!SellerShouldBillShipment(shipment))
                 {
@@ -1265,7 +1265,7 @@ namespace BelreVex.Cfe.Core
 
             metaOrdenMercadoLibre.IdEmpresa = empresa.Id;
             metaOrdenMercadoLibre.NumeroOrden = !String.IsNullOrEmpty(numeroOrden) ? numeroOrden : order.Id;
-            metaOrdenMercadoLibre.Estado = EstadoMetaOrdenMercadoLibre.Pendiente;
+            metaOrdenMercadoLibre.Estado = EstadoMetaOrdenMercadoLibre.SinValidar;
             metaOrdenMercadoLibre.FechaComprobante = order.DateCreated.Value;
             metaOrdenMercadoLibre.Moneda = order.CurrencyId;
 
@@ -1300,15 +1300,15 @@ namespace BelreVex.Cfe.Core
 
             var idDoc = cfe.EFact.Encabezado.IdDoc;
 
-            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_TipoCFE._111;
+            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_TipoCFE.n111;
             idDoc.FchEmis.SetDate(fecha);
 
-            idDoc.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_FmaPago._1;
-            idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_MntBruto._1;
+            idDoc.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_FmaPago.n1;
+            idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_MntBruto.n1;
 
-            if (empresa.EsLiteralENuevo == EsLiteralE.Nuevo)
+            if (empresa.EsLiteralENuevo == EsLiteralE.Si)
             {
-                idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_MntBruto._3;
+                idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_MntBruto.n3;
             }
 
             #region Emisor Info
@@ -1332,7 +1332,7 @@ namespace BelreVex.Cfe.Core
                 // continue across orders because they share cantLinDet.
                 foreach (var packOrderItem in packOrderItems)
                 {
-                    Order orderItem = MercadoLibreApi.ObtenerOrderPaginadaAsync(meliApi, packOrderItem.OrderId, TrxService.Logger).Result;
+                    Order orderItem = MercadoLibreApi.ConsultarOrderDetail(meliApi, packOrderItem.OrderId, TrxService.Logger).Result;
 
                     AgregarItemsFacturaOrigOTicket(orderItem,
                         fecha,
@@ -1401,15 +1401,15 @@ namespace BelreVex.Cfe.Core
             var idDoc = cfe.ETck.Encabezado.IdDoc;
 
 
-            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_TipoCFE._101;
+            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_TipoCFE.n101;
             idDoc.FchEmis.SetDate(fecha);
 
-            idDoc.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_FmaPago._1;
-            idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_MntBruto._1;
+            idDoc.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_FmaPago.n1;
+            idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_MntBruto.n1;
 
-            if (empresa.EsLiteralENuevo == EsLiteralE.Nuevo)
+            if (empresa.EsLiteralENuevo == EsLiteralE.Si)
             {
-                idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_MntBruto._3;
+                idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_MntBruto.n3;
             }
 
             #region Emisor Info
@@ -1431,7 +1431,7 @@ namespace BelreVex.Cfe.Core
 
                 foreach (var packOrderItem in packOrderItems)
                 {
-                    Order orderItem = MercadoLibreApi.ObtenerOrderPaginadaAsync(meliApi, packOrderItem.OrderId, TrxService.Logger).Result;
+                    Order orderItem = MercadoLibreApi.ConsultarOrderDetail(meliApi, packOrderItem.OrderId, TrxService.Logger).Result;
 
                     AgregarItemsFacturaOrigOTicket(orderItem,
                         fecha,
@@ -1506,15 +1506,15 @@ namespace BelreVex.Cfe.Core
 
             var idDoc = cfe.EFact.Encabezado.IdDoc;
 
-            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_TipoCFE._112;
+            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_TipoCFE.n112;
             idDoc.FchEmis.SetDate(fecha);
 
-            idDoc.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_FmaPago._1;
-            idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_MntBruto._1;
+            idDoc.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_FmaPago.n1;
+            idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_MntBruto.n1;
 
-            if (empresa.EsLiteralENuevo == EsLiteralE.Nuevo)
+            if (empresa.EsLiteralENuevo == EsLiteralE.Si)
             {
-                idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_MntBruto._3;
+                idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Fact_MntBruto.n3;
             }
 
             #region Emisor Info
@@ -1537,7 +1537,7 @@ namespace BelreVex.Cfe.Core
                 {
                     foreach (var packOrderItem in packOrderItems)
                     {
-                        Order orderItem = MercadoLibreApi.ObtenerOrderPaginadaAsync(meliApi, packOrderItem.OrderId, TrxService.Logger).Result;
+                        Order orderItem = MercadoLibreApi.ConsultarOrderDetail(meliApi, packOrderItem.OrderId, TrxService.Logger).Result;
 
                         AgregarItemsFacturaOrigOTicket(orderItem,
                             fecha,
@@ -1624,15 +1624,15 @@ namespace BelreVex.Cfe.Core
             var idDoc = cfe.ETck.Encabezado.IdDoc;
 
 
-            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_TipoCFE._102;
+            idDoc.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_TipoCFE.n102;
             idDoc.FchEmis.SetDate(fecha);
 
-            idDoc.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_FmaPago._1;
-            idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_MntBruto._1;
+            idDoc.FmaPago = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_FmaPago.n1;
+            idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_MntBruto.n1;
 
-            if (empresa.EsLiteralENuevo == EsLiteralE.Nuevo)
+            if (empresa.EsLiteralENuevo == EsLiteralE.Si)
             {
-                idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_MntBruto._3;
+                idDoc.MntBruto = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_MntBruto.n3;
             }
 
             #region Emisor Info
@@ -1657,7 +1657,7 @@ namespace BelreVex.Cfe.Core
                 {
                     foreach (var packOrderItem in packOrderItems)
                     {
-                        Order orderItem = MercadoLibreApi.ObtenerOrderPaginadaAsync(meliApi, packOrderItem.OrderId, TrxService.Logger).Result;
+                        Order orderItem = MercadoLibreApi.ConsultarOrderDetail(meliApi, packOrderItem.OrderId, TrxService.Logger).Result;
 
                         AgregarItemsFacturaOrigOTicket(orderItem,
                             fecha,
@@ -1735,12 +1735,12 @@ namespace BelreVex.Cfe.Core
 
                 item.NomItem = "Servicio de envío";
                 item.UniMed = "u"; //unidad
-                item.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._3;
+                item.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n3;
 
                 // Shipping uses the same tax indicator as the product lines of the same company.
-                if (empresa.EsLiteralENuevo == EsLiteralE.Nuevo)
+                if (empresa.EsLiteralENuevo == EsLiteralE.Si)
                 {
-                    item.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._13;
+                    item.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n13;
                 }
 
                 item.PrecioUnitario = shipment.LeadTime.Cost;
@@ -1766,8 +1766,8 @@ namespace BelreVex.Cfe.Core
             var receptor = new Cylarix.LibUcfe.Xml.Receptor_Tck()
             {
                 TipoDocRecep = billingInfo.DocType == "RUC"
-                    ? Cylarix.LibUcfe.Xml.Enumerations.DocType._2
-                    : Cylarix.LibUcfe.Xml.Enumerations.DocType._3,
+                    ? Cylarix.LibUcfe.Xml.Enumerations.DocType.n2
+                    : Cylarix.LibUcfe.Xml.Enumerations.DocType.n3,
                 CodPaisRecep = Cylarix.LibUcfe.Xml.Enumerations.CodPaisType.UY, //uruguay
 
                 Receptor_Tck_Choice = new Cylarix.LibUcfe.Xml.Receptor_Tck_Choice()
@@ -1815,7 +1815,7 @@ namespace BelreVex.Cfe.Core
         {
             var receptor = new Cylarix.LibUcfe.Xml.Receptor_Fact()
             {
-                TipoDocRecep = Cylarix.LibUcfe.Xml.Enumerations.DocType._2,
+                TipoDocRecep = Cylarix.LibUcfe.Xml.Enumerations.DocType.n2,
                 CodPaisRecep = Cylarix.LibUcfe.Xml.Enumerations.CodPaisType.UY //uruguay
             };
 
@@ -1927,7 +1927,7 @@ namespace BelreVex.Cfe.Core
             TaxTotals cantLinDet,
             Cylarix.LibUcfe.XmlObjectCollection<Cylarix.LibUcfe.Xml.Item_Det_Fact> items)
         {
-            List<OrderDetails> discounts = MercadoLibreApi.ObtenerDescuentos(meliApi, order.Id, TrxService.Logger).Result;
+            List<OrderDetails> discounts = MercadoLibreApi.ConsultarDetallesOrden(meliApi, order.Id, TrxService.Logger).Result;
 
             foreach (var orderItem in order.OrderItems)
             {
@@ -1948,13 +1948,13 @@ namespace BelreVex.Cfe.Core
                     item.NomItem = SubstrWithMaxLength(orderItem.Item.Title, MaxLenghtNomItemDetFact);
                 }
                 item.UniMed = "u";
-                if (empresa.EsLiteralENuevo == EsLiteralE.Nuevo)
+                if (empresa.EsLiteralENuevo == EsLiteralE.Si)
                 {
-                    item.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._13;
+                    item.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n13;
                 }
                 else
                 {
-                    item.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._3;
+                    item.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n3;
                 }
 
                 // Without a unit price, PrecioUnitario keeps its default value.
@@ -2026,13 +2026,13 @@ namespace BelreVex.Cfe.Core
 
                         item.NomItem = nomItem;
                         item.UniMed = "u";
-                        if (empresa.EsLiteralENuevo == EsLiteralE.Nuevo)
+                        if (empresa.EsLiteralENuevo == EsLiteralE.Si)
                         {
-                            item.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._13;
+                            item.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n13;
                         }
                         else
                         {
-                            item.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._3;
+                            item.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n3;
                         }
 
 
@@ -2072,8 +2072,8 @@ namespace BelreVex.Cfe.Core
             {
                 totalesEncabezado = cfe.EFact.Encabezado.Totales;
             }
-            totalesEncabezado.IVATasaBasica = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType._22;
-            totalesEncabezado.IVATasaMin = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType._10;
+            totalesEncabezado.IVATasaBasica = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.n22FullStop000;
+            totalesEncabezado.IVATasaMin = Cylarix.LibUcfe.Xml.Enumerations.TasaIVAType.n10FullStop000;
             String currencyId = order.CurrencyId;
 
             // Enum.Parse is case-sensitive and throws on a null or unknown currency code. That
@@ -2157,36 +2157,36 @@ namespace BelreVex.Cfe.Core
 
             switch (item.IndFact)
             {
-                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._1:
-                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._13:
+                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n1:
+                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n13:
                     montosOrig.NoGrvTotal += item.MontoItem;
                     break;
 
-                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._2:
+                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n2:
                     montosOrig.MinimumVatBase += item.MontoItem;
                     break;
 
-                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._3:
+                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n3:
                     montosOrig.BasicVatBase += item.MontoItem;
                     break;
 
-                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._6:
+                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n6:
                     montosOrig.NetAmountTotal += item.MontoItem;
                     break;
 
-                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._7:
+                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n7:
                     montosOrig.NetAmountTotal -= item.MontoItem;
                     break;
 
-                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._10:
+                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n10:
                     montosOrig.ExportAmountTotal += item.MontoItem;
                     break;
 
-                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._11:
+                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n11:
                     montosOrig.PercentTaxTotal += item.MontoItem;
                     break;
 
-                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact._12:
+                case Cylarix.LibUcfe.Xml.Enumerations.Item_Det_Fact_IndFact.n12:
                     montosOrig.SuspendedVatTotal += item.MontoItem;
                     break;
 
@@ -2208,8 +2208,8 @@ namespace BelreVex.Cfe.Core
             referencia.ReferenciaA.Add(new Cylarix.LibUcfe.Xml.ReferenciaA()
             {
                 NroLinRef = 1,
-                TpoDocRef = (IsFactura(billingInfo) ? Cylarix.LibUcfe.Xml.Enumerations.CFEType._111
-                    : Cylarix.LibUcfe.Xml.Enumerations.CFEType._101),
+                TpoDocRef = (IsFactura(billingInfo) ? Cylarix.LibUcfe.Xml.Enumerations.CFEType.n111
+                    : Cylarix.LibUcfe.Xml.Enumerations.CFEType.n101),
                 IsValidTpoDocRef = true,
                 Serie = serie,
                 IsValidSerie = true,

@@ -62,6 +62,8 @@ namespace Cylarix.LibUcfe.Xml
 					return "12";
 				case Item_Det_Fact_IndFact.n16:
 					return "16";
+				case Item_Det_Fact_IndFact.n13:
+					return "13";
 				default:
 					// This is reached only when the value is not a named member, for example
 					// (Item_Det_Fact_IndFact)99 produced by a cast. A member added to the enum but
@@ -93,6 +95,7 @@ namespace Cylarix.LibUcfe.Xml
 				case "11": return Item_Det_Fact_IndFact.n11;
 				case "12": return Item_Det_Fact_IndFact.n12;
 				case "16": return Item_Det_Fact_IndFact.n16;
+				case "13": return Item_Det_Fact_IndFact.n13;
 				default:
 					throw new LiquidTechnologies.Runtime.Net40.LtInvalidValueException("Invalid value for enumeration Item_Det_Fact_IndFact: '" + enumValue + "'.");
 			}

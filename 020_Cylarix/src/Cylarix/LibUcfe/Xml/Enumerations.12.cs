@@ -647,7 +647,8 @@ namespace Cylarix.LibUcfe.Xml
 			n10 ,// - Producto no facturable
 			n11 ,// - Producto no facturable negativo
 			n12 ,// - Producto exento o no gravado de IVA
-			n16// - Ítem vendido por un no contribuyente
+			n16 ,// - Ítem vendido por un no contribuyente
+			n13// - 13, the indicator 012 IntegracionMercadoLibreTask gives the lines of a Literal E company; last, so the values above keep theirs
 		};
 
 		/// <summary>

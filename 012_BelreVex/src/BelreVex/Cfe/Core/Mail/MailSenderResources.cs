@@ -7,7 +7,7 @@ namespace BelreVex.Cfe.Core.Resources
     /// notification's parameters; ServiceTaskClienteLibre marks a company with its own printed
     /// representations.
     /// </summary>
-    internal static class Resources
+    internal static partial class Resources
     {
         public const string ServiceTaskLogInit0 = "[{0}] Inicio del envío de correos.";
         public const string ServiceTaskError0 = "[{0}] Error en el envío de correos.";

@@ -751,16 +751,18 @@ namespace BelreVex.Cfe.Core.Services
                 }
                 else
                 {
-                    var movimientos = dalServices.GetMovimientosPorComprobanteProv(td, comprobante.Id, (int)tipo, true) ?? new List<MovimientoPorComprobanteProv>();
+                    // The document's own movements: IdReferencia is the document, IdComprobante the
+                    // one it settled (as UpdateCuentaProveedor and EntityServices.25.cs record them).
+                    var movimientos = dalServices.GetMovimientosPorComprobanteProv(td, comprobante.Id, (int)tipo, false) ?? new List<MovimientoPorComprobanteProv>();
                     if (XmlUtils.EsNotaCredito(comprobante.TipoCfe))
                     {
                         montoACuenta = montoAnularPorDebito ?? comprobante.MontoTotalAPagar ?? 0;
                         foreach (var movimiento in movimientos)
                         {
                             // The settled document owes again what the credit note paid of it.
-                            var saldo = dalServices.GetSaldoProv(td, movimiento.IdReferencia, movimiento.TipoReferenciado);
+                            var saldo = dalServices.GetSaldoProv(td, movimiento.IdComprobante, movimiento.TipoReferenciado);
                             if (saldo != null && saldo.Item2 != null)
-                                dalServices.UpdateSaldoProv(td, movimiento.IdReferencia, false, Math.Max(0, saldo.Item2.Value - movimiento.Monto), movimiento.TipoReferenciado);
+                                dalServices.UpdateSaldoProv(td, movimiento.IdComprobante, false, Math.Max(0, saldo.Item2.Value - movimiento.Monto), movimiento.TipoReferenciado);
                             montoACuenta -= movimiento.Monto;
                         }
                         montoACuenta = Math.Max(0, montoACuenta);

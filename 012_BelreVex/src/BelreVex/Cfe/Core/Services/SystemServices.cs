@@ -61,9 +61,10 @@ namespace BelreVex.Cfe.Core.Services
             myDalServices = DalFactoryProvider.GetInstance().GetDalServices();
         }
 
-        private static string entornoLicenciaTest = StringTable.Get(203961);
-        private static string entornoLicenciaProduccion = StringTable.Get(91656);
-        private static string entornoLicenciaHomologacion = StringTable.Get(203970);
+        // Read when used (by the licence requests only), not when the class loads.
+        private static string entornoLicenciaTest { get { return StringTable.Get(203961); } }
+        private static string entornoLicenciaProduccion { get { return StringTable.Get(91656); } }
+        private static string entornoLicenciaHomologacion { get { return StringTable.Get(203970); } }
 
         public string LoggerName
         {

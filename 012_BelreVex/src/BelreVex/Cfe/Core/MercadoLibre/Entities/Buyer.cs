@@ -4,7 +4,7 @@ namespace BelreVex.Cfe.Core.MercadoLibre.Entities;
 /// <summary>
 /// Properties without JsonProperty bind by name, ignoring case.
 /// </summary>
-public class Buyer
+public partial class Buyer
 {
     public long Id { get; set; }
 

@@ -1,0 +1,105 @@
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Web;
+using System.Web.Mvc;
+using System.Web.SessionState;
+using BelreVex.Cfe.Common;
+using BelreVex.Cfe.Common.Entities;
+using GestionCFE.Controllers;
+using Xunit;
+
+namespace UcfeSuite.Tests.Portal
+{
+    /// <summary>
+    /// The POS, user administration and Microsoft sign-in jobs of the portal, called in process
+    /// with a session as the login leaves it. No POS and no UcfeSrv answer here.
+    /// </summary>
+    public class PosControladoresTests
+    {
+        static HttpSessionState ConSesion()
+        {
+            HttpContext.Current = null;
+            Assert.NotNull(Cylarix.GestionUcfe.Logging.Logger.Instance);
+            var contexto = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            var valores = new SessionStateItemCollection();
+            var usuario = new Usuario { Login = "prueba", Tipo = TipoUsuario.AdministradorDeEmpresa };
+            valores[Constants.SessionUsuario] = usuario;
+            valores["UsuarioIniciado"] = usuario;
+            var sesion = new HttpSessionStateContainer("prueba", valores, new HttpStaticObjectsCollection(),
+                20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+            SessionStateUtility.AddHttpSessionStateToContext(contexto, sesion);
+            HttpContext.Current = contexto;
+            return contexto.Session;
+        }
+
+        [Fact]
+        public void CancelarCompraSegunElPosDeLaEmpresa()
+        {
+            var sesion = ConSesion();
+            // Port 9 refuses: the proxy reaches no POS.
+            sesion["POSHost"] = "https://127.0.0.1:9/POSInterfaceService";
+            sesion["POSHostLannora"] = "https://127.0.0.1:9/POSInterfaceService";
+            sesion["TipoPOS"] = TipoPOS.Lannora;
+            Assert.Equal("Error al contactar el servicio", new PosController().CancelFinancialPurchase("1", "S", "B", "C", "5", "5", "20260101120000000"));
+            Assert.NotNull(PosController.clientLannora);
+            sesion["TipoPOS"] = TipoPOS.Pos2000;
+            Assert.Equal("Error al contactar el servicio", new PosController().CancelFinancialPurchase("1", "S", "B", "C", "5", "5", "20260101120000000"));
+            // A company without a POS cancels nothing.
+            sesion["TipoPOS"] = TipoPOS.Deshabilitado;
+            Assert.Null(new PosController().CancelFinancialPurchase("1", "S", "B", "C", "5", "5", "20260101120000000"));
+        }
+
+        [Fact]
+        public void ElLoginReservadoNoEstaDisponible()
+        {
+            ConSesion();
+            Assert.False(new ApiUsuarioController().TestUsuarioDisponible("\u2311"));
+            Assert.False(new ApiUsuarioController().TestUsuarioDisponible(""));
+        }
+
+        [Fact]
+        public void AutorizacionDeMicrosoftSinEstadoEnSesionSeRechaza()
+        {
+            ConSesion();
+            var resultado = (ViewResult)new MicrosoftController().Autorizar("codigo", "estado", null, null);
+            Assert.Equal("Solicitud recibida no válida", (string)resultado.ViewBag.message);
+        }
+    }
+
+    /// <summary>The portal's POS, product, receipt, client and user Web API routes, served by the running portal.</summary>
+    public class PosRutasTests : IClassFixture<PortalFixture>
+    {
+        readonly PortalFixture _portal;
+
+        public PosRutasTests(PortalFixture portal)
+        {
+            _portal = portal;
+        }
+
+        HttpResponseMessage Get(string path) => _portal.Send(new HttpRequestMessage(HttpMethod.Get, PortalFixture.Url + path));
+
+        [Theory]
+        [InlineData("/api/Pos/ProcessFinancialPurchaseQuery?posId=1&systemId=s&branch=b&clientAppId=c&transactionId=1&sTransactionId=1&transactionDateTime=1&idCfeEmitido=1")]
+        [InlineData("/api/Product/GetProductosInicial?tam=10&codigo=a&nombre=b&sucursal=&familia=")]
+        [InlineData("/api/Recibo/GetRecibo?idRecibo=1")]
+        [InlineData("/api/ReciboProveedor/GetRecibo?idRecibo=1")]
+        [InlineData("/api/Client/SelectDireccionesAdicionales?idCliente=1")]
+        [InlineData("/api/EstadoCuenta/GetMovimientoDummy")]
+        [InlineData("/api/EstadoCuentaProveedor/GetMovimiento?id=1")]
+        [InlineData("/api/ApiUsuario/TestUsuarioDisponible?login=x")]
+        [InlineData("/api/MercadoLibreApi/GetBitacoraMetaOrdenMercadoLibre?idMetaOrden=1")]
+        public void RutasApiSinSesionSeNiegan(string ruta)
+        {
+            Assert.Equal(HttpStatusCode.Unauthorized, Get(ruta).StatusCode);
+        }
+
+        [Fact]
+        public void PantallaDeAutorizacionDeMicrosoftSinUsuarioVaAlLogin()
+        {
+            var respuesta = Get("/Microsoft/Autorizar?code=a&state=b");
+            Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
+            Assert.Contains("/Usuario/Login", respuesta.Headers.Location.OriginalString);
+        }
+    }
+}

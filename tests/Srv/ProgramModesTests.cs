@@ -1,0 +1,248 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using BelreVex;
+using BelreVex.Cfe.Common;
+using BelreVex.Cfe.Dal;
+using Xunit;
+
+namespace UcfeSuite.Tests.Srv
+{
+    /// <summary>
+    /// UcfeSrv.exe in each of its modes, run with mono as its user runs it, from a scratch folder
+    /// holding the program, its shipped Config and its settings (bin/Debug/UCFE.config.xml); the
+    /// assemblies come from the test's output folder (MONO_PATH). The window mode runs in this
+    /// process, so the test can press its buttons.
+    /// </summary>
+    public class ProgramModesTests : IDisposable
+    {
+        private readonly string carpeta = Path.Combine(Path.GetTempPath(), "ucfesrv-" + Guid.NewGuid().ToString("N"));
+        private readonly StringBuilder salida = new StringBuilder();
+
+        public ProgramModesTests()
+        {
+            var bin = AppDomain.CurrentDomain.BaseDirectory;
+            Directory.CreateDirectory(Path.Combine(carpeta, "bin", "Debug"));
+            Directory.CreateDirectory(Path.Combine(carpeta, "Logs"));
+            Directory.CreateDirectory(Path.Combine(carpeta, "Config"));
+            File.Copy(Path.Combine(bin, "UcfeSrv.exe"), Path.Combine(carpeta, "UcfeSrv.exe"));
+            File.Copy(Path.Combine(bin, "UcfeSrv.exe.config"), Path.Combine(carpeta, "UcfeSrv.exe.config"));
+            foreach (var archivo in Directory.GetFiles(Path.Combine(bin, "Config")))
+                File.Copy(archivo, Path.Combine(carpeta, "Config", Path.GetFileName(archivo)));
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(carpeta, true); } catch (IOException) { }
+        }
+
+        /// <summary>The settings the program reads; an empty factory selects SQL Server.</summary>
+        private void Settings(string connectionString, string dalFactoryTypeName)
+        {
+            File.WriteAllText(Path.Combine(carpeta, "bin", "Debug", "UCFE.config.xml"),
+                "<?xml version=\"1.0\" encoding=\"utf-8\"?><UcfeSettings><ConnectionString>" + connectionString + "</ConnectionString>" +
+                "<DalFactoryTypeName>" + dalFactoryTypeName + "</DalFactoryTypeName><ConfigDirectory>Config</ConfigDirectory>" +
+                "<UseSharedBaseDirectory>true</UseSharedBaseDirectory><WorkingFolder>.</WorkingFolder><Domain>uCFE Server</Domain>" +
+                "<FileSystemChangesProcessingInMs>5000</FileSystemChangesProcessingInMs></UcfeSettings>");
+        }
+
+        private Process Start(string program, string arguments)
+        {
+            var start = new ProcessStartInfo(program, arguments)
+            {
+                WorkingDirectory = carpeta, UseShellExecute = false,
+                RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
+            };
+            start.EnvironmentVariables["MONO_PATH"] = AppDomain.CurrentDomain.BaseDirectory;
+            // Mono turns Ctrl+C into CancelKeyPress only on a terminal that is not "dumb".
+            start.EnvironmentVariables["TERM"] = "xterm";
+            var process = Process.Start(start);
+            DataReceivedEventHandler guardar = (s, e) => { lock (salida) salida.AppendLine(e.Data); };
+            process.OutputDataReceived += guardar;
+            process.ErrorDataReceived += guardar;
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            return process;
+        }
+
+        private string Salida
+        {
+            get { lock (salida) return salida.ToString(); }
+        }
+
+        private void Esperar(string texto)
+        {
+            var reloj = Stopwatch.StartNew();
+            while (!Salida.Contains(texto) && reloj.Elapsed < TimeSpan.FromMinutes(3))
+                Thread.Sleep(200);
+            Assert.True(Salida.Contains(texto), "No apareció \"" + texto + "\":\n" + Salida);
+        }
+
+        private int Terminar(Process process)
+        {
+            if (!process.WaitForExit(120000))
+                process.Kill();
+            process.WaitForExit();
+            return process.ExitCode;
+        }
+
+        [Fact]
+        public void InteractiveHelpPrintsTheInstructions()
+        {
+            Settings(Ops.MonitorServicesTests.Unreachable, "");
+            var process = Start("mono", "UcfeSrv.exe -i -h");
+            process.StandardInput.WriteLine();
+
+            Assert.Equal(0, Terminar(process));
+            Assert.Contains("Opción --generarservicio o -gs", Salida);
+            Assert.Contains("Opción --help o -h", Salida);
+        }
+
+        /// <summary>-gs goes to SQL Server for the database version; none answers: logged, -1.</summary>
+        [Fact]
+        public void GenerarServicioReturnsMinusOneAndLogsWhenNoSqlServerAnswers()
+        {
+            Settings(Ops.MonitorServicesTests.Unreachable, "");
+
+            Assert.Equal(255, Terminar(Start("mono", "UcfeSrv.exe -gs")));
+            Assert.Contains("Finalizando: -1", Salida);
+            var log = File.ReadAllText(Directory.GetFiles(Path.Combine(carpeta, "Logs")).Single());
+            Assert.Contains("Error actualizando la base de datos de Ucfe", log);
+            Assert.Contains("SqlServerDalServices.GetDatabaseVersion", log);
+        }
+
+        /// <summary>
+        /// Started from a terminal (script gives it one) with the shipped configuration, the server
+        /// starts its services; Ctrl+C, typed on that terminal, shuts them down and ends it with 0.
+        /// </summary>
+        [Fact]
+        public void InteractiveStartsTheServerAndCtrlCEndsIt()
+        {
+            Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", typeof(BaseDeDatosAlDia).AssemblyQualifiedName);
+            var process = Start("script", "-qfec \"mono UcfeSrv.exe Config -i\" /dev/null");
+            Esperar("Pulse RETURN para finalizar...");
+            Assert.Contains("Iniciando ucfe server", Salida);
+            Assert.Contains("Ucfe server iniciado: 4 servicio(s)", Salida);
+
+            process.StandardInput.Write('\u0003');
+            process.StandardInput.Flush();
+
+            Assert.Equal(0, Terminar(process));
+            Assert.Contains("Ctrl + C detectado", Salida);
+            Assert.Contains("Ucfe server detenido.", Salida);
+        }
+
+        /// <summary>
+        /// mono-service (in the foreground) runs the service mode: it finds the settings beside the
+        /// program, starts the server, and stops it on SIGTERM.
+        /// </summary>
+        [Fact]
+        public void ServiceModeRunsUnderMonoService()
+        {
+            Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", typeof(BaseDeDatosAlDia).AssemblyQualifiedName);
+            var process = Start("mono-service", "--debug -l:" + Path.Combine(carpeta, "lock") + " -d:" + carpeta + " UcfeSrv.exe");
+            Esperar("Ucfe server iniciado: 4 servicio(s)");
+
+            Process.Start("kill", "-TERM " + process.Id).WaitForExit();
+
+            Terminar(process);
+            Assert.Contains("Ucfe server detenido.", Salida);
+        }
+
+        /// <summary>
+        /// The window mode, with the settings of this output folder (no SQL Server answers): the
+        /// splash stays up while the database setup form asks for the connection; its Cancel ends
+        /// the program with 0.
+        /// </summary>
+        [Fact]
+        public void WindowModeAsksForTheDatabaseAndCancelEndsIt()
+        {
+            var settings = UcfeInfo.Settings;
+            var factory = DalFactoryProvider.Factory;
+            bool splashConElFormulario = false;
+            string otraVentana = null;
+            EventHandler pulsar = (s, e) =>
+            {
+                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
+                {
+                    if (form is IDatabaseSetupForm)
+                    {
+                        splashConElFormulario = Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "SplashForm" && f.Visible);
+                        Botones(form).First(b => b.Text == "Cancelar").PerformClick();
+                    }
+                    else if (form.GetType().Name != "SplashForm")
+                    {
+                        otraVentana = form.Text;
+                        form.Close();
+                    }
+                }
+            };
+            Application.Idle += pulsar;
+            try
+            {
+                var code = typeof(Bootstrap).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
+
+                Assert.Null(otraVentana);
+                Assert.True(splashConElFormulario);
+                Assert.Equal(0, code);
+                Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.GetType().Name == "SplashForm");
+            }
+            finally
+            {
+                Application.Idle -= pulsar;
+                UcfeInfo.Settings = settings;
+                DalFactoryProvider.Factory = factory;
+            }
+        }
+
+        private static IEnumerable<Button> Botones(Control control)
+        {
+            foreach (Control hijo in control.Controls)
+            {
+                if (hijo is Button)
+                    yield return (Button)hijo;
+                foreach (var boton in Botones(hijo))
+                    yield return boton;
+            }
+        }
+    }
+
+    /// <summary>
+    /// The data access the program is given here (UcfeSettings.DalFactoryTypeName), as there is no
+    /// SQL Server: the database is at the program's version; everything else answers nothing.
+    /// </summary>
+    public class BaseDeDatosAlDia : IDalFactory
+    {
+        public IDalServices GetDalServices()
+        {
+            return (IDalServices)new Respuestas().GetTransparentProxy();
+        }
+
+        public IDalServices GetSecurityDalServices()
+        {
+            return GetDalServices();
+        }
+
+        private class Respuestas : RealProxy
+        {
+            public Respuestas() : base(typeof(IDalServices)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var type = ((MethodInfo)call.MethodBase).ReturnType;
+                object result = call.MethodName == "GetDatabaseVersion" ? UcfeInfo.CurrentUcfeDbVersion
+                    : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+    }
+}
