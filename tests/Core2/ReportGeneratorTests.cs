@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using BelreVex.Cfe.Common;
+using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Core;
 using Xunit;
 
@@ -14,6 +16,19 @@ namespace UcfeSuite.Tests.Core2
     /// </summary>
     public class ReportGeneratorTests
     {
+        [Fact]
+        public void ADaysTotalSubtractsItsCreditNotesAndCountsEveryDocument()
+        {
+            var factura = new ComprobanteTotalesFechaComprobante { TipoMoneda = "UYU", Year = 2026, Mes = 3, Dia = 2, TipoCfe = CfeTypes.EFactura, Cantidad = 1, MontoNoGravado = 1000m };
+            var notaCredito = new ComprobanteTotalesFechaComprobante { TipoMoneda = "UYU", Year = 2026, Mes = 3, Dia = 2, TipoCfe = CfeTypes.NotaCreditoEFactura, Cantidad = 1, MontoNoGravado = 200m };
+
+            var tabla = ReportGenerator.GenerarExportacionTotalesExcel(new List<ComprobanteTotalesFechaComprobante> { factura, notaCredito },
+                new ComprobanteFiltroTotalesFechaComprobante())[0];
+
+            Assert.Contains(800m, tabla.Rows[0].ItemArray);
+            Assert.EndsWith("2", (string)tabla.Rows[0][0]);
+        }
+
         [Fact]
         public void ExportStopsAtTheHiddenColumnNames()
         {

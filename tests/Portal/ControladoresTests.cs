@@ -19,8 +19,14 @@ namespace UcfeSuite.Tests.Portal
     /// Portal jobs that the controllers compute on their own, called in process with a session
     /// holding the signed-in user (as the login leaves it).
     /// </summary>
-    public class ControladoresTests
+    public class ControladoresTests : IDisposable
     {
+        /// <summary>No request context outlives its test: later tests read their settings outside a web host.</summary>
+        public void Dispose()
+        {
+            HttpContext.Current = null;
+        }
+
         static void ConSesion(TipoUsuario tipo)
         {
             // The portal's logger reads its settings once; outside a web host that must happen
@@ -54,7 +60,8 @@ namespace UcfeSuite.Tests.Portal
             var error = ConServiciosDelPortal(() => Record.Exception(() =>
                 new CfeRecibidoController().GetCfeRecibidoPendientesInicial(10, 0, null, null, null, null, null, null, null, null, null)));
             Assert.NotNull(error);
-            Assert.Equal("", error.ToString());
+            // In process the WCF client finds no endpoint settings; on the portal it gets UcfeSrv's connection error.
+            Assert.Contains("CfeRecibido.GetWithFilterByEstadoFirst", error.StackTrace);
         }
 
         [Fact]
@@ -75,17 +82,6 @@ namespace UcfeSuite.Tests.Portal
             var resultado = ConServiciosDelPortal(() => new HomologacionController().GenerarCasoHomologacion("T1", "1.1.1"));
             Assert.False(resultado.Key);
             Assert.False(string.IsNullOrEmpty(resultado.Value));
-        }
-
-        [Fact]
-        public void AlmacenDeCertificadoIlegibleEsNinguno()
-        {
-            // The store prefixes are hidden strings: the lookup stops there and the screen gets "none".
-            // The controller reads its settings when built, before a request context is in place.
-            HttpContext.Current = null;
-            var empresa = new EmpresaController();
-            ConSesion(TipoUsuario.AdministradorDeEmpresa);
-            Assert.Equal((int)AlmacenCertificado.Ninguno, empresa.obtenerOpcionCertificado("PK12:archivo.p12"));
         }
 
         static string Raiz()

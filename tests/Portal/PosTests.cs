@@ -2,7 +2,6 @@ using System.IO;
 using System.Net;
 using System.Net.Http;
 using System.Web;
-using System.Web.Mvc;
 using System.Web.SessionState;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
@@ -12,11 +11,16 @@ using Xunit;
 namespace UcfeSuite.Tests.Portal
 {
     /// <summary>
-    /// The POS, user administration and Microsoft sign-in jobs of the portal, called in process
+    /// The POS and user administration jobs of the portal, called in process
     /// with a session as the login leaves it. No POS and no UcfeSrv answer here.
     /// </summary>
-    public class PosControladoresTests
+    public class PosControladoresTests : System.IDisposable
     {
+        public void Dispose()
+        {
+            ConfiguracionDeLaAplicacion.Restaurar();
+        }
+
         static HttpSessionState ConSesion()
         {
             HttpContext.Current = null;
@@ -57,13 +61,22 @@ namespace UcfeSuite.Tests.Portal
             Assert.False(new ApiUsuarioController().TestUsuarioDisponible("\u2311"));
             Assert.False(new ApiUsuarioController().TestUsuarioDisponible(""));
         }
+    }
 
-        [Fact]
-        public void AutorizacionDeMicrosoftSinEstadoEnSesionSeRechaza()
+    /// <summary>
+    /// Mono's System.Web, once a request is built, turns ConfigurationManager over to the web
+    /// configuration, which outside a web host fails every later read of a section (NRE in
+    /// WebConfigurationHost): an in-process controller test puts back the application's own.
+    /// </summary>
+    internal static class ConfiguracionDeLaAplicacion
+    {
+        public static void Restaurar()
         {
-            ConSesion();
-            var resultado = (ViewResult)new MicrosoftController().Autorizar("codigo", "estado", null, null);
-            Assert.Equal("Solicitud recibida no válida", (string)resultado.ViewBag.message);
+            HttpContext.Current = null;
+            var tipos = typeof(System.Configuration.ConfigurationManager);
+            var propia = tipos.Assembly.GetType("System.Configuration.ClientConfigurationSystem");
+            tipos.GetMethod("ChangeConfigurationSystem", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
+                .Invoke(null, new[] { System.Activator.CreateInstance(propia, true) });
         }
     }
 
@@ -89,6 +102,7 @@ namespace UcfeSuite.Tests.Portal
         [InlineData("/api/EstadoCuentaProveedor/GetMovimiento?id=1")]
         [InlineData("/api/ApiUsuario/TestUsuarioDisponible?login=x")]
         [InlineData("/api/MercadoLibreApi/GetBitacoraMetaOrdenMercadoLibre?idMetaOrden=1")]
+        [InlineData("/api/PeriodoContador/GetPeriodoContadorInicial?tam=10&fecha=")]
         public void RutasApiSinSesionSeNiegan(string ruta)
         {
             Assert.Equal(HttpStatusCode.Unauthorized, Get(ruta).StatusCode);

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using BelreVex;
+using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Core;
 using Trx.Logging;
 using Trx.Utilities;
@@ -103,6 +104,9 @@ namespace UcfeSuite.Tests.Srv
         {
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "00-Kernel.xml"), Path.Combine(configDirectory, "00-Kernel.xml"));
             var server = new Bootstrap(LogManager.GetLogger("srv"), configDirectory, false, false, 1000, false);
+            // The kernel reads the program's shipped settings file, as the server does at its start.
+            var settings = UcfeInfo.Settings;
+            UcfeInfo.Settings = null;
 
             server.Start();
             try
@@ -113,6 +117,7 @@ namespace UcfeSuite.Tests.Srv
             finally
             {
                 server.Shutdown();
+                UcfeInfo.Settings = settings;
             }
         }
 

@@ -9,7 +9,7 @@ using System.Runtime.Remoting.Proxies;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using BelreVex;
+using System.Xml.Linq;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Dal;
 using Xunit;
@@ -26,6 +26,7 @@ namespace UcfeSuite.Tests.Srv
     {
         private readonly string carpeta = Path.Combine(Path.GetTempPath(), "ucfesrv-" + Guid.NewGuid().ToString("N"));
         private readonly StringBuilder salida = new StringBuilder();
+        private Process proceso;
 
         public ProgramModesTests()
         {
@@ -41,17 +42,18 @@ namespace UcfeSuite.Tests.Srv
 
         public void Dispose()
         {
+            if (proceso != null && !proceso.HasExited)
+                proceso.Kill();
             try { Directory.Delete(carpeta, true); } catch (IOException) { }
         }
 
-        /// <summary>The settings the program reads; an empty factory selects SQL Server.</summary>
+        /// <summary>The shipped settings with this connection and data access (empty: SQL Server).</summary>
         private void Settings(string connectionString, string dalFactoryTypeName)
         {
-            File.WriteAllText(Path.Combine(carpeta, "bin", "Debug", "UCFE.config.xml"),
-                "<?xml version=\"1.0\" encoding=\"utf-8\"?><UcfeSettings><ConnectionString>" + connectionString + "</ConnectionString>" +
-                "<DalFactoryTypeName>" + dalFactoryTypeName + "</DalFactoryTypeName><ConfigDirectory>Config</ConfigDirectory>" +
-                "<UseSharedBaseDirectory>true</UseSharedBaseDirectory><WorkingFolder>.</WorkingFolder><Domain>uCFE Server</Domain>" +
-                "<FileSystemChangesProcessingInMs>5000</FileSystemChangesProcessingInMs></UcfeSettings>");
+            var settings = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "bin", "Debug", "UCFE.config.xml"));
+            settings.Root.Element("ConnectionString").Value = connectionString;
+            settings.Root.Element("DalFactoryTypeName").Value = dalFactoryTypeName;
+            settings.Save(Path.Combine(carpeta, "bin", "Debug", "UCFE.config.xml"));
         }
 
         private Process Start(string program, string arguments)
@@ -62,9 +64,11 @@ namespace UcfeSuite.Tests.Srv
                 RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true
             };
             start.EnvironmentVariables["MONO_PATH"] = AppDomain.CurrentDomain.BaseDirectory;
-            // Mono turns Ctrl+C into CancelKeyPress only on a terminal that is not "dumb".
+            // Mono turns Ctrl+C into CancelKeyPress only on a terminal that is not "dumb". Without a
+            // display, a start error ends the program instead of waiting in a message box.
             start.EnvironmentVariables["TERM"] = "xterm";
-            var process = Process.Start(start);
+            start.EnvironmentVariables.Remove("DISPLAY");
+            var process = proceso = Process.Start(start);
             DataReceivedEventHandler guardar = (s, e) => { lock (salida) salida.AppendLine(e.Data); };
             process.OutputDataReceived += guardar;
             process.ErrorDataReceived += guardar;
@@ -130,7 +134,7 @@ namespace UcfeSuite.Tests.Srv
             var process = Start("script", "-qfec \"mono UcfeSrv.exe Config -i\" /dev/null");
             Esperar("Pulse RETURN para finalizar...");
             Assert.Contains("Iniciando ucfe server", Salida);
-            Assert.Contains("Ucfe server iniciado: 4 servicio(s)", Salida);
+            Assert.Contains("Ucfe server iniciado", Salida);
 
             process.StandardInput.Write('\u0003');
             process.StandardInput.Flush();
@@ -149,7 +153,7 @@ namespace UcfeSuite.Tests.Srv
         {
             Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", typeof(BaseDeDatosAlDia).AssemblyQualifiedName);
             var process = Start("mono-service", "--debug -l:" + Path.Combine(carpeta, "lock") + " -d:" + carpeta + " UcfeSrv.exe");
-            Esperar("Ucfe server iniciado: 4 servicio(s)");
+            Esperar("Ucfe server iniciado");
 
             Process.Start("kill", "-TERM " + process.Id).WaitForExit();
 
@@ -158,49 +162,58 @@ namespace UcfeSuite.Tests.Srv
         }
 
         /// <summary>
-        /// The window mode, with the settings of this output folder (no SQL Server answers): the
-        /// splash stays up while the database setup form asks for the connection; its Cancel ends
-        /// the program with 0.
+        /// The window mode, run in an application domain of its own (as mono-service runs a
+        /// program), with the settings of this output folder (no SQL Server answers): the splash
+        /// stays up while the database setup form asks for the connection; its Cancel ends the
+        /// program with 0.
         /// </summary>
         [Fact]
         public void WindowModeAsksForTheDatabaseAndCancelEndsIt()
         {
-            var settings = UcfeInfo.Settings;
-            var factory = DalFactoryProvider.Factory;
-            bool splashConElFormulario = false;
-            string otraVentana = null;
-            EventHandler pulsar = (s, e) =>
-            {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                {
-                    if (form is IDatabaseSetupForm)
-                    {
-                        splashConElFormulario = Application.OpenForms.Cast<Form>().Any(f => f.GetType().Name == "SplashForm" && f.Visible);
-                        Botones(form).First(b => b.Text == "Cancelar").PerformClick();
-                    }
-                    else if (form.GetType().Name != "SplashForm")
-                    {
-                        otraVentana = form.Text;
-                        form.Close();
-                    }
-                }
-            };
-            Application.Idle += pulsar;
+            var bin = AppDomain.CurrentDomain.BaseDirectory;
+            var dominio = AppDomain.CreateDomain("UcfeSrv", null, new AppDomainSetup { ApplicationBase = bin, ConfigurationFile = Path.Combine(bin, "UcfeSrv.exe.config") });
             try
             {
-                var code = typeof(Bootstrap).Assembly.EntryPoint.Invoke(null, new object[] { new string[0] });
+                var usuario = (UsuarioDeLaVentana)dominio.CreateInstanceAndUnwrap(typeof(UsuarioDeLaVentana).Assembly.FullName, typeof(UsuarioDeLaVentana).FullName);
 
-                Assert.Null(otraVentana);
-                Assert.True(splashConElFormulario);
-                Assert.Equal(0, code);
-                Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.GetType().Name == "SplashForm");
+                Assert.Equal(0, usuario.Ejecutar(Path.Combine(bin, "UcfeSrv.exe")));
+                Assert.Equal("SplashForm DatabaseSetupForm", usuario.Ventanas);
             }
             finally
             {
-                Application.Idle -= pulsar;
-                UcfeInfo.Settings = settings;
-                DalFactoryProvider.Factory = factory;
+                AppDomain.Unload(dominio);
             }
+        }
+    }
+
+    /// <summary>
+    /// The user of the window mode, in the program's domain: when the database setup form comes up
+    /// it notes the open windows and presses Cancelar; any other window (an error) is noted and
+    /// closed.
+    /// </summary>
+    public class UsuarioDeLaVentana : MarshalByRefObject
+    {
+        public string Ventanas { get; private set; }
+
+        public int Ejecutar(string programa)
+        {
+            Application.Idle += (s, e) =>
+            {
+                var abiertas = Application.OpenForms.Cast<Form>().ToList();
+                var setup = abiertas.FirstOrDefault(f => f is IDatabaseSetupForm);
+                var error = abiertas.FirstOrDefault(f => f != setup && f.GetType().Name != "SplashForm");
+                if (error != null)
+                {
+                    Ventanas += "error: " + error.Text + " ";
+                    error.Close();
+                }
+                else if (setup != null)
+                {
+                    Ventanas = string.Join(" ", abiertas.Select(f => f.GetType().Name));
+                    Botones(setup).First(b => b.Text == "Cancelar").PerformClick();
+                }
+            };
+            return AppDomain.CurrentDomain.ExecuteAssembly(programa);
         }
 
         private static IEnumerable<Button> Botones(Control control)

@@ -53,8 +53,7 @@ namespace DevExpress.Utils {
 			}
 		}
 		protected internal override void CalcBestSize() {
-			Image glyph = GetActualGlyph();
-			Size glyphSize = glyph == null ? Size.Empty : glyph.Size;
+			Size glyphSize = GetGlyphSize(GetActualGlyph());
 			captionSize = CalcCaptionSize();
 			Size content;
 			if(captionSize.IsEmpty) content = glyphSize;
@@ -72,8 +71,7 @@ namespace DevExpress.Utils {
 		public override void CalcViewInfo(Rectangle bounds) {
 			base.CalcViewInfo(bounds);
 			Rectangle content = ContentBounds;
-			Image glyph = GetActualGlyph();
-			Size glyphSize = glyph == null || Mode == ContextButtonMode.Caption ? Size.Empty : glyph.Size;
+			Size glyphSize = Mode == ContextButtonMode.Caption ? Size.Empty : GetGlyphSize(GetActualGlyph());
 			if(Mode == ContextButtonMode.Glyph) {
 				glyphBounds = new Rectangle(content.X + (content.Width - glyphSize.Width) / 2, content.Y + (content.Height - glyphSize.Height) / 2, glyphSize.Width, glyphSize.Height);
 				CaptionBounds = Rectangle.Empty;

@@ -41,18 +41,21 @@ namespace DevExpress.Utils {
 		protected ISkinProvider SkinProvider { get { return DefaultSkinProvider.Default; } }
 		protected internal virtual Image DefaultGlyph { get { return null; } }
 		protected internal virtual Image DefaultHoverGlyph { get { return null; } }
-		public Image Glyph { get { return ScaleImage(Item.GetActualGlyph(SkinProvider)) ?? DefaultGlyph; } }
-		public Image HoverGlyph { get { return ScaleImage(Item.GetActualHoverGlyph(SkinProvider)) ?? (Item.HasGlyph ? Glyph : DefaultHoverGlyph ?? DefaultGlyph); } }
+		public Image Glyph { get { return Item.GetActualGlyph(SkinProvider) ?? DefaultGlyph; } }
+		public Image HoverGlyph { get { return Item.GetActualHoverGlyph(SkinProvider) ?? (Item.HasGlyph ? Glyph : DefaultHoverGlyph ?? DefaultGlyph); } }
 		protected virtual bool AllowScale() { return true; }
-		protected Image ScaleImage(Image image) {
-			if(image == null || !AllowScale() || Item.Size.IsEmpty || image.Size == Item.Size) return image;
-			return new Bitmap(image, Item.Size);
+		/// <summary>
+		/// A glyph is drawn at the item's own Size when it sets one (and scaling is allowed), else
+		/// at the image's size.
+		/// </summary>
+		protected Size GetGlyphSize(Image glyph) {
+			if(glyph == null) return Size.Empty;
+			return AllowScale() && !Item.Size.IsEmpty ? Item.Size : glyph.Size;
 		}
 		protected internal virtual Rectangle GlyphBounds {
 			get {
-				Image glyph = Glyph;
-				if(glyph == null) return Rectangle.Empty;
-				Size size = glyph.Size;
+				Size size = GetGlyphSize(Glyph);
+				if(size.IsEmpty) return Rectangle.Empty;
 				return new Rectangle(Bounds.X + (Bounds.Width - size.Width) / 2, Bounds.Y + (Bounds.Height - size.Height) / 2, size.Width, size.Height);
 			}
 		}

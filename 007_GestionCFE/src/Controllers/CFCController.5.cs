@@ -159,7 +159,7 @@ namespace GestionCFE.Controllers
             // Each block must stay paired with the matching check in
             // GetTiposCfeConCaeConfiguradoEnEmpresa, or a type would be flagged but never offered,
             // or offered without being flagged.
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E101_Tiquenta))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.ETicket))
             {
                 empresa.RangoCae101 = 1;
             }
@@ -168,7 +168,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae101 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E102_Tiquenta_Nota_de_Credito))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.NotaCreditoETicket))
             {
                 empresa.RangoCae102 = 1;
             }
@@ -177,7 +177,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae102 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E103_Tiquenta_Nota_de_Debido))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.NotaDebitoETicket))
             {
                 empresa.RangoCae103 = 1;
             }
@@ -186,7 +186,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae103 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E111_Factura))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.EFactura))
             {
                 empresa.RangoCae111 = 1;
             }
@@ -195,7 +195,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae111 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E112_Factura_Nota_de_Credito))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.NotaCreditoEFactura))
             {
                 empresa.RangoCae112 = 1;
             }
@@ -204,7 +204,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae112 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E113_Factura_Nota_de_Debido))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.NotaDebitoEFactura))
             {
                 empresa.RangoCae113 = 1;
             }
@@ -213,7 +213,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae113 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E121_Factura_de_Exportacion))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.EFacturaExp))
             {
                 empresa.RangoCae121 = 1;
             }
@@ -222,7 +222,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae121 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E122_Factura_de_Exportacion_Nota_de_Credito))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.NotaCreditoEFacturaExp))
             {
                 empresa.RangoCae122 = 1;
             }
@@ -231,7 +231,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae122 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E123_Factura_de_Exportacion_Nota_de_Debido))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.NotaDebitoEFacturaExp))
             {
                 empresa.RangoCae123 = 1;
             }
@@ -240,7 +240,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae123 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E124_Remito_de_Exportacion))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.ERemitoExp))
             {
                 empresa.RangoCae124 = 1;
             }
@@ -249,7 +249,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae124 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E131_Ticket))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.ETicketCtaAjena))
             {
                 empresa.RangoCae131 = 1;
             }
@@ -258,7 +258,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae131 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E132_Ticket_nota_de_credito))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.NotaCreditoETicketCtaAjena))
             {
                 empresa.RangoCae132 = 1;
             }
@@ -267,7 +267,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae132 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E133_Ticket_nota_de_debido))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.NotaDebitoETicketCtaAjena))
             {
                 empresa.RangoCae133 = 1;
             }
@@ -276,7 +276,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae133 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E141_Boleta_elecetronica_Factura))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.EFacturaCtaAjena))
             {
                 empresa.RangoCae141 = 1;
             }
@@ -285,7 +285,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae141 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E142_Boleta_elecetronica_Factura_Nota_de_Credito))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.NotaCreditoEFacturaCtaAjena))
             {
                 empresa.RangoCae142 = 1;
             }
@@ -294,7 +294,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae142 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E143_Boleta_elecetronica_Factura_Nota_de_Debido))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.NotaDebitoEFacturaCtaAjena))
             {
                 empresa.RangoCae143 = 1;
             }
@@ -303,7 +303,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae143 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E151_Factura_de_compra))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.EBoletaEntrada))
             {
                 empresa.RangoCae151 = 1;
             }
@@ -312,7 +312,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae151 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E152_Factura_de_Compra_Nota_de_Crédito))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.NotaCreditoEBoletaEntrada))
             {
                 empresa.RangoCae152 = 1;
             }
@@ -321,7 +321,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae152 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E153_Factura_de_Compra_Nota_de_Debido))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.NotaDebitoEBoletaEntrada))
             {
                 empresa.RangoCae153 = 1;
             }
@@ -330,7 +330,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae153 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E181_Remito))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.ERemito))
             {
                 empresa.RangoCae181 = 1;
             }
@@ -339,7 +339,7 @@ namespace GestionCFE.Controllers
                 empresa.RangoCae181 = 0;
             }
 
-            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.E182_Remito_de_Compra))
+            if (forms.Contains(Cylarix.LibUcfe.Entities.TipoCfe.EResguardo))
             {
                 empresa.RangoCae182 = 1;
             }
@@ -380,7 +380,7 @@ namespace GestionCFE.Controllers
                     }
                     // The entries are sorted by name so the combo does not depend on the order the
                     // data arrives in.
-                    ListasPrecios = listasPrecios.OrderBy(l => l.Nombre).ToList();
+                    ListasPrecios = listasPrecios.OrderBy(l => l.Descrip).ToList();
                 }
 
                 // A null contingency list becomes an empty list, so the grid always gets rows. The

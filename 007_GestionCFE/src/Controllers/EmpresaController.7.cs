@@ -1,4 +1,5 @@
 using System;
+using Sumpays;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
@@ -201,10 +202,10 @@ namespace GestionCFE.Controllers
             {
                 List<SubscriptionSumpays> subsList = new List<SubscriptionSumpays>();
 
-                subsList = Sumpays.GetSubscriptions(token, apikey, rutEmpresa);
+                subsList = Utils.Sumpays.GetSubscriptions(token, apikey, rutEmpresa);
 
-                SubscriptionSumpays subscription = Sumpays.GetFirstSubscriptionActiveSuspendedInactiveCanceled(subsList);
-                List<CustomFieldValueIntegrationResponse> customFields = Sumpays.GetCustomFields(token, apikey, subscription?.SubscriptionId);
+                SubscriptionSumpays subscription = Utils.Sumpays.GetFirstSubscriptionActiveSuspendedInactiveCanceled(subsList);
+                List<CustomFieldValueIntegrationResponse> customFields = Utils.Sumpays.GetCustomFields(token, apikey, subscription?.SubscriptionId);
 
                 resultado = GestionCFE.Utils.SGS.SGSStatus(rutEmpresa, subsList, subscription, customFields, token, apikey);
 
@@ -281,9 +282,9 @@ namespace GestionCFE.Controllers
                 string errMsg = "Falló la invocación a Sgs";
                 Cylarix.GestionUcfe.Logging.Logger.Instance.Log(Cylarix.GestionUcfe.Logging.LogType.Error, errMsg, err);
                 List<SubscriptionSumpays> subsList = new List<SubscriptionSumpays>();
-                subsList = Sumpays.GetSubscriptions(token, apikey, rutEmpresa);
-                SubscriptionSumpays subscription = Sumpays.GetFirstSubscriptionActiveSuspendedInactiveCanceled(subsList);
-                List<CustomFieldValueIntegrationResponse> customFields = Sumpays.GetCustomFields(token, apikey, subscription?.SubscriptionId);
+                subsList = Utils.Sumpays.GetSubscriptions(token, apikey, rutEmpresa);
+                SubscriptionSumpays subscription = Utils.Sumpays.GetFirstSubscriptionActiveSuspendedInactiveCanceled(subsList);
+                List<CustomFieldValueIntegrationResponse> customFields = Utils.Sumpays.GetCustomFields(token, apikey, subscription?.SubscriptionId);
 
 
                 // A 404 from the status service returns null to the client. Other web errors fall

@@ -1,4 +1,5 @@
 using System;
+using Sumpays;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Web.Http;
@@ -67,7 +68,7 @@ namespace GestionCFE.Controllers
                             // GetCustomFields call; every other subscription is queried from the
                             // service.
                             if (subscription != null && currentSubscription.SubscriptionId == subscription.SubscriptionId && customFields != null) cfs = customFields;
-                            else cfs = Sumpays.GetCustomFields(host, apiKey, currentSubscription.SubscriptionId);
+                            else cfs = Utils.Sumpays.GetCustomFields(host, apiKey, currentSubscription.SubscriptionId);
 
                             foreach (var customField in cfs)
                             {
@@ -126,7 +127,7 @@ namespace GestionCFE.Controllers
         {
             var tags = new List<string>();
 
-            var customFields = Sumpays.GetCustomFields(host, apiKey, subscriptionId);
+            var customFields = Utils.Sumpays.GetCustomFields(host, apiKey, subscriptionId);
 
             foreach (var customField in customFields)
             {
@@ -276,7 +277,7 @@ namespace GestionCFE.Controllers
             var subscriptionId = (int)HttpContext.Current.Session["SumpaysSubscriptionIdFiltradoBeneficioFiscal"];
             // The log entry is written only after the post to the subscription service returns, so
             // a failing post throws before anything is logged.
-            Sumpays.PostCustomFieldValues(host, apiKey, subscriptionId, oNew);
+            Utils.Sumpays.PostCustomFieldValues(host, apiKey, subscriptionId, oNew);
      
             BitacoraUsuario log = new BitacoraUsuario();
             log.FechaEntrada = DateTime.Now;

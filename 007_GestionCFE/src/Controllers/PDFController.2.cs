@@ -37,7 +37,7 @@ namespace GestionCFE.Controllers {
                 parametros.Adenda = !string.IsNullOrEmpty(cfeemitido.Adenda) ? cfeemitido.Adenda : null;
                 // This assumes the document has a register. A null IdCaja throws here, and the
                 // catch turns that into the response from LogException.
-                parametros.CodigoComercio = Caja.Get(cfeemitido.IdCaja.Value).CodigoComercio;
+                parametros.CodigoComercio = Sucursal.Get(Caja.Get(cfeemitido.IdCaja.Value).IdSucursal).CodigoComercio;
                 if (paramCliente != null && paramCliente != "") {
                     parametros.Parametros = new NameValueCollection();
                     // The paramCliente string has the form "k1=v1;k2=v2". An item without '='
@@ -63,17 +63,17 @@ namespace GestionCFE.Controllers {
                 parametros.FormateoDecimales = empresa.FormateoDecimales;
                 // The PDF is also saved to a folder under a name that uses the receiver's business
                 // name rather than a RUT. When there is no receiver, that part is "".
-                byte[] pdfEnBytes = generarPdfReporte(cfeemitido.IdEmpresa, "", parametros, false, false);
+                byte[] pdfEnBytes = GenerarReporteImpresa(cfeemitido.IdEmpresa, "", parametros, false, false);
 
                 string rut = cfeemitido.Receptor != null ? cfeemitido.Receptor.RznSocRecep : "";
                 string cobranza = cfeemitido.Cobranza.GetValueOrDefault() ? "-C" : "";
-                guardarPDFEnCarpeta((cfeemitido.TipoCfe.ToString() + cobranza), cfeemitido.Serie,
+                SetearTituloHeaderZip((cfeemitido.TipoCfe.ToString() + cobranza), cfeemitido.Serie,
                                     cfeemitido.Numero.ToString(), "", rut);
 
                 return File(pdfEnBytes, "application/pdf");
             }
             catch (Exception ex) {
-                return LogException(ex);
+                return GetErrorCode(ex);
             }
         }
 
@@ -153,7 +153,7 @@ namespace GestionCFE.Controllers {
                                 rutaCfeEmitido = formato.Split(';').First(x => x.ToUpper().Contains("PATHPREFIJO")).Split('=')[1];
                         }
 
-                        listaPdfEnBytes.Add(generarPdfReporte(cfeemitido.IdEmpresa, rutaCfeEmitido, cfeemitido.ObtenerParametrosRepImpresa(empresaUsuario, sucursal), ctaAj, ticket));
+                        listaPdfEnBytes.Add(GenerarReporteImpresa(cfeemitido.IdEmpresa, rutaCfeEmitido, cfeemitido.ObtenerParametrosRepImpresa(empresaUsuario, sucursal), ctaAj, ticket));
                         nombreArchPdf.Add(cfeemitido);
                     }
                 }
@@ -249,10 +249,10 @@ namespace GestionCFE.Controllers {
                 try {
                     // This uses the parameter overload without company or branch, unlike the batch
                     // method, which passes both.
-                    var result = generarPdfReporte(cfeemitido.IdEmpresa, rutaCfeEmitido, cfeemitido.ObtenerParametrosRepImpresa(), ctaAj, ticket);
+                    var result = GenerarReporteImpresa(cfeemitido.IdEmpresa, rutaCfeEmitido, cfeemitido.ObtenerParametrosRepImpresa(), ctaAj, ticket);
                     string rut = cfeemitido.Receptor != null ? cfeemitido.Receptor.RznSocRecep : "";
                     string cobranza = esCobranza ? "-C" : "";
-                    guardarPDFEnCarpeta(cfeemitido.TipoCfe.ToString()+cobranza, cfeemitido.Serie,
+                    SetearTituloHeaderZip(cfeemitido.TipoCfe.ToString()+cobranza, cfeemitido.Serie,
                         cfeemitido.Numero.ToString(), "", rut);
                     return System.Convert.ToBase64String(result);
                 }
@@ -374,7 +374,7 @@ namespace GestionCFE.Controllers {
                             || cfeRecibido.TipoCfe == CfeTypes.NotaDebitoEFacturaExpContingencia)
                             archXML = "exportacion.xml";
 
-                        listaPdfEnBytes.Add(generarPdfReporte(cfeRecibido.IdEmpresa, archXML, cfeRecibido.ObtenerParametrosRepImpresa(), false, false));
+                        listaPdfEnBytes.Add(GenerarReporteImpresa(cfeRecibido.IdEmpresa, archXML, cfeRecibido.ObtenerParametrosRepImpresa(), false, false));
                         nombreArchPdf.Add(cfeRecibido);
                     }
                 }

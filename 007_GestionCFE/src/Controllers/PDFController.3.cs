@@ -211,7 +211,7 @@ namespace GestionCFE.Controllers
 
                 ComprobanteFiltroTotalesFechaComprobante p = new ComprobanteFiltroTotalesFechaComprobante()
                 {
-                    IdEmpresa = (int)(System.Web.HttpContext.Current.Session["empresaId"] as int?),
+                    IdEmpresa = (int)(System.Web.HttpContext.Current.Session[Constants.ViewBagIdEmpresa] as int?),
                     Detallado = detallado,
                     Emitidos = tipoEsEmitidos,
                     FechaComprobanteDesde = fechaDesde != null ? ((DateTime)fechaDesde) : new DateTime(fechaActual.Year, fechaActual.Month, 1).AddMonths(-1),
@@ -226,7 +226,7 @@ namespace GestionCFE.Controllers
                 // The fiscal exchange rate wins over pesos when both are set; with neither, the
                 // report is in dollars.
                 if (tipoCambioFiscal.HasValue && tipoCambioFiscal.Value)
-                    tipoMonedaReporte = TipoMonedaReporte.TipoCambioFiscal;
+                    tipoMonedaReporte = TipoMonedaReporte.PesosTipoDeCambioFiscal;
                 else if (pesos)
                     tipoMonedaReporte = TipoMonedaReporte.Pesos;
                 else
@@ -252,11 +252,11 @@ namespace GestionCFE.Controllers
             }
             catch (System.ServiceModel.FaultException<ApplicationFault> ex)
             {
-                return AtencionErrores(ex);
+                return GetErrorCode(ex);
             }
             catch (Exception ex)
             {
-                return AtencionErrores(ex);
+                return GetErrorCode(ex);
             }
         }
 
@@ -281,7 +281,7 @@ namespace GestionCFE.Controllers
 
                 ComprobanteFiltroTotalesPorMandante p = new ComprobanteFiltroTotalesPorMandante()
                 {
-                    IdEmpresa = (int)(System.Web.HttpContext.Current.Session["empresaId"] as int?),
+                    IdEmpresa = (int)(System.Web.HttpContext.Current.Session[Constants.ViewBagIdEmpresa] as int?),
                     FechaComprobanteDesde = fechaDesde != null ? ((DateTime)fechaDesde) : new DateTime(fechaActual.Year, fechaActual.Month, 1).AddMonths(-1),
                     FechaComprobanteHasta = fechaHasta != null ? ((DateTime)fechaHasta) : new DateTime(fechaActual.Year, fechaActual.Month, 1).AddDays(-1),
                     TipoDocMandante = tipoDoc,
@@ -299,7 +299,7 @@ namespace GestionCFE.Controllers
             }
             catch (Exception ex)
             {
-                return AtencionErrores(ex);
+                return GetErrorCode(ex);
             }
         }
 
@@ -320,7 +320,7 @@ namespace GestionCFE.Controllers
                 // The export comes back compressed and is cast with "as"; if the result is of
                 // another type it becomes null and Descomprimir throws, which ends in
                 // AtencionErrores.
-                var resultado = RetencionResguardo.ExportarReporteRetencionResguardo((int)System.Web.HttpContext.Current.Session["empresaId"], desde, hasta, FormatoGeneracionReporte.Pdf, sinAgrupar) as ResultadoExportacionComprimidaPdf;
+                var resultado = RetencionResguardo.ExportarReporteRetencionResguardo((int)System.Web.HttpContext.Current.Session[Constants.ViewBagIdEmpresa], desde, hasta, FormatoGeneracionReporte.Pdf, sinAgrupar) as ResultadoExportacionComprimidaPdf;
                 pdfBytes = resultado.Descomprimir();
                 Session.Add("header", String.Format(tipoNombre + Resources.ReporteResguardosTituloDescargarReporteResguardos, desde.ToString(Resources.formato_fecha_corta), hasta.ToString(Resources.formato_fecha_corta)));
              
@@ -328,7 +328,7 @@ namespace GestionCFE.Controllers
             }
             catch (Exception ex)
             {
-                return AtencionErrores(ex);
+                return GetErrorCode(ex);
             }
         }
 
@@ -347,7 +347,7 @@ namespace GestionCFE.Controllers
                 var hasta = fechaHasta ?? new DateTime(fechaActual.Year, fechaActual.Month, 1).AddDays(-1);
                 // Same compressed-result handling as the withholdings report, with the range
                 // defaulting to the previous month.
-                var resultado = ServiciosUcfe.ExportarServiciosMisanex((int)System.Web.HttpContext.Current.Session["empresaId"], desde, hasta, FormatoGeneracionReporte.Pdf) as ResultadoExportacionComprimidaPdf;
+                var resultado = ServiciosUcfe.ExportarServiciosMisanex((int)System.Web.HttpContext.Current.Session[Constants.ViewBagIdEmpresa], desde, hasta, FormatoGeneracionReporte.Pdf) as ResultadoExportacionComprimidaPdf;
                 pdfBytes = resultado.Descomprimir();
                 Session.Add("header", String.Format(tipoNombre + Resources.ReporteMisanexTituloDescargarReporteResguardos, desde.ToString(Resources.formato_fecha_corta), hasta.ToString(Resources.formato_fecha_corta)));
               
@@ -355,7 +355,7 @@ namespace GestionCFE.Controllers
             }
             catch (Exception ex)
             {
-                return AtencionErrores(ex);
+                return GetErrorCode(ex);
             }
         }
     }

@@ -40,11 +40,11 @@ namespace GestionCFE.Controllers
         {
             try
             {
-                Usuario usuario = (Usuario)System.Web.HttpContext.Current.Session["USR"];
+                Usuario usuario = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionUsuario];
                 Logger.Instance.Log(LogType.Info, $"Exportar PDF Edo de Cuenta de cliente con Id={idCliente}, Moneda={moneda}, Usuario={usuario.Login}");
                 byte[] archivo = null;
 
-                var gres_2 = (ResultadoExportacionComprimidaPdf)MovimientoCuentaCliente.ExportarEstadoCuenta(idCliente, (int)Session["IDEMPRESA"], moneda, FechaDesde, FechaHasta, FormatoGeneracionReporte.PDF);
+                var gres_2 = (ResultadoExportacionComprimidaPdf)MovimientoCuentaCliente.ExportarEstadoCuenta(idCliente, (int)Session["IDEMPRESA"], moneda, FechaDesde, FechaHasta, FormatoGeneracionReporte.Pdf);
                 archivo = gres_2.Descomprimir();
 
                 string nombreCliente = Cliente.Get(idCliente, false).RazonSocial;
@@ -57,7 +57,7 @@ namespace GestionCFE.Controllers
             }
             catch (Exception ex)
             {
-                return GetPdfError(ex);
+                return GetErrorCode(ex);
             }
         }
 
@@ -69,11 +69,11 @@ namespace GestionCFE.Controllers
         {
             try
             {
-                Usuario usuario = (Usuario)System.Web.HttpContext.Current.Session["USR"];
+                Usuario usuario = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionUsuario];
                 Logger.Instance.Log(LogType.Info, $"Exportar PDF Edo de Cuenta del proveedor con Id={idProveedor}, Moneda={moneda}, Usuario={usuario.Login}");
                 byte[] archivo = null;
 
-                var gres_2 = (ResultadoExportacionComprimidaPdf)MovimientoCuentaProveedor.ExportarEstadoCuenta(idProveedor, (int)Session["IDEMPRESA"], moneda, FechaDesde, FechaHasta, FormatoGeneracionReporte.PDF);
+                var gres_2 = (ResultadoExportacionComprimidaPdf)MovimientoCuentaProveedor.ExportarEstadoCuenta(idProveedor, (int)Session["IDEMPRESA"], moneda, FechaDesde, FechaHasta, FormatoGeneracionReporte.Pdf);
                 archivo = gres_2.Descomprimir();
 
                 string nombreCliente = Cliente.Get(idProveedor, false).RazonSocial;
@@ -85,7 +85,7 @@ namespace GestionCFE.Controllers
             }
             catch (Exception ex)
             {
-                return GetPdfError(ex);
+                return GetErrorCode(ex);
             }
         }
 
@@ -97,10 +97,10 @@ namespace GestionCFE.Controllers
         {
             try
             {
-                Usuario usuario = (Usuario)System.Web.HttpContext.Current.Session["USR"];
+                Usuario usuario = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionUsuario];
                 Logger.Instance.Log(LogType.Info, $"GETPDF reporte diario totales con id '{id}' para el usuario '{usuario.Login}'");
 
-                var wrapper = VersionReporte.Get(id);
+                var wrapper = VersionReporte.Get(id, true);
                 var repo = Reporte.Get(wrapper.IdReporte);
                 Autorizador.autorizarEmpresa(Reporte.Get(wrapper.IdReporte).IdEmpresa);
 
@@ -111,7 +111,7 @@ namespace GestionCFE.Controllers
             }
             catch (Exception ex)
             {
-                return GetPdfError(ex);
+                return GetErrorCode(ex);
             }
         }
 
@@ -120,10 +120,10 @@ namespace GestionCFE.Controllers
         {
             try
             {
-                Usuario usuario = (Usuario)System.Web.HttpContext.Current.Session["USR"];
+                Usuario usuario = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionUsuario];
                 Logger.Instance.Log(LogType.Info, $"GETPDF reporte diario rangos con id '{id}' para el usuario '{usuario.Login}'");
 
-                var wrapper = VersionReporte.Get(id);
+                var wrapper = VersionReporte.Get(id, true);
                 var rep = Reporte.Get(wrapper.IdReporte);
                 Autorizador.autorizarEmpresa(rep.IdEmpresa);
 
@@ -134,7 +134,7 @@ namespace GestionCFE.Controllers
             }
             catch (Exception ex)
             {
-                return GetPdfError(ex);
+                return GetErrorCode(ex);
             }
         }
         #endregion
@@ -144,7 +144,7 @@ namespace GestionCFE.Controllers
         [AuthorizeUser(feature = Features.ExportacionDeComprobantesConsultar)]
         public object GetPdfProductos(int idExportacion)
         {
-            Usuario usuario = (Usuario)System.Web.HttpContext.Current.Session["USR"];
+            Usuario usuario = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionUsuario];
             Logger.Instance.Log(LogType.Info, $"GETPDF productos para el usuario '{usuario.Login}'");
 
             try
@@ -163,7 +163,7 @@ namespace GestionCFE.Controllers
             }
             catch (Exception ex)
             {
-                return GetPdfError(ex);
+                return GetErrorCode(ex);
             }
         }
         #endregion
@@ -172,7 +172,7 @@ namespace GestionCFE.Controllers
         [AuthorizeUser(feature = Features.ExportacionDeComprobantesConsultar)]
         public object GetPdfStock(int idExportacion)
         {
-            Usuario usuario = (Usuario)System.Web.HttpContext.Current.Session["USR"];
+            Usuario usuario = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionUsuario];
             Logger.Instance.Log(LogType.Info, $"GETPDF stock para el usuario '{usuario.Login}'");
             try
             {
@@ -190,7 +190,7 @@ namespace GestionCFE.Controllers
             }
             catch (Exception ex)
             {
-                return GetPdfError(ex);
+                return GetErrorCode(ex);
             }
         }
 

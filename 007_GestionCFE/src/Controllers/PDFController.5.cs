@@ -230,12 +230,12 @@ namespace GestionCFE.Controllers
 
                 }
 
-                byte[] export = ObtenerDocumentoPdf(empresa.Id, "", parametros, false, false);
+                byte[] export = GenerarReporteImpresa(empresa.Id, "", parametros, false, false);
 
                 var documentoNombre = documentoT + indCobPropia;
                 // ArmarNombrePdf gets the receiver's business name, or an empty string when the
                 // CFE has no Receptor.
-                ArmarNombrePdf(documentoNombre, documentoS, documentoN, "", documentoNombrePdf);
+                SetearTituloHeaderZip(documentoNombre, documentoS, documentoN, "", documentoNombrePdf);
 
                 DateTime horaFin = DateTime.Now;
 
@@ -250,7 +250,7 @@ namespace GestionCFE.Controllers
             }
             catch (Exception ex)
             {
-                return HandleErrorInPartialView(ex);
+                return GetErrorCode(ex);
             }
         }
 
@@ -296,14 +296,14 @@ namespace GestionCFE.Controllers
 
                 // The invariant culture formats the date as month/day/year with the time, unlike
                 // the yyyy-MM-dd format used by the balance reports.
-                ArmarNombrePdf(nombreEmpresa + "_" + "CantidadYMontos", "", "", "", fechaFin.ToString(CultureInfo.InvariantCulture));
+                SetearTituloHeaderZip(nombreEmpresa + "_" + "CantidadYMontos", "", "", "", fechaFin.ToString(CultureInfo.InvariantCulture));
 
                 return File(fileBytes, this.ContentType);
 
             }
             catch (Exception ex)
             {
-                return HandleErrorInPartialView(ex);
+                return GetErrorCode(ex);
             }
         }
 
@@ -324,14 +324,14 @@ namespace GestionCFE.Controllers
                 var fileBytes = resultado.Descomprimir();
 
                 // The date suffix is written in the yyyy-MM-dd format.
-                ArmarNombrePdf(nombreEmpresa + "_" + "Balance", "", "", "", fechaFin.ToString("yyyy-MM-dd"));
+                SetearTituloHeaderZip(nombreEmpresa + "_" + "Balance", "", "", "", fechaFin.ToString("yyyy-MM-dd"));
 
                 return File(fileBytes, this.ContentType);
 
             }
             catch (Exception ex)
             {
-                return HandleErrorInPartialView(ex);
+                return GetErrorCode(ex);
             }
         }
 
@@ -352,14 +352,14 @@ namespace GestionCFE.Controllers
                 var resultado = (ResultadoExportacionComprimidaPdf)ProveedorDeuda.ExportarBalances((int)System.Web.HttpContext.Current.Session[PlaceHolder.idEmpresa], FormatoGeneracionReporte.Pdf, fechaFin);
                 var fileBytes = resultado.Descomprimir();
 
-                ArmarNombrePdf(nombreEmpresa + "_" + "BalanceCuentasPorPagar", "", "", "", fechaFin.ToString("yyyy-MM-dd"));
+                SetearTituloHeaderZip(nombreEmpresa + "_" + "BalanceCuentasPorPagar", "", "", "", fechaFin.ToString("yyyy-MM-dd"));
 
                 return File(fileBytes, this.ContentType);
 
             }
             catch (Exception ex)
             {
-                return HandleErrorInPartialView(ex);
+                return GetErrorCode(ex);
             }
         }
     }

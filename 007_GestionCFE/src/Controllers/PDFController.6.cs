@@ -45,19 +45,19 @@ namespace GestionCFE.Controllers
                     Fecha = fecha1,
                     IdCaja = terminal,
                     IdSucursal = sucursal,
-                    IdEmpresa = (int)HttpContext.Session["IdEmpresaUsr"]
+                    IdEmpresa = (int)HttpContext.Session[BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa]
                 };
                 // The cast assumes the PDF format always yields a compressed PDF result; the
                 // content is decompressed before it is returned.
-                ResultadoExportacionComprimidaPdf resultado = (ResultadoExportacionComprimidaPdf)ReporteCierreDeOperaciones.ExportarReporteDeCierreDeOperaciones(FormatoGeneracionReporte.pdf, filtro);
+                ResultadoExportacionComprimidaPdf resultado = (ResultadoExportacionComprimidaPdf)ReporteCierreDeOperaciones.ExportarReporteDeCierreDeOperaciones(FormatoGeneracionReporte.Pdf, filtro);
                 byte[] bytes = resultado.Descomprimir();
                 // Example: RUC "2100123" on 5 March 2024 gives "2100 CierreParcial_05032024".
-                agregarNombreArchivo(nombre + "CierreParcial_" + fecha1.ToString("ddMMyyyy"));
+                SetearHeaderFileName(nombre + "CierreParcial_" + fecha1.ToString("ddMMyyyy"));
                 return File(bytes, Constantes.EXTENSION_ARCHIVO_PDF);
             }
             catch (Exception ex)
 {
-                return manejarErrorExportacion(ex);
+                return GetErrorCode(ex);
             }
         }
 
@@ -75,14 +75,14 @@ namespace GestionCFE.Controllers
                 // Unlike the other reports, no space is added between the RUC prefix and the
                 // report name.
                 string nombre = (((HttpContext.Session["RucEmpresa"] as string).Length <= 4) ? ((string)HttpContext.Session["RucEmpresa"]) : (((string)HttpContext.Session["RucEmpresa"]).Substring(0, 4)))?.ToString() ?? "";                
-                ResultadoExportacionComprimidaPdf resultado = (ResultadoExportacionComprimidaPdf)Deudor.ExportarNoInicializados((int)HttpContext.Session["IdEmpresaUsr"], FormatoGeneracionReporte.pdf);
+                ResultadoExportacionComprimidaPdf resultado = (ResultadoExportacionComprimidaPdf)Deudor.ExportarNoInicializados((int)HttpContext.Session[BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa], FormatoGeneracionReporte.Pdf);
                 byte[] bytes = resultado.Descomprimir();
-                agregarNombreArchivo(nombre + "ClientesNoInicializados");
+                SetearHeaderFileName(nombre + "ClientesNoInicializados");
                 return File(bytes, Constantes.EXTENSION_ARCHIVO_PDF);
             }
             catch (Exception ex)
             {
-                return manejarErrorExportacion(ex);
+                return GetErrorCode(ex);
             }
         }
 
@@ -99,14 +99,14 @@ namespace GestionCFE.Controllers
             try
             {
                 string nombre = ((((HttpContext.Session["RucEmpresa"] as string).Length <= 4) ? ((string)HttpContext.Session["RucEmpresa"]) : (((string)HttpContext.Session["RucEmpresa"]).Substring(0, 4)))?.ToString() ?? "") + " ";
-                ResultadoExportacionComprimidaPdf resultado = (ResultadoExportacionComprimidaPdf)ProveedorDeuda.ExportarNoInicializados((int)HttpContext.Session["IdEmpresaUsr"], FormatoGeneracionReporte.pdf);
+                ResultadoExportacionComprimidaPdf resultado = (ResultadoExportacionComprimidaPdf)ProveedorDeuda.ExportarNoInicializados((int)HttpContext.Session[BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa], FormatoGeneracionReporte.Pdf);
                 byte[] bytes = resultado.Descomprimir();
-                agregarNombreArchivo(nombre + "ProveedoresNoInicializados");
+                SetearHeaderFileName(nombre + "ProveedoresNoInicializados");
                 return File(bytes, Constantes.EXTENSION_ARCHIVO_PDF);
             }
             catch (Exception ex)
             {
-                return manejarErrorExportacion(ex);
+                return GetErrorCode(ex);
             }
         }
 
@@ -126,12 +126,12 @@ namespace GestionCFE.Controllers
                 DateTime fechaHasta = new DateTime(fecha.Year, fecha.Month, DateTime.DaysInMonth(fecha.Year, fecha.Month));
                 ComprobanteFiltroImpuestosFechaComprobante filtro = new ComprobanteFiltroImpuestosFechaComprobante()
                 {
-                    IdEmpresa = (int)HttpContext.Session["IdEmpresaUsr"], 
+                    IdEmpresa = (int)HttpContext.Session[BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa], 
                     FechaComprobanteDesde = fechaDesde, 
                     FechaComprobanteHasta = fechaHasta,
                     TipoDoc = 2
                 };
-                ResultadoExportacionComprimida resultado = (ResultadoExportacionComprimida) ComprobanteImpuestosFechaComprobante.Exportar(filtro, BelreVex.Cfe.Common.FormatoGeneracionReporte.csv);
+                ResultadoExportacionComprimida resultado = (ResultadoExportacionComprimida) ComprobanteImpuestosFechaComprobante.Exportar(filtro, BelreVex.Cfe.Common.FormatoGeneracionReporte.Txt);
                 // The exported text is encoded as UTF-8 without a byte order mark.
                 byte[] bytes = Encoding.UTF8.GetBytes(resultado.Descomprimir());
                 // The file name uses the month's last day; for example
@@ -140,7 +140,7 @@ namespace GestionCFE.Controllers
             }
             catch (Exception x)
             {
-                return manejarErrorExportacion(x);
+                return GetErrorCode(x);
             }
         }
 
@@ -282,10 +282,10 @@ namespace GestionCFE.Controllers
                 // nodes.
                 parametrosReporte.Xml = xmlDoc.OuterXml;
 
-                Empresa empresa = BelreVex.Cfe.Common.Entities.Empresa.Get((int)System.Web.HttpContext.Current.Session["IdEmpresaUsr"]);
+                Empresa empresa = BelreVex.Cfe.Common.Entities.Empresa.Get((int)System.Web.HttpContext.Current.Session[BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa]);
                 if (esCFNE)
                 {
-                    cargarParametrosCfne(parametrosReporte);
+                    AgregaDatosQR(parametrosReporte);
                     parametrosReporte.Adenda = comprobante.CfeBaseLocal.AdendaCompuesta;
                 }
                 else
@@ -294,7 +294,7 @@ namespace GestionCFE.Controllers
 
                     parametrosReporte.Adenda = comprobante.CfeBaseLocal.AdendaCompuesta;
                     parametrosReporte.UrlPublicacionCfeDgi = BelreVex.Cfe.Common.Entities.Parametros.Get().UrlPublicacionCfeDgi;
-                    parametrosReporte.ResolucionDgi = obtenerResolucionDgi(empresa, comprobante.tipoCfe);
+                    parametrosReporte.ResolucionDgi = ObtenerResolucionDgi(empresa, comprobante.tipoCfe);
                     parametrosReporte.SitioPublicacion = empresa.SitioPublicacion;
                     parametrosReporte.FormateoDecimales = empresa.FormateoDecimales;
                     // Without printed-report options, the logo is not centred.
@@ -329,7 +329,7 @@ namespace GestionCFE.Controllers
                     parametrosReporte.Adenda = leyendasObligatoriasAdenda + (string.IsNullOrEmpty(leyendasObligatoriasAdenda) ? "" : Environment.NewLine) + parametrosReporte.Adenda; //Le agrego la Adenda de Cuenta con Leyendas Obligatorias
                 }
 
-                var client = new RenlaNor.Client.Common.PrintingServiceClient((int)System.Web.HttpContext.Current.Session["IdEmpresaUsr"]);
+                var client = new RenlaNor.Client.Common.PrintingServiceClient((int)System.Web.HttpContext.Current.Session[BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa]);
                 byte[] bytes = client.Generar(parametrosReporte);
 
                 //Aplico auditoria
@@ -339,7 +339,7 @@ namespace GestionCFE.Controllers
             }
             catch (Exception ex)
             {
-                return manejarErrorExportacion(ex);
+                return GetErrorCode(ex);
             }
             finally
             {

@@ -44,7 +44,7 @@ namespace GestionCFE.Controllers
 				if (string.IsNullOrEmpty(repImpresa))
 				{
 					OpcionesRepresentacionImpresa opciones = sucursal?.OpcionesRepImpresa ?? empresa.OpcionesRepImpresa;
-					repImpresa = GenerarRepImpresa(opciones, fr.TipoCfe, false);
+					repImpresa = ObtenerFormatoCorrespondiente(opciones, fr.TipoCfe, false);
 				}
 
 				if (!string.IsNullOrEmpty(fre.Serie) && fre.Numero != null)
@@ -85,7 +85,7 @@ namespace GestionCFE.Controllers
 					parametros.Xml = doc.OuterXml;
 					parametros.CodigoSeguridad = "";
 					parametros.Adenda = fre.Adenda;
-					parametros.ResolucionDgi = GetDgiResolution(empresa, fr.TipoCfe == CfeTypes.eTicket ? 101 : 111);
+					parametros.ResolucionDgi = ObtenerResolucionDgi(empresa, fr.TipoCfe == CfeTypes.eTicket ? 101 : 111);
 				    parametros.SitioPublicacion = empresa.SitioPublicacion;
 				    parametros.FormateoDecimales = empresa.FormateoDecimales;
 
@@ -113,13 +113,13 @@ namespace GestionCFE.Controllers
 
 
 				//AGREGO AL REGISTRO DE REPRESENTACIONES IMPRESAS
-				RegistrarRepresentacionImpresa(fr.TipoCfe.ToString(), fre.Serie ?? "ASD", fre.Numero?.ToString() ?? "", "", "");
+				SetearTituloHeaderZip(fr.TipoCfe.ToString(), fre.Serie ?? "ASD", fre.Numero?.ToString() ?? "", "", "");
 
 				return File(result, "application/pdf");
 			}
 			catch (Exception ex)
 			{
-				return JsonError(ex);
+				return GetErrorCode(ex);
 			}
 		}
 
@@ -142,7 +142,7 @@ namespace GestionCFE.Controllers
 				{
 					sucursal = Sucursal.Get(Caja.Get(metaOrden.IdCaja.Value).IdSucursal);
 					OpcionesRepresentacionImpresa opciones = sucursal?.OpcionesRepImpresa ?? empresa.OpcionesRepImpresa;
-					repImpresa = GenerarRepImpresa(opciones, metaOrden.TipoCfe.Value, false);
+					repImpresa = ObtenerFormatoCorrespondiente(opciones, metaOrden.TipoCfe.Value, false);
 				}
 
 				ParametrosBaseGenRepImpresa parametros = new ParametrosBaseGenRepImpresa();
@@ -184,7 +184,7 @@ namespace GestionCFE.Controllers
 					parametros.Xml = doc.OuterXml;
 					parametros.CodigoSeguridad = "";
 					parametros.Adenda = metaOrden.Adenda;
-					parametros.ResolucionDgi = GetDgiResolution(empresa, metaOrden.TipoCfe == CfeTypes.eTicket ? 101 : 111);
+					parametros.ResolucionDgi = ObtenerResolucionDgi(empresa, metaOrden.TipoCfe == CfeTypes.eTicket ? 101 : 111);
 				    parametros.SitioPublicacion = empresa.SitioPublicacion;
 				    parametros.FormateoDecimales = empresa.FormateoDecimales;
 
@@ -211,15 +211,15 @@ namespace GestionCFE.Controllers
 
 				//AGREGO AL REGISTRO DE REPRESENTACIONES IMPRESAS
 				if (ce != null)
-					RegistrarRepresentacionImpresa(ce.TipoCfe.ToString(), ce.Serie, ce.Numero.ToString(), "", "");
+					SetearTituloHeaderZip(ce.TipoCfe.ToString(), ce.Serie, ce.Numero.ToString(), "", "");
 				else
-					RegistrarRepresentacionImpresa(metaOrden.TipoCfe.ToString(), "ASD", "", "", "");
+					SetearTituloHeaderZip(metaOrden.TipoCfe.ToString(), "ASD", "", "", "");
 
 				return File(result, "application/pdf");
 			}
 			catch (Exception ex)
 			{
-				return JsonError(ex);
+				return GetErrorCode(ex);
 			}
 		}
 

@@ -120,7 +120,7 @@ namespace GestionCFE.Controllers
 
                 String cobranza = cfeRecibido.Cobranza.GetValueOrDefault() ? "_cobranza" : "";
 
-                grabarArchivoEnDisco(cfeRecibido.TipoCfe.ToString() + cobranza, cfeRecibido.Serie, cfeRecibido.Numero.ToString(), cfeRecibido.NombreFantasiaRucEmisor, (String)HttpContext.Session[GlobalSession.EMPRESA_ID]);
+                SetearTituloHeaderZip(cfeRecibido.TipoCfe.ToString() + cobranza, cfeRecibido.Serie, cfeRecibido.Numero.ToString(), cfeRecibido.NombreFantasiaRucEmisor, Convert.ToString(HttpContext.Session[GlobalSession.EMPRESA_ID]));
                 return File(bytesArchivo, "application/pdf");
             }
             catch (System.Exception ex)
@@ -155,7 +155,7 @@ namespace GestionCFE.Controllers
                     byte[] bytesArchivo = GenerarReporteImpresa(cfeRecibido.IdEmpresa, formato, cfeRecibido.ObtenerParametrosRepImpresa(), false, false);
                     var nombreEmpresa = cfeRecibido.NombreFantasiaRucEmisor != null ?  cfeRecibido.NombreFantasiaRucEmisor : "";
                     var cob = cobranza ? "_cobranza" : "";
-                    grabarArchivoEnDisco(cfeRecibido.TipoCfe.ToString() + cob, cfeRecibido.Serie, cfeRecibido.Numero.ToString(), nombreEmpresa, "");
+                    SetearTituloHeaderZip(cfeRecibido.TipoCfe.ToString() + cob, cfeRecibido.Serie, cfeRecibido.Numero.ToString(), nombreEmpresa, "");
                     return Convert.ToBase64String(bytesArchivo);
                 }
                 catch (System.Exception ex2)
@@ -220,7 +220,7 @@ namespace GestionCFE.Controllers
 
                 var cobranza = cfneRecibido.Cobranza ?? false ? "_cobranza" : "";
                 var nombreCfe = cfneRecibido.TipoCfe.ToString().Replace("eTicketNotaCredito", "eTicketNCred").Replace("eFacturaNotaCredito", "eFacturaNCred");
-                grabarArchivoEnDisco(nombreCfe + cobranza, cfneRecibido.Serie, cfneRecibido.Numero.ToString(), cfneRecibido.RazonSocial, (String)HttpContext.Session[GlobalSession.EMPRESA_ID]);
+                SetearTituloHeaderZip(nombreCfe + cobranza, cfneRecibido.Serie, cfneRecibido.Numero.ToString(), cfneRecibido.RazonSocial, Convert.ToString(HttpContext.Session[GlobalSession.EMPRESA_ID]));
                 return File(bytesArchivo, "application/pdf");
             }
             catch (System.Exception ex)
@@ -343,7 +343,7 @@ namespace GestionCFE.Controllers
                 var nombreReceptor = cfeEmitido.Receptor != null ? cfeEmitido.Receptor.RznSocRecep : "";
                 String cobranza = cfeEmitido.Cobranza.GetValueOrDefault() ? "_cobranza" : "";
 
-                grabarArchivoEnDisco(cfeEmitido.TipoCfe.ToString() + cobranza, cfeEmitido.Serie, cfeEmitido.Numero.ToString(), "", nombreReceptor);
+                SetearTituloHeaderZip(cfeEmitido.TipoCfe.ToString() + cobranza, cfeEmitido.Serie, cfeEmitido.Numero.ToString(), "", nombreReceptor);
                 return File(bytesArchivo, "application/pdf");
             }
             catch (System.Exception ex)

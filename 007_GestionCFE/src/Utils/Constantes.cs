@@ -61,5 +61,25 @@ namespace GestionCFE.Utils
         public const string sesion_TipoCfeImprimirEmpresa = "TipoCfeImprimirEmpresa";
         public const string SESSION_REQUERIMIENTO_PARA_UCFE = "RequerimientoParaUcfe";
         public const string MensajeBase = "Ocurrió un error inesperado. Intente nuevamente.";
+        /// <summary>The CFE preview (PDFController.6): the DGI element names it edits and the values it writes into the XML before printing.</summary>
+        public const string NAMESPACE_URI = "http://cfe.dgi.gub.uy";
+        public const string TAG_ETCK = "eTck";
+        public const string TAG_EFACT = "eFact";
+        public const string TAG_EREMITO = "eRem";
+        public const string TAG_ERESGUARDO = "eResg";
+        public const string TAG_EFACT_EXP = "eFact_Exp";
+        public const string TAG_EREMITO_EXP = "eRem_Exp";
+        public const string TAG_EBOLETA = "eBoleta";
+        public const string TAG_FORMAFIRMADOFECHA = "TmstFirma";
+        public const string FORMATO_FECHAHORA_FIRMA_XML = "yyyy-MM-ddTHH:mm:sszzz";
+        public const string TAGCFE = "CAEData";
+        public const string TAG_DCAE_NOMBREAUTENTICACION = "TipoCAE";
+        public const string TAG_DCAE_FCHVENCCAE = "FecVenc";
+        public const string TEXTO_TIPO_CFE_CONTINGENCIA = "CAE de contingencia";
+        public const string FECHA_VENC_CAE_CONTINGENCIA = "";
+        public const string TAG_ADENDA = "Adenda";
+        public const string TAG_ADENDA_DOCUMENTO = "Documento";
+        public const string TAG_ADENDA_CUENTA_INICIO = "<Cuenta>";
+        public const string TAG_ADENDA_CUENTA_FIN = "</Cuenta>";
     }
 }

@@ -471,6 +471,21 @@ namespace GestionCFE
             public const string Log_GestionCFE_ListaPreciosItemController_getHistorialPrecioProductoPage = "ListaPreciosItemController.getHistorialPrecioProductoPage producto {0} lista {1} usuario {2} página {3}";
             public const string Log_GestionCFE_ListaPreciosItemController_getFamiliasProductos = "ListaPreciosItemController.getFamiliasProductos empresa {0} usuario {1}";
         }
+        /// <summary>The report downloads of PDFController.3 (portal): the not-allowed answer and its file name, report titles (a format taking the two dates) and the date format.</summary>
+        public const string NoAutorizado1 = "No está autorizado a descargar reportes.";
+        public const string TXT_UTF8 = "NoAutorizado.txt";
+        public const string Reporte_de_Totales_por_fecha_de_emisión = "Reporte de totales por fecha de emisión";
+        public const string Reporte_Resumen_de_Totales_por_fecha_de_emisión = "Reporte resumen de totales por fecha de emisión";
+        public const string Reporte_de_Totales_por_Fecha_del_comprobante = "Reporte de totales por fecha del comprobante";
+        public const string Reporte_Resumen_de_Totales_por_Fecha_del_comprobante = "Reporte resumen de totales por fecha del comprobante";
+        public const string Reporte_de_Totales_de_comprobantes_recibidos_por_Mandante = "Reporte de totales de comprobantes recibidos por mandante";
+        public const string Moneda_Pesos = " en pesos";
+        public const string Moneda_Dolar = " en dólares";
+        public const string Moneda_TipoCambioFiscal = " en pesos al tipo de cambio fiscal";
+        public const string de_entre_las_fechas = " entre el {0} y el {1}";
+        public const string formato_fecha_corta = "dd/MM/yyyy";
+        public const string ReporteResguardosTituloDescargarReporteResguardos = "Reporte de resguardos entre el {0} y el {1}";
+        public const string ReporteMisanexTituloDescargarReporteResguardos = "Reporte de servicios Misanex entre el {0} y el {1}";
     }
 
     public static class ApplicationConstants

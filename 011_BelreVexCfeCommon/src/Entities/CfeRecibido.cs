@@ -167,7 +167,8 @@ namespace BelreVex.Cfe.Common.Entities
         /// The Get overloads differ only in the lookup key. getAdenda and getXml decide whether
         /// those heavier fields are filled, and CodigoSeguridad and the printable form need Xml.
         /// </summary>
-        public static CfeRecibido Get(Int64 id, Boolean getAdenda, Boolean getXml, Boolean cargarPropiedadesExtendidas = false)
+        /// <summary>The received CFE; by its id alone (007 PDFController, to print it) with its addenda and XML.</summary>
+        public static CfeRecibido Get(Int64 id, Boolean getAdenda = true, Boolean getXml = true, Boolean cargarPropiedadesExtendidas = false)
         {
             return EntityServices.GetCfeRecibido(id, getAdenda, getXml, cargarPropiedadesExtendidas);
         }

@@ -12,8 +12,9 @@ namespace BelreVex.Cfe.Common.Homologacion
     /// pieces could hold it and none says which, the builder stops with SinDatosDelCaso. Beyond
     /// that, 020's model reads a hidden string (an element name) when it builds the header of an
     /// e-Factura, export e-Factura, e-Remito, export e-Remito or e-Resguardo, so those cases stop
-    /// there, and the e-Boleta fills' unit "unidad" breaks the model's four-character UniMed: of
-    /// the joined cases, the e-Ticket ones (101, 102, 103, 201, 131, 132, 133) build.
+    /// there, and the unit "unidad" of the e-Boleta fills (and of case 1.1.2's exempt lines)
+    /// breaks the model's four-character UniMed: of the joined cases, the other e-Ticket ones
+    /// (101, 102, 103, 201, 131, 132, 133) build.
     /// </summary>
     public static partial class GeneradorCasosHomologacion
     {

@@ -32,7 +32,7 @@ namespace DevExpress.XtraScheduler
 {
     public class AppointmentImagesEventArgs : EventArgs { }
     public class AppointmentViewInfoCustomizingEventArgs : EventArgs { }
-    public class CustomDrawObjectEventArgs : EventArgs { }
+    public partial class CustomDrawObjectEventArgs : EventArgs { }
     public class CustomDrawTimeRegionEventArgs : CustomDrawObjectEventArgs { }
     /// <summary>A span of time from Start, Duration long.</summary>
     public class TimeInterval
@@ -42,7 +42,7 @@ namespace DevExpress.XtraScheduler
         public TimeSpan Duration { get; private set; }
         public DateTime End { get { return Start + Duration; } }
     }
-    public class ResourceBaseCollection : System.Collections.CollectionBase { }
+    public partial class ResourceBaseCollection : System.Collections.ObjectModel.Collection<Resource> { }
     public class WorkDaysCollection : System.Collections.CollectionBase { }
     /// <summary>The recurrence rule of a time region or appointment (the recurrence engine is not rebuilt).</summary>
     public class RecurrenceInfo { }

@@ -8,7 +8,7 @@ namespace DevExpress.XtraScheduler
     /// <summary>A scheduled appointment of the scheduler storage.</summary>
     public interface Appointment { }
     /// <summary>A resource (person, room) that appointments are planned for.</summary>
-    public interface Resource { }
+    public partial interface Resource { }
     public class AppointmentDisplayTextEventArgs : EventArgs { }
     public delegate void AppointmentDisplayTextEventHandler(object sender, AppointmentDisplayTextEventArgs e);
     /// <summary>The ids of the resources an object belongs to; tells each change of its items.</summary>
@@ -38,8 +38,8 @@ namespace DevExpress.XtraScheduler.Native
 }
 namespace DevExpress.XtraScheduler.Drawing
 {
-    public class AppointmentViewInfo { }
-    public class SchedulerHeader { }
+    public partial class AppointmentViewInfo { }
+    public partial class SchedulerHeader { }
     public class DayHeader : SchedulerHeader { }
     public class DayOfWeekHeader : SchedulerHeader { }
     public class TimeScaleHeader : SchedulerHeader { }

@@ -273,7 +273,7 @@ namespace BelreVex.Cfe.Core
                     {
                         if (_ucfeKernel == null)
                         {
-                            _ucfeKernel = ObjectRegistrar.GetInstance()["UcfeKernel"] as UcfeKernel;
+                            _ucfeKernel = ObjectRegistrar.GetInstance()[UcfeKernel.ObjectRegistrarKernelName] as UcfeKernel;
                         }
                     }
                 }

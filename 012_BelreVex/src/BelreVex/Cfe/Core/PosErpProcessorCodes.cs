@@ -5,7 +5,8 @@ namespace BelreVex.Cfe.Core
     // Response codes and texts that the POS/ERP processor (PosErpProcessor*.cs) answers with. No
     // file holds their values: the codes are two-character ISO 8583 field-39 codes like the
     // literals beside them ("00" accepted, "96" internal error), one distinct code per name, and
-    // the texts are written from the names.
+    // the texts are written from the names. ER19049 (the CFE not yet accepted by DGI) is "99",
+    // the code PosErpProcessor.12 answers a CFE still waiting for DGI with.
 
     /// <summary>Codes (ERnnnnn) and texts (ERnnnnnX) of the signed-CFE request.</summary>
     internal static class CRET
@@ -14,7 +15,7 @@ namespace BelreVex.Cfe.Core
         public const string ER19000 = "30";
         public const string ER19001 = "05";
         public const string ER19004 = "31";
-        public const string ER19049 = "09";
+        public const string ER19049 = "99";
 
         public const string ER19000F = "El tipo de CFE no es válido.";
         public const string ER19000FF = "El campo 5 no es un número válido.";

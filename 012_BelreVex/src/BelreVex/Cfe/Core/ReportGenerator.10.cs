@@ -55,7 +55,7 @@ namespace BelreVex.Cfe.Core {
                 // three types or the generic label.
                 if (grupo.EsCfne) {
                     switch (cfe) {
-                        case CfeTypes.ETicket: dr[i] = ConstantsReports.SinTipoTicket; break;
+                        case CfeTypes.NotaCreditoETicket: dr[i] = ConstantsReports.SinTipoTicket; break;
                         case CfeTypes.NotaDebitoETicket: dr[i] = ConstantsReports.SinTipoFactura; break;
                         case CfeTypes.EResguardo: dr[i] = ConstantsReports.SinTipoRemito; break;
                         default: dr[i] = ConstantsReports.SinTipoGenerico; break;
@@ -116,16 +116,16 @@ namespace BelreVex.Cfe.Core {
             grupo.EsCfne = datos.EsCfne;
             grupo.Cantidad += datos.Cantidad;
             switch (datos.TipoCfe) {
-                case CfeTypes.ETicket:
-                case CfeTypes.EFactura:
-                case CfeTypes.EFacturaExp:
-                case CfeTypes.ETicketCtaAjena:
-                case CfeTypes.EFacturaCtaAjena:
-                case CfeTypes.ETicketContingencia:
-                case CfeTypes.EFacturaContingencia:
-                case CfeTypes.EFacturaExpContingencia:
-                case CfeTypes.ETicketCtaAjenaContingencia:
-                case CfeTypes.EFacturaCtaAjenaContingencia:
+                case CfeTypes.NotaCreditoETicket:
+                case CfeTypes.NotaCreditoEFactura:
+                case CfeTypes.NotaCreditoEFacturaExp:
+                case CfeTypes.NotaCreditoETicketCtaAjena:
+                case CfeTypes.NotaCreditoEFacturaCtaAjena:
+                case CfeTypes.NotaCreditoETicketContingencia:
+                case CfeTypes.NotaCreditoEFacturaContingencia:
+                case CfeTypes.NotaCreditoEFacturaExpContingencia:
+                case CfeTypes.NotaCreditoETicketCtaAjenaContingencia:
+                case CfeTypes.NotaCreditoEFacturaCtaAjenaContingencia:
                     grupo.MontoExportacionYAsimilados -= datos.MontoExportacionYAsimilados;
                     grupo.MontoImpuestoPercibido -= datos.MontoImpuestoPercibido;
                     grupo.MontoIvaEnSuspenso -= datos.MontoIvaEnSuspenso;

@@ -82,16 +82,16 @@ namespace BelreVex.Cfe.Core
             totales.Cantidad += toAdd.Cantidad;
             switch (toAdd.TipoCfe)
             {
-                case CfeTypes.ETicket:
-                case CfeTypes.EFactura:
-                case CfeTypes.EFacturaExp:
-                case CfeTypes.ETicketCtaAjena:
-                case CfeTypes.EFacturaCtaAjena:
-                case CfeTypes.ETicketContingencia:
-                case CfeTypes.EFacturaContingencia:
-                case CfeTypes.EFacturaExpContingencia:
-                case CfeTypes.ETicketCtaAjenaContingencia:
-                case CfeTypes.EFacturaCtaAjenaContingencia:
+                case CfeTypes.NotaCreditoETicket:
+                case CfeTypes.NotaCreditoEFactura:
+                case CfeTypes.NotaCreditoEFacturaExp:
+                case CfeTypes.NotaCreditoETicketCtaAjena:
+                case CfeTypes.NotaCreditoEFacturaCtaAjena:
+                case CfeTypes.NotaCreditoETicketContingencia:
+                case CfeTypes.NotaCreditoEFacturaContingencia:
+                case CfeTypes.NotaCreditoEFacturaExpContingencia:
+                case CfeTypes.NotaCreditoETicketCtaAjenaContingencia:
+                case CfeTypes.NotaCreditoEFacturaCtaAjenaContingencia:
                     totales.MontoExportacionYAsimilados -= toAdd.MontoExportacionYAsimilados;
                     totales.MontoImpuestoPercibido -= toAdd.MontoImpuestoPercibido;
                     totales.MontoIvaEnSuspenso -= toAdd.MontoIvaEnSuspenso;

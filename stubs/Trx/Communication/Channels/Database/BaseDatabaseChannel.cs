@@ -29,12 +29,8 @@ namespace Trx.Communication.Channels.Database
     /// result to the tuple space. Send passes a message through the pipeline, which must turn it
     /// into parameters, and hands them to SendToDatabase.
     /// </summary>
-    public abstract class BaseDatabaseChannel : ISenderChannel
+    public abstract class BaseDatabaseChannel : PollingChannel, ISenderChannel
     {
-        private readonly ManualResetEvent _stop = new ManualResetEvent(false);
-        private Thread _poller;
-        private ILogger _logger;
-
         protected BaseDatabaseChannel(Pipeline pipeline) : this(pipeline, new TupleSpace<ReceiveDescriptor>())
         {
         }
@@ -44,23 +40,13 @@ namespace Trx.Communication.Channels.Database
         }
 
         protected BaseDatabaseChannel(Pipeline pipeline, ITupleSpace<ReceiveDescriptor> tupleSpace, IMessagesIdentifier messagesIdentifier)
+            : base(pipeline, tupleSpace, messagesIdentifier)
         {
-            Pipeline = pipeline;
-            TupleSpace = tupleSpace;
-            MessagesIdentifier = messagesIdentifier;
             DatabaseReadPollInMs = 5000;
             QueryTimeout = 30;
             ReadStoredProcedureName = "TrxChannelReadMessage";
             WriteStoredProcedureName = "TrxChannelWriteMessage";
         }
-
-        public string Name { get; set; }
-
-        public Pipeline Pipeline { get; private set; }
-
-        public ITupleSpace<ReceiveDescriptor> TupleSpace { get; private set; }
-
-        public IMessagesIdentifier MessagesIdentifier { get; private set; }
 
         public string ConnectionString { get; set; }
 
@@ -75,48 +61,10 @@ namespace Trx.Communication.Channels.Database
         /// <summary>Procedure that stores a sent message.</summary>
         public string WriteStoredProcedureName { get; set; }
 
-        public ILogger Logger
-        {
-            get { return _logger ?? (_logger = LogManager.GetLogger(GetType())); }
-            set { _logger = value; }
-        }
-
-        public bool IsConnected
-        {
-            get { return _poller != null; }
-        }
-
         /// <summary>Null when no row is pending.</summary>
         protected abstract List<DatabaseChannelParameter> ReadFromDatabase();
 
         protected abstract void SendToDatabase(List<DatabaseChannelParameter> message);
-
-        public ChannelRequestCtrl Connect()
-        {
-            lock (_stop)
-            {
-                if (_poller == null)
-                {
-                    _stop.Reset();
-                    _poller = new Thread(Poll) { IsBackground = true, Name = Name + " poller" };
-                    _poller.Start();
-                }
-            }
-            return ChannelRequestCtrl.Done(true);
-        }
-
-        public void Disconnect()
-        {
-            Thread poller;
-            lock (_stop)
-            {
-                poller = _poller;
-                _poller = null;
-                _stop.Set();
-            }
-            if (poller != null && poller != Thread.CurrentThread)
-                poller.Join();
-        }
 
         public ChannelRequestCtrl Send(object message)
         {
@@ -135,14 +83,14 @@ namespace Trx.Communication.Channels.Database
             }
         }
 
-        private void Poll()
+        protected override void Poll()
         {
             do
             {
                 try
                 {
                     List<DatabaseChannelParameter> row;
-                    while (!_stop.WaitOne(0) && (row = ReadFromDatabase()) != null)
+                    while (!Stopped(0) && (row = ReadFromDatabase()) != null)
                         Pipeline.Receive(row, item => TupleSpace.Write(new ReceiveDescriptor(item, new ReferenceChannelAddress(this))));
                 }
                 catch (Exception ex)
@@ -150,7 +98,7 @@ namespace Trx.Communication.Channels.Database
                     Logger.Error(string.Format("Channel {0}: read failed.", Name), ex);
                 }
             }
-            while (!_stop.WaitOne(DatabaseReadPollInMs));
+            while (!Stopped(DatabaseReadPollInMs));
         }
     }
 }

@@ -31,12 +31,8 @@ namespace Trx.Communication.Channels.Mail
     /// the result to BaseReceive, which writes it to the tuple space. Send passes a message through
     /// the pipeline, which must turn it into a MailChannelMessage, and hands it to SendEmail.
     /// </summary>
-    public abstract class BaseMailChannel : ISenderChannel
+    public abstract class BaseMailChannel : PollingChannel, ISenderChannel
     {
-        private readonly ManualResetEvent _stop = new ManualResetEvent(false);
-        private Thread _poller;
-        private ILogger _logger;
-
         protected BaseMailChannel(Pipeline pipeline) : this(pipeline, new TupleSpace<ReceiveDescriptor>())
         {
         }
@@ -46,36 +42,15 @@ namespace Trx.Communication.Channels.Mail
         }
 
         protected BaseMailChannel(Pipeline pipeline, ITupleSpace<ReceiveDescriptor> tupleSpace, IMessagesIdentifier messagesIdentifier)
+            : base(pipeline, tupleSpace, messagesIdentifier)
         {
-            Pipeline = pipeline;
-            TupleSpace = tupleSpace;
-            MessagesIdentifier = messagesIdentifier;
             PipelineContext = new PipelineContext();
             MailReadPollInMs = 60000;
         }
 
-        public string Name { get; set; }
-
-        public Pipeline Pipeline { get; private set; }
-
-        public ITupleSpace<ReceiveDescriptor> TupleSpace { get; private set; }
-
-        public IMessagesIdentifier MessagesIdentifier { get; private set; }
-
         public int MailReadPollInMs { get; set; }
 
         protected PipelineContext PipelineContext { get; private set; }
-
-        public ILogger Logger
-        {
-            get { return _logger ?? (_logger = LogManager.GetLogger(GetType())); }
-            set { _logger = value; }
-        }
-
-        public bool IsConnected
-        {
-            get { return _poller != null; }
-        }
 
         protected string GetChannelTitle()
         {
@@ -91,33 +66,6 @@ namespace Trx.Communication.Channels.Mail
         {
             if (message != null)
                 TupleSpace.Write(new ReceiveDescriptor(message, new ReferenceChannelAddress(this)));
-        }
-
-        public ChannelRequestCtrl Connect()
-        {
-            lock (_stop)
-            {
-                if (_poller == null)
-                {
-                    _stop.Reset();
-                    _poller = new Thread(Poll) { IsBackground = true, Name = Name + " poller" };
-                    _poller.Start();
-                }
-            }
-            return ChannelRequestCtrl.Done(true);
-        }
-
-        public void Disconnect()
-        {
-            Thread poller;
-            lock (_stop)
-            {
-                poller = _poller;
-                _poller = null;
-                _stop.Set();
-            }
-            if (poller != null && poller != Thread.CurrentThread)
-                poller.Join();
         }
 
         public ChannelRequestCtrl Send(object message)
@@ -140,7 +88,7 @@ namespace Trx.Communication.Channels.Mail
             return ctrl;
         }
 
-        private void Poll()
+        protected override void Poll()
         {
             bool firstTime = true;
             bool exceptionOnPrevCall = false;
@@ -148,7 +96,7 @@ namespace Trx.Communication.Channels.Mail
             {
                 try
                 {
-                    while (!_stop.WaitOne(0) && ReadFromEmailServer(ref firstTime, exceptionOnPrevCall))
+                    while (!Stopped(0) && ReadFromEmailServer(ref firstTime, exceptionOnPrevCall))
                     {
                     }
                     exceptionOnPrevCall = false;
@@ -159,7 +107,7 @@ namespace Trx.Communication.Channels.Mail
                     exceptionOnPrevCall = true;
                 }
             }
-            while (!_stop.WaitOne(MailReadPollInMs));
+            while (!Stopped(MailReadPollInMs));
         }
     }
 }

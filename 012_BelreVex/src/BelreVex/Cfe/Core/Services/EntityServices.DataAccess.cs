@@ -3179,25 +3179,9 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (var tdEmision = dalServices.GetTransactionDescriptor(false))
             {
-                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
-                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
-
-                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
                 int cnt;
                 var ds = dalServices.ExportarSobreEmitidoExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
-                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
-                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
-
-                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
-                var resultado = new ResultadoExportacionComprimidaExcel
-                {
-                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
-                    CntRegistrosExportados = cnt,
-                    ExportacionExitosa = true
-                };
-
-                File.Delete(path);
-                return resultado;
+                return ExportarTablasExcel(new List<DataTable> { ds }, columnas.ObtenerAnchosColumnas(), cnt);
             }
         }
 
@@ -3253,25 +3237,9 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (var tdEmision = dalServices.GetTransactionDescriptor(false))
             {
-                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
-                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
-
-                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
                 int cnt;
                 var ds = dalServices.ExportarEmisoresReceptoresExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
-                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
-                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
-
-                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
-                var resultado = new ResultadoExportacionComprimidaExcel
-                {
-                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
-                    CntRegistrosExportados = cnt,
-                    ExportacionExitosa = true
-                };
-
-                File.Delete(path);
-                return resultado;
+                return ExportarTablasExcel(new List<DataTable> { ds }, columnas.ObtenerAnchosColumnas(), cnt);
             }
         }
 
@@ -3295,25 +3263,9 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (var tdEmision = dalServices.GetTransactionDescriptor(false))
             {
-                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
-                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
-
-                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
                 int cnt;
                 var ds = dalServices.ExportarCfeRecibidoExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
-                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
-                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
-
-                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
-                var resultado = new ResultadoExportacionComprimidaExcel
-                {
-                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
-                    CntRegistrosExportados = cnt,
-                    ExportacionExitosa = true
-                };
-
-                File.Delete(path);
-                return resultado;
+                return ExportarTablasExcel(new List<DataTable> { ds }, columnas.ObtenerAnchosColumnas(), cnt);
             }
         }
 
@@ -3417,25 +3369,9 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (var tdEmision = dalServices.GetTransactionDescriptor(false))
             {
-                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
-                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
-
-                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
                 int cnt;
                 var ds = dalServices.ExportarSobreRecibidoExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
-                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
-                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
-
-                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
-                var resultado = new ResultadoExportacionComprimidaExcel
-                {
-                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
-                    CntRegistrosExportados = cnt,
-                    ExportacionExitosa = true
-                };
-
-                File.Delete(path);
-                return resultado;
+                return ExportarTablasExcel(new List<DataTable> { ds }, columnas.ObtenerAnchosColumnas(), cnt);
             }
         }
 
@@ -3475,25 +3411,9 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (var tdEmision = dalServices.GetTransactionDescriptor(false))
             {
-                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
-                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
-
-                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
                 int cnt;
                 var ds = dalServices.ExportarReportesExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
-                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
-                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
-
-                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
-                var resultado = new ResultadoExportacionComprimidaExcel
-                {
-                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
-                    CntRegistrosExportados = cnt,
-                    ExportacionExitosa = true
-                };
-
-                File.Delete(path);
-                return resultado;
+                return ExportarTablasExcel(new List<DataTable> { ds }, columnas.ObtenerAnchosColumnas(), cnt);
             }
         }
 
@@ -3517,25 +3437,9 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (var tdEmision = dalServices.GetTransactionDescriptor(false))
             {
-                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
-                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
-
-                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
                 int cnt;
                 var ds = dalServices.ExportarProductosExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
-                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
-                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
-
-                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
-                var resultado = new ResultadoExportacionComprimidaExcel
-                {
-                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
-                    CntRegistrosExportados = cnt,
-                    ExportacionExitosa = true
-                };
-
-                File.Delete(path);
-                return resultado;
+                return ExportarTablasExcel(new List<DataTable> { ds }, columnas.ObtenerAnchosColumnas(), cnt);
             }
         }
 
@@ -3543,25 +3447,9 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (var tdEmision = dalServices.GetTransactionDescriptor(false))
             {
-                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
-                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
-
-                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
                 int cnt;
                 var ds = dalServices.ExportarCfneRecibidoExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
-                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
-                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
-
-                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
-                var resultado = new ResultadoExportacionComprimidaExcel
-                {
-                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
-                    CntRegistrosExportados = cnt,
-                    ExportacionExitosa = true
-                };
-
-                File.Delete(path);
-                return resultado;
+                return ExportarTablasExcel(new List<DataTable> { ds }, columnas.ObtenerAnchosColumnas(), cnt);
             }
         }
 
@@ -3569,25 +3457,9 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (var tdEmision = dalServices.GetTransactionDescriptor(false))
             {
-                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
-                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
-
-                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
                 int cnt;
                 var ds = dalServices.ExportarEmpresasExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
-                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
-                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
-
-                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
-                var resultado = new ResultadoExportacionComprimidaExcel
-                {
-                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
-                    CntRegistrosExportados = cnt,
-                    ExportacionExitosa = true
-                };
-
-                File.Delete(path);
-                return resultado;
+                return ExportarTablasExcel(new List<DataTable> { ds }, columnas.ObtenerAnchosColumnas(), cnt);
             }
         }
 
@@ -3595,25 +3467,9 @@ namespace BelreVex.Cfe.Core.Services
         {
             using (var tdEmision = dalServices.GetTransactionDescriptor(false))
             {
-                if (!Directory.Exists(UcfeInfo.Settings.ExportExcelDirectory))
-                    Directory.CreateDirectory(UcfeInfo.Settings.ExportExcelDirectory);
-
-                var path = UcfeInfo.Settings.ExportExcelDirectory + "/" + Guid.NewGuid();
                 int cnt;
                 var ds = dalServices.ExportarCaesExcel(tdEmision, filter, columnas.ObtenerCabezal(','), out cnt);
-                var datos = new List<List<DataTable>> { new List<DataTable> { ds } };
-                var anchoCols = new List<List<int>> { columnas.ObtenerAnchosColumnas() };
-
-                ReportGenerator.GenerarExportacionExcelXL(datos, path, anchoCols, null, null, null);
-                var resultado = new ResultadoExportacionComprimidaExcel
-                {
-                    Datos = ZlibUtils.ZlibCodecCompress(Convert.ToBase64String(File.ReadAllBytes(path))),
-                    CntRegistrosExportados = cnt,
-                    ExportacionExitosa = true
-                };
-
-                File.Delete(path);
-                return resultado;
+                return ExportarTablasExcel(new List<DataTable> { ds }, columnas.ObtenerAnchosColumnas(), cnt);
             }
         }
 

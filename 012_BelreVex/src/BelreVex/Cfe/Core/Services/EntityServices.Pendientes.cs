@@ -300,14 +300,14 @@ namespace BelreVex.Cfe.Core.Services
         }
 
         /// <summary>
-        /// Step of a debit note over a credit note it references: loads the note (issued for
-        /// CuentaPorPagerNet, received otherwise) and its customer into the ref arguments, and
+        /// Step of a debit note over a credit note it references: loads the note again (of the
+        /// kind comprobante is: issued or received) and its customer into the ref arguments, and
         /// marks a received note accepted. Answers 0 when the note can be discounted, 1 when it
         /// is annulled (already discounted), 2 when it or its customer is not found.
         /// </summary>
         private int MarcarAceptadoNEAnulada(ITransactionDescriptor td, long idComprobante, TipoReferencia tipo, ref Cliente cliente, ref CfeBase comprobante)
         {
-            bool emitido = tipo == TipoReferencia.CuentaPorPagerNet;
+            bool emitido = comprobante != null ? comprobante is CfeEmitido : tipo == TipoReferencia.CuentaPorPagerNet || tipo == TipoReferencia.CfeEmitido;
             CfeBase nota = emitido ? (CfeBase)dalServices.GetCfeEmitido(td, idComprobante, false, false) : dalServices.GetCfeRecibido(td, idComprobante, false, false);
             if (nota == null)
                 return 2;
@@ -326,6 +326,14 @@ namespace BelreVex.Cfe.Core.Services
             return 0;
         }
 
+        /// <summary>
+        /// The step of a supplier receipt that corrects a collection document
+        /// (EntityServices.20.cs) over the corrected receipt's movements, split into those made
+        /// when its credit balance was used (movimientosOriginal) and the others. Not written:
+        /// no caller, sibling (the customer side has no such step) or data-layer member shows
+        /// what the correction does with either list, so a correction that finds such movements
+        /// stops here.
+        /// </summary>
         private void ProcesarEjecucionSaldoFavorCorreccion(ITransactionDescriptor td, ReciboProveedor recibo, List<MovimientoPorComprobanteProv> movimientosOriginal, List<MovimientoPorComprobanteProv> movimientosEjecucion)
         {
             // Both lists are null when the receipt corrects nothing: there is nothing to execute.
