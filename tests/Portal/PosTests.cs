@@ -109,6 +109,15 @@ namespace UcfeSuite.Tests.Portal
         }
 
         [Fact]
+        public void CerrarSesionVuelveAlLogin()
+        {
+            var respuesta = Get("/Usuario/Logout");
+            Assert.Equal(HttpStatusCode.Found, respuesta.StatusCode);
+            Assert.Equal("/", respuesta.Headers.Location.OriginalString);
+            Assert.Contains("Connection refused", Get("/").Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
         public void PantallaDeAutorizacionDeMicrosoftSinUsuarioVaAlLogin()
         {
             var respuesta = Get("/Microsoft/Autorizar?code=a&state=b");

@@ -59,7 +59,7 @@ namespace GestionCFE.Controllers
                 Session.Abandon();
             }
             FormsAuthentication.SignOut();
-            return RedirectToAction("Login", "Home");
+            return RedirectToAction("Login", "Usuario");
         }
 
         [Utils.ValidateAntiForgeryTokenAjaxToController]
@@ -316,7 +316,7 @@ namespace GestionCFE.Controllers
                 {
                     Session["UsuarioIniciado"] = null;
                     TempData["Detalle"] = "Esta funcionalidad no está habilitada en su perfil";
-                    return RedirectToAction("Login", "Home");
+                    return RedirectToAction("Login", "Usuario");
                 }
                 // Any other error returns a null result after logging.
                 return null;
