@@ -24,7 +24,7 @@ namespace UcfeSuite.Tests.Portal
         /// <summary>No request context outlives its test: later tests read their settings outside a web host.</summary>
         public void Dispose()
         {
-            HttpContext.Current = null;
+            ConfiguracionDeLaAplicacion.Restaurar();
         }
 
         static void ConSesion(TipoUsuario tipo)

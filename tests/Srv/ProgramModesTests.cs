@@ -1,4 +1,7 @@
 using System;
+using System.Text.RegularExpressions;
+using System.Net.Http;
+using System.Net;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
@@ -142,6 +145,37 @@ namespace UcfeSuite.Tests.Srv
             Assert.Equal(0, Terminar(process));
             Assert.Contains("Ctrl + C detectado", Salida);
             Assert.Contains("Ucfe server detenido.", Salida);
+        }
+
+        /// <summary>
+        /// The portal reaches the running server's services at the address its configuration hosts
+        /// them: the login page comes from the security service's sign-in settings, and a login is
+        /// answered by the security service (this data access knows no user).
+        /// </summary>
+        [Fact]
+        public void ThePortalSignsInThroughTheRunningServer()
+        {
+            Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", typeof(BaseDeDatosAlDia).AssemblyQualifiedName);
+            var process = Start("script", "-qfec \"mono UcfeSrv.exe Config -i\" /dev/null");
+            Esperar("Ucfe server iniciado");
+
+            using (new Portal.PortalFixture())
+            using (var client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { Timeout = TimeSpan.FromSeconds(90) })
+            {
+                var login = client.GetAsync(Portal.PortalFixture.Url + "/Usuario/Login").Result;
+                var pagina = login.Content.ReadAsStringAsync().Result;
+                Assert.Equal(HttpStatusCode.OK, login.StatusCode);
+                var token = Regex.Match(pagina, "name=\"__RequestVerificationToken\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
+
+                var respuesta = client.PostAsync(Portal.PortalFixture.Url + "/Usuario/Login", new FormUrlEncodedContent(new Dictionary<string, string>
+                {
+                    { "__RequestVerificationToken", token }, { "username", "juan" }, { "password", "clave" }
+                })).Result.Content.ReadAsStringAsync().Result;
+                Assert.Contains("Usuario o contrase&#241;a incorrectos.", respuesta);
+            }
+            process.StandardInput.Write('\u0003');
+            process.StandardInput.Flush();
+            Terminar(process);
         }
 
         /// <summary>

@@ -907,7 +907,6 @@ namespace BelreVex.Cfe.Common.Xml.Types
         Item153,
         [System.Xml.Serialization.XmlEnumAttribute("181")]
         Item181,
-        eTicket,
         eTck_N_C,
         eTck_N_D,
         Nota_de_Cr,
@@ -921,28 +920,16 @@ namespace BelreVex.Cfe.Common.Xml.Types
         e_Remitos_eTck_N_C,
         e_Remitos_eTck_N_D,
         ETicketContingencia,
-        eTicket_Contingencia,
         e_Remitos_Cta_Ajena_eTck,
         NotaDebitoETicketCtaAjena,
-        Nota_de_Debite_de_eTicket,
         NotaCreditoETicketCtaAjena,
         ETicketCtaAjenaContingencia,
         e_Remitos_Cta_Ajena_eTck_N_C,
         e_Remitos_Cta_Ajena_eTck_N_D,
         NotaDebitoETicketContingencia,
         NotaCreditoETicketContingencia,
-        eTicket_Venta_por_Cuenta_Ajena,
         NotaDebitoETicketCtaAjenaContingencia,
         NotaCreditoETicketCtaAjenaContingencia,
-        Nota_de_Debite_de_eTicket_Contingencia,
-        eTicket_Venta_por_Cuenta_Ajena_Contingencia,
-        Nota_de_Debite_de_eTicket_Venta_por_Cuenta_Ajena,
-        Nota_de_Debite_de_eTicket_Venta_por_Cuenta_Ajena_Contingencia,
-        // Credit-note names 012's VerificarReceptorValidator uses, joined to their DGI codes.
-        Nota_de_Crédito_de_eTicket = Item102,
-        Nota_de_Crédito_de_eTicket_Contingencia = Item202,
-        Nota_de_Crédito_de_eTicket_Venta_por_Cuenta_Ajena = Item132,
-        Nota_de_Crédito_de_eTicket_Venta_por_Cuenta_Ajena_Contingencia = Item232,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -968,9 +955,6 @@ namespace BelreVex.Cfe.Common.Xml.Types
         Item0,
         Compra,
         Reventa,
-        // Names 012's VerificarReceptorValidator uses for codes 1 and 2.
-        Operación_normal_en_Territorio_Nacional = Item1,
-        Compra_realizada_en_el_país_para_reventa_en_la_misma_moneda_y_forma = Item2,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]

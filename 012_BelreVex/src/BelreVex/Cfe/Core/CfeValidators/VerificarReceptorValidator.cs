@@ -435,18 +435,18 @@ namespace BelreVex.Cfe.Core.CfeValidators
                 // company flag to send every CFE satisfies the first test but not the last on its
                 // own.
                 if (ShouldIncludeReceptorInCfe(tipoCfe, cfeEntity, empresa, cfe) &&
-                    (eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.eTicket ||
-                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Nota_de_Crédito_de_eTicket ||
-                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Nota_de_Debite_de_eTicket ||
-                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.eTicket_Contingencia ||
-                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Nota_de_Crédito_de_eTicket_Contingencia ||
-                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Nota_de_Debite_de_eTicket_Contingencia ||
-                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.eTicket_Venta_por_Cuenta_Ajena ||
-                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Nota_de_Crédito_de_eTicket_Venta_por_Cuenta_Ajena ||
-                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Nota_de_Debite_de_eTicket_Venta_por_Cuenta_Ajena ||
-                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.eTicket_Venta_por_Cuenta_Ajena_Contingencia ||
-                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Nota_de_Crédito_de_eTicket_Venta_por_Cuenta_Ajena_Contingencia ||
-                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Nota_de_Debite_de_eTicket_Venta_por_Cuenta_Ajena_Contingencia)
+                    (eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Item101 ||
+                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Item102 ||
+                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Item103 ||
+                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Item201 ||
+                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Item202 ||
+                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Item203 ||
+                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Item131 ||
+                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Item132 ||
+                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Item133 ||
+                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Item231 ||
+                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Item232 ||
+                     eTicket.Encabezado.IdDoc.TipoCFE == IdDoc_TckTipoCFE.Item233)
                     && (empresa.ReceptorObligatorio || ShouldValidateEticket(tipoCfe, cfeEntity) ||
                         PosErpProcessor.HasPerceptionRetention(cfe)))
                 {
@@ -674,10 +674,10 @@ namespace BelreVex.Cfe.Core.CfeValidators
                         eBoleta.Encabezado.IdDoc.IndCompraMEReventaSpecified &&
                         (eBoleta.Encabezado.IdDoc.IndCompraMEReventa ==
                          IndCompraMEReventaType
-                             .Operación_normal_en_Territorio_Nacional ||
+                             .Item1 ||
                          eBoleta.Encabezado.IdDoc.IndCompraMEReventa ==
                          IndCompraMEReventaType
-                             .Compra_realizada_en_el_país_para_reventa_en_la_misma_moneda_y_forma))
+                             .Item2))
                         return true;
 
                     messages.Append(string.Format(
@@ -727,10 +727,10 @@ namespace BelreVex.Cfe.Core.CfeValidators
                         (!eBoleta.Encabezado.IdDoc.IndCompraMEReventaSpecified ||
                          (eBoleta.Encabezado.IdDoc.IndCompraMEReventa !=
                           IndCompraMEReventaType
-                              .Operación_normal_en_Territorio_Nacional &&
+                              .Item1 &&
                           eBoleta.Encabezado.IdDoc.IndCompraMEReventa !=
                           IndCompraMEReventaType
-                              .Compra_realizada_en_el_país_para_reventa_en_la_misma_moneda_y_forma)))
+                              .Item2)))
                     {
                         var rut = eBoleta.Encabezado.Receptor.Item.Trim();
                         var emisorReceptor = EmisorReceptor.Get(rut);
