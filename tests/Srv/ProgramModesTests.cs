@@ -134,7 +134,7 @@ namespace UcfeSuite.Tests.Srv
         public void InteractiveStartsTheServerAndCtrlCEndsIt()
         {
             Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", typeof(BaseDeDatosAlDia).AssemblyQualifiedName);
-            var process = Start("script", "-qfec \"mono UcfeSrv.exe Config -i\" /dev/null");
+            var process = Start("script", "-qfec \"exec mono UcfeSrv.exe Config -i\" /dev/null");
             Esperar("Pulse RETURN para finalizar...");
             Assert.Contains("Iniciando ucfe server", Salida);
             Assert.Contains("Ucfe server iniciado", Salida);
@@ -156,7 +156,7 @@ namespace UcfeSuite.Tests.Srv
         public void ThePortalSignsInThroughTheRunningServer()
         {
             Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", typeof(BaseDeDatosAlDia).AssemblyQualifiedName);
-            var process = Start("script", "-qfec \"mono UcfeSrv.exe Config -i\" /dev/null");
+            var process = Start("script", "-qfec \"exec mono UcfeSrv.exe Config -i\" /dev/null");
             Esperar("Ucfe server iniciado");
 
             using (new Portal.PortalFixture())
