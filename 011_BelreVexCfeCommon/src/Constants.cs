@@ -96,6 +96,38 @@ namespace BelreVex.Cfe.Common
         public const string VIEW_EDICION_EMPRESA = "EdicionEmpresa";
         public const string PageError = "Error";
         public const string sesionUsuario = SessionUsuario;
+        /// <summary>The issued-CFE screens (007 CFEEmitidosController.6): the signed-in user and the chosen company's id under other names.</summary>
+        public const string USUARIO = SessionUsuario;
+        public const string ID_EMPRESA = ViewBagIdEmpresa;
+        /// <summary>
+        /// Marks in the names of a company's custom printed layouts (the printing service's
+        /// RepresentacionesPersonalizadas list; 007 CFEEmitidosController.6/.8): the CFE family, and
+        /// the paper size as the printing service names its layouts (A4 .rdlc, roll .tml, letter).
+        /// </summary>
+        public const string REP_ETICKET = "Tck";
+        public const string REP_ETICKET_CARTA = "TckCarta";
+        public const string REP_ETICKET_COBRANZA = "TckCobranza";
+        public const string REP_ETICKET_VENTA_CUENTA_AJENA = "TckCtaAjena";
+        public const string REP_ETICKET_VENTA_CUENTA_AJENA_CARTA = "TckCtaAjenaCarta";
+        public const string REP_EFACTURA = "Fact";
+        public const string REP_EFACTURA_CARTA = "FactCarta";
+        public const string REP_EFACTURA_COBRANZA = "FactCobranza";
+        public const string REP_EFACTURA_VENTA_CUENTA_AJENA = "FactCtaAjena";
+        public const string REP_EFACTURA_VENTA_CUENTA_AJENA_CARTA = "FactCtaAjenaCarta";
+        public const string REP_EFACTURA_EXPORTACION = "FactExp";
+        public const string REP_EFACTURA_EXPORTACION_CARTA = "FactExpCarta";
+        public const string REP_EREMITO = "Rem";
+        public const string REP_EREMITO_CARTA = "RemCarta";
+        public const string REP_EREMITO_EXPORTACION = "RemExp";
+        public const string REP_EREMITO_EXPORTACION_CARTA = "RemExpCarta";
+        public const string REP_ERESGUARDO = "Resg";
+        public const string REP_ERESGUARDO_CARTA = "ResgCarta";
+        public const string REP_EBOLETA = "Bol";
+        public const string REP_EBOLETA_CARTA = "BolCarta";
+        public const string REP_COBRANZA_CARTA = "CobranzaCarta";
+        public const string TAMANIO_A4 = ".rdlc";
+        public const string TAMANIO_ROLLO = ".tml";
+        public const string TAMANIO_CARTA = "Carta";
         /// <summary>Session flags of the envelopes screen (007 PagesController.14).</summary>
         public const string claveSesionEsGalrator = "EsGalrator";
         public const string claveSesionHoraReseteoConAuditoriaRFCE = "HoraReseteoConAuditoriaRFCE";

@@ -434,6 +434,8 @@ namespace BelreVex.Cfe.Common
         WIN_CONFIGURACION_SERVIDOR = 163,
         WIN_CERTIFICADOS = 164,
         WIN_RESPALDO = 165,
+        // The issued-CFE grid keeps a user's columns in the session only (007 CFEEmitidosController.8).
+        GRILLA_CFE_GUARDAR_COLUMNAS_SOLO_EN_SESSION = 166,
         // Names 012's SystemServices (the portal's start data) uses for the features above.
         EtiquetasCfeEmitidos = ListadoEtiquetasCFEEmitidos,
         EtiquetasCfeRecibidos = ListadoEtiquetasCFERecibidos,
@@ -441,5 +443,7 @@ namespace BelreVex.Cfe.Common
         LinksDePago = SumpaysAutogestion,
         AlcanceVisionCfeEmitidos = AlcanceVisionEtiquetaCfeEmitidos,
         AlcanceVisionCfeRecibidos = AlcanceVisionEtiquetaCfeRecibidos,
+        // The name the portal (007 EmpresaController.8) uses for the tax-benefit screen.
+        VisorBeneficioFiscal = SumpaysBeneficioFiscal,
     }
 }

@@ -13,6 +13,8 @@ namespace BelreVex.Cfe.Common
         Ads = 1
         ,
         // The name the portal (007 EmpresaController.6) uses.
-        UsadoActiveDirectory = Ads
+        UsadoActiveDirectory = Ads,
+        // The name the portal (007 EmpresaController.7) uses.
+        ADS = Ads
     }
 }

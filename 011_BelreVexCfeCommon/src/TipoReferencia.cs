@@ -55,6 +55,8 @@ namespace BelreVex.Cfe.Common
         Manual = 46,
         // Names the portal (007 ClientController) gives the kinds of document a payment refers to: an issued CFE, a received CFE, a purchase invoice or retention (a received CFNE).
         CFE = CfeEmitido,
+        // The name 007 CFEEmitidosController.8 (SaldarComprobantePendiente) gives an issued CFE it pays with the customer's balance.
+        FrenteAFrente = CfeEmitido,
         CFERECIBIDO = CfeRecibido,
         FACTURACOMPRARESGEMITIDO = CfneRecibido,
         // The name 012's POS/ERP processor uses for no reference.

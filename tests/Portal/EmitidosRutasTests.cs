@@ -49,7 +49,7 @@ namespace UcfeSuite.Tests.Portal
         }
     }
 
-    /// <summary>The received-CFE, company, emission, homologation, PDF and home routes of the portal, served by the running portal.</summary>
+    /// <summary>The received- and issued-CFE, company, emission, homologation, PDF and home routes of the portal, served by the running portal.</summary>
     public class EmitidosRutasTests : IClassFixture<EmitidosPortalFixture>
     {
         readonly EmitidosPortalFixture _portal;
@@ -67,6 +67,8 @@ namespace UcfeSuite.Tests.Portal
         [InlineData("/api/Homologacion/GenerarCasoHomologacion?terminal=T1&caso=1.1.1")]
         [InlineData("/api/Empresa/obtenerOpcionCertificado?uri=x")]
         [InlineData("/api/CFC/GetDatosParaEmision?esCfne=false")]
+        [InlineData("/api/CFEEmitidos/GetCfeEmitido?id=1")]
+        [InlineData("/api/CFEEmitidos/GetCfeEmitidosInicialByNumber?tam=10&TipoCfe=101&Serie=A&NumeroDesde=1&NumeroHasta=9&IdEmpresa=1&Etiqueta=&ImporteDesde=&ImporteHasta=&Orden=&cobranza=")]
         public void RutasApiSinSesionSeNiegan(string ruta)
         {
             Assert.Equal(HttpStatusCode.Unauthorized, Get(ruta).StatusCode);

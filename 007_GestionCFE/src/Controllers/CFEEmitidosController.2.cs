@@ -69,12 +69,12 @@ namespace GestionCFE.Controllers
 					var vm = new CfeEmitidoVM
 					{
 						IdCfeEmitido = cfe.IdCfeEmitido,
-						Receptor = cfe.NombreReceptor,
+						NombreReceptor = cfe.NombreReceptor,
 						Serie = cfe.SerieDoc,
 						Numero = cfe.NumeroDoc,
 						IdTipoCFE = cfe.IdTipoCFE,
 						TipoCfe = cfe.TipoCFE,
-						FechaFirma = cfe.FechaFirma.ToString("dd/MM/yyyy HH:mm:ss"),
+						FechaFirma = cfe.FechaFirma.GetValueOrDefault(),
 						FechaAnulado = cfe.FechaAnulado == null ? "" : cfe.FechaAnulado.GetValueOrDefault().ToString("dd/MM/yyyy HH:mm:ss"),
 						Estado = cfe.DescEstadoFiscal
 					};
@@ -143,12 +143,12 @@ namespace GestionCFE.Controllers
 					var vm = new CfeEmitidoVM
 					{
 						IdCfeEmitido = cfe.IdCfeEmitido,
-						Receptor = cfe.NombreReceptor,
+						NombreReceptor = cfe.NombreReceptor,
 						Serie = cfe.SerieDoc,
 						Numero = cfe.NumeroDoc,
 						IdTipoCFE = cfe.IdTipoCFE,
 						TipoCfe = cfe.TipoCFE,
-						FechaFirma = cfe.FechaFirma.ToString("dd/MM/yyyy HH:mm:ss"),
+						FechaFirma = cfe.FechaFirma.GetValueOrDefault(),
 						FechaAnulado = cfe.FechaAnulado == null ? "" : cfe.FechaAnulado.GetValueOrDefault().ToString("dd/MM/yyyy HH:mm:ss"),
 						Estado = cfe.DescEstadoFiscal
 					};
@@ -204,12 +204,12 @@ namespace GestionCFE.Controllers
 					var vm = new CfeEmitidoVM
 					{
 						IdCfeEmitido = cfe.IdCfeEmitido,
-						Receptor = cfe.NombreReceptor,
+						NombreReceptor = cfe.NombreReceptor,
 						Serie = cfe.SerieDoc,
 						Numero = cfe.NumeroDoc,
 						IdTipoCFE = cfe.IdTipoCFE,
 						TipoCfe = cfe.TipoCFE,
-						FechaFirma = cfe.FechaFirma.ToString("dd/MM/yyyy HH:mm:ss"),
+						FechaFirma = cfe.FechaFirma.GetValueOrDefault(),
 						FechaAnulado = cfe.FechaAnulado == null ? "" : cfe.FechaAnulado.GetValueOrDefault().ToString("dd/MM/yyyy HH:mm:ss"),
 						Estado = cfe.DescEstadoFiscal
 					};
@@ -268,12 +268,12 @@ namespace GestionCFE.Controllers
 					var vm = new CfeEmitidoVM
 					{
 						IdCfeEmitido = cfe.IdCfeEmitido,
-						Receptor = cfe.NombreReceptor,
+						NombreReceptor = cfe.NombreReceptor,
 						Serie = cfe.SerieDoc,
 						Numero = cfe.NumeroDoc,
 						IdTipoCFE = cfe.IdTipoCFE,
 						TipoCfe = cfe.TipoCFE,
-						FechaFirma = cfe.FechaFirma.ToString("dd/MM/yyyy HH:mm:ss"),
+						FechaFirma = cfe.FechaFirma.GetValueOrDefault(),
 						FechaAnulado = cfe.FechaAnulado == null ? "" : cfe.FechaAnulado.GetValueOrDefault().ToString("dd/MM/yyyy HH:mm:ss"),
 						Estado = cfe.DescEstadoFiscal
 					};
@@ -329,12 +329,12 @@ namespace GestionCFE.Controllers
 					var vm = new CfeEmitidoVM
 					{
 						IdCfeEmitido = cfe.IdCfeEmitido,
-						Receptor = cfe.NombreReceptor,
+						NombreReceptor = cfe.NombreReceptor,
 						Serie = cfe.SerieDoc,
 						Numero = cfe.NumeroDoc,
 						IdTipoCFE = cfe.IdTipoCFE,
 						TipoCfe = cfe.TipoCFE,
-						FechaFirma = cfe.FechaFirma.ToString("dd/MM/yyyy HH:mm:ss"),
+						FechaFirma = cfe.FechaFirma.GetValueOrDefault(),
 						FechaAnulado = cfe.FechaAnulado == null ? "" : cfe.FechaAnulado.GetValueOrDefault().ToString("dd/MM/yyyy HH:mm:ss"),
 						Estado = cfe.DescEstadoFiscal
 					};

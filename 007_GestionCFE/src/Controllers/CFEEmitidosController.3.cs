@@ -11,11 +11,10 @@ using Cylarix.GestionUcfe.Logging;
 namespace GestionCFE.Controllers
 {
     /// <summary>
-    /// Every action here reads the logged-in user from session key "USR" and then checks access to
-    /// the requested company, so the session must hold a Usuario before any of these methods runs.
+    /// Every action here reads the logged-in user from the session (the key the login writes) and
+    /// then checks access to the requested company, so the session must hold a Usuario before any
+    /// of these methods runs.
     /// </summary>
-    [ExceptionHandling]
-    [SessionExpireFilter]
     public partial class CFEEmitidosController : ApiController
     {
 
@@ -30,10 +29,10 @@ namespace GestionCFE.Controllers
             NumeroDesde, int? NumeroHasta, int IdEmpresa, int? Etiqueta,
             decimal? ImporteDesde, decimal? ImporteHasta, int? Orden, bool? cobranza, bool CargarMensajes = true)
         {
-            // The cast gives null if "USR" is missing, and user.Login below would then throw. The
+            // The cast gives null if the user is missing, and user.Login below would then throw. The
             // session filter attribute on the class is what this method relies on to have a user
             // here.
-            var user = (Usuario) System.Web.HttpContext.Current.Session["USR"];
+            var user = (Usuario) System.Web.HttpContext.Current.Session[Constants.SessionUsuario];
             
             // The query is logged with its executor before the company check, so refused attempts
             // are logged too.
@@ -128,8 +127,8 @@ namespace GestionCFE.Controllers
                     cfeEmitidoVM.MontoNetoIva= r.MontoNetoIva.Value.ToString("N2");
                     cfeEmitidoVM.MontoGravado = r.MontoGravado.Value.ToString("N2");
                     cfeEmitidoVM.MontoIva = r.MontoIva.Value.ToString("N2");
-                    cfeEmitidoVM.MontoNoGravado = r.MontoNoGravado.Value.ToString("N2");
-                    cfeEmitidoVM.MontoNoFacturable = r.MontoNoFacturable.Value.ToString("N2");
+                    cfeEmitidoVM.MontoNoGravado = r.MontoNoGravado;
+                    cfeEmitidoVM.MontoNoFacturable = r.MontoNoFacturable;
                     cfeEmitidoVM.MontoNoFacturableNegativo = r.MontoNoFacturableNegativo.Value.ToString("N2");
                     // DescuentoRecargoGlobal is formatted without .Value, unlike the amounts
                     // around it.
@@ -152,12 +151,11 @@ namespace GestionCFE.Controllers
                     // ImporteNeto is the gross total in the current culture's currency format
                     // (C2), so the symbol and separators depend on the server's culture.
                     cfeEmitidoVM.ImporteNeto = r.MontoTotalBruto.Value.ToString("C2");
-                    cfeEmitidoVM.FechaComprobante = (r.FechaComprobante != null) ? r.FechaComprobante.ToString("dd/MM/yy") : "";
+                    cfeEmitidoVM.FechaComprobante = r.FechaComprobante;
                     cfeEmitidoVM.RutReceptor = r.RutReceptor;
                     cfeEmitidoVM.Estado = r.EstadoNegocio;
-                    // The payment-platform state is sent as its ToString text, for example an enum
-                    // name, not as a number.
-                    cfeEmitidoVM.EstadoPlataformaPago = r.EstadoPlataformaPago.ToString();
+                    // The payment-platform state is sent as the PFE state the view model keeps.
+                    cfeEmitidoVM.EstadoPFE = r.EstadoPlataformaPago?.EstadoPfe;
                     cfeEmitidoVM.Correo = r.CorreoEnviado;
 
                     cfeEmitidoVM.FechaVencimientoCobranza = r.FechaVencimientoCobranza;
@@ -235,7 +233,7 @@ namespace GestionCFE.Controllers
             NumeroDesde, int? NumeroHasta, int IdEmpresa, int? Etiqueta,
             decimal? ImporteDesde, decimal? ImporteHasta, int? Orden,  bool? cobranza, bool CargarMensajes = true)
         {
-            var user = (Usuario) System.Web.HttpContext.Current.Session["USR"];
+            var user = (Usuario) System.Web.HttpContext.Current.Session[Constants.SessionUsuario];
             Logger.Instance.Log(LogType.Info, $"Parámetros recibidos: control tipo cfe:{TipoCfe}, control serie cfe:{Serie}, control nrodesde cfe:{NumeroDesde}, control nrohasta cfe:{NumeroHasta}, control IdEmpresa cfe:{IdEmpresa}, Etiqueta: {Etiqueta}, Página: {page}, Ejecutor:{user.Login}");
             Autorizador.autorizarEmpresa(IdEmpresa);
             var filtro = new BelreVex.Cfe.Common.Entities.CfeEmitidoFilterByNumber();
@@ -303,8 +301,8 @@ namespace GestionCFE.Controllers
                     cfeEmitidoVM.MontoNetoIva = r.MontoNetoIva.Value.ToString("N2");
                     cfeEmitidoVM.MontoGravado = r.MontoGravado.Value.ToString("N2");
                     cfeEmitidoVM.MontoIva = r.MontoIva.Value.ToString("N2");
-                    cfeEmitidoVM.MontoNoGravado = r.MontoNoGravado.Value.ToString("N2");
-                    cfeEmitidoVM.MontoNoFacturable = r.MontoNoFacturable.Value.ToString("N2");
+                    cfeEmitidoVM.MontoNoGravado = r.MontoNoGravado;
+                    cfeEmitidoVM.MontoNoFacturable = r.MontoNoFacturable;
                     cfeEmitidoVM.MontoNoFacturableNegativo = r.MontoNoFacturableNegativo.Value.ToString("N2");
                     cfeEmitidoVM.DescuentoRecargoGlobal = r.DescuentoRecargoGlobal.ToString("N2");
                     cfeEmitidoVM.TotalItemsDr = r.TotalItemsDr.Value.ToString("N2");
@@ -318,10 +316,10 @@ namespace GestionCFE.Controllers
                     // A missing entry date is shown as an empty string.
                     cfeEmitidoVM.FechaIngreso = (r.FechaIngreso != null) ? r.FechaIngreso.Value.ToString("dd/MM/yy") : "";
                     cfeEmitidoVM.ImporteNeto = r.MontoTotalBruto.Value.ToString("C2");
-                    cfeEmitidoVM.FechaComprobante = (r.FechaComprobante != null) ? r.FechaComprobante.ToString("dd/MM/yy") : "";
+                    cfeEmitidoVM.FechaComprobante = r.FechaComprobante;
                     cfeEmitidoVM.RutReceptor = r.RutReceptor;
                     cfeEmitidoVM.Estado = r.EstadoNegocio;
-                    cfeEmitidoVM.EstadoPlataformaPago = r.EstadoPlataformaPago.ToString();
+                    cfeEmitidoVM.EstadoPFE = r.EstadoPlataformaPago?.EstadoPfe;
                     cfeEmitidoVM.Correo = r.CorreoEnviado;
 
                     cfeEmitidoVM.FechaVencimientoCobranza = r.FechaVencimientoCobranza;
@@ -384,7 +382,7 @@ namespace GestionCFE.Controllers
         public ListaVM<CfeEmitidoVM> GetCfeEmitidosInicialByNumberParaCae(int tam, int? TipoCfe, string Serie, int?
             NumeroDesde, int? NumeroHasta, int IdEmpresa, bool CargarMensajes = true)
         {
-            var user = (Usuario) System.Web.HttpContext.Current.Session["USR"];
+            var user = (Usuario) System.Web.HttpContext.Current.Session[Constants.SessionUsuario];
             
             Logger.Instance.Log(LogType.Info, $"Parámetros recibidos: control tipo cfe:{TipoCfe}, control serie cfe:{Serie}, control nrodesde cfe:{NumeroDesde}, control nrohasta cfe:{NumeroHasta}, control IdEmpresa cfe:{IdEmpresa}, Ejecutor:{user.Login}");
             Autorizador.autorizarEmpresa(IdEmpresa);
@@ -441,8 +439,8 @@ namespace GestionCFE.Controllers
                     cfeEmitidoVM.MontoNetoIva = r.MontoNetoIva.Value.ToString("N2");
                     cfeEmitidoVM.MontoGravado = r.MontoGravado.Value.ToString("N2");
                     cfeEmitidoVM.MontoIva = r.MontoIva.Value.ToString("N2");
-                    cfeEmitidoVM.MontoNoGravado = r.MontoNoGravado.Value.ToString("N2");
-                    cfeEmitidoVM.MontoNoFacturable = r.MontoNoFacturable.Value.ToString("N2");
+                    cfeEmitidoVM.MontoNoGravado = r.MontoNoGravado;
+                    cfeEmitidoVM.MontoNoFacturable = r.MontoNoFacturable;
                     cfeEmitidoVM.MontoNoFacturableNegativo = r.MontoNoFacturableNegativo.Value.ToString("N2");
                     cfeEmitidoVM.DescuentoRecargoGlobal = r.DescuentoRecargoGlobal.ToString("N2");
                     cfeEmitidoVM.TotalItemsDr = r.TotalItemsDr.Value.ToString("N2");
@@ -457,10 +455,10 @@ namespace GestionCFE.Controllers
                     // A missing entry date becomes an empty string.
                     cfeEmitidoVM.FechaIngreso = (r.FechaIngreso != null) ? r.FechaIngreso.Value.ToString("dd/MM/yy") : "";
                     cfeEmitidoVM.ImporteNeto = r.MontoTotalBruto.Value.ToString("C2");
-                    cfeEmitidoVM.FechaComprobante = (r.FechaComprobante != null) ? r.FechaComprobante.ToString("dd/MM/yy") : "";
+                    cfeEmitidoVM.FechaComprobante = r.FechaComprobante;
                     cfeEmitidoVM.RutReceptor = r.RutReceptor;
                     cfeEmitidoVM.Estado = r.EstadoNegocio;
-                    cfeEmitidoVM.EstadoPlataformaPago = r.EstadoPlataformaPago.ToString();
+                    cfeEmitidoVM.EstadoPFE = r.EstadoPlataformaPago?.EstadoPfe;
                     cfeEmitidoVM.Correo = r.CorreoEnviado;
 
                     cfeEmitidoVM.FechaVencimientoCobranza = r.FechaVencimientoCobranza;
@@ -525,7 +523,7 @@ namespace GestionCFE.Controllers
         public ListaVM<CfeEmitidoVM> GetCfeEmitidosByNumberParaCae(int tam, int page, int? TipoCfe, string Serie, int?
             NumeroDesde, int? NumeroHasta, int IdEmpresa, bool CargarMensajes = true)
         {
-            var user = (Usuario) System.Web.HttpContext.Current.Session["USR"];
+            var user = (Usuario) System.Web.HttpContext.Current.Session[Constants.SessionUsuario];
             
             Logger.Instance.Log(LogType.Info, $"Parámetros recibidos: control tipo cfe:{TipoCfe}, control serie cfe:{Serie}, control nrodesde cfe:{NumeroDesde}, control nrohasta cfe:{NumeroHasta}, control IdEmpresa cfe:{IdEmpresa}, Página:{page} Ejecutor:{user.Login}");
             Autorizador.autorizarEmpresa(IdEmpresa);
@@ -577,8 +575,8 @@ namespace GestionCFE.Controllers
                     cfeEmitidoVM.MontoNetoIva = r.MontoNetoIva.Value.ToString("N2");
                     cfeEmitidoVM.MontoGravado = r.MontoGravado.Value.ToString("N2");
                     cfeEmitidoVM.MontoIva = r.MontoIva.Value.ToString("N2");
-                    cfeEmitidoVM.MontoNoGravado = r.MontoNoGravado.Value.ToString("N2");
-                    cfeEmitidoVM.MontoNoFacturable = r.MontoNoFacturable.Value.ToString("N2");
+                    cfeEmitidoVM.MontoNoGravado = r.MontoNoGravado;
+                    cfeEmitidoVM.MontoNoFacturable = r.MontoNoFacturable;
                     cfeEmitidoVM.MontoNoFacturableNegativo = r.MontoNoFacturableNegativo.Value.ToString("N2");
                     cfeEmitidoVM.DescuentoRecargoGlobal = r.DescuentoRecargoGlobal.ToString("N2");
                     cfeEmitidoVM.TotalItemsDr = r.TotalItemsDr.Value.ToString("N2");
@@ -593,10 +591,10 @@ namespace GestionCFE.Controllers
                     // A missing entry date is shown as an empty string.
                     cfeEmitidoVM.FechaIngreso = (r.FechaIngreso != null) ? r.FechaIngreso.Value.ToString("dd/MM/yy") : "";
                     cfeEmitidoVM.ImporteNeto = r.MontoTotalBruto.Value.ToString("C2");
-                    cfeEmitidoVM.FechaComprobante = (r.FechaComprobante != null) ? r.FechaComprobante.ToString("dd/MM/yy") : "";
+                    cfeEmitidoVM.FechaComprobante = r.FechaComprobante;
                     cfeEmitidoVM.RutReceptor = r.RutReceptor;
                     cfeEmitidoVM.Estado = r.EstadoNegocio;
-                    cfeEmitidoVM.EstadoPlataformaPago = r.EstadoPlataformaPago.ToString();
+                    cfeEmitidoVM.EstadoPFE = r.EstadoPlataformaPago?.EstadoPfe;
                     cfeEmitidoVM.Correo = r.CorreoEnviado;
 
                     cfeEmitidoVM.FechaVencimientoCobranza = r.FechaVencimientoCobranza;
@@ -662,9 +660,9 @@ namespace GestionCFE.Controllers
             DateTime? FechaDesde, DateTime? FechaHasta, int IdEmpresa, int? iDEtiqueda, string moneda, int? Orden,   bool? tieneRecibo = null, int? estadoPlataformaPago=null, bool? vencidos = null, bool?  pendienteDeCobro= null, long? clienteCobranza=null)
         {
 
-            // The session user is required; a missing "USR" makes the Login read in the log line
+            // The session user is required; a missing user makes the Login read in the log line
             // throw.
-            var user = (Usuario)HttpContext.Current.Session["USR"];
+            var user = (Usuario)HttpContext.Current.Session[Constants.SessionUsuario];
             Logger.Instance.Log(LogType.Info, $"Parámetros recibidos: control tipo cfe:{TipoCfe}, control FechaDesde:{FechaDesde}, control FechaHasta:{FechaHasta}, control IdEmpresa cfe:{IdEmpresa}, moneda: {moneda}, Página: {page}, Ejecutor:{user.Login}");
             // The company is checked before the filter is built or any query runs.
             Autorizador.autorizarEmpresa(IdEmpresa);
@@ -722,8 +720,8 @@ namespace GestionCFE.Controllers
                     cfeEmitidoVM.MontoNetoIva = r.MontoNetoIva.Value.ToString("N2");
                     cfeEmitidoVM.MontoGravado = r.MontoGravado.Value.ToString("N2");
                     cfeEmitidoVM.MontoIva = r.MontoIva.Value.ToString("N2");
-                    cfeEmitidoVM.MontoNoGravado = r.MontoNoGravado.Value.ToString("N2");
-                    cfeEmitidoVM.MontoNoFacturable = r.MontoNoFacturable.Value.ToString("N2");
+                    cfeEmitidoVM.MontoNoGravado = r.MontoNoGravado;
+                    cfeEmitidoVM.MontoNoFacturable = r.MontoNoFacturable;
                     cfeEmitidoVM.MontoNoFacturableNegativo = r.MontoNoFacturableNegativo.Value.ToString("N2");
                     cfeEmitidoVM.DescuentoRecargoGlobal = r.DescuentoRecargoGlobal.ToString("N2");
                     cfeEmitidoVM.TotalItemsDr = r.TotalItemsDr.Value.ToString("N2");
@@ -737,10 +735,10 @@ namespace GestionCFE.Controllers
                     // A missing entry date becomes an empty string.
                     cfeEmitidoVM.FechaIngreso = (r.FechaIngreso != null) ? r.FechaIngreso.Value.ToString("dd/MM/yy") : "";
                     cfeEmitidoVM.ImporteNeto = r.MontoTotalBruto.Value.ToString("C2");
-                    cfeEmitidoVM.FechaComprobante = (r.FechaComprobante != null) ? r.FechaComprobante.ToString("dd/MM/yy") : "";
+                    cfeEmitidoVM.FechaComprobante = r.FechaComprobante;
                     cfeEmitidoVM.RutReceptor = r.RutReceptor;
                     cfeEmitidoVM.Estado = r.EstadoNegocio;
-                    cfeEmitidoVM.EstadoPlataformaPago = r.EstadoPlataformaPago.ToString();
+                    cfeEmitidoVM.EstadoPFE = r.EstadoPlataformaPago?.EstadoPfe;
                     cfeEmitidoVM.Correo = r.CorreoEnviado;
 
                     cfeEmitidoVM.FechaVencimientoCobranza = r.FechaVencimientoCobranza;
@@ -801,7 +799,7 @@ namespace GestionCFE.Controllers
         {
 
             // The session user is required for the log line.
-            var user = (Usuario)HttpContext.Current.Session["USR"];
+            var user = (Usuario)HttpContext.Current.Session[Constants.SessionUsuario];
             Logger.Instance.Log(LogType.Info, $"Parámetros recibidos: control tipo cfe:{TipoCfe}, control FechaDesde:{FechaDesde}, control FechaHasta:{FechaHasta}, control IdEmpresa cfe:{IdEmpresa}, moneda: {moneda}, Ejecutor:{user.Login}");
             Autorizador.autorizarEmpresa(IdEmpresa);
             var filtro = new BelreVex.Cfe.Common.Entities.CfeEmitidoFilterPendientes();
@@ -860,8 +858,8 @@ namespace GestionCFE.Controllers
                     cfeEmitidoVM.MontoNetoIva = r.MontoNetoIva.Value.ToString("N2");
                     cfeEmitidoVM.MontoGravado = r.MontoGravado.Value.ToString("N2");
                     cfeEmitidoVM.MontoIva = r.MontoIva.Value.ToString("N2");
-                    cfeEmitidoVM.MontoNoGravado = r.MontoNoGravado.Value.ToString("N2");
-                    cfeEmitidoVM.MontoNoFacturable = r.MontoNoFacturable.Value.ToString("N2");
+                    cfeEmitidoVM.MontoNoGravado = r.MontoNoGravado;
+                    cfeEmitidoVM.MontoNoFacturable = r.MontoNoFacturable;
                     cfeEmitidoVM.MontoNoFacturableNegativo = r.MontoNoFacturableNegativo.Value.ToString("N2");
                     cfeEmitidoVM.DescuentoRecargoGlobal = r.DescuentoRecargoGlobal.ToString("N2");
                     cfeEmitidoVM.TotalItemsDr = r.TotalItemsDr.Value.ToString("N2");
@@ -877,10 +875,10 @@ namespace GestionCFE.Controllers
                     // A missing entry date is shown as an empty string.
                     cfeEmitidoVM.FechaIngreso = (r.FechaIngreso != null) ? r.FechaIngreso.Value.ToString("dd/MM/yy") : "";
                     cfeEmitidoVM.ImporteNeto = r.MontoTotalBruto.Value.ToString("C2");
-                    cfeEmitidoVM.FechaComprobante = (r.FechaComprobante != null) ? r.FechaComprobante.ToString("dd/MM/yy") : "";
+                    cfeEmitidoVM.FechaComprobante = r.FechaComprobante;
                     cfeEmitidoVM.RutReceptor = r.RutReceptor;
                     cfeEmitidoVM.Estado = r.EstadoNegocio;
-                    cfeEmitidoVM.EstadoPlataformaPago = r.EstadoPlataformaPago.ToString();
+                    cfeEmitidoVM.EstadoPFE = r.EstadoPlataformaPago?.EstadoPfe;
                     cfeEmitidoVM.Correo = r.CorreoEnviado;
 
 

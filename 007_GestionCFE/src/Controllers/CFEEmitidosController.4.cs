@@ -10,15 +10,13 @@ using GestionCFE.Utils;
 
 namespace GestionCFE.Controllers
 {
-    [SessionExpireFilter]
-    [ExceptionHandling]
     public partial class CFEEmitidosController : ApiController
     {
         private ListaVM<CfeEmitidoVM> GetWithFilterBySignDate(int cantidad, int? tipoCfe, bool? anulado, DateTime? fechaFirmaDesde, DateTime? fechaFirmaHasta, TimeSpan? horaMinDesde, TimeSpan? horaMinHasta, int idEmpresa, bool? observado, bool? rechazado, bool? rechazadoPorReceptor, int? idEtiqueta, decimal? importeMayor, decimal? importeMenor, int? orden, bool? conCobranza, bool? pagoTerceros, string usuario)
         {
             // Requires a logged-in session, because the log call below reads usuarioSimple.Login
-            // and a missing "UsuarioSimple" entry would throw there.
-            Usuario usuarioSimple = (Usuario)System.Web.HttpContext.Current.Session["UsuarioSimple"];
+            // and a missing user entry would throw there.
+            Usuario usuarioSimple = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionUsuario];
             // The log line records only eight of the filter arguments: the hour range, amounts,
             // order, cobranza, pagoTerceros and usuario are left out.
             Logger.Instance.Log(LogType.Info, string.Format("CFEEmitidosController.GetWithFilter({0},{1},{2},{3},{4},{5},{6},{7}) {8}", tipoCfe, anulado, fechaFirmaDesde, fechaFirmaHasta, idEmpresa, observado, rechazadoPorReceptor, idEtiqueta, usuarioSimple.Login));
@@ -76,7 +74,7 @@ namespace GestionCFE.Controllers
                     var vm = new CfeEmitidoVM()
                     {
                         id = r.IdCfeEmitido,
-                        codigoSeguridad = r.CodigoSeguridad,
+                        codigoSeguridad = r.CodigoSeguridad(),
                         tipoCfeNombre = r.TiposCfe.CodigoDgi.ToString().PadLeft(3, '0') + "-" + r.TiposCfe.Nombre,
                         tipoCfe = r.Security == null ? r.TiposCfe.CodigoDgi.ToString().PadLeft(3, '0') : "-",
                         serie = r.Serie == null ? "-" : r.Serie,
@@ -124,7 +122,7 @@ namespace GestionCFE.Controllers
         /// </summary>
         private ListaVM<CfeEmitidoVM> GetWithFilterByFechaComprobante(int cantidad, int? tipoCfe, bool? anulado, DateTime? fechaDesde, DateTime? fechaHasta, int idEmpresa, bool? observado, bool? rechazado, bool? rechazadoPorReceptor, int? idEtiqueta, decimal? importeMayor, decimal? importeMenor, int? orden, bool? conCobranza, bool? pagoTerceros, string usuario)
         {
-            Usuario usuarioSimple = (Usuario)HttpContext.Current.Session["UsuarioSimple"];
+            Usuario usuarioSimple = (Usuario)HttpContext.Current.Session[Constants.SessionUsuario];
             Logger.Instance.Log(LogType.Info, string.Format("CFEEmitidosController.GetWithFilter({0},{1},{2},{3},{4},{5},{6},{7}) {8}", tipoCfe, anulado, fechaDesde, fechaHasta, idEmpresa, observado, rechazadoPorReceptor, idEtiqueta, usuarioSimple.Login));
             CfeEmitidoFilterByFechaComprobante filter = new CfeEmitidoFilterByFechaComprobante();
 
@@ -163,7 +161,7 @@ namespace GestionCFE.Controllers
                     var vm = new CfeEmitidoVM()
                     {
                         id = r.IdCfeEmitido,
-                        codigoSeguridad = r.CodigoSeguridad,
+                        codigoSeguridad = r.CodigoSeguridad(),
                         tipoCfeNombre = r.TiposCfe.CodigoDgi.ToString().PadLeft(3, '0') + "-" + r.TiposCfe.Nombre,
                         tipoCfe = r.Security == null ? r.TiposCfe.CodigoDgi.ToString().PadLeft(3, '0') : "-",
                         serie = r.Serie == null ? "-" : r.Serie,
@@ -207,7 +205,7 @@ namespace GestionCFE.Controllers
         /// </summary>
         private ListaVM<CfeEmitidoVM> GetWithFilterByTerminal(int cantidad, DateTime? fechaDesde, DateTime? fechaHasta, TimeSpan? horaMinDesde, TimeSpan? horaMinHasta, int idEmpresa, int? idSucursal, int? idCaja, int? idEtiqueta, int? orden, DateTime? fechaComprobanteDesde, DateTime? fechaComprobanteHasta)
         {
-            Usuario usuarioSimple = (Usuario)System.Web.HttpContext.Current.Session["UsuarioSimple"];
+            Usuario usuarioSimple = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionUsuario];
             // Only dates, company, branch, till and label are logged; the hour range and the
             // document dates are not.
             Logger.Instance.Log(LogType.Info, string.Format("CFEEmitidosController.GetWithFilterByTerminal({0},{1},{2},{3},{4},{5}) {6}", fechaDesde, fechaHasta, idEmpresa, idSucursal, idCaja, idEtiqueta, usuarioSimple.Login));
@@ -245,7 +243,7 @@ namespace GestionCFE.Controllers
                     var vm = new CfeEmitidoVM()
                     {
                         id = r.IdCfeEmitido,
-                        codigoSeguridad = r.CodigoSeguridad,
+                        codigoSeguridad = r.CodigoSeguridad(),
                         tipoCfeNombre = r.TiposCfe.CodigoDgi.ToString().PadLeft(3, '0') + "-" + r.TiposCfe.Nombre,
                         tipoCfe = r.Security == null ? r.TiposCfe.CodigoDgi.ToString().PadLeft(3, '0') : "-",
                         serie = r.Serie == null ? "-" : r.Serie,
@@ -287,7 +285,7 @@ namespace GestionCFE.Controllers
         /// </summary>
         private ListaVM<CfeEmitidoVM> GetWithFilterBySignDatePage(int cantidad, int page, int? tipoCfe, bool? anulado, DateTime? fechaFirmaDesde, DateTime? fechaFirmaHasta, TimeSpan? horaMinDesde, TimeSpan? horaMinHasta, int idEmpresa, bool? observado, bool? rechazado, bool? rechazadoPorReceptor, int? idEtiqueta, decimal? importeMayor, decimal? importeMenor, int? orden, bool? conCobranza, bool? pagoTerceros, string usuario)
         {
-            Usuario usuarioSimple = (Usuario)System.Web.HttpContext.Current.Session["UsuarioSimple"];
+            Usuario usuarioSimple = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionUsuario];
 
             Logger.Instance.Log(LogType.Info, string.Format("CFEEmitidosController.GetWithFilter({0},{1},{2},{3},{4},{5},{6},{7},{8}) {9}", tipoCfe, anulado, fechaFirmaDesde, fechaFirmaHasta, idEmpresa, observado, rechazadoPorReceptor, idEtiqueta, page, usuarioSimple.Login));
             CfeEmitidoFilterBySignDate filter = new CfeEmitidoFilterBySignDate();
@@ -337,7 +335,7 @@ namespace GestionCFE.Controllers
                     var vm = new CfeEmitidoVM()
                     {
                         id = r.IdCfeEmitido != null ? r.IdCfeEmitido : 0,
-                        codigoSeguridad = r.CodigoSeguridad,
+                        codigoSeguridad = r.CodigoSeguridad(),
                         tipoCfeNombre = r.TiposCfe != null ? (r.TiposCfe.CodigoDgi.ToString().PadLeft(3, '0') + "-" + r.TiposCfe.Nombre) : "Comprobante",
                         tipoCfe = r.Security == null ? (r.TiposCfe != null ? r.TiposCfe.CodigoDgi.ToString().PadLeft(3, '0') : "-") : "-",
                         serie = r.Serie == null ? "-" : r.Serie,

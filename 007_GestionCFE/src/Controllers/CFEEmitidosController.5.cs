@@ -213,7 +213,7 @@ namespace GestionCFE.Controllers
 
                 CfeEmitidoVM m = new CfeEmitidoVM(c, etiquetasRelacionadas, true, false);
                 m.Bitacora = BitacoraCfeEmitido.GetByIdCfeEmitido(id);
-                CompleteCfeEmitidoVM(m);
+                setPropiedadesEmpresa(m);
 
                 List<MovimientoCuentaCliente> movs = new List<MovimientoCuentaCliente>();
                 MovimientoCuentaCliente mov = new MovimientoCuentaCliente();

@@ -12,8 +12,6 @@ namespace GestionCFE.Controllers
 {
     using RenlaNor.Client.Common;
 
-    [GestionCFE.Utils.SessionExpireFilter]
-    [GestionCFE.Utils.ExceptionHandling]
     public partial class CFEEmitidosController : ApiController
     {
         private void setPropiedadesEmpresa(CfeEmitidoVM cfe)

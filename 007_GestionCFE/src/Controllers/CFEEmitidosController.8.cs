@@ -28,7 +28,7 @@ namespace GestionCFE.Controllers
         [HttpGet, ValidateJsonAntiForgeryToken]
         public string InsertarCfeEmitidoAnulado(DateTime? fechaFirma, DateTime fechaComprobante, int numero, string serie, int tipoCfe, bool porDefecto, int? sucursal)
         {
-            Usuario u = (Usuario)HttpContext.Current.Session["autUsuario"];
+            Usuario u = (Usuario)HttpContext.Current.Session[Constants.SessionUsuario];
             Logger.Instance.Log(LogType.Info, string.Format("InsertarCfeEmitidoAnulado({0}, {1}, {2}, {3}, {4}, {5}, {6})", fechaFirma, fechaComprobante, serie, numero, tipoCfe, u.NombreFantasiaEmpresa, u.Login));
             CfeEmitidoAnuladoResumido c = new CfeEmitidoAnuladoResumido();
             c.FechaComprobante = fechaComprobante;
@@ -44,7 +44,7 @@ namespace GestionCFE.Controllers
             c.Numero = numero;
             c.Serie = serie;
             c.TipoCfe = (CfeTypes)tipoCfe;
-            c.IdEmpresa = (int)HttpContext.Current.Session["autIdEmpresa"];
+            c.IdEmpresa = (int)HttpContext.Current.Session[Constants.ViewBagIdEmpresa];
             Empresa e = Empresa.Get(c.IdEmpresa);
             if (porDefecto)
                     c.CodigoCasaDgi = e.CodigoCasaDgiPorDefecto;
@@ -79,7 +79,7 @@ namespace GestionCFE.Controllers
         [HttpGet, ValidateJsonAntiForgeryToken]
         public bool GuardarColumnasCfeEmitidos(string columns, bool paraEmpresa)
         {
-            Usuario u = (Usuario)HttpContext.Current.Session["autUsuario"];
+            Usuario u = (Usuario)HttpContext.Current.Session[Constants.SessionUsuario];
             Logger.Instance.Log(LogType.Info, string.Format("GuardarColumnasCfeEmitidos({0}, {1})",columns, u.Login));
             JavaScriptSerializer jss = new JavaScriptSerializer();
             object[] ob = (object[])jss.DeserializeObject(columns);
@@ -101,7 +101,7 @@ namespace GestionCFE.Controllers
             if (paraEmpresa)
             {
                 ParametroNvDeEmpresa param;
-				if ((param = ParametroNvDeEmpresa.Get((int)HttpContext.Current.Session["autIdEmpresa"], BelreVex.Cfe.Common.Parametros.GrillaCfe.ColumnasAMostrarEnGrilla)) != null)
+				if ((param = ParametroNvDeEmpresa.Get((int)HttpContext.Current.Session[Constants.ViewBagIdEmpresa], BelreVex.Cfe.Common.Parametros.GrillaCfe.ColumnasAMostrarEnGrilla)) != null)
                 {
                     param.Valor = Columnas;
                     param.Update();
@@ -109,7 +109,7 @@ namespace GestionCFE.Controllers
                 else
                 {
                     param = new ParametroNvDeEmpresa();
-                    param.IdEmpresa = (int)HttpContext.Current.Session["autIdEmpresa"];
+                    param.IdEmpresa = (int)HttpContext.Current.Session[Constants.ViewBagIdEmpresa];
                     param.Nombre = BelreVex.Cfe.Common.Parametros.GrillaCfe.ColumnasAMostrarEnGrilla;
                     param.Valor = Columnas;
                     param.Insert();
@@ -145,7 +145,7 @@ namespace GestionCFE.Controllers
         [HttpGet, ValidateJsonAntiForgeryToken]
         public string CargarColumnasCfeEmitidos()
         {
-            Usuario u = (Usuario)HttpContext.Current.Session["autUsuario"];
+            Usuario u = (Usuario)HttpContext.Current.Session[Constants.SessionUsuario];
             Logger.Instance.Log(LogType.Info, string.Format("CargarColumnasCfeEmitidos({0})",  u.Login));
             string resultado = "CLOSE|CodigoCasaDgi,IdEmpresa,Check|closeGO|serie,Desp.,Bc,txtAnular,Est.,TipoCfe|expand|ImprimirZipEnDescarga,IdCfeEmitido,Cuotas,Estado,Finaliza";
             ParametroNvDeUsuario param;
@@ -166,7 +166,7 @@ namespace GestionCFE.Controllers
                 }
                 return columnsAMostrar + "|ac:1|di(0,8,9,0,0,0,0,0,0,0,0,200,200,200,200,0,0,0,0,0,0,0,200,0,0,0,)|al(c,c,c,c,c,c,c,c,c,c,c,r,r,r,c,c,c,c,c,c,c,c,c,c,c,)";
             }
-            else if (!Autorizador.autorizarFeatureUsuario(Features.GRILLA_CFE_GUARDAR_COLUMNAS_SOLO_EN_SESSION) && (parametroEmpresa = ParametroNvDeEmpresa.Get((int)HttpContext.Current.Session["autIdEmpresa"], BelreVex.Cfe.Common.Parametros.GrillaCfe.ColumnasAMostrarEnGrilla)) != null)
+            else if (!Autorizador.autorizarFeatureUsuario(Features.GRILLA_CFE_GUARDAR_COLUMNAS_SOLO_EN_SESSION) && (parametroEmpresa = ParametroNvDeEmpresa.Get((int)HttpContext.Current.Session[Constants.ViewBagIdEmpresa], BelreVex.Cfe.Common.Parametros.GrillaCfe.ColumnasAMostrarEnGrilla)) != null)
             {
                 string[] columns = parametroEmpresa.Valor.Split('|');
                 string columnsAMostrar = "";
@@ -191,7 +191,7 @@ namespace GestionCFE.Controllers
         [AuthorizeApi(feature = Features.GRILLA_CFE_ALTERAR_SALDO)]
         [HttpPost, ValidateJsonAntiForgeryToken]
         public string SaldarComprobantePendiente(WrapperSaldarComprobante info) {
-            Usuario usGuardar = (Usuario) HttpContext.Current.Session["autUsuario"];
+            Usuario usGuardar = (Usuario) HttpContext.Current.Session[Constants.SessionUsuario];
             Logger.Instance.Log(LogType.Info, string.Format("SaldarComprobantePendiente({0}, {1}, {2})", info.idCFE, info.monto, usGuardar.Login));
             // compruebo autotricacion del comprobante
             CfeEmitido comprobante = CfeEmitido.Get(info.idCFE, false, false, false, false);
@@ -214,7 +214,7 @@ namespace GestionCFE.Controllers
         [HttpPost, ValidateJsonAntiForgeryToken]
         public string SaldarComprobantesYSaldoIncial(WrapperSaldarComprobantesYsaldoInicial info)
         {
-            Usuario usGuardar = (Usuario)HttpContext.Current.Session["autUsuario"];
+            Usuario usGuardar = (Usuario)HttpContext.Current.Session[Constants.SessionUsuario];
             
             Logger.Instance.Log(LogType.Info, string.Format("SaldarComprobantesYSaldoIncial({0})", usGuardar.Login));
             try
@@ -241,7 +241,7 @@ namespace GestionCFE.Controllers
         [ValidateJsonAntiForgeryToken]
         public List<string> GetRepImpresas(int idCfe, bool esRollo)
         {
-            Usuario u = (Usuario)HttpContext.Current.Session["autUsuario"];
+            Usuario u = (Usuario)HttpContext.Current.Session[Constants.SessionUsuario];
             Logger.Instance.Log(LogType.Info, string.Format("GetRepImpresas({0}, {1})", idCfe, esRollo, u.Login));
             CfeEmitido emitido = CfeEmitido.Get(idCfe, false, false, false, false);
             if (!Autorizador.autorizarRol(1))
@@ -286,6 +286,16 @@ namespace GestionCFE.Controllers
                 retTodo.Add("REPRESENTACIONCOMPLETA.html");
             }
             return retTodo;
+        }
+
+        /// <summary>
+        /// The company's roll layouts for the CFE: the roll counterpart of getRepImpresaRepresentacion.
+        /// </summary>
+        private static List<string> getRepImpresaRollo(CfeTypes tipoCfe, int idEmpresa, bool esRollo, bool esCobranza, string ret)
+        {
+            if (!esRollo) return new List<string>();
+            string[] retRollo = ret.Split(',').Where(x => x.EndsWith(Constants.TAMANIO_ROLLO)).ToArray();
+            return getRepresentacionValor(esCobranza ? "[COBRANZA]" : "", retRollo);
         }
 
         /// <summary>

@@ -180,7 +180,7 @@ namespace GestionCFE.Controllers
                 case 1:
                     return this.GetCfeEmitidosInicialByNumber(tam, TipoCfe, Serie, NumeroDesde, NumeroHasta, IdEmpresa, Etiqueta, ImporteDesde, ImporteHasta, Orden, eCFE, true);
                 case 2:
-                    return this.GetCfeEmitidosInicialByFirma(tam, TipoCfe, Anulado, FechaFirmaDesde, FechaFirmaHasta, hDesde, hHasta, IdEmpresa, ObservadoPorDgi, RechazadoPorDgi, RechazadoPorReceptor, Etiqueta, ImporteDesde, ImporteHasta, Orden, eCFE, CuentaTerceros, Usuario);
+                    return this.GetWithFilterBySignDate(tam, TipoCfe, Anulado, FechaFirmaDesde, FechaFirmaHasta, hDesde, hHasta, IdEmpresa, ObservadoPorDgi, RechazadoPorDgi, RechazadoPorReceptor, Etiqueta, ImporteDesde, ImporteHasta, Orden, eCFE, CuentaTerceros, Usuario);
                 case 3:
                     // The external-id search ignores the date, amount, time and status arguments.
                     return this.GetCfeEmitidosInicialByIdExterno(tam, IdExterno, IdEmpresa, Etiqueta, Orden);
@@ -189,9 +189,9 @@ namespace GestionCFE.Controllers
                     // a document type.
                     return this.GetCfeEmitidosInicialByReceptor(tam, TipoDocumentoReceptor.Value, DocumentoReceptor, FechaFirmaDesde, FechaFirmaHasta, hDesde, hHasta, IdEmpresa, Etiqueta, Orden);
                 case 5:
-                    return this.GetCfeEmitidosInicialBySucursalCaja(tam, FechaFirmaDesde, FechaFirmaHasta, hDesde, hHasta, IdEmpresa, Sucursal, Caja, Etiqueta, Orden, FechaDesde, FechaHasta);
+                    return this.GetWithFilterByTerminal(tam, FechaFirmaDesde, FechaFirmaHasta, hDesde, hHasta, IdEmpresa, Sucursal, Caja, Etiqueta, Orden, FechaDesde, FechaHasta);
                 case 6:
-                    return this.GetCfeEmitidosInicialByCasillero(tam, TipoCfe, Anulado, FechaDesde, FechaHasta, IdEmpresa, ObservadoPorDgi, RechazadoPorDgi, RechazadoPorReceptor, Etiqueta, ImporteDesde, ImporteHasta, Orden, eCFE, CuentaTerceros, Usuario);
+                    return this.GetWithFilterByFechaComprobante(tam, TipoCfe, Anulado, FechaDesde, FechaHasta, IdEmpresa, ObservadoPorDgi, RechazadoPorDgi, RechazadoPorReceptor, Etiqueta, ImporteDesde, ImporteHasta, Orden, eCFE, CuentaTerceros, Usuario);
                 case 8:
                     // Pending-payment listings need one of two session flags. Both are cast
                     // straight to bool, so a missing session entry throws instead of counting as
@@ -201,9 +201,9 @@ namespace GestionCFE.Controllers
                     else
                         throw new Exception(ResourceStrings.Get(79474));
                 case 9:
-                    return GetCfeEmitidosInicialByMandante(tam, TipoDocumentoMandante, DocumentoMandante, NombreMandante, IdEmpresa, FechaDesde, FechaHasta, Etiqueta, Orden);
+                    return ConsultarPorMandante(tam, TipoDocumentoMandante, DocumentoMandante, NombreMandante, IdEmpresa, FechaDesde, FechaHasta, Etiqueta, Orden);
                 case 10:
-                    return GetCfeEmitidosInicialByModalidadDeVenta(tam, ModalidadDeVenta, IdEmpresa, TipoCfe, FechaDesde, FechaHasta, Etiqueta, Orden);
+                    return ConsultarPorModalidad(tam, ModalidadDeVenta, IdEmpresa, TipoCfe, FechaDesde, FechaHasta, Etiqueta, Orden);
                 default:
                     throw new Exception(ResourceStrings.Get(79474));
             }
@@ -310,13 +310,13 @@ namespace GestionCFE.Controllers
             if (Filtro == 1)
                 return this.GetCfeEmitidosByNumber(tam, page, TipoCfe, Serie, NumeroDesde, NumeroHasta, IdEmpresa, Etiqueta, ImporteDesde, ImporteHasta, Orden, eCFE, true);
             else if (Filtro == 2)
-                return this.GetCfeEmitidosByFirma(tam, page, TipoCfe, Anulado, FechaFirmaDesde, FechaFirmaHasta, hDesde, hHasta, IdEmpresa, ObservadoPorDgi, RechazadoPorDgi, RechazadoPorReceptor, Etiqueta, ImporteDesde, ImporteHasta, Orden, eCFE, CuentaTerceros, Usuario);
+                return this.GetWithFilterBySignDatePage(tam, page, TipoCfe, Anulado, FechaFirmaDesde, FechaFirmaHasta, hDesde, hHasta, IdEmpresa, ObservadoPorDgi, RechazadoPorDgi, RechazadoPorReceptor, Etiqueta, ImporteDesde, ImporteHasta, Orden, eCFE, CuentaTerceros, Usuario);
             else if (Filtro == 4)
-                return this.GetCfeEmitidosByReceptor(tam, page, TipoDocumentoReceptor.Value, DocumentoReceptor, FechaFirmaDesde, FechaFirmaHasta, hDesde, hHasta, IdEmpresa, Etiqueta, Orden);
+                return this.ConsultarPorDocReceptorPaginado(tam, page, TipoDocumentoReceptor.Value, DocumentoReceptor, FechaFirmaDesde, FechaFirmaHasta, hDesde, hHasta, IdEmpresa, Etiqueta, Orden);
             else if (Filtro == 5)
-                return this.GetCfeEmitidosBySucursalCaja(tam, page, FechaFirmaDesde, FechaFirmaHasta, hDesde, hHasta, IdEmpresa, Sucursal, Caja, Etiqueta, Orden, FechaDesde, FechaHasta);
+                return this.GetCfeEmitidosByTerminal(tam, page, FechaFirmaDesde, FechaFirmaHasta, hDesde, hHasta, IdEmpresa, Sucursal, Caja, Etiqueta, Orden, FechaDesde, FechaHasta);
             else if (Filtro == 6)
-                return this.GetCfeEmitidosByCasillero(tam, page, TipoCfe, Anulado, FechaDesde, FechaHasta, IdEmpresa, ObservadoPorDgi, RechazadoPorDgi, RechazadoPorReceptor, Etiqueta, ImporteDesde, ImporteHasta, Orden, eCFE, CuentaTerceros, Usuario);
+                return this.GetCfeEmitidosByFechaComprobante(tam, page, TipoCfe, Anulado, FechaDesde, FechaHasta, IdEmpresa, ObservadoPorDgi, RechazadoPorDgi, RechazadoPorReceptor, Etiqueta, ImporteDesde, ImporteHasta, Orden, eCFE, CuentaTerceros, Usuario);
             else if (Filtro == 8)//Consulta de Cta. Cte.
             {
                 // A session flag missing here also throws, rather than being read as false.
@@ -327,11 +327,11 @@ namespace GestionCFE.Controllers
             }
             else if (Filtro == 9) //Consulta de Mandante
             {
-                return GetCfeEmitidosByMandante(tam, page, TipoDocumentoMandante, DocumentoMandante, NombreMandante, IdEmpresa, FechaDesde, FechaHasta, Etiqueta, Orden);
+                return ConsultarPorMandantePaginado(tam, page, TipoDocumentoMandante, DocumentoMandante, NombreMandante, IdEmpresa, FechaDesde, FechaHasta, Etiqueta, Orden);
             }
             else if (Filtro == 10) //Modalidad de venta
             {
-                return GetCfeEmitidosByModalidadDeVenta(tam, page, ModalidadDeVenta, IdEmpresa, TipoCfe, FechaDesde, FechaHasta, Etiqueta, Orden);
+                return ConsultarPorModalidadPaginado(tam, page, ModalidadDeVenta, IdEmpresa, TipoCfe, FechaDesde, FechaHasta, Etiqueta, Orden);
             }
             else
                 throw new Exception(ResourceStrings.Get(79474));
@@ -423,6 +423,12 @@ namespace GestionCFE.Controllers
             }
             lista.total = tc;
             return lista;
+        }
+
+        /// <summary>Whether the CFE was sent in the first version of the digital format.</summary>
+        private static bool isDigitalVersion1(string versionEnvioCfe)
+        {
+            return versionEnvioCfe == "1";
         }
     }
 }

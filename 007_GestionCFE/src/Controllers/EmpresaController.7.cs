@@ -327,7 +327,7 @@ namespace GestionCFE.Controllers
 
                 try
                 {
-                    sgsWrapperResult = UpgradePlanWrapper(sgsWrapperResult, token, apikey, subsList, subscription, customFields);
+                    sgsWrapperResult = ObtenerAtributosDeReporteSumpays(sgsWrapperResult, token, apikey, subsList, subscription, customFields);
                 }
                 catch (Exception err2)
                 {
@@ -378,7 +378,7 @@ namespace GestionCFE.Controllers
                 {
                     foreach (SubscriptionSumpays sub in subsList)
                     {
-                        if ((sub.State == GestionCFE.Utils.Sumpays.SubscriptionState.Active || sub.State == GestionCFE.Utils.Sumpays.SubscriptionState.Suspended) && cuponesQueAfectanLimiteDePlan.Any(p => p == sub.ConditionCoupon))
+                        if ((sub.State == SubscriptionState.Active || sub.State == SubscriptionState.Suspended) && cuponesQueAfectanLimiteDePlan.Any(p => p == sub.ConditionCoupon))
                         {
                             FeatureSumpays planArtificialConLimiteYUsoActual = GestionCFE.Utils.Sumpays.GetFeatureLimitePlan(token, apikey, sub.PlanId);
                             if (planArtificialConLimiteYUsoActual != null && planArtificialConLimiteYUsoActual.Limit != null)

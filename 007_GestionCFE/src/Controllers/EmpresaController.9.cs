@@ -10,7 +10,7 @@ namespace GestionCFE.Controllers
     [ExceptionHandling]
     public partial class EmpresaController : ApiController
     {
-        public class EmpresaVM
+        public partial class EmpresaVM
         {
             public Empresa empresa { get; set; }
             public string ObservacionesHtml { get; set; }

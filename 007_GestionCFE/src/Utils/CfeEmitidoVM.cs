@@ -11,7 +11,7 @@ namespace GestionCFE.Utils
     /// amount still pending, and ready-made HTML badge strings for the tax authority, the
     /// recipient, the payment platforms, tags and comments.
     /// </summary>
-    public class CfeEmitidoVM
+    public partial class CfeEmitidoVM
     {
         public long Id { get; set; }
 

@@ -81,5 +81,9 @@ namespace GestionCFE.Utils
         public const string TAG_ADENDA_DOCUMENTO = "Documento";
         public const string TAG_ADENDA_CUENTA_INICIO = "<Cuenta>";
         public const string TAG_ADENDA_CUENTA_FIN = "</Cuenta>";
+        /// <summary>What the issued-CFE grid (CFEEmitidosController.4) shows for a CFE issued to a final consumer.</summary>
+        public const string NAC = "NAC";
+        public const string CONSUMIDOR_FINAL = "Consumidor final";
+        public const string NoCorrepsonde = "No corresponde";
     }
 }

@@ -26,6 +26,9 @@ namespace GestionCFE.Utils
         /// <summary>The same text as Descrip (the company lists sort by this name).</summary>
         public string Desc { get { return Descrip; } }
 
+        /// <summary>The same as Value (the company lists look a company up by it).</summary>
+        public int Id { get { return Value; } }
+
         public List<DropDownListItem> ChildItems { get; set; }
 
         /// <summary>For a price list: whether it is the company's default list.</summary>

@@ -18,6 +18,13 @@ namespace GestionCFE.Utils
 		public const string SGS_VERIFICAR = "SGSVerificar";
 
 		/// <summary>
+		/// The billing service's names of its trial and starter plans (007 EmpresaController.7). They are in no
+		/// file here, so the check that compares a plan with them stops.
+		/// </summary>
+		public static string SGSPlanTrial { get { throw new NotSupportedException("El nombre del plan de prueba del servicio de suscripciones no está en ningún archivo."); } }
+		public static string SGSPlanStarter { get { throw new NotSupportedException("El nombre del plan inicial del servicio de suscripciones no está en ningún archivo."); } }
+
+		/// <summary>
 		/// Returns null when there is no subscription; otherwise canLogin starts true only for
 		/// Active and can be turned on again by a grace period.
 		/// </summary>

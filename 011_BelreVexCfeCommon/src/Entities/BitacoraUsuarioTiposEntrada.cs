@@ -33,5 +33,7 @@ namespace BelreVex.Cfe.Common.Entities
         // Log entries the portal (007) writes: removing a company's printed-representation template (EmpresaController.cs:234), and generating a printed representation (PDFController.3.cs).
         EliminarRepresentacionImpreso = 23,
         RepresentacionImpresa = 24,
+        // The portal (007 EmpresaController.8) logs a signed tax-benefit declaration.
+        MovimientoDeclaracionCumplimientoBeneficioFiscal = 25,
     }
 }

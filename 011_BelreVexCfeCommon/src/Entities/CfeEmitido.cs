@@ -13,7 +13,7 @@ namespace BelreVex.Cfe.Common.Entities
 {
     [Serializable]
     [System.Runtime.Serialization.DataContract]
-    public class CfeEmitido : CfeBase
+    public partial class CfeEmitido : CfeBase
     {
         public CfeEmitido() : base() { }
 

@@ -589,6 +589,45 @@ namespace BelreVex.Cfe.Common.Entities
         [DataMember]
         public string NombreDistribuidor { get; set; }
 
+        // What the portal's company list (007 EmpresaController.3) reads of a company: the phone and
+        // address under their short names, and the data below, which no service fills yet.
+        public string Telefono { get { return Telefono1; } }
+
+        public string Domicilio { get { return DomicilioFiscal; } }
+
+        [DataMember]
+        public bool? CambiosEnVuelo { get; set; }
+
+        [DataMember]
+        public List<TasaImpositiva> TasasImpositivas { get; set; }
+
+        [DataMember]
+        public List<RegistroLey18083> RegistrosLey18083 { get; set; }
+
+        [DataMember]
+        public string NroResolAFE { get; set; }
+
+        [DataMember]
+        public DateTime? FechaResolAFE { get; set; }
+
+        [DataMember]
+        public string NroResolPapeles { get; set; }
+
+        [DataMember]
+        public DateTime? FechaResolPapeles { get; set; }
+
+        [DataMember]
+        public DateTime? VencimientoCertificados { get; set; }
+
+        [DataMember]
+        public bool? Demo { get; set; }
+
+        [DataMember]
+        public bool? StopFacturacion { get; set; }
+
+        [DataMember]
+        public Parametrizacion Parametrizacion { get; set; }
+
         /// <summary>
         /// Two companies are equal when they are the same reference or share the same Id; no other
         /// field is compared. Two unsaved instances with the same Id compare as equal.

@@ -44,6 +44,11 @@ namespace BelreVex.Cfe.Common.Entities
         public DateTime? FechaVencimiento { get; set; }
         [DataMember]
         public List<String> MovimientosRelacionados { get; set; }
+        /// <summary>Series and number of the document behind the movement (007 CFEEmitidosController.5 compares a reference's with a payment's).</summary>
+        [DataMember]
+        public string NroSerie { get; set; }
+        [DataMember]
+        public long? NroOrden { get; set; }
 
         /// <summary>
         /// Two movements count as equal when their Id matches; the other fields are ignored.
@@ -218,5 +223,7 @@ namespace BelreVex.Cfe.Common.Entities
         public decimal Monto { get; set; }
         [DataMember]
         public decimal? MontoSaldoAFavor { get; set; }
+        /// <summary>The paid document's id under the name 007 CFEEmitidosController.5 reads it by.</summary>
+        public Int64 IdCfeEmitido { get { return IdComprobante; } }
     }
 }

@@ -13,6 +13,10 @@ namespace BelreVex.Cfe.Common.Entities
         [XmlEnum("La fecha de inicio de actividades acaeció en el ejercicio declarado")]
         FechaInicio = 2,
         [XmlEnum("Se encuentra comprendida en IVA mínimo")]
-        IvaMinimo = 3
+        IvaMinimo = 3,
+        // The benefit options a declaration adheres to (007 EmpresaController.8).
+        Opcion_I_Tradicional = 4,
+        Opcion_II_DiferimientoDeducciones = 5,
+        Opcion_III_DiferimientoGastosPublicidad = 6
     }
 }

@@ -1141,10 +1141,10 @@ namespace Reports
 		/// The first client created is kept for later calls. It keeps the logger it was constructed
 		/// with; later calls only pass their own logger to the method.
 		/// </summary>
-		public string BuildSobreXml(ILogger logger, ICfeDocument document, DateTime fecha)
+		public string GetIssuersXml(ILogger logger, ICfeDocument document, DateTime fecha)
 		{
 			DgiSubmissionClient client = submissionClient ?? new DgiSubmissionClient(logger);
-			string result = client.BuildSobreXml(logger, document, fecha);
+			string result = client.GetIssuersXml(logger, document, fecha);
 			if (submissionClient == null)
 			{
 				submissionClient = client;
@@ -1351,10 +1351,10 @@ namespace Reports
 			return null;
 		}
 
-		public string ComposeMessage(ILogger logger, ICfeDocument document, string rut, string subject, string body)
+		public string ActualizarContactoEnDgi(ILogger logger, ICfeDocument document, string rut, string url, string email)
 		{
 			DgiSubmissionClient client = submissionClient ?? new DgiSubmissionClient(logger);
-			string result = client.ComposeMessage(logger, document, rut, subject, body);
+			string result = client.ActualizarContactoEnDgi(logger, document, rut, url, email);
 			if (submissionClient == null)
 			{
 				submissionClient = client;

@@ -65,7 +65,7 @@ namespace Reports
 		/// </summary>
 		bool SendEnvelope(Trx.Logging.ILogger logger,BelreVex.Cfe.Dal.IDalServices dalServices,ICfeDocument document,BelreVex.Cfe.Common.Entities.SobreEmitido sobre,BelreVex.Cfe.Common.Entities.SobreEmitido otherSobre,out BelreVex.Cfe.Common.Dgi.RespuestasDgi respuestas);
 		bool SendReport(Trx.Logging.ILogger logger,BelreVex.Cfe.Dal.IDalServices dalServices,ICfeDocument document,BelreVex.Cfe.Common.Entities.Reporte reporte);
-		string BuildSobreXml(Trx.Logging.ILogger logger,ICfeDocument document,DateTime fromDate);
+		string GetIssuersXml(Trx.Logging.ILogger logger,ICfeDocument document,DateTime fromDate);
 		string BuildEnvelopeXml(Trx.Logging.ILogger logger,ICfeDocument document,DateTime fromDate);
 		/// <summary>
 		/// Default flag values are compiled into each call site, so changing them needs callers
@@ -75,6 +75,6 @@ namespace Reports
 		BelreVex.Cfe.Common.Dgi.DatosCfe[] QueryCfes(Trx.Logging.ILogger logger,ICfeDocument document,string rut,short cfeType,string series,int number,DateTime fromDate,DateTime toDate);
 		BelreVex.Cfe.Common.Dgi.DatosSobre[] QuerySobres(Trx.Logging.ILogger logger,ICfeDocument document,long id,DateTime fromDate,DateTime toDate);
 		BelreVex.Cfe.Common.Dgi.DatosReporte[] QueryReportes(Trx.Logging.ILogger logger,ICfeDocument document,DateTime date,int sequence,int id);
-		string ComposeMessage(Trx.Logging.ILogger logger,ICfeDocument document,string content,string firstValue,string secondValue);
+		string ActualizarContactoEnDgi(Trx.Logging.ILogger logger,ICfeDocument document,string rut,string url,string email);
 	}
 }

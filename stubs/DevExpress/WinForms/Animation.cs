@@ -148,6 +148,8 @@ namespace DevExpress.Utils.Drawing.Animation
         }
         public static int GetImageFrameCount(Image image)
         {
+            // Mono refuses the time dimension of an image that has none (a still bitmap): that is one frame.
+            if (Array.IndexOf(image.FrameDimensionsList, FrameDimension.Time.Guid) < 0) return 1;
             return image.GetFrameCount(FrameDimension.Time);
         }
         /// <summary>The delay of each frame of an animated image, in hundredths of a second; null when it has none.</summary>

@@ -240,6 +240,8 @@ namespace DevExpress.Utils
         public HorzAlignment HAlignment { get; set; }
         public VertAlignment VAlignment { get; set; }
         public Font Font { get; set; }
+        /// <summary>Styles added to the font (bold, italic...).</summary>
+        public FontStyle FontStyleDelta { get; set; }
         public AppearanceDefault Clone() { return (AppearanceDefault)MemberwiseClone(); }
     }
 
@@ -296,6 +298,9 @@ namespace DevExpress.Utils
 
         public AppearanceOptions Options { get { return options; } }
         public TextOptions TextOptions { get { return textOptions; } }
+        public HorzAlignment HAlignment { get { return GetTextOptions().HAlignment; } }
+        /// <summary>The text format (alignment, wrapping, trimming) of the appearance.</summary>
+        public StringFormat GetStringFormatInfo() { return GetStringFormat(); }
 
         public Color ForeColor { get { return foreColor; } set { if (foreColor == value) return; foreColor = value; options.UseForeColor = value != Color.Empty; OnPaintChanged(); } }
         public Color BackColor { get { return backColor; } set { if (backColor == value) return; backColor = value; options.UseBackColor = value != Color.Empty; OnPaintChanged(); } }
@@ -377,6 +382,7 @@ namespace DevExpress.Utils
                 if (!options.UseBackColor && appearanceDefault.BackColor != Color.Empty) { backColor = appearanceDefault.BackColor; backColor2 = appearanceDefault.BackColor2; }
                 if (!options.UseBorderColor && appearanceDefault.BorderColor != Color.Empty) borderColor = appearanceDefault.BorderColor;
                 if (!options.UseFont && appearanceDefault.Font != null) font = appearanceDefault.Font;
+                if (!options.UseFont && appearanceDefault.FontStyleDelta != FontStyle.Regular) font = new Font(GetFont(), GetFont().Style | appearanceDefault.FontStyleDelta);
                 if (!options.UseTextOptions)
                 {
                     if (appearanceDefault.HAlignment != HorzAlignment.Default) textOptions.HAlignment = appearanceDefault.HAlignment;
@@ -405,6 +411,9 @@ namespace DevExpress.Utils
         public Color GetBackColor() { return options.UseBackColor || ParentAppearance == null ? backColor : ParentAppearance.GetBackColor(); }
         public Color GetBackColor2() { return options.UseBackColor || ParentAppearance == null ? backColor2 : ParentAppearance.GetBackColor2(); }
         public Color GetBorderColor() { return options.UseBorderColor || ParentAppearance == null ? borderColor : ParentAppearance.GetBorderColor(); }
+        /// <summary>The back and border colors as the look and feel paints them (a system color resolved through it).</summary>
+        public Color GetBackColor(DevExpress.LookAndFeel.UserLookAndFeel lookAndFeel) { return DevExpress.LookAndFeel.LookAndFeelHelper.GetSystemColor(lookAndFeel, GetBackColor()); }
+        public Color GetBorderColor(DevExpress.LookAndFeel.UserLookAndFeel lookAndFeel) { return DevExpress.LookAndFeel.LookAndFeelHelper.GetSystemColor(lookAndFeel, GetBorderColor()); }
         public Font GetFont() { return options.UseFont || ParentAppearance == null ? Font : ParentAppearance.GetFont(); }
         public Image GetImage() { return options.UseImage || ParentAppearance == null ? image : ParentAppearance.GetImage(); }
         public TextOptions GetTextOptions() { return options.UseTextOptions || ParentAppearance == null ? textOptions : ParentAppearance.GetTextOptions(); }
@@ -452,7 +461,8 @@ namespace DevExpress.Utils
                 return graphics.MeasureString(text ?? string.Empty, GetFont(), width <= 0 ? int.MaxValue : width, format);
         }
         public Size CalcTextSizeInt(GraphicsCache cache, string text, int width) { return Size.Ceiling(CalcTextSize(cache, text, width)); }
-        public Size CalcDefaultTextSize() { return CalcDefaultTextSize(null); }
+        public Size CalcDefaultTextSize() { return CalcDefaultTextSize((Graphics)null); }
+        public Size CalcDefaultTextSize(GraphicsCache cache) { return CalcDefaultTextSize(cache == null ? null : cache.Graphics); }
         public Size CalcDefaultTextSize(Graphics g) { return Size.Ceiling(CalcTextSize(g, "Wg", 0)); }
 
         public virtual object Clone()

@@ -83,6 +83,8 @@ namespace DevExpress.Utils.Drawing.Helpers
 
         public enum PROCESS_DPI_AWARENESS { PROCESS_DPI_UNAWARE = 0, PROCESS_SYSTEM_DPI_AWARE = 1, PROCESS_PER_MONITOR_DPI_AWARE = 2 }
 
+        public static int ReadInt32(IntPtr ptr, int offset) { return Marshal.ReadInt32(ptr, offset); }
+        public static void WriteInt32(IntPtr ptr, int offset, int value) { Marshal.WriteInt32(ptr, offset, value); }
         public const int LOGPIXELSX = 88, LOGPIXELSY = 90;
         public enum MONITORFROMWINDOW_FLAGS { MONITOR_DEFAULTTONULL = 0, MONITOR_DEFAULTTOPRIMARY = 1, MONITOR_DEFAULTTONEAREST = 2 }
         public enum MONITOR_DPI_TYPE { MDT_EFFECTIVE_DPI = 0, MDT_ANGULAR_DPI = 1, MDT_RAW_DPI = 2 }

@@ -101,6 +101,16 @@ namespace DevExpress.LookAndFeel
     {
         /// <summary>The system color as the look and feel paints it; without a skin engine, the system color itself.</summary>
         public static Color GetSystemColor(UserLookAndFeel lookAndFeel, Color color) { return color; }
+        /// <summary>The skin's colour for a system colour; empty when the skin has none.</summary>
+        public static Color GetSystemColorEx(DevExpress.Skins.ISkinProvider provider, Color color)
+        {
+            return DevExpress.Skins.CommonSkins.GetSkin(provider).Colors.GetColor(color.Name, Color.Empty);
+        }
+        /// <summary>The colour of text drawn with no background over the parent: its fore colour, or black or white where that does not read on its back colour.</summary>
+        public static Color GetTransparentForeColor(DevExpress.Skins.ISkinProvider provider, System.Windows.Forms.Control parent)
+        {
+            return DevExpress.Utils.Text.ContrastColor.CalcForeColor(parent.BackColor, parent.ForeColor);
+        }
     }
 }
 

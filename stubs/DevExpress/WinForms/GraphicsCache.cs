@@ -24,8 +24,9 @@ namespace DevExpress.Utils.Drawing
     public class GraphicsClip
     {
         private readonly GraphicsCache cache;
-        internal GraphicsClip(GraphicsCache cache) { this.cache = cache; MaximumBounds = Rectangle.Empty; }
-        public Rectangle MaximumBounds { get; set; }
+        internal GraphicsClip(GraphicsCache cache) { this.cache = cache; }
+        /// <summary>The bounds that can be painted: the graphics' visible clip.</summary>
+        public Rectangle MaximumBounds { get { return cache.Graphics == null ? Rectangle.Empty : Rectangle.Round(cache.Graphics.VisibleClipBounds); } }
         public GraphicsClipState SaveClip() { return new GraphicsClipState(cache.Graphics == null ? null : cache.Graphics.Clip); }
         public GraphicsClipState SaveAndSetClip(Rectangle bounds) { var state = SaveClip(); SetClip(bounds); return state; }
         public void SetClip(Rectangle bounds) { if (cache.Graphics != null) cache.Graphics.SetClip(bounds); }
@@ -64,7 +65,7 @@ namespace DevExpress.Utils.Drawing
         public Graphics Graphics { get { return graphics; } }
         public DXPaintEventArgs PaintArgs { get; private set; }
         public ScaleHelper ScaleDPI { get; set; }
-        public float ScaleFactor { get { return graphics == null ? 1f : graphics.DpiX / 96f; } }
+        public float? ScaleFactor { get { return graphics == null ? 1f : graphics.DpiX / 96f; } }
         public int DeviceDpi { get { return graphics == null ? 96 : (int)graphics.DpiX; } }
         public bool UseDirectXPaint { get { return false; } }
         public XPaint Paint { get { return paint ?? (paint = XPaint.Graphics); } set { paint = value; } }
@@ -118,6 +119,16 @@ namespace DevExpress.Utils.Drawing
                 graphics.DrawImage(image, destPoints, src, GraphicsUnit.Pixel, attributes);
             }
         }
+        public void DrawImage(Image image, PointF[] destPoints, RectangleF src, ColorMatrix matrix)
+        {
+            using (var attributes = new ImageAttributes())
+            {
+                if (matrix != null) attributes.SetColorMatrix(matrix);
+                graphics.DrawImage(image, destPoints, src, GraphicsUnit.Pixel, attributes);
+            }
+        }
+        public void DrawImage(Image image, RectangleF dest, RectangleF src, GraphicsUnit unit) { graphics.DrawImage(image, dest, src, unit); }
+        public void FillPolygon(PointF[] points, Color color) { graphics.FillPolygon(GetSolidBrush(color), points); }
         public void DrawString(string text, Font font, Brush brush, Rectangle bounds, StringFormat format) { graphics.DrawString(text, font, brush, bounds, format); }
         public void DrawString(string text, Font font, Color foreColor, Rectangle bounds, StringFormat format) { graphics.DrawString(text, font, GetSolidBrush(foreColor), bounds, format); }
         public void DrawString(string text, Font font, Brush brush, Rectangle bounds) { graphics.DrawString(text, font, brush, bounds); }

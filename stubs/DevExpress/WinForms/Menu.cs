@@ -132,7 +132,8 @@ namespace DevExpress.XtraEditors.ViewInfo
     public class DropDownButtonViewInfo : BaseButtonViewInfo
     {
         public DropDownButtonViewInfo(DropDownButton owner) : base(owner) { }
-        private DropDownButton Button { get { return (DropDownButton)OwnerControl; } }
+        public new DropDownButton OwnerControl { get { return (DropDownButton)base.OwnerControl; } }
+        private DropDownButton Button { get { return OwnerControl; } }
         private bool ShowsArrow { get { return Button.GetDropDownArrowStyle() != DropDownArrowStyle.Hide; } }
 
         public int ArrowButtonWidth { get { return 16 + Button.DropDownButtonPadding.Horizontal; } }
@@ -176,8 +177,33 @@ namespace DevExpress.XtraEditors.ViewInfo
             }
         }
 
+        protected override DevExpress.XtraEditors.Drawing.SkinEditorButtonPainter CreateSkinPainter() { return new DevExpress.XtraEditors.Drawing.SkinDropDownButtonPainter(OwnerControl.LookAndFeel); }
+        protected override string SkinElementName { get { return Button.IsSplitButtonVisible ? DevExpress.Skins.CommonSkins.SkinDropDownButton1 : base.SkinElementName; } }
+        /// <summary>A split button is skinned only when the skin has both its parts.</summary>
+        protected override bool HasSkinElement { get { return base.HasSkinElement && (!Button.IsSplitButtonVisible || HasSkinImage(DevExpress.Skins.CommonSkins.SkinDropDownButton2)); } }
+        /// <summary>A split button's two parts: the caption part and the arrow part, each in its own state.</summary>
+        protected override DevExpress.XtraEditors.Drawing.EditorButtonObjectInfoArgs CreateButtonInfo(GraphicsCache cache)
+        {
+            var button = new DevExpress.XtraEditors.Controls.EditorButton(DevExpress.XtraEditors.Controls.ButtonPredefines.Glyph) { Caption = OwnerControl.Text };
+            button.Appearance.Assign(PaintAppearance);
+            var info = new DropDownButtonObjectInfoArgs(cache, this, button, PaintAppearance) { Bounds = Bounds, State = State };
+            info.BaseButtonInfo.Bounds = ArrowButtonBounds.IsEmpty ? Bounds : ArrowButtonBounds.X == Bounds.X
+                ? Rectangle.FromLTRB(ArrowButtonBounds.Right, Bounds.Y, Bounds.Right, Bounds.Bottom) : Rectangle.FromLTRB(Bounds.X, Bounds.Y, ArrowButtonBounds.X, Bounds.Bottom);
+            info.BaseButtonInfo.State = Button.IsSplitButtonVisible && Button.IsArrowButtonDown && !Button.DownCore ? ObjectState.Normal : State;
+            info.BaseButtonInfo.Button.Caption = OwnerControl.Text;
+            info.ArrowButtonInfo.Bounds = ArrowButtonBounds;
+            info.ArrowButtonInfo.State = ArrowButtonState;
+            return info;
+        }
+
         public override void Draw(GraphicsCache cache)
         {
+            if (HasSkinElement)
+            {
+                base.Draw(cache);
+                if (!ArrowButtonBounds.IsEmpty && !Button.IsSplitButtonVisible) DrawArrow(cache, PaintAppearance.GetForeColor());
+                return;
+            }
             base.Draw(cache);
             if (ArrowButtonBounds.IsEmpty) return;
             AppearanceObject arrowAppearance = GetArrowAppearance();
@@ -191,6 +217,10 @@ namespace DevExpress.XtraEditors.ViewInfo
                 cache.DrawLine(new Point(x, Bounds.Y + 3), new Point(x, Bounds.Bottom - 4), PaintAppearance.GetBorderColor(), 1);
                 if (arrowAppearance.ForeColor != Color.Empty) fore = arrowAppearance.ForeColor;
             }
+            DrawArrow(cache, fore);
+        }
+        private void DrawArrow(GraphicsCache cache, Color fore)
+        {
             int cx = ArrowButtonBounds.X + ArrowButtonBounds.Width / 2, cy = ArrowButtonBounds.Y + ArrowButtonBounds.Height / 2;
             cache.FillPolygon(new[] { new Point(cx - 4, cy - 2), new Point(cx + 4, cy - 2), new Point(cx, cy + 2) }, fore);
         }

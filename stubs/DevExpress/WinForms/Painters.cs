@@ -37,6 +37,16 @@ namespace DevExpress.Utils.Drawing
         public virtual Rectangle GetObjectClientRectangle(ObjectInfoArgs e) { return e.Bounds; }
         public virtual Rectangle CalcObjectBounds(ObjectInfoArgs e) { return e.Bounds; }
         public virtual Rectangle CalcBoundsByClientRectangle(ObjectInfoArgs e, Rectangle client) { return default(Rectangle); }
+        /// <summary>The bounds for the client rectangle the args hold in their Bounds.</summary>
+        public Rectangle CalcBoundsByClientRectangle(ObjectInfoArgs e) { return CalcBoundsByClientRectangle(e, e.Bounds); }
+        /// <summary>The client rectangle of the object laid out in bounds.</summary>
+        public Rectangle GetObjectClientRectangle(ObjectInfoArgs e, Rectangle bounds)
+        {
+            Rectangle old = e.Bounds;
+            e.Bounds = bounds;
+            try { return GetObjectClientRectangle(e); }
+            finally { e.Bounds = old; }
+        }
     }
     public class StyleObjectPainter {
         public virtual Rectangle GetObjectClientRectangle(ObjectInfoArgs e) { return default(Rectangle); }
@@ -229,6 +239,7 @@ namespace DevExpress.Utils
         public Image this[int index] { get { return InnerImages[index].Image; } }
         public Image this[string name] { get { var info = InnerImages.Find(x => x.Name == name); return info == null ? null : info.Image; } }
         public int Count { get { return InnerImages.Count; } }
+        public IEnumerator<Image> GetEnumerator() { foreach (ImageInfo info in InnerImages) yield return info.Image; }
         public virtual Image Resize(Image image)
         {
             Size size = owner.ImageSize;

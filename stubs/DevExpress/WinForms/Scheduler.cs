@@ -44,14 +44,19 @@ namespace DevExpress.XtraScheduler.Drawing
     public class DayOfWeekHeader : SchedulerHeader { }
     public class TimeScaleHeader : SchedulerHeader { }
     public class SchedulerHeaderPainter { }
-    public class SchedulerViewCellBase { }
 }
 namespace DevExpress.XtraScheduler.Reporting
 {
     /// <summary>A scheduler report control that shows a view (the report engine is not rebuilt).</summary>
-    public class ReportViewControlBase { }
-    /// <summary>A report control that shows time cells.</summary>
-    public class TimeCellsControlBase : ReportViewControlBase { }
+    public class ReportViewControlBase : global::DevExpress.XtraReports.UI.XRControl
+    {
+        public ReportViewControlBase() { BackColor = System.Drawing.Color.Transparent; }
+        public System.Drawing.Color BackColor { get; set; }
+        /// <summary>Whether a page may end only between appointments.</summary>
+        public bool SeparableByAppointment { get; set; }
+        /// <summary>The brick the control was printed into, which tells where its pages may end.</summary>
+        public global::DevExpress.XtraScheduler.Reporting.Native.VerticalSplitControllerBrick SplitController { get; set; }
+    }
 }
 namespace DevExpress.XtraScheduler.Reporting.Native
 {

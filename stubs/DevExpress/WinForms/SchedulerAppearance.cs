@@ -45,10 +45,14 @@ namespace DevExpress.XtraScheduler
     public class DayViewAppearance : BaseViewAppearance
     {
         public AppearanceObject SelectedAllDayArea { get; private set; }
+        public AppearanceObject AllDayArea { get; private set; }
+        public AppearanceObject TimeRulerLine { get; private set; }
         protected override void CreateAppearances()
         {
             base.CreateAppearances();
             SelectedAllDayArea = CreateAppearance(DevExpress.XtraScheduler.Drawing.DayViewAppearanceNames.SelectedAllDayArea);
+            AllDayArea = CreateAppearance(DevExpress.XtraScheduler.Drawing.DayViewAppearanceNames.AllDayArea);
+            TimeRulerLine = CreateAppearance(DevExpress.XtraScheduler.Drawing.DayViewAppearanceNames.TimeRulerLine);
         }
     }
     public class WeekViewAppearance : BaseViewAppearance

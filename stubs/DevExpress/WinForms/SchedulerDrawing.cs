@@ -94,7 +94,7 @@ namespace DevExpress.XtraScheduler
     public class SchedulerColorSchemaCollectionBase<T> : NotificationCollection<T> where T : SchedulerColorSchema, new()
     {
         readonly Dictionary<int, T> colorSchemas = new Dictionary<int, T>();
-        public virtual int Add(object value) { return Add((T)value); }
+        public virtual int Add(object value) { return base.Add((T)value); }
         protected T GetSchema(int argb, int index)
         {
             if (argb == 0)
@@ -139,7 +139,6 @@ namespace DevExpress.XtraScheduler.Drawing
     public interface ISupportAppointmentsBase { }
     /// <summary>The button shown on a cell whose appointments do not all fit.</summary>
     public class MoreButton { }
-    public class SchedulerViewCellContainer { }
     public class SchedulerViewCellBaseCollection : DXCollection<SchedulerViewCellBase> { }
     /// <summary>A resource over one time interval.</summary>
     public class IntervalResource

@@ -1,5 +1,6 @@
 // Stand-in for the DevExpress scheduler report view core (XtraScheduler.Reporting: the report view base, the report
-// controls bound to a view, time-interval collections, the view painter bases, the cells layout calculator base) that 001's
+// controls bound to a view, time-interval collections, the view painter bases, the cells layout calculator base and the
+// layout info it fills) that 001's
 // Reporting/ReportDayView.cs and Native/CellsLayoutStrategyBase.cs derive from. The report engine that prints views is not rebuilt: a view holds its
 // interval counts and appearance, and a related control accepts only the view types it supports. Built into 001_DevExpress.
 using System;
@@ -7,7 +8,24 @@ using DevExpress.Utils;
 
 namespace DevExpress.XtraScheduler
 {
-    public class TimeIntervalCollection : DXCollectionBase<TimeInterval> { }
+    public class TimeIntervalCollection : DXCollectionBase<TimeInterval>
+    {
+        /// <summary>The span from the earliest start to the latest end of the intervals (null when empty).</summary>
+        public TimeInterval Interval
+        {
+            get
+            {
+                if (Count == 0) return null;
+                DateTime start = DateTime.MaxValue, end = DateTime.MinValue;
+                foreach (TimeInterval interval in this)
+                {
+                    if (interval.Start < start) start = interval.Start;
+                    if (interval.End > end) end = interval.End;
+                }
+                return new TimeInterval(start, end - start);
+            }
+        }
+    }
     public class DayIntervalCollection : TimeIntervalCollection { }
 }
 namespace DevExpress.XtraScheduler.Drawing
@@ -23,8 +41,15 @@ namespace DevExpress.XtraScheduler.Drawing
 namespace DevExpress.XtraScheduler.Reporting
 {
     /// <summary>A view a scheduler report prints: how many intervals it shows, in how many columns, and its appearance.</summary>
-    public abstract class ReportViewBase
+    public abstract class ReportViewBase : System.ComponentModel.ISupportInitialize
     {
+        int initCount;
+        public bool IsInitializing { get { return initCount > 0; } }
+        void System.ComponentModel.ISupportInitialize.BeginInit() { initCount++; }
+        void System.ComponentModel.ISupportInitialize.EndInit() { initCount--; }
+        /// <summary>How many resources a page shows side by side.</summary>
+        public int VisibleResourceCount { get; set; } = 1;
+        public SchedulerGroupType GroupType { get; set; }
         BaseViewAppearance appearance;
         protected ReportViewBase()
         {
@@ -34,6 +59,8 @@ namespace DevExpress.XtraScheduler.Reporting
         protected int VisibleIntervalCount { get; set; }
         protected int VisibleIntervalColumnCount { get; set; }
         public BaseViewAppearance Appearance { get { return appearance ?? (appearance = CreateAppearance()); } }
+        /// <summary>The adapter that hands this view the scheduler's data.</summary>
+        public SchedulerPrintAdapter SchedulerAdapter { get; set; }
         protected abstract BaseViewAppearance CreateAppearance();
         protected internal abstract TimeIntervalCollection CreateTimeIntervalCollection();
         protected internal abstract TimeIntervalFormatType GetDefaultTimeIntervalFormatType();
@@ -63,6 +90,19 @@ namespace DevExpress.XtraScheduler.Reporting.Native
 {
     /// <summary>Lays a time-cells control's cells out (the report layout engine is not rebuilt).</summary>
     public abstract class CellsLayoutCalculatorBase { }
-    /// <summary>The bounds a control's layout is calculated in.</summary>
-    public class ControlLayoutInfo { }
+    /// <summary>What a control's layout is calculated for (its bounds, the interval and the resources it prints) and the cell containers it gets.</summary>
+    public class ControlLayoutInfo
+    {
+        public ControlLayoutInfo(System.Drawing.Rectangle bounds, TimeInterval interval, params Resource[] resources)
+        {
+            Bounds = bounds;
+            Interval = interval;
+            Resources = resources;
+            CellContainers = new global::DevExpress.XtraScheduler.Drawing.SchedulerViewCellContainerCollection();
+        }
+        public System.Drawing.Rectangle Bounds { get; private set; }
+        public TimeInterval Interval { get; private set; }
+        public Resource[] Resources { get; private set; }
+        public global::DevExpress.XtraScheduler.Drawing.SchedulerViewCellContainerCollection CellContainers { get; private set; }
+    }
 }

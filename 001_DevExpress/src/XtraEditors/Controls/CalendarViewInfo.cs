@@ -90,7 +90,7 @@ namespace DevExpress.XtraEditors.Controls {
 				// A press outside a calendar object header leaves the index at 0, so the date is
 				// used unchanged.
 				if(cinfo != null)
-					indx = Calendars.IndexOf(cinfo.CalendarObjectInfo);
+					indx = Calendars.IndexOf(cinfo.CalendarObjectInfo as CalendarObjectViewInfo);
 				// The popup date is the month for the calendar that was pressed; stepping back by
 				// that calendar's index gives the date for the first calendar, so a click on the
 				// third calendar (index 2) picking May selects March.

@@ -1,7 +1,7 @@
 namespace DevExpress.XtraScheduler.Reporting.Native {
 	using System;
 	using System.Drawing;
-	using DevExpress.Utils;
+	using global::DevExpress.Utils;
 	using global::DevExpress.XtraReports.UI;
 	using global::DevExpress.XtraScheduler.Reporting;
 	using global::DevExpress.XtraScheduler.Drawing;

@@ -7,7 +7,10 @@ namespace BelreVex.Cfe.Core
     /// <summary>
     /// Runs the server's scheduled jobs on Quartz: each enabled job fires on its cron
     /// expression (Quartz syntax, seconds first). The flags and expressions come from the
-    /// service's configuration; SystemServices lists them.
+    /// service's configuration; SystemServices lists them. The publication flags run
+    /// TrabajoDeReplicacionCfeParaPublicacion and the background-upgrade flags
+    /// TrabajoDeActualizacionBackgroundPorUpgrade; no file holds a job for the status mail
+    /// (TrabajoDeCorreoDeEstado*), so those flags are only listed.
     /// </summary>
     public class SchedulerService : TrxServiceBase
     {
@@ -50,7 +53,18 @@ namespace BelreVex.Cfe.Core
                 { "quartz.threadPool.threadCount", "4" }
             };
             _scheduler = new StdSchedulerFactory(propiedades).GetScheduler().GetAwaiter().GetResult();
+            Planificar<TrabajoDeReensobradoNuevosEmisores>(TrabajoDeReensobradoNuevosEmisoresHabilitado, TrabajoDeReensobradoNuevosEmisoresExpresionCron);
+            Planificar<TrabajoDeActualizacionDeValorUI>(TrabajoDeActualizacionDeValorUIHabilitado, TrabajoDeActualizacionDeValorUIExpresionCron);
+            Planificar<TrabajoDeReplicacionCfeParaPublicacion>(TrabajoDePublicacionWebHabilitado, TrabajoDePublicacionWebExpresionCron);
+            Planificar<TrabajoDeActualizacionBackgroundPorUpgrade>(TrabajoDeUpgradeBackgroundHabilitado, TrabajoDeUpgradeBackgroundExpresionCron);
+            Planificar<TrabajoDeActualizacionAutomaticaEmisores>(TrabajoDeActualizacionAutomaticaEmisoresHabilitado, TrabajoDeActualizacionAutomaticaEmisoresExpresionCron);
+            Planificar<TrabajoDeActualizacionEstadoSituacionEmpresa>(TrabajoDeActualizacionEstadoSituacionEmpresaHabilitado, TrabajoDeActualizacionEstadoSituacionEmpresaExpresionCron);
+            Planificar<TrabajoDeCalculoSumarioUso>(TrabajoDeCalculoSumarioUsoHabilitado, TrabajoDeCalculoSumarioUsoExpresionCron);
+            Planificar<TrabajoDeExportacionDeDeuda>(TrabajoDeExportacionDeDeudaHabilitado, TrabajoDeExportacionDeDeudaExpresionCron);
+            Planificar<TrabajoDeEnvioAlertasHomologacion>(TrabajoDeEnvioAlertasHomologacionHabilitado, TrabajoDeEnvioAlertasHomologacionExpresionCron);
             Planificar<TrabajoDeDepuracionAutomatica>(TrabajoDeDepuracionAutomaticaHabilitado, TrabajoDeDepuracionAutomaticaExpresionCron);
+            Planificar<TrabajoDeHistorificacion>(TrabajoDeHistorificacionHabilitado, TrabajoDeHistorificacionExpresionCron);
+            Planificar<TrabajoDeExportacionEliminacionEmpresas>(TrabajoDeExportacionEliminacionEmpresasHabilitado, TrabajoDeExportacionEliminacionEmpresasExpresionCron);
             Planificar<TrabajoDeDepuracionExportaciones>(TrabajoDeDepuracionExportacionesHabilitado, TrabajoDeDepuracionExportacionesExpresionCron);
             _scheduler.Start().GetAwaiter().GetResult();
         }

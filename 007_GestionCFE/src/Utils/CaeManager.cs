@@ -1,0 +1,19 @@
+namespace GestionCFE.Utils
+{
+    /// <summary>
+    /// The portal's view of the CAE numbering (007 CFEEmitidosController.5): the prefixes that the
+    /// descriptions of account references put before a bill's series and number. No file of the
+    /// first commit holds them; these are the e-Ticket and e-Factura names the portal shows.
+    /// </summary>
+    public class CaeManager
+    {
+        public static readonly CaeManager instance = new CaeManager();
+
+        private static readonly string[] prefijosFactura = { "e-Ticket ", "e-Factura " };
+
+        public string[] GetBillTaxPrefix()
+        {
+            return prefijosFactura;
+        }
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Web;
+using System.Web.Http;
+using System.Web.SessionState;
+using BelreVex.Cfe.Common;
+using BelreVex.Cfe.Common.Entities;
+using BelreVex.Cfe.Common.Services;
+using BelreVex.Cfe.Common.Services.Wcf;
+using GestionCFE.Controllers;
+using Xunit;
+
+namespace UcfeSuite.Tests.Portal
+{
+    /// <summary>
+    /// The issued-CFE listings and detail of the portal (CFEEmitidosController), called in process
+    /// with a session as the login leaves it. No UcfeSrv answers here: each lookup ends in the
+    /// services' error.
+    /// </summary>
+    public class EmitidosListadosTests : IDisposable
+    {
+        public void Dispose()
+        {
+            ConfiguracionDeLaAplicacion.Restaurar();
+        }
+
+        static HttpSessionState ConSesion()
+        {
+            HttpContext.Current = null;
+            Assert.NotNull(Cylarix.GestionUcfe.Logging.Logger.Instance);
+            var contexto = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
+            var valores = new SessionStateItemCollection();
+            valores[Constants.SessionUsuario] = new Usuario { Login = "prueba", Tipo = TipoUsuario.AdministradorDelSistema };
+            var sesion = new HttpSessionStateContainer("prueba", valores, new HttpStaticObjectsCollection(),
+                20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+            SessionStateUtility.AddHttpSessionStateToContext(contexto, sesion);
+            HttpContext.Current = contexto;
+            return contexto.Session;
+        }
+
+        static Exception ErrorConServiciosDelPortal(Action llamada)
+        {
+            var anterior = ServicesFactoryProvider.Factory;
+            ServicesFactoryProvider.Factory = new WebWcfServicesFactory();
+            try { return Record.Exception(llamada); }
+            finally { ServicesFactoryProvider.Factory = anterior; }
+        }
+
+        /// <summary>The grid's filter picks the entity lookup of its kind, through the piece that holds it.</summary>
+        [Theory]
+        [InlineData(1, "CfeEmitido.GetWithFilterByNumberFirst")]
+        [InlineData(2, "CfeEmitido.GetWithFilterBySignDateFirst")]
+        [InlineData(5, "CfeEmitido.GetWithFilterByTerminalFirst")]
+        [InlineData(6, "CfeEmitido.GetWithFilterByFechaComprobanteFirst")]
+        [InlineData(9, "CfeEmitido.GetWithFilterByMandanteFirst")]
+        [InlineData(10, "CfeEmitido.GetWithFilterByModalidadDeVentaFirst")]
+        public void ListadoInicialConsultaSegunElFiltro(int filtro, string consulta)
+        {
+            ConSesion();
+            var hoy = DateTime.Today;
+            var error = ErrorConServiciosDelPortal(() => new CFEEmitidosController().GetCfeEmitidosInicial(10, null, null, hoy, hoy, "__:__", "__:__",
+                hoy, hoy, null, filtro, 101, "A", 1, 9, 7, null, null, null, null, null, null, null, null, null, null, null));
+            Assert.NotNull(error);
+            Assert.Contains(consulta, error.StackTrace);
+        }
+
+        [Fact]
+        public void ListadoPorNumeroGuardaSuFiltroAntesDeConsultar()
+        {
+            var sesion = ConSesion();
+            // 1011: the e-Ticket type with the trailing collection mark.
+            var error = ErrorConServiciosDelPortal(() => new CFEEmitidosController().GetCfeEmitidosInicialByNumber(10, 1011, "A", 1, 9, 7, null, null, 1000000m, null, null));
+            Assert.Contains("CfeEmitido.GetWithFilterByNumberFirst", error.StackTrace);
+            var filtro = (CfeEmitidoFilterByNumber)sesion["CfeEmitidoFilter"];
+            Assert.True(filtro.Cobranza);
+            Assert.Equal(7, filtro.IdEmpresa);
+            Assert.Equal(1000000m, filtro.ImporteMenorA);
+        }
+
+        [Fact]
+        public void DetalleSinServidorRespondeNoEncontrado()
+        {
+            ConSesion();
+            var controlador = new CFEEmitidosController { Request = new HttpRequestMessage() };
+            var error = ErrorConServiciosDelPortal(() => controlador.GetCfeEmitido(5));
+            Assert.Equal(HttpStatusCode.NotFound, Assert.IsType<HttpResponseException>(error).Response.StatusCode);
+        }
+    }
+}
