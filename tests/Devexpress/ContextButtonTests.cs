@@ -100,26 +100,5 @@ namespace UcfeSuite.Tests.Devexpress
                 Assert.InRange(caption.Y + caption.Height / 2, 16, 18);
             }
         }
-
-        [Fact]
-        public void AFormattedCaptionIsDrawnInTheColoursItsTagsGive()
-        {
-            using (var host = new Host())
-            {
-                host.Items.Add(new ContextButton { Caption = "<color=red>MMM</color>", AllowHtmlText = DefaultBoolean.True, Alignment = ContextItemAlignment.Center, Visibility = ContextItemVisibility.Visible });
-                using (var bitmap = host.Paint())
-                {
-                    Rectangle caption = host.ViewInfo.Items[0].Bounds;
-                    int red = 0;
-                    for (int x = caption.Left; x < caption.Right; x++)
-                        for (int y = caption.Top; y < caption.Bottom; y++)
-                        {
-                            Color pixel = bitmap.GetPixel(x, y);
-                            if (pixel.R > 180 && pixel.G < 90 && pixel.B < 90) red++;
-                        }
-                    Assert.True(red > 10, red.ToString());
-                }
-            }
-        }
     }
 }

@@ -27,7 +27,8 @@ namespace UcfeSuite.Tests.Portal
             ConfiguracionDeLaAplicacion.Restaurar();
         }
 
-        static void ConSesion(TipoUsuario tipo)
+        /// <summary>A session as the login leaves it, for in-process controller calls.</summary>
+        internal static HttpSessionState ConSesion(TipoUsuario tipo = TipoUsuario.AdministradorDelSistema, string rutEmpresa = null)
         {
             // The portal's logger reads its settings once; outside a web host that must happen
             // before a request context is in place.
@@ -35,11 +36,12 @@ namespace UcfeSuite.Tests.Portal
             Assert.NotNull(Cylarix.GestionUcfe.Logging.Logger.Instance);
             var contexto = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
             var valores = new SessionStateItemCollection();
-            valores[Constants.SessionUsuario] = new Usuario { Login = "prueba", Tipo = tipo };
+            valores[Constants.SessionUsuario] = new Usuario { Login = "prueba", Tipo = tipo, RutEmpresa = rutEmpresa };
             var sesion = new HttpSessionStateContainer("prueba", valores, new HttpStaticObjectsCollection(),
                 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
             SessionStateUtility.AddHttpSessionStateToContext(contexto, sesion);
             HttpContext.Current = contexto;
+            return contexto.Session;
         }
 
         /// <summary>Runs a call with the services factory the portal sets at start (WCF to UcfeSrv on this machine; none runs here).</summary>
@@ -49,6 +51,12 @@ namespace UcfeSuite.Tests.Portal
             ServicesFactoryProvider.Factory = new WebWcfServicesFactory();
             try { return llamada(); }
             finally { ServicesFactoryProvider.Factory = anterior; }
+        }
+
+        /// <summary>The call's error with the services factory the portal sets at start.</summary>
+        internal static Exception ErrorConServiciosDelPortal(Action llamada)
+        {
+            return ConServiciosDelPortal(() => Record.Exception(llamada));
         }
 
         [Fact]

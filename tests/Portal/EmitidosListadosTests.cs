@@ -26,28 +26,6 @@ namespace UcfeSuite.Tests.Portal
             ConfiguracionDeLaAplicacion.Restaurar();
         }
 
-        static HttpSessionState ConSesion()
-        {
-            HttpContext.Current = null;
-            Assert.NotNull(Cylarix.GestionUcfe.Logging.Logger.Instance);
-            var contexto = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            var valores = new SessionStateItemCollection();
-            valores[Constants.SessionUsuario] = new Usuario { Login = "prueba", Tipo = TipoUsuario.AdministradorDelSistema };
-            var sesion = new HttpSessionStateContainer("prueba", valores, new HttpStaticObjectsCollection(),
-                20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
-            SessionStateUtility.AddHttpSessionStateToContext(contexto, sesion);
-            HttpContext.Current = contexto;
-            return contexto.Session;
-        }
-
-        static Exception ErrorConServiciosDelPortal(Action llamada)
-        {
-            var anterior = ServicesFactoryProvider.Factory;
-            ServicesFactoryProvider.Factory = new WebWcfServicesFactory();
-            try { return Record.Exception(llamada); }
-            finally { ServicesFactoryProvider.Factory = anterior; }
-        }
-
         /// <summary>The grid's filter picks the entity lookup of its kind, through the piece that holds it.</summary>
         [Theory]
         [InlineData(1, "CfeEmitido.GetWithFilterByNumberFirst")]
@@ -58,9 +36,9 @@ namespace UcfeSuite.Tests.Portal
         [InlineData(10, "CfeEmitido.GetWithFilterByModalidadDeVentaFirst")]
         public void ListadoInicialConsultaSegunElFiltro(int filtro, string consulta)
         {
-            ConSesion();
+            ControladoresTests.ConSesion();
             var hoy = DateTime.Today;
-            var error = ErrorConServiciosDelPortal(() => new CFEEmitidosController().GetCfeEmitidosInicial(10, null, null, hoy, hoy, "__:__", "__:__",
+            var error = ControladoresTests.ErrorConServiciosDelPortal(() => new CFEEmitidosController().GetCfeEmitidosInicial(10, null, null, hoy, hoy, "__:__", "__:__",
                 hoy, hoy, null, filtro, 101, "A", 1, 9, 7, null, null, null, null, null, null, null, null, null, null, null));
             Assert.NotNull(error);
             Assert.Contains(consulta, error.StackTrace);
@@ -69,9 +47,9 @@ namespace UcfeSuite.Tests.Portal
         [Fact]
         public void ListadoPorNumeroGuardaSuFiltroAntesDeConsultar()
         {
-            var sesion = ConSesion();
+            var sesion = ControladoresTests.ConSesion();
             // 1011: the e-Ticket type with the trailing collection mark.
-            var error = ErrorConServiciosDelPortal(() => new CFEEmitidosController().GetCfeEmitidosInicialByNumber(10, 1011, "A", 1, 9, 7, null, null, 1000000m, null, null));
+            var error = ControladoresTests.ErrorConServiciosDelPortal(() => new CFEEmitidosController().GetCfeEmitidosInicialByNumber(10, 1011, "A", 1, 9, 7, null, null, 1000000m, null, null));
             Assert.Contains("CfeEmitido.GetWithFilterByNumberFirst", error.StackTrace);
             var filtro = (CfeEmitidoFilterByNumber)sesion["CfeEmitidoFilter"];
             Assert.True(filtro.Cobranza);
@@ -82,9 +60,9 @@ namespace UcfeSuite.Tests.Portal
         [Fact]
         public void DetalleSinServidorRespondeNoEncontrado()
         {
-            ConSesion();
+            ControladoresTests.ConSesion();
             var controlador = new CFEEmitidosController { Request = new HttpRequestMessage() };
-            var error = ErrorConServiciosDelPortal(() => controlador.GetCfeEmitido(5));
+            var error = ControladoresTests.ErrorConServiciosDelPortal(() => controlador.GetCfeEmitido(5));
             Assert.Equal(HttpStatusCode.NotFound, Assert.IsType<HttpResponseException>(error).Response.StatusCode);
         }
     }

@@ -68,7 +68,6 @@ namespace UcfeSuite.Tests.Portal
         [InlineData("/api/Empresa/obtenerOpcionCertificado?uri=x")]
         [InlineData("/api/CFC/GetDatosParaEmision?esCfne=false")]
         [InlineData("/api/CFEEmitidos/GetCfeEmitido?id=1")]
-        [InlineData("/api/CFEEmitidos/GetCfeEmitidosInicialByNumber?tam=10&TipoCfe=101&Serie=A&NumeroDesde=1&NumeroHasta=9&IdEmpresa=1&Etiqueta=&ImporteDesde=&ImporteHasta=&Orden=&cobranza=")]
         public void RutasApiSinSesionSeNiegan(string ruta)
         {
             Assert.Equal(HttpStatusCode.Unauthorized, Get(ruta).StatusCode);

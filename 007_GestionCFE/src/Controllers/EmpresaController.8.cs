@@ -254,7 +254,7 @@ namespace GestionCFE.Controllers
 
             Logger.Instance.Log(LogType.Info, string.Format("Dto_EmpresaRUT recibido desde cliente: {0}", usuarioLogueado.Login));
 
-            var empresa = BelreVex.Cfe.Common.Entities.Empresa.Get((int)HttpContext.Current.Session["EmpresaId"]);
+            var empresa = BelreVex.Cfe.Common.Entities.Empresa.Get((int)HttpContext.Current.Session[BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa]);
 
             // The delivery date and signer identity are set on the server and replace whatever the
             // client sent, before the declaration is signed.
@@ -307,7 +307,7 @@ namespace GestionCFE.Controllers
         [Authorize]
         public void ActivarDesactivarListaPrecios(WrapperListaPrecios wrapper)
         {
-            var empresa = BelreVex.Cfe.Common.Entities.Empresa.Get((int)HttpContext.Current.Session["EmpresaId"]);
+            var empresa = BelreVex.Cfe.Common.Entities.Empresa.Get((int)HttpContext.Current.Session[BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa]);
             empresa.UpdateTieneListaPrecios(wrapper.activar, wrapper.idListaPreciosMantener);
             // The session flag mirrors the new price-list state, so later requests in this session
             // see the change without reloading the company.
@@ -321,7 +321,7 @@ namespace GestionCFE.Controllers
         {
             var oNew = new EmpresaSucursalesLogo();
 
-            int idEmpresa = (int)HttpContext.Current.Session["EmpresaId"];
+            int idEmpresa = (int)HttpContext.Current.Session[BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa];
 
             var empresa = BelreVex.Cfe.Common.Entities.Empresa.Get(idEmpresa);
             oNew.idEmpresa = idEmpresa;

@@ -84,9 +84,10 @@ namespace BelreVex.Cfe.Common.Entities
 
         #endregion
 
-        #region Datos de la grilla que la entidad no trae
+        /// <summary>The grid's name for EtiquetaCfeEmitidos.</summary>
+        public List<EtiquetaDeCfeEmitido> EtiquetasCfe { get { return EtiquetaCfeEmitidos; } }
 
-        public List<EtiquetaDeCfeEmitido> EtiquetasCfe { get; set; }
+        #region Datos de la grilla que la entidad no trae
 
         public decimal? Tasa { get; set; }
 

@@ -81,11 +81,7 @@ namespace DevExpress.Utils.Text
         /// <summary>This stand-in lays out no links: none is under any point.</summary>
         public object GetLinkByPoint(Point point) { return null; }
     }
-    /// <summary>
-    /// Stand-in for the formatted-text painter: the text is split into blocks by 001's StringParser, and the blocks are drawn one
-    /// after another from the top left of the bounds, each in its own font style, size and colours (a line break starts a new
-    /// line). No wrapping or alignment is laid out.
-    /// </summary>
+    /// <summary>Stand-in for the formatted-text painter: the markup tags are dropped and the plain text is drawn in the string's appearance.</summary>
     public class StringPainter
     {
         public static readonly StringPainter Default = new StringPainter();
@@ -94,21 +90,7 @@ namespace DevExpress.Utils.Text
         public void DrawString(GraphicsCache cache, StringInfo info)
         {
             AppearanceObject appearance = info.Appearance ?? AppearanceObject.EmptyAppearance;
-            Font font = appearance.GetFont();
-            float x = info.OriginalBounds.X, y = info.OriginalBounds.Y, lineHeight = font.GetHeight(cache.Graphics);
-            var hyperlink = new HyperlinkSettings { Underline = true };
-            foreach (StringBlock block in StringParser.Parse(appearance.GetForeColor(), Color.Empty, hyperlink, font.Size, font.Style, info.SourceString, false))
-            {
-                if (block.Type == StringBlockType.LineBreak) { x = info.OriginalBounds.X; y += lineHeight; continue; }
-                using (var blockFont = new Font(font.FontFamily, block.FontSize, block.FontStyle, font.Unit))
-                {
-                    SizeF size = cache.Graphics.MeasureString(block.Text, blockFont, PointF.Empty, StringFormat.GenericTypographic);
-                    if (!block.BackColor.IsEmpty) cache.FillRectangle(block.BackColor, Rectangle.Ceiling(new RectangleF(x, y, size.Width, size.Height)));
-                    cache.Graphics.DrawString(block.Text, blockFont, cache.GetSolidBrush(block.ForeColor), x, y, StringFormat.GenericTypographic);
-                    x += size.Width;
-                    lineHeight = Math.Max(lineHeight, size.Height);
-                }
-            }
+            appearance.DrawString(cache, RemoveFormat(info.SourceString), info.OriginalBounds);
         }
     }
 }

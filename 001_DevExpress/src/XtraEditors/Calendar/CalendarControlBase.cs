@@ -99,7 +99,6 @@ namespace DevExpress.XtraEditors.Controls {
 					finally { SelectedRanges.EndUpdate(); }
 				}
 				RaiseEventHandler(editValueChanged);
-				RaiseEventHandler(dateTimeChanged);
 			}
 			UpdateStartDate();
 			OnStartDateChanged();
@@ -117,11 +116,9 @@ namespace DevExpress.XtraEditors.Controls {
 			OnDateTimeCommit(DateTime);
 		}
 		protected virtual DateTime ChangeSelectedDay(DateTime value) { return value; }
-		static readonly object dateTimeCommit = new object(), editValueChanged = new object(), dateTimeChanged = new object(), selectionChanged = new object();
+		static readonly object dateTimeCommit = new object(), editValueChanged = new object();
 		public event EventHandler DateTimeCommit { add { Events.AddHandler(dateTimeCommit, value); } remove { Events.RemoveHandler(dateTimeCommit, value); } }
 		public event EventHandler EditValueChanged { add { Events.AddHandler(editValueChanged, value); } remove { Events.RemoveHandler(editValueChanged, value); } }
-		public event EventHandler DateTimeChanged { add { Events.AddHandler(dateTimeChanged, value); } remove { Events.RemoveHandler(dateTimeChanged, value); } }
-		public event EventHandler SelectionChanged { add { Events.AddHandler(selectionChanged, value); } remove { Events.RemoveHandler(selectionChanged, value); } }
 		protected virtual void OnDateTimeCommit(DateTime value) { RaiseEventHandler(dateTimeCommit); }
 		void RaiseEventHandler(object key) {
 			EventHandler h = Events[key] as EventHandler;
@@ -275,7 +272,6 @@ namespace DevExpress.XtraEditors.Controls {
 		void IDateRangeCollectionOwner.OnSelectionChanged() {
 			ViewInfo.UpdateCellStates();
 			Invalidate();
-			RaiseEventHandler(selectionChanged);
 		}
 		#endregion
 

@@ -10,11 +10,6 @@ using BelreVex.Cfe.Core.DgiWebServices;
 namespace BelreVex.Cfe.Core.DgiActualizacionDatos
 {
     [GeneratedCode("System.ServiceModel", "4.0.0.0")]
-    public interface WS_eFacSolicitudSoapPortChannel : WS_eFacSolicitudSoapPort, IClientChannel
-    {
-    }
-
-    [GeneratedCode("System.ServiceModel", "4.0.0.0")]
     [MessageContract(WrapperName = "WS_eFacSolicitud.EFACSOLACTUALIZARCONTACTO", WrapperNamespace = "http://dgi.gub.uy", IsWrapped = true)]
     [DebuggerStepThrough]
     [EditorBrowsable(EditorBrowsableState.Advanced)]

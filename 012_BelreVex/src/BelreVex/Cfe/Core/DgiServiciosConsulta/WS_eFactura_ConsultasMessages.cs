@@ -29,10 +29,6 @@ namespace BelreVex.Cfe.Core.DgiServiciosConsulta
     [XmlType(Namespace = "http://dgi.gub.uy")]
     public class ConsultaRUCEmisores
     {
-        /// <summary>
-        /// The issuers that changed since this moment are listed.
-        /// </summary>
-        public System.DateTime FechaDesde { get; set; }
     }
 
     [GeneratedCode("System.Xml", "4.8.4084.0")]

@@ -1,4 +1,4 @@
-// The parts of the DevExpress editor core that 001's month popup editor (MonthPopupEdit and its repository item) and the
+// Stand-in for the parts of the DevExpress editor core that 001's month popup editor (MonthPopupEdit and its repository item) and the
 // calendar's month list call, written from their callers: repository items with batched property changes, the editor
 // registry, a popup editor whose popup is a borderless window, and the activator that opens an editor's popup over
 // another control. The popup's content comes from the editor (CreatePopupControl); the month list's own popup form is

@@ -1,4 +1,4 @@
-// Pieces of the DevExpress WinForms core that 001's calendar files call and no file holds, written from their callers:
+// Stand-in for the pieces of the DevExpress WinForms core that 001's calendar files call and no file holds, written from their callers:
 // the look-and-feel button backgrounds (flat, 3D, ultra flat), drawing a skin element rotated or flipped, and the
 // resource localizer base (it reads strings from a ResourceManager; the editors' own table of default strings is in no
 // file, so a string missing from the resources is returned as its id's name).
