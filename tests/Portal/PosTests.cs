@@ -23,18 +23,9 @@ namespace UcfeSuite.Tests.Portal
 
         static HttpSessionState ConSesion()
         {
-            HttpContext.Current = null;
-            Assert.NotNull(Cylarix.GestionUcfe.Logging.Logger.Instance);
-            var contexto = new HttpContext(new HttpRequest("", "http://127.0.0.1/", ""), new HttpResponse(new StringWriter()));
-            var valores = new SessionStateItemCollection();
-            var usuario = new Usuario { Login = "prueba", Tipo = TipoUsuario.AdministradorDeEmpresa };
-            valores[Constants.SessionUsuario] = usuario;
-            valores["UsuarioIniciado"] = usuario;
-            var sesion = new HttpSessionStateContainer("prueba", valores, new HttpStaticObjectsCollection(),
-                20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
-            SessionStateUtility.AddHttpSessionStateToContext(contexto, sesion);
-            HttpContext.Current = contexto;
-            return contexto.Session;
+            var sesion = ControladoresTests.ConSesion(TipoUsuario.AdministradorDeEmpresa);
+            sesion["UsuarioIniciado"] = sesion[Constants.SessionUsuario];
+            return sesion;
         }
 
         [Fact]
