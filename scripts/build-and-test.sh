@@ -3,7 +3,6 @@
 # xunit tests under Mono, inside Xvfb.
 set -euo pipefail
 cd "$(dirname "$0")/.."
-export MONO_IOMAP=all
 dotnet build UcfeSuite.sln -m
 for s in scripts/services/*.sh; do [ -e "$s" ] && bash "$s"; done
 xvfb-run -a dotnet test tests/UcfeSuite.Tests.csproj --no-build

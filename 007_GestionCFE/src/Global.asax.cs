@@ -40,6 +40,9 @@ namespace GestionCFE
             // The indicators dashboard: its storage and its routes, served by IndicadoresController.
             DevExpress.DashboardWeb.DashboardConfigurator.Default.SetDashboardStorage(new GestionCFE.Controllers.MyDashboardInMemoryStorage());
             DevExpress.DashboardWeb.Mvc.RouteCollectionExtension.MapDashboardRoute(RouteTable.Routes, "dashboardControl", "Indicadores");
+            // Content/homePanel is also the folder of the script it serves, and routing leaves an
+            // existing folder to the file handler: the themed script answers here.
+            RouteTable.Routes.MapRoute("homePanel", "Content/homePanel.js", new { controller = "Content", action = "homePanel" });
             RouteTable.Routes.MapRoute("Default", "{controller}/{action}/{id}",
                 new { controller = "Usuario", action = "Login", id = UrlParameter.Optional });
         }

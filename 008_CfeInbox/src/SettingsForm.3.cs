@@ -308,7 +308,9 @@ namespace CfeInbox
     /// </summary>
     private void CheckPasswordAndNotify(object sender, EventArgs e)
     {
-      string password = settingsContext.GetPassword(AppConfig.Settings.ConnectionString);
+      // A database that cannot answer counts as one with no password stored: the form opens.
+      string password = null;
+      try { password = settingsContext.GetPassword(AppConfig.Settings.ConnectionString); } catch (Exception) { }
       if (!string.IsNullOrEmpty(password))
       {
         // The stored value is transformed before the comparison, so the dialog input is compared

@@ -29,7 +29,7 @@ namespace Cylarix.LibUcfe
                     try
                     {
                         string path = AppDomain.CurrentDomain.BaseDirectory;
-                        if (!path.EndsWith("\\")) path += "\\";
+                        if (!path.EndsWith(Path.DirectorySeparatorChar.ToString())) path += Path.DirectorySeparatorChar;
                         _rootPath = path;
                     }
                     catch
@@ -45,12 +45,12 @@ namespace Cylarix.LibUcfe
 
         internal static string GetSettingsPath()
         {
-            return string.Format("{0}\\LibUcfeSettings.config", RootPath);
+            return Path.Combine(RootPath, "LibUcfeSettings.config");
         }
 
         private static string GetSettingsHashPath()
         {
-            return string.Format("{0}\\LibUcfeSettings.hash", RootPath);
+            return Path.Combine(RootPath, "LibUcfeSettings.hash");
         }
 
         private static void InvalidSettingsHash()

@@ -2,59 +2,73 @@
 -- stored procedures (the channel's default ReadStoredProcedureName and WriteStoredProcedureName).
 -- A client inserts requests into TrxChannelRequest; the read procedure hands out the oldest one not
 -- read yet, one row per call; the write procedure stores each response in TrxChannelResponse.
--- Column names are the database parameter names that a MessageToDatabaseSink maps to fields.
+-- Column names are the database parameter names that LibUcfeService's MySQL inbox (008
+-- CfeMessageHandler.CreateMySqlChannel) maps to the message: pCfeType the message type, the others
+-- the ISO 8583 fields (pPan field 2, the UUID; pStan field 11, the request id; ...).
 
 CREATE TABLE IF NOT EXISTS TrxChannelRequest (
   Id INT AUTO_INCREMENT PRIMARY KEY,
-  TipoMsj INT NOT NULL,
-  UUID VARCHAR(36) NULL,
-  TipoCfe VARCHAR(3) NULL,
-  Serie VARCHAR(2) NULL,
-  NumeroCfe VARCHAR(7) NULL,
-  IdReq VARCHAR(20) NULL,
-  FechaReq VARCHAR(8) NULL,
-  HoraReq VARCHAR(6) NULL,
-  CodTerminal VARCHAR(20) NULL,
-  CodComercio VARCHAR(20) NULL,
-  RutEmisor VARCHAR(12) NULL,
-  Impresora VARCHAR(100) NULL,
-  EmailEnvioPdfReceptor VARCHAR(200) NULL,
-  Adenda TEXT NULL,
-  Xml LONGTEXT NULL,
+  pCfeType INT NOT NULL,
+  pPan VARCHAR(36) NULL,
+  pProcessingCode VARCHAR(6) NULL,
+  pTransactionAmount VARCHAR(20) NULL,
+  pAmountSettlement VARCHAR(20) NULL,
+  pStan VARCHAR(20) NULL,
+  pTime VARCHAR(6) NULL,
+  pDate VARCHAR(8) NULL,
+  pResponseCode VARCHAR(3) NULL,
+  pReferenceCode VARCHAR(20) NULL,
+  pTerminalId VARCHAR(20) NULL,
+  pMerchantId VARCHAR(20) NULL,
+  pLocationName TEXT NULL,
+  pAdditionalResponseData TEXT NULL,
+  pTrackII TEXT NULL,
+  pServicePaymentData46 TEXT NULL,
+  pAdditionalData TEXT NULL,
+  pAdditionalPrivateData TEXT NULL,
+  pCurrency VARCHAR(3) NULL,
+  pExtRefField50 TEXT NULL,
+  pPin LONGBLOB NULL,
+  pSecurity TEXT NULL,
+  pExtraAmounts TEXT NULL,
+  pCurrencySettlement TEXT NULL,
+  pSenderName TEXT NULL,
+  pPos LONGTEXT NULL,
+  pDataIds TEXT NULL,
+  pAdditionalNationalData TEXT NULL,
   Leido DATETIME NULL
 );
 
 CREATE TABLE IF NOT EXISTS TrxChannelResponse (
   Id INT AUTO_INCREMENT PRIMARY KEY,
-  IdReq VARCHAR(20) NULL,
-  TipoMsj INT NULL,
-  TipoCfe VARCHAR(3) NULL,
-  Serie VARCHAR(2) NULL,
-  FechaReq VARCHAR(8) NULL,
-  HoraReq VARCHAR(6) NULL,
-  CodRta VARCHAR(3) NULL,
-  MensajeRta TEXT NULL,
-  CodTerminal VARCHAR(20) NULL,
-  CodComercio VARCHAR(20) NULL,
-  IdCae VARCHAR(20) NULL,
-  CaeNroDesde VARCHAR(10) NULL,
-  CaeNroHasta VARCHAR(10) NULL,
-  VencimientoCae VARCHAR(10) NULL,
-  RangoDesde VARCHAR(10) NULL,
-  RangoHasta VARCHAR(10) NULL,
-  UUID VARCHAR(36) NULL,
-  NumeroCfe VARCHAR(7) NULL,
-  Xml LONGTEXT NULL,
-  DatosQR TEXT NULL,
-  ImagenQR LONGBLOB NULL,
-  CodigoSeguridad VARCHAR(10) NULL,
-  RutEmisor VARCHAR(12) NULL,
-  FechaHoraRta VARCHAR(30) NULL,
-  EstadoSituacion TEXT NULL,
-  Impresora VARCHAR(100) NULL,
-  RechCom TEXT NULL,
-  EmailEnvioPdfReceptor VARCHAR(200) NULL,
-  Adenda TEXT NULL
+  pCfeType INT NULL,
+  pPan VARCHAR(36) NULL,
+  pProcessingCode VARCHAR(6) NULL,
+  pTransactionAmount VARCHAR(20) NULL,
+  pAmountSettlement VARCHAR(20) NULL,
+  pStan VARCHAR(20) NULL,
+  pTime VARCHAR(6) NULL,
+  pDate VARCHAR(8) NULL,
+  pResponseCode VARCHAR(3) NULL,
+  pReferenceCode VARCHAR(20) NULL,
+  pTerminalId VARCHAR(20) NULL,
+  pMerchantId VARCHAR(20) NULL,
+  pLocationName TEXT NULL,
+  pAdditionalResponseData TEXT NULL,
+  pTrackII TEXT NULL,
+  pServicePaymentData46 TEXT NULL,
+  pAdditionalData TEXT NULL,
+  pAdditionalPrivateData TEXT NULL,
+  pCurrency VARCHAR(3) NULL,
+  pExtRefField50 TEXT NULL,
+  pPin LONGBLOB NULL,
+  pSecurity TEXT NULL,
+  pExtraAmounts TEXT NULL,
+  pCurrencySettlement TEXT NULL,
+  pSenderName TEXT NULL,
+  pPos LONGTEXT NULL,
+  pDataIds TEXT NULL,
+  pAdditionalNationalData TEXT NULL
 );
 
 DELIMITER //
@@ -64,29 +78,35 @@ BEGIN
   DECLARE vId INT DEFAULT NULL;
   SELECT Id INTO vId FROM TrxChannelRequest WHERE Leido IS NULL ORDER BY Id LIMIT 1 FOR UPDATE;
   UPDATE TrxChannelRequest SET Leido = NOW() WHERE Id = vId;
-  SELECT TipoMsj, UUID, TipoCfe, Serie, NumeroCfe, IdReq, FechaReq, HoraReq, CodTerminal, CodComercio,
-         RutEmisor, Impresora, EmailEnvioPdfReceptor, Adenda, Xml
+  SELECT pCfeType, pPan, pProcessingCode, pTransactionAmount, pAmountSettlement, pStan, pTime,
+         pDate, pResponseCode, pReferenceCode, pTerminalId, pMerchantId, pLocationName,
+         pAdditionalResponseData, pTrackII, pServicePaymentData46, pAdditionalData,
+         pAdditionalPrivateData, pCurrency, pExtRefField50, pPin, pSecurity, pExtraAmounts,
+         pCurrencySettlement, pSenderName, pPos, pDataIds, pAdditionalNationalData
     FROM TrxChannelRequest WHERE Id = vId;
 END//
 
 CREATE OR REPLACE PROCEDURE TrxChannelWriteMessage(
-  IN _IdReq VARCHAR(20), IN _TipoMsj INT, IN _TipoCfe VARCHAR(3), IN _Serie VARCHAR(2),
-  IN _FechaReq VARCHAR(8), IN _HoraReq VARCHAR(6), IN _CodRta VARCHAR(3), IN _MensajeRta TEXT,
-  IN _CodTerminal VARCHAR(20), IN _CodComercio VARCHAR(20), IN _IdCae VARCHAR(20),
-  IN _CaeNroDesde VARCHAR(10), IN _CaeNroHasta VARCHAR(10), IN _VencimientoCae VARCHAR(10),
-  IN _RangoDesde VARCHAR(10), IN _RangoHasta VARCHAR(10), IN _UUID VARCHAR(36), IN _NumeroCfe VARCHAR(7),
-  IN _Xml LONGTEXT, IN _DatosQR TEXT, IN _ImagenQR LONGBLOB, IN _CodigoSeguridad VARCHAR(10),
-  IN _RutEmisor VARCHAR(12), IN _FechaHoraRta VARCHAR(30), IN _EstadoSituacion TEXT,
-  IN _Impresora VARCHAR(100), IN _RechCom TEXT, IN _EmailEnvioPdfReceptor VARCHAR(200), IN _Adenda TEXT)
+  IN _pCfeType INT, IN _pPan VARCHAR(36), IN _pProcessingCode VARCHAR(6),
+  IN _pTransactionAmount VARCHAR(20), IN _pAmountSettlement VARCHAR(20), IN _pStan VARCHAR(20),
+  IN _pTime VARCHAR(6), IN _pDate VARCHAR(8), IN _pResponseCode VARCHAR(3),
+  IN _pReferenceCode VARCHAR(20), IN _pTerminalId VARCHAR(20), IN _pMerchantId VARCHAR(20),
+  IN _pLocationName TEXT, IN _pAdditionalResponseData TEXT, IN _pTrackII TEXT,
+  IN _pServicePaymentData46 TEXT, IN _pAdditionalData TEXT, IN _pAdditionalPrivateData TEXT,
+  IN _pCurrency VARCHAR(3), IN _pExtRefField50 TEXT, IN _pPin LONGBLOB, IN _pSecurity TEXT,
+  IN _pExtraAmounts TEXT, IN _pCurrencySettlement TEXT, IN _pSenderName TEXT, IN _pPos LONGTEXT,
+  IN _pDataIds TEXT, IN _pAdditionalNationalData TEXT)
 BEGIN
-  INSERT INTO TrxChannelResponse (IdReq, TipoMsj, TipoCfe, Serie, FechaReq, HoraReq, CodRta, MensajeRta,
-    CodTerminal, CodComercio, IdCae, CaeNroDesde, CaeNroHasta, VencimientoCae, RangoDesde, RangoHasta, UUID,
-    NumeroCfe, Xml, DatosQR, ImagenQR, CodigoSeguridad, RutEmisor, FechaHoraRta, EstadoSituacion, Impresora,
-    RechCom, EmailEnvioPdfReceptor, Adenda)
-  VALUES (_IdReq, _TipoMsj, _TipoCfe, _Serie, _FechaReq, _HoraReq, _CodRta, _MensajeRta,
-    _CodTerminal, _CodComercio, _IdCae, _CaeNroDesde, _CaeNroHasta, _VencimientoCae, _RangoDesde, _RangoHasta, _UUID,
-    _NumeroCfe, _Xml, _DatosQR, _ImagenQR, _CodigoSeguridad, _RutEmisor, _FechaHoraRta, _EstadoSituacion, _Impresora,
-    _RechCom, _EmailEnvioPdfReceptor, _Adenda);
+  INSERT INTO TrxChannelResponse (pCfeType, pPan, pProcessingCode, pTransactionAmount, pAmountSettlement, pStan, pTime, pDate,
+    pResponseCode, pReferenceCode, pTerminalId, pMerchantId, pLocationName,
+    pAdditionalResponseData, pTrackII, pServicePaymentData46, pAdditionalData,
+    pAdditionalPrivateData, pCurrency, pExtRefField50, pPin, pSecurity, pExtraAmounts,
+    pCurrencySettlement, pSenderName, pPos, pDataIds, pAdditionalNationalData)
+  VALUES (_pCfeType, _pPan, _pProcessingCode, _pTransactionAmount, _pAmountSettlement, _pStan, _pTime,
+    _pDate, _pResponseCode, _pReferenceCode, _pTerminalId, _pMerchantId, _pLocationName,
+    _pAdditionalResponseData, _pTrackII, _pServicePaymentData46, _pAdditionalData,
+    _pAdditionalPrivateData, _pCurrency, _pExtRefField50, _pPin, _pSecurity, _pExtraAmounts,
+    _pCurrencySettlement, _pSenderName, _pPos, _pDataIds, _pAdditionalNationalData);
 END//
 
 DELIMITER ;

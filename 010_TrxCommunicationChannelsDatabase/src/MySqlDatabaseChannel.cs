@@ -12,11 +12,12 @@ namespace Trx.Communication.Channels.Database
     {
         /// <summary>
         /// Field names that always reach the write procedure; one missing from a message is sent as
-        /// DBNull.
+        /// DBNull. They are the parameter names LibUcfeService's MySQL inbox maps the message to.
         /// </summary>
-        private string[] OutputParameters = new[] { "IdReq", "TipoMsj", "TipoCfe", "Serie", "FechaReq", "HoraReq", "CodRta", "MensajeRta", "CodTerminal", "CodComercio",
-            "IdCae", "CaeNroDesde", "CaeNroHasta", "VencimientoCae", "RangoDesde", "RangoHasta", "UUID", "NumeroCfe", "Xml", "DatosQR", "ImagenQR", "CodigoSeguridad",
-            "RutEmisor", "FechaHoraRta", "EstadoSituacion", "Impresora", "RechCom", "EmailEnvioPdfReceptor", "Adenda" };
+        private string[] OutputParameters = new[] { "pCfeType", "pPan", "pProcessingCode", "pTransactionAmount", "pAmountSettlement", "pStan", "pTime", "pDate",
+            "pResponseCode", "pReferenceCode", "pTerminalId", "pMerchantId", "pLocationName", "pAdditionalResponseData", "pTrackII", "pServicePaymentData46",
+            "pAdditionalData", "pAdditionalPrivateData", "pCurrency", "pExtRefField50", "pPin", "pSecurity", "pExtraAmounts", "pCurrencySettlement",
+            "pSenderName", "pPos", "pDataIds", "pAdditionalNationalData" };
 
         public MySqlDatabaseChannel(Pipeline pipeline) : base(pipeline)
         {

@@ -116,16 +116,22 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             {
                 case DocType.NIE:
                     return "NIE";
+                case DocType.Item2:
                 case DocType.RUC:
                     return "RUC";
+                case DocType.Item3:
                 case DocType.CI:
                     return "CI";
+                case DocType.Item4:
                 case DocType.Otro:
                     return "Otro";
+                case DocType.Item5:
                 case DocType.Pasaporte:
                     return "Pasaporte";
+                case DocType.Item6:
                 case DocType.DNI:
                     return "DNI";
+                case DocType.Item7:
                 case DocType.NIFE:
                     return "NIFE";
                 default://no deberia pasar por aca
@@ -139,16 +145,22 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             {
                 case DocTypemasNIE.NIE:
                     return "NIE";
+                case DocTypemasNIE.Item2:
                 case DocTypemasNIE.RUC:
                     return "RUC";
+                case DocTypemasNIE.Item3:
                 case DocTypemasNIE.CI:
                     return "CI";
+                case DocTypemasNIE.Item4:
                 case DocTypemasNIE.Otro:
                     return "Otro";
+                case DocTypemasNIE.Item5:
                 case DocTypemasNIE.Pasaporte:
                     return "Pasaporte";
+                case DocTypemasNIE.Item6:
                 case DocTypemasNIE.DNI:
                     return "DNI";
+                case DocTypemasNIE.Item7:
                 case DocTypemasNIE.NIFE:
                     return "NIFE";
                 default://no deberia pasar por aca

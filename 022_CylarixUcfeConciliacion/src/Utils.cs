@@ -46,12 +46,12 @@ namespace Cylarix.UcfeConciliacion
                 {
                     // Absolute difference, for example |100.00 - 100.004| = 0.004. That matches
                     // when ToleranciaMonto is 0.01, because the comparison is strictly less-than.
-                    var result = decimal.Parse(value1.ToString()) - decimal.Parse(value2.ToString());
+                    var result = Convert.ToDecimal(value1) - Convert.ToDecimal(value2);
                     if (result < 0)
                         result *= -1;
-                    // ToleranciaMonto has '.' turned into ',' and is parsed with the current
-                    // culture, so the result depends on that culture's decimal separator.
-                    return result < decimal.Parse(GetConfigValue("ToleranciaMonto").ToString().Replace('.', ','));
+                    // ToleranciaMonto is read with '.' as the decimal separator (',' is taken as '.'),
+                    // whatever the current culture.
+                    return result < decimal.Parse(GetConfigValue("ToleranciaMonto").ToString().Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else
                     res = false;

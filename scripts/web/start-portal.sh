@@ -29,6 +29,7 @@ http {
   scgi_temp_path $RUN/tmp;
   server {
     listen 127.0.0.1:$PORT;
+    underscores_in_headers on;
     location / {
       include /etc/nginx/fastcgi_params;
       fastcgi_param PATH_INFO "";

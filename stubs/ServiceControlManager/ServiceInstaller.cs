@@ -1,6 +1,6 @@
 // Stand-in for System.ServiceProcess.ServiceInstaller and System.Configuration.Install.InstallContext
 // (Mono implements neither Uninstall nor a null command line). Uninstalling a service of the
-// stand-in service control manager (see ServiceController.cs) removes its lock file.
+// stand-in service control manager (see ServiceController.cs) removes its record and lock file.
 using System;
 using System.Collections;
 using System.IO;
@@ -33,10 +33,12 @@ namespace ServiceControlManager
         public void Uninstall(IDictionary savedState)
         {
             string lockFile = ServiceController.GetLockFile(ServiceName);
-            if (string.IsNullOrEmpty(ServiceName) || !File.Exists(lockFile))
+            string record = ServiceController.GetRecordFile(ServiceName);
+            if (string.IsNullOrEmpty(ServiceName) || !File.Exists(lockFile) && !File.Exists(record))
                 throw new InvalidOperationException($"The specified service {ServiceName} does not exist as an installed service.");
             Context.LogMessage($"Service {ServiceName} is being removed from the system...");
             File.Delete(lockFile);
+            File.Delete(record);
             Context.LogMessage($"Service {ServiceName} was successfully removed from the system.");
         }
     }

@@ -8,13 +8,15 @@ using System.Text;
 using System.Threading;
 using System.Xml.Serialization;
 using Cylarix.LibUcfe;
+using MySqlConnector;
 using Xunit;
 
 namespace UcfeSuite.Tests.Cfeinbox
 {
     /// <summary>
     /// Runs LibUcfeService.exe in the console (`/c`) as its user starts it, with its settings file in
-    /// a scratch folder (UCFE_DATA), the TCP inbox on a free local port and the file inbox enabled.
+    /// a scratch folder (UCFE_DATA), the TCP inbox on a free local port, the file inbox enabled and
+    /// the MySQL inbox on the ucfe_test database of scripts/services/mariadb.sh.
     /// </summary>
     public sealed class LibUcfeServiceFixture : IDisposable
     {
@@ -26,7 +28,7 @@ namespace UcfeSuite.Tests.Cfeinbox
 
         public LibUcfeServiceFixture()
         {
-            EscribirSettings(Carpeta, Puerto, UrlWs);
+            EscribirSettings(Carpeta, Puerto, UrlWs, MySql);
             var inicio = new ProcessStartInfo("mono", "\"" + Exe + "\" /c")
             {
                 WorkingDirectory = Carpeta,
@@ -46,10 +48,12 @@ namespace UcfeSuite.Tests.Cfeinbox
             Assert.True(iniciado.WaitOne(60000), "LibUcfeService did not start: " + Salida);
         }
 
+        public const string MySql = "Server=127.0.0.1;Database=ucfe_test;User ID=ucfe;Password=ucfe";
+
         public static string Exe => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LibUcfeService.exe");
 
         /// <summary>Settings of the service: TCP inbox on the port, terminal S1:T1, file inbox in the folder.</summary>
-        public static void EscribirSettings(string carpeta, int puerto, string urlWs = null)
+        public static void EscribirSettings(string carpeta, int puerto, string urlWs = null, string mySql = null)
         {
             Directory.CreateDirectory(carpeta);
             var settings = new LibUcfeSettings
@@ -63,6 +67,9 @@ namespace UcfeSuite.Tests.Cfeinbox
             settings.EnableFileInbox = true;
             settings.EnableWsInbox = urlWs != null;
             if (urlWs != null) settings.WsInboxUrl = urlWs;
+            settings.EnableMySqlInbox = mySql != null;
+            if (mySql != null) settings.MySqlInboxConnectionString = mySql;
+            settings.MySqlInboxDatabaseReadPollInMs = 200;
             using (var stream = File.Create(Path.Combine(carpeta, "LibUcfeSettings.config")))
                 new XmlSerializer(typeof(LibUcfeSettings)).Serialize(stream, settings);
         }
@@ -120,6 +127,7 @@ namespace UcfeSuite.Tests.Cfeinbox
         }
     }
 
+    [Collection("ucfe_test")]
     public class LibUcfeServiceTests : IClassFixture<LibUcfeServiceFixture>
     {
         private readonly LibUcfeServiceFixture _fixture;
@@ -170,6 +178,25 @@ namespace UcfeSuite.Tests.Cfeinbox
                 string respuesta = cliente.UploadString(_fixture.UrlWs, "<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Body><Invoke xmlns=\"http://www.vendor.example/ucfe/inbox/webservice\"><req/></Invoke></s:Body></s:Envelope>");
 
                 Assert.Contains("ErrorCode>500<", respuesta);
+            }
+        }
+
+        [Fact]
+        public void MySqlInboxAnswersARequestRowWithItsUuidAndIdReq()
+        {
+            using (var conexion = new MySqlConnection(LibUcfeServiceFixture.MySql))
+            {
+                conexion.Open();
+                new MySqlCommand("DELETE FROM TrxChannelResponse; INSERT INTO TrxChannelRequest (pCfeType, pPan, pProcessingCode, pStan, pTerminalId, pMerchantId) " +
+                    "VALUES (360, '6f1d2c3b-0000-4000-8000-000000000001', '101', '4711', 'T1', 'S1')", conexion).ExecuteNonQuery();
+                object[] respuesta = null;
+                for (int i = 0; i < 60 && respuesta == null; i++)
+                    using (var lector = new MySqlCommand("SELECT pCfeType, pPan, pStan FROM TrxChannelResponse", conexion).ExecuteReader())
+                        if (lector.Read()) { respuesta = new object[3]; lector.GetValues(respuesta); }
+                        else Thread.Sleep(500);
+
+                Assert.True(respuesta != null, "no reply row: " + _fixture.Salida);
+                Assert.Equal(new object[] { 361, "6f1d2c3b-0000-4000-8000-000000000001", "4711" }, respuesta);
             }
         }
 

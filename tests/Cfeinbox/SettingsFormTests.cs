@@ -51,18 +51,14 @@ namespace UcfeSuite.Tests.Cfeinbox
             form.Controls.Find(control, true)[0].Text = text;
         }
 
-        [Fact]
-        public void SettingsWindowRefusesAnEmptyUcfeHostAndSavesAChangedOne()
+        /// <summary>Opens the window on these settings, as `/s` does, and runs the steps given on it.</summary>
+        private static void InWindow(string carpeta, LibUcfeSettings settings, Action<Form> steps)
         {
-            string carpeta = Path.Combine(Path.GetTempPath(), "cfeinbox-settings-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(carpeta);
-            var settings = new LibUcfeSettings { Terminals = "S1:T1", HostUcfe = "ucfe.antes", PuertoUcfe = 7001, ListeningPort = 7002, ServiceInstanceName = "LibUcfeServiceTest" };
             using (var stream = File.Create(Path.Combine(carpeta, "LibUcfeSettings.config")))
                 new XmlSerializer(typeof(LibUcfeSettings)).Serialize(stream, settings);
 
             Exception error = null;
-            List<string> refused = null, saved = null;
-            string hostAfterRefusal = null;
             var thread = new Thread(() =>
             {
                 try
@@ -77,13 +73,7 @@ namespace UcfeSuite.Tests.Cfeinbox
                         Application.ThreadException += (o, e) => error = e.Exception;
                         form.Show();
                         Application.DoEvents();
-                        Assert.Equal("ucfe.antes", form.Controls.Find("bufferTextBox", true)[0].Text);
-
-                        Set(form, "bufferTextBox", " ");
-                        refused = Click(form, "saveButton");
-                        hostAfterRefusal = Read(carpeta).HostUcfe;
-                        Set(form, "bufferTextBox", "ucfe.despues");
-                        saved = Click(form, "saveButton");
+                        steps(form);
                         form.Close();
                     }
                 }
@@ -96,6 +86,34 @@ namespace UcfeSuite.Tests.Cfeinbox
             thread.Start();
             Assert.True(thread.Join(60000), "the settings window did not close");
             Assert.True(error == null, error?.ToString());
+        }
+
+        [Fact]
+        public void SettingsWindowOpensWhenItsDatabaseCannotAnswer()
+        {
+            string carpeta = Path.Combine(Path.GetTempPath(), "cfeinbox-settings-" + Guid.NewGuid().ToString("N"));
+            bool visible = false;
+            InWindow(carpeta, new LibUcfeSettings { ConnectionString = "Server=127.0.0.1", ServiceInstanceName = "LibUcfeServiceTest" }, form => visible = form.Visible);
+            Assert.True(visible);
+            Directory.Delete(carpeta, true);
+        }
+
+        [Fact]
+        public void SettingsWindowRefusesAnEmptyUcfeHostAndSavesAChangedOne()
+        {
+            string carpeta = Path.Combine(Path.GetTempPath(), "cfeinbox-settings-" + Guid.NewGuid().ToString("N"));
+            var settings = new LibUcfeSettings { Terminals = "S1:T1", HostUcfe = "ucfe.antes", PuertoUcfe = 7001, ListeningPort = 7002, ServiceInstanceName = "LibUcfeServiceTest" };
+            List<string> refused = null, saved = null;
+            string hostAfterRefusal = null;
+            InWindow(carpeta, settings, form =>
+            {
+                Assert.Equal("ucfe.antes", form.Controls.Find("bufferTextBox", true)[0].Text);
+                Set(form, "bufferTextBox", " ");
+                refused = Click(form, "saveButton");
+                hostAfterRefusal = Read(carpeta).HostUcfe;
+                Set(form, "bufferTextBox", "ucfe.despues");
+                saved = Click(form, "saveButton");
+            });
 
             Assert.Contains(refused, m => m.Contains("Falta ingresar UCFE HOST"));
             Assert.Equal("ucfe.antes", hostAfterRefusal);

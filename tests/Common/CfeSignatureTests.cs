@@ -26,15 +26,15 @@ namespace UcfeSuite.Tests.Common
         /// Self-signed RSA certificate with its private key. Mono has no CertificateRequest, so it
         /// is built with Mono's own Mono.Security certificate builder, loaded by name.
         /// </summary>
-        internal static X509Certificate2 CertificadoDePrueba()
+        internal static X509Certificate2 CertificadoDePrueba(string sujeto = "CN=Firma de prueba")
         {
             var rsa = new RSACryptoServiceProvider(2048) { PersistKeyInCsp = false };
             var monoSecurity = Assembly.Load("Mono.Security, Version=4.0.0.0, Culture=neutral, PublicKeyToken=0738eb9f132ed756");
             var tipo = monoSecurity.GetType("Mono.Security.X509.X509CertificateBuilder", true);
             object builder = Activator.CreateInstance(tipo, (byte)3);
             tipo.GetProperty("SerialNumber").SetValue(builder, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 });
-            tipo.GetProperty("IssuerName").SetValue(builder, "CN=Firma de prueba");
-            tipo.GetProperty("SubjectName").SetValue(builder, "CN=Firma de prueba");
+            tipo.GetProperty("IssuerName").SetValue(builder, sujeto);
+            tipo.GetProperty("SubjectName").SetValue(builder, sujeto);
             tipo.GetProperty("NotBefore").SetValue(builder, DateTime.UtcNow.AddDays(-1));
             tipo.GetProperty("NotAfter").SetValue(builder, DateTime.UtcNow.AddDays(30));
             tipo.GetProperty("SubjectPublicKey").SetValue(builder, rsa);

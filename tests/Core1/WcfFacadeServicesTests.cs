@@ -71,6 +71,9 @@ namespace UcfeSuite.Tests.Core1
                 // ErrorHandlingBehavior maps it to the ApplicationFault its operations declare.
                 var fault = Assert.Throws<FaultException<ApplicationFault>>(() => Client<IEntityServices>(facade).GetCaja(1, null, false));
                 Assert.False(string.IsNullOrEmpty(fault.Detail.Message));
+                // The monitor service sends the same fault, which its contract declares.
+                fault = Assert.Throws<FaultException<ApplicationFault>>(() => Client<IMonitorServices>(facade).CantidadSobresEmitidosADgiEncolados());
+                Assert.False(string.IsNullOrEmpty(fault.Detail.Message));
             });
         }
 

@@ -5,6 +5,8 @@ using System.Net.Sockets;
 using System.Text;
 using BelreVex.Cfe.Common.Mail;
 using BelreVex.Cfe.Core.Mail;
+using BelreVex.Cfe.Core.Services;
+using BelreVex.Cfe.Dal;
 using Xunit;
 
 namespace UcfeSuite.Tests.Core2
@@ -13,6 +15,7 @@ namespace UcfeSuite.Tests.Core2
     /// Received mail (CFEs sent by other issuers) is read through BeePop3MailReader (MailBee
     /// stand-in, MailKit) from a local POP3 receiver.
     /// </summary>
+    [Collection("Core2 global settings")]
     public class MailReadTests
     {
         private const string Mensaje =
@@ -57,6 +60,23 @@ namespace UcfeSuite.Tests.Core2
             }
         }
 
+        /// <summary>A secret as the security service stores it (CryptoHelper's encryption).</summary>
+        private static string Secreto(string clave)
+        {
+            var factory = DalFactoryProvider.Factory;
+            DalFactoryProvider.Factory = factory ?? new DalStandIn.BaseDeDatosAlDia();
+            try
+            {
+                var secreto = new SecurityServices().EncryptPasswordPublicacionWeb(clave);
+                Assert.NotEqual(Convert.ToBase64String(Encoding.UTF8.GetBytes(clave)), secreto);
+                return secreto;
+            }
+            finally
+            {
+                DalFactoryProvider.Factory = factory;
+            }
+        }
+
         [Fact]
         public void XmlAttachmentOfAReceivedMailIsRead()
         {
@@ -72,7 +92,8 @@ namespace UcfeSuite.Tests.Core2
                         Host = "127.0.0.1",
                         Port = ((IPEndPoint)listener.LocalEndpoint).Port,
                         Username = "recepcion",
-                        EncryptedPassword = Convert.ToBase64String(Encoding.UTF8.GetBytes("secreto"))
+                        // Stored as the server encrypts it; the reader decrypts it to sign in.
+                        EncryptedPassword = Secreto("secreto")
                     });
                     Assert.True(conexion.Ok, conexion.ErrorDescription);
                     Assert.Equal(1, lector.GetInboxMessageCount());

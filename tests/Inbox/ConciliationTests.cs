@@ -25,7 +25,7 @@ namespace UcfeSuite.Tests.Inbox
             {
                 { "Cfe.ErpFolder", dir + "erp/" }, { "Cfe.UcfeFolder", dir + "ucfe/" }, { "Cfe.ResultsOkFolder", dir + "ok/" },
                 { "Cfe.ErrorFolder", dir + "error/" }, { "Cfe.ResultsFolder", dir + "results/" }, { "Cfe.ReportHeading", "ERP" },
-                { "MensajeError", "1" }, { "MensajeErrorCsv", "1" },
+                { "MensajeError", "1" }, { "MensajeErrorCsv", "1" }, { "ToleranciaMonto", "0.01" },
             };
             // Column of each field in the ERP lines: the same layout as the UCFE export.
             string[] columns = { "Emisor", "RucEmisor", "Tipo_CFE", "Serie", "Numero", "Anulado", "Fecha_Firma", "Tipo_Moneda", "Monto_No_Gravado", "Monto_Exportacion",
@@ -60,6 +60,16 @@ namespace UcfeSuite.Tests.Inbox
         }
 
         [Fact]
+        public void AnAmountDifferenceAboveTheToleranceIsReportedWhateverTheCulture()
+        {
+            File.WriteAllText(dir + "erp/monto.csv.txt", Line("A", "5", "20240115", "122.50") + "\n");
+            File.WriteAllText(dir + "ucfe/ucfe.txt", Line("A", "5", "2024-01-15 10:30:00") + "\n");
+
+            Assert.False(Run("monto.csv"));
+            Assert.Contains(";Datos que no concuerdan para el campo: Monto Total;122,00;122,50;FIN", File.ReadAllText(dir + "results/" + Rut + "_monto.csv"));
+        }
+
+        [Fact]
         public void MalformedErpLineIsReported()
         {
             File.WriteAllText(dir + "erp/mal.csv.txt", "sin|campos\n");
@@ -69,9 +79,9 @@ namespace UcfeSuite.Tests.Inbox
             Assert.True(File.Exists(dir + "error/" + Rut + "_mal.csv.txt"));
         }
 
-        private static string Line(string serie, string numero, string fecha)
+        private static string Line(string serie, string numero, string fecha, string total = "122.00")
         {
-            return string.Join("|", new[] { Rut, Rut, "101", serie, numero, "N", fecha, "UYU", "0", "0", "0", "0", "0", "100.00", "0", "0", "22.00", "0", "122.00", "0", "0" });
+            return string.Join("|", new[] { Rut, Rut, "101", serie, numero, "N", fecha, "UYU", "0", "0", "0", "0", "0", "100.00", "0", "0", "22.00", "0", total, "0", "0" });
         }
 
         /// <summary>
@@ -96,6 +106,8 @@ namespace UcfeSuite.Tests.Inbox
         {
             public bool Run(string archivo)
             {
+                // As under LANG=C.UTF-8.
+                System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
                 ServicesFactoryProvider.Factory = new FactoryStandIn((IEntityServices)new EntityServicesStandIn().GetTransparentProxy());
                 var parms = new Dictionary<string, string>
                 {

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
+using UcfeSuite.Tests.Cfeinbox;
 using Xunit;
 
 namespace UcfeSuite.Tests.Libucfe
@@ -13,10 +15,17 @@ namespace UcfeSuite.Tests.Libucfe
             using (var folder = new ProgramFolder("Eliminator.exe",
                 "<ServiceInstanceName>LibUcfeTest</ServiceInstanceName><EnablePrinting>true</EnablePrinting>"))
             {
-                // The services run under the stand-in service control manager: a process with its lock file.
+                // The client service runs under mono-service, its lock file in the temp folder of the
+                // stand-in service control manager; the printing services are processes with a lock file.
                 string temp = Directory.CreateDirectory(folder.File("tmp")).FullName;
-                var services = new List<Process>();
-                foreach (string name in new[] { "LibUcfeTest", "RenlaNor-1", "RenlaNor-2" })
+                string data = folder.File("data"), lockFile = Path.Combine(temp, "LibUcfeTest.lock");
+                LibUcfeServiceFixture.EscribirSettings(data, LibUcfeServiceFixture.PuertoLibre());
+                var start = new ProcessStartInfo("mono-service", $"-l:{lockFile} -d:{data} {LibUcfeServiceFixture.Exe}") { UseShellExecute = false };
+                start.EnvironmentVariables["UCFE_DATA"] = data;
+                Process.Start(start).WaitForExit();
+                for (int i = 0; i < 100 && !File.Exists(lockFile); i++) Thread.Sleep(200);
+                var services = new List<Process> { Process.GetProcessById(int.Parse(File.ReadAllText(lockFile))) };
+                foreach (string name in new[] { "RenlaNor-1", "RenlaNor-2" })
                 {
                     Process service = Process.Start(new ProcessStartInfo("sleep", "60") { UseShellExecute = false });
                     services.Add(service);
@@ -32,6 +41,7 @@ namespace UcfeSuite.Tests.Libucfe
                 Assert.Contains("Los servicios de Ucfe Cliente se han detenido", log);
                 Assert.Contains("Los servicios de impresión se han detenido", log);
                 Assert.DoesNotContain("ERROR", log);
+                Assert.DoesNotContain("no se ha encontrado", log);
                 Assert.Contains("Se ha completado el proceso.", output);
             }
         }

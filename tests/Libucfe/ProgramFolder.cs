@@ -31,7 +31,6 @@ namespace UcfeSuite.Tests.Libucfe
             {
                 WorkingDirectory = Path, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
             };
-            start.EnvironmentVariables["MONO_IOMAP"] = "all";
             start.EnvironmentVariables["MONO_PATH"] = AppDomain.CurrentDomain.BaseDirectory;
             if (environment != null)
                 foreach (var variable in environment)

@@ -149,7 +149,46 @@ namespace UcfeSuite.Tests.Portal
             Assert.Contains("value=\"211111110019\"", texto);
         }
 
+        HttpResponseMessage Post(string path, string formulario) => _portal.Send(new HttpRequestMessage(HttpMethod.Post, PortalFixture.Url + path)
+        {
+            Content = new StringContent(formulario, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")
+        });
+
+        [Fact]
+        public void RecuperarContrasenaConElCaptchaCorrectoLlegaAlServidor()
+        {
+            var pagina = Get("/Usuario/RecuperarContrasena").Content.ReadAsStringAsync().Result;
+            var clave = System.Text.RegularExpressions.Regex.Match(pagina, "name=\"CaptchaDeText\" value=\"([^\"]*)\"").Groups[1].Value;
+            var suma = System.Text.RegularExpressions.Regex.Match(pagina, "(\\d) \\+ (\\d) =");
+            var respuesta = int.Parse(suma.Groups[1].Value) + int.Parse(suma.Groups[2].Value);
+            // A valid RUT and the right answer: the security service is asked (none answers here) and the next step is shown.
+            var texto = Post("/Usuario/RecuperarContrasena", $"username=juan&Rut=211234568001&CaptchaDeText={clave}&CaptchaInputText={respuesta}").Content.ReadAsStringAsync().Result;
+            Assert.Contains("<dt>Verificar</dt><dd>True</dd>", texto);
+        }
+
+        [Fact]
+        public void EnlaceDeRestablecimientoMuestraSuFormularioYSusErrores()
+        {
+            var pagina = Get("/Usuario/RestablecerContrasena?key=x").Content.ReadAsStringAsync().Result;
+            Assert.Contains("action=\"/Usuario/RestablecerContrasena\"", pagina);
+            Assert.Contains("name=\"CaptchaInputText\"", pagina);
+            var distintas = Post("/Usuario/RestablecerContrasena", "username=juan&Rut=211234568001&codigo=1&password=a&validacionPassword=b");
+            Assert.Contains("reingreseNuevaContrasena", distintas.Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
+        public void OktaSinUsuarioTerminaEnLaPaginaDeUsuarioDesconocido()
+        {
+            var respuesta = Get("/Usuario/HandleOktaCallback?code=a&state=b");
+            Assert.Equal("/Usuario/UsuarioDesconocido", respuesta.Headers.Location.OriginalString);
+            var pagina = Get(respuesta.Headers.Location.OriginalString);
+            Assert.Equal(HttpStatusCode.OK, pagina.StatusCode);
+            Assert.Contains("Usuario desconocido", pagina.Content.ReadAsStringAsync().Result);
+        }
+
+        // The first row is an MVC action marked [AuthorizeApi]: refused as its Web API siblings are.
         [Theory]
+        [InlineData("/ExportCSV/ExportarExcelListaItem?id=1")]
         [InlineData("/api/Caja/GetCaja?id=1")]
         [InlineData("/api/Empresa/GetEmpresasInstalacion")]
         [InlineData("/api/Reporte/GetReporte?id=1")]

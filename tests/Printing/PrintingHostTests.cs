@@ -101,11 +101,20 @@ namespace UcfeSuite.Tests.Printing
                 "<Signature xmlns=\"http://www.w3.org/2000/09/xmldsig#\"><SignedInfo><Reference><DigestValue>q1w2e3r4t5y6u7i8o9p0==</DigestValue></Reference></SignedInfo></Signature></CFE>";
         }
 
-        private static ParametrosBaseGenRepImpresa Parametros(string reporte = null, string codigoSeguridad = "Ab12Cd")
+        /// <summary>
+        /// The e-Ticket as a USD e-Factura 111 to a company.
+        /// </summary>
+        private static string Factura()
+        {
+            return Cfe("Taladro").Replace("eTck>", "eFact>").Replace(">101<", ">111<").Replace("<Totales><TpoMoneda>UYU</TpoMoneda>",
+                "<Receptor><TipoDocRecep>2</TipoDocRecep><CodPaisRecep>UY</CodPaisRecep><DocRecep>211111110018</DocRecep><RznSocRecep>Ferreteria El Cliente SRL</RznSocRecep></Receptor><Totales><TpoMoneda>USD</TpoMoneda><TpoCambio>40</TpoCambio>");
+        }
+
+        private static ParametrosBaseGenRepImpresa Parametros(string reporte = null, string codigoSeguridad = "Ab12Cd", string xml = null)
         {
             return new ParametrosBaseGenRepImpresa
             {
-                Xml = Cfe(),
+                Xml = xml ?? Cfe(),
                 CodigoSeguridad = codigoSeguridad,
                 FormatoPreferido = FormatoRepresentacionImpresa.Pdf,
                 ResolucionDgi = "Res. 123/2026",
@@ -154,6 +163,28 @@ namespace UcfeSuite.Tests.Printing
         }
 
         [Fact]
+        public void Generar_CfeNotReadableDirectly_IsReadAfterRepair()
+        {
+            var texto = TextoPdf(_client.Generar(Parametros(xml: Cfe("Cafe&#x1; molido"))));
+
+            Assert.Contains("Almacen La Prueba SA", texto);
+        }
+
+        [Fact]
+        public void EFactura_GivesItsA4RollAndTicketLayouts()
+        {
+            var a4 = TextoPdf(_client.Generar(Parametros(xml: Factura())));
+            Assert.Contains("RznSocRecep: Ferreteria El Cliente SRL", a4);
+            Assert.Contains("TipoDocRecep: RUC", a4);
+            Assert.Contains("RUT receptor 211111110018 Ferreteria El Cliente SRL", TextoPdf(_client.Generar(Parametros("Rollo", xml: Factura()))));
+            Assert.Contains("111^e-Factura A 1234", _client.GenerarRollo(Parametros(xml: Factura())));
+            Assert.Contains("111^e-Ticket A 1234", _client.GenerarRollo(Parametros()));
+
+            _client.Imprimir(Parametros("EscPos", xml: Factura()), "Caja3", 1);
+            Assert.Contains("TOTAL USD 122,00", Impreso("Caja3"));
+        }
+
+        [Fact]
         public void GenerarImagen_GivesOnePngPerPage()
         {
             var imagenes = _client.GenerarImagen(Parametros(), "Png", 96, 96);
@@ -185,7 +216,12 @@ namespace UcfeSuite.Tests.Printing
         {
             var reporte = new ReporteDefType
             {
-                Caratula = new ReporteDefTypeCaratula { RUCEmisor = "210000000017", FechaResumen = new DateTime(2026, 12, 1), SecEnvio = "7", CantComprobantes = "0" }
+                Caratula = new ReporteDefTypeCaratula { RUCEmisor = "210000000017", FechaResumen = new DateTime(2026, 12, 1), SecEnvio = "7", CantComprobantes = "2" },
+                Rsmn_Tck = new ReporteDefTypeRsmn_Tck
+                {
+                    TipoComp = ReporteDefTypeRsmn_TckTipoComp.Item101,
+                    RsmnData = new RsmnData { CantDocsEmi = "2", Montos = new Montos_FyTMnts_FyT_Item[0], RngDocsUtil = new[] { new RngDocsUtilRDU_Item { Serie = "A", NroDesde = "1234", NroHasta = "1235" } } }
+                }
             };
             var xml = new StringWriter();
             new XmlSerializer(typeof(ReporteDefType)).Serialize(xml, reporte);
@@ -195,7 +231,9 @@ namespace UcfeSuite.Tests.Printing
 
             Assert.Contains("RESUMEN DE RANGOS DE REPORTE DIARIO", rangos);
             Assert.Contains("210000000017", rangos);
+            Assert.Contains("E-TICKET UTILIZADOS", rangos);
             Assert.Contains("RESUMEN DE TOTALES DE REPORTE DIARIO", totales);
+            Assert.Contains("(E-TICKET)", totales);
         }
 
         [Fact]

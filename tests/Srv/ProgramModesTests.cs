@@ -6,15 +6,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Reflection;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
 using BelreVex.Cfe.Common;
-using BelreVex.Cfe.Dal;
 using Xunit;
 
 namespace UcfeSuite.Tests.Srv
@@ -27,6 +23,9 @@ namespace UcfeSuite.Tests.Srv
     /// </summary>
     public class ProgramModesTests : IDisposable
     {
+        /// <summary>The SQL Server stand-in (stubs/DalStandIn), as the README sets it.</summary>
+        private const string StandIn = "DalStandIn.BaseDeDatosAlDia, DalStandIn";
+
         private readonly string carpeta = Path.Combine(Path.GetTempPath(), "ucfesrv-" + Guid.NewGuid().ToString("N"));
         private readonly StringBuilder salida = new StringBuilder();
         private Process proceso;
@@ -133,11 +132,19 @@ namespace UcfeSuite.Tests.Srv
         [Fact]
         public void InteractiveStartsTheServerAndCtrlCEndsIt()
         {
-            Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", typeof(BaseDeDatosAlDia).AssemblyQualifiedName);
+            Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", StandIn);
             var process = Start("script", "-qfec \"exec mono UcfeSrv.exe Config -i\" /dev/null");
             Esperar("Pulse RETURN para finalizar...");
             Assert.Contains("Iniciando ucfe server", Salida);
             Assert.Contains("Ucfe server iniciado", Salida);
+            // The background tasks of Config/ start beside the other services; the envelope and
+            // batch tasks and the ISO 8583 listener stop at the licence check (the stand-in holds
+            // no licence), the conciliation at its hidden default folders.
+            foreach (var tarea in new[] { "MailSender", "MailReceiver", "ReportGenerator", "Notifier", "Monitor", "PlataformasPago", "IntegracionMercadoLibre", "CfeRecibidoErpSender", "ExportacionXml" })
+                Assert.Contains("[" + tarea + "] Servicio iniciado.", Salida);
+            foreach (var archivo in new[] { "40-EnsobradoBatch", "41-EjecucionBatch", "51-Conciliacion" })
+                Assert.Contains(archivo + ".xml.", Salida);
+            Assert.Matches("\\[PosErp\\] Error iniciando el servicio.\\r?\\nSystem.ApplicationException: No fue posible obtener la licencia", Salida);
 
             process.StandardInput.Write('\u0003');
             process.StandardInput.Flush();
@@ -150,12 +157,13 @@ namespace UcfeSuite.Tests.Srv
         /// <summary>
         /// The portal reaches the running server's services at the address its configuration hosts
         /// them: the login page comes from the security service's sign-in settings, and a login is
-        /// answered by the security service (this data access knows no user).
+        /// answered by the security service: the stand-in knows no user, so the portal answers from
+        /// its own user-not-found branch.
         /// </summary>
         [Fact]
         public void ThePortalSignsInThroughTheRunningServer()
         {
-            Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", typeof(BaseDeDatosAlDia).AssemblyQualifiedName);
+            Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", StandIn);
             var process = Start("script", "-qfec \"exec mono UcfeSrv.exe Config -i\" /dev/null");
             Esperar("Ucfe server iniciado");
 
@@ -165,17 +173,78 @@ namespace UcfeSuite.Tests.Srv
                 var login = client.GetAsync(Portal.PortalFixture.Url + "/Usuario/Login").Result;
                 var pagina = login.Content.ReadAsStringAsync().Result;
                 Assert.Equal(HttpStatusCode.OK, login.StatusCode);
+                var usuario = "juan" + Guid.NewGuid().ToString("N").Substring(0, 8);
                 var token = Regex.Match(pagina, "name=\"__RequestVerificationToken\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
 
                 var respuesta = client.PostAsync(Portal.PortalFixture.Url + "/Usuario/Login", new FormUrlEncodedContent(new Dictionary<string, string>
                 {
-                    { "__RequestVerificationToken", token }, { "username", "juan" }, { "password", "clave" }
+                    { "__RequestVerificationToken", token }, { "username", usuario }, { "password", "clave" }
                 })).Result.Content.ReadAsStringAsync().Result;
                 Assert.Contains("Usuario o contrase&#241;a incorrectos.", respuesta);
+                Assert.Contains("El usuario " + usuario + " no existe.", File.ReadAllText(Path.Combine(Path.GetTempPath(), "ucfe-portal-tests", "site", "App_Data", "logs", "GestionCFE.log")));
             }
             process.StandardInput.Write('\u0003');
             process.StandardInput.Flush();
             Terminar(process);
+        }
+
+        /// <summary>The portal under its host, with the server running and a client that keeps cookies and follows no redirect.</summary>
+        private void ConElServidorYElPortal(Action<HttpClient> uso)
+        {
+            Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", StandIn);
+            var process = Start("script", "-qfec \"exec mono UcfeSrv.exe Config -i\" /dev/null");
+            Esperar("Ucfe server iniciado");
+            using (new Portal.PortalFixture())
+            using (var client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false }) { Timeout = TimeSpan.FromSeconds(90) })
+                uso(client);
+            process.StandardInput.Write('\u0003');
+            process.StandardInput.Flush();
+            Terminar(process);
+        }
+
+        private static HttpResponseMessage Enviar(HttpClient client, HttpMethod metodo, string ruta, string token)
+        {
+            var pedido = new HttpRequestMessage(metodo, Portal.PortalFixture.Url + ruta);
+            if (metodo == HttpMethod.Post) pedido.Content = new StringContent("{}", Encoding.UTF8, "application/json");
+            if (token != null) pedido.Headers.Add("__RequestVerificationToken", token);
+            return client.SendAsync(pedido).Result;
+        }
+
+        /// <summary>
+        /// With the login page's anti-forgery token in its header, an AJAX screen of /Pages and a
+        /// JSON API action get past the anti-forgery filter (then the missing sign-in sends the
+        /// screen to the login, and the API action fails on the missing session user); without it
+        /// the filter refuses them.
+        /// </summary>
+        [Fact]
+        public void ThePortalsAntiForgeryHeaderReachesItsFilters()
+        {
+            ConElServidorYElPortal(client =>
+            {
+                var pagina = client.GetAsync(Portal.PortalFixture.Url + "/Usuario/Login").Result.Content.ReadAsStringAsync().Result;
+                var token = Regex.Match(pagina, "name=\"__RequestVerificationToken\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
+                Assert.Equal("/Usuario/Login", Enviar(client, HttpMethod.Get, "/Pages/Sucursales", token).Headers.Location.OriginalString);
+                Assert.Equal(HttpStatusCode.InternalServerError, Enviar(client, HttpMethod.Get, "/Pages/Sucursales", null).StatusCode);
+                Assert.Equal(HttpStatusCode.BadRequest, Enviar(client, HttpMethod.Post, "/api/Empresa/PostValidador", token).StatusCode);
+                Assert.Equal(HttpStatusCode.ExpectationFailed, Enviar(client, HttpMethod.Post, "/api/Empresa/PostValidador", null).StatusCode);
+            });
+        }
+
+        /// <summary>Each themed CSS/JS action serves its file in the theme's colours (the stand-in holds no theme: the default palette).</summary>
+        [Fact]
+        public void ThePortalsThemedContentComesInTheThemesColours()
+        {
+            ConElServidorYElPortal(client =>
+            {
+                foreach (var accion in new[] { "homePanel.js", "altacfe", "EstilosTemas", "style", "extraJqgridStyle", "jqueryuithememin", "jqueryui192custom", "bootstrapwfontawesome", "notifier", "StyleSheet3", "liteaccordion", "StepsHomolagacion" })
+                {
+                    var respuesta = client.GetAsync(Portal.PortalFixture.Url + "/Content/" + accion).Result;
+                    var texto = respuesta.Content.ReadAsStringAsync().Result;
+                    Assert.True(respuesta.StatusCode == HttpStatusCode.OK, accion + ": " + texto);
+                    Assert.Contains("18558c", texto);
+                    Assert.DoesNotContain("#F5359A", texto);
+                }
+            });
         }
 
         /// <summary>
@@ -185,7 +254,7 @@ namespace UcfeSuite.Tests.Srv
         [Fact]
         public void ServiceModeRunsUnderMonoService()
         {
-            Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", typeof(BaseDeDatosAlDia).AssemblyQualifiedName);
+            Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", StandIn);
             var process = Start("mono-service", "--debug -l:" + Path.Combine(carpeta, "lock") + " -d:" + carpeta + " UcfeSrv.exe");
             Esperar("Ucfe server iniciado");
 
@@ -258,37 +327,6 @@ namespace UcfeSuite.Tests.Srv
                     yield return (Button)hijo;
                 foreach (var boton in Botones(hijo))
                     yield return boton;
-            }
-        }
-    }
-
-    /// <summary>
-    /// The data access the program is given here (UcfeSettings.DalFactoryTypeName), as there is no
-    /// SQL Server: the database is at the program's version; everything else answers nothing.
-    /// </summary>
-    public class BaseDeDatosAlDia : IDalFactory
-    {
-        public IDalServices GetDalServices()
-        {
-            return (IDalServices)new Respuestas().GetTransparentProxy();
-        }
-
-        public IDalServices GetSecurityDalServices()
-        {
-            return GetDalServices();
-        }
-
-        private class Respuestas : RealProxy
-        {
-            public Respuestas() : base(typeof(IDalServices)) { }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                var type = ((MethodInfo)call.MethodBase).ReturnType;
-                object result = call.MethodName == "GetDatabaseVersion" ? UcfeInfo.CurrentUcfeDbVersion
-                    : type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null;
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
             }
         }
     }

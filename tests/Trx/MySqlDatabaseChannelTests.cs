@@ -9,22 +9,23 @@ using Xunit;
 namespace UcfeSuite.Tests.Trx
 {
     /// <summary>Needs the MariaDB of scripts/services/mariadb.sh.</summary>
+    [Collection("ucfe_test")]
     public class MySqlDatabaseChannelTests
     {
         private const string ConnectionString = "Server=127.0.0.1;Port=3306;Database=ucfe_test;User ID=ucfe;Password=ucfe;AutoEnlist=false";
 
         private static MySqlDatabaseChannel CreateChannel()
         {
-            var sink = new Iso8583MessageToDatabaseSink { MessageTypeIdentifierParameterName = "TipoMsj" };
-            sink.MapFieldNumberToDatabaseParameter(2, "UUID");
-            sink.MapFieldNumberToDatabaseParameter(3, "TipoCfe");
-            sink.MapFieldNumberToDatabaseParameter(11, "IdReq");
-            sink.MapFieldNumberToDatabaseParameter(39, "CodRta");
-            sink.MapFieldNumberToDatabaseParameter(41, "CodTerminal");
-            sink.MapFieldNumberToDatabaseParameter(42, "CodComercio");
-            sink.MapFieldNumberToDatabaseParameter(51, "ImagenQR");
-            sink.MapFieldNumberToDatabaseParameter(60, "Xml");
-            sink.MapFieldNumberToDatabaseParameter(63, "MensajeRta");
+            var sink = new Iso8583MessageToDatabaseSink { MessageTypeIdentifierParameterName = "pCfeType" };
+            sink.MapFieldNumberToDatabaseParameter(2, "pPan");
+            sink.MapFieldNumberToDatabaseParameter(3, "pProcessingCode");
+            sink.MapFieldNumberToDatabaseParameter(11, "pStan");
+            sink.MapFieldNumberToDatabaseParameter(39, "pResponseCode");
+            sink.MapFieldNumberToDatabaseParameter(41, "pTerminalId");
+            sink.MapFieldNumberToDatabaseParameter(42, "pMerchantId");
+            sink.MapFieldNumberToDatabaseParameter(51, "pPin");
+            sink.MapFieldNumberToDatabaseParameter(60, "pPos");
+            sink.MapFieldNumberToDatabaseParameter(63, "pAdditionalNationalData");
             var pipeline = new Pipeline();
             pipeline.Push(sink);
             return new MySqlDatabaseChannel(pipeline, new TupleSpace<ReceiveDescriptor>())
@@ -52,7 +53,7 @@ namespace UcfeSuite.Tests.Trx
                 connection.Open();
                 Execute(connection, "DELETE FROM TrxChannelRequest");
                 Execute(connection, "DELETE FROM TrxChannelResponse");
-                Execute(connection, "INSERT INTO TrxChannelRequest (TipoMsj, UUID, TipoCfe, IdReq, CodTerminal, CodComercio, Xml) VALUES (@m, @u, @t, @i, @ct, @cc, @x)",
+                Execute(connection, "INSERT INTO TrxChannelRequest (pCfeType, pPan, pProcessingCode, pStan, pTerminalId, pMerchantId, pPos) VALUES (@m, @u, @t, @i, @ct, @cc, @x)",
                     new MySqlParameter("@m", 310), new MySqlParameter("@u", "6f1d"), new MySqlParameter("@t", "101"),
                     new MySqlParameter("@i", "77"), new MySqlParameter("@ct", "T1"), new MySqlParameter("@cc", "C1"),
                     new MySqlParameter("@x", "<CFE>ñ</CFE>"));
@@ -89,7 +90,7 @@ namespace UcfeSuite.Tests.Trx
             using (var connection = new MySqlConnection(ConnectionString))
             {
                 connection.Open();
-                using (var command = new MySqlCommand("SELECT TipoMsj, IdReq, CodRta, MensajeRta, ImagenQR, Serie, Xml FROM TrxChannelResponse", connection))
+                using (var command = new MySqlCommand("SELECT pCfeType, pStan, pResponseCode, pAdditionalNationalData, pPin, pDate, pPos FROM TrxChannelResponse", connection))
                 using (MySqlDataReader reader = command.ExecuteReader())
                 {
                     Assert.True(reader.Read());

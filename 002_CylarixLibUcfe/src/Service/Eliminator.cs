@@ -2,6 +2,7 @@ using System;
 using System.Configuration.Install;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.ServiceProcess;
 using System.Text;
@@ -48,8 +49,8 @@ namespace Cylarix.LibUcfe.Service
             try
             {
                 // Matches by image name without extension; every matching instance is killed, not
-                // only the service's own.
-                var processes = Process.GetProcessesByName(processName);
+                // only the service's own. Under Mono the image is an argument of the mono process.
+                var processes = Process.GetProcesses().Where(p => RunsImage(p, processName)).ToArray();
 
                 if (processes.Length == 0)
                     Log($"No se encontraron instancias en ejecución", true);
@@ -65,6 +66,20 @@ namespace Cylarix.LibUcfe.Service
             }
 
             return true;
+        }
+
+        private static bool RunsImage(Process process, string imageName)
+        {
+            try
+            {
+                return string.Equals(process.ProcessName, imageName, StringComparison.OrdinalIgnoreCase) ||
+                    File.ReadAllText($"/proc/{process.Id}/cmdline").Split('\0').Any(a => string.Equals(Path.GetFileName(a), imageName + ".exe", StringComparison.OrdinalIgnoreCase));
+            }
+            catch (Exception)
+            {
+                // Gone meanwhile, or no /proc (Windows, where the process name is the image's).
+                return false;
+            }
         }
 
         private bool StopServices()
@@ -258,7 +273,7 @@ namespace Cylarix.LibUcfe.Service
             if (!Directory.Exists(str))
             {
                 str = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
-                str = (str == null) ? Directory.GetCurrentDirectory() : Path.Combine(str, @"..\Logs");
+                str = (str == null) ? Directory.GetCurrentDirectory() : Path.Combine(str, "..", "Logs");
 
                 if (!Directory.Exists(str))
                     return ".";

@@ -69,5 +69,10 @@ namespace GestionCFE.Controllers {
             }
             return this.RedirectToAction("UsuarioDesconocido", "Usuario");
         }
+
+        /// <summary>The page the identity provider's callback ends on when it signs no user in.</summary>
+        public ActionResult UsuarioDesconocido() {
+            return View();
+        }
     }
 }

@@ -16,9 +16,8 @@ namespace GestionCFE.Controllers
 
             try
             {
-                // ViewBag is dynamic, so this overload is chosen at run time and receives the
-                // values already set above.
-                return RestablecerContrasena(ViewBag);
+                // The reset form, with the ViewBag as its model (as the form's post shows it again).
+                return View(ViewBag);
             }
             catch (Exception e)
             {

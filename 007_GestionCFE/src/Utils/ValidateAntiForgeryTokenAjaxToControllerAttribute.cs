@@ -21,7 +21,8 @@ namespace GestionCFE.Utils
         /// </summary>
         private void ValidateRequestHeader(HttpContextBase request)
         {
-            string cookieToken = request.Request.Headers["__RequestVerificationToken"];
+            // Under fastcgi-mono-server4 the header's underscores arrive as dashes.
+            string cookieToken = request.Request.Headers["__RequestVerificationToken"] ?? request.Request.Headers["--RequestVerificationToken"];
             HttpCookie formToken = request.Request.Cookies[AntiForgeryConfig.CookieName];
 
             // A missing cookie gives a null formToken, so this line throws before validation.

@@ -22,9 +22,9 @@ namespace GestionCFE.Utils
         public override void OnActionExecuting(HttpActionContext actionContext)
         {
             // Web API filter: the token must come in a request header, and its pair in the
-            // antiforgery cookie.
+            // antiforgery cookie. Under fastcgi-mono-server4 the header's underscores arrive as dashes.
             var headers = actionContext.Request.Headers;
-            var tokenHeaders = headers.Where(h => h.Key.Equals("__RequestVerificationToken", System.StringComparison.OrdinalIgnoreCase)).Select(h => h.Value).SelectMany(tokens => tokens).FirstOrDefault();
+            var tokenHeaders = headers.Where(h => h.Key.Replace('-', '_').Equals("__RequestVerificationToken", System.StringComparison.OrdinalIgnoreCase)).Select(h => h.Value).SelectMany(tokens => tokens).FirstOrDefault();
             // Takes the first cookie header carrying the antiforgery cookie name; a null state
             // means none does.
             var tokenCookie = headers.GetCookies().Select(c => c[AntiForgeryConfig.CookieName]).FirstOrDefault();

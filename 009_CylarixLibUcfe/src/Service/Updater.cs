@@ -30,7 +30,7 @@ namespace Cylarix.LibUcfe.Service
     private static readonly string UrlUpdater = System.Configuration.ConfigurationManager.AppSettings["UrlUpdater"] ?? "https://updates.example";
 
     /// <summary>
-    /// Prefers Logs beside the entry assembly, then ..\Logs, and falls back to ".".
+    /// Prefers Logs beside the entry assembly, then ../Logs, and falls back to ".".
     /// </summary>
     private static string GetDefaultLogDirectoryName()
     {
@@ -39,7 +39,7 @@ namespace Cylarix.LibUcfe.Service
       if (!Directory.Exists(baseDir))
       {
         baseDir = Path.GetDirectoryName(Assembly.GetEntryAssembly().Location);
-        baseDir = (baseDir != null) ? Path.Combine(baseDir, @"..\Logs") : Directory.GetCurrentDirectory();
+        baseDir = (baseDir != null) ? Path.Combine(baseDir, "..", "Logs") : Directory.GetCurrentDirectory();
         if (!Directory.Exists(baseDir))
           return ".";
       }

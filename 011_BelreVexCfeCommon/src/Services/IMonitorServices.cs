@@ -5,6 +5,7 @@ using System.ServiceModel;
 using BelreVex.Cfe.Common.Cache;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Monitor;
+using BelreVex.Cfe.Common.Services.Wcf;
 
 namespace BelreVex.Cfe.Common.Services
 {
@@ -23,18 +24,22 @@ namespace BelreVex.Cfe.Common.Services
                 /// ByEmpresa variant limits the count to one company.
                 /// </summary>
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 CantidadSobresEmitidosEncolados CantidadSobresEmitidosADgiEncolados();
 
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 CantidadSobresEmitidosEncolados CantidadSobresEmitidosADgiEncoladosByEmpresa(int idEmpresa);
 
                 /// <summary>
                 /// Same count as the tax-authority queue, but for envelopes queued for issuers.
                 /// </summary>
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 CantidadSobresEmitidosEncolados CantidadSobresEmitidosAEmisoresEncolados();
 
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 CantidadSobresEmitidosEncolados CantidadSobresEmitidosAEmisoresEncoladosByEmpresa(int idEmpresa);
 
         #endregion //#region SOBRES EMITIDOS CON ESTADO ENCOLADO
@@ -45,9 +50,11 @@ namespace BelreVex.Cfe.Common.Services
                 /// The ByEmpresa overload returns the same daily report for a single company.
                 /// </summary>
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 MonitorResult ReporteDelDiaAnterior();
 
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 MonitorResult ReporteDelDiaAnteriorByEmpresa(int idEmpresa);
 
         #endregion //#region REPORTE DE MONITOR DIARIO
@@ -65,6 +72,7 @@ namespace BelreVex.Cfe.Common.Services
                 ///  del metodo determinara que estado posee la plataforma.
                 /// </remarks>
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 EstadoParametrosSistema ValidarParametros();
 
                 /// <summary>
@@ -74,6 +82,7 @@ namespace BelreVex.Cfe.Common.Services
                 /// expiry is nullable because a company may have no certificate.
                 /// </summary>
                 [OperationContract    ]
+                [FaultContract(typeof(ApplicationFault))]
                 EstadoParametrosSistema ValidarParametrosByEmpresa(int idEmpresa,
                                                                                                 ref Empresa empresa,
                                                                                                 ref List<CajaResumido> cajas,
@@ -86,6 +95,7 @@ namespace BelreVex.Cfe.Common.Services
                 /// ValidarParametrosByEmpresa, can check the tills without another lookup.
                 /// </summary>
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 EstadoParametrosSistema ValidarParametrosCajaByEmpresa(Empresa empresa, List<CajaResumido> cajas, Nullable<DateTime> vencimientoCertficado);
 
                 #endregion  //#region ESTADO.CAJA
@@ -97,9 +107,11 @@ namespace BelreVex.Cfe.Common.Services
                 /// across the server.
                 /// </summary>
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 CantidadAlarmasGeneradas CantidadAlarmasGeneradas();
 
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 CantidadAlarmasGeneradas CantidadAlarmasGeneradasByEmpresa(int idEmpresa);
 
                 #endregion  //#region cantidad de alarmas generadas
@@ -110,9 +122,11 @@ namespace BelreVex.Cfe.Common.Services
                 /// The ByEmpresa overload limits the activity summary to one company.
                 /// </summary>
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 ResumenActividadDelSistema ActividadDelSistema();
 
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 ResumenActividadDelSistema ActividadDelSistemaByEmpresa(int idEmpresa);
 
                 #endregion //#region Resumen de la actividad del sistema
@@ -123,6 +137,7 @@ namespace BelreVex.Cfe.Common.Services
                 /// Returns the server service status for a single company.
                 /// </summary>
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 EstadoSituacionEmpresa ObtenerEstadoSituacionEmpresa(int idEmpresa);
 
                 #endregion //#region Estado del servicio del servidor por empresa
@@ -135,6 +150,7 @@ namespace BelreVex.Cfe.Common.Services
                 /// an empty one.
                 /// </summary>
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 List<EstadoCajaLibUcfe> ObtenerEstadoDePuntosDeEmisionConLibUcfe(int idEmpresa);
 
                 #endregion //#region Estado de las cajas conectadas con Libreria UCFe
@@ -146,6 +162,7 @@ namespace BelreVex.Cfe.Common.Services
                 /// para validar que el servicio de exportación de estado se encuentre funcionando.
                 /// </summary>
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 int ObtenerCantidadMinutosSinReportarTerminalReporteEstado();
 
                 /// <summary>
@@ -153,6 +170,7 @@ namespace BelreVex.Cfe.Common.Services
                 /// para validar que el servicio de exportación de estado se encuentre funcionando.
                 /// </summary>
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 void ActualizarCantidadMinutosSinReportarTerminalReporteEstado(int cantidadMinutos);
 
                 /// <summary>
@@ -160,6 +178,7 @@ namespace BelreVex.Cfe.Common.Services
                 /// en el reporte de estado.
                 /// </summary>
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 bool ObtenerDeshabilitarMonitoreoDisponibilidadCaeReporteEstado();
 
                 /// <summary>
@@ -167,6 +186,7 @@ namespace BelreVex.Cfe.Common.Services
                 /// en el reporte de estado.
                 /// </summary>
                 [OperationContract]
+                [FaultContract(typeof(ApplicationFault))]
                 void ActualizarMonitoreoDisponibilidadCaeReporteEstado(bool deshabilitar);
 
                 #endregion //#region Parametro del reporte de estado

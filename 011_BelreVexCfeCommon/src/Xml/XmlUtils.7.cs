@@ -400,7 +400,7 @@ namespace BelreVex.Cfe.Common.Xml
             XmlNamespaceManager gesmgr = new XmlNamespaceManager(nodoCfe.OwnerDocument.NameTable);
             gesmgr.AddNamespace("dgi", DgiNamespace);
 
-            var dspRetenPercepNodes = nodoCfe.SelectNodes("//*[contains(local-name()='dsprg') and namespace-uri() = ('" + DgiNamespace + "')]", gesmgr);
+            var dspRetenPercepNodes = nodoCfe.SelectNodes("//*[contains(local-name(), 'dsprg') and namespace-uri() = ('" + DgiNamespace + "')]", gesmgr);
             if (dspRetenPercepNodes != null && dspRetenPercepNodes.Count > 0)
             {
                 foreach (XmlNode node in dspRetenPercepNodes)
@@ -418,7 +418,7 @@ namespace BelreVex.Cfe.Common.Xml
                 }
             }
 
-            dspRetenPercepNodes = nodoCfe.SelectNodes("//*[local-name()=('TAsTkT' , 'TAsCFE_RetPerc') and namespace-uri() = ('" + DgiNamespace + "')]", gesmgr);
+            dspRetenPercepNodes = nodoCfe.SelectNodes("//*[(local-name()='TAsTkT' or local-name()='TAsCFE_RetPerc') and namespace-uri() = ('" + DgiNamespace + "')]", gesmgr);
             if (dspRetenPercepNodes != null && dspRetenPercepNodes.Count >0)
             {
                 foreach (XmlNode node in dspRetenPercepNodes)

@@ -88,5 +88,15 @@ namespace Reports
         {
             return EncodeTo64(UTF8Encoding.UTF8.GetBytes(str.ToCharArray()));
         }
+        /// <summary>
+        /// Inverso de EncodeTo64: desencripta los bytes en Base64 con la misma clave de Rijndael
+        /// </summary>
+        public static byte[] DecodeFrom64(string encoded)
+        {
+            byte[] bytes = Convert.FromBase64String(encoded);
+            using (var rijndael = new RijndaelManaged())
+            using (var decryptor = rijndael.CreateDecryptor(Rgbk, InitializationVector))
+                return decryptor.TransformFinalBlock(bytes, 0, bytes.Length);
+        }
     }
 }

@@ -1317,12 +1317,24 @@ namespace BelreVex.Cfe.Common.Xml.Types
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ObsCFCTypeGlosa {
+        [System.Xml.Serialization.XmlEnumAttribute("Tipo y Nº de CFC ya existe en los registros")]
+        TipoyNºdeCFCyaexisteenlosregistros,
+        [System.Xml.Serialization.XmlEnumAttribute("Nº de CFC no fue autorizado según registros")]
+        NºdeCFCnofueautorizadosegúnregistros,
+        [System.Xml.Serialization.XmlEnumAttribute("Firma electrónica no es válida")]
+        Firmaelectrónicanoesválida,
+        [System.Xml.Serialization.XmlEnumAttribute("No cumple validaciones de Formato comprobantes")]
+        NocumplevalidacionesdeFormatocomprobantes,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ObsCFCTypeMotivo {
+        C02,
+        C03,
+        C04,
+        C05,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
@@ -1423,24 +1435,63 @@ namespace BelreVex.Cfe.Common.Xml.Types
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum RechazoRepTypeGlosa {
+        [System.Xml.Serialization.XmlEnumAttribute("Formato del archivo no es el indicado")]
+        Formatodelarchivonoeselindicado,
+        [System.Xml.Serialization.XmlEnumAttribute("No coincide RUC en Reporte, Certificado o envío")]
+        NocoincideRUCenReporteCertificadooenvío,
+        [System.Xml.Serialization.XmlEnumAttribute("Firma o Certificado electrónicos no son válidos")]
+        FirmaoCertificadoelectrónicosnosonválidos,
+        [System.Xml.Serialization.XmlEnumAttribute("No cumple validaciones según Formato de Reporte")]
+        NocumplevalidacionessegúnFormatodeReporte,
+        [System.Xml.Serialization.XmlEnumAttribute("La secuencia indicada en el reporte no es correcta")]
+        Lasecuenciaindicadaenelreportenoescorrecta,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum RechazoRepTypeMotivo {
+        R01,
+        R02,
+        R03,
+        R04,
+        R05,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum RechazoSobreTypeGlosa {
+        [System.Xml.Serialization.XmlEnumAttribute("Formato del archivo no es el indicado")]
+        Formatodelarchivonoeselindicado,
+        [System.Xml.Serialization.XmlEnumAttribute("No coincide RUC de Sobre, Certificado, envío o CFE")]
+        NocoincideRUCdeSobreCertificadoenvíooCFE,
+        [System.Xml.Serialization.XmlEnumAttribute("Certificado electrónico no es válido")]
+        Certificadoelectróniconoesválido,
+        [System.Xml.Serialization.XmlEnumAttribute("No cumple validaciones según Formato de sobre")]
+        NocumplevalidacionessegúnFormatodesobre,
+        [System.Xml.Serialization.XmlEnumAttribute("No coinciden cantidad CFE de carátula y contenido")]
+        NocoincidencantidadCFEdecarátulaycontenido,
+        [System.Xml.Serialization.XmlEnumAttribute("No coinciden certificado de sobre y comprobantes")]
+        Nocoincidencertificadodesobreycomprobantes,
+        [System.Xml.Serialization.XmlEnumAttribute("Sobre enviado supera el tamaño máximo admitido")]
+        Sobreenviadosuperaeltamañomáximoadmitido,
+        [System.Xml.Serialization.XmlEnumAttribute("Sobre enviado ya existe en los registros de DGI")]
+        SobreenviadoyaexisteenlosregistrosdeDGI,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum RechazoSobreTypeMotivo {
+        S01,
+        S02,
+        S03,
+        S04,
+        S05,
+        S06,
+        S07,
+        S08,
         FIRMA_EIDOCS,
     }
 
@@ -1459,294 +1510,336 @@ namespace BelreVex.Cfe.Common.Xml.Types
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_BolTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("151")]
+        Item151,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Bol_ContTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("251")]
+        Item251,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Bol_Cont_Nota_CreditoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("252")]
+        Item252,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Bol_Cont_Nota_DebitoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("253")]
+        Item253,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Bol_Nota_CreditoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("152")]
+        Item152,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Bol_Nota_DebitoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("153")]
+        Item153,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_FacTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("111")]
+        Item111,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_ContTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("211")]
+        Item211,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_Cont_Nota_CreditoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("212")]
+        Item212,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_Cont_Nota_DebitoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("213")]
+        Item213,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_CtaAjTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("141")]
+        Item141,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_CtaAj_ContTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("241")]
+        Item241,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_CtaAj_Cont_Nota_CreditoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("242")]
+        Item242,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_CtaAj_Cont_Nota_DebitoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("243")]
+        Item243,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_ExpTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("121")]
+        Item121,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_Exp_ContTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("221")]
+        Item221,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_Exp_Cont_Nota_CreditoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("222")]
+        Item222,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_Exp_Cont_Nota_DebitoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("223")]
+        Item223,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_Exp_Nota_CreditoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("122")]
+        Item122,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_Exp_Nota_DebitoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("123")]
+        Item123,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_Nota_CreditoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("112")]
+        Item112,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_Nota_Credito_CtaAjTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("142")]
+        Item142,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_Nota_DebitoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("113")]
+        Item113,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Fac_Nota_Debito_CtaAjTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("143")]
+        Item143,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_RemTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("181")]
+        Item181,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Rem_ContTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("281")]
+        Item281,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Rem_ExpTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("124")]
+        Item124,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Rem_Exp_ContTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("224")]
+        Item224,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_ResgTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("182")]
+        Item182,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Resg_ContTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("282")]
+        Item282,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_TckTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("101")]
+        Item101,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Tck_ContTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("201")]
+        Item201,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Tck_Cont_Nota_CreditoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("202")]
+        Item202,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Tck_Cont_Nota_DebitoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("203")]
+        Item203,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Tck_CtaAjTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("131")]
+        Item131,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Tck_CtaAj_ContTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("231")]
+        Item231,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Tck_CtaAj_Cont_Nota_CreditoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("232")]
+        Item232,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Tck_CtaAj_Cont_Nota_DebitoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("233")]
+        Item233,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Tck_Nota_CreditoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("102")]
+        Item102,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Tck_Nota_Credito_CtaAjTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("132")]
+        Item132,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Tck_Nota_DebitoTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("103")]
+        Item103,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum ReporteDefTypeRsmn_Tck_Nota_Debito_CtaAjTipoComp {
-        FirmaDigital,
+        [System.Xml.Serialization.XmlEnumAttribute("133")]
+        Item133,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]

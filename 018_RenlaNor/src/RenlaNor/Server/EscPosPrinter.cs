@@ -170,7 +170,7 @@ namespace RenlaNor.Server
                         {
                             // The image command begins with ESC @, which resets the printer, so
                             // the character code table is selected again after it.
-                            return this.GetImagePrintCommand(imagenesComprobanteDirectory + @"\logocomprobante.jpg", "#1") + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 16 });
+                            return this.GetImagePrintCommand(Path.Combine(imagenesComprobanteDirectory, "logocomprobante.jpg"), "#1") + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 16 });
                         }
                     case '1':
                         {
@@ -193,9 +193,9 @@ namespace RenlaNor.Server
                             // A logo named after both the emitter RUT and the commerce code is
                             // preferred, falling back to the RUT alone. A null commerce code
                             // yields a name ending in "_.jpg".
-                            string fileName = string.Format(@"{0}\{1}_{2}.jpg", this.imagenesComprobanteDirectory, this.rutEmisor, this.codigoComercio);
+                            string fileName = Path.Combine(this.imagenesComprobanteDirectory, string.Format("{0}_{1}.jpg", this.rutEmisor, this.codigoComercio));
                             if (!File.Exists(fileName))
-                                fileName = string.Format(@"{0}\{1}.jpg", this.imagenesComprobanteDirectory, this.rutEmisor);
+                                fileName = Path.Combine(this.imagenesComprobanteDirectory, this.rutEmisor + ".jpg");
 
                             // With GDI printing the logo goes out at once as its own spooler job.
                             // This happens during generation, before any raw copy, and only once

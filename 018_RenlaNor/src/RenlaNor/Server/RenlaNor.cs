@@ -20,7 +20,7 @@ namespace RenlaNor.Server
         
         protected override void OnStart(string[] args) 
         {
-            string instanceName = null;
+            string instanceName = ""; // no name: the ".<setting>" keys and the spool folder itself
             if (_args.Length > 0 && _args[0].IndexOf("\\instanceName=") == 0) instanceName = _args[0].Substring("\\instanceName=".Length);
             _printingServiceHost.StartService(instanceName);             
 

@@ -1,17 +1,17 @@
-using System;
 using System.Text;
+using Reports;
 
 namespace BelreVex.Cfe.Core
 {
     /// <summary>
     /// Encodes and decodes the secrets stored in parameters and entities (passwords, OAuth
-    /// secrets, inbox keys), in the same encoding as CryptoHelper3.EncryptString.
+    /// secrets, inbox keys): CryptoHelper3.EncryptString's Rijndael encryption, and its inverse.
     /// </summary>
     internal static class CryptoHelper
     {
         public static string EncryptString(string str)
         {
-            return Convert.ToBase64String(Encoding.UTF8.GetBytes(str));
+            return CryptoHelper3.EncryptString(str);
         }
 
         public static string DecryptToString(string encrypted)
@@ -21,7 +21,7 @@ namespace BelreVex.Cfe.Core
 
         public static byte[] DecryptBytes(string encrypted)
         {
-            return Convert.FromBase64String(encrypted);
+            return CryptoHelper3.DecodeFrom64(encrypted);
         }
     }
 }

@@ -152,18 +152,9 @@ namespace BelreVex.Cfe.Core.Services
         }
 
         /// <summary>
-        /// Writes the first answer. An accepted envelope's answer has no rejection reasons, and
-        /// their glosa enumeration has no values in this tree (no serializer can be built over it),
-        /// so they are left out.
+        /// Writes the first answer. An accepted envelope's answer has no rejection reasons.
         /// </summary>
-        private static readonly XmlSerializer SerializadorPrimeraRespuesta = new XmlSerializer(typeof(ACKSobredefType), SinMotivosRechazo());
-
-        private static XmlAttributeOverrides SinMotivosRechazo()
-        {
-            var overrides = new XmlAttributeOverrides();
-            overrides.Add(typeof(ACKSobredefTypeDetalle), nameof(ACKSobredefTypeDetalle.MotivosRechazo), new XmlAttributes { XmlIgnore = true });
-            return overrides;
-        }
+        private static readonly XmlSerializer SerializadorPrimeraRespuesta = new XmlSerializer(typeof(ACKSobredefType));
 
         /// <summary>
         /// The first answer to a stored envelope: accepted (the state AcknowledgementProcessor reads

@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.IO;
+using System.Reflection;
+using System.Security.Cryptography.X509Certificates;
+using System.Xml;
+using BelreVex.Cfe.Common;
+using BelreVex.Cfe.Common.Entities;
+using BelreVex.Cfe.Common.Xml;
+using BelreVex.Cfe.Common.Xml.Types;
+using BelreVex.Cfe.Core;
+using BelreVex.Cfe.Dal;
+using BelreVex.Cfe.Dal.SqlServer;
+using Trx.Logging;
+using Xunit;
+
+namespace UcfeSuite.Tests.Common
+{
+    /// <summary>
+    /// DGI's answers to envelope 57, written by hand in the shape of DGI's answer XSDs and signed
+    /// with a test certificate standing for DGI's, read by AcknowledgementProcessor up to the
+    /// database, a SQL Server that cannot be reached. What the database would give (the accepted
+    /// CAs, DGI's RUT list) goes in through the code's own setters, the certificate is trusted for
+    /// the run only, and the schema folder holds permissive schemas: DGI's XSDs are not in the
+    /// first commit.
+    /// </summary>
+    [Collection("Ops global settings")]
+    public class AcknowledgementTests
+    {
+        private static readonly string Ahora = DateTime.Now.ToString("yyyy-MM-ddTHH:mm:sszzz");
+
+        private static readonly string Caratula = "<RUCReceptor>219999830019</RUCReceptor><RUCEmisor>210000000017</RUCEmisor>" +
+            "<IDRespuesta>1</IDRespuesta><NomArch>Sob_210000000017_57.xml</NomArch><FecHRecibido>" + Ahora + "</FecHRecibido>" +
+            "<IDEmisor>57</IDEmisor><IDReceptor>9001</IDReceptor>";
+
+        private static SobreEmitido Sobre() => new SobreEmitido
+        {
+            Id = 57, EsEnvioADgi = true, RucEmisor = "210000000017", RutReceptor = "219999830019",
+            CantidadComprobantes = 1, Estado = EstadoSobreEmitido.EsperandoRespuesta
+        };
+
+        private static Exception Leer(string metodo, string respuesta, Func<string, IDalServices, object[]> argumentos)
+        {
+            var sw = System.Diagnostics.Stopwatch.StartNew(); Action<string> T = m => File.AppendAllText("/tmp/p26/t.log", m + " " + sw.ElapsedMilliseconds + "\n");
+            var certificado = CfeSignatureTests.CertificadoDePrueba("CN=DGI de prueba, OU=DGI-PRUEBA");
+            T("cert"); var documento = new XmlDocument { PreserveWhitespace = true };
+            documento.LoadXml(respuesta);
+            XmlUtils.SignXml(documento, certificado, true, new LogUnit("ack"));
+
+            T("signed"); string esquemas = Path.Combine(Path.GetTempPath(), "ucfe-ack-esquemas");
+            Directory.CreateDirectory(esquemas);
+            const string abierto = "<xs:complexType><xs:sequence><xs:any processContents=\"skip\" maxOccurs=\"unbounded\"/></xs:sequence><xs:anyAttribute processContents=\"skip\"/></xs:complexType>";
+            foreach (var nombre in new[] { "Ucfe_1.0.xsd", "Ucfe_3.4.xsd", "Cylarix_1.0.xsd", "Cylarix_3.4.xsd", "Soboge_1.6.xsd", "EnvioCFE_entreEmpresas.xsd", "Res_AceptacionEnt.xsd", "EnvioCFE.xsd" })
+                File.WriteAllText(Path.Combine(esquemas, nombre), "<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\" targetNamespace=\"http://cfe.dgi.gub.uy\">" +
+                    "<xs:element name=\"ACKSobre\">" + abierto + "</xs:element><xs:element name=\"ACKCFE\">" + abierto + "</xs:element></xs:schema>");
+            foreach (var nombre in new[] { "xmldsig-core-schema.xsd", "xmldsig.xsd" })
+                File.WriteAllText(Path.Combine(esquemas, nombre), "<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\" targetNamespace=\"http://www.w3.org/2000/09/xmldsig#\"/>");
+
+            var core = typeof(ParametrosManager).Assembly;
+            var certificados = core.GetType("Reports.CertificateManager", true);
+            T("files"); object gestor = certificados.GetMethod("GetInstance").Invoke(null, null);
+            T("gestor"); var settings = UcfeInfo.Settings;
+            var raices = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
+            raices.Open(OpenFlags.ReadWrite);
+            raices.Add(certificado);
+            UcfeInfo.Settings = new UcfeSettings { ConnectionString = UcfeSuite.Tests.Ops.MonitorServicesTests.Unreachable, SchemasDirectory = esquemas, MaxThreadsXmlSchemaSet = 1 };
+            ParametrosManager.GetInstance().SetParametros(new Parametros { ListaRucValidosDgi = "DGI-PRUEBA" });
+            certificados.GetMethod("SetCaValidas").Invoke(gestor, new object[] { new List<CaValida> { new CaValida { Subject = certificado.Issuer } } });
+            T("setup");
+            try
+            {
+                var procesador = core.GetType("Reports.AcknowledgementProcessor", true).GetMethod(metodo, BindingFlags.Static | BindingFlags.NonPublic);
+                var ex = Assert.Throws<TargetInvocationException>(() => procesador.Invoke(null, argumentos(documento.OuterXml, new SqlServerDalFactory().GetDalServices())));
+                T("invoke " + ex.InnerException.GetType().Name); return ex.InnerException;
+            }
+            finally
+            {
+                certificados.GetMethod("SetCaValidas").Invoke(gestor, new object[] { null });
+                ParametrosManager.GetInstance().SetParametros(null);
+                UcfeInfo.Settings = settings;
+                raices.Remove(certificado);
+                raices.Close();
+            }
+        }
+
+        [Fact]
+        public void AnEnvelopeRejectedByDgiWithS02IsReadWithItsReasonUpToTheDatabase()
+        {
+            var sobre = Sobre();
+            var ex = Leer("ProcessSobreFirstResponse",
+                "<ACKSobre version=\"1.0\" xmlns=\"http://cfe.dgi.gub.uy\"><Caratula>" + Caratula + "<CantidadCFE>1</CantidadCFE><Tmst>" + Ahora + "</Tmst></Caratula>" +
+                "<Detalle><Estado>BS</Estado><MotivosRechazo><Motivo>S02</Motivo><Glosa>No coincide RUC de Sobre, Certificado, envío o CFE</Glosa>" +
+                "<Detalle>RUC del certificado</Detalle></MotivosRechazo></Detalle></ACKSobre>",
+                (xml, dal) => new object[] { LogManager.GetLogger("Core"), sobre, null, new StringReader(xml), xml, dal, false, true });
+
+            Assert.IsType<SqlException>(ex);
+            var motivo = Assert.Single(sobre.MotivosRechazo);
+            Assert.Equal("S02", motivo.Motivo);
+            Assert.Equal("No coincide RUC de Sobre, Certificado, envío o CFE", motivo.Glosa);
+        }
+
+        [Fact]
+        public void ACfeAnswerWithAnObservedContingencyReceiptIsReadUpToTheDatabase()
+        {
+            var sobre = Sobre();
+            var ex = Leer("ProcessCfeAcknowledgement",
+                "<ACKCFE version=\"1.0\" xmlns=\"http://cfe.dgi.gub.uy\"><Caratula>" + Caratula + "<CantenSobre>1</CantenSobre><CantResponden>1</CantResponden>" +
+                "<CantCFEAceptados>0</CantCFEAceptados><CantCFERechazados>0</CantCFERechazados><CantCFCAceptados>0</CantCFCAceptados>" +
+                "<CantCFCObservados>1</CantCFCObservados><CantOtrosRechazados>0</CantOtrosRechazados><Tmst>" + Ahora + "</Tmst></Caratula>" +
+                "<ACKCFE_Det><Nro_ordinal>1</Nro_ordinal><TipoCFE>201</TipoCFE><Serie>A</Serie><NroCFE>15</NroCFE><FechaCFE>2026-12-01</FechaCFE>" +
+                "<Estado>CE</Estado><ObsCFC><Motivo>C02</Motivo><Glosa>Tipo y Nº de CFC ya existe en los registros</Glosa></ObsCFC></ACKCFE_Det></ACKCFE>",
+                (xml, dal) => new object[] { LogManager.GetLogger("Core"), sobre, new StringReader(xml), xml, dal });
+
+            Assert.IsType<SqlException>(ex);
+            Assert.Equal(EstadoSobreEmitido.EsperandoRespuesta, sobre.Estado);
+            Assert.Equal("Tipo y Nº de CFC ya existe en los registros", XmlUtils.GetObsCfcTypeGlosaDescription(ObsCFCTypeGlosa.TipoyNºdeCFCyaexisteenlosregistros));
+        }
+    }
+}
