@@ -210,14 +210,14 @@ namespace Cylarix.LibUcfe
         /// </summary>
         private static void SavePrintingSettings(string printingServiceDir1, string printingServiceDir2)
         {
-            var configFile = Path.Combine(Environment.CurrentDirectory, "PrintingService\\RenlaNor.exe.config");
+            var configFile = Path.Combine(Environment.CurrentDirectory, "PrintingService", "RenlaNor.exe.config");
             var fileMap = new System.Configuration.ExeConfigurationFileMap { ExeConfigFilename = configFile };
             var config = System.Configuration.ConfigurationManager.OpenMappedExeConfiguration(fileMap, System.Configuration.ConfigurationUserLevel.None);
 
             config.AppSettings.Settings["RenlaNor-1_Url"].Value = printingServiceDir1;
             config.AppSettings.Settings["RenlaNor-2_Url"].Value = printingServiceDir2;
-            config.AppSettings.Settings["RepImpresasDirectory"].Value = Path.Combine(Environment.CurrentDirectory, "PrintingService\\CfgRepImpresas");
-            config.AppSettings.Settings["SpoolDirectory"].Value = Path.Combine(Environment.CurrentDirectory, "PrintingService\\Spool");
+            config.AppSettings.Settings["RepImpresasDirectory"].Value = Path.Combine(Environment.CurrentDirectory, "PrintingService", "CfgRepImpresas");
+            config.AppSettings.Settings["SpoolDirectory"].Value = Path.Combine(Environment.CurrentDirectory, "PrintingService", "Spool");
             config.AppSettings.Settings.Remove("RenlaNor-3_Url");
 
             config.Save();

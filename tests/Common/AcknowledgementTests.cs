@@ -42,13 +42,12 @@ namespace UcfeSuite.Tests.Common
 
         private static Exception Leer(string metodo, string respuesta, Func<string, IDalServices, object[]> argumentos)
         {
-            var sw = System.Diagnostics.Stopwatch.StartNew(); Action<string> T = m => File.AppendAllText("/tmp/p26/t.log", m + " " + sw.ElapsedMilliseconds + "\n");
             var certificado = CfeSignatureTests.CertificadoDePrueba("CN=DGI de prueba, OU=DGI-PRUEBA");
-            T("cert"); var documento = new XmlDocument { PreserveWhitespace = true };
+            var documento = new XmlDocument { PreserveWhitespace = true };
             documento.LoadXml(respuesta);
             XmlUtils.SignXml(documento, certificado, true, new LogUnit("ack"));
 
-            T("signed"); string esquemas = Path.Combine(Path.GetTempPath(), "ucfe-ack-esquemas");
+            string esquemas = Path.Combine(Path.GetTempPath(), "ucfe-ack-esquemas");
             Directory.CreateDirectory(esquemas);
             const string abierto = "<xs:complexType><xs:sequence><xs:any processContents=\"skip\" maxOccurs=\"unbounded\"/></xs:sequence><xs:anyAttribute processContents=\"skip\"/></xs:complexType>";
             foreach (var nombre in new[] { "Ucfe_1.0.xsd", "Ucfe_3.4.xsd", "Cylarix_1.0.xsd", "Cylarix_3.4.xsd", "Soboge_1.6.xsd", "EnvioCFE_entreEmpresas.xsd", "Res_AceptacionEnt.xsd", "EnvioCFE.xsd" })
@@ -59,20 +58,19 @@ namespace UcfeSuite.Tests.Common
 
             var core = typeof(ParametrosManager).Assembly;
             var certificados = core.GetType("Reports.CertificateManager", true);
-            T("files"); object gestor = certificados.GetMethod("GetInstance").Invoke(null, null);
-            T("gestor"); var settings = UcfeInfo.Settings;
+            object gestor = certificados.GetMethod("GetInstance").Invoke(null, null);
+            var settings = UcfeInfo.Settings;
             var raices = new X509Store(StoreName.Root, StoreLocation.CurrentUser);
             raices.Open(OpenFlags.ReadWrite);
             raices.Add(certificado);
             UcfeInfo.Settings = new UcfeSettings { ConnectionString = UcfeSuite.Tests.Ops.MonitorServicesTests.Unreachable, SchemasDirectory = esquemas, MaxThreadsXmlSchemaSet = 1 };
             ParametrosManager.GetInstance().SetParametros(new Parametros { ListaRucValidosDgi = "DGI-PRUEBA" });
             certificados.GetMethod("SetCaValidas").Invoke(gestor, new object[] { new List<CaValida> { new CaValida { Subject = certificado.Issuer } } });
-            T("setup");
             try
             {
                 var procesador = core.GetType("Reports.AcknowledgementProcessor", true).GetMethod(metodo, BindingFlags.Static | BindingFlags.NonPublic);
                 var ex = Assert.Throws<TargetInvocationException>(() => procesador.Invoke(null, argumentos(documento.OuterXml, new SqlServerDalFactory().GetDalServices())));
-                T("invoke " + ex.InnerException.GetType().Name); return ex.InnerException;
+                return ex.InnerException;
             }
             finally
             {
@@ -98,6 +96,18 @@ namespace UcfeSuite.Tests.Common
             var motivo = Assert.Single(sobre.MotivosRechazo);
             Assert.Equal("S02", motivo.Motivo);
             Assert.Equal("No coincide RUC de Sobre, Certificado, envío o CFE", motivo.Glosa);
+        }
+
+        [Fact]
+        public void DgisStateCodesAreReadAsTheStatesTheProcessorComparesAgainst()
+        {
+            T Detalle<T>(string estado) => (T)new System.Xml.Serialization.XmlSerializer(typeof(T), new System.Xml.Serialization.XmlRootAttribute("Detalle") { Namespace = "http://cfe.dgi.gub.uy" })
+                .Deserialize(new StringReader("<Detalle xmlns=\"http://cfe.dgi.gub.uy\"><Estado>" + estado + "</Estado></Detalle>"));
+
+            Assert.Equal(EstadoACKSobreType.ACEPTADO, Detalle<ACKSobredefTypeDetalle>("AS").Estado);
+            Assert.Equal(EstadoACKRepType.ACEPTADO, Detalle<ACKRepDiariodefTypeDetalle>("AR").Estado);
+            Assert.Equal(EstadoACKCFEType.RECHAZADO, Detalle<ACKCFEdefTypeACKCFE_Det>("BE").Estado);
+            Assert.Equal(EstadoACKCFEType.OBSERVADO, Detalle<ACKCFEdefTypeACKCFE_Det>("CE").Estado);
         }
 
         [Fact]

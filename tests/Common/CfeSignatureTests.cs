@@ -50,13 +50,13 @@ namespace UcfeSuite.Tests.Common
             pkcs12.GetMethod("AddPkcs8ShroudedKeyBag", new[] { typeof(AsymmetricAlgorithm) }).Invoke(archivo, new object[] { rsa });
             var pfx = (byte[])pkcs12.GetMethod("GetBytes", Type.EmptyTypes).Invoke(archivo, null);
             var certificado = new X509Certificate2(pfx, "prueba", X509KeyStorageFlags.Exportable);
-            // Mono may now and then come back without the key: read the file again, and only then
-            // attach the key directly.
+            // Mono may now and then come back without the key: read the file again, then attach
+            // the key directly, and failing both start again with a new key.
             for (int intento = 0; intento < 5 && !certificado.HasPrivateKey; intento++)
                 certificado = new X509Certificate2(pfx, "prueba", X509KeyStorageFlags.Exportable);
             if (!certificado.HasPrivateKey)
                 try { certificado.PrivateKey = rsa; } catch (PlatformNotSupportedException) { }
-            return certificado;
+            return certificado.HasPrivateKey ? certificado : CertificadoDePrueba(sujeto);
         }
 
         [Fact]

@@ -873,7 +873,7 @@ namespace Cylarix.LibUcfe.Service
       {
         Version currentVersion = Assembly.GetEntryAssembly().GetName().Version;
         Version controlVersion = new Version("2.20.1");
-        string telerikConfigFile = Path.Combine(Environment.CurrentDirectory, "PrintingService\\RenlaNor.exe.config");
+        string telerikConfigFile = Path.Combine(Environment.CurrentDirectory, "PrintingService", "RenlaNor.exe.config");
         // Applies only with printing enabled and an entry assembly version of 2.20.1 or later. The
         // path is relative to the process current directory, not RootPath.
         if (LibUcfeInfo.Settings.EnablePrinting && currentVersion >= controlVersion)

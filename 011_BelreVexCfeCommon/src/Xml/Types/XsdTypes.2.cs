@@ -438,31 +438,31 @@ namespace BelreVex.Cfe.Common.Xml.Types
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum EstadoACKCFEType {
         AE,
-        BE,
-        CE,
-        FE,
-        OBSERVADO,
+        [System.Xml.Serialization.XmlEnumAttribute("BE")]
         RECHAZADO,
+        [System.Xml.Serialization.XmlEnumAttribute("CE")]
+        OBSERVADO,
+        FE,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum EstadoACKRepType {
-        AR,
+        [System.Xml.Serialization.XmlEnumAttribute("AR")]
+        ACEPTADO,
         BA,
         BR,
-        ACEPTADO,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum EstadoACKSobreType {
-        @as,
+        [System.Xml.Serialization.XmlEnumAttribute("AS")]
+        ACEPTADO,
         BA,
         BS,
-        ACEPTADO,
     }
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("xsd", "4.8.3928.0")]
