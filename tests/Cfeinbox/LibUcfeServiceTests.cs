@@ -184,11 +184,15 @@ namespace UcfeSuite.Tests.Cfeinbox
         [Fact]
         public void MySqlInboxAnswersARequestRowWithItsUuidAndIdReq()
         {
-            using (var conexion = new MySqlConnection(LibUcfeServiceFixture.MySql))
+            // Outside any ambient transaction that an earlier test may leave on this thread (as the 010 test).
+            using (var conexion = new MySqlConnection(LibUcfeServiceFixture.MySql + ";AutoEnlist=false"))
             {
                 conexion.Open();
-                new MySqlCommand("DELETE FROM TrxChannelResponse; INSERT INTO TrxChannelRequest (pCfeType, pPan, pProcessingCode, pStan, pTerminalId, pMerchantId) " +
-                    "VALUES (360, '6f1d2c3b-0000-4000-8000-000000000001', '101', '4711', 'T1', 'S1')", conexion).ExecuteNonQuery();
+                var insercion = new MySqlCommand("DELETE FROM TrxChannelResponse; INSERT INTO TrxChannelRequest (pCfeType, pPan, pProcessingCode, pStan, pTerminalId, pMerchantId) " +
+                    "VALUES (360, @uuid, '101', @idReq, 'T1', 'S1')", conexion);
+                insercion.Parameters.AddWithValue("@uuid", "6f1d2c3b-0000-4000-8000-000000000001");
+                insercion.Parameters.AddWithValue("@idReq", "4711");
+                insercion.ExecuteNonQuery();
                 object[] respuesta = null;
                 for (int i = 0; i < 60 && respuesta == null; i++)
                     using (var lector = new MySqlCommand("SELECT pCfeType, pPan, pStan FROM TrxChannelResponse", conexion).ExecuteReader())

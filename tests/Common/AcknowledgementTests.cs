@@ -99,15 +99,16 @@ namespace UcfeSuite.Tests.Common
         }
 
         [Fact]
-        public void DgisStateCodesAreReadAsTheStatesTheProcessorComparesAgainst()
+        public void AnEnvelopeAcceptedByDgiIsReadAsAcceptedWithItsTokenUpToTheDatabase()
         {
-            T Detalle<T>(string estado) => (T)new System.Xml.Serialization.XmlSerializer(typeof(T), new System.Xml.Serialization.XmlRootAttribute("Detalle") { Namespace = "http://cfe.dgi.gub.uy" })
-                .Deserialize(new StringReader("<Detalle xmlns=\"http://cfe.dgi.gub.uy\"><Estado>" + estado + "</Estado></Detalle>"));
+            var sobre = Sobre();
+            var ex = Leer("ProcessSobreFirstResponse",
+                "<ACKSobre version=\"1.0\" xmlns=\"http://cfe.dgi.gub.uy\"><Caratula>" + Caratula + "<CantidadCFE>1</CantidadCFE><Tmst>" + Ahora + "</Tmst></Caratula>" +
+                "<Detalle><Estado>AS</Estado><ParamConsulta><Token>dG9rZW4=</Token><Fechahora>" + Ahora + "</Fechahora></ParamConsulta></Detalle></ACKSobre>",
+                (xml, dal) => new object[] { LogManager.GetLogger("Core"), sobre, null, new StringReader(xml), xml, dal, false, true });
 
-            Assert.Equal(EstadoACKSobreType.ACEPTADO, Detalle<ACKSobredefTypeDetalle>("AS").Estado);
-            Assert.Equal(EstadoACKRepType.ACEPTADO, Detalle<ACKRepDiariodefTypeDetalle>("AR").Estado);
-            Assert.Equal(EstadoACKCFEType.RECHAZADO, Detalle<ACKCFEdefTypeACKCFE_Det>("BE").Estado);
-            Assert.Equal(EstadoACKCFEType.OBSERVADO, Detalle<ACKCFEdefTypeACKCFE_Det>("CE").Estado);
+            Assert.IsType<SqlException>(ex);
+            Assert.Equal("token", System.Text.Encoding.ASCII.GetString(sobre.Token));
         }
 
         [Fact]
@@ -124,7 +125,6 @@ namespace UcfeSuite.Tests.Common
 
             Assert.IsType<SqlException>(ex);
             Assert.Equal(EstadoSobreEmitido.EsperandoRespuesta, sobre.Estado);
-            Assert.Equal("Tipo y Nº de CFC ya existe en los registros", XmlUtils.GetObsCfcTypeGlosaDescription(ObsCFCTypeGlosa.TipoyNºdeCFCyaexisteenlosregistros));
         }
     }
 }

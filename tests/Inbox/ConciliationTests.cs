@@ -106,16 +106,21 @@ namespace UcfeSuite.Tests.Inbox
         {
             public bool Run(string archivo)
             {
-                // As under LANG=C.UTF-8.
+                // As under LANG=C.UTF-8 (the thread's culture is put back at the end).
+                var cultura = System.Threading.Thread.CurrentThread.CurrentCulture;
                 System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
-                ServicesFactoryProvider.Factory = new FactoryStandIn((IEntityServices)new EntityServicesStandIn().GetTransparentProxy());
-                var parms = new Dictionary<string, string>
+                try
                 {
-                    { "empresa", Rut }, { "recibidos", "false" }, { "aceptadosDGI", "false" },
-                    { "sleep", "false" }, { "licencias", "false" }, { "ucfe", "ucfe.txt" },
-                };
-                var filter = new CfeEmitidoFilterBySignDate { IdEmpresa = 7, FechaFirmaFrom = new DateTime(2024, 1, 15), FechaFirmaTo = new DateTime(2024, 1, 15) };
-                return new Conciliation().BeginProc(parms, global::Trx.Logging.LogManager.GetLogger(typeof(ConciliationTests)), archivo, null, filter);
+                    ServicesFactoryProvider.Factory = new FactoryStandIn((IEntityServices)new EntityServicesStandIn().GetTransparentProxy());
+                    var parms = new Dictionary<string, string>
+                    {
+                        { "empresa", Rut }, { "recibidos", "false" }, { "aceptadosDGI", "false" },
+                        { "sleep", "false" }, { "licencias", "false" }, { "ucfe", "ucfe.txt" },
+                    };
+                    var filter = new CfeEmitidoFilterBySignDate { IdEmpresa = 7, FechaFirmaFrom = new DateTime(2024, 1, 15), FechaFirmaTo = new DateTime(2024, 1, 15) };
+                    return new Conciliation().BeginProc(parms, global::Trx.Logging.LogManager.GetLogger(typeof(ConciliationTests)), archivo, null, filter);
+                }
+                finally { System.Threading.Thread.CurrentThread.CurrentCulture = cultura; }
             }
         }
 
