@@ -163,7 +163,11 @@ namespace UcfeSuite.Tests.Portal
             var respuesta = int.Parse(suma.Groups[1].Value) + int.Parse(suma.Groups[2].Value);
             // A valid RUT and the right answer: the security service is asked (none answers here) and the next step is shown.
             var texto = Post("/Usuario/RecuperarContrasena", $"username=juan&Rut=211234568001&CaptchaDeText={clave}&CaptchaInputText={respuesta}").Content.ReadAsStringAsync().Result;
-            Assert.Contains("<dt>Verificar</dt><dd>True</dd>", texto);
+            Assert.Contains("action=\"/Usuario/NuevaContrasenaCodigo\"", texto);
+            // The code is refused, as the server sent none for this user, and asked for again.
+            var codigo = Post("/Usuario/NuevaContrasenaCodigo", "username=juan&Rut=211234568001&codigo=123456").Content.ReadAsStringAsync().Result;
+            Assert.Contains("Cambio de contrase", codigo);
+            Assert.Contains("action=\"/Usuario/NuevaContrasenaCodigo\"", codigo);
         }
 
         [Fact]
