@@ -52,6 +52,14 @@ namespace UcfeSuite.Tests.Cfeinbox
 
         public static string Exe => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "LibUcfeService.exe");
 
+        /// <summary>Runs the service as mono-service does, its settings in the folder (UCFE_DATA) and its lock file given.</summary>
+        public static void IniciarConMonoService(string carpeta, string bloqueo)
+        {
+            var inicio = new ProcessStartInfo("mono-service", "-l:\"" + bloqueo + "\" -d:\"" + carpeta + "\" \"" + Exe + "\"") { UseShellExecute = false };
+            inicio.EnvironmentVariables["UCFE_DATA"] = carpeta;
+            Process.Start(inicio).WaitForExit(30000);
+        }
+
         /// <summary>Settings of the service: TCP inbox on the port, terminal S1:T1, file inbox in the folder.</summary>
         public static void EscribirSettings(string carpeta, int puerto, string urlWs = null, string mySql = null)
         {
@@ -211,9 +219,7 @@ namespace UcfeSuite.Tests.Cfeinbox
             int puerto = LibUcfeServiceFixture.PuertoLibre();
             LibUcfeServiceFixture.EscribirSettings(carpeta, puerto);
             string bloqueo = Path.Combine(carpeta, "service.lock");
-            var inicio = new ProcessStartInfo("mono-service", "-l:\"" + bloqueo + "\" -d:\"" + carpeta + "\" \"" + LibUcfeServiceFixture.Exe + "\"") { UseShellExecute = false };
-            inicio.EnvironmentVariables["UCFE_DATA"] = carpeta;
-            Process.Start(inicio).WaitForExit(30000);
+            LibUcfeServiceFixture.IniciarConMonoService(carpeta, bloqueo);
             try
             {
                 string respuesta = null;

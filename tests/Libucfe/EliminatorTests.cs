@@ -20,9 +20,7 @@ namespace UcfeSuite.Tests.Libucfe
                 string temp = Directory.CreateDirectory(folder.File("tmp")).FullName;
                 string data = folder.File("data"), lockFile = Path.Combine(temp, "LibUcfeTest.lock");
                 LibUcfeServiceFixture.EscribirSettings(data, LibUcfeServiceFixture.PuertoLibre());
-                var start = new ProcessStartInfo("mono-service", $"-l:{lockFile} -d:{data} {LibUcfeServiceFixture.Exe}") { UseShellExecute = false };
-                start.EnvironmentVariables["UCFE_DATA"] = data;
-                Process.Start(start).WaitForExit();
+                LibUcfeServiceFixture.IniciarConMonoService(data, lockFile);
                 for (int i = 0; i < 100 && !File.Exists(lockFile); i++) Thread.Sleep(200);
                 var services = new List<Process> { Process.GetProcessById(int.Parse(File.ReadAllText(lockFile))) };
                 foreach (string name in new[] { "RenlaNor-1", "RenlaNor-2" })

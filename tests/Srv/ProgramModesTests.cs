@@ -163,12 +163,7 @@ namespace UcfeSuite.Tests.Srv
         [Fact]
         public void ThePortalSignsInThroughTheRunningServer()
         {
-            Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", StandIn);
-            var process = Start("script", "-qfec \"exec mono UcfeSrv.exe Config -i\" /dev/null");
-            Esperar("Ucfe server iniciado");
-
-            using (new Portal.PortalFixture())
-            using (var client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { Timeout = TimeSpan.FromSeconds(90) })
+            ConElServidorYElPortal(client =>
             {
                 var login = client.GetAsync(Portal.PortalFixture.Url + "/Usuario/Login").Result;
                 var pagina = login.Content.ReadAsStringAsync().Result;
@@ -182,10 +177,7 @@ namespace UcfeSuite.Tests.Srv
                 })).Result.Content.ReadAsStringAsync().Result;
                 Assert.Contains("Usuario o contrase&#241;a incorrectos.", respuesta);
                 Assert.Contains("El usuario " + usuario + " no existe.", File.ReadAllText(Path.Combine(Path.GetTempPath(), "ucfe-portal-tests", "site", "App_Data", "logs", "GestionCFE.log")));
-            }
-            process.StandardInput.Write('\u0003');
-            process.StandardInput.Flush();
-            Terminar(process);
+            });
         }
 
         /// <summary>The portal under its host, with the server running and a client that keeps cookies and follows no redirect.</summary>
