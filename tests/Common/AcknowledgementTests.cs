@@ -111,16 +111,18 @@ namespace UcfeSuite.Tests.Common
             Assert.Equal("token", System.Text.Encoding.ASCII.GetString(sobre.Token));
         }
 
-        [Fact]
-        public void ACfeAnswerWithAnObservedContingencyReceiptIsReadUpToTheDatabase()
+        [Theory]
+        [InlineData("201", "CE", 0, "<ObsCFC><Motivo>C02</Motivo><Glosa>Tipo y Nº de CFC ya existe en los registros</Glosa></ObsCFC>")]
+        [InlineData("101", "BE", 1, "<MotivosRechazoCF><Motivo>E05</Motivo><Glosa>No cumple validaciones de Formato comprobantes</Glosa></MotivosRechazoCF>")]
+        public void ACfeAnswerWithAnObservedOrRejectedReceiptIsReadUpToTheDatabase(string tipo, string estado, int rechazados, string motivo)
         {
             var sobre = Sobre();
             var ex = Leer("ProcessCfeAcknowledgement",
                 "<ACKCFE version=\"1.0\" xmlns=\"http://cfe.dgi.gub.uy\"><Caratula>" + Caratula + "<CantenSobre>1</CantenSobre><CantResponden>1</CantResponden>" +
-                "<CantCFEAceptados>0</CantCFEAceptados><CantCFERechazados>0</CantCFERechazados><CantCFCAceptados>0</CantCFCAceptados>" +
-                "<CantCFCObservados>1</CantCFCObservados><CantOtrosRechazados>0</CantOtrosRechazados><Tmst>" + Ahora + "</Tmst></Caratula>" +
-                "<ACKCFE_Det><Nro_ordinal>1</Nro_ordinal><TipoCFE>201</TipoCFE><Serie>A</Serie><NroCFE>15</NroCFE><FechaCFE>2026-12-01</FechaCFE>" +
-                "<Estado>CE</Estado><ObsCFC><Motivo>C02</Motivo><Glosa>Tipo y Nº de CFC ya existe en los registros</Glosa></ObsCFC></ACKCFE_Det></ACKCFE>",
+                "<CantCFEAceptados>0</CantCFEAceptados><CantCFERechazados>" + rechazados + "</CantCFERechazados><CantCFCAceptados>0</CantCFCAceptados>" +
+                "<CantCFCObservados>" + (1 - rechazados) + "</CantCFCObservados><CantOtrosRechazados>0</CantOtrosRechazados><Tmst>" + Ahora + "</Tmst></Caratula>" +
+                "<ACKCFE_Det><Nro_ordinal>1</Nro_ordinal><TipoCFE>" + tipo + "</TipoCFE><Serie>A</Serie><NroCFE>15</NroCFE><FechaCFE>2026-12-01</FechaCFE>" +
+                "<Estado>" + estado + "</Estado>" + motivo + "</ACKCFE_Det></ACKCFE>",
                 (xml, dal) => new object[] { LogManager.GetLogger("Core"), sobre, new StringReader(xml), xml, dal });
 
             Assert.IsType<SqlException>(ex);

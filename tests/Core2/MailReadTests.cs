@@ -64,7 +64,7 @@ namespace UcfeSuite.Tests.Core2
         private static string Secreto(string clave)
         {
             var factory = DalFactoryProvider.Factory;
-            DalFactoryProvider.Factory = factory ?? new DalStandIn.BaseDeDatosAlDia();
+            DalFactoryProvider.Factory = new DalStandIn.BaseDeDatosAlDia();
             try
             {
                 var secreto = new SecurityServices().EncryptPasswordPublicacionWeb(clave);

@@ -260,7 +260,12 @@ namespace UcfeSuite.Tests.Printing
         [Fact]
         public void Imprimir_EscPos_SendsTicketToPrinter()
         {
+            var logo = new MemoryStream();
+            using (var bmp = new System.Drawing.Bitmap(40, 20))
+                bmp.Save(logo, System.Drawing.Imaging.ImageFormat.Jpeg);
+            _client.GuardarLogo(Convert.ToBase64String(logo.ToArray()), "210000000017");
             _client.Imprimir(Parametros("EscPos"), "Caja1", 1);
+            _client.EliminarLogo("210000000017");
 
             var ticket = Impreso("Caja1");
             Assert.StartsWith("\x1B@", ticket);
@@ -269,6 +274,9 @@ namespace UcfeSuite.Tests.Printing
             Assert.Contains("TOTAL", ticket);
             Assert.Contains("122,00", ticket);
             Assert.Contains("\x1DV\x01", ticket);
+            Assert.Contains("\x1B*\x21", ticket);
+            Assert.Contains("\xFF\xFF\xFF", ticket);
+            Assert.DoesNotContain("|\n", ticket);
         }
 
         [Fact]

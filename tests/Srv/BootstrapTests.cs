@@ -5,7 +5,9 @@ using System.Linq;
 using System.Threading;
 using BelreVex;
 using BelreVex.Cfe.Common;
+using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Core;
+using BelreVex.Cfe.Dal;
 using Trx.Logging;
 using Trx.Utilities;
 using Xunit;
@@ -106,6 +108,8 @@ namespace UcfeSuite.Tests.Srv
             var server = new Bootstrap(LogManager.GetLogger("srv"), configDirectory, false, false, 1000, false);
             // The kernel reads the program's shipped settings file, as the server does at its start.
             var settings = UcfeInfo.Settings;
+            var dal = DalFactoryProvider.Factory;
+            var services = ServicesFactoryProvider.Factory;
             UcfeInfo.Settings = null;
 
             server.Start();
@@ -118,6 +122,8 @@ namespace UcfeSuite.Tests.Srv
             {
                 server.Shutdown();
                 UcfeInfo.Settings = settings;
+                DalFactoryProvider.Factory = dal;
+                ServicesFactoryProvider.Factory = services;
             }
         }
 

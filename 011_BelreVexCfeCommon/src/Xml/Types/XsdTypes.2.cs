@@ -1341,11 +1341,13 @@ namespace BelreVex.Cfe.Common.Xml.Types
     [System.SerializableAttribute()]
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://cfe.dgi.gub.uy")]
     public enum RechazoCFE_DGITypeGlosa {
-        TipoyN,
-        Firmaelectr,
+        [System.Xml.Serialization.XmlEnumAttribute("No coincide RUC de CFE y Complemento Fiscal")]
         NocoincideRUCdeCFEyComplementoFiscal,
+        [System.Xml.Serialization.XmlEnumAttribute("Fecha Firma de CFE no se corresponde con fecha CAE")]
         FechaFirmadeCFEnosecorrespondeconfechaCAE,
+        [System.Xml.Serialization.XmlEnumAttribute("No cumple validaciones de Formato comprobantes")]
         NocumplevalidacionesdeFormatocomprobantes,
+        [System.Xml.Serialization.XmlEnumAttribute("RUC emisor y/o tipo de CFE no se corresponden con el CAE")]
         RUCemisoryotipodeCFEnosecorrespondenconelCAE,
         [System.Xml.Serialization.XmlEnumAttribute("Firma electrónica no es válida")]
         Firmaelectrónicanoesválida,

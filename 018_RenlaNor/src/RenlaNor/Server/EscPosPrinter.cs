@@ -426,7 +426,7 @@ namespace RenlaNor.Server
             // With 20 columns, "COMERCIO" gets five pairs and two more on the left. A longer text
             // is left as is.
             string center = s == '1' ? "COMERCIO" : "TICKET VENTA";
-            string c = Encoding.Default.GetString(new byte[] { 0xDC });
+            string c = Encoding.GetEncoding(28591).GetString(new byte[] { 0xDC });
 
             for (int i = this.rollIWidth2 - center.Length, d = 0; d < i; d++)
             {
@@ -471,19 +471,19 @@ namespace RenlaNor.Server
 
             // The top border is one opening byte, width - 2 fill bytes and one closing byte,
             // printed with code table 0.
-            data += Encoding.Default.GetString(new byte[] { 218 });
+            data += Encoding.GetEncoding(28591).GetString(new byte[] { 218 });
             for (int i = 0; i < width - 2; i++)
             {
-                data += Encoding.Default.GetString(new byte[] { 196 });
+                data += Encoding.GetEncoding(28591).GetString(new byte[] { 196 });
             }
-            data += Encoding.Default.GetString(new byte[] { 191 });
+            data += Encoding.GetEncoding(28591).GetString(new byte[] { 191 });
 
             var vals = val.Split(new char[] { '&' });
 
 
             foreach (var v in vals)
             {
-                data += Encoding.Default.GetString(new byte[] { 179 });
+                data += Encoding.GetEncoding(28591).GetString(new byte[] { 179 });
                 data += this.SetFontTypes('1', fontSize); //cambia a tiipo de letra proporcional
 
                 // fontSize digits 4 and up fill width - 2 columns; smaller ones get twice as many,
@@ -494,16 +494,16 @@ namespace RenlaNor.Server
                 // the whole line prints empty.
                 data += this.FormatText(v, formattedWidth, int.Parse(innerBorders.ToString()));
                 data += this.SetFontTypes('1', '5'); //doble columna
-                data += Encoding.Default.GetString(new byte[] { 179 });
+                data += Encoding.GetEncoding(28591).GetString(new byte[] { 179 });
 
             }
 
-            data += Encoding.Default.GetString(new byte[] { 192 });
+            data += Encoding.GetEncoding(28591).GetString(new byte[] { 192 });
             for (int i = 0; i < width - 2; i++)
             {
-                data += Encoding.Default.GetString(new byte[] { 196 });
+                data += Encoding.GetEncoding(28591).GetString(new byte[] { 196 });
             }
-            data += Encoding.Default.GetString(new byte[] { 217 });
+            data += Encoding.GetEncoding(28591).GetString(new byte[] { 217 });
 
             data += Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 16 });
 
@@ -903,7 +903,7 @@ namespace RenlaNor.Server
             bw.Flush();
             var image = stream.ToArray();
             // ESC 2 restores the default line spacing after the image.
-            return Encoding.Default.GetString(image) + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x32 });
+            return Encoding.GetEncoding(28591).GetString(image) + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x32 });
         }
 
         private BitmapData ConvertBmpToBitmapData(byte[] file, int s)

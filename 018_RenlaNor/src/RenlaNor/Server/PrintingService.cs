@@ -223,7 +223,7 @@ namespace RenlaNor.Server
                 {
                     ConfigurationReport configuracion;
                     var rollo = generador.GenerateRollOutConfiguration(prm, out configuracion);
-                    new EscPosPrinter().PrintRoll(rollo, t.Impresora, t.Copias, configuracion, prm.RepImpresasDirectory, prm.CodigoComercio);
+                    new EscPosPrinter().PrintRoll(rollo, t.Impresora, t.Copias, configuracion, Path.Combine(prm.RepImpresasDirectory, "Logos"), prm.CodigoComercio);
                 }
                 else if (EsReporte(prm, "Rollo"))
                     generador.ImprimirPdfRollo(prm, t.Impresora, t.Copias, t.EsImpresionDeTest);
