@@ -196,19 +196,20 @@ namespace UcfeSuite.Tests.Cfeinbox
             using (var conexion = new MySqlConnection(LibUcfeServiceFixture.MySql + ";AutoEnlist=false"))
             {
                 conexion.Open();
-                var insercion = new MySqlCommand("DELETE FROM TrxChannelResponse; INSERT INTO TrxChannelRequest (pCfeType, pPan, pProcessingCode, pStan, pTerminalId, pMerchantId) " +
-                    "VALUES (360, @uuid, '101', @idReq, 'T1', 'S1')", conexion);
+                var insercion = new MySqlCommand("DELETE FROM TrxChannelResponse; INSERT INTO TrxChannelRequest (pCfeType, pPan, pProcessingCode, pStan, pTime, pDate, pTerminalId, pMerchantId, pCurrency, pPos) " +
+                    "VALUES (310, @uuid, '101', @idReq, '120000', '20261213', 'T9', 'S9', @correo, '<CFE/>')", conexion);
                 insercion.Parameters.AddWithValue("@uuid", "6f1d2c3b-0000-4000-8000-000000000001");
                 insercion.Parameters.AddWithValue("@idReq", "4711");
+                insercion.Parameters.AddWithValue("@correo", "receptor.facturas@empresa.com.uy");
                 insercion.ExecuteNonQuery();
                 object[] respuesta = null;
                 for (int i = 0; i < 60 && respuesta == null; i++)
-                    using (var lector = new MySqlCommand("SELECT pCfeType, pPan, pStan FROM TrxChannelResponse", conexion).ExecuteReader())
-                        if (lector.Read()) { respuesta = new object[3]; lector.GetValues(respuesta); }
+                    using (var lector = new MySqlCommand("SELECT pCfeType, pPan, pStan, pResponseCode FROM TrxChannelResponse", conexion).ExecuteReader())
+                        if (lector.Read()) { respuesta = new object[4]; lector.GetValues(respuesta); }
                         else Thread.Sleep(500);
 
                 Assert.True(respuesta != null, "no reply row: " + _fixture.Salida);
-                Assert.Equal(new object[] { 361, "6f1d2c3b-0000-4000-8000-000000000001", "4711" }, respuesta);
+                Assert.Equal(new object[] { 311, "6f1d2c3b-0000-4000-8000-000000000001", "4711", "CERR" }, respuesta);
             }
         }
 

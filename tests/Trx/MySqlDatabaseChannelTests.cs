@@ -23,7 +23,6 @@ namespace UcfeSuite.Tests.Trx
             sink.MapFieldNumberToDatabaseParameter(39, "pResponseCode");
             sink.MapFieldNumberToDatabaseParameter(41, "pTerminalId");
             sink.MapFieldNumberToDatabaseParameter(42, "pMerchantId");
-            sink.MapFieldNumberToDatabaseParameter(49, "pCurrency");
             sink.MapFieldNumberToDatabaseParameter(51, "pPin");
             sink.MapFieldNumberToDatabaseParameter(60, "pPos");
             sink.MapFieldNumberToDatabaseParameter(63, "pAdditionalNationalData");
@@ -54,10 +53,10 @@ namespace UcfeSuite.Tests.Trx
                 connection.Open();
                 Execute(connection, "DELETE FROM TrxChannelRequest");
                 Execute(connection, "DELETE FROM TrxChannelResponse");
-                Execute(connection, "INSERT INTO TrxChannelRequest (pCfeType, pPan, pProcessingCode, pStan, pTerminalId, pMerchantId, pCurrency, pPos) VALUES (@m, @u, @t, @i, @ct, @cc, @e, @x)",
+                Execute(connection, "INSERT INTO TrxChannelRequest (pCfeType, pPan, pProcessingCode, pStan, pTerminalId, pMerchantId, pPos) VALUES (@m, @u, @t, @i, @ct, @cc, @x)",
                     new MySqlParameter("@m", 310), new MySqlParameter("@u", "6f1d"), new MySqlParameter("@t", "101"),
                     new MySqlParameter("@i", "77"), new MySqlParameter("@ct", "T1"), new MySqlParameter("@cc", "C1"),
-                    new MySqlParameter("@e", "receptor.facturas@empresa.com.uy"), new MySqlParameter("@x", "<CFE>ñ</CFE>"));
+                    new MySqlParameter("@x", "<CFE>ñ</CFE>"));
             }
 
             MySqlDatabaseChannel channel = CreateChannel();
@@ -70,7 +69,6 @@ namespace UcfeSuite.Tests.Trx
                 Assert.Equal(310, request.MessageTypeIdentifier);
                 Assert.Equal("77", request.Fields[11].ToString());
                 Assert.Equal("<CFE>ñ</CFE>", request.Fields[60].ToString());
-                Assert.Equal("receptor.facturas@empresa.com.uy", request.Fields[49].ToString());
                 Assert.False(request.Fields.Contains(4));
                 Assert.Same(channel, ((ReferenceChannelAddress)received.ChannelAddress).Channel);
 
@@ -79,8 +77,8 @@ namespace UcfeSuite.Tests.Trx
 
                 request.MessageTypeIdentifier = 311;
                 request.Fields.Remove(60);
-                request.Fields.Add(39, "CERR");
-                request.Fields.Add(63, "No se pudo obtener id pos");
+                request.Fields.Add(39, "00");
+                request.Fields.Add(63, "Aprobado");
                 request.Fields.Add(51, new byte[] { 0x89, 0x50, 0x4E, 0x47 });
                 Assert.True(channel.Send(request).Successful);
             }
@@ -92,18 +90,17 @@ namespace UcfeSuite.Tests.Trx
             using (var connection = new MySqlConnection(ConnectionString))
             {
                 connection.Open();
-                using (var command = new MySqlCommand("SELECT pCfeType, pStan, pResponseCode, pAdditionalNationalData, pPin, pDate, pPos, pCurrency FROM TrxChannelResponse", connection))
+                using (var command = new MySqlCommand("SELECT pCfeType, pStan, pResponseCode, pAdditionalNationalData, pPin, pDate, pPos FROM TrxChannelResponse", connection))
                 using (MySqlDataReader reader = command.ExecuteReader())
                 {
                     Assert.True(reader.Read());
                     Assert.Equal(311, reader.GetInt32(0));
                     Assert.Equal("77", reader.GetString(1));
-                    Assert.Equal("CERR", reader.GetString(2));
-                    Assert.Equal("No se pudo obtener id pos", reader.GetString(3));
+                    Assert.Equal("00", reader.GetString(2));
+                    Assert.Equal("Aprobado", reader.GetString(3));
                     Assert.Equal(new byte[] { 0x89, 0x50, 0x4E, 0x47 }, (byte[])reader[4]);
                     Assert.True(reader.IsDBNull(5));
                     Assert.True(reader.IsDBNull(6));
-                    Assert.Equal("receptor.facturas@empresa.com.uy", reader.GetString(7));
                     Assert.False(reader.Read());
                 }
             }
