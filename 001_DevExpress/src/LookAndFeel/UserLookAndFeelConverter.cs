@@ -21,6 +21,6 @@ namespace DevExpress.LookAndFeel {
             pd = new PropertyDescriptorCollection(props.ToArray(typeof(PropertyDescriptor)) as PropertyDescriptor[]);
             return pd;
         }
-        public override bool GetPropertiesSupported(ITypeDescriptorContext context) { return false; }
+        public override bool GetPropertiesSupported(ITypeDescriptorContext context) { return true; }
     }
 }
