@@ -54,7 +54,7 @@ namespace DevExpress.Skins.Info {
             SkinBlobXmlCreator res = new SkinBlobXmlCreator(skinName, RelativePath, SkinAssembly, SkinXml);
             // The copy keeps reading the archive and description of this theme while carrying the
             // new name.
-            res.sourceSkinName = SkinName;
+            res.sourceSkinName = sourceSkinName;
             return res;
         }
     }
