@@ -14,6 +14,7 @@ namespace DevExpress.Skins {
 		bool savedResetRTLImages;
 		bool savedUseSmartColorizationForImages;
 		DefaultBoolean savedAutoCorrectForeColor;
+		bool settingsChanged;
 		public SkinElementCustomColorizer(SkinElementInfo info, Color color) {
 			ElementInfo = info;
 			// Without an element, owner and image there is nothing to tint, and the object does
@@ -21,6 +22,7 @@ namespace DevExpress.Skins {
 			if(CanUseCustomColorizer) {
 				savedAutoCorrectForeColor = DevExpress.XtraEditors.WindowsFormsSettings.AutoCorrectForeColor;
 				savedMaskColor = ElementInfo.Element.Owner.MaskColor;
+				settingsChanged = true;
 				savedColorizationMode = ElementInfo.Element.Owner.ColorizationMode;
 				ElementInfo.Element.Image.ResetRtlImage();
 				ElementInfo.Element.Image.UseSmartColorization = true;
@@ -34,12 +36,13 @@ namespace DevExpress.Skins {
 		}
 		public SkinElementCustomColorizer(Color maskColor) {
 			// An empty or fully transparent colour leaves every global untouched; Dispose then
-			// sees an empty mask colour and returns early.
+			// sees that nothing was changed and returns early.
 			if (maskColor.IsEmpty || maskColor.A == 0)
 				return;
 			// These are process-wide skin settings, so they are saved first and restored in
 			// Dispose.
 			savedMaskColor = Skin.SmartColorizationMaskColor;
+			settingsChanged = true;
 			savedUseSmartColorizationForImages = Skin.UseSmartColorizationForImages;
 			savedResetRTLImages = Skin.ResetRTLImages;
 			savedAutoCorrectForeColor = DevExpress.XtraEditors.WindowsFormsSettings.AutoCorrectForeColor;
@@ -90,9 +93,8 @@ namespace DevExpress.Skins {
 		SkinElementInfo ElementInfo { get; set; }
 		#region IDisposable Members
 		public void Dispose() {
-			// An empty global mask colour is taken to mean nothing was changed, so nothing is
-			// restored.
-			if (Skin.SmartColorizationMaskColor.IsEmpty)
+			// When the constructor changed nothing, nothing is restored.
+			if (!settingsChanged)
 				return;
 			DevExpress.XtraEditors.WindowsFormsSettings.AutoCorrectForeColor = savedAutoCorrectForeColor;
 			// Clears the painter's cached last image so it cannot reuse an image tinted with the
