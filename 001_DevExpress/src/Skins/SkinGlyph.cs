@@ -71,9 +71,8 @@ namespace DevExpress.Skins {
 
         protected override SvgPalette GetSvgPalette(int index) {
             SvgPalette rect = null;
-            // OwnerInfo is dereferenced here before the null check in the condition below, so it
-            // must be non-null on entry.
-            if(OwnerInfo.ScaleFactor > 1.0) {
+            // OwnerInfo may be null, in which case the glyph's own palettes are used.
+            if(OwnerInfo != null && OwnerInfo.ScaleFactor > 1.0) {
                 // At scale factors above 1, this glyph's own palette is used when it has one for
                 // the index or when there is no original glyph. Otherwise the original glyph's
                 // palette is used.
