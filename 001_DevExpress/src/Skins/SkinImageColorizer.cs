@@ -400,7 +400,7 @@ namespace DevExpress.Skins {
             if(color == Color.Empty || color == Color.Transparent) return image;
             Bitmap bitmap = image as Bitmap;
             // GIFs are left as they are, presumably to keep their frames.
-            if(bitmap == null || bitmap.RawFormat == ImageFormat.Gif) return image;
+            if(bitmap == null || ImageFormat.Gif.Equals(bitmap.RawFormat)) return image;
             // Works on a copy, so the caller's bitmap is never modified.
             bitmap = GetColoredImageCore(bitmap);
             ColorizeImageCore(color, colorizationMode, bitmap);
@@ -415,17 +415,17 @@ namespace DevExpress.Skins {
             for(int i = 0; i < data.Height; i++) {
                 int stride = i * data.Stride;
                 for(int j = 0; j < data.Width; j++) {
-                    // The 3-byte path reads the bytes as R, G, B. The 4-byte path writes the whole
+                    // The 3-byte path reads the bytes as B, G, R. The 4-byte path writes the whole
                     // converted ARGB value back, including alpha.
                     if(bitsPerPixel == 3) {
-                        byte pixR = Marshal.ReadByte(data0, stride);
+                        byte pixB = Marshal.ReadByte(data0, stride);
                         byte pixG = Marshal.ReadByte(data0, stride + 1);
-                        byte pixB = Marshal.ReadByte(data0, stride + 2);
+                        byte pixR = Marshal.ReadByte(data0, stride + 2);
                         originalColor = Color.FromArgb(255, pixR, pixG, pixB);
                         Color c = ConvertColor(originalColor, color, colorizationMode);
-                        Marshal.WriteByte(data0, stride, c.R);
+                        Marshal.WriteByte(data0, stride, c.B);
                         Marshal.WriteByte(data0, stride + 1, c.G);
-                        Marshal.WriteByte(data0, stride + 2, c.B);
+                        Marshal.WriteByte(data0, stride + 2, c.R);
                     }
                     else {
                         int rgbE = Marshal.ReadInt32(data0, stride);
