@@ -224,7 +224,7 @@ namespace DevExpress.Skins {
 			return edges.all == all && edges.top == top && edges.left == left && edges.bottom == bottom && edges.right == right;
 		}
 		/// <summary>
-		/// Writes the fields directly and truncates toward zero without updating all. For example,
+		/// Writes the fields directly and truncates toward zero; all stays set only while the sides remain equal. For example,
 		/// 5*1.5 gives 7.
 		/// </summary>
 		public void Scale(float dx, float dy) {
@@ -232,6 +232,7 @@ namespace DevExpress.Skins {
 			this.left = (int)(left * dx);
 			this.right = (int)(right * dx);
 			this.bottom = (int)(bottom * dy);
+			all = all && top == left && top == right && top == bottom;
 		}
 		public SkinPaddingEdges Scale(float scale) {
 			// Rounds through ScaleUtils, then copies the all flag from this instance.
