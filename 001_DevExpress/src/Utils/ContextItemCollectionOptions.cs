@@ -331,6 +331,10 @@ namespace DevExpress.Utils {
 		/// </summary>
 		public virtual void Assign(ContextItemCollectionOptions options) {
 			this.allowHtmlText = options.AllowHtmlText;
+			this.normalOpacity = options.NormalStateOpacity;
+			this.hoverOpacity = options.HoverStateOpacity;
+			this.disabledOpacity = options.DisabledStateOpacity;
+			this.allowGlyphSkinning = options.AllowGlyphSkinning;
 			this.animationTime = options.AnimationTime;
 			this.animationType = options.AnimationType;
 			this.bottomPanelColor = options.BottomPanelColor;
