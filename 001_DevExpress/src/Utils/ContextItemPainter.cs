@@ -63,8 +63,8 @@ namespace DevExpress.Utils {
             if(!ItemInfo.IsAnimated) {
                 ObjectPainter.DrawObject(info.Cache, SkinElementPainter.Default, skinInfo);
             }
-            else
-                DrawAnimatedGlyph(info, null, skinInfo.Bounds, skinInfo);
+            else if(skinInfo != null)
+                DrawAnimatedGlyph(info, null, bounds, skinInfo);
         }
         protected virtual void DrawGlyphCore(ContextItemCollectionInfoArgs info, SkinElementInfo skinInfo, System.Drawing.RectangleF bounds) {
             // Skin elements are painted on whole pixels, so fractional bounds are rounded.
