@@ -97,8 +97,10 @@ namespace DevExpress.Utils.Controls {
 		}
 		protected override void OnControlRemoved(ControlEventArgs e) {
 			base.OnControlRemoved(e);
-			if (SelectedControl != e.Control)
+			if (SelectedControl != e.Control) {
+				this.selectedControlIndex = SelectedControl == null ? -1 : Controls.IndexOf(SelectedControl);
 				return;
+			}
 			// Removing the selected child falls back to the first remaining child, or to null.
 			SelectedControl = Controls.Count > 0 ? Controls[0] : null;
 		}
