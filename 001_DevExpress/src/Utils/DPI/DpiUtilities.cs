@@ -358,7 +358,7 @@ namespace DevExpress.Utils.DPI {
 			if(!DpiAwarenessHelper.Default.IsPerMonitor()) return;
 			int storedDPI = Default.GetStoredDeviceDPIByControl(popupForm);
 			int embeddedControlDpi = embeddedControlScaleDPI.ScaleDpi;
-			if(embeddedControlDpi == storedDPI) return;
+			if(storedDPI == -1 || embeddedControlDpi == storedDPI) return;
 			Size embeddedControlSize = embeddedControl.Size;
 			// Embedded DPI divided by the popup's stored DPI: 192 / 96 = 2.
 			float scaleFactor = (float)embeddedControlDpi / (float)storedDPI;
