@@ -97,7 +97,10 @@ namespace DevExpress.Utils.Drawing.Animation {
 			base.OnRemoveComplete (index, value);
 			BaseAnimationInfo info = (BaseAnimationInfo)value;
 			object o = hash[info.AnimatedObject];
-			if(o == null) return;
+			if(o == null) {
+				info.Dispose();
+				return;
+			}
 			if(o is BaseAnimationInfo) hash.Remove(info.AnimatedObject);
 			else {
 				HashInfo h = o as HashInfo;
