@@ -142,7 +142,7 @@ namespace DevExpress.Utils.Drawing.Animation {
                 // report FrameCount; IsFinalFrame is already true one frame earlier.
                 return Math.Min(FrameCount, (int)(ticks / DeltaTick));
             }
-            set { frameCount = value; }
+            set { CurrentFrameCore = value; }
         }
         public int RemainFrameCount { get { return FrameCount - CurrentFrame; } }
         public long RemainTicks { get { return DeltaTick * RemainFrameCount; } }
