@@ -134,10 +134,11 @@ namespace DevExpress.Utils.Drawing.Animation {
             // With no frames the ratio is 1, so the bounds jump straight to EndBounds.
             float ratio = this.FrameCount == 0 ? 1 : (float)CurrentFrame / (float)FrameCount;
             if (AllowSpline) {
-                // Reversing flips progress before easing, so the spline's shape is mirrored over
+                // Reversing flips progress before and after easing, so the spline's shape is mirrored over
                 // the run.
                 ratio = ReverseSpline ? 1 - ratio : ratio;
                 ratio = (float)Helper.CalcSpline(ratio);
+                ratio = ReverseSpline ? 1 - ratio : ratio;
             }
             // Each coordinate is truncated separately, so Width can be off by one from Right - X.
             currBounds.X = BeginBounds.X + (int)((EndBounds.X - BeginBounds.X) * ratio);
