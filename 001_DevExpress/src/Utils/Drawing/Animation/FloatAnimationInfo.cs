@@ -52,10 +52,10 @@ namespace DevExpress.Utils.Drawing.Animation {
         public void Update(float start, float end, int ms, bool spline) {
             UseSpline = spline;
             // Restarts from the current tick and spreads the new duration over the frames still
-            // left, so an interrupted animation keeps its frame position; with CurrentFrame at 200
-            // the divisor is zero.
+            // left, so an interrupted animation keeps its frame position; at least one frame is
+            // always counted.
             BeginTick = CurrentTick;
-            DeltaTick = ((int)(ms * 10000L)) / (framesCount - CurrentFrame);
+            DeltaTick = ((int)(ms * 10000L)) / Math.Max(1, framesCount - CurrentFrame);
             Start = start;
             End = end;
             if (UseSpline) {
