@@ -11,6 +11,7 @@ namespace DevExpress.Utils.Drawing.Helpers
     [ComImport, InterfaceType(ComInterfaceType.InterfaceIsIUnknown), Guid("a5cd92ff-29be-454c-8d04-d82879fb3f1b")]
     public interface IVirtualDesktopManager
     {
+        [PreserveSig]
         IntPtr IsWindowOnCurrentVirtualDesktop(IntPtr topLevelWindow, out int onCurrentDesktop);
     }
 }
