@@ -212,7 +212,7 @@ namespace DevExpress.Utils {
         protected virtual ImageInfoCreator<TImage, TInfo> CreateImageInfoCreator() {
             // Gives null for collection types the factory does not know; subclasses override this
             // to supply their own creator.
-            return ImageInfoCreatorFactory.CreateFor(this) as ImageInfoCreator<TImage, TInfo>;
+            return typeof(ImageInfoCreatorFactory).GetMethod("CreateFor").MakeGenericMethod(GetType()).Invoke(null, new object[] { this }) as ImageInfoCreator<TImage, TInfo>;
         }
         IEnumerator<TImage> IEnumerable<TImage>.GetEnumerator() {
             for(int i = 0; i < Count; i++) {
