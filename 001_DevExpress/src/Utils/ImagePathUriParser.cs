@@ -165,11 +165,13 @@ namespace DevExpress.Utils {
                     value = UrlDecode(query.Substring(namePos, pos - namePos));
                 }
                
-                name = name.ToLower().Trim();
-                value = value.Trim();
-                parameters.Add(name, value);
+                if(name != null) {
+                    name = name.ToLower().Trim();
+                    value = value.Trim();
+                    parameters.Add(name, value);
+                }
                 if(pos == length - 1 && query[pos] == '&') {
-                    parameters.Add(null, string.Empty);
+                    parameters[string.Empty] = string.Empty;
                 }
             }
         }
