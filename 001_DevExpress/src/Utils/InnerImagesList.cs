@@ -27,7 +27,7 @@ namespace DevExpress.Utils {
 			ImageInfo curImage = obj as ImageInfo;
 			curImage.Image = owner.Resize(curImage.Image);
 			Add(obj as ImageInfo);
-			return Count;
+			return Count - 1;
 		}
 		#endregion
 	}
