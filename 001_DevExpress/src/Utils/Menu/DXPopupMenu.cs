@@ -31,11 +31,13 @@ namespace DevExpress.Utils.Menu {
 		/// toolbar hide distance of -1.
 		/// </summary>
 		public DXPopupMenu(EventHandler beforePopup, ScaleHelper scaleDPI = null) : base("", beforePopup) {
+			this.scaleDPI = scaleDPI;
 			this.alignment = ContentAlignment.BottomRight;
 			this.menuViewType = MenuViewType.Menu;
 			this.ToolbarHideDistance = -1;
 		}
 		public DXPopupMenu(ScaleHelper scaleDPI = null) : base("") {
+			this.scaleDPI = scaleDPI;
 			this.alignment = ContentAlignment.BottomRight;
 			this.menuViewType = MenuViewType.Menu;
 			this.ToolbarHideDistance = -1;
