@@ -361,13 +361,14 @@ namespace DevExpress.Utils {
 		}
 		protected virtual decimal CalcRatingValue(Point point) {
 			int ratingRectIndex = GetRatingRectIndex(point);
-			// Outside all stars and outside both edge strips, the index stays -1 and the code
-			// falls through to the calculations below with that index.
+			// Outside all stars and outside both edge strips, the index stays -1 and the value
+			// is 0, as for the zero strip.
 			if (ratingRectIndex == -1) {
 				if (ZeroRatingRect.Contains(point))
 					return 0;
 				if (MaxRatingRect.Contains(point))
 					return Item.ItemCount;
+				return 0;
 			}
 			if (Item.FillPrecision == RatingItemFillPrecision.Full) {
 				// Visual index maps to rating: left-to-right gives index+1, so the third star
