@@ -197,8 +197,10 @@ namespace DevExpress.Utils.Registrator {
                     }, awaiters.ToArray());
             }
             internal static void StartBackgroudLoading(Type baseType, Assembly[] assemblies) {
-                if(backgroundLoadingInfo.CanLoad(baseType, assemblies))
+                if(backgroundLoadingInfo.CanLoad(baseType, assemblies)) {
+                    backgroundLoadingInfo.Completed.Reset();
                     ThreadPool.QueueUserWorkItem(LoadUserItemTypesCallback, backgroundLoadingInfo);
+                }
             }
             internal static bool TryWaitForBackgroundLoadingComplete(Type baseType, Assembly[] assemblies) {
                 if(backgroundLoadingInfo == null) return false;
