@@ -119,11 +119,11 @@ namespace DevExpress.Utils.Svg {
             RaiseChanged();
         }
         internal void RaiseChanged() {
+            // The hash is cleared before handlers run, so a handler that reads GetHashCode during
+            // the event sees the current value.
+            this.hashCode = null;
             if(Changed != null)
                 Changed.Invoke(this, EventArgs.Empty);
-            // The hash is cleared after handlers run, so a handler that reads GetHashCode during
-            // the event can cache the stale value again.
-            this.hashCode = null;
         }
         /// <summary>
         /// The merge keeps this palette's colors and appends only those whose names are not already
@@ -397,9 +397,9 @@ namespace DevExpress.Utils.Svg {
                 var altStyleName = string.Empty;
                 if(baseColor == null) {
                     if(DefaultSvgPalette.IsAlternativeColor(tagName) || DefaultSvgPalette.IsAlternativeColor(styleName)) {
-                        // The alternative name is always derived from styleName, even when only
-                        // the tag carried the alternative prefix.
-                        altStyleName = GetAltName(styleName);
+                        // The alternative name is derived from styleName when it carries the
+                        // alternative prefix, otherwise from the tag.
+                        altStyleName = GetAltName(DefaultSvgPalette.IsAlternativeColor(styleName) ? styleName : tagName);
                         baseColor = GetBaseSvgColor(altStyleName);
                     }
                 }
