@@ -80,6 +80,8 @@ namespace DevExpress.Utils.Text {
 				origColor = imageCore.GetPixel(imageRect.X + backSize.Width / 2, imageRect.Y + backSize.Height / 2);
 			}
 			Color coloredColor = Color.Empty;
+			imageRect = GetImageBounds(skinImage.Image, skinImage.Layout, skinImage.ImageCount, imageIndex);
+			backSize = imageRect.Size;
 			imageCore = skinImage.Image as Bitmap;
 			if(imageCore != null) {
 				coloredColor = imageCore.GetPixel(imageRect.X + backSize.Width / 2, imageRect.Y + backSize.Height / 2);
@@ -226,7 +228,7 @@ namespace DevExpress.Utils.Text {
 				if(l2 < 0.5 && l1 - l2 < 0.2) return Color.FromArgb(0x00, 0x00, 0x00);
 				return foreColor;
 			} else {
-				if(l1 - l2 < 0.3 && l2 < 0.5) return foreColor;
+				if(l1 - l2 >= 0.3 && l2 < 0.5) return foreColor;
 				return Color.FromArgb(0xff, 0xff, 0xff);
 			}
 		}
