@@ -55,8 +55,8 @@ namespace DevExpress.XtraEditors {
 			short delta = (short)Win32.HiWord(m.WParam);
 			int keys = Win32.LoWord(m.WParam);
 			Point p = new Point();
-			p.X = Win32.LoWord(m.LParam);
-			p.Y = Win32.HiWord(m.LParam);
+			p.X = (short)Win32.LoWord(m.LParam);
+			p.Y = (short)Win32.HiWord(m.LParam);
 			// LParam holds screen coordinates. Without a handle they cannot be converted and stay
 			// in screen space.
 			if(c.IsHandleCreated) p = c.PointToClient(p);
