@@ -400,9 +400,9 @@ namespace DevExpress.XtraEditors.Controls {
 		}
 		public DynamicItemsControlItemInfo GetFirstVisibleItem() {
 			foreach(DynamicItemsControlItemInfo item in Items) {
-				// Uses a strict comparison, so an item whose top edge sits exactly at the top of
-				// the content area is not counted as the first visible item.
-				if(ContentRect.Y < item.Bounds.Y)
+				// An item whose top edge sits exactly at the top of the content area counts as
+				// the first visible item.
+				if(ContentRect.Y <= item.Bounds.Y)
 					return item;
 			}
 			return null;
@@ -411,11 +411,11 @@ namespace DevExpress.XtraEditors.Controls {
 			DynamicItemsControlItemInfo res = null;
 			foreach(DynamicItemsControlItemInfo item in Items) {
 				// Returns the last item before the first one that passes the bottom edge. When
-				// every item fits, the loop ends and null is returned, not the last item.
+				// every item fits, the loop ends and the last item is returned.
 				if(ContentRect.Bottom < item.Bounds.Bottom) return res;
 				res = item;
 			}
-			return null;
+			return res;
 		}
 		protected object GetNextValue(object value) {
 			return OwnerItemsControl.GetNextValue(value);
