@@ -174,7 +174,7 @@ namespace DevExpress.XtraEditors.Controls
                 if (LastRangeSelectedByMouse != null)
                     Calendar.SelectedRanges.Remove(LastRangeSelectedByMouse);
                 AddSelection(range);
-                LastRangeSelectedByMouse = range;
+                LastRangeSelectedByMouse = AdjustRange(range);
             }
             finally
             {
