@@ -129,12 +129,17 @@ namespace DevExpress.XtraEditors.Controls {
 		}
 		protected internal override void UpdateSkinNavigationButton(CalendarNavigationButtonViewInfo vi) {
 			base.UpdateSkinNavigationButton(vi);
-			// The default kind is handled like Left: both get the left arrow skin element, and
-			// every other kind has no skin or background element.
+			// The default kind is handled like Left: both get the left arrow skin element, Right
+			// gets the right arrow skin element, and every other kind has no skin or background
+			// element.
 			if(vi.Kind == CalendarNavigationButtonPredefines.Left || vi.Kind == default(CalendarNavigationButtonPredefines)) {
 				vi.SkinElement = ((ClassicNewCalendarHeaderViewInfo)Header).GetLeftArrowElement();
 				vi.BackgroundElement = null;
 				return;
+			}
+			else if(vi.Kind == CalendarNavigationButtonPredefines.Right) {
+				vi.SkinElement = ((ClassicNewCalendarHeaderViewInfo)Header).GetRightArrowElement();
+				vi.BackgroundElement = null;
 			}
 			else {
 				vi.SkinElement = null;
