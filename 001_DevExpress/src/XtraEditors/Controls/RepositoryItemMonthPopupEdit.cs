@@ -130,6 +130,6 @@ namespace DevExpress.XtraEditors.Controls {
 		AppearanceObject appearanceItemSelected;
 		AppearanceObject appearanceItemDisabled;
 		DateTime minValue;
-		DateTime maxValue;
+		DateTime maxValue = DateTime.MaxValue;
 	}
 }
