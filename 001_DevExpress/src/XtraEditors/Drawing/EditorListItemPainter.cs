@@ -61,7 +61,7 @@ namespace DevExpress.XtraEditors.Drawing {
         protected abstract void DrawItemHighlight(ListBoxItemObjectInfoArgs e, Rectangle textRect, StringFormat format);
         protected virtual void DrawItemHtmlText(ListBoxItemObjectInfoArgs e, Rectangle textRect, DisplayTextHighlightRangeArgs matchedRanges) {
             Color linkColor = e.ViewInfo.LinkColor;
-            if((e.ItemState & DrawItemState.Selected) != DrawItemState.Selected) {
+            if((e.ItemState & DrawItemState.Selected) == DrawItemState.Selected) {
                 linkColor = LookAndFeelHelper.GetSystemColor(e.ViewInfo.LookAndFeel, SystemColors.HighlightText);
             }
             StringInfo stringInfo = StringPainter.Default.Calculate(e.Cache, e.PaintAppearance, e.ViewInfo.DefaultTextOptions, linkColor, e.ItemText, textRect, e.GetHtmlContext());
