@@ -80,7 +80,7 @@ namespace DevExpress.XtraEditors.Drawing {
 			if(SmartMouseWheelProcessing) ProcessMouseWheel(container, e);
 			// The container always gets the event; with smart processing on it is also forwarded
 			// afterward to the control under the pointer.
-			container.BaseOnMouseWheel(e);
+			else container.BaseOnMouseWheel(e);
 		}
 		static void ProcessMouseWheel(IMouseWheelContainer container, MouseEventArgs e) {
 			container.BaseOnMouseWheel(e); 
