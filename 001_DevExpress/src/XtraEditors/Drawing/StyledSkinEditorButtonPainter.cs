@@ -72,6 +72,7 @@ namespace DevExpress.XtraEditors.Drawing {
         class DrawButtonContext : IDisposable {
             StyledSkinEditorButtonPainter painter;
             bool? savedAllowDrawButtonSkinImage;
+            DrawButtonContext savedDrawContext;
             public DrawButtonContext(int id, StyledSkinEditorButtonPainter painter, bool allowDrawButtonSkinImage, bool canOverride) {
                 Id = id;
                 this.painter = painter;
@@ -81,6 +82,7 @@ namespace DevExpress.XtraEditors.Drawing {
                 // nothing, so its Dispose restores nothing.
                 if(painter.DrawContext != null && !painter.DrawContext.CanOverride) return;
                 savedAllowDrawButtonSkinImage = painter.info.AllowDrawImage;
+                savedDrawContext = painter.DrawContext;
                 painter.info.AllowDrawImage = allowDrawButtonSkinImage;
                 painter.DrawContext = this;
             }
@@ -90,7 +92,7 @@ namespace DevExpress.XtraEditors.Drawing {
             public void Dispose() {
                 if(savedAllowDrawButtonSkinImage != null) {
                     painter.info.AllowDrawImage = savedAllowDrawButtonSkinImage.Value;
-                    painter.DrawContext = null;
+                    painter.DrawContext = savedDrawContext;
                 }
                 painter = null;
             }
