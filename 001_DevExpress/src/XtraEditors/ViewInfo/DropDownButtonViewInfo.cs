@@ -14,7 +14,7 @@ namespace DevExpress.XtraEditors.ViewInfo {
     public class DropDownButtonObjectInfoArgs : EditorButtonObjectInfoArgs {
         DropDownButtonViewInfo viewInfo;
         EditorButtonObjectInfoArgs arrowButtonInfo, baseButtonInfo;
-        public DropDownButtonObjectInfoArgs(DropDownButtonViewInfo viewInfo, Controls.EditorButton button, AppearanceObject style) : base(button, style) {
+        public DropDownButtonObjectInfoArgs(DropDownButtonViewInfo viewInfo, Controls.EditorButton button, AppearanceObject style) : this(null, viewInfo, button, style) {
         }
         public DropDownButtonObjectInfoArgs(GraphicsCache cache, DropDownButtonViewInfo viewInfo, Controls.EditorButton button, AppearanceObject backStyle) : base(cache, button, backStyle) {
             this.viewInfo = viewInfo;
