@@ -227,8 +227,13 @@ namespace DevExpress.XtraScheduler {
 			using (UpdateLocker.Lock()) {
 				// Falls back to the first resource, or null when the list is empty, whenever the
 				// selection is missing or was removed.
-				if (SelectedResource == null || !Resources.Contains(SelectedResource))
-					SelectedResource = Resources.FirstOrDefault();
+				if (SelectedResource == null || !Resources.Contains(SelectedResource)) {
+					if (Resources.Count == 0 && SelectedResource != null) {
+						active = null;
+						RaisePropertyChanged("SelectedResource");
+					} else
+						SelectedResource = Resources.FirstOrDefault();
+				}
 				if (e.Action == CollectionChangedAction.Add)
 					RaiseResourceAdded(e.Element);
 				// After a Clear, an added event is raised for each resource still present.
