@@ -29,8 +29,8 @@ namespace DevExpress.XtraScheduler.Reporting.Native {
 		RaiseVisibleIntervalChanged = 0x100002,
 		InitializePrintController = 0x100004,
 		AppearanceChanges = 0x100008,
-		UpdateTimeScales = 0x100016,
-		NotifyDependents = 0x100032
+		UpdateTimeScales = 0x100010,
+		NotifyDependents = 0x100020
 	}
 	#endregion
 	#region ReportControlChangeType
