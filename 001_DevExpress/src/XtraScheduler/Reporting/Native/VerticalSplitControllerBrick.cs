@@ -79,7 +79,7 @@ namespace DevExpress.XtraScheduler.Reporting.Native {
 		/// when split points already exist.
 		/// </summary>
 		protected internal virtual float FindAvailableSplitPoint(float pageBottom, SplitPoints actualSplitPoints) {
-			float result = actualSplitPoints[0];
+			float result = float.MinValue;
 			int count = actualSplitPoints.Count;
 			for (int i = 0; i < count; i++) {
 				float val = actualSplitPoints[i];
@@ -87,7 +87,7 @@ namespace DevExpress.XtraScheduler.Reporting.Native {
 					result = Math.Max(val, result);
 				}
 			}
-			return result;
+			return result == float.MinValue ? actualSplitPoints[0] : result;
 		}
 		#endregion
 		/// <summary>
