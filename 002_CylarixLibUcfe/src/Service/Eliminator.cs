@@ -196,9 +196,19 @@ namespace Cylarix.LibUcfe.Service
 
                 serviceInstaller.Context = context;
                 serviceInstaller.ServiceName = LibUcfeInfo.Settings.ServiceInstanceName;
-                // Runs even when the name is empty; any exception here skips uninstalling the
-                // printing services that follow.
+                // Runs even when the name is empty; an exception here is logged and the printing
+                // services that follow are still uninstalled.
                 serviceInstaller.Uninstall(null);
+            }
+            catch (Exception ex)
+            {
+                Log(CreateExceptionMsg(string.Format("ERROR: Al dar de baja los servicios, se ha capturado una excepción de ejecución de tipo {0}", ex.GetType()), ex), true);
+            }
+
+            try
+            {
+                ServiceInstaller serviceInstaller;
+                InstallContext context;
 
                 // Printing services are unregistered even when EnablePrinting is false, unlike the
                 // stop step above.
