@@ -451,6 +451,7 @@ namespace BelreVex.Cfe.WebServices
                 RepImpresasDirectory = UcfeInfo.Settings.RepImpresasDirectory,
                 UrlPublicacionCfeDgi = Parametros.Get().UrlPublicacionCfeDgi,
                 EsImpresionDeTest = ServiciosUcfe.EsInstalacionDeHomologacion() || ServiciosUcfe.EsInstalacionDeTesting(),
+                RechazadoPorDgi = cfeEmitido.RechazadoPorDgi ?? false,
                 FormateoDecimales = empresa.FormateoDecimales,
                 LogoCentrado = empresa.OpcionesRepImpresa?.LogoCentrado ?? false
             }, formato, dpiX, dpiY);
