@@ -183,7 +183,7 @@ namespace GestionCFE.Controllers
 			return avm;
 		}
 
-		[Authorize][ValidateJsonAntiForgeryToken][HttpGet]
+		[AuthorizeApi(features = new[] { Features.AdministracionDeAcciones, Features.GestionDeAlertas })][ValidateJsonAntiForgeryToken][HttpGet]
 		public AccionVM GetAccion(int idAccion)
 		{
             var user = (Usuario)HttpContext.Current.Session[SessionStateKeys.Usuario];
@@ -380,11 +380,13 @@ namespace GestionCFE.Controllers
 							{
 								// Matches the stored parameter by Nombre, so renaming a parameter
 								// makes the lookup return null.
-								var parametro = push.Parametros.FirstOrDefault(x => x.Nombre == item.Nombre);
+								var parametro = push.Parametros?.FirstOrDefault(x => x.Nombre == item.Nombre);
 								// The client sends CodMasked.Cod in place of a secret it never
 								// received; in that case the stored, already encrypted value is
 								// kept instead of encrypting the mask.
-								if (item.Valor == CodMasked.Cod)
+								if (parametro == null)
+									param.Valor = Password.Encrypt(item.Valor);
+								else if (item.Valor == CodMasked.Cod)
 									param.Valor = parametro.Valor; //Mantener el valor
 								else param.Valor = parametro.Valor != item.Valor ? Password.Encrypt(item.Valor) : item.Valor;
 							}
