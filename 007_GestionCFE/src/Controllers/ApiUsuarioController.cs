@@ -125,8 +125,8 @@ namespace GestionCFE.Controllers
                                 })
                                 .ToList();
                         }
-                        nuevoUsuario.Insert(usuario.nuevaContra ?? CTH, etiquetasUsr, etiquetasEmp, emp, sucursales);
                     }
+                    nuevoUsuario.Insert(usuario.nuevaContra ?? CTH, etiquetasUsr, etiquetasEmp, emp, sucursales);
                 }
 
                 var loginUsuario = nuevoUsuario.Login;
@@ -739,7 +739,7 @@ namespace GestionCFE.Controllers
             parametro.Nombre = "VesteVersion2";
 
             var viejo = BelreVex.Cfe.Common.Entities.ParametroNvDeUsuario.Get(usuario.Login, parametro.Nombre);
-            var nuevoValor = viejo == null || viejo.Valor != "true";
+            var nuevoValor = viejo == null || !string.Equals(viejo.Valor, "true", StringComparison.OrdinalIgnoreCase);
 
             parametro.Valor = nuevoValor.ToString();
 
