@@ -101,6 +101,7 @@ namespace GestionCFE.Controllers
                 if (update)
                 {
                     Autorizador.autorizarEmpresa(cae.IdEmpresa);
+                    Autorizador.autorizarEmpresa(Cae.Get(cae.Id, false, false).IdEmpresa);
                 }
                 else
                 {
@@ -590,6 +591,9 @@ namespace GestionCFE.Controllers
         {
             Usuario user = (Usuario)HttpContext.Current.Session["login"];
             Logger.Instance.Log(LogType.Info, string.Format("Servicio GetNoInformados por poliza {0} Invocado por {1}", id, user.Login));
+            Cae cae = Cae.Get(id, false, false);
+            if (cae != null)
+                Autorizador.autorizarEmpresa(cae.IdEmpresa);
             ListaVM<SubRangoCaeVM> ret = new ListaVM<SubRangoCaeVM>();
             ret.rows = new List<SubRangoCaeVM>();
             LinkedList<SubRangoCae> ret_ = Cae.ObtenerRangosNoInformados(id);
