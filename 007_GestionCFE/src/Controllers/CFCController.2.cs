@@ -422,12 +422,12 @@ namespace GestionCFE.Controllers
             ret.Add(item);
 
 
-            // The credit-note group uses codes 11100 and 11300, outside the 2xx scheme used by the
-            // other method; callers receive these values as they stand.
+            // The credit-note group uses codes 241 and 243, the same 2xx scheme used by the
+            // other method.
             item = new DropDownListItem(0, "e-Nota de Crédito",
                 new List<DropDownListItem>() {
-                        new DropDownListItem(11100, "e-Nota de Crédito de e-Resguardo"),
-                        new DropDownListItem(11300, "e-Nota de Crédito de e-Resguardo Contingencia")
+                        new DropDownListItem(241, "e-Nota de Crédito de e-Resguardo"),
+                        new DropDownListItem(243, "e-Nota de Crédito de e-Resguardo Contingencia")
                 });
             ret.Add(item);
 
