@@ -29,7 +29,7 @@ namespace GestionCFE.Controllers
 				result += $"{Resource.CFC_Config_ChangeIndFact}{XmlUtils.ObtenerIndicadorFacturacion(oldConfig.IndFact)}{Resource.CFC_Config_ChangeFromTo}{XmlUtils.ObtenerIndicadorFacturacion(newConfig.IndFact)}{Resource.CFC_Config_ChangeEndLine}";
 			if ( oldConfig.TipoCfe != newConfig.TipoCfe )
 			{
-				var tipoCfeOld = oldConfig.TipoCfe.Value;
+				var tipoCfeOld = oldConfig.TipoCfe.GetValueOrDefault();
 				// Stays false for three-digit codes. DescripcionTipoCfe then describes the
 				// regular, non-contingency type.
 				bool contingenciaOld = false;
@@ -41,7 +41,7 @@ namespace GestionCFE.Controllers
 					tipoCfeOld = int.Parse( tipoCfeOld.ToString().Substring( 0, 3 ) );
 					contingenciaOld = true;
 				}
-				var tipoCfeNew = newConfig.TipoCfe.Value;
+				var tipoCfeNew = newConfig.TipoCfe.GetValueOrDefault();
 				bool contingenciaNew = false;
 				// Same split as for the old value, so both sides of the message use the same
 				// description rules.
@@ -50,7 +50,7 @@ namespace GestionCFE.Controllers
 					tipoCfeNew = int.Parse( tipoCfeNew.ToString().Substring( 0, 3 ) );
 					contingenciaNew = true;
 				}
-				result += $"{Resource.CFC_Config_ChangeTipoCfe}{XmlUtils.DescripcionTipoCfe((CfeTypes)tipoCfeOld, false, contingenciaOld)}{Resource.CFC_Config_ChangeFromTo}{XmlUtils.DescripcionTipoCfe((CfeTypes)tipoCfeNew, false, contingenciaNew)}{Resource.CFC_Config_ChangeEndLine}";
+				result += $"{Resource.CFC_Config_ChangeTipoCfe}{( oldConfig.TipoCfe.HasValue ? XmlUtils.DescripcionTipoCfe((CfeTypes)tipoCfeOld, false, contingenciaOld) : Resource.CFC_Config_Empty )}{Resource.CFC_Config_ChangeFromTo}{( newConfig.TipoCfe.HasValue ? XmlUtils.DescripcionTipoCfe((CfeTypes)tipoCfeNew, false, contingenciaNew) : Resource.CFC_Config_Empty )}{Resource.CFC_Config_ChangeEndLine}";
 			}
 			if ( oldConfig.TipoCfeLuegoEmitir != newConfig.TipoCfeLuegoEmitir )
 				result += $"{Resource.CFC_Config_ChangeTipoCfeLuegoEmitir}{GetTipoLuegoEmitirStr(oldConfig.TipoCfeLuegoEmitir)}{Resource.CFC_Config_ChangeFromTo}{GetTipoLuegoEmitirStr(newConfig.TipoCfeLuegoEmitir)}{Resource.CFC_Config_ChangeEndLine}";
