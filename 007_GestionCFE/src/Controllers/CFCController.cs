@@ -398,7 +398,8 @@ namespace GestionCFE.Controllers
                         // counterpart is set. Each child below is enabled by its base code's
                         // range, with 100 added to get the child's code.
                         if ((empresa.RangoCae111 > 0) || (empresa.RangoCae101 > 0) || (empresa.RangoCae181 > 0) || (empresa.RangoCae182 > 0) ||
-                          (empresa.RangoCae121 > 0) || (empresa.RangoCae124 > 0) || (empresa.RangoCae141 > 0) || (empresa.RangoCae131 > 0))
+                          (empresa.RangoCae121 > 0) || (empresa.RangoCae124 > 0) || (empresa.RangoCae141 > 0) || (empresa.RangoCae131 > 0) ||
+                          (empresa.RangoCae151 > 0))
                         {
 
                             cfe = new DropDownListItem(0, "e-Resguardo");
