@@ -44,7 +44,7 @@ namespace GestionCFE.Controllers
             var filtro = new BelreVex.Cfe.Common.Entities.CfeEmitidoFilterByNumber();
 
             // TipoCfe is required: .Value throws InvalidOperationException when it is null. The
-            // filter takes the value as received, before the division below.
+            // filter takes the value as received, and the division below replaces it when decoded.
             filtro.TipoCfe=(CfeTypes) (TipoCfe.Value);
             // A missing cobranza flag counts as false, so the .Value read below never sees null.
             if (cobranza == null)
@@ -55,12 +55,13 @@ namespace GestionCFE.Controllers
 
             // Values above 1000 carry an extra trailing digit that marks a pending-payment query.
             // Integer division drops it, for example 1015 / 10 = 101, and the request is then
-            // treated as cobranza. This only changes the local TipoCfe; filtro.TipoCfe was set
-            // above from the undivided value.
+            // treated as cobranza. The decoded value also replaces the one set on filtro.TipoCfe
+            // above.
             if (TipoCfe != null && TipoCfe.Value > 1000)
             {
 
                 TipoCfe = TipoCfe / 10;
+                filtro.TipoCfe = (CfeTypes) (TipoCfe.Value);
                 cobranza = true;
             }
             // This must come after the above-1000 check, or that check could not force cobranza to
@@ -238,8 +239,8 @@ namespace GestionCFE.Controllers
             Autorizador.autorizarEmpresa(IdEmpresa);
             var filtro = new BelreVex.Cfe.Common.Entities.CfeEmitidoFilterByNumber();
 
-            // As in the first-page action, TipoCfe must be non-null, and the filter keeps the
-            // value from before the division below.
+            // As in the first-page action, TipoCfe must be non-null, and the division below
+            // replaces the filter's value when it decodes it.
             filtro.TipoCfe = (CfeTypes) TipoCfe.Value;
             if (cobranza == null)
             {
@@ -251,6 +252,7 @@ namespace GestionCFE.Controllers
             {
                
                     TipoCfe = TipoCfe / 10;
+                    filtro.TipoCfe = (CfeTypes) TipoCfe.Value;
                     cobranza = true;               
 
                
@@ -392,13 +394,14 @@ namespace GestionCFE.Controllers
 
             // TipoCfe is required, as the .Value read throws on null.
             filtro.TipoCfe = (CfeTypes) (TipoCfe.Value);
-            // The division only changes the local TipoCfe, for example 1015 becomes 101, after
-            // filtro.TipoCfe has already been set. No cobranza flag exists on this path.
+            // The division decodes TipoCfe, for example 1015 becomes 101, and filtro.TipoCfe is
+            // then set again from it. No cobranza flag exists on this path.
             if (TipoCfe != null &&  TipoCfe.Value > 1000)
             {
 
                 TipoCfe = TipoCfe / 10;
             }
+            filtro.TipoCfe = (CfeTypes) (TipoCfe.Value);
             filtro.Serie = Serie;
             if (NumeroDesde != null) filtro.NumeroDesde = NumeroDesde.Value;
             if (NumeroHasta != null) filtro.NumeroHasta = NumeroHasta.Value;
@@ -529,12 +532,13 @@ namespace GestionCFE.Controllers
             Autorizador.autorizarEmpresa(IdEmpresa);
             var filtro = new BelreVex.Cfe.Common.Entities.CfeEmitidoFilterByNumberParaCae();
 
-            // TipoCfe must be supplied; the filter keeps the value from before the division.
+            // TipoCfe must be supplied; the division below updates the filter with the decoded value.
             filtro.TipoCfe = (CfeTypes) (TipoCfe.Value);
             if (TipoCfe != null && TipoCfe.Value > 1000)
             {
-                // This division only affects the local variable, for example 1022 becomes 102.
+                // This division decodes the type, for example 1022 becomes 102.
                 TipoCfe = TipoCfe / 10;
+                filtro.TipoCfe = (CfeTypes) (TipoCfe.Value);
             }
 
             filtro.Serie = Serie;
