@@ -221,6 +221,15 @@ namespace GestionCFE.Controllers
             Logger.Instance.Log(LogType.Info, String.Format("Se agrega la etiqueta a CFEs seleccionado. Ids CFE = '{0}' Label='{1}', Etiquetar?='{2}', Usuario: '{3}'", idCfes, etiqueta, etiquetar, usuario.Login));
             string[] cfesSeleccionados = idCfes.Split('|');
             List<long> idCfesSeleccionados = cfesSeleccionados.Where(e => !string.IsNullOrEmpty(e)).Select(c => long.Parse(c)).ToList();
+            foreach (long idCfe in idCfesSeleccionados)
+            {
+                var ti = CfeEmitido.Get(idCfe, false, false, false, false);
+                if (ti != null)
+                {
+                    Autorizador.autorizarEmpresa(ti.IdEmpresa);
+                }
+            }
+            Autorizador.autorizarEmpresa(EtiquetaCfeEmitido.Get(int.Parse(etiqueta.Substring(1))).IdEmpresa);
             if (etiquetar)
             {
                 EtiquetaCfeEmitido.AsignarEtiquetaACfesEmitidos(int.Parse(etiqueta.Substring(1)), idCfesSeleccionados);

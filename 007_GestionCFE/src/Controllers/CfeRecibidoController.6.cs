@@ -176,6 +176,9 @@ namespace GestionCFE.Controllers
             Logger.Instance.Log(LogType.Info,"Parametros ingresados: idCfes = " + idCfes + " - Etiqueta = " + etiqueta + " - Etiquetar = " + etiquetar + " - Usuario Login: " + objUser.Login);
 
             var cfes = idCfes.Split('|').Where(x => x != "").Select(x => Convert.ToInt64(x)).ToList();
+            foreach (var idCfe in cfes)
+                Autorizador.autorizarEmpresa(CfeRecibido.Get(idCfe, false, false).IdEmpresa);
+            Autorizador.autorizarEmpresa(EtiquetaCfeRecibido.Get(int.Parse(etiqueta.Substring(1))).IdEmpresa);
             if (etiquetar)
                 EtiquetaCfeRecibido.AsignarEtiquetaACfesRecibidos(int.Parse(etiqueta.Substring(1)), cfes);
             else
