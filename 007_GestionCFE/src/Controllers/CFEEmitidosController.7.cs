@@ -75,6 +75,7 @@ namespace GestionCFE.Controllers
             Logger.Instance.Log(LogType.Info,
                 $"Modificar etiqueta de comprobantes\n- Nombre: {etiqueta.Nombre}\n- {logguedUser.NombreFantasiaEmpresa} - Usuario: {logguedUser.Login}");
 
+            Autorizador.autorizarEmpresa(EtiquetaCfeEmitido.Get(etiqueta.Id).IdEmpresa);
             Autorizador.autorizarEmpresa(etiqueta.IdEmpresa);
             etiqueta.Update();
             return "Ok" + etiqueta.Id.ToString();
@@ -110,6 +111,7 @@ namespace GestionCFE.Controllers
                     $"\n- {logguedUser.Login}");
 
                 Autorizador.autorizarEmpresa(idEmpresa);
+                Autorizador.autorizarEmpresa(CfeEmitido.Get(idCfe).IdEmpresa);
 
                 string op = mail + "-";
                 if (!string.IsNullOrEmpty(idPlantilla) &&
@@ -151,7 +153,9 @@ namespace GestionCFE.Controllers
                             op += "|ADDENDUM";
                     }
                     else if (adenda)
-                        op += "|ADDENDUM";
+                        op += "|PDF|ROLLO|ADDENDUM";
+                    else
+                        op += "|PDF|ROLLO";
                 }
                 else if (formato != "PDF_A4")
                 {
@@ -182,6 +186,7 @@ namespace GestionCFE.Controllers
         })]
         public CfeEmitidoReceptor GetCfeEmitidoReceptor(int id)
         {
+            Autorizador.autorizarEmpresa(CfeEmitido.Get(id).IdEmpresa);
             try
             {
                 CfeEmitidoReceptor r = CfeEmitidoReceptor.Get(id);
