@@ -225,6 +225,7 @@ namespace GestionCFE.Controllers
                     listaReferencias.Add(new Tuple<long, decimal, TipoReferencia>(wr.idComprobante, wr.monto, wr.referencia));
                 }
                 Cliente c = Cliente.Get(info.idCliente, false);
+                Autorizador.autorizarEmpresa(c.IdEmpresa);
                 c.UtilizarSaldoAFavor(info.moneda, listaReferencias, info.comentario);
 
                 return "ok";
