@@ -126,6 +126,7 @@ namespace GestionCFE.Controllers
             {
                 Autorizador.autorizarEmpresa(Sucursal.Get(caja.IdSucursal).IdEmpresa);
                 var entity = Caja.Get(caja.Id);
+                Autorizador.autorizarEmpresa(Sucursal.Get(entity.IdSucursal).IdEmpresa);
                 if (caja.ClaveCertificado != null && caja.ClaveCertificado != passwordFake)
                     caja.ClaveCertificado = Password.Encrypt(caja.ClaveCertificado);
                 else if (caja.ClaveCertificado != null)
@@ -295,6 +296,10 @@ namespace GestionCFE.Controllers
         [ValidateJsonAntiForgeryToken]
         public List<BitacoraCaja> GetBitacoraCaja(int id)
         {
+            var caja = Caja.Get(id);
+            if (caja == null)
+                throw new HttpResponseException(Request.CreateResponse(HttpStatusCode.NotFound));
+            Autorizador.autorizarEmpresa(Sucursal.Get(caja.IdSucursal).IdEmpresa);
             return BitacoraCaja.GetByIdCaja(id);
         }
 
