@@ -195,15 +195,14 @@ namespace GestionCFE.Controllers
                 {
                     Cylarix.GestionUcfe.Logging.Logger.Instance.Log(Cylarix.GestionUcfe.Logging.LogType.Info, String.Format("Se obtiene el XML de un CFE Recibido con identificador {0} para el usuario {1}", id, u.Login));
                     cfe = BelreVex.Cfe.Common.Entities.CfeRecibido.Get((long)id, false, true);
-                    xml = cfe.Xml;
                 }
                 else 
                 {
                     Cylarix.GestionUcfe.Logging.Logger.Instance.Log(Cylarix.GestionUcfe.Logging.LogType.Info, String.Format("Se obtiene la adenda de un CFE Recibido con identificador {0} para el usuario {1}", id, u.Login));
                     cfe = BelreVex.Cfe.Common.Entities.CfeRecibido.Get((long)id, true, false);
-                    xml = cfe.Adenda;
                 }
                 Autorizador.autorizarEmpresa(cfe.IdEmpresa);
+                xml = (tipo == 1 ? cfe.Xml : cfe.Adenda);
             }
             catch (Exception ex)
             {
