@@ -85,6 +85,8 @@ namespace GestionCFE.Controllers
         {
             var usuario = (Usuario)System.Web.HttpContext.Current.Session["UsuarioLogueado"];
             Logger.Instance.Log(LogType.Info, string.Format("Etiqueta={0} - Empresa={1} - Usuario={2} - Accion=Modificacion etiqueta",  etiqueta.Nombre, usuario.NombreFantasiaEmpresa, usuario.Login));
+            var etiquetaExistente = EtiquetaCfeRecibido.Get(etiqueta.Id);
+            Autorizador.autorizarEmpresa(etiquetaExistente.IdEmpresa);
             Autorizador.autorizarEmpresa(etiqueta.IdEmpresa);
             etiqueta.Update();
             return "Id:" + etiqueta.Id.ToString();
@@ -206,6 +208,7 @@ namespace GestionCFE.Controllers
                     comprobantes.Add(new Tuple<long, decimal, BelreVex.Cfe.Common.TipoReferencia>(c.idComprobante, c.monto, c.referencia));
                 }
                 var proveedor = Cliente.Get(info.idCliente, false);
+                Autorizador.autorizarEmpresa(proveedor.IdEmpresa);
                 proveedor.UtilizarSaldoAFavorProv(info.moneda, comprobantes, info.comentario);
                 return Constants.OK_VALUE;
             }
