@@ -414,6 +414,7 @@ namespace GestionCFE.Controllers
         [AuthorizeApi(features = new Features[] { (Features.UC_MENTENIMIENTODOCCOMP), (Features.UC_MENTENIMIENTODOCKOLNDKOLND) })]
         public List<string> FindReceptoresFilter(int idEmpresa, int tipoDocumento, TipoCliente tipo = TipoCliente.CLIENTE)
         {
+            Autorizador.autorizarEmpresa(idEmpresa);
             var usuario = (Usuario)HttpContext.Current.Session[ValoresSesion.Login];
             Logger.Instance.Log(LogType.Info, string.Format(Textos.CLIENTSEARCH_TEXT2, idEmpresa, tipoDocumento, usuario.Login));
             var tiposDocumento = new List<int> { tipoDocumento };
@@ -970,6 +971,7 @@ namespace GestionCFE.Controllers
                 var usuario = (Usuario)HttpContext.Current.Session[ValoresSesion.Login];
                 Logger.Instance.Log(LogType.Info, string.Format(Textos.DELETING_CLIENT_ID_TEXT, id, usuario.Login));
                 var cliente = Cliente.Get(id);
+                autorizarEmpresaCliente(cliente.IdEmpresa);
                 cliente.Delete();
             }
             catch (Exception ex)
@@ -981,6 +983,19 @@ namespace GestionCFE.Controllers
             return Request.CreateResponse(HttpStatusCode.OK, "");
         }
 
+        private void autorizarEmpresaCliente(int idEmpresa)
+        {
+            try
+            {
+                Autorizador.autorizarEmpresa(idEmpresa);
+            }
+            catch (Exception)
+            {
+                Empresa empresa = Empresa.Get(idEmpresa);
+                Autorizador.autorizarEmpresas(new string[] { empresa.Rut });
+            }
+        }
+
         [ValidateJsonAntiForgeryToken]
         [HttpPost, Authorize]
         public Cliente PutCliente(ClienteVM clienteVM)
@@ -988,6 +1003,10 @@ namespace GestionCFE.Controllers
             var usuario = (Usuario)HttpContext.Current.Session[ValoresSesion.Login];
             Logger.Instance.Log(LogType.Info, string.Format(Textos.UPDATING_CLIENT_TEXT, clienteVM.cliente.RazonSocial, usuario.NombreFantasiaEmpresa, usuario.Login));
             if (clienteVM.cliente.TipoMonedaHabitual == "" || clienteVM.cliente.TipoMonedaHabitual == " " || clienteVM.cliente.TipoMonedaHabitual == "U" || clienteVM.cliente.TipoMonedaHabitual == "UYU") clienteVM.cliente.TipoMonedaHabitual = null;
+
+            var clienteExistente = Cliente.Get(clienteVM.cliente.Id);
+            autorizarEmpresaCliente(clienteExistente.IdEmpresa);
+            clienteVM.cliente.IdEmpresa = clienteExistente.IdEmpresa;
 
             if (!clienteVM.cliente.LlevaCuentaCorriente.HasValue || !clienteVM.cliente.LlevaCuentaCorriente.Value)
                 clienteVM.cliente.LimitesCredito = null;
