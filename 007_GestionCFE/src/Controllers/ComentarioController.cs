@@ -141,6 +141,7 @@ namespace GestionCFE.Controllers
                 var errorMsg = string.Format("SEC011-Error al registrar un nuevo comentario",
                     ex.Message);
                 Logger.Instance.Log(LogType.Error, errorMsg, ex);
+                throw;
             }
         }
 
@@ -167,6 +168,7 @@ namespace GestionCFE.Controllers
                 var errorMsg = string.Format("SEC011-Error al registrar un nuevo comentario",
                     ex.Message);
                 Logger.Instance.Log(LogType.Error, errorMsg, ex);
+                throw;
             }
         }
     }
