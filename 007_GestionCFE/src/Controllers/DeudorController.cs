@@ -259,7 +259,7 @@ namespace GestionCFE.Controllers
 
 			var user = (Usuario)SystemWeb.HttpContext.Current.Session["login"];
 
-			if (login != user.Login && !Autorizador.autorizarFeatureUsuario(Features.ASIGNAR_DEUDAS))
+			if ((login != user.Login || !esAsignacion) && !Autorizador.autorizarFeatureUsuario(Features.ASIGNAR_DEUDAS))
 
 			{
 
@@ -1151,6 +1151,8 @@ namespace GestionCFE.Controllers
 				data.Monedas = null;
 
 			}
+
+			data.IdEmpresa = idEmpresa;
 
 			GestionDeDeudaExportacionPlanificada.SaveGestionDeDeudaExportacionPlanificada(data);
 
