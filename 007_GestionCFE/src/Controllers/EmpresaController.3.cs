@@ -251,7 +251,7 @@ namespace GestionCFE.Controllers
                                         break;
                                 }
                                 if (lix == 1)
-                                    break;
+                                    continue;
                             }
                         }
                         if (emp.Parametrizacion.RangoPredeterminadoTipoDocumentoCFC != null)
@@ -267,7 +267,8 @@ namespace GestionCFE.Controllers
                             empVM.RTDCFENotaDebitoElectronica = emp.Parametrizacion.RangoPredeterminadoTipoDocumentoCFE.eNotaDebito;
                             empVM.RTDCFEResguardoElectronica = emp.Parametrizacion.RangoPredeterminadoTipoDocumentoCFE.eResguardo;
                             empVM.RTDCFERemitoElectronica = emp.Parametrizacion.RangoPredeterminadoTipoDocumentoCFE.eRemito;
-                            empVM.RTDCFFFacturaCompra = emp.Parametrizacion.RangoPredeterminadoTipoDocumentoCFF.FacturaCompra;
+                            if (emp.Parametrizacion.RangoPredeterminadoTipoDocumentoCFF != null)
+                                empVM.RTDCFFFacturaCompra = emp.Parametrizacion.RangoPredeterminadoTipoDocumentoCFF.FacturaCompra;
                         }
                         if (emp.Parametrizacion.RangoPredeterminadoTipoDocumentoEXPORT != null)
                         {
@@ -555,7 +556,7 @@ namespace GestionCFE.Controllers
                                         break;
                                 }
                                 if (lix == 1)
-                                    break;
+                                    continue;
                             }
                         }
                         if (emp.Parametrizacion.RangoPredeterminadoTipoDocumentoCFC != null)
@@ -571,7 +572,8 @@ namespace GestionCFE.Controllers
                             empVM.RTDCFENotaDebitoElectronica = emp.Parametrizacion.RangoPredeterminadoTipoDocumentoCFE.eNotaDebito;
                             empVM.RTDCFEResguardoElectronica = emp.Parametrizacion.RangoPredeterminadoTipoDocumentoCFE.eResguardo;
                             empVM.RTDCFERemitoElectronica = emp.Parametrizacion.RangoPredeterminadoTipoDocumentoCFE.eRemito;
-                            empVM.RTDCFFFacturaCompra = emp.Parametrizacion.RangoPredeterminadoTipoDocumentoCFF.FacturaCompra;
+                            if (emp.Parametrizacion.RangoPredeterminadoTipoDocumentoCFF != null)
+                                empVM.RTDCFFFacturaCompra = emp.Parametrizacion.RangoPredeterminadoTipoDocumentoCFF.FacturaCompra;
                         }
                         if (emp.Parametrizacion.RangoPredeterminadoTipoDocumentoEXPORT != null)
                         {
@@ -873,7 +875,7 @@ namespace GestionCFE.Controllers
                         razonSocial = cajas[i].RazonSocialEmpresa;
                     }
                     empresa = cajas[i].NombreFantasiaEmpresa;
-                    while (i < cajas.Count && id == cajas[i].IdEmpresa)
+                    while (i < cajas.Count && (id == cajas[i].IdEmpresa || cajas[i].IdEmpresa == null))
                     {
                         DropDownListItem item = new DropDownListItem(cajas[i].Id, cajas[i].CodigoTerminal, null, null, null, null);
                         suc.Add(item);
