@@ -82,7 +82,7 @@ namespace GestionCFE.Controllers
             if (listMovCuentaYf == null) return null;
             foreach (var mov in listMovCuentaYf)
             {
-                if (mov.Descripcion.ToUpper().Contains("CONTINGENCIA"))
+                if (mov.Descripcion.ToUpper().Contains("CONTINGENCIA") && mov.Descripcion.Split('"').Length > 1)
                 {
                     string dat = mov.Descripcion.Split('"')[1];
                     mov.Id = Convert.ToInt32(dat);
