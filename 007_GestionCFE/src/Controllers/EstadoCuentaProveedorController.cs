@@ -232,6 +232,7 @@ namespace GestionCFE.Controllers
                 var movimientoActual = MovimientoCuentaProveedor.Get(movimientoVM.Movimiento.Id);
                 if (movimientoActual != null)
                     AutorizarEmpresaMovimiento(movimientoActual.IdEmpresa);
+                AutorizarEmpresaMovimiento(movimientoVM.Movimiento.IdEmpresa);
 
                 if (movimientoVM.Movimiento.Moneda == "")
                     movimientoVM.Movimiento.Moneda = null;
