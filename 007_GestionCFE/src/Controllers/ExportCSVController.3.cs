@@ -26,7 +26,7 @@ namespace GestionCFE.Controllers
             return FileStreamResultFromResult(result, Resources.NombreArchivoExportacionCfeProcesados);
         }
 
-        [AuthorizeUser(feature = Features.CfeEmitidosDadaDeAltaConsultar)]
+        [AuthorizeUser(feature = Features.CfeRecibidosDadaDeAltaConsultar)]
         public string ExportarCsvCfeRecibidosIdsList(int Filtro, int? TipoCfe, string Serie, int? NumeroDesde, int? NumeroHasta, int IdEmpresa, DateTime? FechaComprobanteHasta, DateTime? FechaComprobanteDesde, DateTime? FechaAltaHasta, DateTime? FechaAltaDesde, string Rut, bool? Anulado, int? Estado, int? Etiqueta, decimal? ImporteDesde, decimal? ImporteHasta, int? Orden, bool? CuentaTerceros, string moneda, bool? pendienteDePago, long? proveedorDeuda, bool? tieneRecibo, bool? vencidos)
         {
             var exportacion = ExportacionExcelController.CargarExportacionCsvCfeRecibidos(Filtro, TipoCfe, Serie, NumeroDesde, NumeroHasta, IdEmpresa, FechaComprobanteHasta, FechaComprobanteDesde, FechaAltaHasta, FechaAltaDesde, Rut, Anulado, Estado, Etiqueta,
