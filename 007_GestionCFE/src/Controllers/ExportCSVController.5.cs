@@ -77,12 +77,12 @@ namespace GestionCFE.Controllers
                 }                
                 if (ListaUrl.Exists(x => x.Contains("NOMBRE_ARCHIVO_DBF_COMPRADOR")))
                 {
-                    // "TICKET_CONADI_ANULACIONES" also contains "TICKET_CONADI", so this Find can
-                    // return the cancellations entry when it comes first in the list; the order of
-                    // the incoming list decides which name is written here.
-                    if (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_COMPRADOR")).Exists(x => x.Contains("TICKET_CONADI")))
+                    // "TICKET_CONADI_ANULACIONES" also contains "TICKET_CONADI", so this Find
+                    // skips the cancellations entry; the order of the incoming list does not
+                    // decide which name is written here.
+                    if (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_COMPRADOR")).Exists(x => x.Contains("TICKET_CONADI") && !x.Contains("TICKET_CONADI_ANULACIONES")))
                     {
-                        CodigoTxt += (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_COMPRADOR")).Find(x => x.Contains("TICKET_CONADI"))) + "\r\n";
+                        CodigoTxt += (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_COMPRADOR")).Find(x => x.Contains("TICKET_CONADI") && !x.Contains("TICKET_CONADI_ANULACIONES"))) + "\r\n";
                         CodigoTxt += "\r\n";
                     }
                     if (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_COMPRADOR")).Exists(x => x.Contains("TICKET_CONADI_ANULACIONES")))
@@ -103,9 +103,9 @@ namespace GestionCFE.Controllers
 				}                
                 if (ListaUrl.Exists(x => x.Contains("NOMBRE_ARCHIVO_DBF_DETALLECFEENTREGAVENTA")))
                 {
-                    if (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_DETALLECFEENTREGAVENTA")).Exists(x => x.Contains("TICKET_CONADI")))
+                    if (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_DETALLECFEENTREGAVENTA")).Exists(x => x.Contains("TICKET_CONADI") && !x.Contains("TICKET_CONADI_ANULACIONES")))
                     {
-                        CodigoTxt += (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_DETALLECFEENTREGAVENTA")).Find(x => x.Contains("TICKET_CONADI"))) + "\r\n";
+                        CodigoTxt += (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_DETALLECFEENTREGAVENTA")).Find(x => x.Contains("TICKET_CONADI") && !x.Contains("TICKET_CONADI_ANULACIONES"))) + "\r\n";
                         CodigoTxt += "\r\n";
                     }
                     if (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_DETALLECFEENTREGAVENTA")).Exists(x => x.Contains("TICKET_CONADI_ANULACIONES")))
@@ -126,9 +126,9 @@ namespace GestionCFE.Controllers
                 }                
                 if (ListaUrl.Exists(x => x.Contains("NOMBRE_ARCHIVO_DBF_FACTURAELECTRONICA")))
                 {
-                    if (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_FACTURAELECTRONICA")).Exists(x => x.Contains("TICKET_CONADI")))
+                    if (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_FACTURAELECTRONICA")).Exists(x => x.Contains("TICKET_CONADI") && !x.Contains("TICKET_CONADI_ANULACIONES")))
                     {
-                        CodigoTxt += (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_FACTURAELECTRONICA")).Find(x => x.Contains("TICKET_CONADI"))) + "\r\n";
+                        CodigoTxt += (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_FACTURAELECTRONICA")).Find(x => x.Contains("TICKET_CONADI") && !x.Contains("TICKET_CONADI_ANULACIONES"))) + "\r\n";
                         CodigoTxt += "\r\n";
                     }
                     if (ListaUrl.FindAll(y => y.Contains("NOMBRE_ARCHIVO_DBF_FACTURAELECTRONICA")).Exists(x => x.Contains("TICKET_CONADI_ANULACIONES")))
