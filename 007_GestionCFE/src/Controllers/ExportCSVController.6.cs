@@ -165,7 +165,7 @@ namespace GestionCFE.Controllers
             if (!String.IsNullOrEmpty(originalBase64))
                 filename = ConciliacionCfe.Get(idConciliacion).NombreArchivo + ".zip";
 
-            byte[] data = Convert.FromBase64String(originalBase64);
+            byte[] data = Convert.FromBase64String(originalBase64 ?? String.Empty);
 
             MemoryStream stream = new MemoryStream(data);
 
