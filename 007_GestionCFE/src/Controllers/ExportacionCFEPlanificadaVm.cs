@@ -71,13 +71,13 @@ namespace GestionCFE.Controllers
                     var fecha = DateTime.Now;
                     var weekDay = (int)fecha.DayOfWeek; //0:Domingo 1:Lunes 2:Marte
                     int diasSuma;
-                    // Adds days counted from Monday: on Sunday (0) one day is added, and on
-                    // Wednesday (3) 7 - 2 = 5 days are added. The result always lands on a Monday
-                    // between 1 and 7 days ahead, not on the Sunday shown in StrPeriodicidad.
+                    // Adds days counted up to Sunday: on Sunday (0) seven days are added, and on
+                    // Wednesday (3) 7 - 3 = 4 days are added. The result always lands on a Sunday
+                    // between 1 and 7 days ahead, matching StrPeriodicidad.
                     if (weekDay == 0)
-                        diasSuma = 1;
+                        diasSuma = 7;
                     else
-                        diasSuma = 7 - (weekDay - 1);
+                        diasSuma = 7 - weekDay;
 
 
                     fecha = fecha.AddDays(diasSuma);
