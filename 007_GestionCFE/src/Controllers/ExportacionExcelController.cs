@@ -256,7 +256,7 @@ namespace GestionCFE.Controllers
             Type thisType = result.GetType();
             foreach (PropertyInfo prop in thisType.GetProperties())
             {
-                if ((bool)prop.GetValue(result, null)) return true;
+                if (prop.GetValue(result, null) as bool? == true) return true;
             }
             return false;
         }
@@ -704,7 +704,8 @@ namespace GestionCFE.Controllers
                 var filter = new BelreVex.Cfe.Common.Entities.CfeRecibidoFilterByNumber();
                 if (TipoCfe != null)
                     filter.TipoCfe = (CfeTypes)TipoCfe;
-                filter.Cobranza = Cobranza.Value;
+                if (Cobranza != null)
+                    filter.Cobranza = Cobranza.Value;
                 filter.Serie = Serie;
                 if (NumeroDesde != null)
                     filter.NumeroDesde = NumeroDesde.Value;
