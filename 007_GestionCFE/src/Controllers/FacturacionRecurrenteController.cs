@@ -43,6 +43,7 @@ namespace GestionCFE.Controllers
             try
             {
                 var facturacionRecurrentePlanificada = FacturacionRecurrentePlanificada.Get(id);
+                Autorizador.autorizarEmpresa(facturacionRecurrentePlanificada.IdEmpresa);
                 facturacionRecurrentePlanificada.Ejecutar(fechaEjecucion);
                 return Constantes.No_hay_error;
             }catch (Exception ex)
@@ -124,6 +125,7 @@ namespace GestionCFE.Controllers
         public string XML(string uuid)
         {
             var facturacionRecurrenteCfe = FacturacionRecurrenteCfe.Get(uuid, true);
+            Autorizador.autorizarEmpresa(FacturacionRecurrente.Get(facturacionRecurrenteCfe.IdFacturacionRecurrente).IdEmpresa);
             return facturacionRecurrenteCfe.Xml;
         }
 
@@ -132,6 +134,7 @@ namespace GestionCFE.Controllers
         public string Adenda(string uuid)
         {
             var facturacionRecurrenteCfe = FacturacionRecurrenteCfe.Get(uuid, false, true);
+            Autorizador.autorizarEmpresa(FacturacionRecurrente.Get(facturacionRecurrenteCfe.IdFacturacionRecurrente).IdEmpresa);
             return facturacionRecurrenteCfe.Adenda;
         }
 
@@ -155,6 +158,9 @@ namespace GestionCFE.Controllers
                 }
                 else
                 {
+                    var plantillaExistente = FacturacionRecurrentePlantilla.Get(plantilla.Id);
+                    Autorizador.autorizarEmpresa(plantillaExistente.IdEmpresa);
+                    plantilla.IdEmpresa = plantillaExistente.IdEmpresa;
                     plantilla.Update();
                 }
                 return Constantes.No_hay_error;
@@ -176,6 +182,7 @@ namespace GestionCFE.Controllers
             try
             {
                 var plantilla = FacturacionRecurrentePlantilla.Get(plantillaId.id);
+                Autorizador.autorizarEmpresa(plantilla.IdEmpresa);
                 plantilla.Delete();
                 return Constantes.No_hay_error;
             }
@@ -236,6 +243,7 @@ namespace GestionCFE.Controllers
         public void EliminarComprobante(string uuid)
         {
             FacturacionRecurrenteCfe facturacionRecurrenteCfe = FacturacionRecurrenteCfe.Get(uuid);
+            Autorizador.autorizarEmpresa(FacturacionRecurrente.Get(facturacionRecurrenteCfe.IdFacturacionRecurrente).IdEmpresa);
             facturacionRecurrenteCfe.Delete();
         }
 
@@ -267,6 +275,7 @@ namespace GestionCFE.Controllers
             try
             {
                 var planificada = FacturacionRecurrentePlanificada.Get(id);
+                Autorizador.autorizarEmpresa(planificada.IdEmpresa);
                 planificada.Delete();
                 return Constantes.No_hay_error;
             }
