@@ -79,6 +79,10 @@ namespace GestionCFE.Controllers
                 try
                 {
                     int idEmpresa = (int)System.Web.HttpContext.Current.Session[Const.empresaAbonadaseleccionada];
+                    if (item.IdFamilia != null && item.IdFamilia != 0 && !PerteneceAEmpresa(BelreVex.Cfe.Common.Entities.FamiliaProductos.Get((int)item.IdFamilia)))
+                    {
+                        throw new Exception(Const.SIN_AUTORIZACION);
+                    }
                     BelreVex.Cfe.Common.Entities.FamiliaProductos o = new BelreVex.Cfe.Common.Entities.FamiliaProductos()
                     {
                         IdEmpresa = idEmpresa,
@@ -142,6 +146,10 @@ namespace GestionCFE.Controllers
                     else
                     {
                         int idEmpresa = (int)System.Web.HttpContext.Current.Session[Const.empresaAbonadaseleccionada];
+                        if (item.IdFamilia != null && item.IdFamilia != 0 && !PerteneceAEmpresa(BelreVex.Cfe.Common.Entities.FamiliaProductos.Get((int)item.IdFamilia)))
+                        {
+                            throw new Exception(Const.SIN_AUTORIZACION);
+                        }
                         BelreVex.Cfe.Common.Entities.FamiliaProductos famprod = new BelreVex.Cfe.Common.Entities.FamiliaProductos() 
                         { 
                             IdEmpresa = idEmpresa, 
