@@ -89,12 +89,12 @@ namespace GestionCFE.Controllers
                 // This reads the list fresh on each call and does not use the cached copy that
                 // IndicadoresTab uses.
                 List<Indicador> indicadores = Indicador.GetAll(false);
-                return Json(indicadores);
+                return Json(indicadores, JsonRequestBehavior.AllowGet);
             }
             catch (Exception ex)
             {
                 Logger.Instance.Log(LogType.Error, $"Error en la consulta por los indicadores ", ex);
-                return Json(Constants.RESULT_ERRO);
+                return Json(Constants.RESULT_ERRO, JsonRequestBehavior.AllowGet);
             }
 
         }
