@@ -196,6 +196,11 @@ namespace GestionCFE.Controllers
 
 			//Valido que la empresa pertenezca al usuario logueado
 			Autorizador.autorizarEmpresa(ListaPreciosVM.ListaPrecios.IdEmpresa);
+			if (ListaPreciosVM.ListaPrecios.Id != 0)
+			{
+				//Valido que la lista almacenada pertenezca a una Empresa de las asociadas al Usuario
+				Autorizador.autorizarEmpresa(ListaPrecios.Get(ListaPreciosVM.ListaPrecios.Id, false).IdEmpresa);
+			}
 			try
 			{
 				ListaPreciosVM.ListaPrecios.Update();
@@ -236,7 +241,7 @@ namespace GestionCFE.Controllers
 					var str = ListaPreciosVM.listaBaseAjuste ?? "0,00";
 					str = str.Replace(".", "");
 					str = str.Replace(",", CultureInfo.InvariantCulture.NumberFormat.NumberDecimalSeparator);
-					decimal.TryParse(str, out ajuste);
+					decimal.TryParse(str, NumberStyles.Number, CultureInfo.InvariantCulture, out ajuste);
 				}
 				ListaPreciosVM.ListaPrecios.Insert(monedaAjuste, ajuste);
 			}
