@@ -138,7 +138,7 @@ namespace GestionCFE.Controllers
                 {
                     item.Precio = null;
                 }
-                else if (decimal.TryParse(precio.Replace(",", ""), out decimal precioDec))
+                else if (decimal.TryParse(precio, out decimal precioDec))
                     item.Precio = precioDec;
                 else
                 {
