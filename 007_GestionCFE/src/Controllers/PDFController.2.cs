@@ -114,10 +114,9 @@ namespace GestionCFE.Controllers {
                             continue;
                         }
 
-                        // Administrators have no company of their own. The company of the first
-                        // printable document is then used for the print options of every later
-                        // document in the batch, even documents of other companies.
-                        if (empresaUsuario == null)
+                        // Administrators have no company of their own. The company of each
+                        // printable document is then used for that document's print options.
+                        if (empresaUsuario == null || usuario.Tipo == TipoUsuario.Administrador)
                             empresaUsuario = Empresa.Get(cfeemitido.IdEmpresa);
 
                         // Branch options replace the company options whenever the branch has its
@@ -289,6 +288,8 @@ namespace GestionCFE.Controllers {
             // is chosen per type, and only EFactura and ETicket have a separate collection
             // variant. Their NC and ND types always use the plain format, and any unlisted type
             // returns null.
+            if (opRepImpresa == null)
+                return null;
             if (opRepImpresa.PorCfe) {
                 switch (tipoDeComprobante) {
                     case CfeTypes.EFactura:
