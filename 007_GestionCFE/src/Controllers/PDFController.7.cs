@@ -31,6 +31,8 @@ namespace GestionCFE.Controllers
 				//Busco el documento FacturacionRecurrenteCfe*. Y a partir de este obtengo el CfeEmitido
 				var fre = FacturacionRecurrenteCfe.Get(uuid, true, true);
 				var fr = FacturacionRecurrente.Get(fre.IdFacturacionRecurrente);
+				// verifico que el documento pertenece a una empresa autorizada para el usuario logueado
+				Autorizador.autorizarEmpresa(fr.IdEmpresa);
 				if (!idEmpresa.HasValue)
 					idEmpresa = (int)Session["IdEmpresa"];
 				// verifico que la empresa de la que se toman los datos es la del usuario logueado
