@@ -94,7 +94,7 @@ namespace GestionCFE.Controllers
                             string xslDecripcionItems = renlaNorClient.RepresentacionesPersonalizadas(cfeRecibido.RucEmisor);
                             if (xslDecripcionItems == null || (xslDecripcionItems != null && !xslDecripcionItems.Contains("noIncluirDatosQrCodeEnDescripcion")))
                             {
-                                formato += @"noIncluirDatosQrCodeEnDescripcion\noIncluirDatosQrCodeEnDescripcion.pdf";
+                                formato += ((formato != "") ? "|" : "") + @"noIncluirDatosQrCodeEnDescripcion\noIncluirDatosQrCodeEnDescripcion.pdf";
                             }
                         }
                     }
