@@ -36,7 +36,7 @@ namespace GestionCFE.Controllers
 
                 if (((Usuario)Session[Constants.SESSION_USER]).Tipo == TipoUsuario.Master)
                 {
-                    ViewBag.Master = (bool)Session[Constants.SESSION_TELEFONO_EMPRESA];
+                    ViewBag.Master = true;
                 }
                 else
                 {
