@@ -458,11 +458,11 @@ namespace GestionCFE.Controllers
                     imap4.Port = props.port;
                     imap4.Username = props.username;
                     // A refresh token from the session is encrypted and kept. Without one, the
-                    // property keeps its value from the new object created above, so a save
-                    // without a fresh sign-in does not carry over the previously stored token.
+                    // previously stored token is carried over when the saved technology is
+                    // Imap4MicrosoftOAuth.
                     imap4.EncryptedMicrosoftRefreshTokenOauth = HttpContext.Current.Session[""] != null
                         ? Password.Encrypt((string)HttpContext.Current.Session[""])
-                        : imap4.EncryptedMicrosoftRefreshTokenOauth;
+                        : ObtenerRefreshTokenGuardado();
                 }
 
                 // Both settings are read before either is written. The technology row is written
@@ -1040,6 +1040,15 @@ namespace GestionCFE.Controllers
                 Logger.Instance.Log(LogType.Error, "", ex);
                 return ex.Message;
             }
+        }
+
+        private string ObtenerRefreshTokenGuardado()
+        {
+            ParametroNvDeSistema parametroCorreo = ParametroNvDeSistema.Get("");
+            ParametroNvDeSistema parametroTecnologia = ParametroNvDeSistema.Get("");
+            if (parametroCorreo != null && parametroTecnologia != null && parametroTecnologia.Valor == TecnologiaLecturaCorreo.ImapMicrosoftOauth2.ToString())
+                return BeeImap4MailReaderParameters.Deserialize(parametroCorreo.Valor).EncryptedMicrosoftRefreshTokenOauth;
+            return null;
         }
 
         /// <summary>
