@@ -115,6 +115,27 @@ namespace GestionCFE.Controllers
                 usuario.Login));
             try
             {
+                var filter = new PeriodoContableExportableFilter()
+                {
+                    IdEmpresa = (int)HttpContext.Current.Session["IdEmpresa"]
+                };
+                int total;
+                PeriodoContableExportable.GetWithFilterFirst(filter, 1, out total);
+                var propio = false;
+                if (total > 0)
+                {
+                    foreach (var x in PeriodoContableExportable.GetWithFilterFirst(filter, total, out total) ?? new List<PeriodoContableExportable>())
+                    {
+                        if (x.Id == p.Id)
+                        {
+                            propio = true;
+                        }
+                    }
+                }
+                if (!propio)
+                {
+                    return "0";
+                }
                 PeriodoContableExportable.MarcarParaAlertar(p.Id, p.Alertar);
                 return "-1";
             }
