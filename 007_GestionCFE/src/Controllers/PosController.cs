@@ -737,7 +737,7 @@ namespace GestionCFE.Controllers
         });
 
         POSInterfaceService.PurchaseQueryResponse response = task.GetAwaiter().GetResult();
-        if (response.ResponseCode == 10) //operación aún en curso
+        if (response.ResponseCode == 10 && response.RemainingExpirationTime != 0) //operación aún en curso
           return "En ejecución";
 
         else if (response.ResponseCode == 12)
