@@ -227,6 +227,7 @@ namespace GestionCFE.Controllers
                 $"{user.NombreFantasiaEmpresa}. UserLogin: {user.Login}");
 
             GestionCFE.Utils.Autorizador.autorizarEmpresa(productoVM.producto.IdEmpresa);
+            GestionCFE.Utils.Autorizador.autorizarEmpresa(Producto.Get((int)productoVM.producto.Id, false, false).IdEmpresa);
 
             int idEmpresa = (int)HttpContext.Current.Session["IdEmpresa"];
 
@@ -577,6 +578,7 @@ namespace GestionCFE.Controllers
                     _idSuc = idSuc.Value;
                 }
                 Logger.Instance.Log(LogType.Info, $"UpdateStock producto {_idProd}, sucursal {_idSuc} ... Login: {user.Login}");
+                Autorizador.autorizarEmpresa(Producto.Get((int)_idProd, false, false).IdEmpresa);
 
 
                 StockProductoSucursal stockProd = null;
@@ -634,7 +636,7 @@ namespace GestionCFE.Controllers
                             NroDocumento = proveedor
                         };
                         List<Cliente> proveedorList = Cliente.BuscarClientes(clientFilter, false, false);
-                        if (proveedorList != null)
+                        if (proveedorList != null && proveedorList.Count > 0)
                         {
                             entidadBitacoraStock.IdProveedor = (int)proveedorList[0].Id;
                         }
@@ -644,7 +646,7 @@ namespace GestionCFE.Controllers
                         entidadBitacoraStock.IdProveedor = null;
                     }
                     entidadBitacoraStock.Usuario = user.Login;
-                    entidadBitacoraStock.StockIngresado = stockAingresar.Value;
+                    entidadBitacoraStock.StockIngresado = stockAingresar.GetValueOrDefault();
                     entidadBitacoraStock.FechaEntrada = DateTime.Now;
                     entidadBitacoraStock.FechaValoracion = DateTime.Now;
                     entidadBitacoraStock.Insert();
