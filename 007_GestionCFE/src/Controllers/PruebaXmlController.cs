@@ -47,7 +47,7 @@ namespace GestionCFE.Controllers
                 byte[] fileBytes = new byte[stream.Length];
                 stream.Read(fileBytes, 0, fileBytes.Length);
 
-                var cfeXmlOTexto = Encoding.GetEncoding(1251).GetString(fileBytes);
+                var cfeXmlOTexto = Encoding.GetEncoding("ISO-8859-1").GetString(fileBytes);
 
                 bool esTxt = false;
                 // Si es un archivo .txt, lo pasamos a XML antes de procesar.
@@ -180,7 +180,7 @@ namespace GestionCFE.Controllers
                 byte[] fileBytes = new byte[stream.Length];
                 int bytesRead = stream.Read(fileBytes, 0, fileBytes.Length);
 
-                var cfeXmlOTexto = Encoding.GetEncoding(1251).GetString(fileBytes);
+                var cfeXmlOTexto = Encoding.GetEncoding("ISO-8859-1").GetString(fileBytes);
 
                 try
                 {
