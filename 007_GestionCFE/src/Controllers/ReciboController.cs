@@ -244,6 +244,7 @@ namespace GestionCFE.Controllers
                     reciboVM.recibo.Numero = -1;
                 }
 
+                Utils.Autorizador.autorizarEmpresa(reciboVM.recibo.IdEmpresa);
                 if (!reciboVM.EsElectronico)
                 {
                     reciboVM.recibo.Insert();
@@ -959,6 +960,7 @@ namespace GestionCFE.Controllers
                 Logger.Instance.Log(LogType.Info, string.Format("INICIO AnularRecibo -- Cobranza: {0}, Usuario: {1}", id, u.Login));
 
                 var mov = Recibo.Get(id);
+                Utils.Autorizador.autorizarEmpresa(mov.IdEmpresa);
                 mov.Anular();
             }
             catch (Exception e)
@@ -1034,6 +1036,7 @@ namespace GestionCFE.Controllers
                 var u = (Usuario)HttpContext.Current.Session[Constantes.sesion_Usuario];
                 Logger.Instance.Log(LogType.Info, string.Format("INICIO ModificarCobrador -- Cobranza: {0}" +
                                                                 "-- IdCobrador: {1} -- Usuario: {2}", id, idCobrador, u.Login));
+                Utils.Autorizador.autorizarEmpresa(Recibo.Get(id).IdEmpresa);
                 Recibo.ModificarCobrador(id, idCobrador);
             }
             catch (Exception e)
@@ -1059,6 +1062,7 @@ namespace GestionCFE.Controllers
         {
             Usuario u = (Usuario)HttpContext.Current.Session[Constantes.sesion_Usuario];
             Logger.Instance.Log(LogType.Info, string.Format("INICIO GetCobradores -- idEmpresa: {0} -- Usuario: {1}", idEmpresa, u.Login));
+            Utils.Autorizador.autorizarEmpresa(idEmpresa);
             return Cobrador.GetByIdEmpresa(idEmpresa, deshabilitados);
         }
 
