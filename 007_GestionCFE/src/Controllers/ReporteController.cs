@@ -78,9 +78,11 @@ namespace GestionCFE.Controllers
             // Looks up yesterday's report for the session company by local server time; there is
             // no company access check here beyond the session company itself.
             var reporte = Reporte.Get((int)HttpContext.Current.Session[Constants.idEmpresa], DateTime.Now.AddDays(-1));
+            if (reporte == null)
+                return null;
             var output = SetReporte(reporte);
-            // Reads reporte.Id, so a missing report for yesterday fails at this point or inside
-            // SetReporte.
+            // Reads reporte.Id; a missing report for yesterday has already returned null
+            // above.
             output.bitacora = BitacoraReporteDiario.GetByIdReporteDiario(reporte.Id);
             return output;
         }
