@@ -120,6 +120,15 @@ namespace GestionCFE.Controllers
                     ,resguardoVM.resguardo.Id
                     , usr.NombreFantasiaEmpresa
                     , usr.Login));
+                try
+                {
+                    Utils.Autorizador.autorizarEmpresa(resguardoVM.resguardo.IdEmpresa);
+                }
+                catch (Exception)
+                {
+                    Empresa empresa = Empresa.Get(resguardoVM.resguardo.IdEmpresa);
+                    Utils.Autorizador.autorizarEmpresas(new string[] { empresa.Rut });
+                }
                 resguardoVM.resguardo.Anulado = false;
                 resguardoVM.resguardo.Serie = resguardoVM.resguardo.Serie.ToUpper().Trim();
                 resguardoVM.resguardo.Fecha = new DateTime(resguardoVM.resguardo.Fecha.Year, resguardoVM.resguardo.Fecha.Month, resguardoVM.resguardo.Fecha.Day, 0, 0, 0);
@@ -153,6 +162,15 @@ namespace GestionCFE.Controllers
                                             , id
                                             , usr.Login));
                 var r = ResguardoRecibido.Get(id);
+                try
+                {
+                    Utils.Autorizador.autorizarEmpresa(r.IdEmpresa);
+                }
+                catch (Exception)
+                {
+                    Empresa empresa = Empresa.Get(r.IdEmpresa);
+                    Utils.Autorizador.autorizarEmpresas(new string[] { empresa.Rut });
+                }
                 r.Anular();
             }
             catch (Exception e)
