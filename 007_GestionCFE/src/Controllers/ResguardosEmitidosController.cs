@@ -125,6 +125,16 @@ namespace GestionCFE.Controllers
                 var currentUser = (Usuario)HttpContext.Current.Session["usuario"];
                 Logger.Instance.Log(LogType.Info, string.Format("Resguardo a emitir {0} solicitado por empresa {1} por el usuario {2}.", resguardoVM.resguardo.Id, currentUser.NombreFantasiaEmpresa, currentUser.Login));
 
+                try
+                {
+                    Utils.Autorizador.autorizarEmpresa(resguardoVM.resguardo.IdEmpresa);
+                }
+                catch (Exception)
+                {
+                    Empresa eiResguardo = Empresa.Get(resguardoVM.resguardo.IdEmpresa);
+                    Utils.Autorizador.autorizarEmpresas(new string[] { eiResguardo.Rut });
+                }
+
                 resguardoVM.resguardo.Anulado = false;
                 resguardoVM.resguardo.Serie = resguardoVM.resguardo.Serie.ToUpper().Trim();
                 resguardoVM.resguardo.Fecha = new DateTime(resguardoVM.resguardo.Fecha.Year, resguardoVM.resguardo.Fecha.Month, resguardoVM.resguardo.Fecha.Day);
