@@ -121,6 +121,7 @@ namespace GestionCFE.Controllers
             BelreVex.Cfe.Common.Entities.SobreEmitido.VolverAEnviarMultiplesSobres(ids, request.IdEmpresa);
         }
 
+        [ValidateJsonAntiForgeryToken]
         [HttpGet]
         [AuthorizeApi(feature = Features.SobresEmitidosEmisor)]
         public SobreEmitidoVM ConfirmarManualmente(int idSobre)
