@@ -62,6 +62,9 @@ namespace GestionCFE.Controllers
                 if (!(bool)HttpContext.Current.Session[MvcApplication.SESSION_TRATAMIENTO_ACTIVO])
                     throw new ApplicationException("La persona que ha iniciado sesión no tiene permiso para realizar esta acción");
 
+                if (usuario.Tipo != TipoUsuario.ADMINISTRADOR_TRX)
+                    Autorizador.autorizarEmpresa(h.idEmpresa);
+
                 ProcesoHomologacion procesoHomologacion;
                 procesoHomologacion = ProcesoHomologacion.IniciarProceso(h.idEmpresa, h.fechaPostulacion.Value,
                                 h.SetBasico, h.Exportacion, h.Remito, h.Resguardo, h.CuentaAjena, h.Boleta,
@@ -156,6 +159,7 @@ namespace GestionCFE.Controllers
             if (usuario.Tipo != TipoUsuario.ADMINISTRADOR_TRX)
             {
                 Autorizador.autorizarEmpresa(h.idEmpresa);
+                Autorizador.autorizarEmpresa(ProcesoHomologacion.GetById(h.idProceso, false).IdEmpresa);
             }
 
             try
@@ -282,6 +286,10 @@ namespace GestionCFE.Controllers
 
                 List<ProcesoHomologacion> listaProcesoHomologacion = new List<ProcesoHomologacion>();
 
+                if (usuario.Tipo != TipoUsuario.ADMINISTRADOR_TRX)
+                    foreach (int idItem in h.listIdsProcesos)
+                        Autorizador.autorizarEmpresa(ProcesoHomologacion.GetById(idItem, false).IdEmpresa);
+
                 foreach (int idItem in h.listIdsProcesos)
                 {
                     listaProcesoHomologacion.Add(ProcesoHomologacion.PasarAHomologacion1(idItem));
@@ -309,6 +317,9 @@ namespace GestionCFE.Controllers
             {
                 if (!(bool)HttpContext.Current.Session[MvcApplication.SESSION_TRATAMIENTO_ACTIVO])
                     throw new ApplicationException("La persona que ha iniciado sesión no tiene permiso para realizar esta acción");
+
+                if (usuario.Tipo != TipoUsuario.ADMINISTRADOR_TRX)
+                    Autorizador.autorizarEmpresa(h.IdEmpresa);
 
                 var procesos = ProcesoHomologacion.Get(h.IdEmpresa, true);
                 var procesoModificar = procesos.Find(delegate (ProcesoHomologacion p) { return p.Id == h.Id; });
@@ -368,7 +379,7 @@ namespace GestionCFE.Controllers
                 {
                     procesoModificar = ProcesoHomologacion.PasarACertificadoDigital(procesoModificar.Id);
                 }
-                else if (emisorAprobado && !emisorGenerado && !emisorDeclinado)
+                else if (emisorAprobado && !emisorGenerado && !emisorDeclinado && procesoModificar.FechaDeclaracionDeCumplimiento != null)
                 {
                     procesoModificar = ProcesoHomologacion.PasarAEmisor1(procesoModificar.Id, (DateTime)procesoModificar.FechaDeclaracionDeCumplimiento);
                 }
@@ -424,6 +435,9 @@ namespace GestionCFE.Controllers
                 if (!(bool)HttpContext.Current.Session[MvcApplication.SESSION_TRATAMIENTO_ACTIVO])
                     throw new ApplicationException("La persona que ha iniciado sesión no tiene permiso para realizar esta acción");
 
+                if (usuario.Tipo != TipoUsuario.ADMINISTRADOR_TRX)
+                    Autorizador.autorizarEmpresa(idEmpresa);
+
                 List<ProcesoHomologacion> procesoHomologacion = ProcesoHomologacion.Get(idEmpresa, true);
                 return procesoHomologacion;
             }
@@ -447,6 +461,9 @@ namespace GestionCFE.Controllers
             {
                 if (!(bool)HttpContext.Current.Session[MvcApplication.SESSION_TRATAMIENTO_ACTIVO])
                     throw new ApplicationException("La persona que ha iniciado sesión no tiene permiso para realizar esta acción");
+
+                if (usuario.Tipo != TipoUsuario.ADMINISTRADOR_TRX)
+                    Autorizador.autorizarEmpresa(idEmpresa);
 
                 List<ProcesoHomologacion> procesosHomologacion = ProcesoHomologacion.Get(idEmpresa, true);
                 return procesosHomologacion.Find(delegate (ProcesoHomologacion p) { return p.Id == idProceso; });
