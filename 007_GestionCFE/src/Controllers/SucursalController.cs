@@ -34,6 +34,7 @@ namespace GestionCFE.Controllers
                 return "DGICodigoComercioExists";
         }
 
+        [ValidateJsonAntiForgeryToken]
         [System.Web.Http.HttpPost]
         [GestionCFE.Utils.AuthorizeApi(feature = Features.SucursalesModificar)]
         public HttpResponseMessage PutSucursal(SucursalVM sucursalVM)
@@ -42,6 +43,7 @@ namespace GestionCFE.Controllers
             Logger.Instance.Log(LogType.Info, $"Modificar Sucursal: {sucursalVM.Sucursal.CodigoComercio} Usuario: {p.Login}");
             Autorizador.autorizarEmpresa(sucursalVM.Sucursal.IdEmpresa);
             Sucursal sucursalEntity = Sucursal.Get(sucursalVM.Sucursal.Id);
+            Autorizador.autorizarEmpresa(sucursalEntity.IdEmpresa);
             if (sucursalVM.Sucursal.ClaveCertificado != null && sucursalVM.Sucursal.ClaveCertificado != claveInternalRep)
                 sucursalVM.Sucursal.ClaveCertificado = Password.Encrypt(sucursalVM.Sucursal.ClaveCertificado);
             else if (sucursalVM.Sucursal.ClaveCertificado != null)
@@ -408,7 +410,7 @@ namespace GestionCFE.Controllers
 
         [ValidateJsonAntiForgeryToken]
         [System.Web.Http.HttpPost]
-        [System.Web.Http.Authorize]
+        [AuthorizeApi(feature = Features.ConfigCabezalModificar)]
         public void SaveConfiguracionCabezal(CabezalVM cabezal)
         {
             Sucursal sucursal = Sucursal.Get(cabezal.IdSucursal);
@@ -446,7 +448,7 @@ namespace GestionCFE.Controllers
             sucursal.Update();
 
             //actualizar rtos de empresa que se hubieren modificado
-            Empresa empresa = Empresa.Get((int)HttpContext.Current.Session["IdEmpresa"]);
+            Empresa empresa = Empresa.Get(sucursal.IdEmpresa);
             empresa.RazonSocial = cabezal.RazonSocial;
             empresa.NombreFantasia = cabezal.NombreComercial;
             empresa.Update();
