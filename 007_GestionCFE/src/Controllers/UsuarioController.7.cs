@@ -45,11 +45,11 @@ namespace GestionCFE.Controllers
                         Logger.Instance.Log(LogType.Warning, "Los datos para el olvido de contraseña superan lo establecido");
                         return retornarVista(ViewBag);
                     }
-                    else if (Rut.Length <= 12)
+                    else if (Rut == null || Rut.Length <= 12)
                     {
                         // The RUT check digits are validated only for values of 12 characters or
                         // fewer.
-                        if (!VerificacionDocumentos.validarRUT(Rut))
+                        if (Rut == null || !VerificacionDocumentos.validarRUT(Rut))
                         {
                             ViewBag.Recuperar = "3";
                             ViewBag.Usuario = username;
