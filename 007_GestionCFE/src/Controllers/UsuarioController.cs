@@ -266,7 +266,7 @@ namespace GestionCFE.Controllers
                 if (index > -1)
                 {
                     // Cortar justo después del número 80 (incluyendo la barra final)
-                    int endIndex = index + 6;
+                    int endIndex = index + 3;
                     string partial = urlGestion.Substring(0, endIndex + 1);
 
                     // Agregar GestionCFE automáticamente
