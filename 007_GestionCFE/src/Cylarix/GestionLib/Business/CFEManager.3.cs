@@ -485,7 +485,7 @@ namespace Cylarix.GestionLib.Business
                                     }
                                     xe.Name = ns + xe.Name.ToString();
                                 }
-                                Receptor = xml.Element(ns + Constants.ReceptorTagName);
+                                Receptor = xml.Descendants(ns + Constants.ReceptorTagName).FirstOrDefault();
                             }
 
                         }
