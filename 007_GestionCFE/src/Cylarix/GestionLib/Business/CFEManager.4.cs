@@ -56,7 +56,7 @@ namespace Cylarix.GestionLib.Business
                         case 142:
                         case 143:
                             comprobante.tipoCfe -= tipoCfeRecibido - 111;
-                            nodoConTipoCfe = "eTck";
+                            nodoConTipoCfe = "eFact";
                             break;
                         case 121:
                         case 122:
@@ -103,10 +103,10 @@ namespace Cylarix.GestionLib.Business
                         Moneda = "UYU",
                         Value = 1
                     });
-                    // OtraMoneda must be present. Both the currency and TotIVAPer at line 160 are
+                    // Totales must be present. Both the currency and TotIVAPer at line 160 are
                     // read from it, and a missing element throws here, which the catch turns into
                     // UCFEException.
-                    XElement detallesTotales = xmlEncabezado.Element(ns + "OtraMoneda");
+                    XElement detallesTotales = xmlTotales;
                     string TipoMonedaReceptor = null;
                     if (detallesTotales.Element(ns + "TpoMoneda") != null)
                     {
@@ -128,10 +128,10 @@ namespace Cylarix.GestionLib.Business
                         comprobante.CfeBaseLocal.TipoDocRecep = 2;
                         comprobante.TipoDoc = 2;
 
-                        if (xmlReceptorDetalles.Element(ns + "CodPaisRecep") != null)
+                        if (xmlReceptorDetalles.Element(ns + "DocRecep") != null)
                         {
-                            // DocumentoReceptor takes the country code, not a document number.
-                            comprobante.DocumentoReceptor = xmlReceptorDetalles.Element(ns + "CodPaisRecep").Value;
+                            // DocumentoReceptor takes the receiver's document number.
+                            comprobante.DocumentoReceptor = xmlReceptorDetalles.Element(ns + "DocRecep").Value;
                         }
                         if (xmlReceptorDetalles.Element(ns + "RznSocRecep") != null)
                         {
