@@ -196,7 +196,7 @@ namespace Cylarix.GestionLib.Business
             {
                 foreach (var ld in comprobante.lineasDetalle)
                 {
-                    if (ld?.selectedProduct.leyendasObligatorias != null && ld.selectedProduct.leyendasObligatorias.Count > 0) listaLeyendasObligatorias.AddRange(ld.selectedProduct.leyendasObligatorias.Select(l => l.Id).Except(listaLeyendasObligatorias));
+                    if (ld?.selectedProduct?.leyendasObligatorias != null && ld.selectedProduct.leyendasObligatorias.Count > 0) listaLeyendasObligatorias.AddRange(ld.selectedProduct.leyendasObligatorias.Select(l => l.Id).Except(listaLeyendasObligatorias));
                 }
             }
             
