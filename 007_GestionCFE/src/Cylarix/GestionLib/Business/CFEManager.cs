@@ -28,7 +28,7 @@ namespace Cylarix.GestionLib.Business
             {
                 cfe = CfeFactory.CrearCfe(comprobante, false);
             }
-            catch (ApplicationException e)
+            catch (Exception e)
             {
                 Logger.Instance.Log(LogType.Error, e.Message);
                 return e.Message;
@@ -65,9 +65,9 @@ namespace Cylarix.GestionLib.Business
             string rechCom = null;
 
             if ((bool)HttpContext.Current.Session["USUARIO_CONSUMIDOR_FINAL"]) rechCom = "CONSUMIDOR FINAL";
-            // Concatenating onto a null string yields the literal alone, so this works whether or
-            // not the consumer flag set a value.
-            if (!string.IsNullOrEmpty(comprobante.PasswordAdenda)) rechCom += "PASSWORDADENDA=|";
+            // A separator is added only when the consumer flag set a value, so this works whether
+            // or not the flag is set.
+            if (!string.IsNullOrEmpty(comprobante.PasswordAdenda)) rechCom += (rechCom != null ? "|" : "") + "PASSWORDADENDA=" + comprobante.PasswordAdenda + "|";
 
             var cfeXmlString = cfe.ToXml();
             var receptorExportacion = "";
@@ -89,7 +89,7 @@ namespace Cylarix.GestionLib.Business
             // Currency codes 0 and 153 never get an exchange-rate origin note.
             if ((comprobante.CfeBaseLocal.moneda != 0) && (comprobante.CfeBaseLocal.moneda != 153)
                                                        && (!string.IsNullOrEmpty(comprobante.OrigenTipoCambio)))
-                rechCom = rechCom + "ORIGENTIPOCAMBIO=" + comprobante.OrigenTipoCambio + "|";
+                rechCom = rechCom + (rechCom != null && !rechCom.EndsWith("|") ? "|" : "") + "ORIGENTIPOCAMBIO=" + comprobante.OrigenTipoCambio + "|";
 
             var leyendaFact = "";
             if (comprobante.lineasMedioPago != null)
