@@ -210,9 +210,9 @@ namespace Cylarix.GestionLib.Business
                     if (comp.TieneSecretoProfesional && !string.IsNullOrEmpty(cfe.Adenda))
                     {
                         // Under professional secrecy, the Addenda section is removed from what the
-                        // voucher shows. Without RegexOptions.Singleline, ".*" does not cross line
-                        // breaks, so only a single-line section matches.
-                        cfe.Adenda = Regex.Replace(cfe.Adenda, "<Addenda>(.*)</Addenda>", "");
+                        // voucher shows. With RegexOptions.Singleline, ".*" crosses line breaks,
+                        // so a section spanning several lines also matches.
+                        cfe.Adenda = Regex.Replace(cfe.Adenda, "<Addenda>(.*)</Addenda>", "", RegexOptions.Singleline);
                     }
                     comp.CfeBaseLocal.Adenda = cfe.Adenda;
                     comp.mustShowAdenda = true;
@@ -242,10 +242,9 @@ namespace Cylarix.GestionLib.Business
                                         break;
                                     tag.Name = xContentInArray + tag.Name.ToString();
                                 }
-                                // Only a direct child named Emisor of the parsed document is
-                                // taken. Because that document's root is DocSecProf itself, Emisor
-                                // must be the root for this lookup to find it.
-                                eTck_Emisor = secret.Element(xContentInArray + "Emisor");
+                                // Only a direct child named Emisor of the DocSecProf root is
+                                // taken.
+                                eTck_Emisor = secret.Root.Element(xContentInArray + "Emisor");
                             }
                         }
                         catch (Exception)
