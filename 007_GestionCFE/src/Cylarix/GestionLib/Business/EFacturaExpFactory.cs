@@ -520,7 +520,7 @@ namespace Cylarix.GestionLib.Business
 
             // The assignment inside the condition sets IsValidMontoNF as well as testing it. A
             // zero non-billable amount marks the field as absent, and any other value is written.
-            if (totales.IsValidMontoNF = (cfb.MontoNoFacturable != 0))
+            if (totales.IsValidMontoNF = (cfb.MontoNoFacturable != null && cfb.MontoNoFacturable != 0))
                 totales.MontoNF = (decimal)cfb.MontoNoFacturable;
 
             #endregion

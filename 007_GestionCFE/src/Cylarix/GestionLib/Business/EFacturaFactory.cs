@@ -529,7 +529,7 @@ namespace Cylarix.GestionLib.Business
             {
                 cfe.EFact.DscRcgGlobal.DRG_Item.Add(ObtenerDescuentoRecargoGlobal(lineaDescuento));
             }
-            xmlTotales.MntTotRetenido = p.TotalMontoRetenido.Value;
+            xmlTotales.MntTotRetenido = p.TotalMontoRetenido ?? 0;
             // The total retained amount is always copied, but it is flagged valid only when
             // non-zero.
             xmlTotales.IsValidMntTotRetenido = xmlTotales.MntTotRetenido != default(decimal);

@@ -608,22 +608,22 @@ namespace Cylarix.GestionLib.Business
 
             // Each total is flagged valid only when it is nonzero, so zero amounts are left out of
             // the XML instead of being written as 0.
-            totalesETck.IsValidMntIVATasaBasica = cfeBase.TotalIvaTasaBasica != 0;
+            totalesETck.IsValidMntIVATasaBasica = cfeBase.TotalIvaTasaBasica != null && cfeBase.TotalIvaTasaBasica != 0;
 
             if (totalesETck.IsValidMntIVATasaBasica)
                 totalesETck.MntIVATasaBasica = cfeBase.TotalIvaTasaBasica.Value;
 
-            totalesETck.IsValidMntIVATasaMin = cfeBase.TotalIvaTasaMinima != 0;
+            totalesETck.IsValidMntIVATasaMin = cfeBase.TotalIvaTasaMinima != null && cfeBase.TotalIvaTasaMinima != 0;
 
             if (totalesETck.IsValidMntIVATasaMin)
                 totalesETck.MntIVATasaMin = cfeBase.TotalIvaTasaMinima.Value;
 
-            totalesETck.IsValidMntIVAOtra = cfeBase.TotalIvaOtraTasa != 0;
+            totalesETck.IsValidMntIVAOtra = cfeBase.TotalIvaOtraTasa != null && cfeBase.TotalIvaOtraTasa != 0;
 
             if (totalesETck.IsValidMntIVAOtra)
                 totalesETck.MntIVAOtra = cfeBase.TotalIvaOtraTasa.Value;
 
-            totalesETck.IsValidMntNoGrv = cfeBase.MontoNoGravado != 0;
+            totalesETck.IsValidMntNoGrv = cfeBase.MontoNoGravado != null && cfeBase.MontoNoGravado != 0;
 
             if (totalesETck.IsValidMntNoGrv)
                 totalesETck.MntNoGrv = cfeBase.MontoNoGravado.Value;
@@ -642,17 +642,17 @@ namespace Cylarix.GestionLib.Business
             if (totalesETck.IsValidMntIVaenSusp)
                 totalesETck.MntIVaenSusp = cfeBase.MontoIvaEnSuspenso.Value;
 
-            totalesETck.IsValidMntNetoIVAOtra = cfeBase.MontoNetoIvaOtraTasa != 0; 
+            totalesETck.IsValidMntNetoIVAOtra = cfeBase.MontoNetoIvaOtraTasa != null && cfeBase.MontoNetoIvaOtraTasa != 0; 
 
             if (totalesETck.IsValidMntNetoIVAOtra)
                 totalesETck.MntNetoIVAOtra = cfeBase.MontoNetoIvaOtraTasa.Value; 
 
-            totalesETck.IsValidMntNetoIVATasaBasica = cfeBase.MontoNetoIvaTasaBasica != 0; 
+            totalesETck.IsValidMntNetoIVATasaBasica = cfeBase.MontoNetoIvaTasaBasica != null && cfeBase.MontoNetoIvaTasaBasica != 0; 
 
             if (totalesETck.IsValidMntNetoIVATasaBasica)
                 totalesETck.MntNetoIVATasaBasica = cfeBase.MontoNetoIvaTasaBasica.Value;
 
-            totalesETck.IsValidMntNetoIvaTasaMin = cfeBase.MontoNetoIvaTasaMinima != 0;
+            totalesETck.IsValidMntNetoIvaTasaMin = cfeBase.MontoNetoIvaTasaMinima != null && cfeBase.MontoNetoIvaTasaMinima != 0;
 
             if (totalesETck.IsValidMntNetoIvaTasaMin)
                 totalesETck.MntNetoIvaTasaMin = cfeBase.MontoNetoIvaTasaMinima.Value;
@@ -662,7 +662,7 @@ namespace Cylarix.GestionLib.Business
             if (totalesETck.IsValidMntExpoyAsim)
                 totalesETck.MntExpoyAsim = cfeBase.MontoExportacionYAsimilados.Value;
 
-            totalesETck.MntTotRetenido = cfeBase.TotalMontoRetenido.Value;
+            totalesETck.MntTotRetenido = cfeBase.TotalMontoRetenido ?? 0;
 
             totalesETck.IsValidMntTotRetenido = totalesETck.MntTotRetenido != 0;
 
@@ -677,7 +677,7 @@ namespace Cylarix.GestionLib.Business
                 totalesETck.IsValidMntTotCredFisc = false;
             }
 
-            if (cfeBase.MontoNoFacturable != 0)
+            if (cfeBase.MontoNoFacturable != null && cfeBase.MontoNoFacturable != 0)
                 totalesETck.MontoNF = cfeBase.MontoNoFacturable.Value;
             #endregion
 
