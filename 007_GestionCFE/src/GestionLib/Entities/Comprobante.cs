@@ -24,9 +24,8 @@ namespace GestionCFE.GestionLib.Entities
 
         public string VersionModelo
         {
-            // The getter always returns this fixed text and never the value of _versionModelo, so
-            // reading this property does not reflect the model version declared above.
-            get { return "undefined.version"; }
+            // The getter returns the model version declared above.
+            get { return _versionModelo; }
         }
         public string Guid
         {
