@@ -33,6 +33,7 @@ namespace GestionCFE.Utils
         {
             // Se agregan 0 a la izquierda del RUT hasta completar 12 caracteres
             rut = rut.PadLeft(12, '0');
+            if (rut.Length > 12) return false;
             // Weights for the first 11 characters of the padded number, left to right. The twelfth
             // character is the check digit.
             List<int> seed = new List<int> { 4, 3, 2, 9, 8, 7, 6, 5, 4, 3, 2 };
