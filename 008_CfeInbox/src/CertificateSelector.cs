@@ -253,6 +253,11 @@ namespace CfeInbox
                 MessageBox.Show("Se indicó utilizar uno de los certificados digitales del archivo PFX y no se seleccionó ninguna marca.", "Trx", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
+            if (rbUsarCertificadoWindowsCertCertAc.Checked && cbCertCertAcWindows.SelectedIndex == -1)
+            {
+                MessageBox.Show("Se indicó utilizar uno de los certificados digitales del archivo PFX y no se seleccionó ningún certificado.", "Trx", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return false;
+            }
 
             // Validate passes null, so the checks and warnings run without writing anything.
             if (libucfeSettings != null)
