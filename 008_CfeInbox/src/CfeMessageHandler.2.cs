@@ -41,7 +41,7 @@ namespace CfeInbox
 
             buffer.Append(string.Format(ResourceStrings.Protocol_Guid, adenda, estadoCfe.Guid, estadoCfe.Error));
 
-            if (!string.IsNullOrEmpty(estadoCfe.Mensaje))
+            if (estadoCfe.Error && !string.IsNullOrEmpty(estadoCfe.Mensaje))
                 buffer.Append(string.Format(ResourceStrings.Protocol_MensajeError, estadoCfe.Mensaje));
 
             // On error the reply holds only the Guid, the error flag and any message, then ends
