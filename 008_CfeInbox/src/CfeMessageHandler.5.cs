@@ -280,8 +280,8 @@ namespace CfeInbox
                     mensaje.Fields.Add(43, respuestaUcfe.DatosCae.Autorizacion);
                 mensaje.Fields.Add(44, respuestaUcfe.DatosCae.NumeroDesde.ToString(CultureInfo.InvariantCulture));
                 mensaje.Fields.Add(45, respuestaUcfe.DatosCae.NumeroHasta.ToString(CultureInfo.InvariantCulture));
-                // The date is built by joining year, month and day as plain numbers in that order.
-                mensaje.Fields.Add(46, string.Format("{0}{1}{2}", respuestaUcfe.DatosCae.Vencimiento.Year, respuestaUcfe.DatosCae.Vencimiento.Month, respuestaUcfe.DatosCae.Vencimiento.Day));
+                // The date is built by joining year, month and day as zero-padded numbers in that order.
+                mensaje.Fields.Add(46, string.Format("{0:D4}{1:D2}{2:D2}", respuestaUcfe.DatosCae.Vencimiento.Year, respuestaUcfe.DatosCae.Vencimiento.Month, respuestaUcfe.DatosCae.Vencimiento.Day));
             }
             if (!string.IsNullOrEmpty(respuestaUcfe.CodigoSeguridad))
                 mensaje.Fields.Add(52, respuestaUcfe.CodigoSeguridad);
