@@ -79,9 +79,28 @@ namespace CfeInbox
                     // Any other failure replaces the channel with a fresh connected one and keeps
                     // looping. Messages already taken and not answered are not retried here.
                     Logger.Error(Messages.ExceptionWhenReadingFromInboxDbFmt, exc);
-                    channel.Disconnect();
-                    channel = CreateMySqlChannel();
-                    ChannelRequestCtrl recreatedChannelRequestCtrl = channel.Connect();
+                    try
+                    {
+                        channel.Disconnect();
+                    }
+                    catch (Exception disconnectExc)
+                    {
+                        Logger.Error(Messages.ExceptionWhenReadingFromInboxDbFmt, disconnectExc);
+                    }
+                    while (isListening)
+                    {
+                        try
+                        {
+                            channel = CreateMySqlChannel();
+                            ChannelRequestCtrl recreatedChannelRequestCtrl = channel.Connect();
+                            break;
+                        }
+                        catch (Exception reconnectExc)
+                        {
+                            Logger.Error(Messages.ExceptionWhenReadingFromInboxDbFmt, reconnectExc);
+                            Thread.Sleep(1000);
+                        }
+                    }
                 }
             }
 
@@ -144,9 +163,28 @@ namespace CfeInbox
                     Logger.Error(Messages.ExceptionWhenReadingFromInboxDbFmt, exc);
                     // Same recovery as the MySQL loop: reconnect on any failure and keep polling
                     // while isListening is set.
-                    channel.Disconnect();
-                    channel = CreateSqlInboxChannel();
-                    ChannelRequestCtrl recreatedChannelRequestCtrl = channel.Connect();
+                    try
+                    {
+                        channel.Disconnect();
+                    }
+                    catch (Exception disconnectExc)
+                    {
+                        Logger.Error(Messages.ExceptionWhenReadingFromInboxDbFmt, disconnectExc);
+                    }
+                    while (isListening)
+                    {
+                        try
+                        {
+                            channel = CreateSqlInboxChannel();
+                            ChannelRequestCtrl recreatedChannelRequestCtrl = channel.Connect();
+                            break;
+                        }
+                        catch (Exception reconnectExc)
+                        {
+                            Logger.Error(Messages.ExceptionWhenReadingFromInboxDbFmt, reconnectExc);
+                            Thread.Sleep(1000);
+                        }
+                    }
                 }
             }
 
