@@ -131,9 +131,9 @@ namespace CfeInbox
                     origen = "(configuración por defecto)";
                 }
                 else origen = "(terminal específica)";
-                // ocultarClaves is false, so the logged configuration text carries the keys
-                // unmasked.
-                sb.Messages.Add($"- Configuración para Sucursal: {sucursal}, PosCfe: {pos}, {origen}, datos: {configuracionPosCfe.ConfiguracionPosCfeCifrada(ocultarClaves: false)}");
+                // ocultarClaves is true, so the logged configuration text carries the keys
+                // masked.
+                sb.Messages.Add($"- Configuración para Sucursal: {sucursal}, PosCfe: {pos}, {origen}, datos: {configuracionPosCfe.ConfiguracionPosCfeCifrada(ocultarClaves: true)}");
 
                 // Configuramos CodigoSucursal, CodigoTerminal
                 configuracionPosCfe.ConexionBaseDatos = configuracionServicio.ConnectionString;
