@@ -64,7 +64,7 @@ namespace CfeInbox
           dateTime1 = dateTime1.AddDays(-1.0);
         // Only the first tick still has the 100 ms interval, so the startup check ignores the
         // window.
-        if (this.m_Timer.Interval == 100.0 || now >= dateTime1 && now <= dateTime2)
+        if (this.m_Timer.Interval == 100.0 || now >= dateTime1 && now.AddMilliseconds(-this.m_Timer.Interval) <= dateTime2)
         {
           this.m_Logger.Info("Verificando actualizaciones de la aplicación");
           if (!string.IsNullOrEmpty(AppConfig.Settings.VersionActualizar))
