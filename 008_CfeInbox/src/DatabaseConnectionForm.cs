@@ -256,6 +256,9 @@ namespace CfeInbox
 
         string ConnectionString;
 
+        if (AppConfig.Settings == null)
+          return;
+
         if (!Inbox)
           ConnectionString = AppConfig.Settings.ConnectionString;
         else
