@@ -88,7 +88,7 @@ namespace CfeInbox
                             string cfeWithAddendum = Cylarix.LibUcfe.Utils.CrearCfeAdenda(invoice.Xml, invoice.Adenda);
                             // The entry name is type_serie_number.xml with the series trimmed.
                             // Type 101, series " A " and number 15 give "101_A_15.xml".
-                            bool saved = Cylarix.LibUcfe.Utils.GuardarArchivoEnZip(invoice.FechaAlta, string.Format("{0}_{1}_{2}.xml", (int)invoice.TipoCfe, invoice.Serie.Trim(), invoice.Numero), invoice.Xml, storagePath, invoice.CodigoSucursal, invoice.CodigoTerminal, logger);
+                            bool saved = Cylarix.LibUcfe.Utils.GuardarArchivoEnZip(invoice.FechaAlta, string.Format("{0}_{1}_{2}.xml", (int)invoice.TipoCfe, invoice.Serie.Trim(), invoice.Numero), cfeWithAddendum, storagePath, invoice.CodigoSucursal, invoice.CodigoTerminal, logger);
                             // Only invoices whose XML was written to the zip are added to the
                             // delete list; the rest stay pending for a later run.
                             if (saved)
