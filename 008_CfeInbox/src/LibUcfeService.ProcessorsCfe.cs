@@ -93,7 +93,17 @@ namespace CfeInbox
 
                         posCfe.Settings.Logger?.Info(string.Format(ResourceStrings.Get(26173), message));
 
-                        RespBody respBody = client.Invoke(reqBody);
+                        RespBody respBody;
+                        try
+                        {
+                            respBody = client.Invoke(reqBody);
+                            client.Close();
+                        }
+                        catch
+                        {
+                            client.Abort();
+                            throw;
+                        }
 
                         if (respBody.ErrorCode == 0)
                         {
