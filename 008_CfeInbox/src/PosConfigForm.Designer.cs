@@ -78,7 +78,7 @@ namespace CfeInbox
             //
             // LabelCodigoTerminal
             //
-            labelCodigoTerminal.Location = new System.Drawing.Point(8, 21);
+            labelCodigoTerminal.Location = new System.Drawing.Point(8, 51);
             labelCodigoTerminal.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
             labelCodigoTerminal.Name = "LabelCodigoTerminal";
             labelCodigoTerminal.Size = new System.Drawing.Size(197, 20);
@@ -87,7 +87,7 @@ namespace CfeInbox
             //
             // LabelCodigoComercio
             //
-            labelCodigoComercio.Location = new System.Drawing.Point(8, 51);
+            labelCodigoComercio.Location = new System.Drawing.Point(8, 21);
             labelCodigoComercio.Margin = new System.Windows.Forms.Padding(4, 0, 4, 0);
             labelCodigoComercio.Name = "LabelCodigoComercio";
             labelCodigoComercio.Size = new System.Drawing.Size(197, 20);
