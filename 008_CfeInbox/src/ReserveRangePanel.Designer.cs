@@ -141,7 +141,7 @@ namespace CfeInbox
 		
 		private void txtRango101_Leave(object sender, EventArgs e)
 		{
-			SetDefaultIfEmpty(txtRango101, "0.01");
+			SetDefaultIfEmpty(txtRango101, "0");
 		}
 		
 		private void txtRango102_Leave(object sender, EventArgs e)
