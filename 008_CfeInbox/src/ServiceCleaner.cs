@@ -111,8 +111,14 @@ namespace CfeInbox {
 				ServiceInstaller installer = new ServiceInstaller();
 				System.Configuration.Install.InstallContext context = new System.Configuration.Install.InstallContext(ResourceStrings.Get(5008), null);
 				installer.Context = context;
-				installer.ServiceName = AppConfig.Settings.ServiceInstanceName; // main service
-				installer.Uninstall(null);
+				if(!String.IsNullOrEmpty(AppConfig.Settings.ServiceInstanceName)) {
+					installer.ServiceName = AppConfig.Settings.ServiceInstanceName; // main service
+					try {
+						installer.Uninstall(null);
+					} catch(Exception e) {
+						Log(BuildErrorReport(String.Format(ResourceStrings.Get(5065), e.GetType()), e), true);
+					}
+				}
 				// The printing services are uninstalled even when printing is disabled and they
 				// were never stopped.
 				for(int i = 1;i <= 2;i++) {
