@@ -306,10 +306,9 @@ namespace CfeInbox
             {
                 Context = new System.Configuration.Install.InstallContext()
             };
-            // The service binary is resolved against the current working directory, not the
-            // location of this executable. Starting the form from another directory points the
-            // installer elsewhere.
-            ret.Context.Parameters.Add("assemblypath", System.IO.Path.Combine(System.Environment.CurrentDirectory, "LibUcfeService.exe"));
+            // The service binary is resolved against the folder of this executable, not the
+            // current working directory, so the form can be started from any directory.
+            ret.Context.Parameters.Add("assemblypath", System.IO.Path.Combine(Application.StartupPath, "LibUcfeService.exe"));
             ret.ServiceName = serviceName;            
             return ret;
         }
@@ -424,7 +423,7 @@ namespace CfeInbox
         void EnsureProjectInstaller()
         {
             // The installer is created once and reused. Its assembly path is taken from the entry
-            // assembly's location, unlike CreateInstaller, which uses the current directory.
+            // assembly's location, while CreateInstaller uses the application's startup folder.
             if (installer == null)
             {
                 installer = new ProjectInstaller();
