@@ -537,9 +537,9 @@ namespace CfeInbox
                     item.SubItems[7].Text = form.OrigenConfiguracionPosCfe;
                     libUcfeSettings.Terminals = SerializeTerminals();
                     cancelButton.Enabled = true;
-                    // The override is stored under the commerce and terminal codes the row had
-                    // before the edit.
-                    SavePersonalizedConfiguration(codigoComercio, codigoTerminal, form.ConfiguracionPosCfePersonalizada);
+                    // The override is stored under the commerce and terminal codes the row has
+                    // after the edit.
+                    SavePersonalizedConfiguration(form.CodigoComercio, form.CodigoTerminal, form.ConfiguracionPosCfePersonalizada);
                 }
             }
             finally
