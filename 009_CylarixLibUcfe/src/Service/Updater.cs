@@ -129,8 +129,10 @@ namespace Cylarix.LibUcfe.Service
         (folderName.ToLower() == UpdaterTempFolder.ToLower() ||
         folderName.ToLower() == "logs" ||
         folderName.ToLower() == "spool" ||
-        folderName.ToLower().StartsWith(BackupFolder.ToLower())) ||
-        folderName.ToLower() == Path.GetFileName(GetWorkingFolder()).ToLower())
+        folderName.ToLower().StartsWith(BackupFolder.ToLower()) ||
+        (folderName.ToLower() == Path.GetFileName(GetWorkingFolder()).ToLower() &&
+        !string.Equals(Path.GetFullPath(GetWorkingFolder()).TrimEnd('\\'),
+          Path.GetFullPath(LibUcfeInfo.RootPath).TrimEnd('\\'), StringComparison.OrdinalIgnoreCase))))
         return true;
       else
         return false;
@@ -677,19 +679,23 @@ namespace Cylarix.LibUcfe.Service
       // update.
       try
       {
-        ServiceController appService = new ServiceController(LibUcfeInfo.Settings.ServiceInstanceName);
-        // Returns here when the main service is already running, and the printing services are
-        // then not checked either.
-        if (appService.Status == ServiceControllerStatus.Running)
-          return;
+        ServiceController appService;
+        if (!string.IsNullOrEmpty(LibUcfeInfo.Settings.ServiceInstanceName))
+        {
+          appService = new ServiceController(LibUcfeInfo.Settings.ServiceInstanceName);
+          // Returns here when the main service is already running, and the printing services are
+          // then not checked either.
+          if (appService.Status == ServiceControllerStatus.Running)
+            return;
 
-        Log("Iniciando los servicios de Ucfe Cliente", true);
+          Log("Iniciando los servicios de Ucfe Cliente", true);
 
-        appService.Start();
-        appService.WaitForStatus(ServiceControllerStatus.Running,
-          TimeSpan.FromSeconds(60));
+          appService.Start();
+          appService.WaitForStatus(ServiceControllerStatus.Running,
+            TimeSpan.FromSeconds(60));
 
-        Log("Los servicios de Ucfe Cliente han sido iniciados", true);
+          Log("Los servicios de Ucfe Cliente han sido iniciados", true);
+        }
 
         if (LibUcfeInfo.Settings.EnablePrinting)
         {
