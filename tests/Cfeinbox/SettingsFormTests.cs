@@ -123,5 +123,44 @@ namespace UcfeSuite.Tests.Cfeinbox
             Assert.Equal(7001, written.PuertoUcfe);
             Directory.Delete(carpeta, true);
         }
+
+        [Fact]
+        public void SettingsWindowRefusesAStoreCertificateModeWithNoCertificateChosen()
+        {
+            string carpeta = Path.Combine(Path.GetTempPath(), "cfeinbox-settings-" + Guid.NewGuid().ToString("N"));
+            var settings = new LibUcfeSettings { Terminals = "S1:T1", HostUcfe = "ucfe.antes", PuertoUcfe = 7001, ListeningPort = 7002, ServiceInstanceName = "LibUcfeServiceTest" };
+            List<string> refused = null;
+            InWindow(carpeta, settings, form =>
+            {
+                ((RadioButton)form.Controls.Find("rbUsarCertificadoWindowsCertCertAc", true)[0]).Checked = true;
+                ((ComboBox)form.Controls.Find("cbMarcaCertCertAc", true)[0]).SelectedIndex = 0;
+                refused = Click(form, "saveButton");
+            });
+
+            Assert.Contains(refused, m => m.Contains("no se seleccionó ningún certificado"));
+            Directory.Delete(carpeta, true);
+        }
+
+        [Fact]
+        public void SettingsWindowSavesTheProxyEntered()
+        {
+            string carpeta = Path.Combine(Path.GetTempPath(), "cfeinbox-settings-" + Guid.NewGuid().ToString("N"));
+            var settings = new LibUcfeSettings { Terminals = "S1:T1", HostUcfe = "ucfe.antes", PuertoUcfe = 7001, ListeningPort = 7002, ServiceInstanceName = "LibUcfeServiceTest" };
+            List<string> saved = null;
+            InWindow(carpeta, settings, form =>
+            {
+                ((CheckBox)form.Controls.Find("logCheckBox", true)[0]).Checked = true;
+                Set(form, "intervalTextBox", "http://proxy.local:3128");
+                Set(form, "endTimeTextBox", "usuario.proxy");
+                saved = Click(form, "saveButton");
+            });
+
+            Assert.Empty(saved);
+            var written = Read(carpeta);
+            Assert.True(written.UseProxy);
+            Assert.Equal("http://proxy.local:3128", written.ProxyGlobalUri);
+            Assert.Equal("usuario.proxy", written.ProxyGlobalUser);
+            Directory.Delete(carpeta, true);
+        }
     }
 }

@@ -23,6 +23,21 @@ namespace UcfeSuite.Tests.Devexpress
                 OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
                 OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
             }
+            public bool CtrlHeld;
+            public void DragThrough(Point from, params Point[] moves)
+            {
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+                foreach (var to in moves)
+                    OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, moves.Last().X, moves.Last().Y, 0));
+            }
+            protected override CalendarSelectionManager CreateSelectionManager() { return new CtrlSelectionManager(this); }
+        }
+
+        private class CtrlSelectionManager : CalendarSelectionManager
+        {
+            public CtrlSelectionManager(ClickableCalendar calendar) : base(calendar) { }
+            protected override bool IsControlKeyPressed { get { return ((ClickableCalendar)Calendar).CtrlHeld; } }
         }
 
         private static Point Center(Rectangle cell) { return new Point(cell.X + cell.Width / 2, cell.Y + cell.Height / 2); }
@@ -167,6 +182,25 @@ namespace UcfeSuite.Tests.Devexpress
                 Assert.Single(calendar.SelectedRanges);
                 Assert.Equal(new DateTime(2024, 5, 6), calendar.SelectedRanges[0].StartDate);
                 Assert.Equal(new DateTime(2024, 5, 27), calendar.SelectedRanges[0].EndDate);
+            }
+        }
+
+        [Fact]
+        public void ACtrlDragInOutlookStyleShrunkBackBelowAWeekKeepsOnlyTheShrunkRange()
+        {
+            using (var form = new Form())
+            {
+                var calendar = CreateOnForm(form, new DateTime(2024, 5, 15), DayOfWeek.Monday);
+                calendar.SelectionMode = DevExpress.XtraEditors.Repository.CalendarSelectionMode.Multiple;
+                calendar.SelectionBehavior = CalendarSelectionBehavior.OutlookStyle;
+                calendar.CtrlHeld = true;
+
+                calendar.DragThrough(Center(DayCell(calendar, new DateTime(2024, 5, 8)).Bounds),
+                    Center(DayCell(calendar, new DateTime(2024, 5, 22)).Bounds), Center(DayCell(calendar, new DateTime(2024, 5, 9)).Bounds));
+
+                Assert.Single(calendar.SelectedRanges);
+                Assert.Equal(new DateTime(2024, 5, 8), calendar.SelectedRanges[0].StartDate);
+                Assert.Equal(new DateTime(2024, 5, 10), calendar.SelectedRanges[0].EndDate);
             }
         }
 

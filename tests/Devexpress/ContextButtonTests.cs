@@ -100,5 +100,18 @@ namespace UcfeSuite.Tests.Devexpress
                 Assert.InRange(caption.Y + caption.Height / 2, 16, 18);
             }
         }
+
+        [Fact]
+        public void ACopyOfTheOptionsKeepsTheirOpacitiesAndGlyphSkinning()
+        {
+            var options = new ContextItemCollectionOptions { NormalStateOpacity = 0.5f, HoverStateOpacity = 0.9f, DisabledStateOpacity = 0.2f, AllowGlyphSkinning = true };
+
+            ContextItemCollectionOptions copy = options.Clone();
+
+            Assert.Equal(0.5f, copy.NormalStateOpacity);
+            Assert.Equal(0.9f, copy.HoverStateOpacity);
+            Assert.Equal(0.2f, copy.DisabledStateOpacity);
+            Assert.True(copy.AllowGlyphSkinning);
+        }
     }
 }

@@ -92,6 +92,17 @@ namespace UcfeSuite.Tests.Devexpress
         }
 
         [Fact]
+        public void AResourceCategoryThatLosesItsOnlyResourceHasNoSelection()
+        {
+            var only = new ResourceBase(1, "Sala 1");
+            var category = new ResourceCategory(new Resource[] { only });
+            Assert.Same(only, category.SelectedResource);
+
+            category.Resources.Remove(only);
+            Assert.Null(category.SelectedResource);
+        }
+
+        [Fact]
         public void ATabAreaLaysItsTabsOutByCaptionAndTellsWhichTabAPointHits()
         {
             var appearance = new BaseHeaderAppearance();

@@ -130,6 +130,13 @@ namespace UcfeSuite.Tests.Devexpress
         }
 
         [Fact]
+        public void APageEndsAtTheLowestSplitPointAboveItsBottomAlsoWhenTheFirstPointLiesBelowIt()
+        {
+            var brick = new VerticalSplitControllerBrick(new SplitPoints { 300, 100, 150 }, new TimelineCells());
+            Assert.Equal(150f, brick.ValidatePageBottom(new RectangleF(0, 0, 500, 200), false, new RectangleF(0, 0, 500, 400), null));
+        }
+
+        [Fact]
         public void ResourceHeadersSplitAtTheTimeCellsAppointmentEdgesMovedByTheirExtraHeight()
         {
             var cells = new TimelineCells();

@@ -43,11 +43,34 @@ namespace UcfeSuite.Tests.Devexpress
         }
 
         [Fact]
+        public void A24BitImageIsColoredByHueLikeA32BitOne()
+        {
+            var source = new Bitmap(1, 1, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            source.SetPixel(0, 0, Color.FromArgb(200, 80, 80));
+
+            Color tinted = ((Bitmap)SkinImageColorizer.GetColoredImage(source, Color.Blue, SkinColorizationMode.Hue)).GetPixel(0, 0);
+
+            Assert.True(tinted.B > tinted.R && tinted.B > tinted.G, tinted.ToString());
+        }
+
+        [Fact]
+        public void AColorizerThatTintsNothingLeavesTheEnclosingColorizerInForce()
+        {
+            using (new SkinElementCustomColorizer(Color.Red))
+            {
+                using (new SkinElementCustomColorizer(Color.Empty)) { }
+                Assert.Equal(Color.Red, Skin.SmartColorizationMaskColor);
+            }
+            Assert.True(Skin.SmartColorizationMaskColor.IsEmpty);
+        }
+
+        [Fact]
         public void TheForeColorIsCorrectedOnlyWhereItDoesNotReadOnTheBackColor()
         {
             Assert.Equal(Color.White.ToArgb(), ContrastColor.CalcForeColor(Color.Black, Color.FromArgb(20, 20, 20)).ToArgb());
             Assert.Equal(Color.Black.ToArgb(), ContrastColor.CalcForeColor(Color.White, Color.FromArgb(240, 240, 240)).ToArgb());
             Assert.Equal(Color.Navy, ContrastColor.CalcForeColor(Color.White, Color.Navy));
+            Assert.Equal(Color.FromArgb(255, 255, 224), ContrastColor.CalcForeColor(Color.Black, Color.FromArgb(255, 255, 224)));
             DefaultBoolean saved = WindowsFormsSettings.AutoCorrectForeColor;
             try
             {
@@ -101,6 +124,18 @@ namespace UcfeSuite.Tests.Devexpress
             Assert.Equal(Color.Black.ToArgb(), ((Bitmap)scaled.ImageCore).GetPixel(21, 1).ToArgb());
             Assert.Equal(new Size(20, 10), image.ImageCore.Size);
             Assert.Same(image.ImageCore, DpiImageHelper.CopySkinImage(image, 2f, false).ImageCore);
+        }
+
+        [Fact]
+        public void AUniformPaddingScaledByDifferentFactorsGivesItsSidesTheHorizontalFactor()
+        {
+            var edges = new SkinPaddingEdges(2);
+
+            edges.Scale(3f, 1f);
+
+            Assert.Equal(6, edges.Left);
+            Assert.Equal(12, edges.Width);
+            Assert.Equal(2, edges.Top);
         }
 
         [Fact]

@@ -1,9 +1,11 @@
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading;
 using Xunit;
 
 namespace UcfeSuite.Tests.Libucfe
@@ -17,7 +19,7 @@ namespace UcfeSuite.Tests.Libucfe
         /// "new" and a LibUcfeService.exe whose database upgrade exits with upgradeExitCode) and runs
         /// the updater with the argument given.
         /// </summary>
-        private static string RunUpdate(ProgramFolder folder, string argument, int upgradeExitCode, string hash = null)
+        private static string RunUpdate(ProgramFolder folder, string argument, int upgradeExitCode, string hash = null, IDictionary<string, string> environment = null)
         {
             ProgramFolder.CompileService(folder.File("LibUcfeService.exe"), 0);
             File.WriteAllText(folder.File("data.txt"), "old");
@@ -47,7 +49,7 @@ namespace UcfeSuite.Tests.Libucfe
             {
                 File.WriteAllText(folder.File(Updater + ".config"),
                     $"<configuration><appSettings><add key=\"UrlUpdater\" value=\"{site.Url}\" /></appSettings></configuration>");
-                return folder.Run(Updater, argument);
+                return folder.Run(Updater, argument, environment);
             }
         }
 
@@ -93,6 +95,45 @@ namespace UcfeSuite.Tests.Libucfe
                 Assert.Contains("Restaurando respaldo de archivos", output);
                 Assert.Contains("La actualización no ha podido ser desplegada", output);
                 Assert.Equal("old", File.ReadAllText(folder.File("data.txt")));
+            }
+        }
+
+        [Fact]
+        public void WithTheProgramFolderAsWorkingFolderAFailedDatabaseUpgradeRestoresTheBackup()
+        {
+            using (var folder = new ProgramFolder(Updater, ""))
+            {
+                // The working folder is the program folder itself, as when the setting is left empty.
+                File.WriteAllText(folder.File("LibUcfeSettings.config"), "<?xml version=\"1.0\"?><LibUcfeSettings><ConfigFile>LibUcfe.config</ConfigFile>" +
+                    $"<CarpetaDeTrabajo>{folder.Path}/</CarpetaDeTrabajo></LibUcfeSettings>");
+                RunUpdate(folder, "get", 1);
+
+                Assert.Equal("old", File.ReadAllText(folder.File("data.txt")));
+            }
+        }
+
+        [Fact]
+        public void WithoutAClientServiceNameThePrintingServicesAreStartedAgain()
+        {
+            using (var folder = new ProgramFolder(Updater, "<CarpetaDeTrabajo>.</CarpetaDeTrabajo><EnablePrinting>true</EnablePrinting>"))
+            {
+                // Printing services of the stand-in service control manager: recorded, running, and
+                // writing their lock file each time they start.
+                string temp = Directory.CreateDirectory(folder.File("tmp")).FullName;
+                string[] names = { "RenlaNor-1", "RenlaNor-2" };
+                foreach (string name in names)
+                {
+                    string[] command = { "/bin/sh", "-c", $"echo $$ > {name}.lock; exec sleep 60" };
+                    File.WriteAllLines(Path.Combine(temp, name + ".service"), new[] { temp }.Concat(command));
+                    Process.Start(new ProcessStartInfo(command[0], $"-c \"{command[2]}\"") { WorkingDirectory = temp, UseShellExecute = false });
+                }
+                for (int i = 0; i < 50 && !names.All(n => File.Exists(Path.Combine(temp, n + ".lock"))); i++) Thread.Sleep(100);
+
+                string output = RunUpdate(folder, "get", 0, null, new Dictionary<string, string> { ["TMPDIR"] = temp });
+
+                Assert.Contains("Los servicios de impresión han sido iniciados", output);
+                foreach (string name in names)
+                    Process.GetProcessById(int.Parse(File.ReadAllText(Path.Combine(temp, name + ".lock")).Trim())).Kill();
             }
         }
 

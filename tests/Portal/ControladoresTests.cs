@@ -118,5 +118,37 @@ namespace UcfeSuite.Tests.Portal
             var texto = new StreamReader(archivo.FileStream).ReadToEnd();
             Assert.Equal("a.dbf NOMBRE_ARCHIVO_DBF_ARRENDATARIO\r\n\r\nb.dbf NOMBRE_ARCHIVO_DBF_BENEFICIARIO\r\n\r\n\r\n\r\n", texto);
         }
+
+        [Fact]
+        public void ExportacionConAnulacionesPrimeroEscribeCadaArchivoDelCompradorUnaVez()
+        {
+            ConSesion(TipoUsuario.OperadorDeEmpresa);
+            var archivos = new List<string> { "an.dbf NOMBRE_ARCHIVO_DBF_COMPRADOR TICKET_CONADI_ANULACIONES", "t.dbf NOMBRE_ARCHIVO_DBF_COMPRADOR TICKET_CONADI" };
+            var texto = new StreamReader(new ExportCSVController().getContenidoTXT(archivos).FileStream).ReadToEnd();
+            Assert.Equal("t.dbf NOMBRE_ARCHIVO_DBF_COMPRADOR TICKET_CONADI\r\n\r\nan.dbf NOMBRE_ARCHIVO_DBF_COMPRADOR TICKET_CONADI_ANULACIONES\r\n\r\n", texto);
+        }
+
+        [Fact]
+        public void ExportacionSemanalMuestraElProximoDomingo()
+        {
+            var hoy = DateTime.Now.Date;
+            var domingo = hoy.AddDays(7 - (int)hoy.DayOfWeek);
+            var vm = new ExportacionCFEPlanificadaVm(new ExportacionXmlPlanificada { Tipo = TipoExportacionXml.cfe, Periodicidad = PeriodicidadExportacionXml.Semanal, Habilitada = true });
+            Assert.Contains(" " + domingo.Day + " de ", vm.FechaProximaEjecucion);
+        }
+
+        [Fact]
+        public void AltaDeUsuarioSinEmpresasNoSeDaPorHecha()
+        {
+            ConSesion();
+            var respuesta = ConServiciosDelPortal(() => new ApiUsuarioController().PostUsuario(new GestionCFE.Utils.UsuarioVM { Login = "nuevo", Tipo = TipoUsuario.OperadorDeEmpresa, Empresas = "[]" }));
+            Assert.Equal("El usuario no tiene RutEmpresa", respuesta);
+        }
+
+        [Fact]
+        public void RutDeMasDe12CifrasNoEsValido()
+        {
+            Assert.False(GestionCFE.Utils.VerificacionDocumentos.validarRUT("2112345680018"));
+        }
     }
 }

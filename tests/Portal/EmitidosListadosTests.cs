@@ -58,6 +58,24 @@ namespace UcfeSuite.Tests.Portal
         }
 
         [Fact]
+        public void ListadoPorNumeroConMarcaDeCobranzaFiltraElTipoSinLaMarca()
+        {
+            var sesion = ControladoresTests.ConSesion();
+            ControladoresTests.ErrorConServiciosDelPortal(() => new CFEEmitidosController().GetCfeEmitidosInicialByNumber(10, 1011, "A", 1, 9, 7, null, null, null, null, null));
+            Assert.Equal(CfeTypes.ETicket, ((CfeEmitidoFilterByNumber)sesion["CfeEmitidoFilter"]).TipoCfe);
+        }
+
+        [Fact]
+        public void EtiquetarCfeDeUnUsuarioDeEmpresaAutorizaLosCfeAntesDeEtiquetar()
+        {
+            ControladoresTests.ConSesion(TipoUsuario.AdministradorDeEmpresa, "210000000017");
+            var error = ControladoresTests.ErrorConServiciosDelPortal(() => new CFEEmitidosController().EtiquetarCfe("E3", "5|", true));
+            Assert.NotNull(error);
+            Assert.DoesNotContain("AsignarEtiquetaACfesEmitidos", error.StackTrace);
+            Assert.Contains("CfeEmitido.Get", error.StackTrace);
+        }
+
+        [Fact]
         public void DetalleSinServidorRespondeNoEncontrado()
         {
             ControladoresTests.ConSesion();

@@ -149,6 +149,14 @@ namespace UcfeSuite.Tests.Portal
             Assert.Contains("value=\"211111110019\"", texto);
         }
 
+        [Fact]
+        public void RecuperarContrasenaSinRutPideUnRutValido()
+        {
+            var respuesta = Post("/Usuario/RecuperarContrasena", "username=juan");
+            Assert.Equal(HttpStatusCode.OK, respuesta.StatusCode);
+            Assert.Contains("Recuperar: 3", respuesta.Content.ReadAsStringAsync().Result);
+        }
+
         HttpResponseMessage Post(string path, string formulario) => _portal.Send(new HttpRequestMessage(HttpMethod.Post, PortalFixture.Url + path)
         {
             Content = new StringContent(formulario, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")

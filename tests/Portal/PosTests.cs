@@ -46,6 +46,15 @@ namespace UcfeSuite.Tests.Portal
         }
 
         [Fact]
+        public void CobradoresDeUnaEmpresaSeAutorizanAntesDeLeerse()
+        {
+            ControladoresTests.ConSesion(TipoUsuario.AdministradorDeEmpresa, "210000000017");
+            var error = ControladoresTests.ErrorConServiciosDelPortal(() => new ReciboController().GetCobradores(7, null));
+            Assert.NotNull(error);
+            Assert.Contains("Autorizador.autorizarEmpresa", error.StackTrace);
+        }
+
+        [Fact]
         public void ElLoginReservadoNoEstaDisponible()
         {
             ConSesion();
