@@ -79,28 +79,7 @@ namespace CfeInbox
                     // Any other failure replaces the channel with a fresh connected one and keeps
                     // looping. Messages already taken and not answered are not retried here.
                     Logger.Error(Messages.ExceptionWhenReadingFromInboxDbFmt, exc);
-                    try
-                    {
-                        channel.Disconnect();
-                    }
-                    catch (Exception disconnectExc)
-                    {
-                        Logger.Error(Messages.ExceptionWhenReadingFromInboxDbFmt, disconnectExc);
-                    }
-                    while (isListening)
-                    {
-                        try
-                        {
-                            channel = CreateMySqlChannel();
-                            ChannelRequestCtrl recreatedChannelRequestCtrl = channel.Connect();
-                            break;
-                        }
-                        catch (Exception reconnectExc)
-                        {
-                            Logger.Error(Messages.ExceptionWhenReadingFromInboxDbFmt, reconnectExc);
-                            Thread.Sleep(1000);
-                        }
-                    }
+                    ReconnectInboxChannel(ref channel, CreateMySqlChannel);
                 }
             }
 
@@ -163,33 +142,42 @@ namespace CfeInbox
                     Logger.Error(Messages.ExceptionWhenReadingFromInboxDbFmt, exc);
                     // Same recovery as the MySQL loop: reconnect on any failure and keep polling
                     // while isListening is set.
-                    try
-                    {
-                        channel.Disconnect();
-                    }
-                    catch (Exception disconnectExc)
-                    {
-                        Logger.Error(Messages.ExceptionWhenReadingFromInboxDbFmt, disconnectExc);
-                    }
-                    while (isListening)
-                    {
-                        try
-                        {
-                            channel = CreateSqlInboxChannel();
-                            ChannelRequestCtrl recreatedChannelRequestCtrl = channel.Connect();
-                            break;
-                        }
-                        catch (Exception reconnectExc)
-                        {
-                            Logger.Error(Messages.ExceptionWhenReadingFromInboxDbFmt, reconnectExc);
-                            Thread.Sleep(1000);
-                        }
-                    }
+                    ReconnectInboxChannel(ref channel, CreateSqlInboxChannel);
                 }
             }
 
             channel.Disconnect();
             logger.Info(Messages.InboxStop);
+        }
+
+        /// <summary>
+        /// Disconnects a failed inbox channel and puts a new connected one from create in its
+        /// place, retrying every second while isListening is set.
+        /// </summary>
+        private void ReconnectInboxChannel<T>(ref T channel, Func<T> create) where T : PollingChannel
+        {
+            try
+            {
+                channel.Disconnect();
+            }
+            catch (Exception disconnectExc)
+            {
+                Logger.Error(Messages.ExceptionWhenReadingFromInboxDbFmt, disconnectExc);
+            }
+            while (isListening)
+            {
+                try
+                {
+                    channel = create();
+                    ChannelRequestCtrl recreatedChannelRequestCtrl = channel.Connect();
+                    break;
+                }
+                catch (Exception reconnectExc)
+                {
+                    Logger.Error(Messages.ExceptionWhenReadingFromInboxDbFmt, reconnectExc);
+                    Thread.Sleep(1000);
+                }
+            }
         }
 
         /// <summary>
