@@ -395,13 +395,13 @@ namespace GestionCFE.Controllers
             // TipoCfe is required, as the .Value read throws on null.
             filtro.TipoCfe = (CfeTypes) (TipoCfe.Value);
             // The division decodes TipoCfe, for example 1015 becomes 101, and filtro.TipoCfe is
-            // then set again from it. No cobranza flag exists on this path.
+            // set again from the decoded value. No cobranza flag exists on this path.
             if (TipoCfe != null &&  TipoCfe.Value > 1000)
             {
 
                 TipoCfe = TipoCfe / 10;
+                filtro.TipoCfe = (CfeTypes) (TipoCfe.Value);
             }
-            filtro.TipoCfe = (CfeTypes) (TipoCfe.Value);
             filtro.Serie = Serie;
             if (NumeroDesde != null) filtro.NumeroDesde = NumeroDesde.Value;
             if (NumeroHasta != null) filtro.NumeroHasta = NumeroHasta.Value;
