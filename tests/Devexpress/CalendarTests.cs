@@ -17,14 +17,8 @@ namespace UcfeSuite.Tests.Devexpress
                 OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0));
                 OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0));
             }
-            public void DragFromTo(Point from, Point to)
-            {
-                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
-                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
-                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
-            }
             public bool CtrlHeld;
-            public void DragThrough(Point from, params Point[] moves)
+            public void DragFromTo(Point from, params Point[] moves)
             {
                 OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
                 foreach (var to in moves)
@@ -195,7 +189,7 @@ namespace UcfeSuite.Tests.Devexpress
                 calendar.SelectionBehavior = CalendarSelectionBehavior.OutlookStyle;
                 calendar.CtrlHeld = true;
 
-                calendar.DragThrough(Center(DayCell(calendar, new DateTime(2024, 5, 8)).Bounds),
+                calendar.DragFromTo(Center(DayCell(calendar, new DateTime(2024, 5, 8)).Bounds),
                     Center(DayCell(calendar, new DateTime(2024, 5, 22)).Bounds), Center(DayCell(calendar, new DateTime(2024, 5, 9)).Bounds));
 
                 Assert.Single(calendar.SelectedRanges);
