@@ -520,14 +520,14 @@ namespace BelreVex.Cfe.Common.Cache
                     {
                         consultandoUnicaAlarma = true;
                         // Line breaks inside the stored text are turned into HTML breaks before
-                        // formatting; a null VencimientoCertificadoUcfe throws here.
-                        sbCuerpo.Append(FormateadorMensajeDeCorreoDeEstado.Formatear(VencimientoCertificadoUcfeNivelNotificacion, VencimientoCertificadoUcfe.Replace(Environment.NewLine, "<br/>") + "<br/>"));
+                        // formatting; a null VencimientoCertificadoUcfe is treated as empty.
+                        sbCuerpo.Append(FormateadorMensajeDeCorreoDeEstado.Formatear(VencimientoCertificadoUcfeNivelNotificacion, (VencimientoCertificadoUcfe ?? System.String.Empty).Replace(Environment.NewLine, "<br/>") + "<br/>"));
                     }
                 }
                 else
                 {
-                    // Same conversion as above; a null text throws when this section is reached.
-                    sbCuerpo.Append(FormateadorMensajeDeCorreoDeEstado.Formatear(VencimientoCertificadoUcfeNivelNotificacion, VencimientoCertificadoUcfe.Replace(Environment.NewLine, "<br/>") + "<br/>"));
+                    // Same conversion as above; a null text is treated as empty.
+                    sbCuerpo.Append(FormateadorMensajeDeCorreoDeEstado.Formatear(VencimientoCertificadoUcfeNivelNotificacion, (VencimientoCertificadoUcfe ?? System.String.Empty).Replace(Environment.NewLine, "<br/>") + "<br/>"));
                 }
             }
 
