@@ -196,7 +196,7 @@ namespace Certificates
                 return null;
             }
 
-            var configuration = bindingSection.ConfiguredBindings.First(c => c.Name == configurationName);
+            var configuration = bindingSection.ConfiguredBindings.FirstOrDefault(c => c.Name == configurationName);
             var binding = GetBinding(configuration);
             
             if (configuration != null)
@@ -253,7 +253,7 @@ namespace Certificates
             for (var i = 0; i < behaviorExtensions.Count; i++)
             {
                 var behavior = behaviorExtensions[i];
-                var extension = behavior.GetType().InvokeMember("BehaviorType", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod,
+                var extension = behavior.GetType().InvokeMember("CreateBehavior", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.InvokeMethod,
                                                                    null, behavior, null, System.Globalization.CultureInfo.InvariantCulture);
                 if (extension != null)
                 {
