@@ -106,13 +106,16 @@ namespace BelreVex.Cfe.Common.CustomThreadPool
 
             // thStopped returns m_GoToWork, so true means the worker is busy or was just woken;
             // this loop wakes the first worker whose flag is false.
-            foreach (SimpleThread sthread in m_threads)
+            lock (m_threads)
             {
-                if (!sthread.thStopped)
+                foreach (SimpleThread sthread in m_threads)
                 {
-                    sthread.WakeMeUp();
-                    AnyAvailable = true;
-                    break;
+                    if (!sthread.thStopped)
+                    {
+                        sthread.WakeMeUp();
+                        AnyAvailable = true;
+                        break;
+                    }
                 }
             }
 
@@ -184,15 +187,15 @@ namespace BelreVex.Cfe.Common.CustomThreadPool
                             DateTime today = DateTime.Now;
 
                             // Example: with threshold 10, a worker whose last job started 11
-                            // seconds ago is stopped even if that job is still running, because
-                            // StopMyself joins until the job returns.
-                            if (today.Subtract(th.thLastWorked).TotalSeconds > m_IdleTimeThreshold)
+                            // seconds ago is stopped only once that job has returned and the
+                            // worker is waiting again.
+                            if (today.Subtract(th.thLastWorked).TotalSeconds > m_IdleTimeThreshold && !th.thStopped)
                             {
-                                th.StopMyself();
                                 lock (m_threads)
                                 {
                                     bool result = m_threads.Remove(th);
                                 }
+                                th.StopMyself();
                                 // Leaving the loop right after Remove avoids continuing to
                                 // enumerate a list that was just modified.
                                 break;
@@ -279,8 +282,8 @@ namespace BelreVex.Cfe.Common.CustomThreadPool
             if (m_Thread.ThreadState == System.Threading.ThreadState.WaitSleepJoin)
                 m_Thread.Interrupt();
 
-            // Blocks the caller until the current job finishes, which makes Shutdown and the
-            // watchdog wait on long jobs.
+            // Blocks the caller until the current job finishes, which makes Shutdown wait on
+            // long jobs.
             m_Thread.Join();
             m_Thread = null;
         }
