@@ -30,7 +30,7 @@ namespace BelreVex.Cfe.Common.Dashboard
                 {
                     string trozoFinal = parametro.Replace("AñoDesdeAno=", string.Empty).Trim();
                     string strAnoDesde = trozoFinal.Substring(0, trozoFinal.IndexOf("AñoHastaAno=")).Trim();
-                    string strAnoHasta = trozoFinal.Substring(trozoFinal.IndexOf("AñoHastaAno=") + 2).Trim();
+                    string strAnoHasta = trozoFinal.Substring(trozoFinal.IndexOf("AñoHastaAno=") + "AñoHastaAno=".Length).Trim();
 
                     bool ok1 = Int32.TryParse(strAnoDesde, out anoDesde);
                     bool ok2 = Int32.TryParse(strAnoHasta, out anoHasta);
