@@ -381,7 +381,7 @@ namespace BelreVex.Cfe.Common.Entities
         public ParametrosBaseGenRepImpresa ObtenerParametrosRepImpresa(Empresa empresa = null, Sucursal sucursal = null)
         {
             // The invoice whose data fills the parameters may be a freshly loaded copy, not this
-            // instance. Only IdEmpresa below still comes from this instance.
+            // instance. IdEmpresa below also comes from that copy.
             var cfe = this;
 
             // An empty XML means this instance was loaded without it. It is reloaded with both the
@@ -390,7 +390,7 @@ namespace BelreVex.Cfe.Common.Entities
                 cfe = EntityServices.GetCfeEmitido(Id, true, true);
 
             if (empresa == null)
-                empresa = Empresa.Get(IdEmpresa);
+                empresa = Empresa.Get(cfe.IdEmpresa);
 
             // The sucursal is resolved through the caja, and only when the invoice has one. When
             // IdCaja is null, sucursal stays null and CodigoComercio ends up null.
