@@ -42,6 +42,11 @@ namespace BelreVex.Cfe.Common.Entities
             return other.Id == Id;
         }
 
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as CfeEmitidoXmlComprimido);
+        }
+
         public override int GetHashCode()
         {
             return Id.GetHashCode();
