@@ -69,6 +69,11 @@ namespace BelreVex.Cfe.Common.Entities
             return other.Id == Id;
         }
 
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as CfeRecibidoAnulado);
+        }
+
         /// <summary>
         /// Hash uses Id only, matching Equals so equal instances share a hash in sets and
         /// dictionaries.
