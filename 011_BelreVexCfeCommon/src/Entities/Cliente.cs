@@ -287,7 +287,7 @@ namespace BelreVex.Cfe.Common.Entities
 
 		/// <summary>
 		/// Supplier-side counterpart of the customer setup above, taking supplier receipts and
-		/// issued withholdings. The service always receives false as its final argument.
+		/// issued withholdings. The service receives esEmision as its final argument.
 		/// </summary>
 		public void InicializarEstadoCuentaProveedor(
 			List<long> idsComprobantesPendientes, 
@@ -303,7 +303,7 @@ namespace BelreVex.Cfe.Common.Entities
 			ITransactionDescriptor td = null,
 			bool esEmision = false)
 		{
-			EntityServices.InicializarEstadoCuentaProveedor(this, idsComprobantesPendientes, idsCfnePendientes, moneda, notasCredito, recibos, resguardos, fechaSaldoInicial, saldoInicial, saldoInicialNotasAsociadas, saldoAFavorNotas, td, false);
+			EntityServices.InicializarEstadoCuentaProveedor(this, idsComprobantesPendientes, idsCfnePendientes, moneda, notasCredito, recibos, resguardos, fechaSaldoInicial, saldoInicial, saldoInicialNotasAsociadas, saldoAFavorNotas, td, esEmision);
 		}
 
 		public void EliminarEstadoCuentaCliente(string moneda)
