@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.ServiceModel;
 using System.Data;
+using System.Globalization;
 
 using BelreVex.Cfe.Common.Exportation;
 
@@ -137,11 +138,10 @@ namespace BelreVex.Cfe.Common.Entities
             writer.Write(separador);
             writer.Write(codigoImpuesto);
             writer.Write(separador);
-            // Formatted with the current culture, so group and decimal separators follow the
-            // thread's culture; for example 1234.5 can come out as "1,234.50" or "1.234,50". A
-            // group or decimal separator equal to the separator character would split one field in
-            // two.
-            writer.Write(string.Format("{0:N2}", montoImpuesto));
+            // Formatted with the invariant culture and no group separators, so 1234.5 is written as
+            // "1234.50" whatever the thread's culture. A decimal separator equal to the separator
+            // character would split one field in two.
+            writer.Write(montoImpuesto.ToString("F2", CultureInfo.InvariantCulture));
             // Every line ends with a trailing separator before the line break, so each line has
             // seven values followed by an empty last field.
             writer.Write(separador);
