@@ -642,6 +642,11 @@ namespace BelreVex.Cfe.Common.Entities
                 return other.Id == Id;
         }
 
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as Empresa);
+        }
+
         /// <summary>
         /// The hash is the Id, so it agrees with Equals. Changing Id after the object is placed in
         /// a hashed collection makes it unreachable there.
