@@ -44,6 +44,11 @@ namespace BelreVex.Cfe.Common.Entities
             return other.IdInstalacionUcfe == this.IdInstalacionUcfe && other.RutEmpresa == this.RutEmpresa;
         }
 
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as EmpresaPorInstalacionUcfe);
+        }
+
         public override int GetHashCode()
         {
             // Hashes the concatenated keys so equal objects hash alike; different splits like
