@@ -130,7 +130,7 @@ namespace BelreVex.Cfe.Common.Entities
                         throw new ApplicationException(ConstantesImportacion.ErrorValidandoFirma);
 
                     if (!todosCamposConNamespace)
-                        cfeXmlDoc.LoadXml(cfeNode[ConstantesImportacion.CfeEmitidoReporte]?.OuterXml);
+                        cfeXmlDoc.LoadXml(nodoCFE.OuterXml);
 
                     if (res == null)
                         res = new List<long>();
