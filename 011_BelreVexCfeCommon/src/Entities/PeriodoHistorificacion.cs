@@ -102,8 +102,8 @@ namespace BelreVex.Cfe.Common.Entities
                 // otherwise the previous values are kept.
                 if (connConfig.Length > 3 && connConfig[2] != "" && connConfig[3] != "")
                 {
-                    Usuario = connConfig[2].Split(new char[] { '=' })[1];
-                    Password = connConfig[3].Split(new char[] { '=' })[1];
+                    Usuario = connConfig[2].Split(new char[] { '=' }, 2)[1];
+                    Password = connConfig[3].Split(new char[] { '=' }, 2)[1];
                 }
             }
         }
