@@ -132,7 +132,7 @@ namespace BelreVex.Cfe.Common.Entities
 		/// </summary>
 		public static string ReplaceTags(string textToReplace, int idEmpresa, long idCliente, string moneda, DateTime fechaDesde, DateTime fechaHasta)
 		{
-			var regex = new Regex("{[.]+?}");
+			var regex = new Regex("{.+?}");
 
 			// These two are shared by reference with every GetTagReplaceValue call, so the
 			// customer is fetched at most once and the balance is computed at most once per
@@ -163,7 +163,7 @@ namespace BelreVex.Cfe.Common.Entities
 		/// </summary>
 		public static string ReplaceTags(string textToReplace, int idEmpresa, string rut, string razonSocial, DateTime expiracion, string link)
 		{
-			var regex = new Regex("{[.]+?}");
+			var regex = new Regex("{.+?}");
 
 			if (regex.IsMatch(textToReplace))
 			{
@@ -221,7 +221,7 @@ namespace BelreVex.Cfe.Common.Entities
 		/// </summary>
 		public static string ReplaceTags(string textToReplace, CfeEmitido cfeEmitido, ref CFE cfe)
 		{
-			var regex = new Regex("{[.]+?}");
+			var regex = new Regex("{.+?}");
 
 			if (regex.IsMatch(textToReplace))
 			{
@@ -299,7 +299,7 @@ namespace BelreVex.Cfe.Common.Entities
 			resolved = true;
 			switch (tag)
 			{
-				case "rutempresa":
+				case "fechavencimiento":
 					if (cfe.Item is CFEDefTypeEFact)
 					{
 						var item = (CFEDefTypeEFact)cfe.Item;
@@ -325,7 +325,7 @@ namespace BelreVex.Cfe.Common.Entities
 							return item.Encabezado.IdDoc.FchVenc.ToString("yyyy-MM-dd");
 					}
 					break;
-				case "fecharecepcion":
+				case "rutempresa":
 					if (cfe.Item is CFEDefTypeEFact)
 					{
 						var item = (CFEDefTypeEFact)cfe.Item;
@@ -369,7 +369,7 @@ namespace BelreVex.Cfe.Common.Entities
 							return item.Encabezado.Emisor.RUCEmisor;
 					}
 					break;
-				case "fechaenvio":
+				case "razonsocialempresa":
 					if (cfe.Item is CFEDefTypeEFact)
 					{
 						var item = (CFEDefTypeEFact)cfe.Item;
@@ -1011,7 +1011,7 @@ namespace BelreVex.Cfe.Common.Entities
 		/// </summary>
 		public static string ReplaceTags(string textToReplace, CfeRecibido cfeRecibido, ref CFE cfe)
 		{
-			var regex = new Regex("{[.]+?}");
+			var regex = new Regex("{.+?}");
 
 			if (regex.IsMatch(textToReplace))
 			{
