@@ -52,6 +52,10 @@ namespace BelreVex.Cfe.Common.Entities
                 return true;
             return other.Id == Id;
         }
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as RangoCfeAnulado);
+        }
         public override int GetHashCode()
         {
             // The hash is the Id itself, so it agrees with Equals.
