@@ -234,11 +234,15 @@ namespace BelreVex.Cfe.Common.Entities
         /// Identity is by Id alone once the reference and null checks pass. Two unsaved instances
         /// both have Id 0, so they compare equal.
         /// </summary>
-        public bool Equals(Recibo other)
+        public bool Equals(ReciboProveedor other)
         {
             if (other == null) return false;
             if ((object)this == (object)other) return true;
             return other.Id == this.Id;
+        }
+        public override bool Equals(object obj)
+        {
+            return Equals(obj as ReciboProveedor);
         }
         /// <summary>
         /// SeriePrimeraRef, NumeroPrimeraRef, TipoCfePrimeraRef and CountRef are nullable, so a
