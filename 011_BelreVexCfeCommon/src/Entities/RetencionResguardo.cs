@@ -217,6 +217,8 @@ namespace BelreVex.Cfe.Common.Entities
                     totalMontoImponor += retencion.MontoImponible;
                 }
 
+                if (dt == null) return dts;
+
                 // In grouped mode the last group never hits a code change inside the loop, so its
                 // totals row and caption are added here.
                 if (!sinAgrupar)
