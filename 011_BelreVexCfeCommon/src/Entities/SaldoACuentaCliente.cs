@@ -51,10 +51,8 @@ namespace BelreVex.Cfe.Common.Entities
 
         public override int GetHashCode()
         {
-            // Joins the customer id digits with the numeric currency code and parses the result,
-            // e.g. customer 15 and currency "858" give 15858. Moneda must parse as an int, and the
-            // joined text must fit in an int, or this throws.
-            return int.Parse(String.Format("{0}{1}", (int)this.IdCliente, int.Parse(this.Moneda)));
+            // Combines the customer id and currency, the same fields that Equals compares.
+            return this.IdCliente.GetHashCode() ^ (this.Moneda == null ? 0 : this.Moneda.GetHashCode());
         }
 
         public static SaldoACuentaCliente Get(long idCliente, string moneda)
