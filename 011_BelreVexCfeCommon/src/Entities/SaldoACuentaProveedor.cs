@@ -38,13 +38,14 @@ namespace BelreVex.Cfe.Common.Entities
         }
 
         /// <summary>
-        /// Joins the supplier id and the currency as digits. For example, IdProveedor 12 with
-        /// Moneda "858" gives "12858", which yields 12858. Moneda must parse as an int, or this
-        /// throws.
+        /// Combines the hash codes of the supplier id and the currency, the same fields Equals compares.
         /// </summary>
         public override int GetHashCode()
         {
-            return int.Parse($"{(int)IdProveedor}{int.Parse(Moneda)}");
+            unchecked
+            {
+                return (IdProveedor.GetHashCode() * 397) ^ (Moneda?.GetHashCode() ?? 0);
+            }
         }
 
         public static SaldoACuentaProveedor Get(long idProveedor, string moneda)
