@@ -268,7 +268,7 @@ namespace BelreVex.Cfe.Common.Entities
                 // store is null.
                 InfoCertificado otraInfo = ServicesFactoryProvider.GetInstance().GetSystemServices().ObtenerInfoCertificado(uri, password, rut);
                 // Si falla la consulta al servicio UCFE, no tengo datos de cns, expiracion, etc. Muestro lo poco que tengo nomás.
-                if (otraInfo != null && infoBasica.Sn.ToUpper() == otraInfo.Sn)
+                if (otraInfo != null && (infoBasica.Sn == null || infoBasica.Sn.ToUpper() == otraInfo.Sn))
                 {
                     infoBasica.Cn = otraInfo.Cn;
                     infoBasica.IssuerName = otraInfo.IssuerName;
