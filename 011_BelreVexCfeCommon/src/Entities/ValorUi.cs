@@ -25,6 +25,8 @@ namespace BelreVex.Cfe.Common.Entities
             return other.Fecha == this.Fecha;
         }
 
+        public override bool Equals(object obj) { return Equals(obj as ValorUi); }
+
         public override int GetHashCode() { return this.Fecha; }
         public static ValorUi Get(int fecha) { return EntityServices.GetValorUi(fecha); }
 
