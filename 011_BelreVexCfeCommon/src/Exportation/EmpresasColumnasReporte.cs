@@ -20,16 +20,16 @@ namespace BelreVex.Cfe.Common.Exportation
 
 		/// <summary>
 		/// DataContractSerializer does not call constructors, so without this hook a loaded
-		/// instance would have every width at 0. The hook runs after the data members have been
-		/// read, so any width stored in the saved settings is replaced by the value assigned here.
-		/// Only the bool column flags keep their loaded values.
+		/// instance would have every width at 0. The hook runs before the data members are
+		/// read, so any width stored in the saved settings replaces the value assigned here.
+		/// Widths missing from the saved settings keep these defaults.
 		/// </summary>
-		[OnDeserialized]
+		[OnDeserializing]
 		private void InitializeWidths(StreamingContext context)
 		{
 			// The widths run from 80 for EsLiteralE up to 500 for the widest RangoCae columns. A
-			// value changed here becomes the width after every load as well as for new instances,
-			// since this method runs in both cases.
+			// value changed here becomes the width for new instances and for loads without a saved
+			// width, since this method runs in both cases.
 			WidthEmpresa_Id                                   = 50;
 			WidthEmpresa_Rut								  = 120;
 			WidthEmpresa_NombreFantasia						  = 320;
