@@ -317,23 +317,23 @@ namespace BelreVex.Cfe.Common.Homologacion {
             //ETicket
             if (cETicketCtaAj || cAll || caso == CasoETicketCtaAj1) {// e-Ticket - Adquirente cuenta ajena
                 cfe = GenerarCfeEjemplo(empresa, CasoETicketCtaAj1);
-                // This assignment has no &&, so the case runs even after an earlier failure, and
-                // its result replaces the accumulated flag.
-                todosOK = GenerarCaso(CasoETicketCtaAj1, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                // This case is called before the && check, so it runs even after an earlier
+                // failure, and its result is combined with the accumulated flag.
+                todosOK = GenerarCaso(CasoETicketCtaAj1, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cETicketCtaAj || cAll || caso == CasoETicketCtaAj2) {
                 cfe = GenerarCfeEjemplo(empresa, CasoETicketCtaAj2);
                 // The extra trailing true goes only to some cases in this block and in the
                 // third-party invoice block.
-                todosOK = GenerarCaso(CasoETicketCtaAj2, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre, true);
+                todosOK = GenerarCaso(CasoETicketCtaAj2, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre, true) && todosOK;
             }
             if (cETicketCtaAj || cAll || caso == CasoETicketCtaAj3) {// e-Ticket - Adquirente cuenta ajena
                 cfe = GenerarCfeEjemplo(empresa, CasoETicketCtaAj3);
-                todosOK = GenerarCaso(CasoETicketCtaAj3, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoETicketCtaAj3, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cETicketCtaAj || cAll || caso == CasoETicketCtaAj4) {// e-Ticket - Adquirente cuenta ajena
                 cfe = GenerarCfeEjemplo(empresa, CasoETicketCtaAj4);
-                todosOK = GenerarCaso(CasoETicketCtaAj4, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre, true);
+                todosOK = GenerarCaso(CasoETicketCtaAj4, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre, true) && todosOK;
             }
             if (cETicketCtaAj || cAll || caso == CasoETicketCtaAj5) {
                 // e-Ticket
@@ -368,22 +368,22 @@ namespace BelreVex.Cfe.Common.Homologacion {
             // EFactura
             if (cEFacturaCtaAj || cAll || caso == CasoEFacturaCtaAj1) {// e-Factura - Adquirente cuenta ajena
                 cfe = GenerarCfeEjemplo(empresa, CasoEFacturaCtaAj1);
-                // As in the third-party ticket block, several cases here assign without &&. They
-                // always run, and each one replaces the accumulated flag.
-                todosOK = GenerarCaso(CasoEFacturaCtaAj1, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre, true);
+                // As in the third-party ticket block, several cases here are called before the &&
+                // check. They always run, and each result is combined with the accumulated flag.
+                todosOK = GenerarCaso(CasoEFacturaCtaAj1, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre, true) && todosOK;
             }
             if (cEFacturaCtaAj || cAll || caso == CasoEFacturaCtaAj2) {// e-Factura - Adquirente cuenta ajena
                 cfe = GenerarCfeEjemplo(empresa, CasoEFacturaCtaAj2);
-                todosOK = GenerarCaso(CasoEFacturaCtaAj2, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoEFacturaCtaAj2, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
 
             if (cEFacturaCtaAj || cAll || caso == CasoEFacturaCtaAj3) {// e-Factura - Adquirente cuenta ajena
                 cfe = GenerarCfeEjemplo(empresa, CasoEFacturaCtaAj3);
-                todosOK = GenerarCaso(CasoEFacturaCtaAj3, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre, true);
+                todosOK = GenerarCaso(CasoEFacturaCtaAj3, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre, true) && todosOK;
             }
             if (cEFacturaCtaAj || cAll || caso == CasoEFacturaCtaAj4) {// e-Factura - Adquirente cuenta ajena
                 cfe = GenerarCfeEjemplo(empresa, CasoEFacturaCtaAj4);
-                todosOK = GenerarCaso(CasoEFacturaCtaAj4, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoEFacturaCtaAj4, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cEFacturaCtaAj || cAll || caso == CasoEFacturaCtaAj5) {
                 // e-Factura
@@ -391,52 +391,52 @@ namespace BelreVex.Cfe.Common.Homologacion {
             }
             if (cEFacturaCtaAj || cAll || caso == CasoNcEFacturaCtaAj1) {// NC e-Factura - Adquirente cuenta ajena
                 cfe = GenerarCfeEjemplo(empresa, CasoNcEFacturaCtaAj1);
-                todosOK = GenerarCaso(CasoNcEFacturaCtaAj1, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoNcEFacturaCtaAj1, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cEFacturaCtaAj || cAll || caso == CasoNcEFacturaCtaAj2) {// NC e-Factura - Adquirente cuenta ajena
                 cfe = GenerarCfeEjemplo(empresa, CasoNcEFacturaCtaAj2);
-                todosOK = GenerarCaso(CasoNcEFacturaCtaAj2, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoNcEFacturaCtaAj2, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cEFacturaCtaAj || cAll || caso == CasoNcEFacturaCtaAj3) {// Anulacion NC e-Factura - Adquirente cuenta ajena
                 todosOK = todosOK && GenerarCasoAnulacionResumido(CasoNcEFacturaCtaAj3, new CfeEmitidoAnuladoResumido { FechaComprobante = new DateTime(now.Year, now.Month, now.Day), IdEmpresa = empresa.Id, TipoCfe = CfeTypes.NotaCreditoEFacturaCtaAjena, Serie = "Punto control", Numero = 3}, sb);
             }
             if (cEFacturaCtaAj || cAll || caso == CasoNdEFacturaCtaAj1) {// ND e-Factura - Adquirente cuenta ajena
                 cfe = GenerarCfeEjemplo(empresa, CasoNdEFacturaCtaAj1);
-                todosOK = GenerarCaso(CasoNdEFacturaCtaAj1, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoNdEFacturaCtaAj1, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cEFacturaCtaAj || cAll || caso == CasoNdEFacturaCtaAj2) {// ND e-Factura - Adquirente cuenta ajena
                 cfe = GenerarCfeEjemplo(empresa, CasoNdEFacturaCtaAj2);
-                todosOK = GenerarCaso(CasoNdEFacturaCtaAj2, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoNdEFacturaCtaAj2, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cEFacturaCtaAj || cAll || caso == CasoNdEFacturaCtaAj3) {// Anulacion ND e-Factura - Adquirente cuenta ajena
                 todosOK = todosOK && GenerarCasoAnulacionResumido(CasoNdEFacturaCtaAj3, new CfeEmitidoAnuladoResumido { FechaComprobante = new DateTime(now.Year, now.Month, now.Day), IdEmpresa = empresa.Id, TipoCfe = CfeTypes.NotaDebitoEFacturaCtaAjena, Serie = "Punto control", Numero = 3}, sb);
             }
             if (cEFacturaCtaAj || cAll || caso == CasoEFacturaCtaAjCon) {// Consulta - Adquirente cuenta ajena
                 cfe = GenerarCfeEjemplo(empresa, CasoEFacturaCtaAjCon);
-                todosOK = GenerarCaso(CasoEFacturaCtaAjCon, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoEFacturaCtaAjCon, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             // e-Boleta Compra
             if (cEBoletaCompra || cAll || caso == CasoEBoletaCompra1) {
                 // e-Boleta de Compra
                 cfe = GenerarCfeEjemplo(empresa, CasoEBoletaCompra1);
-                // Every non-annulment case in this block assigns without &&, so these cases run
-                // regardless of earlier results.
-                todosOK = GenerarCaso(CasoEBoletaCompra1, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                // Every non-annulment case in this block is called before the && check, so these
+                // cases run regardless of earlier results.
+                todosOK = GenerarCaso(CasoEBoletaCompra1, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cEBoletaCompra || cAll || caso == CasoEBoletaCompra2) {
                 // e-Boleta de Compra
                 cfe = GenerarCfeEjemplo(empresa, CasoEBoletaCompra2);
-                todosOK = GenerarCaso(CasoEBoletaCompra2, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoEBoletaCompra2, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cEBoletaCompra || cAll || caso == CasoEBoletaCompra3) {
                 // e-Boleta de Compra
                 cfe = GenerarCfeEjemplo(empresa, CasoEBoletaCompra3);
-                todosOK = GenerarCaso(CasoEBoletaCompra3, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoEBoletaCompra3, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cEBoletaCompra || cAll || caso == CasoEBoletaCompra4) {
                 // e-Boleta de Compra
                 cfe = GenerarCfeEjemplo(empresa, CasoEBoletaCompra4);
-                todosOK = GenerarCaso(CasoEBoletaCompra4, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoEBoletaCompra4, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cEBoletaCompra || cAll || caso == CasoEBoletaCompra5) {
                 // e-Boleta de Compra
@@ -445,12 +445,12 @@ namespace BelreVex.Cfe.Common.Homologacion {
             if (cEBoletaCompra || cAll || caso == CasoNcEBoletaCompra1) {
                 // NC e-Boleta de Compra
                 cfe = GenerarCfeEjemplo(empresa, CasoNcEBoletaCompra1);
-                todosOK = GenerarCaso(CasoNcEBoletaCompra1, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoNcEBoletaCompra1, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cEBoletaCompra || cAll || caso == CasoNcEBoletaCompra2) {
                 // NC e-Boleta de Compra
                 cfe = GenerarCfeEjemplo(empresa, CasoNcEBoletaCompra2);
-                todosOK = GenerarCaso(CasoNcEBoletaCompra2, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoNcEBoletaCompra2, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cEBoletaCompra || cAll || caso == CasoNcEBoletaCompra3) {
                 // Anulacion NC e-Boleta de Compra
@@ -459,12 +459,12 @@ namespace BelreVex.Cfe.Common.Homologacion {
             if (cEBoletaCompra || cAll || caso == CasoNdEBoletaCompra1) {
                 // ND e-Boleta de Compra
                 cfe = GenerarCfeEjemplo(empresa, CasoNdEBoletaCompra1);
-                todosOK = GenerarCaso(CasoNdEBoletaCompra1, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoNdEBoletaCompra1, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cEBoletaCompra || cAll || caso == CasoNdEBoletaCompra2) {
                 // ND e-Boleta de Compra
                 cfe = GenerarCfeEjemplo(empresa, CasoNdEBoletaCompra2);
-                todosOK = GenerarCaso(CasoNdEBoletaCompra2, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoNdEBoletaCompra2, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
             if (cEBoletaCompra || cAll || caso == CasoNdEBoletaCompra3) {
                 // Anulacion ND e-Boleta de Compra
@@ -473,7 +473,7 @@ namespace BelreVex.Cfe.Common.Homologacion {
             if (cEBoletaCompra || cAll || caso == CasoEBoletaCompraCon) {
                 // Consulta e-Boleta de Compra
                 cfe = GenerarCfeEjemplo(empresa, CasoEBoletaCompraCon);
-                todosOK = GenerarCaso(CasoEBoletaCompraCon, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre);
+                todosOK = GenerarCaso(CasoEBoletaCompraCon, "Punto control", cfe, now, terminal, codigoComercio, sb, esSimplificado, unSoloSobre) && todosOK;
             }
 
             // The report is produced only when explicitly requested, never as part of cAll. It
