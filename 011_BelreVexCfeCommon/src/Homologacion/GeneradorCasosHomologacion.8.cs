@@ -304,7 +304,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 			totales.IsValidMntNetoIVATasaBasica = true;
 			// 510000 / 1.22 = 418032.79 net, leaving 91967.21 VAT.
 			totales.MntNetoIVATasaBasica = 418032.79m;
-			totales.IsValidMntIVATasaMin = true;
+			totales.IsValidMntIVATasaBasica = true;
 			totales.MntIVATasaBasica = 91967.21m;
 
 			totales.MntTotal = 510000;
