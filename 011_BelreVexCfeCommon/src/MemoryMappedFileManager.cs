@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.IO.MemoryMappedFiles;
 using System.Threading;
@@ -6,8 +7,7 @@ namespace BelreVex.Cfe.Common
 {
     public class MemoryMappedFileManager
     {
-        static MemoryMappedFile memory_map_file;
-        static Mutex mutex;
+        static readonly Dictionary<string, MemoryMappedFile> memory_map_files = new Dictionary<string, MemoryMappedFile>();
 
         public MemoryMappedFileManager()
         {
@@ -19,7 +19,16 @@ namespace BelreVex.Cfe.Common
         {
             // Names are keyed by url, so every process using the same url shares one byte and one
             // lock.
-            memory_map_file = MemoryMappedFile.CreateOrOpen("memory_mapped_file_" + url, 1);
+            MemoryMappedFile memory_map_file;
+            lock (memory_map_files)
+            {
+                if (!memory_map_files.TryGetValue(url, out memory_map_file))
+                {
+                    memory_map_file = MemoryMappedFile.CreateOrOpen("memory_mapped_file_" + url, 1);
+                    memory_map_files[url] = memory_map_file;
+                }
+            }
+            Mutex mutex;
             try
             {
                 mutex = Mutex.OpenExisting("mutex_" + url);
