@@ -247,6 +247,7 @@ namespace BelreVex.Cfe.Common.Monitor
                 if (iter.Previous == null)
                 {
                     DateTime rangoFin = iter.Value.UtcFecha.AddMinutes(intervalo - 1);
+                    if (primeraEtiq) sbLabels.Append(',');
                     sbLabels.Append(iter.Value.UtcFecha.Hour != rangoFin.Hour && iter.Value.UtcFecha.Hour % 2 != 0 ? string.Format("'{0}hs'", rangoFin.ToLocalTime().Hour) : "''");
                     sbValues.Append(',');
                     sbValues.Append(cantDur.ToString(CultureInfo.InvariantCulture));
