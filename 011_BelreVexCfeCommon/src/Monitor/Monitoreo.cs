@@ -160,16 +160,17 @@ namespace BelreVex.Cfe.Common.Monitor
 
             var estados = ObtenerEstadoDePuntosDeEmisionConLibUcfe(idEmpresa);
             if (estados != null) {
+                var minutosLimite = ObtenerCantidadMinutosSinReportarTerminalReporteEstado();
                 foreach (var estado in estados) {
                     // A point that has never reported counts as critical.
                     if (!estado.FechaUltimoInforme.HasValue) {
                         resultado.Status = MonitorStatus.Red;
                         break;
                     }
-                    // The 720-minute limit is fixed here and does not read the
-                    // CantidadMinutosSinReportarTerminalReporteEstado parameter. For example, 719
-                    // minutes stays Green and 720 turns Red.
-                    if (estado.CantidadDeMinutosSinReportar.HasValue && estado.CantidadDeMinutosSinReportar >= 720) {
+                    // The limit comes from the
+                    // CantidadMinutosSinReportarTerminalReporteEstado parameter. For example, with 720,
+                    // 719 minutes stays Green and 720 turns Red.
+                    if (estado.CantidadDeMinutosSinReportar.HasValue && estado.CantidadDeMinutosSinReportar >= minutosLimite) {
                         resultado.Status = MonitorStatus.Red;
                         break;
                     }
