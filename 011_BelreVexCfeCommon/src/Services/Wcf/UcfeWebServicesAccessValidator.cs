@@ -63,9 +63,9 @@ namespace BelreVex.Cfe.Common.Services.Wcf
       // and "company" are cached separately.
       var item = new System.Runtime.Caching.CacheItem(username, HashPassword(password));
       var policy = new System.Runtime.Caching.CacheItemPolicy();
-      // Sliding expiration means each successful cache read pushes removal back another thirty
-      // minutes.
-      policy.SlidingExpiration = new TimeSpan(0, 30, 0);
+      // Absolute expiration means the entry is removed thirty minutes after it is stored, however
+      // often it is read.
+      policy.AbsoluteExpiration = DateTimeOffset.Now.Add(new TimeSpan(0, 30, 0));
       policy.RemovedCallback = UcfeWebServicesAccessValidatorCacheManager.OnCacheEntryRemoved;
       cache.Set(item, policy);
     }
