@@ -860,9 +860,9 @@ namespace BelreVex.Cfe.Common.Services.Wcf
 			IEntityServices _wcfBasicHttpProxy = CreateChannel();
 			try
 			{
-				// The second argument is a literal null, not the td parameter.
+				// The second argument is the td parameter, forwarded as given.
 				_wcfBasicHttpProxy.DeleteMovimientoCuentaProveedor(
-					entity, null);
+					entity, td);
 			}
 			catch (Exception)
 			{
@@ -941,9 +941,9 @@ namespace BelreVex.Cfe.Common.Services.Wcf
 			IEntityServices _wcfBasicHttpProxy = CreateChannel();
 			try
 			{
-				// The second argument is a literal null, not the td parameter.
+				// The second argument is the td parameter, forwarded as given.
 				_wcfBasicHttpProxy.DeleteMovimientoCuentaCliente(
-					entity, null);
+					entity, td);
 			}
 			catch (Exception)
 			{
