@@ -41,9 +41,12 @@ namespace BelreVex.Cfe.Common.Services.Wcf
     {
       // The key is created once, on first use, and then shared by all five channels because each
       // session-key behavior receives this instance. An empty key is treated as unset.
-      if (String.IsNullOrEmpty(this._sessionKey))
-        this._sessionKey = Guid.NewGuid().ToString().ToUpper();
-      return this._sessionKey;
+      lock (_syncRoot)
+      {
+        if (String.IsNullOrEmpty(this._sessionKey))
+          this._sessionKey = Guid.NewGuid().ToString().ToUpper();
+        return this._sessionKey;
+      }
     }
     public IEntityServices GetEntityServices()
     {
