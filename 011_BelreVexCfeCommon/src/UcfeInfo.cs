@@ -126,8 +126,8 @@ namespace BelreVex.Cfe.Common
 
         private static void SetSettingValue(object settings, PropertyInfo propertyInfo)
         {
-            // Lazy match: in "%A%x%B%" only "A" is looked up, yet Regex.Replace swaps every %...%
-            // span, including %B%, for A's value.
+            // Lazy match: in "%A%x%B%" "A" and "B" are looked up separately, and each %...%
+            // span is swapped for its own value.
             string patron = @"%(.*?)%";
             var regex = new Regex(patron);
             var value = (string)propertyInfo.GetValue(settings, null) ?? "";
@@ -135,12 +135,11 @@ namespace BelreVex.Cfe.Common
 
             if (value != null && match.Success)
             {
-                string replace = match.Groups[1].Value;
-                var param = ParametroNvDeSistema.Get(replace);
-                if (param != null)
-                    propertyInfo.SetValue(settings, Regex.Replace(value, patron, param.Valor));
-                else
-                    propertyInfo.SetValue(settings, Regex.Replace(value, patron, "DEBUGZ"));
+                propertyInfo.SetValue(settings, regex.Replace(value, m =>
+                {
+                    var param = ParametroNvDeSistema.Get(m.Groups[1].Value);
+                    return param != null ? param.Valor : "DEBUGZ";
+                }));
             }
         }
 
