@@ -249,15 +249,15 @@ namespace BelreVex.Cfe.Common
             var lson = DecodeBase64String(strEntrada);
             if (lson == null) return string.Empty;
 
-            var lStrP = new StringBuilder();
+            var lStrP = new List<byte>();
 
             foreach (var b in lson)
             {
                 if (b == 0x00) break;
-                lStrP.Append((char) b);
+                lStrP.Add(b);
             }
 
-            return lStrP.ToString();
+            return Encoding.UTF8.GetString(lStrP.ToArray());
         }
 
         private static string EncryptBase64ToString(byte[] scriptBytes)

@@ -262,7 +262,7 @@ namespace BelreVex.Cfe.Dal.SqlServer {
             if (decryptedBytes == null)
                 return string.Empty;
 
-            var str = new StringBuilder();
+            var str = new List<byte>();
 
             // Reading stops at the first zero byte, which cuts off the zero-filled tail of the
             // buffer returned by DecryptBytes.
@@ -270,10 +270,10 @@ namespace BelreVex.Cfe.Dal.SqlServer {
                 if (b == 0)
                     break;
 
-                str.Append((char)b);
+                str.Add(b);
             }
 
-            return str.ToString();
+            return Encoding.UTF8.GetString(str.ToArray());
         }
 
         #endregion CodeUpgrade 20211020_01
