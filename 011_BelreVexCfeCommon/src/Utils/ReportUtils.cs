@@ -38,7 +38,7 @@ namespace BelreVex.Cfe.Common.Utils
 
             // Eight is the number of Mes1..Mes8 properties on ServicioMisanex, so no more months can
             // be stored.
-            if (fechaTo > fechaFrom.AddMonths(8))
+            if (listMes.Count > 8)
                 throw new ApplicationException("Solo se pueden listar hasta 8 meses.");
 
             List<ServicioMisanex> items = new List<ServicioMisanex>();
@@ -137,7 +137,7 @@ namespace BelreVex.Cfe.Common.Utils
             {
                 // Wrapping the addendum in a single root lets it hold several top-level elements
                 // and still parse.
-                XDocument xDocument = XDocument.Parse("<CFE>" + adenda.Replace("<CFE>", "") + "</CFE>");
+                XDocument xDocument = XDocument.Parse("<CFE>" + adenda.Replace("<CFE>", "").Replace("</CFE>", "") + "</CFE>");
                 var variables = xDocument.Descendants("DsscRcgPag").ToArray();
                 var valores = xDocument.Descendants("ValorAdic").ToArray();
 
