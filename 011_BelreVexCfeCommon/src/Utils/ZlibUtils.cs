@@ -70,7 +70,7 @@ namespace BelreVex.Cfe.Common.Utils
 		/// </summary>
 		public static string DescomprimirXmlRucEmisores(string xmlComprimido)
 		{
-			string patron = @"<\?xml-multiple charset=\x22(.+)\x22\?>([a-zA-Z0-9+/]{1,79})(?:[a-zA-Z0-9+/]{79}\r?\n?|[a-zA-Z0-9+/]{4}|[a-zA-Z0-9+/]{76}==|[a-zA-Z0-9+/]{79}=){1,}";
+			string patron = @"<\?xml-multiple charset=\x22(.+)\x22\?>([a-zA-Z0-9+/\r\n]+={0,2})";
 			Match match = Regex.Match(xmlComprimido, patron);
 			if (match.Success)
 			{
