@@ -223,7 +223,7 @@ namespace BelreVex.Cfe.Common.Xml
                     break;
                 case CfeTypes.ERemitoExp:
                 case CfeTypes.ERemitoExpContingencia:
-                    xmlTag = "CFE_Expansion";
+                    xmlTag = "eRem_Exp";
                     break;
                 case CfeTypes.ERemito:
                 case CfeTypes.ERemitoContingencia:
