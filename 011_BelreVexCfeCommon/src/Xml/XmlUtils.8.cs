@@ -63,9 +63,9 @@ namespace BelreVex.Cfe.Common.Xml
                 for (int i = byteOrderMark.Length; i < xml.Length; i++)
                     stream.WriteByte(xml[i]);
 
-                // The stream is returned with its position at the end of the written bytes, so
-                // readers must seek back to 0 before reading. The branch below, by contrast,
-                // returns its stream at position 0.
+                // The stream is rewound to position 0 before it is returned, the same as the
+                // stream returned by the branch below.
+                stream.Position = 0;
                 return stream;
             }
 
@@ -235,7 +235,7 @@ namespace BelreVex.Cfe.Common.Xml
                         // and the value then runs up to the next "&amp;lt;". Each offset is tied
                         // to the length of its own tag, so renaming a tag or editing a pattern
                         // means recounting the offset that goes with it.
-                        string valor = regAdenda.Match(adenda).Value.Substring(14);
+                        string valor = regAdenda.Match(adenda).Value.Substring(28);
                         valor = valor.Substring(0, valor.IndexOf("&amp;lt;"));
                         // int.Parse throws on non-numeric text, and the catch below then turns the
                         // whole result into null, including any fields that were already read.
@@ -245,7 +245,7 @@ namespace BelreVex.Cfe.Common.Xml
                     regAdenda = new Regex(@"&amp;lt;CodPaisRecep&amp;gt;.*&amp;lt;/CodPaisRecep&amp;gt");
                     if (regAdenda.IsMatch(adenda))
                     {
-                        string valor = regAdenda.Match(adenda).Value.Substring(14);
+                        string valor = regAdenda.Match(adenda).Value.Substring(28);
                         valor = valor.Substring(0, valor.IndexOf("&amp;lt;"));
                         res.CodPaisRecep = valor;
                     }
@@ -253,7 +253,7 @@ namespace BelreVex.Cfe.Common.Xml
                     regAdenda = new Regex(@"&amp;lt;DocRecepExt&amp;gt;.*&amp;lt;/DocRecepExt&amp;gt");
                     if (regAdenda.IsMatch(adenda))
                     {
-                        string valor = regAdenda.Match(adenda).Value.Substring(10);
+                        string valor = regAdenda.Match(adenda).Value.Substring(27);
                         valor = valor.Substring(0, valor.IndexOf("&amp;lt;"));
                         res.DocRecep = valor;
                     }
@@ -263,7 +263,7 @@ namespace BelreVex.Cfe.Common.Xml
                     regAdenda = new Regex(@"&amp;lt;DocRecepCod&amp;gt;.*&amp;lt;/DocRecepCod&amp;gt");
                     if (regAdenda.IsMatch(adenda))
                     {
-                        string valor = regAdenda.Match(adenda).Value.Substring(13);
+                        string valor = regAdenda.Match(adenda).Value.Substring(27);
                         valor = valor.Substring(0, valor.IndexOf("&amp;lt;"));
                         res.DocRecep = valor;
                     }
@@ -271,7 +271,7 @@ namespace BelreVex.Cfe.Common.Xml
                     regAdenda = new Regex(@"&amp;lt;RznSocRecep&amp;gt;.*&amp;lt;/RznSocRecep&amp;gt");
                     if (regAdenda.IsMatch(adenda))
                     {
-                        string valor = regAdenda.Match(adenda).Value.Substring(13);
+                        string valor = regAdenda.Match(adenda).Value.Substring(27);
                         valor = valor.Substring(0, valor.IndexOf("&amp;lt;"));
                         res.RznSocRecep = valor;
                     }
@@ -279,7 +279,7 @@ namespace BelreVex.Cfe.Common.Xml
                     regAdenda = new Regex(@"&amp;lt;DirRecep&amp;gt;.*&amp;lt;/DirRecep&amp;gt");
                     if (regAdenda.IsMatch(adenda))
                     {
-                        string valor = regAdenda.Match(adenda).Value.Substring(10);
+                        string valor = regAdenda.Match(adenda).Value.Substring(24);
                         valor = valor.Substring(0, valor.IndexOf("&amp;lt;"));
                         res.DirRecep = valor;
                     }
@@ -287,7 +287,7 @@ namespace BelreVex.Cfe.Common.Xml
                     regAdenda = new Regex(@"&amp;lt;CiudadRecep&amp;gt;.*&amp;lt;/CiudadRecep&amp;gt");
                     if (regAdenda.IsMatch(adenda))
                     {
-                        string valor = regAdenda.Match(adenda).Value.Substring(13);
+                        string valor = regAdenda.Match(adenda).Value.Substring(27);
                         valor = valor.Substring(0, valor.IndexOf("&amp;lt;"));
                         res.CiudadRecep = valor;
                     }
@@ -295,7 +295,7 @@ namespace BelreVex.Cfe.Common.Xml
                     regAdenda = new Regex(@"&amp;lt;DeptoRecep&amp;gt;.*&amp;lt;/DeptoRecep&amp;gt");
                     if (regAdenda.IsMatch(adenda))
                     {
-                        string valor = regAdenda.Match(adenda).Value.Substring(12);
+                        string valor = regAdenda.Match(adenda).Value.Substring(26);
                         valor = valor.Substring(0, valor.IndexOf("&amp;lt;"));
                         res.DeptoRecep = valor;
                     }
@@ -303,7 +303,7 @@ namespace BelreVex.Cfe.Common.Xml
                     regAdenda = new Regex(@"&amp;lt;CP&amp;gt;.*&amp;lt;/CP&amp;gt");
                     if (regAdenda.IsMatch(adenda))
                     {
-                        string valor = regAdenda.Match(adenda).Value.Substring(4);
+                        string valor = regAdenda.Match(adenda).Value.Substring(18);
                         valor = valor.Substring(0, valor.IndexOf("&amp;lt;"));
                         res.Cp = valor;
                     }
@@ -311,7 +311,7 @@ namespace BelreVex.Cfe.Common.Xml
                     regAdenda = new Regex(@"&amp;lt;InfoAdicionalR&amp;gt;.*&amp;lt;/InfoAdicionalR&amp;gt");
                     if (regAdenda.IsMatch(adenda))
                     {
-                        string valor = regAdenda.Match(adenda).Value.Substring(15);
+                        string valor = regAdenda.Match(adenda).Value.Substring(30);
                         valor = valor.Substring(0, valor.IndexOf("&amp;lt;"));
                         res.InfoAdicional = valor;
                     }
@@ -319,7 +319,7 @@ namespace BelreVex.Cfe.Common.Xml
                     regAdenda = new Regex(@"&amp;lt;IdentificacionCompra&amp;gt;.*&amp;lt;/IdentificacionCompra&amp;gt");
                     if (regAdenda.IsMatch(adenda))
                     {
-                        string valor = regAdenda.Match(adenda).Value.Substring(22);
+                        string valor = regAdenda.Match(adenda).Value.Substring(36);
                         valor = valor.Substring(0, valor.IndexOf("&amp;lt;"));
                         res.IdentificacionCompra = valor;
                     }
