@@ -165,7 +165,7 @@ namespace BelreVex.Cfe.Core.CfeValidators
                     // code fails with the message in the else branch.
                     if (codPaisRecep == CodPaisType.Uruguay)
                     {
-                        if (tipoDocRecep == DocType.RUT && !ValidateRUT(docReceptor))
+                        if (tipoDocRecep == DocType.RUT && (docReceptor == null || !ValidateRUT(docReceptor)))
                         {
                             messages.Append(string.Format(
                                 "Datos del receptor no válidos; el RUT {1} no pasa la validación del dígito verificador para CFE {0}",
@@ -174,7 +174,7 @@ namespace BelreVex.Cfe.Core.CfeValidators
                             return false;
                         }
 
-                        if (tipoDocRecep == DocType.CI && !ValidateCI(docReceptor))
+                        if (tipoDocRecep == DocType.CI && (docReceptor == null || !ValidateCI(docReceptor)))
                         {
                             messages.Append(string.Format(
                                 "Datos del receptor no válidos; la Cédula de Identidad {1} no pasa la validación del dígito verificador para CFE {0}",
@@ -184,7 +184,7 @@ namespace BelreVex.Cfe.Core.CfeValidators
                         }
 
                         if (tipoDocRecep == DocType.DNI &&
-                            (!docReceptor.StartsWith("PAU-") || !ValidateCI(docReceptor.Substring(1))))
+                            (docReceptor == null || !docReceptor.StartsWith("PAU-") || !ValidateCI(docReceptor.Substring(4))))
                         {
                             messages.Append(string.Format(
                                 "Datos del receptor no válidos; la Cédula de Identidad {1} no pasa la validación del dígito verificador para CFE {0}",
