@@ -47,7 +47,7 @@ namespace BelreVex.Cfe.Core.Conectores
                 }
             }
 
-            return true;
+            return resultado.ProcesamientoExitoso;
         }
 
         public bool ResponderSobre(ILogger logger, string nombreModulo, Empresa empresa, SobreRecibido sobreRecibido, EmisorReceptor emisor, bool enviarPrimera, bool enviarSegunda)
@@ -66,9 +66,11 @@ namespace BelreVex.Cfe.Core.Conectores
             if (bErrorResult && enviarSegunda)
             {
                 ResultadoProcesamientoSdaRtaSobre resultadoRtaSobre = this._entityServices.ProcesarSdaRtaSobre(sobreRecibido.NombreArchivoSegundaRespuesta, sobreRecibido.XmlSegundaRespuesta);
+                if (!resultadoRtaSobre.ProcesamientoExitoso)
+                    bErrorResult = false;
             }
 
-            return true;
+            return bErrorResult;
         }
 
         public void InformarCfeRechazadoDgi(ILogger logger, string nombreModulo, Empresa empresa, CfeEmitidoAvisoAnuladoAlReceptor xmlCfeEmitidoAnulado, EmisorReceptor receptor)
