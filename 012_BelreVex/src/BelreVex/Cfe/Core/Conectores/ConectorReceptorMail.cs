@@ -187,7 +187,7 @@ namespace BelreVex.Cfe.Core.Conectores
             MailerOperationResult enviarMailResult = _utilitariosMail.EnviarMail(empresa, mail, logger, nombreModulo);
 
             // Ok
-            return true;
+            return enviarMailResult.Ok;
         }
 
         public void InformarCfeRechazadoDgi(ILogger logger, string nombreModulo, Empresa empresa, CfeEmitidoAvisoAnuladoAlReceptor xmlCfeEmitidoAnulado, EmisorReceptor receptor)
