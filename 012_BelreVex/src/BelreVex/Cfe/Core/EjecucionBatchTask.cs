@@ -380,6 +380,7 @@ namespace BelreVex.Cfe.Core
                                     {
                                         // Reached when the limit is hit. Any finishing thread's
                                         // Set wakes this wait.
+                                        lock (lockObj) { if (threadCount >= Threads) taskLoadWaiter.Reset(); }
                                         taskLoadWaiter.WaitOne();
                                     }
 
@@ -412,10 +413,9 @@ namespace BelreVex.Cfe.Core
                                             {
                                                 sbTaskLoads.AppendLine(requerimientoResult);
                                                 threadCount--;
-                                                // Set and Reset both run under lockObj, together
-                                                // with the counter change.
+                                                // Set runs under lockObj, together with the
+                                                // counter change; the main thread resets before waiting.
                                                 taskLoadWaiter.Set();  // make sure to do this AFTER count down counter so main thread sees correct count
-                                                taskLoadWaiter.Reset(); // make sure to do this so main thread will wait for next event if needed
                                             }
                                         }
 
@@ -435,7 +435,11 @@ namespace BelreVex.Cfe.Core
 
                             if (Threads > 1)
                                 // Wait until our running thread counter is 0
-                                while (threadCount > 0) { bool result = taskLoadWaiter.WaitOne(); }
+                                while (threadCount > 0)
+                                {
+                                    lock (lockObj) { if (threadCount > 0) taskLoadWaiter.Reset(); }
+                                    bool result = taskLoadWaiter.WaitOne();
+                                }
 
                             // was there an exception?
                             if (loadException != null)
