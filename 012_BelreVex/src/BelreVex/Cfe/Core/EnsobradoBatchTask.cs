@@ -438,7 +438,7 @@ namespace BelreVex.Cfe.Core
                                     IdEmpresa = cfeBase.IdEmpresa,
                                     RutReceptor = primerCfeEmitido.RutReceptorElectronico,
                                     RucEmisor = empresa.Rut,
-                                    CantidadComprobantes = cfesEmitidosAEnsobrar.Count,
+                                    CantidadComprobantes = idsCfesEmitidosConAdenda.Count,
                                     FechaHoraSobre = timestampSobre,
                                     Estado = EstadoSobreEmitido.EnEsperaPorSobreDgi,
                                     IdSobreEmitidoContraparte = sobreEmitidoDgi.Id
