@@ -923,6 +923,7 @@ namespace BelreVex.Cfe.Core
                         try
                         {
                             response = (System.Net.FtpWebResponse)request.GetResponse();
+                            response.Close();
                         }
                         catch (Exception)
                         {
@@ -940,11 +941,14 @@ namespace BelreVex.Cfe.Core
                     request.Method = System.Net.WebRequestMethods.Ftp.UploadFile;
                     request.Credentials = new System.Net.NetworkCredential(confExport.FtpUser, decryptedPass);
                     request.ContentLength = fileContents.Length;
-                    System.IO.Stream stream = request.GetRequestStream();
-                    stream.Write(fileContents, 0, fileContents.Length);
-                    stream.Close();
+                    using (System.IO.Stream stream = request.GetRequestStream())
+                    {
+                        stream.Write(fileContents, 0, fileContents.Length);
+                        stream.Close();
+                    }
 
                     response = (System.Net.FtpWebResponse)request.GetResponse();
+                    response.Close();
 
                 }
 
@@ -1213,12 +1217,13 @@ namespace BelreVex.Cfe.Core
                 // escribo el xml del cfe
 
                 int i = 2;
+                string cfeNombreBase = cfeNombreXml.Substring(0, cfeNombreXml.Length - ".xml".Length);
                 // Received CFEs with the same type, series, number and issuer RUC share a name.
                 // The name is changed with a _tenant_ counter, starting at 2, until no entry
                 // matches it.
                 while (CertificateExistAlreadyInFile(cfeNombreXml, zip))
                 {
-                    cfeNombreXml = Path.GetFileNameWithoutExtension(cfeNombreXml) + "_tenant_" + i.ToString();
+                    cfeNombreXml = cfeNombreBase + "_tenant_" + i.ToString() + ".xml";
                     i++;
                 }
 
