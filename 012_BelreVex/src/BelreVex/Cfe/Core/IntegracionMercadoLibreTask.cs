@@ -372,6 +372,11 @@ namespace BelreVex.Cfe.Core
 
                         }
 
+                        if (Object.Equals(TrxService.State, TrxServiceState.Stopping))
+                        {
+                            break;
+                        }
+
                         // The next page is fetched while Limit + Offset does not exceed Total. The
                         // offset is (pageIndex + 1) * pageLimit.
                         if (!(pagingInfo.Limit + pagingInfo.Offset > pagingInfo.Total))
@@ -396,7 +401,10 @@ namespace BelreVex.Cfe.Core
                 // The sync date is advanced even when individual orders failed, and also when no
                 // orders came back. Failed orders were already stored with Error state, so they
                 // are not lost.
-                ActualizarFechaUltimoInformeDia(GetDalServices(), empresa.Id, syncStartUtc);
+                if (!Object.Equals(TrxService.State, TrxServiceState.Stopping))
+                {
+                    ActualizarFechaUltimoInformeDia(GetDalServices(), empresa.Id, syncStartUtc);
+                }
 
 
 
