@@ -120,7 +120,7 @@ namespace BelreVex.Cfe.Core.Mail
             else if (authenticationMethodLower == "login")
                 return MailBee.AuthenticationMethods.SaslLogin;
             else if (authenticationMethodLower == "cramsha1")
-                return MailBee.AuthenticationMethods.SaslNtlm;
+                return MailBee.AuthenticationMethods.SaslCramMD5;
             else if (authenticationMethodLower == "plain")
                 return MailBee.AuthenticationMethods.Regular;
             else if (Enum.TryParse(AuthenticationMethod, out MailBee.AuthenticationMethods result))
@@ -188,6 +188,7 @@ namespace BelreVex.Cfe.Core.Mail
                                         GetChannelTitle(),
                                         n,
                                         serverHeaders[n]));
+                                continue;
                             }
                             else
                             {
