@@ -222,7 +222,7 @@ namespace BelreVex.Cfe.Core {
                     sw.Restart();
                     TrxService.Logger.Info($"{TrxService.Name}: Empezando a chequear el correo de la empresa '{empresa.NombreFantasia ?? empresa.RazonSocial}'.");
 
-                    if (MailParameterMapper.IsMailReadingDisabled(empresa))
+                    if (empresa.TecnologiaLecturaCorreo == TecnologiaLecturaCorreo.Pop3)
                         LeerMailDeEmpresaPop3(empresa);
                     else LeerMailDeEmpresaImap(empresa);
                 } catch (Exception ex) {
