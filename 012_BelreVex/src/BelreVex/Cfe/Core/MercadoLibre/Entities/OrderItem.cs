@@ -18,7 +18,7 @@ namespace BelreVex.Cfe.Core.MercadoLibre.Entities
         /// <summary>
         /// Unit price.
         /// </summary>
-        [JsonPropertyName("used_price")]
+        [JsonPropertyName("unit_price")]
         public decimal? UnitPrice { get; set; }
     }
 
