@@ -95,7 +95,20 @@ namespace BelreVex.Cfe.Core
                     // notification's company.
                     if (empresa == null || empresa.Id != notificacion.IdEmpresa)
                         empresa = Empresa.Get(notificacion.IdEmpresa);
-                    object notificador = GetNotificador(empresa, notificacion);
+                    object notificador;
+                    try
+                    {
+                        notificador = GetNotificador(empresa, notificacion);
+                    }
+                    catch (Exception ex)
+                    {
+                        notificacion.Comentarios = ex.ToString();
+                        notificacion.Estado = EstadoNotificacion.ErrorAlIntentarNotificar;
+                        TrxService.Logger.Error(string.Format(Messages.Service0ErrorNotificador, TrxService.Name), ex);
+                        notificacion.Update();
+                        notificacion = Notificacion.GetFirstToSend();
+                        continue;
+                    }
                     if (notificador == null)
                     {
                         notificacion.Estado = EstadoNotificacion.DescartadoPorOtraNotificacion;
