@@ -457,9 +457,13 @@ namespace BelreVex.Cfe.Core
 
                 // The cache lookup is keyed by currency and date. A hit ends the loop, because the
                 // cached value is never zero.
-                if (dicCotizacionesUsadas.ContainsKey(new Tuple<string, DateTime>(tipoMoneda, t)))
+                decimal cotizacionCacheada;
+                bool enCache;
+                lock (_lock)
+                    enCache = dicCotizacionesUsadas.TryGetValue(new Tuple<string, DateTime>(tipoMoneda, t), out cotizacionCacheada);
+                if (enCache)
                 {
-                    cotizacion = dicCotizacionesUsadas[new Tuple<string, DateTime>(tipoMoneda, t)];
+                    cotizacion = cotizacionCacheada;
                     reintentos++;
                     continue;
                 }
@@ -613,10 +617,11 @@ namespace BelreVex.Cfe.Core
             // t is the last date tried, so the cached rate is keyed to the day it was actually
             // found for. Entries are only ever added, so the dictionary grows for the life of the
             // singleton.
-            if (cotizacion.HasValue && cotizacion != 0 && !dicCotizacionesUsadas.ContainsKey(new Tuple<string, DateTime>(tipoMoneda, t)))
+            if (cotizacion.HasValue && cotizacion != 0)
                 lock (_lock)
                 {
-                    dicCotizacionesUsadas.Add(new Tuple<string, DateTime>(tipoMoneda, t), cotizacion.Value);
+                    if (!dicCotizacionesUsadas.ContainsKey(new Tuple<string, DateTime>(tipoMoneda, t)))
+                        dicCotizacionesUsadas.Add(new Tuple<string, DateTime>(tipoMoneda, t), cotizacion.Value);
                 }
 
             if (error)
@@ -660,9 +665,13 @@ namespace BelreVex.Cfe.Core
                 
                 fechasConsultadas.Add(t);
 
-                if (dicCotizacionesUsadas.ContainsKey(new Tuple<string, DateTime>(tipoMoneda, t)))
+                decimal cotizacionCacheada;
+                bool enCache;
+                lock (_lock)
+                    enCache = dicCotizacionesUsadas.TryGetValue(new Tuple<string, DateTime>(tipoMoneda, t), out cotizacionCacheada);
+                if (enCache)
                 {
-                    cotizacion = dicCotizacionesUsadas[new Tuple<string, DateTime>(tipoMoneda, t)];
+                    cotizacion = cotizacionCacheada;
                     continue;
                 }
 
@@ -762,7 +771,7 @@ namespace BelreVex.Cfe.Core
                     if (matchFecha.Success)
                     {
                         var styles = NumberStyles.AllowDecimalPoint;
-                        CultureInfo provider = CultureInfo.InvariantCulture;
+                        NumberFormatInfo provider = new NumberFormatInfo { NumberDecimalSeparator = "," };
                         decimal asDecimal;
                         // If the parse fails, asDecimal is 0, which the loop condition treats as
                         // no rate and moves on to the previous date.
@@ -773,10 +782,11 @@ namespace BelreVex.Cfe.Core
                 reintentos++;
             } while ((!cotizacion.HasValue || cotizacion == 0) && reintentos < 5);
 
-            if (cotizacion.HasValue && cotizacion != 0 && !dicCotizacionesUsadas.ContainsKey(new Tuple<string, DateTime>(tipoMoneda, t)))
+            if (cotizacion.HasValue && cotizacion != 0)
                 lock (_lock)
                 {
-                    dicCotizacionesUsadas.Add(new Tuple<string, DateTime>(tipoMoneda, t), cotizacion.Value);
+                    if (!dicCotizacionesUsadas.ContainsKey(new Tuple<string, DateTime>(tipoMoneda, t)))
+                        dicCotizacionesUsadas.Add(new Tuple<string, DateTime>(tipoMoneda, t), cotizacion.Value);
                 }
 
             if (error)
