@@ -78,9 +78,10 @@ namespace BelreVex.Cfe.Core
 		private void ValidateAgainstCaeRange(IDalServices dalSrvc, ITransactionDescriptor td, CfeEmitido cfe, Caja caja)
 		{
 			var rangoCae = dalSrvc.GetRangoCaeParaNumeroYSerie(td, cfe.TipoCfe, cfe.IdEmpresa, caja.IdSucursal, caja.Id, cfe.Serie, cfe.Numero, true);
-			// If no range matches, no number is consumed.
-			if (rangoCae != null)
-				ConsumeCaeRangeNumber(dalSrvc, td, cfe, rangoCae);
+			// If no range matches, the number is not authorised and is rejected.
+			if (rangoCae == null)
+				throw new InvalidOperationException("No authorised CAE range contains the given series and number.");
+			ConsumeCaeRangeNumber(dalSrvc, td, cfe, rangoCae);
 		}
 	}
 }
