@@ -194,7 +194,7 @@ namespace BelreVex.Cfe.Core
             LogUtils.AddToLu(lu, "Paso validación instanciación certificado");
 
             try {
-                CertificateManager.GetInstance().ValidateCertificateChain(certificado, certificado.NotBefore);
+                CertificateManager.GetInstance().ValidateCertificateChain(certificado, now);
             }
             catch(ApplicationException ex) {
                 string msg = $"El certificado está VENCIDO – {ex.Message}";
@@ -231,6 +231,7 @@ namespace BelreVex.Cfe.Core
                                                               "El certificado se venció",
                                                               cfe.Cobranza);
                 TrxService.Logger.Warn("Fecha de firma del CFE inválida");
+                throw new CfeMessageException(CRET.ER19001, "Fecha de firma del CFE inválida");
             }
 
             if (TrxService.Logger.IsDebugEnabled())
@@ -403,7 +404,7 @@ namespace BelreVex.Cfe.Core
                 string cotiz = r.Match(message.Fields[58].ToString()).Groups[1].Value;
 
                 if (!string.IsNullOrEmpty(cotiz) &&
-                    decimal.TryParse(cotiz, out decimal tcEmisor))
+                    decimal.TryParse(cotiz, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal tcEmisor))
                     cfe.TipoCambioFiscalNuevo = tcEmisor;
             }
 
