@@ -371,6 +371,16 @@ namespace BelreVex.Cfe.Core
                     if (reporte.UltimoIdVersionReporte.HasValue)
                     {
                         reporteDef.Caratula.IDEmisor = reporte.UltimoIdVersionReporte.Value.ToString();
+
+                        using (var idStream = new MemoryStream())
+                        {
+                            using (var idWriter = XmlWriter.Create(idStream, settings))
+                            {
+                                serializer.Serialize(idWriter, reporteDef);
+                            }
+
+                            xmlDocument.LoadXml(settings.Encoding.GetString(idStream.ToArray()));
+                        }
                     }
 
                     certificateHolder.SignDocument(xmlDocument, true, null);
