@@ -226,7 +226,18 @@ namespace BelreVex.Cfe.Core.Services
 
             Thread oThread = new Thread(delegate()
             {
-                GenerarExportacionReporteStock(td, products, exportacion, formato, fecha, sucursal);
+                try
+                {
+                    GenerarExportacionReporteStock(td, products, exportacion, formato, fecha, sucursal);
+                }
+                catch (Exception ex)
+                {
+                    Logger.Error("Exportar reporte stock " + exportacion.Id.ToString(), ex);
+                }
+                finally
+                {
+                    td.Dispose();
+                }
             });
             oThread.Start();
 
@@ -240,9 +251,9 @@ namespace BelreVex.Cfe.Core.Services
 
             bool b;
             DataTable dt = new DataTable();
-            dt.Columns.Add(new DataColumn("CódigoS", System.Type.GetType("System.Decimal")));
-            dt.Columns.Add(new DataColumn("Nombre", System.Type.GetType("System.Decimal")));
-            dt.Columns.Add(new DataColumn("Stock", System.Type.GetType("System.Decimal")));
+            dt.Columns.Add(new DataColumn("CódigoS", System.Type.GetType("System.String")));
+            dt.Columns.Add(new DataColumn("Nombre", System.Type.GetType("System.String")));
+            dt.Columns.Add(new DataColumn("Stock", System.Type.GetType("System.String")));
             // An empty or null list skips the Completado update, and an empty report is still
             // written.
             if (list != null && list.Count > 0)
