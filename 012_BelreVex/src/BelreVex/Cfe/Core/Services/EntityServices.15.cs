@@ -99,6 +99,7 @@ namespace BelreVex.Cfe.Core.Services
                     // excludes them, so they never touch the account.
                     if (XmlUtils.EsNotaCredito(comprobante.TipoCfe) && !XmlUtils.EsEBoleta(comprobante.TipoCfe))
                     {
+                        bool montoCalculadoPorDebitos = false;
                         if (!montoAnularPorDebito.HasValue)
                         {
                             #region Find Comprobantes Asociados
@@ -134,6 +135,7 @@ namespace BelreVex.Cfe.Core.Services
                                 // at zero. Example: a credit note of 1000 with debit notes of 300
                                 // and 200 gives 500; debit notes adding up to 1200 give 0.
                                 montoACuenta = comprobante.MontoTotalAPagar > montoAjusteFacFiscal ? (comprobante.MontoTotalAPagar.Value - montoAjusteFacFiscal) : 0;
+                                montoCalculadoPorDebitos = true;
                             }
 
                             #endregion
@@ -145,7 +147,7 @@ namespace BelreVex.Cfe.Core.Services
                         decimal montoNoUsado = 0;//saldo a favor no usado en facturas anteriores de clientes
                         decimal montoSaldoFavorViejo = 0;
                         //información de montos de ajuste sobre comprobantes relacionados
-                        if (montoACuenta == 0)
+                        if (montoACuenta == 0 && !montoCalculadoPorDebitos)
                         {
                             var montoTotal = montoAnularPorDebito ?? comprobante.MontoTotalAPagar ?? 0;
                             montoACuenta = montoTotal;
@@ -443,7 +445,7 @@ namespace BelreVex.Cfe.Core.Services
                                                     saldo.Saldo += montoRestar;
                                                     dalServices.UpdateSaldoACuentaCliente(td, saldo);
                                                 }
-                                                for (int j = 0; j < ajustes.Count; j++)
+                                                for (int j = 0; ajustes != null && j < ajustes.Count; j++)
                                                 {
                                                     ajustes[j].MontoSaldoAFavor =
                                                         (ajustes[j].MontoSaldoAFavor ?? 0) + montoRestar;
@@ -501,9 +503,12 @@ namespace BelreVex.Cfe.Core.Services
                                         dalServices.GetSaldoACuentaCliente(td, cliente.Id, comprobante.TipoMoneda);
                                     // Precedence makes this (-1 * total) ?? 0. Example: a total of
                                     // -250 takes 250 off the credit balance, floored at zero.
-                                    saldoCliente.Saldo = saldoCliente.Saldo - (-1 * comprobante.MontoTotalAPagar ?? 0);
-                                    if (saldoCliente.Saldo < 0) saldoCliente.Saldo = 0;
-                                    dalServices.UpdateSaldoACuentaCliente(td, saldoCliente);
+                                    if (saldoCliente != null)
+                                    {
+                                        saldoCliente.Saldo = saldoCliente.Saldo - (-1 * comprobante.MontoTotalAPagar ?? 0);
+                                        if (saldoCliente.Saldo < 0) saldoCliente.Saldo = 0;
+                                        dalServices.UpdateSaldoACuentaCliente(td, saldoCliente);
+                                    }
                                 }
                                 #endregion
 
