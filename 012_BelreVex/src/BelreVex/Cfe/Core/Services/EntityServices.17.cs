@@ -596,7 +596,11 @@ namespace BelreVex.Cfe.Core.Services
                                 saldoAcuentaCliente = dalServices.GetSaldoACuentaCliente(td, c.Id, comprobante.TipoMoneda);
                                 // An amount larger than what the customer holds on account is
                                 // dropped to 0.
-                                if (saldoAcuentaCliente.Saldo < montoSobrantePago)
+                                if (saldoAcuentaCliente == null)
+                                {
+                                    montoSobrantePago = 0;
+                                }
+                                else if (saldoAcuentaCliente.Saldo < montoSobrantePago)
                                 {
                                     Logger.Warn(StringTable.Get(230885) + string.Format(StringTable.Get(231008), montoSobrantePago, saldoAcuentaCliente.Saldo));
                                     montoSobrantePago = 0;
