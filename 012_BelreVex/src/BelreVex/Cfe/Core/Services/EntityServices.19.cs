@@ -93,7 +93,7 @@ namespace BelreVex.Cfe.Core.Services
                 //Añado notas de crédito relacionadas al recibo
                     if (!String.IsNullOrEmpty(notas) && notas.Contains("<#COBRANZA"))
                     {
-                        Regex regEx = new Regex("<#COBRANZA.*#COBRANZA>");
+                        Regex regEx = new Regex("<#COBRANZA.*?#COBRANZA>");
                         // Newlines are removed so that a block split across lines can still match.
                         MatchCollection cobranzas = regEx.Matches(notas.Replace(Environment.NewLine, ""));
                         if (cobranzas != null && cobranzas.Count > 0)
@@ -151,12 +151,13 @@ namespace BelreVex.Cfe.Core.Services
                         {
                             // int.Parse throws when NroCFERef is not numeric.
                             CfeEmitido cfeCobranzaEmitido = dalServices.GetCfeEmitidoByEmpresaTipoSerieYNumero(descriptor, cfeCobranza.IdEmpresa, (CfeTypes)tipoRef, referencias[idxReferencias].Serie, int.Parse(referencias[idxReferencias].NroCFERef), false, false, false);
-                            cfeCobranzaEmitido.Receptor = dalServices.GetCfeEmitidoReceptor(descriptor, cfeCobranzaEmitido.Id);
+                            if (cfeCobranzaEmitido != null)
+                                cfeCobranzaEmitido.Receptor = dalServices.GetCfeEmitidoReceptor(descriptor, cfeCobranzaEmitido.Id);
 
                             // Only CFEs issued to this customer (same document type and number)
                             // count, and only when they are not voided and not themselves
                             // collections. A null Cobranza is accepted.
-                            if (cfeCobranzaEmitido.Cobranza != true &&
+                            if (cfeCobranzaEmitido != null && cfeCobranzaEmitido.Cobranza != true &&
                                 cfeCobranzaEmitido.Anulado == false &&
                                 cfeCobranzaEmitido.Receptor?.TipoDocRecep == cliente.TipoDocumento && cfeCobranzaEmitido.Receptor?.DocRecep == cliente.NroDocumento)
                             {
@@ -185,7 +186,7 @@ namespace BelreVex.Cfe.Core.Services
                                                     // collection CFE is taken. For example, Item2 1000
                                                     // and a movement of 400 gives 600, with the flag
                                                     // false.
-                                                    saldoComprobante = new Tuple<bool?, decimal?>(false, ((decimal?)saldoComprobante?.Item2 - movimientoRecibo.Monto));
+                                                    saldoComprobante = new Tuple<bool?, decimal?>(false, (saldoComprobante == null ? (decimal?)0 : saldoComprobante.Item2 - movimientoRecibo.Monto));
                                                     break;
                                                 }
 
@@ -258,7 +259,7 @@ namespace BelreVex.Cfe.Core.Services
 
                         // When the currency differs, a zero-amount link is recorded so the receipt
                         // still references the CFE, and pending is left unchanged.
-                        if (cfeCobranzaEmitido.TipoMoneda != cfeCobranza.TipoMoneda)
+                        if (cfeCobranzaEmitido != null && cfeCobranzaEmitido.TipoMoneda != cfeCobranza.TipoMoneda)
                         {
                             //Contemplando el caso de que el comprobante fiscal tenga varias referencias a comprobantes de distintas monedas.
                             MovimientoPorComprobante movimientoRef = new MovimientoPorComprobante();
@@ -328,7 +329,7 @@ namespace BelreVex.Cfe.Core.Services
                                                 if (movimientoRecibo.TipoReferencia == TipoReferencia.Recibo && reciboCorregidoLoc.Numero == 0 && reciboCorregidoLoc.IdCfeCobranza == null &&
                                                     (reciboCorregidoLoc.Anulado == false || reciboCorregidoLoc.Anulado == null))
                                                 {
-                                                    saldoComprobante = new Tuple<bool?, decimal?>(false, ((decimal?)saldoComprobante?.Item2 - movimientoRecibo.Monto));
+                                                    saldoComprobante = new Tuple<bool?, decimal?>(false, (saldoComprobante == null ? (decimal?)0 : saldoComprobante.Item2 - movimientoRecibo.Monto));
                                                     movimiento = movimientoRecibo;
                                                     recibo1 = reciboCorregidoLoc;
                                                     break;
@@ -415,7 +416,8 @@ namespace BelreVex.Cfe.Core.Services
                                     Tuple<bool?, decimal?> saldoComprobante = dalServices.GenerateSaldoFromMovimientosRelacionados(descriptor, cfeCobranzaEmitido, TipoReferencia.Ninguna, false);
                                     if (!esCobranzaNegativa)
                                     {
-                                        montoCobrado += ((decimal)cfeCobranzaEmitido.MontoTotalAPagar - (saldoComprobante == null ? (decimal)0 : (decimal)saldoComprobante.Item2));
+                                        if (sumaImportesNotas <= 0)
+                                            montoCobrado += ((decimal)cfeCobranzaEmitido.MontoTotalAPagar - (saldoComprobante == null ? (decimal)0 : (decimal)saldoComprobante.Item2));
                                         if (sumaImportesNotas > 0)
                                         {
                                             //Recorro las cobranzas en busca de la que haga referencia al cfe
