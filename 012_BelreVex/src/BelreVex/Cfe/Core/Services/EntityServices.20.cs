@@ -229,7 +229,7 @@ namespace BelreVex.Cfe.Core.Services
                                                     // The pending balance is recomputed without that
                                                     // receipt's movement, so the shared formula can
                                                     // reapply the amount it had taken.
-                                                    movEstadoCuentaRef = new Tuple<Boolean?, Decimal?>(false, movEstadoCuentaRef.Item2 - temQueTal.Monto);
+                                                    movEstadoCuentaRef = new Tuple<Boolean?, Decimal?>(false, movEstadoCuentaRef == null ? (Decimal?)0 : movEstadoCuentaRef.Item2 - temQueTal.Monto);
                                                     movReferenciaAplicada = temQueTal;
                                                     reciboConReferenciaAplicada = reciboAsociadoConCFE;
                                                     break;
@@ -259,7 +259,8 @@ namespace BelreVex.Cfe.Core.Services
                                         // minus the amount already applied to the reference.
                                         // Example: montoCfe -300 with 200 applied gives -200, and
                                         // montoCfe -150 stays -150.
-                                        Decimal montoAAplicarARef = montoCfe * -1 > movEstadoCuentaRef.Item2.Value ? movEstadoCuentaRef.Item2.Value * -1 : montoCfe;
+                                        Decimal montoAplicadoRef = movEstadoCuentaRef == null ? 0 : movEstadoCuentaRef.Item2.Value;
+                                        Decimal montoAAplicarARef = montoCfe * -1 > montoAplicadoRef ? montoAplicadoRef * -1 : montoCfe;
                                         
                                         movRef = new MovimientoPorComprobanteProv()
                                         { Monto = montoAAplicarARef, TipoReferenciado = TipoReferencia.CfeRecibido, TipoReferencia = TipoReferencia.ReciboProv, IdComprobante = cfeRecibidoRef.Id };
