@@ -77,7 +77,8 @@ namespace BelreVex.Cfe.Core.Services
 			}
 			finally
 			{
-				xmlSchemaSetPoolItem.utilizado = false;
+				if (xmlSchemaSetPoolItem != null)
+					xmlSchemaSetPoolItem.utilizado = false;
 				// Set runs on every path so the thread waiting on this event is always released.
 				xmlSchemaSetParameters.ManualResetEvent.Set();
 			}
@@ -380,7 +381,8 @@ namespace BelreVex.Cfe.Core.Services
 			}
 			finally
 			{
-				xmlSchemaSetPoolItem.utilizado = false;
+				if (xmlSchemaSetPoolItem != null)
+					xmlSchemaSetPoolItem.utilizado = false;
 				xmlSchemaSetParameters.ManualResetEvent.Set();
 			}
 		}
