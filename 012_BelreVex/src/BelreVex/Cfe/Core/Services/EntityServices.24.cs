@@ -136,6 +136,8 @@ namespace BelreVex.Cfe.Core.Services
                 td = dalServices.GetTransactionDescriptor(true);
             }
 
+            try
+            {
             var filter = new ClientesFilter() { NroDocumento = entity.NroDocumento, TipoDocumento = entity.TipoDocumento, IdEmpresa = entity.IdEmpresa };
             var lstClientes = dalServices.BuscarClientes(td, filter, false, false);
             // A duplicate is reported only when the search returns several clients. encontrados
@@ -433,7 +435,12 @@ namespace BelreVex.Cfe.Core.Services
             if (commit)
             {
                 td.Transaction.Commit();
-                td.Dispose();
+            }
+            }
+            finally
+            {
+                if (commit)
+                    td.Dispose();
             }
 
 
