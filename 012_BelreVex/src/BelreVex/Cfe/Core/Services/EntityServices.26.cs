@@ -25,6 +25,8 @@ namespace BelreVex.Cfe.Core.Services
         public void EliminarEstadoCuentaCliente(Cliente entity, string moneda)
         {
             var td = dalServices.GetTransactionDescriptor();
+            try
+            {
             dalServices.EliminarEstadoCuentaCliente(td, entity.Id, entity.IdEmpresa, moneda);
             var cliAct = dalServices.GetCliente(td, entity.Id);
             //me fijo si no quedan movimientos de otras monedas, en ese caso puedo marcar llevaCuentaCorriente = false
@@ -36,7 +38,11 @@ namespace BelreVex.Cfe.Core.Services
             // The audit entry is written only after the commit, outside the transaction. A failure
             // while logging leaves the deletion committed, and a failed commit writes no entry.
             td.Transaction.Commit();
-            td.Dispose();
+            }
+            finally
+            {
+                td.Dispose();
+            }
             
             var u = GetSessionUser();
             // With no session user the entry is logged as "Sistema", and RutEmpresa and
@@ -63,6 +69,8 @@ namespace BelreVex.Cfe.Core.Services
         public void EliminarEstadoCuentaProveedor(Cliente entity, string moneda)
         {
             var td = dalServices.GetTransactionDescriptor();
+            try
+            {
             dalServices.EliminarEstadoCuentaProveedor(td, entity.Id, entity.IdEmpresa, moneda);
             var cliAct = dalServices.GetCliente(td, entity.Id);
             //me fijo si no quedan movimientos de otras monedas, en ese caso puedo marcar llevaCuentaCorriente = false
@@ -72,7 +80,11 @@ namespace BelreVex.Cfe.Core.Services
             dalServices.UpdateCliente(td, cliAct);
             InvalidateProviderDebtLocked(td, entity.IdEmpresa, entity.Id, moneda);
             td.Transaction.Commit();
-            td.Dispose();
+            }
+            finally
+            {
+                td.Dispose();
+            }
 
             var u = GetSessionUser();
             var usuario = u == null ? "Sistema" : u.Login;
