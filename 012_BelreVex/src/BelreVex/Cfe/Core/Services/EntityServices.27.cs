@@ -110,6 +110,8 @@ namespace BelreVex.Cfe.Core.Services
 			decimal montoTotal = 0;
 			string mensaje = Strings.MensajeSaldoAFavorTitulo;
 
+			try
+			{
 			if( listaReferencias!= null)
 			foreach (var item in listaReferencias)
 			{
@@ -135,6 +137,16 @@ namespace BelreVex.Cfe.Core.Services
 				{
 					mensaje += PagarMovimientoConSaldoACuentaCliente((int)item.Item1, entity, moneda, item.Item2, comentario, td);
 				}
+			}
+			}
+			catch
+			{
+				if (commit)
+				{
+					td.Transaction.Rollback();
+					td.Dispose();
+				}
+				throw;
 			}
 
 			if (commit)
@@ -178,6 +190,10 @@ namespace BelreVex.Cfe.Core.Services
 			}
 
 
+			decimal montoTotalUtilizadoDeMovimientos;
+			string mensaje;
+			try
+			{
 			var movimientosProveedorConSaldo = dalServices.ObtenerMovimientosQueGeneraronSaldoAFavorProv(td, entity.Id, entity.IdEmpresa, moneda);
 			if (movimientosProveedorConSaldo == null || movimientosProveedorConSaldo.Count == 0)
 				throw new ApplicationException(Strings.ErrorProveedor + entity.Id.ToString() + Strings.TieneSaldo0 + 0.ToString());
@@ -206,8 +222,8 @@ namespace BelreVex.Cfe.Core.Services
 			if (montoTotalMovimientos != saldoAcuentaProveedor.Saldo)
 				throw new ApplicationException(Strings.ErrorProveedor + entity.Id.ToString() + Strings.TieneSaldo0 + montoTotalMovimientos.ToString());
 
-			decimal montoTotalUtilizadoDeMovimientos = 0;
-			string mensaje = Strings.MensajeSaldoAFavorTitulo;
+			montoTotalUtilizadoDeMovimientos = 0;
+			mensaje = Strings.MensajeSaldoAFavorTitulo;
 
 
 
@@ -355,6 +371,16 @@ namespace BelreVex.Cfe.Core.Services
 						break;
 					}
 				}
+			}
+			}
+			catch
+			{
+				if (commit)
+				{
+					td.Transaction.Rollback();
+					td.Dispose();
+				}
+				throw;
 			}
 			
 			if (commit)
