@@ -112,6 +112,8 @@ namespace BelreVex.Cfe.Core.Services
                 generatedTransaction = true;
             }
 
+            try
+            {
             // el movimiento (fecha del movimiento no fecha del registro) debe estar despues del ultimo ajuste de saldo
             DateTime? fechaUltimoCorteSaldo = this.dalServices.GetFechaBalanceInicialCliente(td, entity.IdCliente, entity.Moneda);
 
@@ -223,6 +225,16 @@ namespace BelreVex.Cfe.Core.Services
                     TipoUsuario = loggedUser?.Tipo
                 });
             }
+            }
+            catch
+            {
+                if (generatedTransaction)
+                {
+                    td.Dispose();
+                }
+
+                throw;
+            }
 
             return entity.Id;
         }
@@ -243,6 +255,8 @@ namespace BelreVex.Cfe.Core.Services
             }
 
 
+            try
+            {
             // The stored row must be read before it is overwritten, because the balance
             // adjustments below are computed from the old amounts.
             global::BelreVex.Cfe.Common.Entities.MovimientoCuentaCliente old = this.dalServices.GetMovimientoCuentaCliente(td, entity.Id);
@@ -263,6 +277,7 @@ namespace BelreVex.Cfe.Core.Services
                     -old.MontoDebe,
                     -old.MontoHaber ,
                     (DateTime)old.Fecha);
+                this.InvalidateDebtors(td, old.IdEmpresa, old.IdCliente, old.Moneda);
             }
             else
             {
@@ -327,6 +342,16 @@ namespace BelreVex.Cfe.Core.Services
             {
                 td.Transaction.Commit();
                 td.Dispose();
+            }
+            }
+            catch
+            {
+                if (generatedTransaction)
+                {
+                    td.Dispose();
+                }
+
+                throw;
             }
         }
 
