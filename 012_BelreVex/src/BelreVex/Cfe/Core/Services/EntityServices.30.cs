@@ -322,9 +322,8 @@ namespace BelreVex.Cfe.Core.Services
             {
                 List<MovimientoCuentaCliente> ret = null;
                 var saldoAnterior = dalServices.GetMovimientosPendientesDePago(td, idCliente, fecha, moneda);
-                // Starting at new DateTime(0) takes every movement up to fecha; only their credits
-                // are used below.
-                var movimientosDelDia = dalServices.GetMovimientosCliente(td, idCliente, moneda, new DateTime(0), fecha);
+                // Only the movements dated fecha are taken; only their credits are used below.
+                var movimientosDelDia = dalServices.GetMovimientosCliente(td, idCliente, moneda, fecha, fecha);
                 decimal movHaber = 0;
                 decimal movDebe = 0;
                 if (saldoAnterior != null)
