@@ -100,7 +100,7 @@ namespace BelreVex.Cfe.Core.Services
                         {
                             fechaBalanceCliente = dalServices.GetFechaBalanceInicialCliente(td, recibo.IdCliente, recibo.Moneda);
                             DateTime fechaInicial = fechaBalanceCliente.Value;
-                            List<MovimientoCuentaCliente> movimientos = dalServices.GetMovimientosCliente(td, recibo.IdCliente, recibo.Moneda, fechaInicial, recibo.Fecha);
+                            List<MovimientoCuentaCliente> movimientos = dalServices.GetMovimientosCliente(td, recibo.IdCliente, recibo.Moneda, fechaInicial, recibo.Fecha) ?? new List<MovimientoCuentaCliente>();
 
                             // When the payment is positive, sum1 totals every credit (MontoHaber)
                             // in the range, and that total is used up against the oldest pending
@@ -126,8 +126,8 @@ namespace BelreVex.Cfe.Core.Services
                             kkl = 0;
 
                             // This walks the customer's movements in the order returned and stops
-                            // only once the whole reference amount has been applied.
-                            while (movCuenta.Monto != 0)
+                            // once the whole reference amount has been applied or the movements run out.
+                            while (movCuenta.Monto != 0 && kkl < movimientos.Count)
                             {
                                 var movimientoCuentaCliente = movimientos[kkl];
                                 Tuple<bool?, decimal?> saldo = null;
@@ -300,8 +300,8 @@ namespace BelreVex.Cfe.Core.Services
             }
 
 
-            // This compares only the month numbers of the receipt date and the current date.
-            if (recibo.Fecha.Month < DateTime.Now.Month)
+            // This compares the year and month of the receipt date with those of the current date.
+            if (recibo.Fecha.Year < DateTime.Now.Year || (recibo.Fecha.Year == DateTime.Now.Year && recibo.Fecha.Month < DateTime.Now.Month))
             {
                 // The label is the receipt number, "SN" for -1, series-number for a collection, or
                 // "REC -1" when there is neither a number nor a collection.
