@@ -64,6 +64,10 @@ namespace BelreVex.Cfe.Core.Services
 
                 dalServices.DeleteMovimientoPorComprobante(td, movPorComp);
             }
+            else
+            {
+                throw new ApplicationException("El monto a cancelar supera el monto del pago a cuenta");
+            }
 
             // The document's balance is always adjusted by the negative of the cancelled amount.
             ApplySaldoToComprobante(td, comprobante, -montoCancelar, movPorComp.TipoReferenciado);
