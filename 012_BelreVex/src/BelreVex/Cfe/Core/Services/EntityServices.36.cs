@@ -50,12 +50,11 @@ namespace BelreVex.Cfe.Core.Services
                 haberIvaEnSuspenso = null,
                 haberIvaNoFacturable = null;
 
-            if (cfesDelDia != null)
+            if (cfesDelDia != null && cfesDelDia.Count > 0)
             {
                 // Verificamos que llegó un rango existente
                 var fechas = cfesDelDia.Select(x => x.FechaComprobante).ToList();
-                // An empty list makes Min throw InvalidOperationException; only a null list writes
-                // nothing.
+                // Min and Max need at least one date, so a null or empty list writes nothing.
                 var menor = fechas.Min();
                 var mayor = fechas.Max();
                 // The check is on the span between the earliest and latest date, not on the

@@ -58,10 +58,10 @@ namespace BelreVex.Cfe.Core.Services
             dataTable.Columns.Add(new DataColumn("COD_RESER_3", System.Type.GetType("System.Int32")));
             dataTable.Columns.Add(new DataColumn("GLOSA", System.Type.GetType("System.String")));
 
-            if (cfesEmitidos != null)
+            if (cfesEmitidos != null && cfesEmitidos.Count > 0)
             {
-                // Min and Max throw InvalidOperationException on an empty list. Only a null list
-                // skips straight to returning the empty table.
+                // Min and Max throw InvalidOperationException on an empty list. A null or empty
+                // list skips straight to returning the empty table.
                 List<DateTime> fechas = cfesEmitidos.Select(cfe => cfe.FechaComprobante).ToList();
                 DateTime fechaInicial = fechas.Min();
                 DateTime fechaFinal = fechas.Max();
@@ -767,7 +767,7 @@ namespace BelreVex.Cfe.Core.Services
                     }
                 }
             }
-            // A null list returns the table with columns only.
+            // A null or empty list returns the table with columns only.
             return dataTable;
         }
         #endregion
