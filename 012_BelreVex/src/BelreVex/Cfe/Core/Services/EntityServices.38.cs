@@ -390,21 +390,21 @@ namespace BelreVex.Cfe.Core.Services
                             row = ret.NewRow();
                             if (cfe.Cobranza == true)
                                 seguir = false;
-                            else if ((cfe.MontoNetoIvaTasaBasica == null || cfe.MontoNetoIvaTasaBasica == 0 || debeIva) &&
-                                     (cfe.MontoNetoIvaTasaMinima == null || cfe.MontoNetoIvaTasaMinima == 0 || debeIvaMinimo) &&
-                                     (cfe.MontoExportacionYAsimilados == null || cfe.MontoExportacionYAsimilados == 0 || debeIvaExp) &&
-                                     (cfe.MontoImpuestoPercibido == null || cfe.MontoImpuestoPercibido == 0 || debeIvaPercibido) &&
+                            else if ((cfe.MontoNetoIvaTasaBasica == null || cfe.MontoNetoIvaTasaBasica <= 0 || debeIva) &&
+                                     (cfe.MontoNetoIvaTasaMinima == null || cfe.MontoNetoIvaTasaMinima <= 0 || debeIvaMinimo) &&
+                                     (cfe.MontoExportacionYAsimilados == null || cfe.MontoExportacionYAsimilados <= 0 || debeIvaExp) &&
+                                     (cfe.MontoImpuestoPercibido == null || cfe.MontoImpuestoPercibido <= 0 || debeIvaPercibido) &&
                                      (cfe.MontoNoFacturable == null || cfe.MontoNoFacturable == 0 || debeIvaNoFacturable) &&
-                                     (cfe.MontoNoGravado == null || cfe.MontoNoGravado == 0 || debeNoGrav) &&
-                                     (cfe.MontoIvaEnSuspenso == null || cfe.MontoIvaEnSuspenso == 0 || debeIvaEnSusp))
+                                     (cfe.MontoNoGravado == null || cfe.MontoNoGravado <= 0 || debeNoGrav) &&
+                                     (cfe.MontoIvaEnSuspenso == null || cfe.MontoIvaEnSuspenso <= 0 || debeIvaEnSusp))
                                 seguir = false;
                         }
 
-                        // Adds one tax line per rate whose net amount is non-zero, debiting the
+                        // Adds one tax line per rate whose net amount is positive, debiting the
                         // tax amount under that rate's RubroIva. A basic-rate net of 1000 with a
                         // tax of 220 gives a 1000 debit above and a 220 debit here. The flags are
                         // reset so the same first-unwritten selection can be reused.
-                        if (cfe.MontoNetoIvaTasaBasica != null && cfe.MontoNetoIvaTasaBasica != 0 || cfe.MontoNetoIvaTasaMinima != null && cfe.MontoNetoIvaTasaMinima != 0)
+                        if (cfe.MontoNetoIvaTasaBasica > 0 || cfe.MontoNetoIvaTasaMinima > 0)
                         {
                             //EN CASO DE CFES CON IVA SE AGREGAN LAS LINEAS CON LOS NUEVOS RUBROS CORRESPONDIENTES.
                             seguir = true;
@@ -450,8 +450,8 @@ namespace BelreVex.Cfe.Core.Services
                                 ret.Rows.Add(row);
                                 row = ret.NewRow();
 
-                                if ((cfe.MontoNetoIvaTasaBasica == null || cfe.MontoNetoIvaTasaBasica == 0 || debeIva) &&
-                                    (cfe.MontoNetoIvaTasaMinima == null || cfe.MontoNetoIvaTasaMinima == 0 || debeIvaMinimo))
+                                if ((cfe.MontoNetoIvaTasaBasica == null || cfe.MontoNetoIvaTasaBasica <= 0 || debeIva) &&
+                                    (cfe.MontoNetoIvaTasaMinima == null || cfe.MontoNetoIvaTasaMinima <= 0 || debeIvaMinimo))
                                     seguir = false;
                             }
                         }
