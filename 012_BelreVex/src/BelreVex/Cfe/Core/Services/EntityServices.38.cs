@@ -310,20 +310,18 @@ namespace BelreVex.Cfe.Core.Services
                                 // account. On collection documents rubroDeGasto is never set, so
                                 // such a template always fails here.
                                 if (rubroDeGasto == null) throw new ApplicationException(@"No se encuentra especificado el rubro de gasto de recepción por defecto.");
-                                // This cache stores the resolved code with the category default
-                                // already applied. A later hit for the same supplier therefore
-                                // reuses the default of the category that first filled it, not the
-                                // current one.
+                                // This cache stores the supplier's own code, which may be null;
+                                // the current category's default is applied when it is read.
                                 if (!clientesRubroGastoXRUT.ContainsKey(tipoDocumentoRut + cfe.RucEmisor))
                                 {
                                     filter.NroDocumento = cfe.RucEmisor;
                                     var clientes = Cliente.BuscarClientes(filter, false, false);
                                     proveedor = clientes?.First();
                                     rubro = rubro.Replace("~PROVEEDOR:GASTO", proveedor?.CodigoGasto ?? rubroDeGasto);
-                                    clientesRubroGastoXRUT.Add(tipoDocumentoRut + cfe.RucEmisor, proveedor?.CodigoGasto ?? rubroDeGasto);
+                                    clientesRubroGastoXRUT.Add(tipoDocumentoRut + cfe.RucEmisor, proveedor?.CodigoGasto);
                                 }
                                 else
-                                    rubro = rubro.Replace("~PROVEEDOR:GASTO", clientesRubroGastoXRUT[tipoDocumentoRut + cfe.RucEmisor]);
+                                    rubro = rubro.Replace("~PROVEEDOR:GASTO", clientesRubroGastoXRUT[tipoDocumentoRut + cfe.RucEmisor] ?? rubroDeGasto);
                             }
                             row[ExportacionMemoryCompras.COLUMN_RUBRO] = rubro;
 
@@ -407,6 +405,10 @@ namespace BelreVex.Cfe.Core.Services
                         if (cfe.MontoNetoIvaTasaBasica > 0 || cfe.MontoNetoIvaTasaMinima > 0)
                         {
                             //EN CASO DE CFES CON IVA SE AGREGAN LAS LINEAS CON LOS NUEVOS RUBROS CORRESPONDIENTES.
+                            if (debeTasaBasica == null && cfe.MontoNetoIvaTasaBasica > 0)
+                                debeTasaBasica = exportacion.Debe.Find(x => x.IndFact == 3) ?? throw new ApplicationException(@"El exportable de contabilidad no tiene configurado el Debe para la Tasa Basica.");
+                            if (debeTasaMinima == null && cfe.MontoNetoIvaTasaMinima > 0)
+                                debeTasaMinima = exportacion.Debe.Find(x => x.IndFact == 2) ?? throw new ApplicationException(@"El exportable de contabilidad no tiene configurado el Debe para la Tasa Minima.");
                             seguir = true;
                             debeIva = false;
                             debeIvaMinimo = false;

@@ -35,9 +35,10 @@ namespace BelreVex.Cfe.Core.Services
 					throw new ApplicationException("CFE Recibidos contiene CFEs con más de 32 días de diferencia entre si.");
 
 				// Each cache is keyed by document type plus RUC, one per purpose, because each
-				// stores a different code. The gasto cache stores the value after the fallback is
-				// applied. The proveedor cache stores the raw CodigoProveedor, which may be null,
-				// and applies the default when it is read.
+				// stores a different code. The gasto cache stores the raw CodigoGasto, with the fallback
+				// applied only when it is read, because the fallback depends on the category. The
+				// proveedor cache stores the raw CodigoProveedor, which may be null, and applies
+				// the default when it is read.
 				Dictionary<string, string> cachePorRucEnGasto = new Dictionary<string, string>();
 				Dictionary<string, string> cachePorRucEnProveedor = new Dictionary<string, string>();
 				Dictionary<string, string> cachePorRucEnRetenciones = new Dictionary<string, string>();
@@ -269,10 +270,10 @@ namespace BelreVex.Cfe.Core.Services
 									cliFilt.NroDocumento = cfe.RucEmisor;
 									cliente = Cliente.BuscarClientes(cliFilt, false, false)?.First();
 									unidad = unidad.Replace(@"__RUBRO_PROVEEDOR", cliente?.CodigoGasto ?? rubroDeGasto);
-									cachePorRucEnGasto.Add(((int)TiposDeDocumentoCliente.RucNacional).ToString() + cfe.RucEmisor, cliente?.CodigoGasto ?? rubroDeGasto);
+									cachePorRucEnGasto.Add(((int)TiposDeDocumentoCliente.RucNacional).ToString() + cfe.RucEmisor, cliente?.CodigoGasto);
 								}
 								else
-									unidad = unidad.Replace(@"__RUBRO_PROVEEDOR", cachePorRucEnGasto[((int)TiposDeDocumentoCliente.RucNacional).ToString() + cfe.RucEmisor]); //Unidad
+									unidad = unidad.Replace(@"__RUBRO_PROVEEDOR", cachePorRucEnGasto[((int)TiposDeDocumentoCliente.RucNacional).ToString() + cfe.RucEmisor] ?? rubroDeGasto); //Unidad
 							}
 
 							// The debe account is followed by an empty column. Haber lines instead
@@ -347,22 +348,26 @@ namespace BelreVex.Cfe.Core.Services
 							if (cfe.Cobranza ?? false)
 								mostrarLineaDebe = false;
 							else if ((
-										cfe.MontoNetoIvaTasaBasica == null || cfe.MontoNetoIvaTasaBasica == decimal.Zero || tasaBasicaYaExportada) &&
-										(cfe.MontoNetoIvaTasaMinima == null || cfe.MontoNetoIvaTasaMinima == decimal.Zero || tasaMinimaYaExportada) &&
-										(cfe.MontoExportacionYAsimilados == null || cfe.MontoExportacionYAsimilados == decimal.Zero || expoAsimiladosYaExportado) &&
-										(cfe.MontoImpuestoPercibido == null || cfe.MontoImpuestoPercibido == decimal.Zero || percepcionIvaYaExportado) &&
+										cfe.MontoNetoIvaTasaBasica == null || cfe.MontoNetoIvaTasaBasica <= decimal.Zero || tasaBasicaYaExportada) &&
+										(cfe.MontoNetoIvaTasaMinima == null || cfe.MontoNetoIvaTasaMinima <= decimal.Zero || tasaMinimaYaExportada) &&
+										(cfe.MontoExportacionYAsimilados == null || cfe.MontoExportacionYAsimilados <= decimal.Zero || expoAsimiladosYaExportado) &&
+										(cfe.MontoImpuestoPercibido == null || cfe.MontoImpuestoPercibido <= decimal.Zero || percepcionIvaYaExportado) &&
 										(cfe.MontoNoFacturable == null || cfe.MontoNoFacturable == decimal.Zero || noFacturableYaExportado) &&
-										(cfe.MontoNoGravado == null || cfe.MontoNoGravado == decimal.Zero || noGravadoYaExportado) &&
-										(cfe.MontoIvaEnSuspenso == null || cfe.MontoIvaEnSuspenso == decimal.Zero || ivaEnSuspensoYaExportado)
+										(cfe.MontoNoGravado == null || cfe.MontoNoGravado <= decimal.Zero || noGravadoYaExportado) &&
+										(cfe.MontoIvaEnSuspenso == null || cfe.MontoIvaEnSuspenso <= decimal.Zero || ivaEnSuspensoYaExportado)
 										)
 								mostrarLineaDebe = false;
 						}
 
 						// Writes the VAT lines for basic and minimum rates with RubroIva. It uses
-						// debeCompBasica and debeCompMinima as found by the first loop. The flags
+						// debeCompBasica and debeCompMinima, looking them up if not found yet. The flags
 						// are reset so they can track the VAT lines.
-						if (cfe.MontoNetoIvaTasaBasica != null && cfe.MontoNetoIvaTasaBasica != decimal.Zero || cfe.MontoNetoIvaTasaMinima != null && cfe.MontoNetoIvaTasaMinima != decimal.Zero)
+						if (cfe.MontoNetoIvaTasaBasica > decimal.Zero || cfe.MontoNetoIvaTasaMinima > decimal.Zero)
 						{
+							if (debeCompBasica == null && cfe.MontoNetoIvaTasaBasica > 0)
+								debeCompBasica = memoryExport.Debe.Find(deb => deb.IndFact == -1) ?? throw new ApplicationException("No se reconoce el código de rubro de debe para CFE de Venta con alícuota básica.");
+							if (debeCompMinima == null && cfe.MontoNetoIvaTasaMinima > 0)
+								debeCompMinima = memoryExport.Debe.Find(deb => deb.IndFact == -2) ?? throw new ApplicationException("No se reconoce el código de rubro para CFE de Venta con alícuota mínima.");
 							mostrarLineaDebe = true;
 							tasaBasicaYaExportada = false;
 							tasaMinimaYaExportada = false;
@@ -411,8 +416,8 @@ namespace BelreVex.Cfe.Core.Services
 
 								swFile.Write(System.Environment.NewLine);
 
-								if ((cfe.MontoNetoIvaTasaBasica == null || cfe.MontoNetoIvaTasaBasica == decimal.Zero || tasaBasicaYaExportada) &&
-									(cfe.MontoNetoIvaTasaMinima == null || cfe.MontoNetoIvaTasaMinima == decimal.Zero || tasaMinimaYaExportada))
+								if ((cfe.MontoNetoIvaTasaBasica == null || cfe.MontoNetoIvaTasaBasica <= decimal.Zero || tasaBasicaYaExportada) &&
+									(cfe.MontoNetoIvaTasaMinima == null || cfe.MontoNetoIvaTasaMinima <= decimal.Zero || tasaMinimaYaExportada))
 									mostrarLineaDebe = false;
 							}
 						}
