@@ -170,7 +170,7 @@ namespace BelreVex.Cfe.Core.Services
             if (empresaAnt.EsLiteralENuevo != empresaNueva.EsLiteralENuevo)
                 observaciones += "Literal E se modificó de \"" + SistemaLiteralEAString(empresaAnt.EsLiteralENuevo) + "\" a \"" + SistemaLiteralEAString(empresaNueva.EsLiteralENuevo) + "\"; ";
             if (empresaAnt.HabilitarPosAdmin != empresaNueva.HabilitarPosAdmin)
-                observaciones += (empresaNueva.HabilitarPosAdmin ? "Se habilitó el Punto de Venta y se habilitó el acceso Administrador a la consola de gestión de puntos de venta" : "Se habilitó el Punto de venta");
+                observaciones += (empresaNueva.HabilitarPosAdmin ? "Se habilitó el Punto de Venta y se habilitó el acceso Administrador a la consola de gestión de puntos de venta" : "Se deshabilitó el acceso Administrador a la consola de gestión de puntos de venta");
             // The message depends only on the new value.
             if (empresaAnt.HabilitarPos != empresaNueva.HabilitarPos)
                 observaciones += (empresaNueva.HabilitarPos ? "Se habilitó el Punto de Venta" : "Se deshabilitó el Punto de Venta");
