@@ -32,9 +32,9 @@ namespace BelreVex.Cfe.Core.Services
       object objLock =
         lockManager.ObtenerAccesoExclusivoDeuda(idEmpresa.ToString() + "__" + TablaCuentasIdProveedores.TABLE_NAME);
 
+      bool isNew = false;
       try
       {
-        bool isNew = false;
         if (td == null)
         {
           isNew = true;
@@ -71,6 +71,12 @@ namespace BelreVex.Cfe.Core.Services
           td.Dispose();
         }
       }
+      catch
+      {
+        if (isNew && td != null)
+          td.Dispose();
+        throw;
+      }
       finally
       {
         // The lock is released in finally so that a failing DAL call does not leave the company's
@@ -90,9 +96,9 @@ namespace BelreVex.Cfe.Core.Services
 
       object objLock = lockManager.ObtenerAccesoExclusivoDeuda(idEmpresa.ToString());
 
+      bool isNew = false;
       try
       {
-        bool isNew = false;
         if (td == null)
         {
           isNew = true;
@@ -124,6 +130,12 @@ namespace BelreVex.Cfe.Core.Services
           td.Transaction.Commit();
           td.Dispose();
         }
+      }
+      catch
+      {
+        if (isNew && td != null)
+          td.Dispose();
+        throw;
       }
       finally
       {
