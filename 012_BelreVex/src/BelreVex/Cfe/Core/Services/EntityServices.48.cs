@@ -47,9 +47,10 @@ namespace BelreVex.Cfe.Core.Services
                     // two null users compare equal, so rows without a user form their own group.
                     if (userNumeracionReportEntity.Usuario != DGIPrevious)
                     {
-                        // The run that just ended is appended before the lookup below, so that
-                        // lookup can find it.
-                        newReporteList.Add(userReport);
+                        // The run that just ended is appended, unless already listed, before the
+                        // lookup below, so that lookup can find it.
+                        if (newReporteList.Where(r => r.Key == userReport.Key).Count() == 0)
+                            newReporteList.Add(userReport);
                         // If an entry already exists for this user, its lists are reused, so every
                         // run of the same user fills the same lists.
                         if (newReporteList.Where(r => r.Key == userNumeracionReportEntity.Usuario).Count() > 0)
@@ -78,8 +79,10 @@ namespace BelreVex.Cfe.Core.Services
                         userReport.Value.Item1.Add(userNumeracionReportEntity);
                     }
                 }
-                // The last run is not followed by a user change, so it is appended here.
-                newReporteList.Add(userReport);
+                // The last run is not followed by a user change, so it is appended here unless
+                // already listed.
+                if (newReporteList.Where(r => r.Key == userReport.Key).Count() == 0)
+                    newReporteList.Add(userReport);
             }
 
             if (ultimoEmitido != null)
