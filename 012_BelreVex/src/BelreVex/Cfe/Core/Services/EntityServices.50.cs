@@ -528,13 +528,14 @@ namespace BelreVex.Cfe.Core.Services
             var ultimoNroExportado = cantidadExportada == 26 ? cfesRecibidos.Last().CAE.Numero : 0;
             // This must run before NroRangoDisponibleBTree is built. It rewrites NroFinal, and the
             // finished branch below reads that value.
+            var nroFinalSolicitado = exportacion.NroFinal;
             CerrarExportacion(exportacion, cfesRecibidos, ultimoNroExportado);
 
             const int rangoDisponible = 500;
             // This is a two-element list [start, end] spanning 500 numbers. When the range
             // finished with NroFinal 100, it is [101, 600]. When the batch was cut at CAE 26, it
             // is [27, 526].
-            exportacion.NroRangoDisponibleBTree = new List<int> { (int)(ultimoNroExportado == 0 ? exportacion.NroFinal + 1 : cfesRecibidos.Last().CAE.Numero + 1), (int)(ultimoNroExportado == 0 ? exportacion.NroFinal + rangoDisponible : cfesRecibidos.Last().CAE.Numero + rangoDisponible) };
+            exportacion.NroRangoDisponibleBTree = new List<int> { (int)(ultimoNroExportado == 0 ? (exportacion.NroFinal ?? nroFinalSolicitado) + 1 : cfesRecibidos.Last().CAE.Numero + 1), (int)(ultimoNroExportado == 0 ? (exportacion.NroFinal ?? nroFinalSolicitado) + rangoDisponible : cfesRecibidos.Last().CAE.Numero + rangoDisponible) };
             exportacion.NroComprobantes = cantidadExportada;
 
             return exportacion;
@@ -627,10 +628,11 @@ namespace BelreVex.Cfe.Core.Services
             // the last CAE number is kept, otherwise 0.
             var ultimoNroExportado = cantidadExportada == 26 ? cfesEmitidos.Last().CAE.Numero : 0;
             // This must run before the available range is built, because it rewrites NroFinal.
+            var nroFinalSolicitado = exportacion.NroFinal;
             CerrarExportacion(exportacion, cfesEmitidos, ultimoNroExportado);
 
             const int rangoDisponible = 500;
-            exportacion.NroRangoDisponibleBTree = new List<int> { (int)(ultimoNroExportado == 0 ? exportacion.NroFinal + 1 : cfesEmitidos.Last().CAE.Numero + 1), (int)(ultimoNroExportado == 0 ? exportacion.NroFinal + rangoDisponible : cfesEmitidos.Last().CAE.Numero + rangoDisponible) };
+            exportacion.NroRangoDisponibleBTree = new List<int> { (int)(ultimoNroExportado == 0 ? (exportacion.NroFinal ?? nroFinalSolicitado) + 1 : cfesEmitidos.Last().CAE.Numero + 1), (int)(ultimoNroExportado == 0 ? (exportacion.NroFinal ?? nroFinalSolicitado) + rangoDisponible : cfesEmitidos.Last().CAE.Numero + rangoDisponible) };
             exportacion.NroComprobantes = cantidadExportada;
 
             return exportacion;
