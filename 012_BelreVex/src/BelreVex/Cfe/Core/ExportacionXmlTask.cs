@@ -917,6 +917,7 @@ namespace BelreVex.Cfe.Core
                         // exists is ignored.
                         serverUri = new Uri(serverUri, confExport.FtpFolder);
                         request = System.Net.WebRequest.Create(serverUri) as System.Net.FtpWebRequest;
+                        ((System.Net.FtpWebRequest)request).EnableSsl = ssl;
                         request.Method = System.Net.WebRequestMethods.Ftp.MakeDirectory;
                         request.Credentials = new System.Net.NetworkCredential(confExport.FtpUser, decryptedPass);
 

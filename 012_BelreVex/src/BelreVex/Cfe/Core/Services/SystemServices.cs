@@ -2010,6 +2010,7 @@ namespace BelreVex.Cfe.Core.Services
                     FtpWebResponse response = (FtpWebResponse)request.GetResponse();
 
                     request = (FtpWebRequest)WebRequest.Create(uri);
+                    request.EnableSsl = usarSsl;
                     request.Method = StringTable.Get(203453);
                     request.Credentials = new NetworkCredential(configuracionExportacionXml.FtpUser, password);
                     response = (FtpWebResponse)request.GetResponse();
