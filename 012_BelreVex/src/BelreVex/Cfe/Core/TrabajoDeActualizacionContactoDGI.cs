@@ -220,6 +220,7 @@ namespace BelreVex.Cfe.Core
 					finally
 					{
 						certificateManager.ReleaseCertificateHolder(firmadorEnCertificadoAEmplear);
+						firmadorEnCertificadoAEmplear = null;
 					}
 				}
 
