@@ -515,8 +515,6 @@ namespace BelreVex.Cfe.Core
                 case EtapaExportacionEmpresaSecundaria.EliminacionEmiAjustesPorRedondeo://sin dependencias
                 case EtapaExportacionEmpresaSecundaria.EliminacionSobreEmitidos:
                     int deleted = DeleteTableTop(proceso, nombreTabla, true, nombreTabla);
-                    if (deleted < TopDelete)
-                        proceso.EtapaProcesoSecundaria += 1;
 
                     return deleted;
 
@@ -526,8 +524,6 @@ namespace BelreVex.Cfe.Core
                     // and DetalleComprobanteXDgiEx. This stage must run before
                     // EliminacionDetalleDgiCabezales.
                     int deletedAhora = DeleteTableTop(proceso, nombreTabla, true, nombreTabla, $"{nombreTabla}Ex", EliminarPorId: "IdComprobante");
-                    if (deletedAhora < TopDelete)
-                        proceso.EtapaProcesoSecundaria += 1;
 
                     return deletedAhora;
 
@@ -557,8 +553,6 @@ namespace BelreVex.Cfe.Core
                     // Proveedor stages delete by Id and advance the primary stage, not the
                     // secondary one.
                     int eliminado = DeleteTableTop(proceso, nombreTabla, false, EliminarPorId: "Id");
-                    if (eliminado < TopDelete)
-                        proceso.EtapaProceso += 1;
 
                     return eliminado;
 
