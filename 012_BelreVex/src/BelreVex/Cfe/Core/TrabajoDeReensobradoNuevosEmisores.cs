@@ -50,6 +50,7 @@ namespace BelreVex.Cfe.Core
                 List<EmisorReceptor> novedades = EmisorReceptor.ObteneNovedades();
 
                 ControladorDeEjecucionTrabajoPlanificable ctrlEjecucionPlanificable = new ControladorDeEjecucionTrabajoPlanificable(context, this);
+                bool detenerProceso = false;
 
                 #region Ensobrado de nuevos emisores.
 
@@ -238,13 +239,19 @@ namespace BelreVex.Cfe.Core
 
                                     //Administrador procesos.
                                     if (!ctrlEjecucionPlanificable.ContinuarProcesoActualizacion())
+                                    {
+                                        detenerProceso = true;
                                         break;
+                                    }
                                 }                            
 
                                 // Also checked after the descriptor is disposed, so each batch
                                 // consults the controller twice.
                                 if (!ctrlEjecucionPlanificable.ContinuarProcesoActualizacion())
+                                {
+                                    detenerProceso = true;
                                     break;
+                                }
 
                             } while (true);
 
@@ -266,7 +273,13 @@ namespace BelreVex.Cfe.Core
                                 currentEmpresaRazonSocial = currentEmpresa.RazonSocial;
                             }
 
+                            if (detenerProceso)
+                                break;
+
                         } // Fin foreach por cada empresa
+
+                        if (detenerProceso)
+                            break;
 
                         #region Finalizacion.
 
