@@ -99,9 +99,12 @@ namespace BelreVex.Cfe.Core
 
         private static ServiciosWebVariosCfeClient CrearServicioSoap(Parametros p)
         {
-            // The binding keeps its defaults, including a 65,536-byte received-message limit. A
-            // larger response throws and is logged by Execute's catch.
+            // The binding lifts its received-message, buffer and array limits so that the
+            // compressed emitters file can be received whole.
             BasicHttpBinding binding = new BasicHttpBinding();            
+            binding.MaxReceivedMessageSize = int.MaxValue;
+            binding.MaxBufferSize = int.MaxValue;
+            binding.ReaderQuotas.MaxArrayLength = int.MaxValue;
             EndpointAddress endpoint = new EndpointAddress(p.UrlServiciosVariosWebEnLaNube);
 
             return new ServiciosWebVariosCfeClient(binding, endpoint);
