@@ -59,10 +59,10 @@ namespace BelreVex.Cfe.Core
                             var ipBloqueadas = administradorCache.GetRequestParameters();
                             if (ipBloqueadas is null)
                                 ipBloqueadas = new Dictionary<string, RequestParameters>();
-                            // The first stored request is kept, and its FechaCreacion sets when
-                            // the block ends.
-                            if (!ipBloqueadas.ContainsKey(request.Ip))
-                                ipBloqueadas.Add(request.Ip, request);
+                            // The stored request is kept until its block ends, and its FechaCreacion
+                            // sets when the block ends.
+                            if (!ipBloqueadas.ContainsKey(request.Ip) || ipBloqueadas[request.Ip].FechaCreacion.AddSeconds(this.SegundosBloqueo) <= ahora)
+                                ipBloqueadas[request.Ip] = request;
                             administradorCache.SetRequestParameters(ipBloqueadas, this.SegundosBloqueo);
                         }
                     }
