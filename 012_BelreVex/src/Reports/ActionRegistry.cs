@@ -485,7 +485,18 @@ namespace Reports
         /// </summary>
         private void CargarAccionesEmpresa(int idEmpresa, LogUnit lu)
         {
-            if (!_accionesEmpresa.ContainsKey(idEmpresa))
+            bool cargada;
+            _locker.AcquireReaderLock(Timeout.Infinite);
+            try
+            {
+                cargada = _accionesEmpresa.ContainsKey(idEmpresa);
+            }
+            finally
+            {
+                _locker.ReleaseReaderLock();
+            }
+
+            if (!cargada)
             {
                 if (lu != null)
                     LogUtils.AddToLu(lu, "Carga de acciones de la empresa a causa de desencadenador");
