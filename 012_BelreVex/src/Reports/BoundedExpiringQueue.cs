@@ -190,12 +190,15 @@ internal class BoundedExpiringQueue
 
     public bool Contains(String rut, ComponenteEstadoSituacionEmpresa componente)
     {
-        for (LinkedListNode<QueueEntry> node = entries.First; node != null; node = node.Next)
+        lock (entries)
         {
-            if (node.Value.Item.Empresa.Rut == rut && node.Value.Item.Componente == componente)
-                return true;
+            for (LinkedListNode<QueueEntry> node = entries.First; node != null; node = node.Next)
+            {
+                if (node.Value.Item.Empresa.Rut == rut && node.Value.Item.Componente == componente)
+                    return true;
+            }
+            return false;
         }
-        return false;
     }
 }
 }
