@@ -341,9 +341,9 @@ namespace Reports
                         else
                             origen = origen.Next;
                         // Walk forward: nodes ending before hasta are wholly used and are removed.
-                        // The first node reaching hasta is made to start at hasta + 1 and is
-                        // removed if that empties it. With 1..10, 20..30 and 40..50, used 5..45
-                        // leaves 1..4 and 46..50.
+                        // The first node reaching hasta, when it overlaps the interval, is made to
+                        // start at hasta + 1 and is removed if that empties it. With 1..10, 20..30
+                        // and 40..50, used 5..45 leaves 1..4 and 46..50.
                         while(origen != null)
                         {
                             if (origen.Value.ToNumber < hasta)
@@ -355,7 +355,8 @@ namespace Reports
                             }
                             else
                             {
-                                origen.Value.FromNumber = hasta + 1;
+                                if (origen.Value.FromNumber <= hasta)
+                                    origen.Value.FromNumber = hasta + 1;
                                 if (origen.Value.FromNumber > origen.Value.ToNumber)
                                     fichaCaeOrigen.Ranges.Remove(origen);
                                 break;
@@ -384,8 +385,8 @@ namespace Reports
 
 
                         // Walk backward: nodes starting after desde are wholly used and are
-                        // removed. The first node starting at or before desde is set to end at
-                        // desde - 1, and is removed if that empties it.
+                        // removed. The first node starting at or before desde, when it overlaps the
+                        // interval, is set to end at desde - 1, and is removed if that empties it.
                         while (origen != null)
                         {
                             if (origen.Value.FromNumber > desde)
@@ -397,7 +398,8 @@ namespace Reports
                             }
                             else
                             {
-                                origen.Value.ToNumber = desde - 1;
+                                if (origen.Value.ToNumber >= desde)
+                                    origen.Value.ToNumber = desde - 1;
                                 if (origen.Value.ToNumber < origen.Value.FromNumber)
                                     fichaCaeOrigen.Ranges.Remove(origen);
                                 break;
@@ -823,7 +825,7 @@ namespace Reports
                         // overwritten below.
                         if (posActual.Value.Hasta > nuevoSubrangoAnulada.Hasta)
                         {
-                            segundo = new SubRangoCae() { Desde = nuevoSubrangoAnulada.Hasta + 1, Hasta = posActual.Value.Hasta, Reporte = posActual.Value.Reporte, Estado = posActual.Value.Estado };
+                            segundo = new SubRangoCae() { Desde = Math.Max(nuevoSubrangoAnulada.Hasta + 1, posActual.Value.Desde), Hasta = posActual.Value.Hasta, Reporte = posActual.Value.Reporte, Estado = posActual.Value.Estado };
                         }
 
                         // The found subrange keeps only the part before the voided start. If it
