@@ -78,9 +78,9 @@ namespace Reports
                 case "321":
                     return "Liquidación de productos propios";
                 case "322":
-                    return "Nota de crédito de factura de compra de recibo oficial";
+                    return "Nota de crédito de liquidación de productos propios";
                 case "323":
-                    return "Nota de débito de factura de compra de recibo oficial";
+                    return "Nota de débito de liquidación de productos propios";
                 case "341":
                     return "Liquidación de ciclo ganadero";
                 case "342":
