@@ -27,7 +27,7 @@ namespace Reports
 				table.HorizontalAlignment = Element.ALIGN_LEFT;
 				// These columns total 510 points, about 86% of the A4 width.
 				table.SetWidthPercentage(new float[]{120,50,120,50,120,50}, PageSize.A4);
-				table.AddCell(new PdfPCell(new Phrase("TOTALES", CellFont))
+				table.AddCell(new PdfPCell(new Phrase("IVA BASICO:", CellFont))
 					{ Border = Rectangle.NO_BORDER });
 				table.AddCell(new PdfPCell(new Phrase(dynamicReporte.Resumen.MontoIvaBasico ?? "", CellFont))
 					{ Border = Rectangle.NO_BORDER });
