@@ -127,7 +127,7 @@ namespace Reports
                 {
                     var db = _redis.GetDatabase();
                     result = _redis.GetHashValue<List<DateTime>>(db, _countersPeriodsHashKey, key);
-                    if (result != null && result[result.Count - 1].AddSeconds(seconds) > DateTime.Now)
+                    if (result != null && result[result.Count - 1].AddSeconds(seconds) < DateTime.Now)
                     {
                         result = null;
                         var deleted = db.HashDelete(_countersPeriodsHashKey, key);
