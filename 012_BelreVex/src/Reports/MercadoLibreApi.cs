@@ -302,8 +302,8 @@ namespace Reports
 		  string request = StringTable.Get(415988) + trackingNumber + StringTable.Get(416001);
 		  var response = await meliApiService.GetAsync(request);
 
-		  // The success body is read and discarded. A 404 ends without logging or throwing, and
-		  // any other status throws with the response body.
+		  // The success body is read and discarded. A 404 ends without logging, and any other
+		  // status logs the response body.
 		  if (response.IsSuccessStatusCode)
 		  {
 
@@ -312,7 +312,8 @@ namespace Reports
 		  }
 		  else if (response.StatusCode != System.Net.HttpStatusCode.NotFound)
 		  {
-			 throw new Exception(response.Content.ReadAsStringAsync().Result);
+			 string responseContent = await response.Content.ReadAsStringAsync();
+			 LogRequest(logger, StringTable.Get(142756), request, "", response.StatusCode, responseContent);
 		  }
 
 
