@@ -391,10 +391,9 @@ namespace BelreVex.Cfe.Core
                 {
                     Logger.Error(StringTable.Get(80027) + proceso.Nombre + StringTable.Get(16045), ex);
                 }
-                // Only a timeout (Number -2) returns false, which stops the loop and leaves the
-                // process without an end date. Any other SQL error returns true, so the caller
-                // stamps the process as finished like a success.
-                return ex.Number != -2;
+                // Any SQL error returns false, which stops the loop and leaves the process
+                // without an end date, so a later firing runs it again.
+                return false;
             }
             finally
             {
