@@ -149,7 +149,7 @@ namespace Reports
                 // expiry can't be updated.
                 try
                 {
-                    using (var transaction = _DalServices.GetTransactionDescriptor(IsolationLevel.ReadCommitted))
+                    using (var transaction = GetDalServices().GetTransactionDescriptor(IsolationLevel.ReadCommitted))
                     {
                         GetDalServices().ActualizarExpiracionRegistroSesion(transaction, llaveSesion, now.Add(TimeSpan.FromDays(10)), _Settings.IdentificadorInstalacion);
                         transaction.Transaction.Commit();
@@ -228,7 +228,7 @@ namespace Reports
         {
             try
             {
-                using (var transaction = _DalServices.GetTransactionDescriptor(IsolationLevel.ReadCommitted))
+                using (var transaction = GetDalServices().GetTransactionDescriptor(IsolationLevel.ReadCommitted))
                 {
                     GetDalServices().DescartarRegistroSesion(transaction, llaveSesion, DateTime.Now, _Settings.IdentificadorInstalacion);
                     transaction.Transaction.Commit();
@@ -250,7 +250,8 @@ namespace Reports
             if (session != null)
             {
                 Logger.Info($"La sesión removida {arguments.CacheItem.Key} para el usuario ({session.Usuario.Login}), fue removida por {arguments.RemovedReason} desde {session.UltimoRefresh}.");
-                EliminarRegistroSesion(arguments.CacheItem.Key);
+                if (arguments.RemovedReason != CacheEntryRemovedReason.Removed)
+                    EliminarRegistroSesion(arguments.CacheItem.Key);
             }
         }
 
