@@ -208,14 +208,14 @@ namespace Reports
 
         public override void WriteMessage(Message message, Stream stream)
         {
-            // Logging
-            if (_logger != null && _logger.IsDebugEnabled())
-                LogMessage(stream);
-
             XmlWriter writer = XmlDictionaryWriter.CreateTextWriter(stream, _writeEncoding, false);
             message.WriteMessage(writer);
             writer.Flush();
             writer.Close();
+
+            // Logging
+            if (_logger != null && _logger.IsDebugEnabled() && stream.CanSeek && stream.CanRead)
+                LogMessage(stream);
         }
 
         #endregion
