@@ -542,7 +542,7 @@ namespace Reports
                     {
 
                         LogUtils.AddToLu(log2, @"Se encuentra deshabilitado el calculo del reporte de estado.");
-                        return;
+                        continue;
                     }
 
                     var cache = HybridCache.GetInstance();
@@ -867,7 +867,7 @@ namespace Reports
                     if (parametrosManager.CalculoReporteEstadoDeshabilitado())
                     {
                         LogUtils.AddToLu(log2, @"Se encuentra deshabilitado el calculo del reporte de estado.");
-                        return;
+                        continue;
                     }
 
                     var cache = HybridCache.GetInstance();
