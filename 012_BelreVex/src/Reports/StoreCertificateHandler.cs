@@ -102,7 +102,7 @@ namespace Reports
         logger.Debug(string.Format("UcfeTimbrado_DcRequestCertificateNotificationHandler.ParseSubjectDN(subject_dn={0},...) retorna.", subject_dn));
 
         return new StoreCertificateHandler(subject_dn, wincert_L,
-                                                ucfeCryptOffice_CryptoProviderName_L, ucfeCryptOffice_CryptoKeyContainerName_L);
+                                                ucfeCryptOffice_CryptoKeyContainerName_L, ucfeCryptOffice_CryptoProviderName_L);
       }
       else if (collection.Count > 1)
         throw new Trx.Exceptions.ConfigurationException(string.Format("Error, se encuentra más de un certificado con {0} = '{1}'.", keyid_parts[0], keyid_parts[1]));
