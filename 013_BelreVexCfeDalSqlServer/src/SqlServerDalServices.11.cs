@@ -69,7 +69,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             // treat both as no legend.
             if (string.IsNullOrEmpty(res))
                 return null;
-            return res.Substring(0, res.Length - 1);
+            return res;
         }
 
         /// <summary>
