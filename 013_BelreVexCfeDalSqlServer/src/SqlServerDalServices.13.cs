@@ -266,7 +266,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             else if (cfeReceived.Anulado)
                 cfeReceived.DescripcionMontoPendiente = "Anulado";
             else
-                cfeReceived.DescripcionMontoPendiente = "Anulado";
+                cfeReceived.DescripcionMontoPendiente = null;
 
             // A credit note counts as having related movements when either the documents it
             // credits or the movements tied to it are non-null. Both lookups return null rather
