@@ -15,6 +15,7 @@ namespace BelreVex.Cfe.Dal.SqlServer {
             columns = columns.Replace("c.ClaveTestENotix", "''");
             SqlTransactionDescriptor std = this.ToSqlTransactionDescriptor(td);
             using (SqlCommand cmd = std.SqlConnection.CreateCommand()) {
+                cmd.Transaction = std.SqlTransaction;
                 // The filter is told apart by its string form, not by its type, so each case label
                 // must match exactly what ToString returns for that filter class; a filter that
                 // matches no case leaves the command without a procedure name before LoadDataTable

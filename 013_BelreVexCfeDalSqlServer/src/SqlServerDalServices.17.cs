@@ -23,6 +23,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
             using (SqlCommand cmd = sqltd.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = sqltd.SqlTransaction;
                 FillNumberParameters(cmd, filter, columns);
                 // Parameters must be filled before running, because the row count is read from the
                 // output parameter added during the fill step.
@@ -97,6 +98,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
             using (SqlCommand cmd = sqltd.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = sqltd.SqlTransaction;
                 FillFechaComprobanteParameters(cmd, filter, columns);
                 ExecuteTextExport(cmd, separator, out totalRows, writer);
             }
@@ -198,6 +200,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             var sqltd = ToSqlTransactionDescriptor(td);
             using (SqlCommand cmd = sqltd.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = sqltd.SqlTransaction;
                 FillFechaAltaParameters(cmd, filter, columns);
                 ExecuteTextExport(cmd, separator, out totalRows, writer);
             }

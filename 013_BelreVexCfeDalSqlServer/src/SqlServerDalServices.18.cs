@@ -21,6 +21,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
       SqlTransactionDescriptor ctd = ToSqlTransactionDescriptor(td);
       using (SqlCommand command = ctd.SqlConnection.CreateCommand())
       {
+        command.Transaction = ctd.SqlTransaction;
         command.CommandType = CommandType.StoredProcedure;
         command.CommandText = "cfe_SobreRecibidoGetWithFilterByDateFirst";
         totalRows = 0;
@@ -112,6 +113,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
       SqlTransactionDescriptor ctd = ToSqlTransactionDescriptor(td);
       using (SqlCommand command = ctd.SqlConnection.CreateCommand())
       {
+        command.Transaction = ctd.SqlTransaction;
         command.CommandType = CommandType.StoredProcedure;
         command.CommandText = "cfe_SobreRecibidoGetWithFilterByEstadoFirst";
         totalRows = 0;
@@ -186,6 +188,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
       SqlTransactionDescriptor ctd = ToSqlTransactionDescriptor(td);
       using (SqlCommand command = ctd.SqlConnection.CreateCommand())
       {
+        command.Transaction = ctd.SqlTransaction;
         command.CommandType = CommandType.StoredProcedure;
         command.CommandText = "cfe_SobreRecibidoGetWithFilterByRutEmisorFirst";
         totalRows = 0;
@@ -337,6 +340,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
       SqlTransactionDescriptor ctd = ToSqlTransactionDescriptor(td);
       using (SqlCommand command = ctd.SqlConnection.CreateCommand())
       {
+        command.Transaction = ctd.SqlTransaction;
         AddSobreRecibidoByDateParameters(command, filter, columns);
         WriteSobreRecibidoCsv(command, separator, out totalRows, writer);
       }
@@ -351,6 +355,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
       SqlTransactionDescriptor ctd = ToSqlTransactionDescriptor(td);
       using (SqlCommand command = ctd.SqlConnection.CreateCommand())
       {        
+        command.Transaction = ctd.SqlTransaction;
         // Any other filter string adds no parameters and no procedure name to the command.
         switch (Convert.ToString(filter))
         {

@@ -237,6 +237,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
             using (SqlCommand cmd = sqlTd.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = sqlTd.SqlTransaction;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = "atrx_CfeRutinas_ObtenerCantidadCfePorEmpresaPorMes";
                 // @IdEmpresa is omitted entirely when there is no value, which leaves the
@@ -300,6 +301,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
             using (SqlCommand cmd = sqlTd.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = sqlTd.SqlTransaction;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = "atrx_CfeRutinas_ObtenerAltasYBajasDeEmpresas";
                 // The lower bound is truncated to midnight of fechaDesde.
@@ -375,6 +377,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
             using (SqlCommand cmd = sqlTd.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = sqlTd.SqlTransaction;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = "atrx_CfeRutinas_ObtenerCantidadCfePorEmpresaMes";
                 fecha = new DateTime(anio, mes, 1);

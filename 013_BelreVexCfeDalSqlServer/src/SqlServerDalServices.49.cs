@@ -65,6 +65,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             var hasCfe = false;
             using (SqlCommand cmd = transactionDescriptor.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = transactionDescriptor.SqlTransaction;
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
                 cmd.CommandText = "dbo.cfe_ReporteTotalesPorMandante";
 
@@ -151,6 +152,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             var hasCfe = false;
             using (SqlCommand cmd = transactionDescriptor.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = transactionDescriptor.SqlTransaction;
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
                 cmd.CommandText = "dbo.cfe_ReporteTotalesPesosPorMandante";
 
@@ -252,6 +254,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
             using (SqlCommand cmd = transactionDescriptor.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = transactionDescriptor.SqlTransaction;
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
                 // Emitidos takes precedence over Cfne: when both are set, the issued-vouchers
                 // procedure runs and Cfne is ignored.

@@ -33,6 +33,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
             using (SqlCommand cmd = tds.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = tds.SqlTransaction;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = "CFE_GET_CFEEMITIDO_WITH_FILTER_BY_TERMINAL_FIRST";
 
