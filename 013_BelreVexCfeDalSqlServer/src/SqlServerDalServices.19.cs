@@ -47,6 +47,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
             using (SqlCommand cmd = sqlTd.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = sqlTd.SqlTransaction;
                 SetSobreRecibidoFilterParameters(cmd, filter, columns);
                 // Rows are streamed to the writer with the given separator, and totalRows is
                 // filled from the command.
@@ -286,6 +287,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             List<BitacoraCfeRecibido> ret = null;
             using (SqlCommand cmd = sqlTd.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = sqlTd.SqlTransaction;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = PaBitacoraCfeRecibidoParaCfeRecibidoSelect.NAME;
                 AddParameter(cmd, PaBitacoraCfeRecibidoParaCfeRecibidoSelect.PAR_id_cfe_recibido, DbType.Int64, idCfeRecibido);
@@ -353,6 +355,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             List<BitacoraSobreRecibido> ret = null;
             using (SqlCommand cmd = sqlTd.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = sqlTd.SqlTransaction;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = PaBitacoraSobreRecibidoParaSobreRecibidoSelect.NAME;
                 AddParameter(cmd, PaBitacoraSobreRecibidoParaSobreRecibidoSelect.PAR_id_sobre_recibido, DbType.Int64, idSobreRecibido);
