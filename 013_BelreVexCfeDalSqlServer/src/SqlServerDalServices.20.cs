@@ -336,8 +336,8 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 cmd.Transaction = sqltd.SqlTransaction;
 
                 cmd.CommandType = CommandType.StoredProcedure;
-                cmd.CommandText = dbo.SpDEmisorReceptorById;
-                var pxRut = AddParameter(cmd, pp.Rut, DbType.String, rut);
+                cmd.CommandText = dbo.SpSEmisorReceptorByRuts;
+                var pxRut = AddParameter(cmd, pp.Ruts, DbType.String, rut);
 
                 using (SqlDataReader dr = ExecuteReader(cmd, CommandBehavior.SingleRow))
                 {
