@@ -62,6 +62,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             SqlTransactionDescriptor sqlTd = ToSqlTransactionDescriptor(td);
             using (SqlCommand cmd = sqlTd.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = sqlTd.SqlTransaction;
                 // The switch goes by the filter's string form, so it depends on ToString returning
                 // these exact names; any other value adds no parameters and sets no procedure name
                 // before GetDataTable runs.
@@ -75,8 +76,8 @@ namespace BelreVex.Cfe.Dal.SqlServer
                         break;
                 }
 
-                // Unlike the other commands in this file, this one is never given the transaction
-                // from the descriptor.
+                // Like the other commands in this file, this one is given the transaction from the
+                // descriptor.
                 return GetDataTable(cmd, out totalRows, Invoicing.StringTable.GetString(46930));
             }
         }
