@@ -211,9 +211,8 @@ namespace BelreVex.Cfe.Dal.SqlServer
                         reader.GetName(i).ToLower() == StringTable.Get(100390)
                         )
                     {
-                        // Skips this column and the one after it. Both must be absent from the
-                        // result table for the indexes to stay aligned.
-                        i++;
+                        // Skips only this column. It is absent from the result table, as in the
+                        // schema pass, so the indexes stay aligned.
                         continue;
                     }
 
@@ -231,8 +230,8 @@ namespace BelreVex.Cfe.Dal.SqlServer
                                 dr[indiceEnColumnas] = reader.IsDBNull(i) ? string.Empty : (reader.GetBoolean(i) ? "Si" : string.Empty);
                                 break;
                             case "urleconocimientocfe":
-                                // This case does not check for NULL first.
-                                dr[indiceEnColumnas] = !reader.GetBoolean(i) ? "No" : "Mostrar en pdf";
+                                // A NULL shows as "No".
+                                dr[indiceEnColumnas] = reader.IsDBNull(i) || !reader.GetBoolean(i) ? "No" : "Mostrar en pdf";
                                 break;
                             default:
                                 dr[indiceEnColumnas] = reader.IsDBNull(i) ? string.Empty : (reader.GetBoolean(i) ? "Si" : "No");
@@ -258,7 +257,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                                 {
                                     // The " - ORIGINAL" suffix is read from the hidden column. It
                                     // is added only when that column was found and holds true.
-                                    dr[indiceEnColumnas] = dr[indiceEnColumnas]?.ToString() + (reader.IsDBNull(clmIndexEsOriginal) ? "" : (reader.GetBoolean(clmIndexEsOriginal) ? " - ORIGINAL" : ""));
+                                    dr[indiceEnColumnas] = dr[indiceEnColumnas]?.ToString() + ((clmIndexEsOriginal == -1 || reader.IsDBNull(clmIndexEsOriginal)) ? "" : (reader.GetBoolean(clmIndexEsOriginal) ? " - ORIGINAL" : ""));
                                 }
                                 break;
                             case string columnaTipoCfeNota when columnaTipoCfeNota == StringTable.Get(100525):
@@ -644,7 +643,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                                             // When the row is marked original, the raw text is
                                             // kept. Parsed text is formatted only for non-original
                                             // rows.
-                                            if (reader.IsDBNull(clmIndexEsOriginal) || !reader.GetBoolean(clmIndexEsOriginal))
+                                            if (clmIndexEsOriginal == -1 || reader.IsDBNull(clmIndexEsOriginal) || !reader.GetBoolean(clmIndexEsOriginal))
                                             {
                                                 if (Decimal.TryParse(reader.GetString(i), System.Globalization.NumberStyles.Float, CultureInfo.InvariantCulture, out var vale))
                                                 {
