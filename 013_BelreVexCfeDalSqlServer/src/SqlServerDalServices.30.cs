@@ -320,8 +320,9 @@ namespace BelreVex.Cfe.Dal.SqlServer
 			List<E.BitacoraMetaOrdenMercadoLibre> res = null;
 			using ( SqlCommand cmd = sqlTd.SqlConnection.CreateCommand() )
 			{
-				// This command is not enlisted in sqlTd's transaction, unlike the other commands
+				// This command is enlisted in sqlTd's transaction, like the other commands
 				// here.
+				cmd.Transaction = sqlTd.SqlTransaction;
 				cmd.CommandType = CommandType.StoredProcedure;
 				cmd.CommandText = "sp_BitacoraMetaOrdenMercadoLibre_GetByIdMetaOrden";
 
