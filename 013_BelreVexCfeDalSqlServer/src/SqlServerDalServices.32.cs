@@ -529,7 +529,6 @@ namespace BelreVex.Cfe.Dal.SqlServer
                     // 14:07:09.042".
                     return string.Format("{0:0000}-{1:00}-{2:00} {3:00}:{4:00}:{5:00}.{6:000}", dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second, dateTime.Millisecond);
                 case "date":
-                case "timestamp":
                     // Necesaria para evitar los llamados a culture info que son muy costosos
                     var date = reader.GetDateTime(column);
                     // Only the date part is written. Example: "2021-03-05".
@@ -545,6 +544,9 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 case "decimal":
                     // Necesaria para evitar ToString que obtiene el CultureInfo, que es muy costoso.
                     return reader.GetValue(column).ToString().Replace(',','.');
+                case "timestamp":
+                    // Row version: binary value written as hexadecimal text.
+                    return "0x" + BitConverter.ToString((byte[])reader.GetValue(column)).Replace("-", string.Empty);
                 default:
                     return reader.GetValue(column).ToString();
             }
