@@ -158,7 +158,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                     SqlCommand cmd = new SqlCommand("select CAST(CASE WHEN TABLE_NAME IS NULL THEN 0 ELSE 1 END AS int) TableVersion FROM INFORMATION_SCHEMA.TABLES where TABLE_TYPE='BASE TABLE' AND TABLE_NAME='cfetongenerator'", connection);
                     // The count query yields 1 only when the table exists. Otherwise it yields no
                     // row, and the code falls through to the older-schema probe.
-                    if ((Int32.Parse(ExecuteScalarWithLogging(cmd).ToString())) == 1)
+                    if (Convert.ToInt32(ExecuteScalarWithLogging(cmd)) == 1)
                     {
                         // Existe la tabla cfetongenerator, deberia tener allí guardada la version
                         cmd = new SqlCommand("select Value from cfeprm where Parameter='DbSchemaVersion'", connection);
@@ -183,7 +183,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                     {
                         // Si no existe la tabla preferencias, la BD existe, entonces podria ser una version anterior
                         cmd = new SqlCommand("select CAST(CASE WHEN DOM_HASH is null then 0 else 1 end AS int) FROM cferec", connection);
-                        if ((Int32.Parse(ExecuteScalarWithLogging(cmd).ToString())) == 2)
+                        if ((Int32.Parse(ExecuteScalarWithLogging(cmd).ToString())) == 1)
                             retVersion = 20120817.2m;
                         else
                             throw new ApplicationException("Version de la Base de Datos no encontrada ");
@@ -256,7 +256,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             if (string.IsNullOrEmpty(scr))
                 return;
             // Run the script
-            string[] cmds = Regex.Split(scr, @"^\s*GO\s*\r?$", RegexOptions.IgnoreCase);
+            string[] cmds = Regex.Split(scr, @"^\s*GO\s*\r?$", RegexOptions.IgnoreCase | RegexOptions.Multiline);
             string txt = string.Empty;
             int i = 0;
             try
