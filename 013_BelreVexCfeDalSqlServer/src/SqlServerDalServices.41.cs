@@ -196,6 +196,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             using (var cmdSql = tdSql.SqlConnection.CreateCommand())
 #pragma warning restore CC0053 // Avoid using
             {
+                cmdSql.Transaction = tdSql.SqlTransaction;
                 cmdSql.CommandType = CommandType.StoredProcedure;
                 cmdSql.CommandText = "getNotificacionMailWithFilterByPanelNotificacionesFirst";
 
@@ -351,6 +352,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             using (var cmdSql = tdSql.SqlConnection.CreateCommand())
 #pragma warning restore CC0053 // Avoid using
             {
+                cmdSql.Transaction = tdSql.SqlTransaction;
                 cmdSql.CommandType = CommandType.StoredProcedure;
                 cmdSql.CommandText = "NotificacionMailGetCantidadPendientesForUser";
 
@@ -447,6 +449,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             using (var cmdSql = tdSql.SqlConnection.CreateCommand())
 #pragma warning restore CC0053 // Avoid using
             {
+                cmdSql.Transaction = tdSql.SqlTransaction;
                 cmdSql.CommandType = CommandType.StoredProcedure;
                 cmdSql.CommandText = "NotificacionMailGetCantidadPendientesForUserAdm";
 
