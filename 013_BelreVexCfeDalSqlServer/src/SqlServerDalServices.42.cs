@@ -116,10 +116,11 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
             var context = ToSqlTransactionDescriptor(td);
             List<NotificacionMailResumidoInicioAdmin> result = null;
-            // Unlike the page variant, this command is given no Transaction. It runs on the
-            // connection of td outside its SqlTransaction.
+            // Like the page variant, this command runs on the connection of td within its
+            // SqlTransaction.
             using (var command = context.SqlConnection.CreateCommand())
             {
+                command.Transaction = context.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = "Traer_Notificaciones_Admin_Paginado";
 
@@ -197,7 +198,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
         }
 
         /// <summary>
-        /// Apart from PageNumber, the transaction and the missing total count, this is the same as
+        /// Apart from PageNumber and the missing total count, this is the same as
         /// the first-page method. Any change to the filters or to the marking and naming steps has
         /// to be made in both.
         /// </summary>
@@ -408,13 +409,14 @@ namespace BelreVex.Cfe.Dal.SqlServer
         /// <summary>
         /// This calls the same procedure as the single lookup but passes IdEmpresa instead of Id,
         /// so the procedure has to accept either parameter. It returns null, not an empty list,
-        /// when the company has no settings, and the command is given no Transaction.
+        /// when the company has no settings.
         /// </summary>
         public List<ConfiguracionValidadorTotales> GetConfiguracionValidadorTotalesParaEmpresa(ITransactionDescriptor td, int idEmpresa)
         {
             var context = ToSqlTransactionDescriptor(td);
             using (var command = context.SqlConnection.CreateCommand())
             {
+                command.Transaction = context.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = "Traer_ConfiguracionValidadorTotales";
 
