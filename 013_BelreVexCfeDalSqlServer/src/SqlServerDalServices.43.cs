@@ -90,7 +90,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 // while 241234567 gives 24 and is skipped. Only invoices whose range belongs to
                 // this company are affected.
                 cmd.CommandText = string.Format(
-                            "update Facturas f set IdFacturaOnline = null from RangosCFE r where f.IdRangoCFE = r.IdRangoCFE and IdEmpresa = {0} and NroCFE/10000000 >= {1}",
+                            "update f set IdFacturaOnline = null from Facturas f, RangosCFE r where f.IdRangoCFE = r.IdRangoCFE and IdEmpresa = {0} and NroCFE/10000000 >= {1}",
                             empresa.Id, año);
                 int n = ExecuteCommand(cmd);
             }
@@ -98,7 +98,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             using (SqlCommand cmd = std.SqlConnection.CreateCommand())
             {
                 cmd.Transaction = std.SqlTransaction;
-                cmd.CommandType = CommandType.Text;
+                cmd.CommandType = CommandType.StoredProcedure;
                 // This statement runs after the invoice update, inside the same transaction, so
                 // both changes commit or roll back together.
                 cmd.CommandText = "spuRangosCFE";
