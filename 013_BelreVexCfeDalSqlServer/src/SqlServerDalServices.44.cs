@@ -301,6 +301,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
             using (SqlCommand cmd = sqlTd.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = sqlTd.SqlTransaction;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = "uspGetExportacionAGenerar";
 
@@ -372,6 +373,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
             using (SqlCommand cmd = sqlTd.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = sqlTd.SqlTransaction;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = "uspGetExportacionesPlanificadasByEmpresa";
                 AddParameter(cmd, "@idEmpresa", DbType.Int32, idEmpresa);
@@ -472,6 +474,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
             using (SqlCommand cmd = sqlTd.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = sqlTd.SqlTransaction;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = "uspGetExportacionXmlById";
                 AddParameter(cmd, "@id", DbType.Int32, id);
