@@ -281,8 +281,8 @@ namespace BelreVex.Cfe.Dal.SqlServer
             SqlTransactionDescriptor std = ToSqlTransactionDescriptor(td);
             using (SqlCommand cmd = std.SqlConnection.CreateCommand())
             {
-                // Unlike the other methods, no transaction is assigned here. If the connection has
-                // an open transaction, the command may fail because it is not enlisted in it.
+                // As in the other methods, the command runs inside the descriptor's transaction.
+                cmd.Transaction = std.SqlTransaction;
                 cmd.CommandType = CommandType.StoredProcedure;
 
                 cmd.CommandText = "BelreVex.Cfe.spRZGetRetencionesPercepcionesPorPatron";
