@@ -238,10 +238,10 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 var auxParam_PageNumber = AddParameter(cmd, "PageNumber", DbType.Int32, pageNumber);
                 var auxParam_IdProducto = AddParameter(cmd, "IdProducto", DbType.Int64, filter.IdProducto);
                 var auxParam_IdSucursal = AddParameter(cmd, "IdSucursal", DbType.Int32, filter.IdSucursal);
-                // Unlike the first-page query, these dates are passed as given, without truncation
-                // or the extra day, so the caller must send bounds matching the first-page call.
-                var auxParam_FechaValoracionDesde = AddParameter(cmd, "FechaDesde", DbType.DateTime, filter.FechaValoracionDesde);
-                var auxParam_FechaValoracionHasta = AddParameter(cmd, "FechaHasta", DbType.DateTime, filter.FechaValoracionHasta);
+                // Same day-range rule as the first-page query: start truncated to midnight, end
+                // moved to the next midnight and exclusive.
+                var auxParam_FechaValoracionDesde = AddParameter(cmd, "FechaDesde", DbType.DateTime, new DateTime(filter.FechaValoracionDesde.Year, filter.FechaValoracionDesde.Month, filter.FechaValoracionDesde.Day));
+                var auxParam_FechaValoracionHasta = AddParameter(cmd, "FechaHasta", DbType.DateTime, new DateTime(filter.FechaValoracionHasta.Year, filter.FechaValoracionHasta.Month, filter.FechaValoracionHasta.Day).AddDays(1));
 
                 using (SqlDataReader reader = ExecuteReader(cmd, CommandBehavior.Default))
                 {
