@@ -85,6 +85,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 			List<CfeEmitido> listRet = null;
 			using (SqlCommand sqlQuery = trx.SqlConnection.CreateCommand())
 			{
+				sqlQuery.Transaction = trx.SqlTransaction;
 				sqlQuery.CommandType = CommandType.StoredProcedure;
 				sqlQuery.CommandText = "dbo.CfeEmitidoSelectFirstPageByReceptor";
 				totalRows = 0;
@@ -269,6 +270,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 			List<CfeEmitido> listRet = null;
 			using (SqlCommand sqlQuery = trx.SqlConnection.CreateCommand())
 			{
+				sqlQuery.Transaction = trx.SqlTransaction;
 				sqlQuery.CommandType = CommandType.StoredProcedure;
 				sqlQuery.CommandText = "dbo.CfeEmitidoSelectReporteVentaArticulos";
 				totalRows = 0;
