@@ -273,7 +273,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
     /// <summary>
     /// Columns are read by position, so the select procedure must return them in exactly this
-    /// order, 0 to 24. Columns 0 to 2 and 24 are read with non-nullable getters, so the procedure
+    /// order, 0 to 24. Columns 0 to 2 are read with non-nullable getters, so the procedure
     /// must never return NULL in them.
     /// </summary>
     private TransaccionPos MapTransaccionPos(SqlDataReader dataReader)
@@ -304,7 +304,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
         PosResponseCode = dataReader.GetStringOrDefault(21),
         AuthorizationCode = dataReader.GetStringOrDefault(22),
         PosID = dataReader.GetStringOrDefault(23),
-        TipoPos = (TipoPOS?)dataReader.GetInt32(24),
+        TipoPos = dataReader.IsDBNull(24) ? (TipoPOS?)null : (TipoPOS?)dataReader.GetInt32(24),
       };
     }
 
