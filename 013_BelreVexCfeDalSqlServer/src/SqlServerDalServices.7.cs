@@ -186,6 +186,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             using (SqlCommand sqlCommand = transactionDescriptor.SqlConnection.CreateCommand())
             {
                 // The command is set up from the filter before any rows are read and written.
+                sqlCommand.Transaction = transactionDescriptor.SqlTransaction;
                 AddFilterParameters(sqlCommand, filter, columns, login);
                 WriteReaderRows(sqlCommand, separator, out totalRows, writer);
             }
