@@ -474,6 +474,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             List<BitacoraCfeAlmacenado> lista = null;
             using (SqlCommand cmd = std.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = std.SqlTransaction;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = Constants.Constants.SELECT_CFE_ALMACENADO_BITACORA;
                 var pIdCfeAlmacenado = AddParameter(cmd, Constants.Constants.PARAM_ID_CFE_ALMACENADO, DbType.Int64, idCfeAlmacenado);
@@ -559,6 +560,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             List<BitacoraCfeEmitido> lista = null;
             using (SqlCommand cmd = std.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = std.SqlTransaction;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = Constants.Constants.SELECT_CFE_EMITIDO_BITACORA;
                 // Unlike the stored-receipt log, this procedure takes the receipt Id under
