@@ -20,10 +20,10 @@ namespace BelreVex.Cfe.Dal.SqlServer
             SqlTransactionDescriptor std = ToSqlTransactionDescriptor(td);
             List<CfeEmitido> retValue = null;
 
-            // No transaction is assigned to this command, unlike in the page and batch queries, so
-            // it runs outside std.SqlTransaction.
+            // As in the page and batch queries, this command runs within std.SqlTransaction.
             using (SqlCommand cmd = std.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = std.SqlTransaction;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = PersistenceHelper.SP_CFE_EMITIDO_GETCFEEMITIDOWITHFILTERBYSIGNDATE_FIRST;
 
@@ -306,6 +306,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             List<CfeEmitido> retValue = null;
             using (SqlCommand cmd = std.SqlConnection.CreateCommand())
             {
+                cmd.Transaction = std.SqlTransaction;
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = PersistenceHelper.SP_CFE_EMITIDO_GETCFEEMITIDOWITHFILTERBYUUID_FIRST;
 
