@@ -37,6 +37,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 			SqlTransactionDescriptor trxDescriptor = ToSqlTransactionDescriptor(td);
 			using (SqlCommand cmd = trxDescriptor.SqlConnection.CreateCommand())
 			{
+				cmd.Transaction = trxDescriptor.SqlTransaction;
 				cmd.CommandType = CommandType.StoredProcedure;
 				cmd.CommandText = "rp_CfeRecibidoFindWithFilterByFechaEnvioErpFirst";
 
@@ -159,6 +160,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 			SqlTransactionDescriptor trxDescriptor = ToSqlTransactionDescriptor(td);
 			using (SqlCommand cmd = trxDescriptor.SqlConnection.CreateCommand())
 			{
+				cmd.Transaction = trxDescriptor.SqlTransaction;
 				// The helper sets up the command and its filter parameters, and WriteExportData
 				// writes the rows to writer with the given separator and reports the row count.
 				AddFilterByFechaEnvioErpParameters(cmd, filter, columns);
@@ -171,6 +173,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 			SqlTransactionDescriptor trxDescriptor = ToSqlTransactionDescriptor(td);
 			using (SqlCommand cmd = trxDescriptor.SqlConnection.CreateCommand())
 			{
+				cmd.Transaction = trxDescriptor.SqlTransaction;
 				AddFilterByEstadoParameters(cmd, filter, columns);
 				WriteExportData(cmd, separator, out totalRows, writer);
 			}
@@ -181,6 +184,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 			SqlTransactionDescriptor trxDescriptor = ToSqlTransactionDescriptor(td);
 			using (SqlCommand cmd = trxDescriptor.SqlConnection.CreateCommand())
 			{
+				cmd.Transaction = trxDescriptor.SqlTransaction;
 				AddFilterByDeudaParameters(cmd, filter, columns);
 				WriteExportData(cmd, separator, out totalRows, writer);
 			}
