@@ -68,7 +68,8 @@ namespace BelreVex.Cfe.Dal.SqlServer
 			SqlTransactionDescriptor sqlTd = ToSqlTransactionDescriptor(td);
 			using (SqlCommand command = sqlTd.SqlConnection.CreateCommand())
 			{
-				// This command is not enlisted in the caller's transaction.
+				// This command is enlisted in the caller's transaction.
+				command.Transaction = sqlTd.SqlTransaction;
 				command.CommandType = CommandType.StoredProcedure;
 				command.CommandText = "SP_OBTENER_CANTIDAD_NOTIFICACIONES_X_ESTADO_PARA_FECHA_ALTA";
 				SqlParameter _IdEmpresa = AddParameter(command, "id_empresa", DbType.Int32, idEmpresa);
@@ -228,8 +229,9 @@ namespace BelreVex.Cfe.Dal.SqlServer
             SqlTransactionDescriptor sqlTd = ToSqlTransactionDescriptor(td);
             using (SqlCommand command = sqlTd.SqlConnection.CreateCommand())
             {
-                // This command is not enlisted in the caller's transaction, unlike
+                // This command is enlisted in the caller's transaction, like
                 // GetNotificacionesWithFilterByDatePage.
+                command.Transaction = sqlTd.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = "SP_SELECT_NOTIFICACIONES_BY_FILTER_BY_DATE_FIRST";
                 totalRows = 0;
