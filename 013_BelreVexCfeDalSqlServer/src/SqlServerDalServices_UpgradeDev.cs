@@ -390,13 +390,18 @@ namespace BelreVex.Cfe.Dal.SqlServer
 			{
 				cmm.CommandType = CommandType.Text;
 				cmm.Transaction = transaction;
-				// RTRIM removes padding before ';ec_' and the name are appended. An appended name
-				// is skipped when the property text already contains 'ec_<name>='.
-				cmm.CommandText = @"update usuario set propiedad = RTRIM(propiedad) + ';ec_' + prop  from usuario JOIN 
+				// RTRIM removes padding before ';ec_', the name, '=' and its value are appended. An
+				// appended name is skipped when the property text already contains 'ec_<name>='. One
+				// update changes a user once, so it repeats until no user lacks a name.
+				cmm.CommandText = @"WHILE 1 = 1
+BEGIN
+update usuario set propiedad = RTRIM(propiedad) + ';ec_' + prop + '=' + a  from usuario JOIN 
 (VALUES
 " + valores + @"
 )
-AS T(prop, a) ON PATINDEX('%ec_' + prop + '=%', propiedad) = 0";
+AS T(prop, a) ON PATINDEX('%ec_' + prop + '=%', propiedad) = 0;
+IF @@ROWCOUNT = 0 BREAK;
+END";
 				int x = ExecuteCommand(cmm);
 			}
 		}
