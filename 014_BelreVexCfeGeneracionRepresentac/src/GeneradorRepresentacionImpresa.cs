@@ -210,6 +210,8 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
 
             var timeout = new TimeoutRepresentacionImpresa();
             var reportGenerator = new ReportGenerator(_logger);
+            var parametrosOriginales = parametrosGeneracion.Parametros;
+            var reporteOriginal = parametrosOriginales != null ? parametrosOriginales["reporte"] : null;
 
             try
             {
@@ -304,6 +306,15 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             }
             finally
             {
+                if (parametrosOriginales != null)
+                {
+                    if (reporteOriginal == null)
+                        parametrosOriginales.Remove("reporte");
+                    else
+                        parametrosOriginales.Set("reporte", reporteOriginal);
+                }
+                parametrosGeneracion.Parametros = parametrosOriginales;
+
                 // Always releases the generator, even when printing throws.
                 reportGenerator.FinishInMemoryPrint();
             }
