@@ -252,6 +252,8 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             while (r.IsMatch(textToReplace))
             {
                 object newValue = replaceValue;
+                format = "";
+                inicioRed = "";
                 var row_full = r.Match(textToReplace).Value;
                 string row_to_delete = null;
                 // With the NULL flag, a value that turns out empty removes the tag's whole line,
@@ -370,7 +372,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                     // Slice spec "\kP-L\": k=1 means substring from position P with length L,
                     // clipped at the end. For "\10-4\", "ABCDEF" gives "ABCD". k=2 means split on
                     // the character P and take the 0-based part L.
-                    string startSpecialCase_position = startSpecialCase.Substring(2, startSpecialCase.IndexOf('-') - 2);
+                    string startSpecialCase_position = startSpecialCase.Substring(1, startSpecialCase.IndexOf('-') - 1);
                     string startSpecialCase_length = startSpecialCase.Substring(startSpecialCase.IndexOf('-') + 1, startSpecialCase.Length - startSpecialCase.IndexOf('-') - 1);
 
                     if (startSpecialCase.StartsWith("1"))
