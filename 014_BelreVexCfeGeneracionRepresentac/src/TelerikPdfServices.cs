@@ -386,9 +386,9 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                 var nombreArchivo = Path.GetFileName(archivo).Replace(".trdx", "").Split('-');
                 // Matching is by substring on the dash-separated name parts, so type "11" also
                 // matches a part "111". The suffix is tested against the whole path, and with an
-                // empty suffix any file matches. The first hit in GetFiles order wins.
+                // empty suffix only file names without "_" match. The first hit in GetFiles order wins.
                 var cfeTipo = nombreArchivo.FirstOrDefault(l => l.Contains(cfeType));
-                if (cfeTipo != null && archivo.Contains(extraPath))
+                if (cfeTipo != null && (extraPath == "" ? !Path.GetFileName(archivo).Contains("_") : archivo.Contains(extraPath)))
                 {
                     ret = archivo;
                     break;
