@@ -379,102 +379,102 @@ namespace BelreVex.Cfe.ServicioUcfePos2000.Common
 			// no deberían cambiar, ya que sería un cambio muy brusco para quien 
 			// integrara todo esto.
 
-			if (campos.Length >= 3 && !string.IsNullOrEmpty(campos[3]))
+			if (campos.Length > 3 && !string.IsNullOrEmpty(campos[3]))
 				resultado.IdentificacionMensaje = RemoverCaracteresInvalidos(campos[3]);
 
 			// Each block tests the array length before reading its index, so a shorter message
 			// leaves the trailing properties null.
-			if (campos.Length >= 4 && !string.IsNullOrEmpty(campos[4]))
+			if (campos.Length > 4 && !string.IsNullOrEmpty(campos[4]))
 				resultado.TipoTransaccion = RemoverCaracteresInvalidos(campos[4]);
 
-			if (campos.Length >= 5 && !string.IsNullOrEmpty(campos[5]))
+			if (campos.Length > 5 && !string.IsNullOrEmpty(campos[5]))
 				resultado.NumeroTerminal = RemoverCaracteresInvalidos(campos[5]);
 
-			if (campos.Length >= 6 && !string.IsNullOrEmpty(campos[6]))
+			if (campos.Length > 6 && !string.IsNullOrEmpty(campos[6]))
 				resultado.CodigoComerio = RemoverCaracteresInvalidos(campos[6]);
 
-			if (campos.Length >= 7 && !string.IsNullOrEmpty(campos[7]))
+			if (campos.Length > 7 && !string.IsNullOrEmpty(campos[7]))
 				resultado.ImporteTotal = RemoverCaracteresInvalidos(campos[7]);
 
-			if (campos.Length >= 8 && !string.IsNullOrEmpty(campos[8]))
+			if (campos.Length > 8 && !string.IsNullOrEmpty(campos[8]))
 				resultado.ImportePropinaAdelanto = RemoverCaracteresInvalidos(campos[8]);
 
-			if (campos.Length >= 9 && !string.IsNullOrEmpty(campos[9]))
+			if (campos.Length > 9 && !string.IsNullOrEmpty(campos[9]))
 				resultado.ImporteDevolucionImpuestos = RemoverCaracteresInvalidos(campos[9]);
 
-			if (campos.Length >= 10 && !string.IsNullOrEmpty(campos[10]))
+			if (campos.Length > 10 && !string.IsNullOrEmpty(campos[10]))
 				resultado.Moneda = RemoverCaracteresInvalidos(campos[10]);
 
-			if (campos.Length >= 11 && !string.IsNullOrEmpty(campos[11]))
+			if (campos.Length > 11 && !string.IsNullOrEmpty(campos[11]))
 				resultado.MesesDiferidos = RemoverCaracteresInvalidos(campos[11]);
 
-			if (campos.Length >= 12 && !string.IsNullOrEmpty(campos[12]))
+			if (campos.Length > 12 && !string.IsNullOrEmpty(campos[12]))
 				resultado.Cuotas = RemoverCaracteresInvalidos(campos[12]);
 
-			if (campos.Length >= 13 && !string.IsNullOrEmpty(campos[13]))
+			if (campos.Length > 13 && !string.IsNullOrEmpty(campos[13]))
 				resultado.Plan = RemoverCaracteresInvalidos(campos[13]);
 
-			if (campos.Length >= 14 && !string.IsNullOrEmpty(campos[14]))
+			if (campos.Length > 14 && !string.IsNullOrEmpty(campos[14]))
 				resultado.Documento = RemoverCaracteresInvalidos(campos[14]);
 
-			if (campos.Length >= 15 && !string.IsNullOrEmpty(campos[15]))
+			if (campos.Length > 15 && !string.IsNullOrEmpty(campos[15]))
 				resultado.NumeroFactura = RemoverCaracteresInvalidos(campos[15]);
 
-			if (campos.Length >= 16 && !string.IsNullOrEmpty(campos[16]))
+			if (campos.Length > 16 && !string.IsNullOrEmpty(campos[16]))
 				resultado.DevolucionImpuesto = RemoverCaracteresInvalidos(campos[16]);
 
-			if (campos.Length >= 17 && !string.IsNullOrEmpty(campos[17]))
+			if (campos.Length > 17 && !string.IsNullOrEmpty(campos[17]))
 				resultado.Ticket = RemoverCaracteresInvalidos(campos[17]);
 
-			if (campos.Length >= 18 && !string.IsNullOrEmpty(campos[18]))
+			if (campos.Length > 18 && !string.IsNullOrEmpty(campos[18]))
 				resultado.Lote = RemoverCaracteresInvalidos(campos[18]);
 
-			if (campos.Length >= 19 && !string.IsNullOrEmpty(campos[19]))
+			if (campos.Length > 19 && !string.IsNullOrEmpty(campos[19]))
 				resultado.DatosAdicionales = RemoverCaracteresInvalidos(campos[19]);
 
-			if (campos.Length >= 20 && !string.IsNullOrEmpty(campos[20]))
+			if (campos.Length > 20 && !string.IsNullOrEmpty(campos[20]))
 				resultado.CodigoAutorizacion = RemoverCaracteresInvalidos(campos[20]);
 
-			if (campos.Length >= 21 && !string.IsNullOrEmpty(campos[21]))
+			if (campos.Length > 21 && !string.IsNullOrEmpty(campos[21]))
 				resultado.CodigoRespuesta = RemoverCaracteresInvalidos(campos[21]);
 
-			if (campos.Length >= 22 && !string.IsNullOrEmpty(campos[22]))
+			if (campos.Length > 22 && !string.IsNullOrEmpty(campos[22]))
 				resultado.IdAdquirente = RemoverCaracteresInvalidos(campos[22]);
 
-			if (campos.Length >= 23 && !string.IsNullOrEmpty(campos[23]))
+			if (campos.Length > 23 && !string.IsNullOrEmpty(campos[23]))
 				resultado.CodigoEmisor = RemoverCaracteresInvalidos(campos[23]);
 
-			if (campos.Length >= 24 && !string.IsNullOrEmpty(campos[24]))
+			if (campos.Length > 24 && !string.IsNullOrEmpty(campos[24]))
 				resultado.NumeroTarjeta = RemoverCaracteresInvalidos(campos[24]);
 
-			if (campos.Length >= 25 && !string.IsNullOrEmpty(campos[25]))
+			if (campos.Length > 25 && !string.IsNullOrEmpty(campos[25]))
 				resultado.FechaVencimiento = RemoverCaracteresInvalidos(campos[25]);
 
-			if (campos.Length >= 26 && !string.IsNullOrEmpty(campos[26]))
+			if (campos.Length > 26 && !string.IsNullOrEmpty(campos[26]))
 				resultado.TipoIngresoTarjeta = RemoverCaracteresInvalidos(campos[26]);
 
-			if (campos.Length >= 27 && !string.IsNullOrEmpty(campos[27]))
+			if (campos.Length > 27 && !string.IsNullOrEmpty(campos[27]))
 				resultado.FechaTransaccion = RemoverCaracteresInvalidos(campos[27]);
 
-			if (campos.Length >= 28 && !string.IsNullOrEmpty(campos[28]))
+			if (campos.Length > 28 && !string.IsNullOrEmpty(campos[28]))
 				resultado.HoraTransaccion = RemoverCaracteresInvalidos(campos[28]);
 
-			if (campos.Length >= 29 && !string.IsNullOrEmpty(campos[29]))
+			if (campos.Length > 29 && !string.IsNullOrEmpty(campos[29]))
 				resultado.TicketOriginal = RemoverCaracteresInvalidos(campos[29]);
 
-			if (campos.Length >= 30 && !string.IsNullOrEmpty(campos[30]))
+			if (campos.Length > 30 && !string.IsNullOrEmpty(campos[30]))
 				resultado.FechaOriginal = RemoverCaracteresInvalidos(campos[30]);
 
-			if (campos.Length >= 31 && !string.IsNullOrEmpty(campos[31]))
+			if (campos.Length > 31 && !string.IsNullOrEmpty(campos[31]))
 				resultado.EmvApplicationName = RemoverCaracteresInvalidos(campos[31]);
 
-			if (campos.Length >= 32 && !string.IsNullOrEmpty(campos[32]))
+			if (campos.Length > 32 && !string.IsNullOrEmpty(campos[32]))
 				resultado.EmvApplicationIdentifier = RemoverCaracteresInvalidos(campos[32]);
 
-			if (campos.Length >= 33 && !string.IsNullOrEmpty(campos[33]))
+			if (campos.Length > 33 && !string.IsNullOrEmpty(campos[33]))
 				resultado.TipoDeCuenta = RemoverCaracteresInvalidos(campos[33]);
 
-			if (campos.Length >= 34 && !string.IsNullOrEmpty(campos[34]))
+			if (campos.Length > 34 && !string.IsNullOrEmpty(campos[34]))
 				resultado.NombreTarjetahabiente = RemoverCaracteresInvalidos(campos[34]);
 
 			return resultado;
