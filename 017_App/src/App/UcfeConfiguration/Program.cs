@@ -221,14 +221,14 @@ namespace App.UcfeConfiguration
                 LogManager.Domain = "uCFE Server - Help";
 
             var factoryType = UcfeInfo.Settings.LoggerFactoryTypeName;
-            Type type = Type.GetType(factoryType);
+            Type type = string.IsNullOrEmpty(factoryType) ? null : Type.GetType(factoryType);
             // A logger factory or renderer is replaced only when its type name is set and
             // resolves; otherwise the LogManager defaults remain.
             if (type != null && !string.IsNullOrEmpty(factoryType))
                 LogManager.LoggerFactory = Activator.CreateInstance(type) as LoggerFactory;
 
             var rendererType = UcfeInfo.Settings.LoggerRendererTypeName;
-            type = Type.GetType(rendererType);
+            type = string.IsNullOrEmpty(rendererType) ? null : Type.GetType(rendererType);
             if (type != null && !string.IsNullOrEmpty(rendererType))
                 LogManager.Renderer = Activator.CreateInstance(type) as IRenderer;
 
@@ -251,8 +251,8 @@ namespace App.UcfeConfiguration
 
             var configDir = UcfeInfo.Settings.ConfigDirectory;
             // A first argument that does not start with '/' overrides the configured directory;
-            // switches such as -i or --help also pass this test.
-            if (args != null && args.Length > 0 && (args[0].Length > 0 && args[0][0] != '/'))
+            // switches starting with '-', such as -i or --help, do not.
+            if (args != null && args.Length > 0 && (args[0].Length > 0 && args[0][0] != '/' && args[0][0] != '-'))
                 configDir = args[0];
 
             if (string.IsNullOrEmpty(configDir))
