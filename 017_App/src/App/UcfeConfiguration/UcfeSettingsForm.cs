@@ -691,8 +691,8 @@ namespace App.UcfeConfiguration
         }
 
         /// <summary>
-        /// Unlike the main service, the executable path is built from the current working
-        /// directory, not from the entry assembly's location. For number 2 with MySQL, the display
+        /// The executable path is built from the folder that holds the entry assembly, not from
+        /// the current working directory. For number 2 with MySQL, the display
         /// name is "Procesador de Impresión PDF 2 sobre MySQL".
         /// </summary>
         private PrintingServiceInstaller CreatePrinterInstaller(string serviceName, int number)
@@ -701,7 +701,7 @@ namespace App.UcfeConfiguration
             {
                 Context = new InstallContext()
             };
-            ret.Context.Parameters.Add("assemblypath", Path.Combine(Environment.CurrentDirectory, "Ucfe - Procesador Impresión.exe"));
+            ret.Context.Parameters.Add("assemblypath", Path.Combine(Path.GetDirectoryName(Assembly.GetEntryAssembly().Location), "Ucfe - Procesador Impresión.exe"));
             ret.ServiceName = serviceName;
 
             var databaseName = GetDatabaseName();
