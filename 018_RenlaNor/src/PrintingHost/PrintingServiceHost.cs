@@ -175,7 +175,7 @@ namespace PrintingHost
 
             // aborta los servicios
             string queueMode = ConfigurationManager.AppSettings["QueueMode"];
-            if ((queueMode == null) || (queueMode == "MySql"))
+            if ((queueMode == null) || (queueMode.ToUpper() == "MYSQL"))
             {
 
                 if (_spoolConsumerService != null)
