@@ -620,14 +620,14 @@ namespace RenlaNor.Server
         /// <returns></returns>
         private string PrintType9()
         {
-            string data = this.SetFontTypes('1', '1');
+            string data = this.SetFontTypes('1', '1') + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 0 });
 
             for (int i = 0; i < this.rollIWidth; i++)
             {
-                data += Encoding.ASCII.GetString(new byte[] { 205 });
+                data += Encoding.GetEncoding(28591).GetString(new byte[] { 205 });
             }
 
-            return data;
+            return data + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 16 });
         }
 
         /// <summary>
