@@ -35,7 +35,8 @@ namespace CaeRanges
                     + ", MaximaDesviacionEsImporte = @MaximaDesviacionEsImporte, ImporteSignificativo = @ImporteSignificativo, ValidadorTotalesRechazar = @ValidadorTotalesRechazar"
                     + ", ValidadorTotalesMaximaDesviacion = @ValidadorTotalesMaximaDesviacion, ValidadorTotalesMaximaDesviacionEsImporte = @ValidadorTotalesMaximaDesviacionEsImporte"
                     + ", ValidadorTotalesImporteSignificativo = @ValidadorTotalesImporteSignificativo, CodigoTerminalPos2000 = @CodigoTerminalPos2000"
-                    + ", DebeEnviarTodosLosCfeADgi = @DebeEnviarTodosLosCfeADgi, IvaTasaMinima = @IvaTasaMinima, IvaTasaBasica = @IvaTasaBasica"
+                    + ", DebeEnviarTodosLosCfeADgi = @DebeEnviarTodosLosCfeADgi, MontoEnUiParaEnviarDgi = @MontoEnUiParaEnviarDgi, IvaTasaMinima = @IvaTasaMinima, IvaTasaBasica = @IvaTasaBasica"
+                    + ", ValidadorImpuestosRechazar = @ValidadorImpuestosRechazar, ValidadorImpuestosMaximaDesviacion = @ValidadorImpuestosMaximaDesviacion, ValidadorImpuestosMaximaDesviacionEsImporte = @ValidadorImpuestosMaximaDesviacionEsImporte, ValidadorImpuestosImporteSignificativo = @ValidadorImpuestosImporteSignificativo"
                     + ", FechaValorUiMediosPago = @FechaValorUiMediosPago, ValorUiMediosPago = @ValorUiMediosPago, SiguienteValorUiMediosPago = @SiguienteValorUiMediosPago"
                     + " WHERE PuntoVentaId = @PuntoVentaId", connection, transaction);
 
