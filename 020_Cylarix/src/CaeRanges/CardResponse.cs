@@ -449,8 +449,8 @@ namespace CaeRanges
             if (HasField(fields, 28)) pr.HoraTransaccion = RemoveNullChars(fields[28]);
             if (HasField(fields, 29)) pr.TicketOriginal = RemoveNullChars(fields[29]);
             if (HasField(fields, 30)) pr.FechaOriginal = RemoveNullChars(fields[30]);
-            if (HasField(fields, 31)) pr.EmvApplicationIdentifier = RemoveNullChars(fields[31]);
-            if (HasField(fields, 32)) pr.EmvApplicationName = RemoveNullChars(fields[32]);
+            if (HasField(fields, 31)) pr.EmvApplicationName = RemoveNullChars(fields[31]);
+            if (HasField(fields, 32)) pr.EmvApplicationIdentifier = RemoveNullChars(fields[32]);
             if (HasField(fields, 33)) pr.TipoDeCuenta = RemoveNullChars(fields[33]);
             if (HasField(fields, 34)) pr.NombreTarjetahabiente = RemoveNullChars(fields[34]);
             if (HasField(fields, 35)) pr.ImporteFactura = RemoveNullChars(fields[35]);
