@@ -153,10 +153,10 @@ internal class CardTransactionMessage
             return null;
 
         XmlNode node = nodeList[0];
-        // A CDATA child is unwrapped through InnerText, while any other content is returned as raw
-        // InnerXml, so entities and nested markup stay in their escaped form. An empty element
-        // yields an empty string, not null.
-        return node.ChildNodes.Count > 0 && node.FirstChild.NodeType == XmlNodeType.CDATA ? node.InnerText : node.InnerXml;
+        // A CDATA child is unwrapped through InnerText and its &, < and > escaped, while any other
+        // content is returned as raw InnerXml, so entities and nested markup stay in their escaped
+        // form. An empty element yields an empty string, not null.
+        return node.ChildNodes.Count > 0 && node.FirstChild.NodeType == XmlNodeType.CDATA ? node.InnerText.Replace("&", "&amp;").Replace("<", "&lt;").Replace(">", "&gt;") : node.InnerXml;
     }
     #endregion
     #region static public CardTransactionMessage FromXml(XmlDocument document, string uyTicket)
@@ -205,7 +205,7 @@ internal class CardTransactionMessage
     {
         // The {0} slot sits directly after the opening Mensaje tag, so msg is inserted verbatim as
         // the first content of the message.
-        string resutado = @"<?xml version=""1.0"" encoding=""ISO - 8859 - 1""?>
+        string resutado = @"<?xml version=""1.0"" encoding=""ISO-8859-1""?>
 <Mensaje>{0}
 <IdentificacionMensaje>{1}</IdentificacionMensaje>
 <Operacion>{2}</Operacion>
