@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Xml.Serialization;
 
 using Trx.Exceptions;
 
@@ -343,7 +344,7 @@ namespace CaeRanges
                                 }
                             }
                             // tipo CFE
-                            string tipoCfe = eResg.Encabezado.IdDoc.TipoCFE.ToString();
+                            string tipoCfe = ObtenerCodigoTipoCfe(eResg.Encabezado.IdDoc.TipoCFE);
                             var str = VerificarReferencias(refEnv, tipoCfe);
                             if (!string.IsNullOrEmpty(str))
                             {
@@ -469,7 +470,7 @@ namespace CaeRanges
                                 }
                             }
                             // tipo CFE
-                            string tipoCfe = eRem.Encabezado.IdDoc.TipoCFE.ToString();
+                            string tipoCfe = ObtenerCodigoTipoCfe(eRem.Encabezado.IdDoc.TipoCFE);
                             var str = VerificarReferencias(refEnv, tipoCfe);
                             if (!string.IsNullOrEmpty(str))
                             {
@@ -516,6 +517,16 @@ namespace CaeRanges
                 return null;
             }
             return null;
+        }
+
+        /// <summary>
+        /// Obtiene el código XML del tipo de CFE, o el nombre del valor si no tiene uno.
+        /// </summary>
+        private static string ObtenerCodigoTipoCfe(Enum valor)
+        {
+            var campo = valor.GetType().GetField(valor.ToString());
+            var attr = campo?.GetCustomAttributes(typeof(XmlEnumAttribute), false).FirstOrDefault() as XmlEnumAttribute;
+            return attr?.Name ?? valor.ToString();
         }
 
         /// <summary>
@@ -599,7 +610,7 @@ namespace CaeRanges
                                 }
                             }
                             // tipo CFE
-                            string tipoCfe = eFact.Encabezado.IdDoc.TipoCFE.ToString();
+                            string tipoCfe = ObtenerCodigoTipoCfe(eFact.Encabezado.IdDoc.TipoCFE);
                             var str = VerificarReferencias(refEnv, tipoCfe);
                             if (!string.IsNullOrEmpty(str))
                             {
@@ -840,7 +851,7 @@ namespace CaeRanges
                                 }
                             }
                             // tipo CFE
-                            string tipoCfe = eTck.Encabezado.IdDoc.TipoCFE.ToString();
+                            string tipoCfe = ObtenerCodigoTipoCfe(eTck.Encabezado.IdDoc.TipoCFE);
                             var str = VerificarReferencias(refEnv, tipoCfe);
                             if (!string.IsNullOrEmpty(str))
                             {
@@ -978,7 +989,7 @@ namespace CaeRanges
                                 }
                             }
                             // tipo CFE
-                            string tipoCfe = e.Encabezado.IdDoc.TipoCFE.ToString();
+                            string tipoCfe = ObtenerCodigoTipoCfe(e.Encabezado.IdDoc.TipoCFE);
                             var str = VerificarReferencias(refEnv, tipoCfe);
                             if (!string.IsNullOrEmpty(str))
                             {
@@ -1075,7 +1086,7 @@ namespace CaeRanges
                                 }
                             }
                             // tipo CFE
-                            string tipoCfe = e.Encabezado.IdDoc.TipoCFE.ToString();
+                            string tipoCfe = ObtenerCodigoTipoCfe(e.Encabezado.IdDoc.TipoCFE);
                             var str = VerificarReferencias(refEnv, tipoCfe);
                             if (!string.IsNullOrEmpty(str))
                             {
@@ -1190,7 +1201,7 @@ namespace CaeRanges
                                 }
                             }
                             // tipo CFE
-                            string tipoCfe = eBoleta.Encabezado.IdDoc.TipoCFE.ToString();
+                            string tipoCfe = ObtenerCodigoTipoCfe(eBoleta.Encabezado.IdDoc.TipoCFE);
                             var str = VerificarReferencias(refEnv, tipoCfe);
                             if (!string.IsNullOrEmpty(str))
                             {
