@@ -233,14 +233,14 @@ namespace CaeRanges
                 else session.CachedCertificate = null;
             }
 
-            // The first four characters select the source, compared without regard to case. A
-            // "B64:" or "B64=" prefix is stripped, and the rest is passed with the password.
+            // The prefix selects the source, compared without regard to case. A "B64:" or "B64="
+            // prefix is stripped, and the rest is decoded from Base64 and passed with the password.
             if(uri.Length > 4
                 && (uri.Substring(0, 4).ToUpper() == "B64:"
                     || uri.Substring(0, 4).ToUpper() == "B64="))
             {
                 return CacheCertificate(session,
-                                        new X509Certificate2(uri.Substring(4),
+                                        new X509Certificate2(Convert.FromBase64String(uri.Substring(4)),
                                                              GetCertificatePassword(now, session)),
                                         uri);
             }
@@ -278,8 +278,8 @@ namespace CaeRanges
                 if(found.Count == 0) throw new ConfigurationException(string.Format("El certificado de '{0}' con valor '{1}' no se encuentra en el almacén de certificados", parts[0], parts[1]));
                 if(found.Count > 1) throw new ConfigurationException(string.Format("Se encontraron varios certificados de '{0}' con valor '{1}' en el almacén de certificados", parts[0], parts[1]));
             }
-            else if(uri.Length > 4
-                     && uri.Substring(0, 4).ToUpper() == "SCS-DGI")
+            else if(uri.Length >= 7
+                     && uri.Substring(0, 7).ToUpper() == "SCS-DGI")
             {
                 X509Certificate2 latestCertificate = null;
                 DateTime latestExpiry = new DateTime();
@@ -320,12 +320,12 @@ namespace CaeRanges
                     }
                 }
             }
-            else if(uri.Length > 4
-                     && uri.Substring(0, 4).ToUpper() == "SCS-KEY:")
+            else if(uri.Length > 8
+                     && uri.Substring(0, 8).ToUpper() == "SCS-KEY:")
             {
                 // The "SCS-KEY" form is findType=value|container, optionally followed by
                 // |key-container data, split on '|' before the '=' split.
-                string[] parts = uri.Substring(4).Split(PartSeparator);
+                string[] parts = uri.Substring(8).Split(PartSeparator);
 
                 if(parts.Length < 2) throw new ConfigurationException("URL de certificado no es válido");
 
@@ -1049,7 +1049,7 @@ namespace CaeRanges
                               "&CodComercio={2}" +
                               "&Serie={3}" +
                               "&Numero={4}" +
-                              "&FchEmis={6}{7}{8}" +
+                              "&FchEmis={6:00}{7:00}{8}" +
                               "&MntTotal={5}" +
                               "&Firma={9}", qrUrl, rucEmisor, cfeType,
                               serie.Trim(), number,
