@@ -55,7 +55,8 @@ namespace CaeRanges
                     CodigoRespuesta = StringTable.Get(25616),
                     FechaYHoraDeEnvio = FechaHoraEnvio,
                     Error = true,
-                    Mensaje = StringTable.Get(25311) + message
+                    Mensaje = StringTable.Get(25311) + message,
+                    PendienteDeEnvio = true
                 };
                 return false;
             }
