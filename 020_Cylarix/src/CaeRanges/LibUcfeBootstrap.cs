@@ -286,8 +286,8 @@ namespace CaeRanges
 
         static void SetPrintingProccessArguments(string serviceDir1, string serviceDir2)
         {
-            // Paths are resolved from the current working directory, not BaseDirectory, so they
-            // match LoadSettings only when the two are the same.
+            // The other tool's config file is resolved from the current working directory; the
+            // settings and hash paths written into it use BaseDirectory, as LoadSettings does.
             string aConfigurationFile =
                 System.IO.Path.Combine(Environment.CurrentDirectory, "UcfeConfigurationManager.exe.config");
             System.Configuration.ExeConfigurationFileMap aFileMap =
@@ -302,9 +302,9 @@ namespace CaeRanges
             aConfiguration.AppSettings.Settings["ServiceDir2"].Value = serviceDir2;
 
             aConfiguration.AppSettings.Settings["LibUcfeSettingsFileName"].Value =
-                System.IO.Path.Combine(Environment.CurrentDirectory, LibUcfeBootstrap.LibraryName);
+                GetSettingsFilePath();
             aConfiguration.AppSettings.Settings["HashFileName"].Value =
-                System.IO.Path.Combine(Environment.CurrentDirectory, "HASH");
+                GetLibUcfeSettingsHashFileName();
 
             // Remove does nothing if the key is absent.
             aConfiguration.AppSettings.Settings.Remove("Language");
