@@ -160,20 +160,15 @@ namespace CaeRanges
 		private PosSession2 PosInfoByStringPosId(string posId)
 		{
 			PosSession2 posInfo;
-			if (m_posSessions.ContainsKey(posId))
-				posInfo = m_posSessions[posId];
-			else
+			lock (m_posSessions)
 			{
-				lock (m_posSessions)
+				if (!m_posSessions.ContainsKey(posId))
 				{
-					if (!m_posSessions.ContainsKey(posId))
-					{
-						posInfo = new PosSession2(posId);
-						m_posSessions.Add(posId, posInfo);
-					}
-					else
-						posInfo = m_posSessions[posId];
+					posInfo = new PosSession2(posId);
+					m_posSessions.Add(posId, posInfo);
 				}
+				else
+					posInfo = m_posSessions[posId];
 			}
 			return posInfo;
 		}
