@@ -105,7 +105,7 @@ namespace CaeRanges
             reqMessage.Fields.Add(3, Solicitud.CfeType.ToString(CultureInfo.InvariantCulture));
             reqMessage.Fields.Add(11, Solicitud.Trace.ToString(CultureInfo.InvariantCulture));
             reqMessage.Fields.Add(13,
-                                  string.Format("{0}{1}{2}", Solicitud.RequestDate.Year, Solicitud.RequestDate.Month, Solicitud.RequestDate.Day));
+                                  string.Format(CultureInfo.InvariantCulture, "{0:D4}{1:D2}{2:D2}", Solicitud.RequestDate.Year, Solicitud.RequestDate.Month, Solicitud.RequestDate.Day));
             // Terminal and branch are trimmed before packing, so padded values from the request
             // arrive without surrounding spaces.
             reqMessage.Fields.Add(41, Solicitud.Terminal.Trim());
