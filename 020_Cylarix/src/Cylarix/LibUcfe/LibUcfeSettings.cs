@@ -675,15 +675,13 @@ namespace Cylarix.LibUcfe
 
             StringBuilder sb = new StringBuilder();
 
-            // Each byte becomes one char. Text is cut at the first zero byte, so anything after an
+            // The bytes are decoded as UTF-8. Text is cut at the first zero byte, so anything after an
             // embedded zero is dropped.
-            foreach (byte b in bytes)
-            {
-                // stop at the first nul
-                if (b == 0)
-                    break;
-                sb.Append((char)b);
-            }
+            // stop at the first nul
+            int length = Array.IndexOf(bytes, (byte)0);
+            if (length < 0)
+                length = bytes.Length;
+            sb.Append(Encoding.UTF8.GetString(bytes, 0, length));
 
             return sb.ToString();
         }
