@@ -56,7 +56,7 @@ namespace LiquidTechnologies.Runtime.Net40
             BigInteger, CsBigInteger = BigInteger, LargeInteger = BigInteger, UnboundInteger = BigInteger,
             UnlimitedInteger = BigInteger, StringToBigInteger = BigInteger, BI = BigInteger,
             Decimal, type_decimal = Decimal, StringToBigDecimalWithMaxFractionDigits = Decimal,
-            FixedDecimal_15_1 = Decimal, D = Decimal,
+            FixedDecimal_15_1 = Decimal, FixedDecimal_15_2 = Decimal, D = Decimal,
             Date, type_date = Date, xsd_Date = Date, XsdDate = Date, XSD_DATE = Date, XmlDateTime = Date
         }
 

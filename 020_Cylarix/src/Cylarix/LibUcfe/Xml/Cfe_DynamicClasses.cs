@@ -203,7 +203,7 @@ namespace Cylarix.LibUcfe.Xml
     /// ValorDR is limited to -999999999999999.99 through 999999999999999.99, so a value such as
     /// 1000000000000000 fails CheckElementRestriction. Init's 0 lies inside the range.
     /// </summary>
-    [ElementInfoSeqPrimMndAttribute( "ValorDR", "http://cfe.dgi.gub.uy", null, LiquidTechnologies.Runtime.Net40.Conversions.ConversionType.FixedDecimal_15_1, null, LiquidTechnologies.Runtime.Net40.WhitespaceUtils.WhitespaceRule.Replace, "", "-1", "-1", "-999999999999999.99", "999999999999999.99", "", "", "-1" )]
+    [ElementInfoSeqPrimMndAttribute( "ValorDR", "http://cfe.dgi.gub.uy", null, LiquidTechnologies.Runtime.Net40.Conversions.ConversionType.FixedDecimal_15_2, null, LiquidTechnologies.Runtime.Net40.WhitespaceUtils.WhitespaceRule.Replace, "", "-1", "-1", "-999999999999999.99", "999999999999999.99", "", "", "-1" )]
     public decimal ValorDR
     {
       get
@@ -320,6 +320,7 @@ namespace Cylarix.LibUcfe.Xml
   /// <summary>
   /// The eBoleta document, with mandatory EncabezadoF and DetalleF parts.
   /// </summary>
+  [XmlObjectInfoAttribute( XmlObjectBase.XmlElementGroupType.NONE, XmlObjectBase.XmlElementType.COMPLEX, "eBoleta", "http://cfe.dgi.gub.uy", true, false, Conversions.ConversionType.None, null, false )]
   public class EBoleta : XmlCommonBase
   {
     public EBoleta()
