@@ -65,11 +65,17 @@ namespace LiquidTechnologies.Runtime.Net40
                 throw new LtInvalidValueException("Property '" + propertyName + "' is mandatory and cannot be set to null.");
         }
 
-        protected void TestNamespace(string namespaceUri, string elementName, string expectedNamespace)
+        /// <summary>Checks an any-element's namespace against the schema's namespace list ("##any",
+        /// "##other", or URIs with "##targetNamespace" and "##local").</summary>
+        protected void TestNamespace(string namespaceUri, string namespaceList, string targetNamespace)
         {
-            if (namespaceUri != expectedNamespace)
-                throw new LtInvalidValueException("Element '" + elementName + "' must be in namespace '" + expectedNamespace +
-                                                  "', not '" + namespaceUri + "'.");
+            namespaceUri = namespaceUri ?? "";
+            if (namespaceList == "##any") return;
+            if (namespaceList == "##other" ? namespaceUri != "" && namespaceUri != targetNamespace
+                : namespaceList.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
+                    .Select(n => n == "##targetNamespace" ? targetNamespace : n == "##local" ? "" : n).Contains(namespaceUri))
+                return;
+            throw new LtInvalidValueException("Namespace '" + namespaceUri + "' is not in the list '" + namespaceList + "'.");
         }
 
         // ---- metadata ----

@@ -124,9 +124,8 @@ namespace Cylarix.LibUcfe.Xml
 
 			set
 			{
-				// The namespace is tested before ClearChoice, so a value in the wrong namespace is
-				// rejected before the current branch is discarded.
-				if (value != null) TestNamespace(value.Namespace, "EncryptedData", "http://cfe.dgi.gub.uy");
+				// The namespace is tested before ClearChoice; "##any" accepts a value in any namespace.
+				if (value != null) TestNamespace(value.Namespace, "##any", "http://cfe.dgi.gub.uy");
 				// Setting null here also clears the data branch.
 				ClearChoice( (value != null) ?  "EncryptedData" : "");
 				m_EncryptedData = value;
