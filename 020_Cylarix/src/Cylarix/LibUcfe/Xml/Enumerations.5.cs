@@ -191,11 +191,11 @@ namespace Cylarix.LibUcfe.Xml
           {
             return Enumerations.CodPaisType.CA;
           }
-        case "50":
+        case "CC":
           {
             return Enumerations.CodPaisType.CC;
           }
-        case "52":
+        case "CD":
           {
             return Enumerations.CodPaisType.CD;
           }
