@@ -192,10 +192,9 @@ namespace Cylarix.LibUcfe.Xml
 			{
 				if (value != m_IsValidSerie)
 				{
-					// Assigning through the Serie setter runs the restriction check on an empty
-					// string and briefly marks the value valid. The flag is set only after that,
-					// so setting it to false leaves an empty, invalid Serie.
-					this.Serie = "";
+					// The stored value is reset to an empty string and the flag is set after
+					// that, so setting it to false leaves an empty, invalid Serie.
+					this.m_Serie = "";
 					this.m_IsValidSerie = value;
 				}
 			}
@@ -235,10 +234,9 @@ namespace Cylarix.LibUcfe.Xml
 			{
 				if (value != m_IsValidNro)
 				{
-					// Resetting goes through the Nro setter and its restriction check, then the
-					// flag is overwritten. Setting the flag to true without a value leaves Nro at
-					// zero and marks it valid.
-					this.Nro = 0;
+					// Resetting stores zero directly, then the flag is overwritten. Setting the
+					// flag to true without a value leaves Nro at zero and marks it valid.
+					this.m_Nro = 0;
 					this.m_IsValidNro = value;
 				}
 			}
