@@ -133,10 +133,10 @@ namespace Cylarix.LibUcfe.Xml {
     public bool IsValidSerie { 
       get { return m_IsValidSerie; }
       set {
-        // Only a real change acts. The value is reset through the public setter, which itself sets
-        // the flag to true, so the flag must be assigned afterwards to make false stick.
+        // Only a real change acts. The value is reset in the field directly, without the
+        // restriction check, and the flag is then assigned.
         if (value != m_IsValidSerie) {
-          Serie = "";
+          m_Serie = "";
           m_IsValidSerie = value;
         }
       }
@@ -160,7 +160,7 @@ namespace Cylarix.LibUcfe.Xml {
       get { return m_IsValidNro; }
       set {
         if (value != m_IsValidNro) {
-          Nro = (BigInteger) 0;
+          m_Nro = (BigInteger) 0;
           m_IsValidNro = value;
         }
       }
