@@ -177,15 +177,15 @@ namespace Cylarix.LibUcfe.Xml
         {
             set
             {
-                // Changing the flag in either direction first writes a default through the
-                // property setter, then stores the requested flag. The order matters because the
-                // setter always forces the flag to true; writing the flag last lets false win.
+                // Changing the flag in either direction first writes a default straight to the
+                // field, then stores the requested flag. The property setter is not used because
+                // the empty default does not meet the length and pattern of index 1.
                 // Setting true on an unset field leaves an empty string, and setting false drops
                 // the old value. Setting the flag to its current value does nothing and keeps the
                 // current value.
                 if (value != m_IsValidSerie)
                 {
-                    Serie = "";
+                    m_Serie = "";
                     m_IsValidSerie = value;
                 }
             }
@@ -224,10 +224,9 @@ namespace Cylarix.LibUcfe.Xml
             {
                 if (value != m_IsValidNro)
                 {
-                    // Assigning 0 here goes through the checked setter, so the zero placeholder
-                    // must itself pass the restriction for index 2. Otherwise toggling the flag
-                    // would throw.
-                    Nro = 0;
+                    // The zero placeholder is written straight to the field rather than through
+                    // the checked setter, because it is below the minimum for index 2.
+                    m_Nro = 0;
                     m_IsValidNro = value;
                 }
             }

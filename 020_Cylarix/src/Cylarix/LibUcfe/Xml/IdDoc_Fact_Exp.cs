@@ -221,13 +221,12 @@ namespace Cylarix.LibUcfe.Xml {
             }
             set {
                 // This only acts when the flag actually changes, so setting the current value
-                // keeps the stored Serie. On a change it first writes the empty default through
-                // the Serie setter, which raises the flag. Only then does it store the requested
-                // flag, so false stays false. Swapping these two lines would leave the flag always
-                // true. Turning the flag on leaves Serie empty rather than keeping any earlier
+                // keeps the stored Serie. On a change it first writes the empty default straight
+                // to the field, as "" does not meet Serie's length, and then stores the requested
+                // flag. Turning the flag on leaves Serie empty rather than keeping any earlier
                 // value.
                 if ((value != this.m_IsValidSerie)) {
-                    this.Serie = "";
+                    this.m_Serie = "";
                     this.m_IsValidSerie = value;
                 }
             }
@@ -259,7 +258,7 @@ namespace Cylarix.LibUcfe.Xml {
                 if ((value != this.m_IsValidNro)) {
                     // Clearing or setting the flag resets Nro to zero before the flag is stored,
                     // so a re-enabled Nro reads 0 until it is assigned.
-                    this.Nro = ((LiquidTechnologies.Runtime.Net40.BigInteger)(0));
+                    this.m_Nro = ((LiquidTechnologies.Runtime.Net40.BigInteger)(0));
                     this.m_IsValidNro = value;
                 }
             }

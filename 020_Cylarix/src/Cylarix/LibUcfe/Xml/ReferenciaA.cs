@@ -252,9 +252,9 @@ namespace Cylarix.LibUcfe.Xml
          {
             if (value != m_IsValidSerie)
             {
-               // The reset goes through the validating setter with an empty string, which the
-               // length minimum of 1 may reject, so switching the flag on or off can throw.
-               Serie = ""; // Set to some default value
+               // The reset writes the field directly, as the empty string breaks the length
+               // minimum of 1 of the validating setter.
+               m_Serie = ""; // Set to some default value
                m_IsValidSerie = value;
             }
          }
@@ -293,9 +293,8 @@ namespace Cylarix.LibUcfe.Xml
          {
             if (value != m_IsValidNroCFERef)
             {
-               // Zero is below the minimum of 1, so this reset may throw in
-               // CheckElementRestriction before the flag is changed.
-               NroCFERef =  new BigInteger((long)0);  // Set to some default value
+               // Zero is below the minimum of 1, so this reset writes the field directly.
+               m_NroCFERef =  new BigInteger((long)0);  // Set to some default value
                m_IsValidNroCFERef = value;
             }
          }
@@ -493,8 +492,8 @@ namespace Cylarix.LibUcfe.Xml
          {
             if (value != m_IsValidTpoCambioRef)
             {
-               // Zero is below the 0.001 minimum, so this reset may throw before the flag changes.
-               TpoCambioRef =  0; // Set to some default value
+               // Zero is below the 0.001 minimum, so this reset writes the field directly.
+               m_TpoCambioRef =  0; // Set to some default value
                m_IsValidTpoCambioRef = value;
             }
          }

@@ -507,11 +507,9 @@ namespace Cylarix.LibUcfe.Xml
             {
                 if (value != m_IsValidOrdenSTI)
                 {
-                    // OrdenSTI = 0 goes through the setter, and its restriction declares a minimum
-                    // of 1. Whether clearing this flag throws therefore depends on how
-                    // CheckElementRestriction treats 0 against that minimum. The flag itself is
-                    // assigned last because the setter forces it to true.
-                    OrdenSTI = (BigInteger)0;
+                    // Zero is written to the field directly, as the OrdenSTI restriction declares
+                    // a minimum of 1; the flag is then assigned.
+                    m_OrdenSTI = (BigInteger)0;
                     m_IsValidOrdenSTI = value;
                 }
             }
