@@ -150,16 +150,14 @@ namespace Cylarix.LibUcfe.Xml
 			}
 			set
 			{
-				// Toggling only on a real change: assigning "" through the Serie setter runs the
-				// restriction check and sets the flag true, and the next line then overwrites it
-				// with the requested state. Setting false therefore clears the stored text to ""
-				// and marks the element absent.
+				// Toggling only on a real change: the stored text is reset to "" directly, and the
+				// next line then sets the flag to the requested state. Setting false therefore
+				// clears the stored text to "" and marks the element absent.
 				if (value!= this.m_IsValidSerie)
 				{
-					// The empty string goes through CheckElementRestriction, which for Serie
-					// carries a pattern and a length of 1 to 2, so this assignment may be rejected
-					// before the flag is changed.
-					Serie = "";
+					// The empty string is stored on the field, bypassing CheckElementRestriction,
+					// since Serie's pattern and length of 1 to 2 would reject it.
+					this.m_Serie = "";
 					this.m_IsValidSerie = value;
 				}
 			}
@@ -191,11 +189,11 @@ namespace Cylarix.LibUcfe.Xml
 			}
 			set
 			{
-				// Same toggle rule as Serie: Nro is reset to 0 through its setter, then the flag
+				// Same toggle rule as Serie: Nro is reset to 0 on the field, then the flag
 				// is forced to the requested value.
 				if (value!= this.m_IsValidNro)
 				{
-					Nro = 0;
+					this.m_Nro = 0;
 					this.m_IsValidNro = value;
 				}
 			}
