@@ -189,12 +189,11 @@ namespace Cylarix.LibUcfe.Xml
     }
     set
     {
-     // Turning the flag on or off first resets the value through the setter, and that setter sets
-     // the flag to true. The assignment after it restores the requested flag state. Reversing
-     // these two lines would leave the flag always true.
+     // Turning the flag on or off first resets the stored value directly, without the restriction
+     // check. The assignment after it stores the requested flag state.
      if( value != m_IsValidSerie )
       {
-       Serie = "";
+       m_Serie = "";
        m_IsValidSerie = value;
       }
     }
@@ -203,7 +202,7 @@ namespace Cylarix.LibUcfe.Xml
 
   /// <summary>
   /// Nro has a minimum inclusive value of 1, so zero or a negative number is rejected. IsValidNro
-  /// assigns 0 through this setter, so that reset also goes through the same check.
+  /// resets the stored value to 0 directly, so that reset does not go through this check.
   /// </summary>
   [ ElementInfoSeqPrimOpt( "Nro", "http://cfe.dgi.gub.uy", "IsValidNro", null, Conversions.ConversionType.xsd_Integer, null, WhitespaceUtils.WhitespaceRule.Collapse, "", "-1", "-1", "1", "", "", "", "-1" )]
   public BigInteger Nro
@@ -233,7 +232,7 @@ namespace Cylarix.LibUcfe.Xml
     {
      if( value != m_IsValidNro )
       {
-       Nro = 0;
+       m_Nro = 0;
        m_IsValidNro = value;
       }
     }
@@ -517,7 +516,7 @@ namespace Cylarix.LibUcfe.Xml
     {
      if( value != m_IsValidClauVenta )
       {
-       ClauVenta = "";
+       m_ClauVenta = "";
        m_IsValidClauVenta = value;
       }
     }
