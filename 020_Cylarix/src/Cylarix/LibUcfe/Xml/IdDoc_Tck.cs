@@ -207,16 +207,15 @@ namespace Cylarix.LibUcfe.Xml
 												{ 
 																// The branch runs only when the flag actually
 																// changes, so setting the current value leaves the
-																// stored string alone. Going through the Serie
-																// setter puts "" in place and marks it valid, and
-																// the next line then sets the flag the caller asked
+																// stored string alone. Otherwise "" is written to
+																// the field directly, and the next line then sets
+																// the flag the caller asked
 																// for. Clearing with false therefore also resets the
 																// value to "".
 																if (value != m_IsValidSerie)
 																{												
-                        // This assignment runs through CheckElementRestriction like any other
-                        // value, so "" must pass the Serie rules for the flag change to complete.
-                        Serie = "";
+                        // The field is written directly, as "" does not pass the Serie rules.
+                        m_Serie = "";
 																				m_IsValidSerie = value;
 																}
 												}
@@ -247,10 +246,9 @@ namespace Cylarix.LibUcfe.Xml
 												{ 
 																if (value != m_IsValidNro)
 																{												
-																				// Clearing Nro assigns 0 through the checked setter,
-																				// so 0 has to satisfy the Nro restriction for the
-																				// flag change to go through.
-																				Nro = 0;
+																				// Clearing Nro writes 0 to the field directly, as
+																				// 0 does not satisfy the Nro restriction.
+																				m_Nro = 0;
 																				m_IsValidNro = value;
 																}
 												}
