@@ -97,7 +97,7 @@ namespace Cylarix.LibUcfe.Xml
 		{
 			get
 			{
-				return @"urn:cfe.dgi.gub.uy";
+				return @"http://cfe.dgi.gub.uy";
 			}
 		}
 		//
@@ -694,7 +694,7 @@ namespace Cylarix.LibUcfe.Xml
 		{
 			get
 			{
-				return @"urn:cfe.dgi.gub.uy";
+				return @"http://cfe.dgi.gub.uy";
 			}
 		}
 
