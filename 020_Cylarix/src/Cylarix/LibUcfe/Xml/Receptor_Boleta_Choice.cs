@@ -60,7 +60,7 @@ namespace Cylarix.LibUcfe.Xml
 		{
 			get
 			{
-				return @"urn:cfe.dgi.gub.uy";
+				return @"http://cfe.dgi.gub.uy";
 			}
 		}
 		//
@@ -190,7 +190,7 @@ namespace Cylarix.LibUcfe.Xml
 		{
 			get
 			{
-				return @"urn:cfe.dgi.gub.uy";
+				return @"http://cfe.dgi.gub.uy";
 			}
 		}
 
