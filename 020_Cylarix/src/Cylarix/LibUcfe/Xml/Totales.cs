@@ -159,7 +159,7 @@ public Enumerations.TipMonType TpoMoneda { get { return m_TpoMoneda; } set { m_T
 /// </summary>
 [LiquidTechnologies.Runtime.Net40.ElementInfoSeqPrimOptAttribute("TpoCambio", "http://cfe.dgi.gub.uy", "IsValidTpoCambio", null, LiquidTechnologies.Runtime.Net40.Conversions.ConversionType.type_decimal, null, LiquidTechnologies.Runtime.Net40.WhitespaceUtils.WhitespaceRule.Collapse, "", "-1", "-1", "0.001", "9999.999", "", "", "-1")]
 public decimal TpoCambio { get { if (!m_IsValidTpoCambio) throw new LiquidTechnologies.Runtime.Net40.LtInvalidStateException("An element TpoCambio has been accessed but has not been initialized"); return m_TpoCambio; } set { CheckElementRestriction(1, value); m_IsValidTpoCambio = true; m_TpoCambio = value; } }
-public bool IsValidTpoCambio { get { return m_IsValidTpoCambio; } set { if (value != m_IsValidTpoCambio) { this.TpoCambio = decimal.Zero; m_IsValidTpoCambio = value; } } }
+public bool IsValidTpoCambio { get { return m_IsValidTpoCambio; } set { if (value != m_IsValidTpoCambio) { m_TpoCambio = decimal.Zero; m_IsValidTpoCambio = value; } } }
 
 /// <summary>
 /// Amounts in this class have two decimals and at most fifteen integer digits. This one, like most,
@@ -172,7 +172,8 @@ public decimal MntNoGrv { get { if (!m_IsValidMntNoGrv) throw new LiquidTechnolo
 /// Changing the flag first stores zero through the public MntNoGrv setter, which runs the range
 /// check and forces the flag true; the flag is assigned only afterwards so that a false request
 /// ends as false. Setting it to its current value does nothing, so the stored amount is kept. The
-/// other IsValid setters in this class follow the same order.
+/// other IsValid setters in this class follow the same order; IsValidTpoCambio stores its zero in
+/// the field, as zero is below the TpoCambio minimum.
 /// </summary>
 public bool IsValidMntNoGrv { get { return m_IsValidMntNoGrv; } set { if (value != m_IsValidMntNoGrv) { this.MntNoGrv = decimal.Zero; m_IsValidMntNoGrv = value; } } }
 

@@ -142,11 +142,11 @@ namespace Cylarix.LibUcfe.Xml
                 return this.m_IsValidTpoCambio;
             }
             set {
-                // Setting the same value does nothing. A change first goes through the TpoCambio
-                // setter with 0, which runs the 0.001 minimum check before the flag is stored.
+                // Setting the same value does nothing. A change first stores 0 in the field,
+                // bypassing the 0.001 minimum check, before the flag is stored.
                 if (value != this.m_IsValidTpoCambio)
                 {
-                    this.TpoCambio = (decimal) 0.0;
+                    this.m_TpoCambio = (decimal) 0.0;
                     this.m_IsValidTpoCambio = value;
                 }
             }
