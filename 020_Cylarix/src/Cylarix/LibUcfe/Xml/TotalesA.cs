@@ -265,9 +265,9 @@ namespace Cylarix.LibUcfe.Xml
 		{
 			if (value != m_IsValidTpoCambio)
 			{
-				// The setter below forces the flag to true, so the flag is assigned after it to
-				// end up with the requested value.
-				this.TpoCambio = Decimal.Zero;
+				// The value is reset directly, since zero is outside its range, and the flag then
+				// takes the requested value.
+				m_TpoCambio = Decimal.Zero;
 				m_IsValidTpoCambio = value;
 			}
 		}
@@ -646,9 +646,9 @@ public class Totales_Fact_Exp : XmlCommonBase
 		{
 			if (value != m_IsValidTpoCambio)
 			{
-				// Reset through the setter, then set the flag. The setter always marks the element
-				// present.
-				this.TpoCambio = Decimal.Zero;
+				// Reset the value directly, then set the flag. Zero is outside the setter's
+				// range.
+				m_TpoCambio = Decimal.Zero;
 				m_IsValidTpoCambio = value;
 			}
 		}
@@ -892,9 +892,9 @@ public class Totales_Rem_Exp : XmlCommonBase
 		{
 			if (value != m_IsValidTpoCambio)
 			{
-				// Reset through the setter, then assign the flag, which the setter has just forced
-				// to true.
-				this.TpoCambio = Decimal.Zero;
+				// Reset the value directly, then assign the flag. Zero is outside the setter's
+				// range.
+				m_TpoCambio = Decimal.Zero;
 				m_IsValidTpoCambio = value;
 			}
 		}
