@@ -44,5 +44,25 @@ namespace UcfeSuite.Tests.Core1
             validador.RegistrarFalloDeAccesoIp(Fallo(ip));
             Assert.False(validador.EstaBloqueadaIp(ip));
         }
+
+        [Fact]
+        public void AnAddressWhoseBlockEndedIsBlockedAgainWhileOthersKeepTheListAlive()
+        {
+            if (UcfeInfo.Settings == null)
+                UcfeInfo.Settings = new UcfeSettings();
+            string ip = "10.3.3." + new Random().Next(1, 250);
+            string otra = "10.4.4." + new Random().Next(1, 250);
+            var validador = new ValidadorIp(1, 2, 60);
+
+            validador.RegistrarFalloDeAccesoIp(Fallo(ip));
+            Assert.True(validador.EstaBloqueadaIp(ip));
+            System.Threading.Thread.Sleep(1200);
+            validador.RegistrarFalloDeAccesoIp(Fallo(otra));
+            System.Threading.Thread.Sleep(1200);
+            Assert.False(validador.EstaBloqueadaIp(ip));
+
+            validador.RegistrarFalloDeAccesoIp(Fallo(ip));
+            Assert.True(validador.EstaBloqueadaIp(ip));
+        }
     }
 }

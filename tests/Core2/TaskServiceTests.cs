@@ -1,9 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using BelreVex;
 using BelreVex.Cfe.Common;
+using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Core;
 using BelreVex.Cfe.Dal;
@@ -41,6 +44,36 @@ namespace UcfeSuite.Tests.Core2
             public void Error(object message, Exception cause) { Error(message + " " + cause); }
         }
 
+        /// <summary>The stored notifications: the first queued one is sent next, updates are kept.</summary>
+        private class Notificaciones : RealProxy
+        {
+            public readonly List<Notificacion> Guardadas = new List<Notificacion>();
+
+            public Notificaciones() : base(typeof(IEntityServices)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                object result = null;
+                if (call.MethodName == "GetFirstNotificacionToSend")
+                    result = Guardadas.Find(n => n.Estado == EstadoNotificacion.EnCola);
+                else if (call.MethodName == "GetEmpresa")
+                    result = new Empresa { Id = (int)call.Args[0] };
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private class Servicios : IServicesFactory
+        {
+            private readonly IEntityServices entidades;
+            public Servicios(IEntityServices entidades) { this.entidades = entidades; }
+            public IEntityServices GetEntityServices() => entidades;
+            public IXmlServices GetXmlServices() => throw new NotSupportedException();
+            public ISecurityServices GetSecurityServices() => throw new NotSupportedException();
+            public IMonitorServices GetMonitorServices() => throw new NotSupportedException();
+            public ISystemServices GetSystemServices() => throw new NotSupportedException();
+        }
+
         private static int Ejecuciones(Registro registro)
         {
             lock (registro.Lineas)
@@ -73,6 +106,34 @@ namespace UcfeSuite.Tests.Core2
                 int alParar = Ejecuciones(registro);
                 Thread.Sleep(400);
                 Assert.Equal(alParar, Ejecuciones(registro));
+            }
+            finally
+            {
+                UcfeInfo.Settings = settingsAnteriores;
+                DalFactoryProvider.Factory = dalAnterior;
+                ServicesFactoryProvider.Factory = serviciosAnteriores;
+            }
+        }
+
+        [Fact]
+        public void ANotificationWithoutItsActionIsMarkedFailedAndTheNextOneIsStillSent()
+        {
+            var settingsAnteriores = UcfeInfo.Settings;
+            var dalAnterior = DalFactoryProvider.Factory;
+            var serviciosAnteriores = ServicesFactoryProvider.Factory;
+            var notificaciones = new Notificaciones();
+            notificaciones.Guardadas.Add(new Notificacion { Id = 1, IdEmpresa = 3, TipoNotificacion = TipoNotificacion.AvisoCfeEmitido });
+            notificaciones.Guardadas.Add(new Notificacion { Id = 2, IdEmpresa = 3, TipoNotificacion = TipoNotificacion.AvisoCfeEmitido });
+            UcfeInfo.Settings = new UcfeSettings { ServicesFactoryTypeName = null };
+            DalFactoryProvider.Factory = new SinBaseDeDatos();
+            ServicesFactoryProvider.Factory = new Servicios((IEntityServices)notificaciones.GetTransparentProxy());
+            try
+            {
+                var tarea = new NotifierTask { TrxService = new TaskService { Name = "Notificador", Logger = new Registro() } };
+
+                tarea.Work();
+
+                Assert.All(notificaciones.Guardadas, n => Assert.Equal(EstadoNotificacion.ErrorAlIntentarNotificar, n.Estado));
             }
             finally
             {

@@ -64,5 +64,14 @@ namespace UcfeSuite.Tests.Dal
                 Assert.Null(second.NombreDistribuidor);
             }
         }
+
+        [Fact]
+        public void OrderLegendTextKeepsEveryFlagLetter()
+        {
+            MethodInfo build = typeof(SqlServerDalServices).GetMethod("BuildOrderFlagsText", BindingFlags.NonPublic | BindingFlags.Instance);
+            var dal = new SqlServerDalServices();
+            Assert.Equal("E", build.Invoke(dal, new object[] { CfeEmitidoOrder.CobranzaMesCERDUY, false }));
+            Assert.Equal("EP", build.Invoke(dal, new object[] { CfeEmitidoOrder.CobranzaMesCERDUY | CfeEmitidoOrder.FONDOIMPLANTACION, true }));
+        }
     }
 }

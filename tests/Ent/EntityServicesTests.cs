@@ -1,8 +1,12 @@
+using System;
+using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.IO;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Common.Services.Wcf;
+using BelreVex.Cfe.Common.Xml.Types;
 using BelreVex.Cfe.Core.Services;
 using BelreVex.Cfe.Core.Services.InProc;
 using BelreVex.Cfe.Core.Services.Wcf;
@@ -90,6 +94,41 @@ namespace UcfeSuite.Tests.Ent
             Assert.False(cfeDesconocido.ProcesamientoExitoso);
             Assert.False(cfeDesconocido.ExcepcionInterna);
             Assert.StartsWith("Los CFE del sobre", cfeDesconocido.Mensaje);
+        }
+
+        [Fact]
+        public void TheTagsOfAnIssuedDocumentsMailTemplateAreFilledIn()
+        {
+            var cfe = new CFE { Item = new CFEDefTypeEFact { Encabezado = new CFEDefTypeEFactEncabezado { Emisor = new Emisor { RUCEmisor = "210000000017" } } } };
+            var texto = PlantillaCorreo.ReplaceTags("Factura {SerieCfe}-{NroCfe} de {rutempresa}", new CfeEmitido { Serie = "A", Numero = 12 }, ref cfe);
+            Assert.Equal("Factura A-12 de 210000000017", texto);
+        }
+
+        [Fact]
+        public void TheTaxForm2181FileWritesEachAmountAsOnePlainNumber()
+        {
+            var writer = new StringWriter();
+            var impuestos = new List<ComprobanteImpuestosFechaComprobante> { new ComprobanteImpuestosFechaComprobante { Documento = "219999830019", TotalIvaTasaBasicaEmitido = 1234.5m } };
+            ComprobanteImpuestosFechaComprobante.GenerarExportacionTxt(writer, ';', impuestos, "210000000017", "202611");
+            Assert.Equal("210000000017;REC;202611;219999830019;202611;2148;1234.50;" + Environment.NewLine, writer.ToString());
+        }
+
+        [Fact]
+        public void AWithholdingReportOfAPeriodWithNoReceiptsHasNoTables()
+        {
+            List<string> codigos;
+            Assert.Empty(RetencionResguardo.ObtenerDataTable(new List<RetencionResguardo>(), out codigos, false));
+            Assert.Empty(codigos);
+        }
+
+        [Fact]
+        public void AnArchivePeriodKeepsAPasswordThatHoldsAnEqualsSign()
+        {
+            var periodo = new PeriodoHistorificacion { ConnectionString = "Data Source=srv;Initial Catalog=hist;User Id=ucfe;Password=cl4v3==" };
+            periodo.CargarPropiedades();
+            periodo.CargarConnectionString();
+            Assert.Equal("cl4v3==", periodo.Password);
+            Assert.Equal("Data Source=srv;Initial Catalog=hist;User Id=ucfe;Password=cl4v3==", periodo.ConnectionString);
         }
     }
 }

@@ -79,6 +79,19 @@ namespace UcfeSuite.Tests.Homolog
         }
 
         [Fact]
+        public void SinVarianteUsaLaPlantillaComunAunqueModificadasSoloTengaUnaVariante()
+        {
+            File.WriteAllText(Path.Combine(_carpeta, "101-131.trdx"), Plantilla);
+            Directory.CreateDirectory(Path.Combine(_carpeta, "Modificadas"));
+            File.WriteAllText(Path.Combine(_carpeta, "Modificadas", "101-131_A4.trdx"), Plantilla.Replace("Value=\"Comprobante\"", "Value=\"Variante A4\""));
+
+            var texto = TextoPdf(new TelerikPdfServices(new Log4NetLoggerFactory().GetLogger("homolog")).GenerateReport(Parametros(), new TimeoutRepresentacionImpresa(), Cfe()));
+
+            Assert.Contains("Comprobante", texto);
+            Assert.DoesNotContain("Variante A4", texto);
+        }
+
+        [Fact]
         public void SinPlantillaDelTipoFallaNombrandoTipoYRuc()
         {
             File.WriteAllText(Path.Combine(_carpeta, "111-112.trdx"), Plantilla);

@@ -46,6 +46,17 @@ namespace UcfeSuite.Tests.Libucfe
         }
 
         [Fact]
+        public void PacksASingleDigitMonthAndDayAsEightDigits()
+        {
+            object request = NewRequest();
+            ((SolicitudRangosCae)request.GetType().GetProperty("Solicitud").GetValue(request)).RequestDate = new DateTime(2025, 1, 5);
+
+            var message = (Iso8583Message)Call(request, "CreateRequestMessage");
+
+            Assert.Equal("20250105", message.Fields[13].ToString());
+        }
+
+        [Fact]
         public void RefusesAResponseWithoutResponseCode()
         {
             var response = new Iso8583Message(230);

@@ -116,6 +116,50 @@ namespace UcfeSuite.Tests.Lt
         }
 
         [Fact]
+        public void ClearedSeriesAndNumberAreLeftOut()
+        {
+            ETck ticket = Ticket();
+            ticket.Encabezado.IdDoc.IsValidSerie = false;
+            ticket.Encabezado.IdDoc.IsValidNro = false;
+
+            XElement idDoc = XDocument.Parse(ticket.ToXml()).Root.Element(Cfe + "Encabezado").Element(Cfe + "IdDoc");
+            Assert.Equal(new[] { "TipoCFE", "FchEmis", "FmaPago" }, idDoc.Elements().Select(e => e.Name.LocalName));
+        }
+
+        [Fact]
+        public void ExchangeRateCanBeSetAndCleared()
+        {
+            ETck ticket = Ticket();
+            ticket.Encabezado.Totales.TpoCambio = 38.5m;
+            ticket.Encabezado.Totales.IsValidTpoCambio = false;
+
+            XElement totales = XDocument.Parse(ticket.ToXml()).Root.Element(Cfe + "Encabezado").Element(Cfe + "Totales");
+            Assert.Null(totales.Element(Cfe + "TpoCambio"));
+        }
+
+        [Fact]
+        public void EncryptedFiscalComplementIsWrittenInItsOwnNamespace()
+        {
+            XNamespace xenc = "http://www.w3.org/2001/04/xmlenc#";
+            System.Xml.XmlDocument doc = new System.Xml.XmlDocument();
+            doc.LoadXml("<EncryptedData xmlns='" + xenc + "'><CipherData><CipherValue>QUJD</CipherValue></CipherData></EncryptedData>");
+            ETck ticket = Ticket();
+            ticket.Compl_Fiscal = new Compl_FiscalType();
+            ticket.Compl_Fiscal.EncryptedData = new Element(doc.DocumentElement);
+
+            XElement compl = XDocument.Parse(ticket.ToXml()).Root.Element(Cfe + "Compl_Fiscal");
+            Assert.Equal("QUJD", (string)compl.Element(xenc + "EncryptedData").Descendants(xenc + "CipherValue").Single());
+        }
+
+        [Theory]
+        [InlineData("CC", Enumerations.CodPaisType.CC)]
+        [InlineData("CD", Enumerations.CodPaisType.CD)]
+        public void CountryLetterCodeIsRead(string code, Enumerations.CodPaisType country)
+        {
+            Assert.Equal(country, Enumerations.CodPaisTypeFromString(code));
+        }
+
+        [Fact]
         public void ValueBreakingItsFacetsIsRejected()
         {
             IdDoc_Tck idDoc = new IdDoc_Tck();

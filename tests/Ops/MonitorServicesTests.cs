@@ -1,5 +1,11 @@
+using System;
+using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using BelreVex.Cfe.Common;
+using BelreVex.Cfe.Common.Monitor;
+using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Common.Services.Wcf;
 using BelreVex.Cfe.Core.Services;
 using BelreVex.Cfe.Core.Services.Wcf;
@@ -42,6 +48,59 @@ namespace UcfeSuite.Tests.Ops
                 UcfeInfo.Settings = settings;
                 DalFactoryProvider.Factory = factory;
             }
+        }
+
+        [Fact]
+        public void IssuingPointSilentLongerThanTheConfiguredMinutesIsRed()
+        {
+            var anterior = ServicesFactoryProvider.Factory;
+            ServicesFactoryProvider.Factory = new Fabrica();
+            try
+            {
+                // The limit is set to 60 minutes; the till last reported 100 minutes ago.
+                Assert.Equal(MonitorStatus.Red, Monitoreo.EstadoPuntosDeEmision(7).Status);
+            }
+            finally
+            {
+                ServicesFactoryProvider.Factory = anterior;
+            }
+        }
+
+        [Fact]
+        public void ActivityChartLabelsAreAListSeparatedByCommas()
+        {
+            var etiquetas = ContadorActividadDelSistema.GetInstance().GetResumen(7).EtiquetasSerieCfeRecibido;
+
+            Assert.Matches(@"^\['[^']*'(,'[^']*')*\]$", etiquetas);
+        }
+
+        private class Monitor : RealProxy
+        {
+            public Monitor() : base(typeof(IMonitorServices))
+            {
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                object resultado;
+                switch (call.MethodName)
+                {
+                    case "ObtenerCantidadMinutosSinReportarTerminalReporteEstado": resultado = 60; break;
+                    case "ObtenerEstadoDePuntosDeEmisionConLibUcfe": resultado = new List<EstadoCajaLibUcfe> { new EstadoCajaLibUcfe("Central", 1, "T1", "C1", DateTime.Now.AddMinutes(-100), null) }; break;
+                    default: throw new NotSupportedException(call.MethodName);
+                }
+                return new ReturnMessage(resultado, call.Args, call.ArgCount, call.LogicalCallContext, call);
+            }
+        }
+
+        private class Fabrica : IServicesFactory
+        {
+            public IEntityServices GetEntityServices() => throw new NotSupportedException();
+            public IXmlServices GetXmlServices() => throw new NotSupportedException();
+            public ISecurityServices GetSecurityServices() => throw new NotSupportedException();
+            public IMonitorServices GetMonitorServices() => (IMonitorServices)new Monitor().GetTransparentProxy();
+            public ISystemServices GetSystemServices() => throw new NotSupportedException();
         }
     }
 }

@@ -280,6 +280,18 @@ namespace UcfeSuite.Tests.Printing
         }
 
         [Fact]
+        public void Imprimir_EscPos_PrintsSeparatorLineAndSlicedField()
+        {
+            File.WriteAllText(Path.Combine(_fixture.Carpeta, "RepImpresas", "ReporteTckSepEscPos.tml"),
+                "1111|^<%=RznSoc%>\n9111|^\n1111|^RUT <%=RUCEmisor{\\18-4\\}%>\n");
+            _client.Imprimir(Parametros("SepEscPos"), "Caja9", 1);
+
+            var ticket = Impreso("Caja9");
+            Assert.Contains("\x1Bt\x00" + new string('\xCD', 226) + "\x1Bt\x10", ticket);
+            Assert.Contains("RUT 0017", ticket);
+        }
+
+        [Fact]
         public void Imprimir_Pdf_GoesThroughSpoolToPrinter()
         {
             _client.Imprimir(Parametros(), "Laser", 2);

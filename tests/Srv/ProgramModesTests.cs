@@ -154,6 +154,20 @@ namespace UcfeSuite.Tests.Srv
             Assert.Contains("Ucfe server detenido.", Salida);
         }
 
+        /// <summary>With -i first, the server starts from the configured directory (Config).</summary>
+        [Fact]
+        public void InteractiveFirstStartsFromTheConfiguredDirectory()
+        {
+            Settings("Data Source=127.0.0.1;Initial Catalog=Ucfe", StandIn);
+            var process = Start("script", "-qfec \"exec mono UcfeSrv.exe -i\" /dev/null");
+            Esperar("Pulse RETURN para finalizar...");
+            Assert.Contains("Ucfe server iniciado", Salida);
+
+            process.StandardInput.Write('\u0003');
+            process.StandardInput.Flush();
+            Assert.Equal(0, Terminar(process));
+        }
+
         /// <summary>
         /// The portal reaches the running server's services at the address its configuration hosts
         /// them: the login page comes from the security service's sign-in settings, and a login is

@@ -16,7 +16,7 @@ namespace UcfeSuite.Tests.Wsclients
     public class MercadoLibreApiServiceTests
     {
         private const string OrderPage = "{\"results\":[{\"id\":2000007001,\"pack_id\":null,\"status\":\"paid\",\"date_created\":\"2026-12-01T10:00:00.000-03:00\",\"currency_id\":\"UYU\","
-            + "\"order_items\":[{\"item\":{\"id\":\"MLU1\",\"title\":\"Mate\",\"seller_sku\":\"M-1\"},\"quantity\":2,\"used_price\":150.5}],"
+            + "\"order_items\":[{\"item\":{\"id\":\"MLU1\",\"title\":\"Mate\",\"seller_sku\":\"M-1\"},\"quantity\":2,\"unit_price\":150.5}],"
             + "\"payments\":[{\"transaction_amount_refunded\":20}],\"shipping\":{\"id\":44001},\"buyer\":{\"id\":9,\"buyer_billing_info\":{\"id\":\"BI-9\"}},\"tags\":[\"pack_order\"]}],"
             + "\"paging\":{\"total\":51,\"offset\":0,\"limit\":50}}";
 

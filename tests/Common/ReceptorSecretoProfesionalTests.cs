@@ -1,0 +1,27 @@
+using BelreVex.Cfe.Common.Xml;
+using Xunit;
+
+namespace UcfeSuite.Tests.Common
+{
+    /// <summary>
+    /// The receiver kept under professional secrecy is read back from a CFE's addenda.
+    /// </summary>
+    public class ReceptorSecretoProfesionalTests
+    {
+        [Fact]
+        public void TheReceiverOfAnAddendaIsReadWithEachFieldWhole()
+        {
+            const string adenda = "&amp;lt;ReceptorSP&amp;gt;&amp;lt;TipoDocRecep&amp;gt;4&amp;lt;/TipoDocRecep&amp;gt;"
+                + "&amp;lt;CodPaisRecep&amp;gt;AR&amp;lt;/CodPaisRecep&amp;gt;&amp;lt;DocRecepExt&amp;gt;X123&amp;lt;/DocRecepExt&amp;gt;"
+                + "&amp;lt;RznSocRecep&amp;gt;Ana Pérez&amp;lt;/RznSocRecep&amp;gt;&amp;lt;/ReceptorSP&amp;gt;";
+
+            var receptor = XmlUtils.ObtenerInfoReceptorSecretoProfesional(adenda);
+
+            Assert.NotNull(receptor);
+            Assert.Equal(4, receptor.TipoDocRecep);
+            Assert.Equal("AR", receptor.CodPaisRecep);
+            Assert.Equal("X123", receptor.DocRecep);
+            Assert.Equal("Ana Pérez", receptor.RznSocRecep);
+        }
+    }
+}
