@@ -102,9 +102,7 @@ namespace BelreVex.Cfe.Core
                     }
                     catch (Exception ex)
                     {
-                        notificacion.Comentarios = ex.ToString();
-                        notificacion.Estado = EstadoNotificacion.ErrorAlIntentarNotificar;
-                        TrxService.Logger.Error(string.Format(Messages.Service0ErrorNotificador, TrxService.Name), ex);
+                        MarcarErrorAlNotificar(notificacion, ex);
                         notificacion.Update();
                         notificacion = Notificacion.GetFirstToSend();
                         continue;
@@ -237,9 +235,7 @@ namespace BelreVex.Cfe.Core
                         // Any other exception, including a failure while writing the log entry
                         // after a successful delivery, stores the full exception text and stops
                         // further attempts.
-                        notificacion.Comentarios = ex.ToString();
-                        notificacion.Estado = EstadoNotificacion.ErrorAlIntentarNotificar;
-                        TrxService.Logger.Error(string.Format(Messages.Service0ErrorNotificador, TrxService.Name), ex);
+                        MarcarErrorAlNotificar(notificacion, ex);
                     }
                     notificacion.Update();
                     notificacion = Notificacion.GetFirstToSend();
@@ -477,6 +473,17 @@ namespace BelreVex.Cfe.Core
             else
                 cfeEmitido.LoadMotivoRechazoObsReceptorCfeEmitido();
             return cfeEmitido;
+        }
+
+        /// <summary>
+        /// A failure that is not recoverable: the full exception text is stored and no further
+        /// attempt is made.
+        /// </summary>
+        private void MarcarErrorAlNotificar(Notificacion notificacion, Exception ex)
+        {
+            notificacion.Comentarios = ex.ToString();
+            notificacion.Estado = EstadoNotificacion.ErrorAlIntentarNotificar;
+            TrxService.Logger.Error(string.Format(Messages.Service0ErrorNotificador, TrxService.Name), ex);
         }
 
         private static void SetEstado(ResultadoNotificacion resultado, Notificacion notificacion)

@@ -55,6 +55,15 @@ namespace BelreVex.Cfe.Core
 
         private ParametrosManager() { }
 
+        /// <summary>
+        /// Reads a cached rate under the same lock that guards the cache's writes.
+        /// </summary>
+        private bool CotizacionEnCache(string tipoMoneda, DateTime fecha, out decimal cotizacion)
+        {
+            lock (_lock)
+                return dicCotizacionesUsadas.TryGetValue(new Tuple<string, DateTime>(tipoMoneda, fecha), out cotizacion);
+        }
+
         public static ParametrosManager GetInstance()
         {
             // This is a double-checked lock. The volatile field makes the constructed instance
@@ -457,11 +466,7 @@ namespace BelreVex.Cfe.Core
 
                 // The cache lookup is keyed by currency and date. A hit ends the loop, because the
                 // cached value is never zero.
-                decimal cotizacionCacheada;
-                bool enCache;
-                lock (_lock)
-                    enCache = dicCotizacionesUsadas.TryGetValue(new Tuple<string, DateTime>(tipoMoneda, t), out cotizacionCacheada);
-                if (enCache)
+                if (CotizacionEnCache(tipoMoneda, t, out decimal cotizacionCacheada))
                 {
                     cotizacion = cotizacionCacheada;
                     reintentos++;
@@ -665,11 +670,7 @@ namespace BelreVex.Cfe.Core
                 
                 fechasConsultadas.Add(t);
 
-                decimal cotizacionCacheada;
-                bool enCache;
-                lock (_lock)
-                    enCache = dicCotizacionesUsadas.TryGetValue(new Tuple<string, DateTime>(tipoMoneda, t), out cotizacionCacheada);
-                if (enCache)
+                if (CotizacionEnCache(tipoMoneda, t, out decimal cotizacionCacheada))
                 {
                     cotizacion = cotizacionCacheada;
                     continue;
