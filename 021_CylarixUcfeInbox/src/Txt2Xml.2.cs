@@ -89,7 +89,12 @@ namespace Cylarix.Ucfe.Inbox
                             {
                                 // Se reinicia una regla que estaba en el intervalo de repetitivas
                                 if (nom.ToLower() == ultNombre.ToLower())
+                                {
                                     j = ultIndexRepetido + 1;
+                                    var reglaRep = messagesByKey[nom.ToLower()];
+                                    if (reglaRep.CantidadMaximaContinua < (j + 1))
+                                        throw new CfeMessageException(StringTable.ReadString(1), String.Format(StringTable.ReadString(533), reglaRep.CantidadMaximaContinua, reglaRep.Identificador, linea));
+                                }
                                 else
                                     j = 0;
                             }
