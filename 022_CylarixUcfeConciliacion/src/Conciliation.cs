@@ -81,8 +81,8 @@ namespace Cylarix.UcfeConciliacion
 					}
 					else if (parms.ContainsKey("periodo"))
 					{
-						DateTime.TryParseExact(parms["periodo"].Split('|')[0], DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out periodStart);
-						DateTime.TryParseExact(parms["periodo"].Split('|')[1], DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None, out periodEnd);
+						periodStart = DateTime.ParseExact(parms["periodo"].Split('|')[0], DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None);
+						periodEnd = DateTime.ParseExact(parms["periodo"].Split('|')[1], DateFormat, CultureInfo.InvariantCulture, DateTimeStyles.None);
 					}
 					else if (parms.ContainsKey("dia"))
 					{
@@ -394,7 +394,8 @@ namespace Cylarix.UcfeConciliacion
 						{
 							log.Error(etiquetas.rt_header_error_file + currentFileName + etiquetas.msg_rt_header_error_end + e.Message + e.StackTrace);
 							// Cierro el archivo
-							reader.Close();
+							if (reader != null)
+								reader.Close();
 							MoveFile(currentFileName, sourcePath, GetSetting(errorSetting) + log_filename);
 
 							if (string.IsNullOrEmpty(skippedErrors))
@@ -477,7 +478,7 @@ namespace Cylarix.UcfeConciliacion
 					AdjuntoNotificacionMail file1 = new AdjuntoNotificacionMail()
 					{
 						Content = file,
-						Name = (filtroExterno == null ? String.Format(etiquetas.report_name_date, this.periodStart, this.periodEnd) : etiquetas.html_rt_name)
+						Name = (filtroExterno == null ? Path.GetFileName(reportName) : etiquetas.html_rt_name)
 					};
 					var file2 = File.ReadAllBytes(reportName.Replace(etiquetas.htmlExt, etiquetas.csvExt));
 					AdjuntoNotificacionMail file3 = new AdjuntoNotificacionMail()

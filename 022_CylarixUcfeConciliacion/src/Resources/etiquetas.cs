@@ -37,7 +37,7 @@ namespace BelreVex.Cfe.Common.Resources
         internal const string rt_filter = "*";
         internal const string htmlExt = ".html";
         internal const string csvExt = ".csv";
-        internal const string report_name_date = "{0:yyyyMMdd}conciliacion_{1:yyyyMMdd}.html";
+        internal const string report_name_date = "{0}{3}conciliacion_{1:yyyyMMdd}_{2:yyyyMMdd}.html";
         internal const string report_name_2 = "{0}{1}{2}";
         internal const string html_rt_name = "Resultados.html";
         internal const string csv_rt_name = "conciliacion_{0:yyyyMMdd}_{1:yyyyMMdd}.csv";
