@@ -169,7 +169,7 @@ namespace CfeInbox
                 try
                 {
                     channel = create();
-                    ChannelRequestCtrl recreatedChannelRequestCtrl = channel.Connect();
+                    channel.Connect();
                     break;
                 }
                 catch (Exception reconnectExc)

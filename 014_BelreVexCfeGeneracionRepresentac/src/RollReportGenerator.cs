@@ -247,13 +247,11 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         private string ReplaceTag(string columnName, string textToReplace, object replaceValue, DataRow row)
         {
             Regex r = new Regex($"<%=" + columnName + @"(({+.*?)?)%>");
-            string format = "";
-            string inicioRed = "";
             while (r.IsMatch(textToReplace))
             {
                 object newValue = replaceValue;
-                format = "";
-                inicioRed = "";
+                string format = "";
+                string inicioRed = "";
                 var row_full = r.Match(textToReplace).Value;
                 string row_to_delete = null;
                 // With the NULL flag, a value that turns out empty removes the tag's whole line,

@@ -651,17 +651,8 @@ namespace GestionCFE.Controllers
                 }
                 else
                 {
-                    ParametroNvDeSistema parametroCorreo = ParametroNvDeSistema.Get("");
-                    ParametroNvDeSistema parametroTecnologia = ParametroNvDeSistema.Get("");
-                    // The stored blob is read only when the saved technology matches the one being
-                    // tested. Otherwise an IMAP or POP3 blob would be read with the wrong
-                    // parameter shape. If nothing matches, refreshToken stays null and the test
-                    // runs without a token.
-                    if (parametroCorreo != null && parametroTecnologia != null && parametroTecnologia.Valor == TecnologiaLecturaCorreo.ImapMicrosoftOauth2.ToString())
-                    {
-                        BeeImap4MailReaderParameters guardados = BeeImap4MailReaderParameters.Deserialize(parametroCorreo.Valor);
-                        refreshToken = guardados.EncryptedMicrosoftRefreshTokenOauth;
-                    }
+                    // Null when nothing matches: the test then runs without a token.
+                    refreshToken = ObtenerRefreshTokenGuardado();
                 }
                 ResultadoPruebaCorreo resultado = ServiciosUcfe.ValidarImap4(new BeeImap4MailReaderParameters
                 {
@@ -1046,6 +1037,8 @@ namespace GestionCFE.Controllers
         {
             ParametroNvDeSistema parametroCorreo = ParametroNvDeSistema.Get("");
             ParametroNvDeSistema parametroTecnologia = ParametroNvDeSistema.Get("");
+            // The stored blob is read only when the saved technology is Imap4MicrosoftOAuth.
+            // Otherwise an IMAP or POP3 blob would be read with the wrong parameter shape.
             if (parametroCorreo != null && parametroTecnologia != null && parametroTecnologia.Valor == TecnologiaLecturaCorreo.ImapMicrosoftOauth2.ToString())
                 return BeeImap4MailReaderParameters.Deserialize(parametroCorreo.Valor).EncryptedMicrosoftRefreshTokenOauth;
             return null;

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Xml.Serialization;
 
 using Trx.Exceptions;
 
@@ -522,11 +521,9 @@ namespace CaeRanges
         /// <summary>
         /// Obtiene el código XML del tipo de CFE, o el nombre del valor si no tiene uno.
         /// </summary>
-        private static string ObtenerCodigoTipoCfe(Enum valor)
+        private static string ObtenerCodigoTipoCfe<TEnum>(TEnum valor) where TEnum : struct, IConvertible
         {
-            var campo = valor.GetType().GetField(valor.ToString());
-            var attr = campo?.GetCustomAttributes(typeof(XmlEnumAttribute), false).FirstOrDefault() as XmlEnumAttribute;
-            return attr?.Name ?? valor.ToString();
+            return BelreVex.Cfe.Common.Xml.XmlUtils.GetXmlEnumAttributeValueFromEnum(valor) ?? valor.ToString();
         }
 
         /// <summary>

@@ -224,12 +224,12 @@ namespace App.UcfeConfiguration
             Type type = string.IsNullOrEmpty(factoryType) ? null : Type.GetType(factoryType);
             // A logger factory or renderer is replaced only when its type name is set and
             // resolves; otherwise the LogManager defaults remain.
-            if (type != null && !string.IsNullOrEmpty(factoryType))
+            if (type != null)
                 LogManager.LoggerFactory = Activator.CreateInstance(type) as LoggerFactory;
 
             var rendererType = UcfeInfo.Settings.LoggerRendererTypeName;
             type = string.IsNullOrEmpty(rendererType) ? null : Type.GetType(rendererType);
-            if (type != null && !string.IsNullOrEmpty(rendererType))
+            if (type != null)
                 LogManager.Renderer = Activator.CreateInstance(type) as IRenderer;
 
             var loggerName = UcfeInfo.Settings.LoggerName;

@@ -673,17 +673,13 @@ namespace Cylarix.LibUcfe
             if (bytes == null)
                 return string.Empty;
 
-            StringBuilder sb = new StringBuilder();
-
             // The bytes are decoded as UTF-8. Text is cut at the first zero byte, so anything after an
             // embedded zero is dropped.
             // stop at the first nul
             int length = Array.IndexOf(bytes, (byte)0);
             if (length < 0)
                 length = bytes.Length;
-            sb.Append(Encoding.UTF8.GetString(bytes, 0, length));
-
-            return sb.ToString();
+            return Encoding.UTF8.GetString(bytes, 0, length);
         }
 
         /// <summary>

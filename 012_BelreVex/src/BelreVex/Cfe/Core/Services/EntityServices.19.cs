@@ -416,8 +416,6 @@ namespace BelreVex.Cfe.Core.Services
                                     Tuple<bool?, decimal?> saldoComprobante = dalServices.GenerateSaldoFromMovimientosRelacionados(descriptor, cfeCobranzaEmitido, TipoReferencia.Ninguna, false);
                                     if (!esCobranzaNegativa)
                                     {
-                                        if (sumaImportesNotas <= 0)
-                                            montoCobrado += ((decimal)cfeCobranzaEmitido.MontoTotalAPagar - (saldoComprobante == null ? (decimal)0 : (decimal)saldoComprobante.Item2));
                                         if (sumaImportesNotas > 0)
                                         {
                                             //Recorro las cobranzas en busca de la que haga referencia al cfe
@@ -426,6 +424,8 @@ namespace BelreVex.Cfe.Core.Services
                                                 throw new CfeMessageException(CfeExceptionCode.TransactionError, $"El monto de la cobranza({cobranzaAux.Importe}) es mayor que el monto a pagar del cfe {cfeCobranzaEmitido.Serie}{ cfeCobranzaEmitido.Numero} ({(decimal)cfeCobranzaEmitido.MontoTotalAPagar - (saldoComprobante == null ? (decimal)0 : (decimal)saldoComprobante.Item2)}).");
                                             montoCobrado += cobranzaAux.Importe;
                                         }
+                                        else
+                                            montoCobrado += ((decimal)cfeCobranzaEmitido.MontoTotalAPagar - (saldoComprobante == null ? (decimal)0 : (decimal)saldoComprobante.Item2));
                                     }
                                     else {
 

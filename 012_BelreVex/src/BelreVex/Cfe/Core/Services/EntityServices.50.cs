@@ -526,8 +526,8 @@ namespace BelreVex.Cfe.Core.Services
             // where the next batch continues. Any smaller count means the range ended, and 0 is
             // used as the "finished" marker.
             var ultimoNroExportado = cantidadExportada == 26 ? cfesRecibidos.Last().CAE.Numero : 0;
-            // This must run before NroRangoDisponibleBTree is built. It rewrites NroFinal, and the
-            // finished branch below reads that value.
+            // This must run before NroRangoDisponibleBTree is built. It rewrites NroFinal, so the
+            // finished branch below reads the requested value, kept before the call.
             var nroFinalSolicitado = exportacion.NroFinal;
             CerrarExportacion(exportacion, cfesRecibidos, ultimoNroExportado);
 
@@ -535,7 +535,7 @@ namespace BelreVex.Cfe.Core.Services
             // This is a two-element list [start, end] spanning 500 numbers. When the range
             // finished with NroFinal 100, it is [101, 600]. When the batch was cut at CAE 26, it
             // is [27, 526].
-            exportacion.NroRangoDisponibleBTree = new List<int> { (int)(ultimoNroExportado == 0 ? (exportacion.NroFinal ?? nroFinalSolicitado) + 1 : cfesRecibidos.Last().CAE.Numero + 1), (int)(ultimoNroExportado == 0 ? (exportacion.NroFinal ?? nroFinalSolicitado) + rangoDisponible : cfesRecibidos.Last().CAE.Numero + rangoDisponible) };
+            exportacion.NroRangoDisponibleBTree = new List<int> { (int)(ultimoNroExportado == 0 ? nroFinalSolicitado + 1 : cfesRecibidos.Last().CAE.Numero + 1), (int)(ultimoNroExportado == 0 ? nroFinalSolicitado + rangoDisponible : cfesRecibidos.Last().CAE.Numero + rangoDisponible) };
             exportacion.NroComprobantes = cantidadExportada;
 
             return exportacion;
@@ -632,7 +632,7 @@ namespace BelreVex.Cfe.Core.Services
             CerrarExportacion(exportacion, cfesEmitidos, ultimoNroExportado);
 
             const int rangoDisponible = 500;
-            exportacion.NroRangoDisponibleBTree = new List<int> { (int)(ultimoNroExportado == 0 ? (exportacion.NroFinal ?? nroFinalSolicitado) + 1 : cfesEmitidos.Last().CAE.Numero + 1), (int)(ultimoNroExportado == 0 ? (exportacion.NroFinal ?? nroFinalSolicitado) + rangoDisponible : cfesEmitidos.Last().CAE.Numero + rangoDisponible) };
+            exportacion.NroRangoDisponibleBTree = new List<int> { (int)(ultimoNroExportado == 0 ? nroFinalSolicitado + 1 : cfesEmitidos.Last().CAE.Numero + 1), (int)(ultimoNroExportado == 0 ? nroFinalSolicitado + rangoDisponible : cfesEmitidos.Last().CAE.Numero + rangoDisponible) };
             exportacion.NroComprobantes = cantidadExportada;
 
             return exportacion;
