@@ -51,7 +51,7 @@ namespace UcfeSuite.Tests.Core2
             }
         }
 
-        private class Servicios : IServicesFactory
+        internal class Servicios : IServicesFactory
         {
             private readonly IEntityServices entidades;
             public Servicios(IEntityServices entidades) { this.entidades = entidades; }

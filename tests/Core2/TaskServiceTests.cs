@@ -63,17 +63,6 @@ namespace UcfeSuite.Tests.Core2
             }
         }
 
-        private class Servicios : IServicesFactory
-        {
-            private readonly IEntityServices entidades;
-            public Servicios(IEntityServices entidades) { this.entidades = entidades; }
-            public IEntityServices GetEntityServices() => entidades;
-            public IXmlServices GetXmlServices() => throw new NotSupportedException();
-            public ISecurityServices GetSecurityServices() => throw new NotSupportedException();
-            public IMonitorServices GetMonitorServices() => throw new NotSupportedException();
-            public ISystemServices GetSystemServices() => throw new NotSupportedException();
-        }
-
         private static int Ejecuciones(Registro registro)
         {
             lock (registro.Lineas)
@@ -126,7 +115,7 @@ namespace UcfeSuite.Tests.Core2
             notificaciones.Guardadas.Add(new Notificacion { Id = 2, IdEmpresa = 3, TipoNotificacion = TipoNotificacion.AvisoCfeEmitido });
             UcfeInfo.Settings = new UcfeSettings { ServicesFactoryTypeName = null };
             DalFactoryProvider.Factory = new SinBaseDeDatos();
-            ServicesFactoryProvider.Factory = new Servicios((IEntityServices)notificaciones.GetTransparentProxy());
+            ServicesFactoryProvider.Factory = new ActualizacionContactoDgiTests.Servicios((IEntityServices)notificaciones.GetTransparentProxy());
             try
             {
                 var tarea = new NotifierTask { TrxService = new TaskService { Name = "Notificador", Logger = new Registro() } };

@@ -26,10 +26,15 @@ namespace UcfeSuite.Tests.Ops
     {
         private static void SinServidor(System.Action<InProcServicesFactory> prueba)
         {
+            ConFabrica(new UcfeSettings { ConnectionString = MonitorServicesTests.Unreachable }, new SqlServerDalFactory(), prueba);
+        }
+
+        private static void ConFabrica(UcfeSettings ajustes, IDalFactory dal, System.Action<InProcServicesFactory> prueba)
+        {
             var settings = UcfeInfo.Settings;
             var factory = DalFactoryProvider.Factory;
-            UcfeInfo.Settings = new UcfeSettings { ConnectionString = MonitorServicesTests.Unreachable };
-            DalFactoryProvider.Factory = new SqlServerDalFactory();
+            UcfeInfo.Settings = ajustes;
+            DalFactoryProvider.Factory = dal;
             try
             {
                 prueba(new InProcServicesFactory());
@@ -101,19 +106,7 @@ namespace UcfeSuite.Tests.Ops
 
         private static void ConDal(Dictionary<string, object> respuestas, System.Action<InProcServicesFactory> prueba)
         {
-            var settings = UcfeInfo.Settings;
-            var factory = DalFactoryProvider.Factory;
-            UcfeInfo.Settings = new UcfeSettings { ExportExcelDirectory = System.IO.Path.GetTempPath() };
-            DalFactoryProvider.Factory = new Dal(respuestas);
-            try
-            {
-                prueba(new InProcServicesFactory());
-            }
-            finally
-            {
-                UcfeInfo.Settings = settings;
-                DalFactoryProvider.Factory = factory;
-            }
+            ConFabrica(new UcfeSettings { ExportExcelDirectory = System.IO.Path.GetTempPath() }, new Dal(respuestas), prueba);
         }
 
         [Fact]

@@ -53,16 +53,9 @@ namespace UcfeSuite.Tests.Portal
             Assert.Contains("CfeEmitido.GetWithFilterByNumberFirst", error.StackTrace);
             var filtro = (CfeEmitidoFilterByNumber)sesion["CfeEmitidoFilter"];
             Assert.True(filtro.Cobranza);
+            Assert.Equal(CfeTypes.ETicket, filtro.TipoCfe);
             Assert.Equal(7, filtro.IdEmpresa);
             Assert.Equal(1000000m, filtro.ImporteMenorA);
-        }
-
-        [Fact]
-        public void ListadoPorNumeroConMarcaDeCobranzaFiltraElTipoSinLaMarca()
-        {
-            var sesion = ControladoresTests.ConSesion();
-            ControladoresTests.ErrorConServiciosDelPortal(() => new CFEEmitidosController().GetCfeEmitidosInicialByNumber(10, 1011, "A", 1, 9, 7, null, null, null, null, null));
-            Assert.Equal(CfeTypes.ETicket, ((CfeEmitidoFilterByNumber)sesion["CfeEmitidoFilter"]).TipoCfe);
         }
 
         [Fact]
