@@ -107,11 +107,11 @@ namespace UcfeSuite.Tests.Cfeinbox
             string hostAfterRefusal = null;
             InWindow(carpeta, settings, form =>
             {
-                Assert.Equal("ucfe.antes", form.Controls.Find("bufferTextBox", true)[0].Text);
-                Set(form, "bufferTextBox", " ");
+                Assert.Equal("ucfe.antes", form.Controls.Find("ucfeHostTextBox", true)[0].Text);
+                Set(form, "ucfeHostTextBox", " ");
                 refused = Click(form, "saveButton");
                 hostAfterRefusal = Read(carpeta).HostUcfe;
-                Set(form, "bufferTextBox", "ucfe.despues");
+                Set(form, "ucfeHostTextBox", "ucfe.despues");
                 saved = Click(form, "saveButton");
             });
 
@@ -149,9 +149,9 @@ namespace UcfeSuite.Tests.Cfeinbox
             List<string> saved = null;
             InWindow(carpeta, settings, form =>
             {
-                ((CheckBox)form.Controls.Find("logCheckBox", true)[0]).Checked = true;
-                Set(form, "intervalTextBox", "http://proxy.local:3128");
-                Set(form, "endTimeTextBox", "usuario.proxy");
+                ((CheckBox)form.Controls.Find("useProxyCheckBox", true)[0]).Checked = true;
+                Set(form, "proxyUriTextBox", "http://proxy.local:3128");
+                Set(form, "proxyUserTextBox", "usuario.proxy");
                 saved = Click(form, "saveButton");
             });
 

@@ -5,7 +5,7 @@ using BelreVex.Cfe.Common.Acciones;
 using BelreVex.Cfe.Common.Entities;
 using Xunit;
 
-namespace UcfeSuite.Tests.Core2
+namespace UcfeSuite.Tests.CoreTasks
 {
     /// <summary>
     /// Conditions of the action chains, built by 012's ConditionFactory as the chains build them.

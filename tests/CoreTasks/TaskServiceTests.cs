@@ -13,13 +13,13 @@ using BelreVex.Cfe.Dal;
 using Trx.Logging;
 using Xunit;
 
-namespace UcfeSuite.Tests.Core2
+namespace UcfeSuite.Tests.CoreTasks
 {
     /// <summary>
     /// A background task run by the kernel's TaskService as the server configures it: the monitor
     /// task reports on every interval while the service is started, and no more once stopped.
     /// </summary>
-    [Collection("Core2 global settings")]
+    [Collection("CoreTasks global settings")]
     public class TaskServiceTests
     {
         private class SinBaseDeDatos : IDalFactory

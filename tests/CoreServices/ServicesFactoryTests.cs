@@ -8,7 +8,7 @@ using BelreVex.Cfe.Dal;
 using BelreVex.Cfe.Dal.SqlServer;
 using Xunit;
 
-namespace UcfeSuite.Tests.Core1
+namespace UcfeSuite.Tests.CoreServices
 {
     /// <summary>
     /// The services as the server joins them: InitializationUtils sets the in-process factory and

@@ -5,7 +5,7 @@ using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Core;
 using Xunit;
 
-namespace UcfeSuite.Tests.Core1
+namespace UcfeSuite.Tests.CoreServices
 {
     /// <summary>
     /// The address blocking the kernel applies to failed sign-ins (UcfeKernel.RegistrarFalloDeAccesoIp),

@@ -15,13 +15,13 @@ using Quartz;
 using Quartz.Impl;
 using Xunit;
 
-namespace UcfeSuite.Tests.Core2
+namespace UcfeSuite.Tests.CoreTasks
 {
     /// <summary>
     /// The DGI contact update job: it stops at the certificate lookup, whose store names are
     /// hidden strings, so no company is updated nor its distributor read.
     /// </summary>
-    [Collection("Core2 global settings")]
+    [Collection("CoreTasks global settings")]
     public class ActualizacionContactoDgiTests
     {
         private class SinBaseDeDatos : IDalFactory

@@ -8,15 +8,15 @@ using BelreVex.Cfe.Core;
 using BelreVex.Cfe.Dal;
 using Xunit;
 
-namespace UcfeSuite.Tests.Core2
+namespace UcfeSuite.Tests.CoreTasks
 {
-    [CollectionDefinition("Core2 global settings", DisableParallelization = true)]
-    public class Core2GlobalSettings
+    [CollectionDefinition("CoreTasks global settings", DisableParallelization = true)]
+    public class CoreTasksGlobalSettings
     {
     }
 
     /// <summary>Sets UcfeInfo.Settings and the DAL factory, so it runs alone.</summary>
-    [Collection("Core2 global settings")]
+    [Collection("CoreTasks global settings")]
     public class SchedulerServiceTests
     {
         /// <summary>The depuration of exports needs no database.</summary>

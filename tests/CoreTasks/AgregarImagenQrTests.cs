@@ -4,7 +4,7 @@ using BelreVex.Cfe.Core.Postprocesadores;
 using Trx.Messaging.Iso8583;
 using Xunit;
 
-namespace UcfeSuite.Tests.Core2
+namespace UcfeSuite.Tests.CoreTasks
 {
     /// <summary>
     /// The response postprocessor that adds the QR image of field 61 as field 51.

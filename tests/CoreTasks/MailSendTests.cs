@@ -10,7 +10,7 @@ using BelreVex.Cfe.Common.Mail;
 using BelreVex.Cfe.Core.Mail;
 using Xunit;
 
-namespace UcfeSuite.Tests.Core2
+namespace UcfeSuite.Tests.CoreTasks
 {
     /// <summary>
     /// The company's mail goes out through BeeSmtpMailer (MailBee stand-in, MailKit) to a local

@@ -9,13 +9,13 @@ using BelreVex.Cfe.Core.Services;
 using BelreVex.Cfe.Dal;
 using Xunit;
 
-namespace UcfeSuite.Tests.Core2
+namespace UcfeSuite.Tests.CoreTasks
 {
     /// <summary>
     /// Received mail (CFEs sent by other issuers) is read through BeePop3MailReader (MailBee
     /// stand-in, MailKit) from a local POP3 receiver.
     /// </summary>
-    [Collection("Core2 global settings")]
+    [Collection("CoreTasks global settings")]
     public class MailReadTests
     {
         private const string Mensaje =

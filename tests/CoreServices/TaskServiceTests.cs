@@ -2,7 +2,7 @@ using System.Threading;
 using BelreVex;
 using Xunit;
 
-namespace UcfeSuite.Tests.Core1
+namespace UcfeSuite.Tests.CoreServices
 {
     /// <summary>
     /// The kernel's periodic task service, as SystemServices.ForzarEjecucionServicioUcfe uses it:

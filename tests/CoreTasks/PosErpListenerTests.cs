@@ -14,14 +14,14 @@ using Trx.Messaging;
 using Trx.Messaging.Iso8583;
 using Xunit;
 
-namespace UcfeSuite.Tests.Core2
+namespace UcfeSuite.Tests.CoreTasks
 {
     /// <summary>
     /// ISO 8583 requests of a POS sent over TCP to the listener of PosErpProcessorPoolService, with
     /// the parameters handed to ParametrosManager as the server's own code does; the database is a
     /// SQL Server that cannot be reached, and no licence is loaded.
     /// </summary>
-    [Collection("Core2 global settings")]
+    [Collection("CoreTasks global settings")]
     public class PosErpListenerTests
     {
         private static Iso8583Message Enviar(Iso8583Message solicitud)

@@ -11,7 +11,7 @@ using BelreVex.Cfe.Core.Services.InProc;
 using BelreVex.Cfe.Dal;
 using Xunit;
 
-namespace UcfeSuite.Tests.Core1
+namespace UcfeSuite.Tests.CoreServices
 {
     /// <summary>
     /// The services of the in-process factory hosted over WCF by the kernel service the server

@@ -7,7 +7,7 @@ using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Core;
 using Xunit;
 
-namespace UcfeSuite.Tests.Core2
+namespace UcfeSuite.Tests.CoreTasks
 {
     /// <summary>
     /// The spreadsheet export of the reports (ReportGenerator.GenerarExportacionExcelXL): the
