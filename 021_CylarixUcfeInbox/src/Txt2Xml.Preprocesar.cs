@@ -29,19 +29,19 @@ namespace Cylarix.Ucfe.Inbox
             // generated XML below.
             using var messageReader = new StringReader(sf.Value.ToString());
             {
-                int i = 0;
+                int nroLinea = 0;
                 int j = 0;
                 int ultIndexRepetido = 0;
                 string ultNombre = "";
                 string fieldSep = string.Format(StringTable.ReadString(405), fieldSeparator[0]);
                 string fieldSepEscape = string.Format(StringTable.ReadString(414), fieldSeparator[0]);
 
-                var p = new CfeDocument();
+                var cfe = new CfeDocument();
                 string linea;
 
                 while ((linea = messageReader.ReadLine()) != null)
                 {
-                    i++;
+                    nroLinea++;
                     // Escaped separators are swapped for a placeholder before splitting, so they
                     // are not treated as field boundaries; they are restored afterwards.
                     linea = linea.Replace(fieldSep, StringTable.ReadString(421));
@@ -58,25 +58,25 @@ namespace Cylarix.Ucfe.Inbox
 
                     // A null stack means no line has been read yet, so the first line must match
                     // the top-level rule or the whole message is rejected with its line number.
-                    if (p.Stack == null)
+                    if (cfe.Stack == null)
                     {
                         // Esperamos la primera etiqueta (nivel 0)
                         if (!lastMessage.Matches(campos[0]))
-                            throw new CfeMessageException(StringTable.ReadString(214), String.Format(StringTable.ReadString(440), lastMessage.Identificador, i));
+                            throw new CfeMessageException(StringTable.ReadString(214), String.Format(StringTable.ReadString(440), lastMessage.Identificador, nroLinea));
 
-                        p.Stack = new Stack<InboxMessage>(3);
+                        cfe.Stack = new Stack<InboxMessage>(3);
                         var newRuleInner = lastMessage.CreateInstance();
-                        p.Stack.Push(newRuleInner);
+                        cfe.Stack.Push(newRuleInner);
                     }
                     else
                     {
-                        var ruleInner = p.Stack.Peek();
+                        var ruleInner = cfe.Stack.Peek();
                         var nom = campos[0];
-                        ruleInner.ValidateNext(campos[0], i);
+                        ruleInner.ValidateNext(campos[0], nroLinea);
                         if (!ruleInner.AcceptsChild(nom))
                         {
                             // Se concluye una regla que no era la ultima de su nivel
-                            var rp = p.Stack.Pop();
+                            cfe.Stack.Pop();
 
                             if (ruleInner.Matches(nom))
                             {
@@ -116,46 +116,46 @@ namespace Cylarix.Ucfe.Inbox
                             throw new Trx.Exceptions.BugException();
 
                         var newRuleInner = reglaRef.CreateInstance();
-                        p.Stack.Push(newRuleInner);
+                        cfe.Stack.Push(newRuleInner);
                     }
 
-                    var rule = p.Stack.Peek();
+                    var rule = cfe.Stack.Peek();
                     // The rule on top of the stack is always the one built for this line, so it
                     // receives the line's fields.
-                    rule.Process(p, campos, i, linea);
+                    rule.Process(cfe, campos, nroLinea, linea);
                 }
 
                 // Asigno colecciones
-                if (p.Cfe.Item is CFEDefTypeETck clResguardo && p.DetailItems != null)
-                    clResguardo.Detalle = p.DetailItems.ToArray();
+                if (cfe.Cfe.Item is CFEDefTypeETck clETicket && cfe.DetailItems != null)
+                    clETicket.Detalle = cfe.DetailItems.ToArray();
 
-                else if (p.Cfe.Item is CFEDefTypeEFact clEfactura && p.DetailItems != null)
-                    clEfactura.Detalle = p.DetailItems.ToArray();
+                else if (cfe.Cfe.Item is CFEDefTypeEFact clEfactura && cfe.DetailItems != null)
+                    clEfactura.Detalle = cfe.DetailItems.ToArray();
 
-                else if (p.Cfe.Item is CFEDefTypeERem clEremito && p.RemitoItems != null)
-                    clEremito.Detalle = p.RemitoItems.ToArray();
+                else if (cfe.Cfe.Item is CFEDefTypeERem clEremito && cfe.RemitoItems != null)
+                    clEremito.Detalle = cfe.RemitoItems.ToArray();
 
-                else if (p.Cfe.Item is CFEDefTypeEResg clEResguardo && p.ResguardoItems != null)
-                    clEResguardo.Detalle = p.ResguardoItems.ToArray();
+                else if (cfe.Cfe.Item is CFEDefTypeEResg clEResguardo && cfe.ResguardoItems != null)
+                    clEResguardo.Detalle = cfe.ResguardoItems.ToArray();
 
-                else if (p.Cfe.Item is CFEDefTypeEFact_Exp clEfacturaExp && p.ExportItems != null)
-                    clEfacturaExp.Detalle = p.ExportItems.ToArray();
+                else if (cfe.Cfe.Item is CFEDefTypeEFact_Exp clEfacturaExp && cfe.ExportItems != null)
+                    clEfacturaExp.Detalle = cfe.ExportItems.ToArray();
 
-                else if (p.Cfe.Item is CFEDefTypeERem_Exp clEremitoExp && p.ExportRemitoItems != null)
-                    clEremitoExp.Detalle = p.ExportRemitoItems.ToArray();
+                else if (cfe.Cfe.Item is CFEDefTypeERem_Exp clEremitoExp && cfe.ExportRemitoItems != null)
+                    clEremitoExp.Detalle = cfe.ExportRemitoItems.ToArray();
 
-                else if (p.Cfe.Item is CFEDefTypeEBoleta clEBoleta && p.BoletaItems != null)
-                    clEBoleta.Detalle = p.BoletaItems.ToArray();
+                else if (cfe.Cfe.Item is CFEDefTypeEBoleta clEBoleta && cfe.BoletaItems != null)
+                    clEBoleta.Detalle = cfe.BoletaItems.ToArray();
 
 
                 //Genero el XML
                 var xs = new XmlSerializer(typeof(CFE));
-                var ret = new UTF8Encoding(false);
-                var settings = new XmlWriterSettings() { Encoding = ret };
+                var encoding = new UTF8Encoding(false);
+                var settings = new XmlWriterSettings() { Encoding = encoding };
                 var xDoc = new XmlDocument();
                 using var stream1 = new MemoryStream();
                 using var xtw = XmlWriter.Create(stream1, settings);
-                xs.Serialize(xtw, p.Cfe);
+                xs.Serialize(xtw, cfe.Cfe);
 
                 // Serializing and reloading into an XmlDocument lets the internal element be
                 // removed before the final text is produced.
@@ -173,8 +173,8 @@ namespace Cylarix.Ucfe.Inbox
                 // Field 60 is written again with the XML, using UTF-8 without a byte order mark.
                 msg.Fields.Add(60, settings.Encoding.GetString(stream.ToArray()));
                 // Addenda travel in field 56 and only when some text was collected.
-                if (p.Addenda.Length > 0)
-                    msg.Fields.Add(56, p.Addenda.ToString());
+                if (cfe.Addenda.Length > 0)
+                    msg.Fields.Add(56, cfe.Addenda.ToString());
             }
         }
 

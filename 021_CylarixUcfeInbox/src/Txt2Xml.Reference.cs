@@ -15,18 +15,18 @@ namespace Cylarix.Ucfe.Inbox
         /// line is too short or the field is empty, so its Specified flag stays false and it is
         /// left out of the XML.
         /// </summary>
-        private void AddReference(CfeDocument request, string[] campos, int roundDecimales, string ultimoNroLinRef)
+        private void AddReference(CfeDocument request, string[] campos, int linea, string texto)
         {
             // Each cast leaves all variables null but the one matching the receipt's kind. The
             // order of the else-if chain further down only matters if more than one of them could
             // be non-null.
-            CFEDefTypeETck eTck = ((CFEDefType)request.Cfe).Item as CFEDefTypeETck;
-            CFEDefTypeEFact eFact = ((CFEDefType)request.Cfe).Item as CFEDefTypeEFact;
-            CFEDefTypeERem eRem = ((CFEDefType)request.Cfe).Item as CFEDefTypeERem;
-            CFEDefTypeEResg eResg = ((CFEDefType)request.Cfe).Item as CFEDefTypeEResg;
-            CFEDefTypeEFact_Exp eFactExp = ((CFEDefType)request.Cfe).Item as CFEDefTypeEFact_Exp;
-            CFEDefTypeERem_Exp eRemExp = ((CFEDefType)request.Cfe).Item as CFEDefTypeERem_Exp;
-            CFEDefTypeEBoleta eBoleta = ((CFEDefType)request.Cfe).Item as CFEDefTypeEBoleta;
+            CFEDefTypeETck eTck = request.Cfe.Item as CFEDefTypeETck;
+            CFEDefTypeEFact eFact = request.Cfe.Item as CFEDefTypeEFact;
+            CFEDefTypeERem eRem = request.Cfe.Item as CFEDefTypeERem;
+            CFEDefTypeEResg eResg = request.Cfe.Item as CFEDefTypeEResg;
+            CFEDefTypeEFact_Exp eFactExp = request.Cfe.Item as CFEDefTypeEFact_Exp;
+            CFEDefTypeERem_Exp eRemExp = request.Cfe.Item as CFEDefTypeERem_Exp;
+            CFEDefTypeEBoleta eBoleta = request.Cfe.Item as CFEDefTypeEBoleta;
             // A receipt kind outside these seven has no Referencia array to append to, so it is
             // rejected before any field is read.
             if (eTck == null && eFact == null && eRem == null
@@ -144,9 +144,9 @@ namespace Cylarix.Ucfe.Inbox
             }
             if (campos.Length > 8 && !string.IsNullOrEmpty(campos[8]))
             {
-                // The amount is read through the same rounding setting as the rest of the receipt,
-                // so the referenced amount keeps the document's decimal count.
-                decimal val = ParseDecimal(campos[8], roundDecimales);
+                // The amount is parsed as written; linea only goes into the error message when
+                // the text is not a number.
+                decimal val = ParseDecimal(campos[8], linea);
                 referencia.MntCFEref = val;
                 referencia.MntCFErefSpecified = true;
             }
@@ -171,9 +171,9 @@ namespace Cylarix.Ucfe.Inbox
             }
             if (campos.Length > 10 && !string.IsNullOrEmpty(campos[10]))
             {
-                // The exchange rate is rounded to the same decimal count as the amount, which is
-                // roundDecimales.
-                decimal val = ParseDecimal(campos[10], roundDecimales);
+                // The exchange rate is parsed like the amount, with linea only for the error
+                // message.
+                decimal val = ParseDecimal(campos[10], linea);
                 referencia.TpoCambioRef = val;
                 referencia.TpoCambioRefSpecified = true;
             }

@@ -14,15 +14,15 @@ namespace Cylarix.Ucfe.Inbox
 		/// amount, and each is optional. A missing or empty token leaves its field unset instead of
 		/// failing the line.
 		/// </summary>
-		void AddPaymentMethod(CfeModel.CfeDocument cfe, string[] tkn, int linea, string campo)
+		void AddPaymentMethod(CfeModel.CfeDocument cfe, string[] tkn, int linea, string texto)
 		{
-			CFEDefTypeETck e = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeETck;
-			CFEDefTypeEFact f = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEFact;
-			CFEDefTypeERem r = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeERem;
-			CFEDefTypeEResg s = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEResg;
-			CFEDefTypeEFact_Exp fx = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEFact_Exp;
-			CFEDefTypeERem_Exp rx = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeERem_Exp;
-			CFEDefTypeEBoleta eb = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEBoleta;
+			CFEDefTypeETck e = cfe.Cfe.Item as CFEDefTypeETck;
+			CFEDefTypeEFact f = cfe.Cfe.Item as CFEDefTypeEFact;
+			CFEDefTypeERem r = cfe.Cfe.Item as CFEDefTypeERem;
+			CFEDefTypeEResg s = cfe.Cfe.Item as CFEDefTypeEResg;
+			CFEDefTypeEFact_Exp fx = cfe.Cfe.Item as CFEDefTypeEFact_Exp;
+			CFEDefTypeERem_Exp rx = cfe.Cfe.Item as CFEDefTypeERem_Exp;
+			CFEDefTypeEBoleta eb = cfe.Cfe.Item as CFEDefTypeEBoleta;
 			// At least one of these casts must match. Any other document kind is raised as a bug,
 			// not as an input error.
 			if(e == null && f == null && r == null && s == null && fx==null && rx==null && eb==null) throw new Trx.Exceptions.BugException();

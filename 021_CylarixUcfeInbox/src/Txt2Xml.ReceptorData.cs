@@ -19,9 +19,9 @@ namespace Cylarix.Ucfe.Inbox
 		/// word[6] city, word[7] region, word[8] postal code, word[9] extra information, word[10]
 		/// country, word[11] delivery place, word[12] purchase id. Any field that is absent or
 		/// empty is left unset, so a short line gives a recipient with fewer fields rather than an
-		/// error. c and line only feed the error messages.
+		/// error. linea and line only feed the error messages.
 		/// </summary>
-		private void FillReceptorData(CfeDocument cfe, string[] word, int c, string line)
+		private void FillReceptorData(CfeDocument cfe, string[] word, int linea, string line)
 		{
 			CFEDefTypeETck eTck = cfe.Cfe.Item as CFEDefTypeETck;
 			CFEDefTypeEFact eFact = cfe.Cfe.Item as CFEDefTypeEFact;
@@ -59,7 +59,7 @@ namespace Cylarix.Ucfe.Inbox
 
 					// The doubled braces keep {0} in the text as a literal placeholder after
 					// string.Format, to be filled in later from the first argument.
-					default: throw new CfeMessageException(Settings.Instance.Format1(c, line), string.Format("{0}: Tipo de documento del receptor '{{0}}' es incorrecto.", word[1]));
+					default: throw new CfeMessageException(Settings.Instance.Format1(linea, line), string.Format("{0}: Tipo de documento del receptor '{{0}}' es incorrecto.", word[1]));
 				}
 				if (eTck != null)
 				{
@@ -112,7 +112,7 @@ namespace Cylarix.Ucfe.Inbox
 				}
 				catch (Exception)
 				{
-					throw new CfeMessageException(Settings.Instance.Format1(c, line), string.Format("{0}: Código del país del receptor '{{0}}' es incorrecto.", word[2]));
+					throw new CfeMessageException(Settings.Instance.Format1(linea, line), string.Format("{0}: Código del país del receptor '{{0}}' es incorrecto.", word[2]));
 				}
 				if (eTck != null)
 				{

@@ -19,7 +19,7 @@ namespace Cylarix.Ucfe.Inbox {
 		/// positional, and a field that is missing or empty leaves the item's property at its
 		/// default.
 		/// </summary>
-		private void FillItem( CfeDocument cfe, string[] campos, int nro_item, string r_year )
+		private void FillItem( CfeDocument cfe, string[] campos, int linea, string texto )
 		{
 			CFEDefTypeETck etck = cfe.Cfe.Item as CFEDefTypeETck;
 			CFEDefTypeEFact efact = cfe.Cfe.Item as CFEDefTypeEFact;
@@ -76,7 +76,7 @@ namespace Cylarix.Ucfe.Inbox {
 				cfe.Detalle_EBoleta.Add( det_boleta );
 			}
 
-			// NroLinDet is copied from the text as it is. nro_item is used only for error
+			// NroLinDet is copied from the text as it is. linea is used only for error
 			// reporting in ParseDecimal, so numbering is never checked against it.
 			if ((campos.Length > 1) && (!String.IsNullOrEmpty( campos[1] )))
 				if ((etck != null) || (efact != null))
@@ -200,7 +200,7 @@ namespace Cylarix.Ucfe.Inbox {
 				// The quantity is parsed before the kind is checked, so a bad number raises an
 				// error for every document kind, including a withholding item, which then drops
 				// the value.
-				decimal cant = ParseDecimal( campos[6], nro_item );
+				decimal cant = ParseDecimal( campos[6], linea );
 				if ((etck != null) || (efact != null))
 					det_fact.Cantidad = cant;
 				else if (erem != null)
@@ -227,73 +227,73 @@ namespace Cylarix.Ucfe.Inbox {
 			// both. A value in these fields for erem is ignored without a check.
 			if ((campos.Length > 8) && (!String.IsNullOrEmpty( campos[8] )))
 				if ((etck != null) || (efact != null))
-					det_fact.PrecioUnitario = ParseDecimal( campos[8], nro_item );
+					det_fact.PrecioUnitario = ParseDecimal( campos[8], linea );
 				else if (efexp != null)
-					det_fexp.PrecioUnitario = ParseDecimal( campos[8], nro_item );
+					det_fexp.PrecioUnitario = ParseDecimal( campos[8], linea );
 				else if (erexp != null)
-					det_rexp.PrecioUnitario = ParseDecimal( campos[8], nro_item );
+					det_rexp.PrecioUnitario = ParseDecimal( campos[8], linea );
 				else if (eboleta != null)
-					det_boleta.PrecioUnitario = ParseDecimal( campos[8], nro_item );
+					det_boleta.PrecioUnitario = ParseDecimal( campos[8], linea );
 			// Discounts and surcharges (fields 9 to 12) apply only to ticket, invoice, export
 			// invoice and boleta. Each value sets its Specified flag so that only the fields that
 			// were supplied are emitted.
 			if ((campos.Length > 9) && (!String.IsNullOrEmpty( campos[9] ))) {
 				if ((etck != null) || (efact != null)) {
-					det_fact.DescuentoPct = ParseDecimal( campos[9], nro_item );
+					det_fact.DescuentoPct = ParseDecimal( campos[9], linea );
 					det_fact.DescuentoPctSpecified = true;
 				} else if (efexp != null) {
-					det_fexp.DescuentoPct = ParseDecimal( campos[9], nro_item );
+					det_fexp.DescuentoPct = ParseDecimal( campos[9], linea );
 					det_fexp.DescuentoPctSpecified = true;
 				} else if (eboleta != null) {
-					det_boleta.DescuentoPct = ParseDecimal( campos[9], nro_item );
+					det_boleta.DescuentoPct = ParseDecimal( campos[9], linea );
 					det_boleta.DescuentoPctSpecified = true;
 				}
 			}
 			if ((campos.Length > 10) && (!String.IsNullOrEmpty( campos[10] ))) {
 				if ((etck != null) || (efact != null)) {
-					det_fact.DescuentoMonto = ParseDecimal( campos[10], nro_item );
+					det_fact.DescuentoMonto = ParseDecimal( campos[10], linea );
 					det_fact.DescuentoMontoSpecified = true;
 				} else if (efexp != null) {
-					det_fexp.DescuentoMonto = ParseDecimal( campos[10], nro_item );
+					det_fexp.DescuentoMonto = ParseDecimal( campos[10], linea );
 					det_fexp.DescuentoMontoSpecified = true;
 				} else if (eboleta != null) {
-					det_boleta.DescuentoMonto = ParseDecimal( campos[10], nro_item );
+					det_boleta.DescuentoMonto = ParseDecimal( campos[10], linea );
 					det_boleta.DescuentoMontoSpecified = true;
 				}
 			}
 			if ((campos.Length > 11) && (!String.IsNullOrEmpty( campos[11] ))) {
 				if ((etck != null) || (efact != null)) {
-					det_fact.RecargoPct = ParseDecimal( campos[11], nro_item );
+					det_fact.RecargoPct = ParseDecimal( campos[11], linea );
 					det_fact.RecargoPctSpecified = true;
 				} else if (efexp != null) {
-					det_fexp.RecargoPct = ParseDecimal( campos[11], nro_item );
+					det_fexp.RecargoPct = ParseDecimal( campos[11], linea );
 					det_fexp.RecargoPctSpecified = true;
 				} else if (eboleta != null) {
-					det_boleta.RecargoPct = ParseDecimal( campos[11], nro_item );
+					det_boleta.RecargoPct = ParseDecimal( campos[11], linea );
 					det_boleta.RecargoPctSpecified = true;
 				}
 			}
 			if ((campos.Length > 12) && (!String.IsNullOrEmpty( campos[12] ))) {
 				if ((etck != null) || (efact != null)) {
-					det_fact.RecargoMnt = ParseDecimal( campos[12], nro_item );
+					det_fact.RecargoMnt = ParseDecimal( campos[12], linea );
 					det_fact.RecargoMntSpecified = true;
 				} else if (efexp != null) {
-					det_fexp.RecargoMnt = ParseDecimal( campos[12], nro_item );
+					det_fexp.RecargoMnt = ParseDecimal( campos[12], linea );
 					det_fexp.RecargoMntSpecified = true;
 				} else if (eboleta != null) {
-					det_boleta.RecargoMnt = ParseDecimal( campos[12], nro_item );
+					det_boleta.RecargoMnt = ParseDecimal( campos[12], linea );
 					det_boleta.RecargoMntSpecified = true;
 				}
 			}
 			if ((campos.Length > 13) && (!String.IsNullOrEmpty( campos[13] )))
 				if ((etck != null) || (efact != null))
-					det_fact.MontoItem = ParseDecimal( campos[13], nro_item );
+					det_fact.MontoItem = ParseDecimal( campos[13], linea );
 				else if (efexp != null)
-					det_fexp.MontoItem = ParseDecimal( campos[13], nro_item );
+					det_fexp.MontoItem = ParseDecimal( campos[13], linea );
 				else if (erexp != null)
-					det_rexp.MontoItem = ParseDecimal( campos[13], nro_item );
+					det_rexp.MontoItem = ParseDecimal( campos[13], linea );
 				else if (eboleta != null)
-					det_boleta.MontoItem = ParseDecimal( campos[13], nro_item );
+					det_boleta.MontoItem = ParseDecimal( campos[13], linea );
 			// The customs code NCM is kept only for export invoices. For every other kind the
 			// field is ignored.
 			if ((campos.Length > 14) && (!String.IsNullOrEmpty( campos[14] ))) {

@@ -27,11 +27,11 @@ namespace Cylarix.Ucfe.Inbox
         /// missing index (the array is too short) and an empty string are treated the same way: the
         /// field is skipped and the header keeps its default. A field that does not apply to the
         /// chosen family is ignored silently. Coded values outside the accepted set raise
-        /// CfeMessageException. Dates go through ParseDate using formatoFecha. The texto parameter
+        /// CfeMessageException. Dates go through ParseDate, which quotes linea in its errors. The texto parameter
         /// is not read here. CFE.Cfe.Item is replaced, so any previous content of the document body
         /// is discarded.
         /// </summary>
-        void FillCfeFromFields(CfeDocument CFE, string[] CamposArray, int formatoFecha, string texto)
+        void FillCfeFromFields(CfeDocument CFE, string[] CamposArray, int linea, string texto)
         {
             CFEDefTypeETck CFEetck = null;
             CFEDefTypeEFact CFEefact = null;
@@ -740,10 +740,10 @@ namespace Cylarix.Ucfe.Inbox
             // check. A malformed date therefore fails in the same way for any document type.
             if (CamposArray.Length > 5 && !string.IsNullOrEmpty(CamposArray[5]))
             {
-                // Whatever exception ParseDate raises for text that does not fit formatoFecha
+                // Whatever exception ParseDate raises for text that is not a yyyyMMdd date
                 // propagates from here. By that point the type code, series and number have
                 // already been written into CFE.
-                DateTime date = ParseDate(CamposArray[5], formatoFecha);
+                DateTime date = ParseDate(CamposArray[5], linea);
 
                 if (CFEetck2 != null)
                 {
@@ -821,7 +821,7 @@ namespace Cylarix.Ucfe.Inbox
             // Specified property is false.
             if (CamposArray.Length > 7 && !string.IsNullOrEmpty(CamposArray[7]))
             {
-                DateTime date = ParseDate(CamposArray[7], formatoFecha);
+                DateTime date = ParseDate(CamposArray[7], linea);
 
                 if (CFEetck2 != null)
                 {
@@ -849,7 +849,7 @@ namespace Cylarix.Ucfe.Inbox
             // date falls on or after the start date.
             if (CamposArray.Length > 8 && !string.IsNullOrEmpty(CamposArray[8]))
             {
-                DateTime date = ParseDate(CamposArray[8], formatoFecha);
+                DateTime date = ParseDate(CamposArray[8], linea);
                 if (CFEetck2 != null)
                 {
                     CFEetck2.Encabezado.IdDoc.PeriodoHasta = date;
@@ -1042,7 +1042,7 @@ namespace Cylarix.Ucfe.Inbox
             // resguardos ignore field 11.
             if (CamposArray.Length > 11 && !string.IsNullOrEmpty(CamposArray[11]))
             {
-                DateTime date = ParseDate(CamposArray[11], formatoFecha);
+                DateTime date = ParseDate(CamposArray[11], linea);
 
                 if (CFEetck2 != null)
                 {
@@ -1517,7 +1517,7 @@ namespace Cylarix.Ucfe.Inbox
             {
                 if (CFEeresg2 != null)
                 {
-                    DateTime date = ParseDate(CamposArray[26], formatoFecha);
+                    DateTime date = ParseDate(CamposArray[26], linea);
 
                     CFEeresg2.Encabezado.IdDoc.FchValor = date;
                     CFEeresg2.Encabezado.IdDoc.FchValorSpecified = true;

@@ -21,15 +21,15 @@ namespace Cylarix.Ucfe.Inbox
 		/// code, sT[2] rate, sT[3] amount subject to withholding, sT[4] value; a missing or empty
 		/// field keeps its default.
 		/// </summary>
-		void AddRetencPercepEntries(CfeDocument cfe, string[] sT, int di, string textLine)
+		void AddRetencPercepEntries(CfeDocument cfe, string[] sT, int linea, string textLine)
 		{
-			CFEDefTypeETck eTicket = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeETck;
-			CFEDefTypeEFact eFactura = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEFact;
-			CFEDefTypeERem eRemito = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeERem;
-			CFEDefTypeEResg eResguardo = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEResg;
-			CFEDefTypeEFact_Exp eFacturaExp = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEFact_Exp;
-			CFEDefTypeERem_Exp eRemitoExp = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeERem_Exp;
-			CFEDefTypeEBoleta eBoleta = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEBoleta;
+			CFEDefTypeETck eTicket = cfe.Cfe.Item as CFEDefTypeETck;
+			CFEDefTypeEFact eFactura = cfe.Cfe.Item as CFEDefTypeEFact;
+			CFEDefTypeERem eRemito = cfe.Cfe.Item as CFEDefTypeERem;
+			CFEDefTypeEResg eResguardo = cfe.Cfe.Item as CFEDefTypeEResg;
+			CFEDefTypeEFact_Exp eFacturaExp = cfe.Cfe.Item as CFEDefTypeEFact_Exp;
+			CFEDefTypeERem_Exp eRemitoExp = cfe.Cfe.Item as CFEDefTypeERem_Exp;
+			CFEDefTypeEBoleta eBoleta = cfe.Cfe.Item as CFEDefTypeEBoleta;
 			
 			// Remitos and export invoices carry no withholding entries, so reaching here with one
 			// is an internal error.
@@ -54,15 +54,15 @@ namespace Cylarix.Ucfe.Inbox
 					// The Specified flag must be set together with the value, or the serializer
 					// omits Tasa.
 					retPerc.TasaSpecified = true;
-					retPerc.Tasa = ParseDecimal(sT[2], di);
+					retPerc.Tasa = ParseDecimal(sT[2], linea);
 				}
 				if (sT.Length > 3 && !string.IsNullOrEmpty(sT[3]))
 				{
 					retPerc.MntSujetoaRetSpecified = true;
-					retPerc.MntSujetoaRet = ParseDecimal(sT[3], di);
+					retPerc.MntSujetoaRet = ParseDecimal(sT[3], linea);
 				}
 				if (sT.Length > 4 && !string.IsNullOrEmpty(sT[4]))
-					retPerc.ValRetPerc = ParseDecimal(sT[4], di);
+					retPerc.ValRetPerc = ParseDecimal(sT[4], linea);
 				
 				// Last() throws when no detail item exists yet, so an item line must come before
 				// this one.
@@ -110,12 +110,12 @@ namespace Cylarix.Ucfe.Inbox
 				if (sT.Length > 2 && !string.IsNullOrEmpty(sT[2]))
 				{
 					retPerc.TasaSpecified = true;
-					retPerc.Tasa = ParseDecimal(sT[2], di);
+					retPerc.Tasa = ParseDecimal(sT[2], linea);
 				}
 				if (sT.Length > 3 && !string.IsNullOrEmpty(sT[3]))
-					retPerc.MntSujetoaRet = ParseDecimal(sT[3], di);
+					retPerc.MntSujetoaRet = ParseDecimal(sT[3], linea);
 				if (sT.Length > 4 && !string.IsNullOrEmpty(sT[4]))
-					retPerc.ValRetPerc = ParseDecimal(sT[4], di);
+					retPerc.ValRetPerc = ParseDecimal(sT[4], linea);
 				
 				// Resguardo entries go to the last resguardo item, under the same item-first rule.
 				if (cfe.ItemsResg.Last().RetencPercep == null)
@@ -138,15 +138,15 @@ namespace Cylarix.Ucfe.Inbox
 		/// Appends one surcharge or discount entry to the last detail item. sT[1] selects the type
 		/// and sT[2] holds the value.
 		/// </summary>
-		void AddSubRecargoEntries(CfeDocument cfe, string[] sT, int di, string textLine)
+		void AddSubRecargoEntries(CfeDocument cfe, string[] sT, int linea, string textLine)
 		{
-			CFEDefTypeETck eTicket = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeETck;
-			CFEDefTypeEFact eFactura = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEFact;
-			CFEDefTypeERem eRemito = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeERem;
-			CFEDefTypeEResg eResguardo = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEResg;
-			CFEDefTypeEFact_Exp eFacturaExp = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEFact_Exp;
-			CFEDefTypeERem_Exp eRemitoExp = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeERem_Exp;
-			CFEDefTypeEBoleta eBoleta = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEBoleta;
+			CFEDefTypeETck eTicket = cfe.Cfe.Item as CFEDefTypeETck;
+			CFEDefTypeEFact eFactura = cfe.Cfe.Item as CFEDefTypeEFact;
+			CFEDefTypeERem eRemito = cfe.Cfe.Item as CFEDefTypeERem;
+			CFEDefTypeEResg eResguardo = cfe.Cfe.Item as CFEDefTypeEResg;
+			CFEDefTypeEFact_Exp eFacturaExp = cfe.Cfe.Item as CFEDefTypeEFact_Exp;
+			CFEDefTypeERem_Exp eRemitoExp = cfe.Cfe.Item as CFEDefTypeERem_Exp;
+			CFEDefTypeEBoleta eBoleta = cfe.Cfe.Item as CFEDefTypeEBoleta;
 			
 			// Resguardos and remitos take no surcharge lines; only ticket, invoice, export invoice
 			// and boleta continue.
@@ -205,17 +205,17 @@ namespace Cylarix.Ucfe.Inbox
 			if (eFactura != null || eTicket != null)
 			{
 				if (sT.Length > 2 && !string.IsNullOrEmpty(sT[2]))
-					subRecargo.RecargoVal = ParseDecimal(sT[2], di);
+					subRecargo.RecargoVal = ParseDecimal(sT[2], linea);
 			}
 			else if (eFacturaExp != null)
 			{
 				if (sT.Length > 2 && !string.IsNullOrEmpty(sT[2]))
-					subRecargoExp.RecargoVal = ParseDecimal(sT[2], di);
+					subRecargoExp.RecargoVal = ParseDecimal(sT[2], linea);
 			}
 			else if (eBoleta != null)
 			{
 				if (sT.Length > 2 && !string.IsNullOrEmpty(sT[2]))
-					subRecargoBol.RecargoVal = ParseDecimal(sT[2], di);
+					subRecargoBol.RecargoVal = ParseDecimal(sT[2], linea);
 			}
 			
 			// As with withholdings, Last() requires an existing item, and each append replaces the

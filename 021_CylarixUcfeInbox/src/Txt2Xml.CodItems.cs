@@ -15,17 +15,17 @@ namespace Cylarix.Ucfe.Inbox
         /// <summary>
         /// Appends one code entry (code type from fields[1], code from fields[2]) to the last
         /// detail line already added for this document, so the line it belongs to must be parsed
-        /// first. The offset and message parameters are not read here.
+        /// first. The linea and texto parameters are not read here.
         /// </summary>
-        private void AppendCodItems(CfeDocument cfe, string[] fields, int offset, string message)
+        private void AppendCodItems(CfeDocument cfe, string[] fields, int linea, string texto)
         {
-            CFEDefTypeETck cfeETck = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeETck;
-            CFEDefTypeEFact cfeEFact = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEFact;
-            CFEDefTypeERem cfeERem = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeERem;
-            CFEDefTypeEResg cfeEResg = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEResg;
-            CFEDefTypeEFact_Exp cfeEXFact = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEFact_Exp;
-            CFEDefTypeERem_Exp cfeEXRem = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeERem_Exp;
-            CFEDefTypeEBoleta cfeEBoleta = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEBoleta;
+            CFEDefTypeETck cfeETck = cfe.Cfe.Item as CFEDefTypeETck;
+            CFEDefTypeEFact cfeEFact = cfe.Cfe.Item as CFEDefTypeEFact;
+            CFEDefTypeERem cfeERem = cfe.Cfe.Item as CFEDefTypeERem;
+            CFEDefTypeEResg cfeEResg = cfe.Cfe.Item as CFEDefTypeEResg;
+            CFEDefTypeEFact_Exp cfeEXFact = cfe.Cfe.Item as CFEDefTypeEFact_Exp;
+            CFEDefTypeERem_Exp cfeEXRem = cfe.Cfe.Item as CFEDefTypeERem_Exp;
+            CFEDefTypeEBoleta cfeEBoleta = cfe.Cfe.Item as CFEDefTypeEBoleta;
 
             // Receipts carry no item codes, so a code line on one is rejected before any other
             // type is checked.

@@ -12,19 +12,19 @@ namespace Cylarix.Ucfe.Inbox
     {
     	/// <summary>
     	/// Appends one withholding or perception entry (code, amount) to the totals of the document
-    	/// held in lc.
+    	/// held in cfe.
     	/// </summary>
-    	private void ApplyPerceptionWithholding(CfeDocument lc, string[] campos, int iCampo, string proc)
+    	private void ApplyPerceptionWithholding(CfeDocument cfe, string[] campos, int linea, string texto)
         {
             // Each "as" yields null unless Item is exactly that type, so at most one of these
             // variables is non-null.
-            var eTck = (((CFEDefType)lc.Cfe).Item as CFEDefTypeETck);
-            var eFact = (((CFEDefType)lc.Cfe).Item as CFEDefTypeEFact);
-            var eRem = (((CFEDefType)lc.Cfe).Item as CFEDefTypeERem);
-            var eResg = (((CFEDefType)lc.Cfe).Item as CFEDefTypeEResg);
-            var eFact_Exp = (((CFEDefType)lc.Cfe).Item as CFEDefTypeEFact_Exp);
-            var eRem_Exp = (((CFEDefType)lc.Cfe).Item as CFEDefTypeERem_Exp);
-            var eBoleta = (((CFEDefType)lc.Cfe).Item as CFEDefTypeEBoleta);
+            var eTck = (cfe.Cfe.Item as CFEDefTypeETck);
+            var eFact = (cfe.Cfe.Item as CFEDefTypeEFact);
+            var eRem = (cfe.Cfe.Item as CFEDefTypeERem);
+            var eResg = (cfe.Cfe.Item as CFEDefTypeEResg);
+            var eFact_Exp = (cfe.Cfe.Item as CFEDefTypeEFact_Exp);
+            var eRem_Exp = (cfe.Cfe.Item as CFEDefTypeERem_Exp);
+            var eBoleta = (cfe.Cfe.Item as CFEDefTypeEBoleta);
             // Export invoices and export delivery notes are refused before the general type check.
             if (eFact_Exp != null || eRem_Exp != null) throw new BugException();
             if (eTck == null && eFact == null && eRem == null && eResg == null && eBoleta == null) throw new BugException();
@@ -34,7 +34,7 @@ namespace Cylarix.Ucfe.Inbox
                 // Field 1 is the code and field 2 is the amount. A missing or empty field leaves
                 // that property at its default rather than failing.
                 if (campos.Length > 1 && !string.IsNullOrEmpty(campos[1])) aux.CodRet = campos[1];
-                if (campos.Length > 2 && !string.IsNullOrEmpty(campos[2])) aux.ValRetPerc = this.ParseDecimal(campos[2], iCampo);
+                if (campos.Length > 2 && !string.IsNullOrEmpty(campos[2])) aux.ValRetPerc = this.ParseDecimal(campos[2], linea);
                 // Null means no withholding line yet. Otherwise a new array is built with Concat,
                 // so earlier lines stay first and the order follows the input.
                 if (eResg.Encabezado.Totales.RetencPercep == null) eResg.Encabezado.Totales.RetencPercep = new Totales_ResgRetencPercep[] { aux };
@@ -46,7 +46,7 @@ namespace Cylarix.Ucfe.Inbox
                 // invoice path.
                 Totales_BoletaRetencPercep aux = new Totales_BoletaRetencPercep();
                 if (campos.Length > 1 && !string.IsNullOrEmpty(campos[1])) aux.CodRet = campos[1];
-                if (campos.Length > 2 && !string.IsNullOrEmpty(campos[2])) aux.ValRetPerc = this.ParseDecimal(campos[2], iCampo);
+                if (campos.Length > 2 && !string.IsNullOrEmpty(campos[2])) aux.ValRetPerc = this.ParseDecimal(campos[2], linea);
                 if (eBoleta.Encabezado.Totales.RetencPercep == null) eBoleta.Encabezado.Totales.RetencPercep = new Totales_BoletaRetencPercep[] { aux };
                 else eBoleta.Encabezado.Totales.RetencPercep = eBoleta.Encabezado.Totales.RetencPercep.Concat(new Totales_BoletaRetencPercep[] { aux }).ToArray();                
             }
@@ -56,7 +56,7 @@ namespace Cylarix.Ucfe.Inbox
                 // here and attached to whichever of the two the document is.
                 TotalesRetencPercep aux = new TotalesRetencPercep();
                 if (campos.Length > 1 && !string.IsNullOrEmpty(campos[1])) aux.CodRet = campos[1];
-                if (campos.Length > 2 && !string.IsNullOrEmpty(campos[2])) aux.ValRetPerc = this.ParseDecimal(campos[2], iCampo);
+                if (campos.Length > 2 && !string.IsNullOrEmpty(campos[2])) aux.ValRetPerc = this.ParseDecimal(campos[2], linea);
                 if (eTck != null)
                 {
                     if (eTck.Encabezado.Totales.RetencPercep == null) eTck.Encabezado.Totales.RetencPercep = new TotalesRetencPercep[] { aux };

@@ -15,15 +15,15 @@ namespace Cylarix.Ucfe.Inbox
         /// Index 0 is never read. Empty or absent fields leave the matching Emisor property unset,
         /// so short lines are accepted.
         /// </summary>
-        private void FillIssuerHeader(CfeDocument cfe, string[] campos, int nroLinea, string id)
+        private void FillIssuerHeader(CfeDocument cfe, string[] campos, int nroLinea, string texto)
         {
-            CFEDefTypeETck cfeTck = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeETck;
-            CFEDefTypeEFact cfeFact = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEFact;
-            CFEDefTypeERem cfeRem = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeERem;
-            CFEDefTypeEResg cfeResg = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEResg;
-            CFEDefTypeEFact_Exp cfeExp = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEFact_Exp;
-            CFEDefTypeERem_Exp cfeRemExp = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeERem_Exp;
-            CFEDefTypeEBoleta cfeBoleta = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEBoleta;
+            CFEDefTypeETck cfeTck = cfe.Cfe.Item as CFEDefTypeETck;
+            CFEDefTypeEFact cfeFact = cfe.Cfe.Item as CFEDefTypeEFact;
+            CFEDefTypeERem cfeRem = cfe.Cfe.Item as CFEDefTypeERem;
+            CFEDefTypeEResg cfeResg = cfe.Cfe.Item as CFEDefTypeEResg;
+            CFEDefTypeEFact_Exp cfeExp = cfe.Cfe.Item as CFEDefTypeEFact_Exp;
+            CFEDefTypeERem_Exp cfeRemExp = cfe.Cfe.Item as CFEDefTypeERem_Exp;
+            CFEDefTypeEBoleta cfeBoleta = cfe.Cfe.Item as CFEDefTypeEBoleta;
 
             // Exactly one cast can succeed, since Item holds a single object. If none succeeds the
             // document kind has no issuer mapping here and the error is raised before anything is

@@ -24,25 +24,25 @@ namespace Cylarix.Ucfe.Inbox
         /// i of campos maps to one totals element, with 1 holding the currency and 20 the fiscal
         /// credit total. A field that is absent because the record is short, or that is empty,
         /// leaves its element unset. A field that belongs to an element the current type lacks is
-        /// dropped without an error. Every amount is parsed with the same cotConv passed to
-        /// ParseDecimal.
+        /// dropped without an error. Every amount is parsed by ParseDecimal, which quotes linea in its
+        /// errors.
         /// </summary>
-        private void ApplyTotals(CfeDocument cfe, string[] campos, int cotConv, string archivo)
+        private void ApplyTotals(CfeDocument cfe, string[] campos, int linea, string texto)
         {
             // acceder al tipo de CFE
-            CFEDefTypeETck eTicket = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeETck;
+            CFEDefTypeETck eTicket = cfe.Cfe.Item as CFEDefTypeETck;
             // Only one of these casts can succeed, because Item holds one concrete type. Every
             // later step branches on whichever variable is not null, and it checks them in the
             // same fixed order each time.
-            CFEDefTypeEFact eFactura = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEFact;
-            CFEDefTypeERem eRemito = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeERem;
-            CFEDefTypeEResg eResguardo = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEResg;
-            CFEDefTypeEFact_Exp eFactExp = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEFact_Exp;
-            CFEDefTypeERem_Exp eRemExp = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeERem_Exp;
+            CFEDefTypeEFact eFactura = cfe.Cfe.Item as CFEDefTypeEFact;
+            CFEDefTypeERem eRemito = cfe.Cfe.Item as CFEDefTypeERem;
+            CFEDefTypeEResg eResguardo = cfe.Cfe.Item as CFEDefTypeEResg;
+            CFEDefTypeEFact_Exp eFactExp = cfe.Cfe.Item as CFEDefTypeEFact_Exp;
+            CFEDefTypeERem_Exp eRemExp = cfe.Cfe.Item as CFEDefTypeERem_Exp;
 
             // eBoleta is declared apart from the others, yet it takes part in every branch chain
             // in the same way as they do.
-            CFEDefTypeEBoleta eBoleta = ((CFEDefType)cfe.Cfe).Item as CFEDefTypeEBoleta;
+            CFEDefTypeEBoleta eBoleta = cfe.Cfe.Item as CFEDefTypeEBoleta;
 
             // If Item is none of the seven known types, nothing below could be written. That state
             // counts as a bug rather than an input error, so it throws instead of returning a
@@ -107,7 +107,7 @@ namespace Cylarix.Ucfe.Inbox
                 // Each amount field is parsed only after the field is known to exist and be
                 // non-empty. A value that fails to parse surfaces from ParseDecimal before
                 // anything is assigned.
-                decimal value = ParseDecimal(campos[2], cotConv);
+                decimal value = ParseDecimal(campos[2], linea);
                 if (eTicket != null)
                 {
                     // Every value assigned together with its Specified flag belongs to an optional
@@ -148,7 +148,7 @@ namespace Cylarix.Ucfe.Inbox
             {
                 // Only ticket, factura and boleta carry this amount. For the other types the field
                 // is parsed, so it can still fail, and then discarded.
-                decimal value = ParseDecimal(campos[3], cotConv);
+                decimal value = ParseDecimal(campos[3], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.MntNoGrv = value;
@@ -169,7 +169,7 @@ namespace Cylarix.Ucfe.Inbox
             //  MntExpoyAsim
             if (campos.Length > 4 && !String.IsNullOrEmpty(campos[4]))
             {
-                decimal value = ParseDecimal(campos[4], cotConv);
+                decimal value = ParseDecimal(campos[4], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.MntExpoyAsim = value;
@@ -197,7 +197,7 @@ namespace Cylarix.Ucfe.Inbox
             {
                 // Only ticket and factura receive the values from field 5 through field 14. Boleta
                 // and the export types ignore them.
-                decimal value = ParseDecimal(campos[5], cotConv);
+                decimal value = ParseDecimal(campos[5], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.MntImpuestoPerc = value;
@@ -213,7 +213,7 @@ namespace Cylarix.Ucfe.Inbox
             //  MntIVaenSusp
             if (campos.Length > 6 && !String.IsNullOrEmpty(campos[6]))
             {
-                decimal value = ParseDecimal(campos[6], cotConv);
+                decimal value = ParseDecimal(campos[6], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.MntIVaenSusp = value;
@@ -237,7 +237,7 @@ namespace Cylarix.Ucfe.Inbox
                 // Fields 7 to 9 hold the net amounts for the minimum, basic and other VAT rates.
                 // Fields 12 to 14 hold the tax on those same amounts, and fields 10 and 11 hold
                 // the two rates themselves.
-                decimal value = ParseDecimal(campos[7], cotConv);
+                decimal value = ParseDecimal(campos[7], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.MntNetoIvaTasaMin = value;
@@ -254,7 +254,7 @@ namespace Cylarix.Ucfe.Inbox
             //  MntNetoIVATasaBasica
             if (campos.Length > 8 && !String.IsNullOrEmpty(campos[8]))
             {
-                decimal value = ParseDecimal(campos[8], cotConv);
+                decimal value = ParseDecimal(campos[8], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.MntNetoIVATasaBasica = value;
@@ -270,7 +270,7 @@ namespace Cylarix.Ucfe.Inbox
             //  MntNetoIVAOtra
             if (campos.Length > 9 && !String.IsNullOrEmpty(campos[9]))
             {
-                decimal value = ParseDecimal(campos[9], cotConv);
+                decimal value = ParseDecimal(campos[9], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.MntNetoIVAOtra = value;
@@ -287,8 +287,8 @@ namespace Cylarix.Ucfe.Inbox
             if (campos.Length > 10 && !String.IsNullOrEmpty(campos[10]))
             {
                 // The rates pass through the same ParseDecimal call as the money amounts, so they
-                // obey the same cotConv rule.
-                decimal value = ParseDecimal(campos[10], cotConv);
+                // obey the same parsing rules.
+                decimal value = ParseDecimal(campos[10], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.IVATasaMin = value;
@@ -304,7 +304,7 @@ namespace Cylarix.Ucfe.Inbox
             //  IVATasaBasica
             if (campos.Length > 11 && !String.IsNullOrEmpty(campos[11]))
             {
-                decimal value = ParseDecimal(campos[11], cotConv);
+                decimal value = ParseDecimal(campos[11], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.IVATasaBasica = value;
@@ -320,7 +320,7 @@ namespace Cylarix.Ucfe.Inbox
             //  MntIVATasaMin
             if (campos.Length > 12 && !String.IsNullOrEmpty(campos[12]))
             {
-                decimal value =  ParseDecimal(campos[12], cotConv);
+                decimal value =  ParseDecimal(campos[12], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.MntIVATasaMin = value;
@@ -336,7 +336,7 @@ namespace Cylarix.Ucfe.Inbox
             //  MntIVATasaBasica
             if (campos.Length > 13 && !String.IsNullOrEmpty(campos[13]))
             {
-                decimal value = ParseDecimal(campos[13], cotConv);
+                decimal value = ParseDecimal(campos[13], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.MntIVATasaBasica = value;
@@ -352,7 +352,7 @@ namespace Cylarix.Ucfe.Inbox
             //  MntIVAOtra
             if (campos.Length > 14 && !String.IsNullOrEmpty(campos[14]))
             {
-                decimal value = ParseDecimal(campos[14], cotConv);
+                decimal value = ParseDecimal(campos[14], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.MntIVAOtra = value;
@@ -370,7 +370,7 @@ namespace Cylarix.Ucfe.Inbox
             {
                 // The total carries no Specified flag for any type, which means it always
                 // serializes once it is set. Remito and resguardo do not receive it.
-                decimal value = ParseDecimal(campos[15], cotConv);
+                decimal value = ParseDecimal(campos[15], linea);
                 if (eTicket != null)
                     eTicket.Encabezado.Totales.MntTotal = value;
                 else if (eFactura != null)
@@ -389,7 +389,7 @@ namespace Cylarix.Ucfe.Inbox
                 // Resguardo receives the withheld total without a Specified flag, while ticket,
                 // factura and boleta set one. The element is mandatory only in the resguardo
                 // totals.
-                decimal value = ParseDecimal(campos[16], cotConv);
+                decimal value = ParseDecimal(campos[16], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.MntTotRetenido = value;
@@ -435,7 +435,7 @@ namespace Cylarix.Ucfe.Inbox
             {
                 // Only ticket, factura, export factura and boleta receive field 18. The remito
                 // types drop it.
-                decimal value = ParseDecimal(campos[18], cotConv);
+                decimal value = ParseDecimal(campos[18], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.MontoNF = value;
@@ -463,7 +463,7 @@ namespace Cylarix.Ucfe.Inbox
             {
                 // The amount to pay has no Specified flag, which matches the total on the same
                 // types.
-                decimal value = ParseDecimal(campos[19], cotConv);
+                decimal value = ParseDecimal(campos[19], linea);
                 if (eTicket != null)
                     eTicket.Encabezado.Totales.MntPagar = value;
                 else if (eFactura != null)
@@ -479,7 +479,7 @@ namespace Cylarix.Ucfe.Inbox
             {
                 // Ticket, factura and resguardo receive the fiscal credit total. This is the last
                 // field read, so anything past field 20 is ignored.
-                decimal value = ParseDecimal(campos[20], cotConv);
+                decimal value = ParseDecimal(campos[20], linea);
                 if (eTicket != null)
                 {
                     eTicket.Encabezado.Totales.MntTotCredFisc = value;

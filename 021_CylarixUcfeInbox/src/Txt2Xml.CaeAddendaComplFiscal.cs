@@ -13,7 +13,7 @@ namespace Cylarix.Ucfe.Inbox
         /// Fills the authorization-number block from fields 1 to 6 of the line. Field 0 is never
         /// read, and empty or absent fields stay unset.
         /// </summary>
-        private void ApplyCaeData(CfeDocument cfdCSV, string[] datosCSV, int renglonCSV, string datoETCSV)
+        private void ApplyCaeData(CfeDocument cfdCSV, string[] datosCSV, int linea, string texto)
         {
             // Only these document types carry a CAEData property; any other type throws.
             if (!(cfdCSV.Cfe.Item is CFEDefTypeETck || cfdCSV.Cfe.Item is CFEDefTypeEFact || cfdCSV.Cfe.Item is CFEDefTypeERem || cfdCSV.Cfe.Item is CFEDefTypeEResg || cfdCSV.Cfe.Item is CFEDefTypeEFact_Exp || cfdCSV.Cfe.Item is CFEDefTypeERem_Exp || cfdCSV.Cfe.Item is CFEDefTypeEBoleta))
@@ -69,18 +69,18 @@ namespace Cylarix.Ucfe.Inbox
                 ((CFEDefTypeEBoleta)cfdCSV.Cfe.Item).CAEData = caedt;
         }
 
-        private void AppendAddenda(CfeDocument cfdCSV, string[] datosCSV, int renglonCSV, string datoETCSV)
+        private void AppendAddenda(CfeDocument cfdCSV, string[] datosCSV, int linea, string texto)
         {
             // Everything after the first eight characters of the raw line becomes one addenda
             // line. A line shorter than eight characters makes Substring throw.
-            cfdCSV.Addenda.AppendLine(datoETCSV.Substring(8));
+            cfdCSV.Addenda.AppendLine(texto.Substring(8));
         }
 
         /// <summary>
         /// Builds the supplementary fiscal block for tickets and invoices. Empty or absent fields
         /// stay unset, and unknown document types or countries are rejected.
         /// </summary>
-        private void ApplyComplFiscal(CfeDocument cfdCSV, string[] datosCSV, int renglonCSV, string datoETCSV)
+        private void ApplyComplFiscal(CfeDocument cfdCSV, string[] datosCSV, int linea, string texto)
         {
             CFEDefTypeETck tck = cfdCSV.Cfe.Item as CFEDefTypeETck;
             CFEDefTypeEFact fact = cfdCSV.Cfe.Item as CFEDefTypeEFact;

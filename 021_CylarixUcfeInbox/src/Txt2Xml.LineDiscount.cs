@@ -17,13 +17,13 @@ namespace Cylarix.Ucfe.Inbox
     /// </summary>
     private void AddLineDiscount(CfeDocument document, string[] fields, int lineNumber, string line)
     {
-    CFEDefTypeETck etck = ((CFEDefType)document.Cfe).Item as CFEDefTypeETck;
-    CFEDefTypeEFact efact = ((CFEDefType)document.Cfe).Item as CFEDefTypeEFact;
-    CFEDefTypeERem erem = ((CFEDefType)document.Cfe).Item as CFEDefTypeERem;
-    CFEDefTypeEResg eresg = ((CFEDefType)document.Cfe).Item as CFEDefTypeEResg;
-    CFEDefTypeEFact_Exp efactExp = ((CFEDefType)document.Cfe).Item as CFEDefTypeEFact_Exp;
-    CFEDefTypeERem_Exp eremExp = ((CFEDefType)document.Cfe).Item as CFEDefTypeERem_Exp;
-    CFEDefTypeEBoleta eboleta = ((CFEDefType)document.Cfe).Item as CFEDefTypeEBoleta;
+    CFEDefTypeETck etck = document.Cfe.Item as CFEDefTypeETck;
+    CFEDefTypeEFact efact = document.Cfe.Item as CFEDefTypeEFact;
+    CFEDefTypeERem erem = document.Cfe.Item as CFEDefTypeERem;
+    CFEDefTypeEResg eresg = document.Cfe.Item as CFEDefTypeEResg;
+    CFEDefTypeEFact_Exp efactExp = document.Cfe.Item as CFEDefTypeEFact_Exp;
+    CFEDefTypeERem_Exp eremExp = document.Cfe.Item as CFEDefTypeERem_Exp;
+    CFEDefTypeEBoleta eboleta = document.Cfe.Item as CFEDefTypeEBoleta;
     if(eresg != null || erem != null || eremExp != null )
     {
     throw new Trx.Exceptions.BugException();}
