@@ -42,7 +42,7 @@ namespace CaeRanges
         private static Exception NoSchema() => new NotSupportedException("The client database schema is not available");
 
         // The tables these read and write (parameters' last update, the queue of CAE range
-        // requests, the ranges and their used numbers) are not in the first commit.
+        // requests, the ranges and their used numbers) are not in these sources.
         public DateTime? GetLastParametersUpdate() => throw NoSchema();
         public IEnumerable<SolicitudRangosCae> GetPendingRangeRequests(int max) => throw NoSchema();
         public bool HasPendingRequest(int cfeType) => throw NoSchema();

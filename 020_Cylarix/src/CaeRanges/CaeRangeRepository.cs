@@ -41,12 +41,12 @@ namespace CaeRanges
                     cmd.Parameters.AddWithValue(StringTable.GetString(101375), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_32 = cmd.Parameters.AddWithValue(StringTable.GetString(101375), transaction.NumeroTerminal);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101375), transaction.NumeroTerminal);
                 }
 
                 if (string.IsNullOrEmpty(transaction.CodigoComercio))
                 {
-                    SqlParameter sqlp_43 = cmd.Parameters.AddWithValue(StringTable.GetString(101406), DBNull.Value);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101406), DBNull.Value);
                 }
                 else
                     cmd.Parameters.AddWithValue(StringTable.GetString(101406), transaction.CodigoComercio);
@@ -55,21 +55,21 @@ namespace CaeRanges
                     cmd.Parameters.AddWithValue(StringTable.GetString(101454), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_55 = cmd.Parameters.AddWithValue(StringTable.GetString(101454), transaction.ImportePropinaOAdelanto);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101454), transaction.ImportePropinaOAdelanto);
                 }
 
                 if (!transaction.ImporteDevolucionImpuestos.HasValue)
                     cmd.Parameters.AddWithValue(StringTable.GetString(101503), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_62 = cmd.Parameters.AddWithValue(StringTable.GetString(101503), transaction.ImporteDevolucionImpuestos);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101503), transaction.ImporteDevolucionImpuestos);
                 }
 
                 if (!transaction.MesesDiferidos.HasValue)
                     cmd.Parameters.AddWithValue(StringTable.GetString(101573), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_67 = cmd.Parameters.AddWithValue(StringTable.GetString(101573), transaction.MesesDiferidos);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101573), transaction.MesesDiferidos);
                 }
 
                 if (!transaction.Cuotas.HasValue)
@@ -81,61 +81,61 @@ namespace CaeRanges
                     cmd.Parameters.AddWithValue(StringTable.GetString(101619), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_76 = cmd.Parameters.AddWithValue(StringTable.GetString(101619), transaction.Plan);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101619), transaction.Plan);
                 }
 
                 if (string.IsNullOrEmpty(transaction.Documento))
                     cmd.Parameters.AddWithValue(StringTable.GetString(101630), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_77 = cmd.Parameters.AddWithValue(StringTable.GetString(101630), transaction.Documento);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101630), transaction.Documento);
                 }
 
                 if (!transaction.NumeroDeFactura.HasValue)
                     cmd.Parameters.AddWithValue(StringTable.GetString(101651), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_81 = cmd.Parameters.AddWithValue(StringTable.GetString(101651), transaction.NumeroDeFactura);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101651), transaction.NumeroDeFactura);
                 }
 
                 if (string.IsNullOrEmpty(transaction.DevolucionDeImpuesto))
                     cmd.Parameters.AddWithValue(StringTable.GetString(101684), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_85 = cmd.Parameters.AddWithValue(StringTable.GetString(101684), transaction.DevolucionDeImpuesto);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101684), transaction.DevolucionDeImpuesto);
                 }
 
                 if (!transaction.Ticket.HasValue)
                     cmd.Parameters.AddWithValue(StringTable.GetString(101727), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_89 = cmd.Parameters.AddWithValue(StringTable.GetString(101727), transaction.Ticket);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101727), transaction.Ticket);
                 }
 
                 if (!transaction.Lote.HasValue)
                     cmd.Parameters.AddWithValue(StringTable.GetString(101742), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_93 = cmd.Parameters.AddWithValue(StringTable.GetString(101742), transaction.Lote);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101742), transaction.Lote);
                 }
 
                 if (string.IsNullOrEmpty(transaction.DatosAdicionales))
                     cmd.Parameters.AddWithValue(StringTable.GetString(101753), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_97 = cmd.Parameters.AddWithValue(StringTable.GetString(101753), transaction.DatosAdicionales);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101753), transaction.DatosAdicionales);
                 }
 
                 if (string.IsNullOrEmpty(transaction.CodigoAutorizacion))
                     cmd.Parameters.AddWithValue(StringTable.GetString(101788), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_103 = cmd.Parameters.AddWithValue(StringTable.GetString(101788), transaction.CodigoAutorizacion);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101788), transaction.CodigoAutorizacion);
                 }
 
                 if (string.IsNullOrEmpty(transaction.CodigoRespuesta))
                 {
-                    SqlParameter sqlp_108 = cmd.Parameters.AddWithValue(StringTable.GetString(33571), DBNull.Value);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(33571), DBNull.Value);
                 }
                 else
                     cmd.Parameters.AddWithValue(StringTable.GetString(33571), transaction.CodigoRespuesta);
@@ -144,32 +144,32 @@ namespace CaeRanges
                 // placeholder name carries the acquirer id in both statements.
                 if (string.IsNullOrEmpty(transaction.IdAdquirente))
                 {
-                    SqlParameter sqlp_118 = cmd.Parameters.AddWithValue(StringTable.GetString(101827), DBNull.Value);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101827), DBNull.Value);
                 }
                 else
                 {
-                    SqlParameter sqlp_120 = cmd.Parameters.AddWithValue(StringTable.GetString(101827), transaction.IdAdquirente);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101827), transaction.IdAdquirente);
                 }
 
                 if (string.IsNullOrEmpty(transaction.CodigoEmisor))
                 {
-                    SqlParameter sqlp_126 = cmd.Parameters.AddWithValue(StringTable.GetString(101854), DBNull.Value);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101854), DBNull.Value);
                 }
                 else
                     cmd.Parameters.AddWithValue(StringTable.GetString(101854), transaction.CodigoEmisor);
 
                 if (string.IsNullOrEmpty(transaction.NumeroDeTarjeta))
                 {
-                    SqlParameter sqlp_134 = cmd.Parameters.AddWithValue(StringTable.GetString(101881), DBNull.Value);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101881), DBNull.Value);
                 }
                 else
                 {
-                    SqlParameter sqlp_136 = cmd.Parameters.AddWithValue(StringTable.GetString(101881), transaction.NumeroDeTarjeta);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101881), transaction.NumeroDeTarjeta);
                 }
 
                 if (string.IsNullOrEmpty(transaction.FechaVencimiento))
                 {
-                    SqlParameter sqlp_140 = cmd.Parameters.AddWithValue(StringTable.GetString(101914), DBNull.Value);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101914), DBNull.Value);
                 }
                 else
                     cmd.Parameters.AddWithValue(StringTable.GetString(101914), transaction.FechaVencimiento);
@@ -178,42 +178,42 @@ namespace CaeRanges
                     cmd.Parameters.AddWithValue(StringTable.GetString(101949), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_148 = cmd.Parameters.AddWithValue(StringTable.GetString(101949), transaction.TipoIngresoTarjeta);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101949), transaction.TipoIngresoTarjeta);
                 }
 
                 if (!transaction.FechaHoraTransaccion.HasValue)
                     cmd.Parameters.AddWithValue(StringTable.GetString(101988), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_152 = cmd.Parameters.AddWithValue(StringTable.GetString(101988), transaction.FechaHoraTransaccion);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(101988), transaction.FechaHoraTransaccion);
                 }
 
                 if (!transaction.TicketOriginal.HasValue)
                     cmd.Parameters.AddWithValue(StringTable.GetString(102031), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_154 = cmd.Parameters.AddWithValue(StringTable.GetString(102031), transaction.TicketOriginal);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(102031), transaction.TicketOriginal);
                 }
 
                 if (!transaction.FechaOriginal.HasValue)
                     cmd.Parameters.AddWithValue(StringTable.GetString(102062), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_156 = cmd.Parameters.AddWithValue(StringTable.GetString(102062), transaction.FechaOriginal);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(102062), transaction.FechaOriginal);
                 }
 
                 if (string.IsNullOrEmpty(transaction.EmvApplicationName))
                     cmd.Parameters.AddWithValue(StringTable.GetString(102091), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_157 = cmd.Parameters.AddWithValue(StringTable.GetString(102091), transaction.EmvApplicationName);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(102091), transaction.EmvApplicationName);
                 }
 
                 if (string.IsNullOrEmpty(transaction.EmvApplicationIdentifier))
                     cmd.Parameters.AddWithValue(StringTable.GetString(102130), DBNull.Value);
                 else
                 {
-                    SqlParameter sqlp_161 = cmd.Parameters.AddWithValue(StringTable.GetString(102130), transaction.EmvApplicationIdentifier);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(102130), transaction.EmvApplicationIdentifier);
                 }
 
                 if (string.IsNullOrEmpty(transaction.TipoDeCuenta))
@@ -223,11 +223,11 @@ namespace CaeRanges
 
                 if (string.IsNullOrEmpty(transaction.Cuenta))
                 {
-                    SqlParameter sqlp_164 = cmd.Parameters.AddWithValue(StringTable.GetString(102208), DBNull.Value);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(102208), DBNull.Value);
                 }
                 else
                 {
-                    SqlParameter sqlp_166 = cmd.Parameters.AddWithValue(StringTable.GetString(102208), transaction.Cuenta);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(102208), transaction.Cuenta);
                 }
 
                 if (string.IsNullOrEmpty(transaction.NombreTarjetahabiente))
@@ -237,16 +237,16 @@ namespace CaeRanges
 
                 if (string.IsNullOrEmpty(transaction.TipoOrigenTarjeta))
                 {
-                    SqlParameter sqlp_180 = cmd.Parameters.AddWithValue(StringTable.GetString(102352), DBNull.Value);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(102352), DBNull.Value);
                 }
                 else
                 {
-                    SqlParameter sqlp_182 = cmd.Parameters.AddWithValue(StringTable.GetString(102352), transaction.TipoOrigenTarjeta);
+                    cmd.Parameters.AddWithValue(StringTable.GetString(102352), transaction.TipoOrigenTarjeta);
                 }
 
                 // Once ExecuteNonQuery has run, the row is committed on the next line. The row
                 // count it returns does not change what this method does.
-                int num = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 sqlTransaction.Commit();
             }
         }
@@ -268,11 +268,11 @@ namespace CaeRanges
 
                 // The parameter names reuse the keys from InsertCardTransaction, so both
                 // statements must declare the same names for Id and Estado.
-                SqlParameter sqlp_33 = cmd.Parameters.AddWithValue(StringTable.GetString(42531), transaction.Id);
+                cmd.Parameters.AddWithValue(StringTable.GetString(42531), transaction.Id);
 
-                SqlParameter sqlp_36 = cmd.Parameters.AddWithValue(StringTable.GetString(33352), transaction.Estado);
+                cmd.Parameters.AddWithValue(StringTable.GetString(33352), transaction.Estado);
 
-                int num = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 sqlTransaction.Commit();
             }
         }
@@ -292,12 +292,12 @@ namespace CaeRanges
 
                 // The terminal comes from posContext, not from an argument. This method can only
                 // write the acquirer for the terminal this repository was built for.
-                SqlParameter sqlp_30 = cmd.Parameters.AddWithValue(StringTable.GetString(33283), this.posContext.PosId);
+                cmd.Parameters.AddWithValue(StringTable.GetString(33283), this.posContext.PosId);
                 // acquirerId is bound as given. Unlike the insert, a null or empty value is not
                 // turned into DBNull here.
-                SqlParameter sqlp_33 = cmd.Parameters.AddWithValue(StringTable.GetString(101827), acquirerId);
+                cmd.Parameters.AddWithValue(StringTable.GetString(101827), acquirerId);
 
-                int num = cmd.ExecuteNonQuery();
+                cmd.ExecuteNonQuery();
                 sqlTransaction.Commit();
             }
         }

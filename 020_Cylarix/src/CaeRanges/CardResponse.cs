@@ -420,10 +420,10 @@ namespace CaeRanges
             if (HasField(fields, 21))
             {
                 pr.CodigoRespuesta = RemoveNullChars(fields[21]);
-                string dcr_;
-                string mcr_ = GetResponseMessage(pr.CodigoRespuesta, pr.CodigoAutorizacion, out dcr_);
-                pr.MensajeCodigoRespuesta = mcr_;
-                pr.DescripcionCodigoRespuesta = dcr_;
+                string descripcion;
+                string mensaje = GetResponseMessage(pr.CodigoRespuesta, pr.CodigoAutorizacion, out descripcion);
+                pr.MensajeCodigoRespuesta = mensaje;
+                pr.DescripcionCodigoRespuesta = descripcion;
             }
             if (HasField(fields, 22))
             {
@@ -586,42 +586,42 @@ namespace CaeRanges
                 row.CodigoComercio = CodigoComercio;
             // Terminal amounts are integer hundredths, so "1234" is stored as 12.34. A value that
             // does not parse leaves the row unchanged, with no error.
-            decimal ipa_;
+            decimal importePropina;
             if (!string.IsNullOrEmpty(ImportePropinaOAdelanto))
-                if (decimal.TryParse(ImportePropinaOAdelanto, out ipa_))
-                    row.ImportePropinaOAdelanto = ipa_ / 100;
-            decimal idi_;
+                if (decimal.TryParse(ImportePropinaOAdelanto, out importePropina))
+                    row.ImportePropinaOAdelanto = importePropina / 100;
+            decimal importeDevolucion;
             if (!string.IsNullOrEmpty(ImporteDevolucionImpuestos))
-                if (decimal.TryParse(ImporteDevolucionImpuestos, out idi_))
-                    row.ImporteDevolucionImpuestos = idi_ / 100;
-            int mdi_;
+                if (decimal.TryParse(ImporteDevolucionImpuestos, out importeDevolucion))
+                    row.ImporteDevolucionImpuestos = importeDevolucion / 100;
+            int mesesDiferidos;
             if (!string.IsNullOrEmpty(MesesDiferidos))
-                if (int.TryParse(MesesDiferidos, out mdi_))
-                    row.MesesDiferidos = mdi_;
-            int cu_;
+                if (int.TryParse(MesesDiferidos, out mesesDiferidos))
+                    row.MesesDiferidos = mesesDiferidos;
+            int cuotas;
             if (!string.IsNullOrEmpty(Cuotas))
-                if (int.TryParse(Cuotas, out cu_))
-                    row.Cuotas = cu_;
+                if (int.TryParse(Cuotas, out cuotas))
+                    row.Cuotas = cuotas;
             if (!string.IsNullOrEmpty(Plan))
                 row.Plan = Plan;
             if (!string.IsNullOrEmpty(Documento))
                 row.Documento = Documento;
             // Numeric fields that fail int.TryParse, including those that would overflow Int32,
             // are silently skipped.
-            int nf_;
+            int numeroFactura;
             if (!string.IsNullOrEmpty(NumeroDeFactura))
-                if (int.TryParse(NumeroDeFactura, out nf_))
-                    row.NumeroDeFactura = nf_;
+                if (int.TryParse(NumeroDeFactura, out numeroFactura))
+                    row.NumeroDeFactura = numeroFactura;
             if (!string.IsNullOrEmpty(DevolucionDeImpuesto))
                 row.DevolucionDeImpuesto = DevolucionDeImpuesto;
-            int tic_;
+            int ticket;
             if (!string.IsNullOrEmpty(Ticket))
-                if (int.TryParse(Ticket, out tic_))
-                    row.Ticket = tic_;
-            int lot_;
+                if (int.TryParse(Ticket, out ticket))
+                    row.Ticket = ticket;
+            int lote;
             if (!string.IsNullOrEmpty(Lote))
-                if (int.TryParse(Lote, out lot_))
-                    row.Lote = lot_;
+                if (int.TryParse(Lote, out lote))
+                    row.Lote = lote;
             if (!string.IsNullOrEmpty(DatosAdicionales))
                 row.DatosAdicionales = DatosAdicionales;
             if (!string.IsNullOrEmpty(CodigoAutorizacion))
@@ -645,7 +645,7 @@ namespace CaeRanges
             // Only the first character of the entry-mode field is stored; the rest is discarded.
             if (!string.IsNullOrEmpty(TipoIngresoTarjeta))
                 row.TipoIngresoTarjeta = TipoIngresoTarjeta[0];
-            int ft_y_ = 0, ft_m_ = 0, ft_d_ = 0, ht_h_ = 0, ht_m_ = 0, ht_s_ = 0;
+            int anio = 0, mes = 0, dia = 0, hora = 0, minuto = 0, segundo = 0;
             DateTime now;
             if (!string.IsNullOrEmpty(FechaTransaccion))
             {
@@ -653,9 +653,9 @@ namespace CaeRanges
                 // example, "240315" becomes 15 March 2024. Any other length, or a part that is not
                 // a number, leaves the stored date unchanged.
                 if (FechaTransaccion.Length == 6
-                        && int.TryParse(FechaTransaccion.Substring(0, 2), out ft_y_)
-                        && int.TryParse(FechaTransaccion.Substring(2, 2), out ft_m_)
-                        && int.TryParse(FechaTransaccion.Substring(4, 2), out ft_d_))
+                        && int.TryParse(FechaTransaccion.Substring(0, 2), out anio)
+                        && int.TryParse(FechaTransaccion.Substring(2, 2), out mes)
+                        && int.TryParse(FechaTransaccion.Substring(4, 2), out dia))
                 {
                     // The parts are numbers but may still be out of range, such as month 13 or
                     // hour 25. DateTime throws ArgumentOutOfRangeException for these, and the
@@ -666,13 +666,13 @@ namespace CaeRanges
                         // time is given but it is not a six-digit HHMMSS, nothing is stored, not
                         // even the date.
                         if (string.IsNullOrEmpty(HoraTransaccion))
-                            row.FechaHoraTransaccion = new DateTime(ft_y_ + 2000, ft_m_, ft_d_);
+                            row.FechaHoraTransaccion = new DateTime(anio + 2000, mes, dia);
                         else
                         if (HoraTransaccion.Length == 6
-                            && int.TryParse(HoraTransaccion.Substring(0, 2), out ht_h_)
-                            && int.TryParse(HoraTransaccion.Substring(2, 2), out ht_m_)
-                            && int.TryParse(HoraTransaccion.Substring(4, 2), out ht_s_))
-                            row.FechaHoraTransaccion = new DateTime(ft_y_ + 2000, ft_m_, ft_d_, ht_h_, ht_m_, ht_s_);
+                            && int.TryParse(HoraTransaccion.Substring(0, 2), out hora)
+                            && int.TryParse(HoraTransaccion.Substring(2, 2), out minuto)
+                            && int.TryParse(HoraTransaccion.Substring(4, 2), out segundo))
+                            row.FechaHoraTransaccion = new DateTime(anio + 2000, mes, dia, hora, minuto, segundo);
                     }
                     catch (ArgumentOutOfRangeException)
                     {
@@ -686,16 +686,16 @@ namespace CaeRanges
                 if (!string.IsNullOrEmpty(HoraTransaccion))
                 {
                     if (HoraTransaccion.Length == 6
-                        && int.TryParse(HoraTransaccion.Substring(0, 2), out ht_h_)
-                        && int.TryParse(HoraTransaccion.Substring(2, 2), out ht_m_)
-                        && int.TryParse(HoraTransaccion.Substring(4, 2), out ht_s_))
+                        && int.TryParse(HoraTransaccion.Substring(0, 2), out hora)
+                        && int.TryParse(HoraTransaccion.Substring(2, 2), out minuto)
+                        && int.TryParse(HoraTransaccion.Substring(4, 2), out segundo))
                     {
                         // DateTime.Now is read only here, when the reply carries a time but no
                         // date.
                         now = DateTime.Now;
                         try
                         {
-                            row.FechaHoraTransaccion = new DateTime(now.Year, now.Month, now.Day, ht_h_, ht_m_, ht_s_);
+                            row.FechaHoraTransaccion = new DateTime(now.Year, now.Month, now.Day, hora, minuto, segundo);
                         }
                         catch (ArgumentOutOfRangeException)
                         {
@@ -703,22 +703,22 @@ namespace CaeRanges
                     }
                 }
             }
-            int ot_;
+            int ticketOriginal;
             if (!string.IsNullOrEmpty(TicketOriginal))
-                if (int.TryParse(TicketOriginal, out ot_))
-                    row.TicketOriginal = ot_;
+                if (int.TryParse(TicketOriginal, out ticketOriginal))
+                    row.TicketOriginal = ticketOriginal;
             // The original date uses the same YYMMDD rule and range handling as the transaction
             // date.
-            int fo_y_, fo_m_, fo_d_;
+            int anioOriginal, mesOriginal, diaOriginal;
             if (!string.IsNullOrEmpty(FechaOriginal)
                     && FechaOriginal.Length == 6
-                    && int.TryParse(FechaOriginal.Substring(0, 2), out fo_y_)
-                    && int.TryParse(FechaOriginal.Substring(2, 2), out fo_m_)
-                    && int.TryParse(FechaOriginal.Substring(4, 2), out fo_d_))
+                    && int.TryParse(FechaOriginal.Substring(0, 2), out anioOriginal)
+                    && int.TryParse(FechaOriginal.Substring(2, 2), out mesOriginal)
+                    && int.TryParse(FechaOriginal.Substring(4, 2), out diaOriginal))
             {
                 try
                 {
-                    row.FechaOriginal = new DateTime(fo_y_ + 2000, fo_m_, fo_d_);
+                    row.FechaOriginal = new DateTime(anioOriginal + 2000, mesOriginal, diaOriginal);
                 }
                 catch (ArgumentOutOfRangeException)
                 {
@@ -733,10 +733,10 @@ namespace CaeRanges
             // is dropped.
             if (!string.IsNullOrEmpty(TipoDeCuenta))
             {
-                string[] tov_ = TipoDeCuenta.Split('#');
-                row.TipoDeCuenta = tov_[0];
-                if (tov_.Length > 1)
-                    row.Cuenta = tov_[1];
+                string[] partes = TipoDeCuenta.Split('#');
+                row.TipoDeCuenta = partes[0];
+                if (partes.Length > 1)
+                    row.Cuenta = partes[1];
             }
             if (!string.IsNullOrEmpty(NombreTarjetahabiente))
                 row.NombreTarjetahabiente = NombreTarjetahabiente;
@@ -755,7 +755,7 @@ namespace CaeRanges
             // Amounts are kept in the row as decimal units and sent in the reply as integers in
             // hundredths. This factor undoes the division by 100 in FillTransaction; for example,
             // 12.34 becomes "1234.00", since the scale of the decimal is kept.
-            int impuestos_ = 100;
+            int centesimos = 100;
             CardResponse pr = new CardResponse();
 
             pr.Operacion = new string(row.Operacion, 1);
@@ -763,9 +763,9 @@ namespace CaeRanges
             pr.CodigoComercio = row.CodigoComercio;
             // Default string formatting uses the current culture, so the decimal separator of the
             // rebuilt amount depends on the culture of the thread.
-            if (row.Importe != null) pr.Importe = string.Format("{0}", row.Importe * impuestos_);
-            if (row.ImportePropinaOAdelanto != null) pr.ImportePropinaOAdelanto = string.Format("{0}", row.ImportePropinaOAdelanto * impuestos_);
-            if (row.ImporteDevolucionImpuestos != null) pr.ImporteDevolucionImpuestos = string.Format("{0}", row.ImporteDevolucionImpuestos * impuestos_);
+            if (row.Importe != null) pr.Importe = string.Format("{0}", row.Importe * centesimos);
+            if (row.ImportePropinaOAdelanto != null) pr.ImportePropinaOAdelanto = string.Format("{0}", row.ImportePropinaOAdelanto * centesimos);
+            if (row.ImporteDevolucionImpuestos != null) pr.ImporteDevolucionImpuestos = string.Format("{0}", row.ImporteDevolucionImpuestos * centesimos);
             pr.Moneda = row.Moneda;
             if (row.MesesDiferidos != null) pr.MesesDiferidos = row.MesesDiferidos.ToString();
             if (row.Cuotas != null) pr.Cuotas = row.Cuotas.ToString();
@@ -780,10 +780,10 @@ namespace CaeRanges
             pr.CodigoRespuesta = row.CodigoRespuesta;
             if (!string.IsNullOrEmpty(pr.CodigoRespuesta))
             {
-                string dcr_;
-                string mcr_ = GetResponseMessage(pr.CodigoRespuesta, pr.CodigoAutorizacion, out dcr_);
-                pr.MensajeCodigoRespuesta = mcr_;
-                pr.DescripcionCodigoRespuesta = dcr_;
+                string descripcion;
+                string mensaje = GetResponseMessage(pr.CodigoRespuesta, pr.CodigoAutorizacion, out descripcion);
+                pr.MensajeCodigoRespuesta = mensaje;
+                pr.DescripcionCodigoRespuesta = descripcion;
             }
             pr.IdAdquirente = row.IdAdquirente;
             pr.CodigoEmisor = row.CodigoEmisor;
@@ -816,8 +816,8 @@ namespace CaeRanges
             // The "type#account" split is not rebuilt here; Cuenta is not copied into the reply.
             pr.TipoDeCuenta = row.TipoDeCuenta;
             pr.NombreTarjetahabiente = row.NombreTarjetahabiente;
-            if (row.ImporteFactura != null) pr.ImporteFactura = string.Format("{0}", row.ImporteFactura * impuestos_);
-            if (row.ImporteGravadoTransaccion != null) pr.ImporteGravadoTransaccion = string.Format("{0}", row.ImporteGravadoTransaccion * impuestos_);
+            if (row.ImporteFactura != null) pr.ImporteFactura = string.Format("{0}", row.ImporteFactura * centesimos);
+            if (row.ImporteGravadoTransaccion != null) pr.ImporteGravadoTransaccion = string.Format("{0}", row.ImporteGravadoTransaccion * centesimos);
             pr.TipoOrigenTarjeta = row.TipoOrigenTarjeta;
             return pr;
         }

@@ -29,16 +29,16 @@ namespace CaeRanges
         /// </summary>
         private static readonly string[] ValidacionesDatosUcfe = new string[]
         {
-            (string)Strings.CodErrDatosUcfe0000,
-            (string)Strings.CodErrDatosUcfe0001,
-            (string)Strings.CodErrDatosUcfe0002,
-            (string)Strings.CodErrDatosUcfe0003,
-            (string)Strings.CodErrDatosUcfe0004,
-            (string)Strings.CodErrDatosUcfe0005,
-            (string)Strings.CodErrDatosUcfe0006,
-            (string)Strings.CodErrDatosUcfe0007,
-            (string)Strings.CodErrDatosUcfe0008,
-            (string)Strings.CodErrDatosUcfe0009
+            Strings.CodErrDatosUcfe0000,
+            Strings.CodErrDatosUcfe0001,
+            Strings.CodErrDatosUcfe0002,
+            Strings.CodErrDatosUcfe0003,
+            Strings.CodErrDatosUcfe0004,
+            Strings.CodErrDatosUcfe0005,
+            Strings.CodErrDatosUcfe0006,
+            Strings.CodErrDatosUcfe0007,
+            Strings.CodErrDatosUcfe0008,
+            Strings.CodErrDatosUcfe0009
         };
 
         /// <summary>
@@ -87,14 +87,14 @@ namespace CaeRanges
             {
                 if (modVenta == 80 || modVenta == 90)
                     return true;
-                codigo = (string)Strings.CodErrDatosUcfe0044;
+                codigo = Strings.CodErrDatosUcfe0044;
                 return false;
             }
             if (CfeRules.IsEFacturaFamily(tipoCfe) || CfeRules.IsEFacturaCtaAjenaFamily(tipoCfe))
             {
                 if (modVenta == 90)
                     return true;
-                codigo = (string)Strings.CodErrDatosUcfe0045;
+                codigo = Strings.CodErrDatosUcfe0045;
                 return false;
             }
             if (CfeRules.IsEFacturaExpFamily(tipoCfe))
@@ -109,7 +109,7 @@ namespace CaeRanges
                     case 99:
                         return true;
                     default:
-                        codigo = (string)Strings.CodErrDatosUcfe0046;
+                        codigo = Strings.CodErrDatosUcfe0046;
                         return false;
                 }
             }
@@ -127,7 +127,7 @@ namespace CaeRanges
             codigo = null;
             if (string.IsNullOrEmpty(codRet))
             {
-                codigo = (string)Strings.CodErrDatosUcfe0047;
+                codigo = Strings.CodErrDatosUcfe0047;
                 return false;
             }
             int valor;
@@ -148,7 +148,7 @@ namespace CaeRanges
                     Int32.TryParse(codRet.Substring(5, 3), out valor))
                     return true;
             }
-            codigo = string.Format((string)Strings.CodErrDatosUcfe0048, codRet);
+            codigo = string.Format(Strings.CodErrDatosUcfe0048, codRet);
             return false;
         }
 
@@ -164,7 +164,7 @@ namespace CaeRanges
             // Null and empty are both reported as missing, with the line number.
             if (string.IsNullOrEmpty(codRet))
             {
-                codigo = string.Format((string)Strings.CodErrDatosUcfe0049, nroLinDet);
+                codigo = string.Format(Strings.CodErrDatosUcfe0049, nroLinDet);
                 return false;
             }
             int valor;
@@ -174,7 +174,7 @@ namespace CaeRanges
             {
                 if (Int32.TryParse(codRet, out valor))
                     return true;
-                codigo = string.Format((string)Strings.CodErrDatosUcfe0050, codRet, nroLinDet);
+                codigo = string.Format(Strings.CodErrDatosUcfe0050, codRet, nroLinDet);
                 return false;
             }
             if (codRet.Length == 8)
@@ -183,10 +183,10 @@ namespace CaeRanges
                     Int32.TryParse(codRet.Substring(0, 4), out valor) &&
                     Int32.TryParse(codRet.Substring(5, 3), out valor))
                     return true;
-                codigo = string.Format((string)Strings.CodErrDatosUcfe0050, codRet, nroLinDet);
+                codigo = string.Format(Strings.CodErrDatosUcfe0050, codRet, nroLinDet);
                 return false;
             }
-            codigo = string.Format((string)Strings.CodErrDatosUcfe0050, codRet, nroLinDet);
+            codigo = string.Format(Strings.CodErrDatosUcfe0050, codRet, nroLinDet);
             return false;
         }
 
@@ -208,30 +208,30 @@ namespace CaeRanges
             // must pass a non-null code.
             if (!regex.IsMatch(cod))
             {
-                codigo = string.Format((string)Strings.CodErrDatosUcfe0051, tpoCod, cod, nroLinDet);
+                codigo = string.Format(Strings.CodErrDatosUcfe0051, tpoCod, cod, nroLinDet);
                 return false;
             }
             // The length checks apply only when the type text matches one of the four known GTIN
             // types. Any other type that starts with GTIN skips them and goes straight to the
             // check-digit test.
-            if (tpoCod.ToUpper() == (string)Strings.TpoCodGtin8 && cod.Length != 8)
+            if (tpoCod.ToUpper() == Strings.TpoCodGtin8 && cod.Length != 8)
             {
-                codigo = string.Format((string)Strings.CodErrDatosUcfe0052, cod, nroLinDet);
+                codigo = string.Format(Strings.CodErrDatosUcfe0052, cod, nroLinDet);
                 return false;
             }
-            if (tpoCod.ToUpper() == (string)Strings.TpoCodGtin12 && cod.Length != 12)
+            if (tpoCod.ToUpper() == Strings.TpoCodGtin12 && cod.Length != 12)
             {
-                codigo = string.Format((string)Strings.CodErrDatosUcfe0053, cod, nroLinDet);
+                codigo = string.Format(Strings.CodErrDatosUcfe0053, cod, nroLinDet);
                 return false;
             }
-            if (tpoCod.ToUpper() == (string)Strings.TpoCodGtin13 && cod.Length != 13)
+            if (tpoCod.ToUpper() == Strings.TpoCodGtin13 && cod.Length != 13)
             {
-                codigo = string.Format((string)Strings.CodErrDatosUcfe0054, cod, nroLinDet);
+                codigo = string.Format(Strings.CodErrDatosUcfe0054, cod, nroLinDet);
                 return false;
             }
-            if (tpoCod.ToUpper() == (string)Strings.TpoCodGtin14 && cod.Length != 14)
+            if (tpoCod.ToUpper() == Strings.TpoCodGtin14 && cod.Length != 14)
             {
-                codigo = string.Format((string)Strings.CodErrDatosUcfe0055, cod, nroLinDet);
+                codigo = string.Format(Strings.CodErrDatosUcfe0055, cod, nroLinDet);
                 return false;
             }
             // Left-padding to 14 digits puts the check digit at index 13 for GTIN-8, 12, 13 and 14
@@ -252,7 +252,7 @@ namespace CaeRanges
             if (goDigit == int.Parse(digitos[13].ToString()))
                 return true;
             // El goDigit está mal calculado
-            codigo = string.Format((string)Strings.CodErrDatosUcfe0051, tpoCod, cod, nroLinDet);
+            codigo = string.Format(Strings.CodErrDatosUcfe0051, tpoCod, cod, nroLinDet);
             return false;
         }
         #endregion
@@ -274,22 +274,22 @@ namespace CaeRanges
             {
                 if (string.IsNullOrEmpty(eResg.Encabezado.Emisor.RznSoc))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0010; // "El nombre del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0010; // "El nombre del emisor no puede estar vacío"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eResg.Encabezado.Emisor.DomFiscal))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0011; // "El domicilio fiscal del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0011; // "El domicilio fiscal del emisor no puede estar vacío"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eResg.Encabezado.Emisor.Ciudad))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0012; // "La ciudad del emisor no puede estar vacía"
+                    codigo = Strings.CodErrDatosUcfe0012; // "La ciudad del emisor no puede estar vacía"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eResg.Encabezado.Emisor.Departamento))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0013; // "El departamento del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0013; // "El departamento del emisor no puede estar vacío"
                     return false;
                 }
             }
@@ -313,8 +313,8 @@ namespace CaeRanges
                 {
                     if (item.RetencPercep != null && item.RetencPercep.Length > 0)
                     {
-                        foreach (RetPerc_Resg item2 in item.RetencPercep)
-                            if (!ValidarCodRetDetalle(item2.CodRet, item.NroLinDet, out codigo)) // CodRet
+                        foreach (RetPerc_Resg retPerc in item.RetencPercep)
+                            if (!ValidarCodRetDetalle(retPerc.CodRet, item.NroLinDet, out codigo)) // CodRet
                                 return false;
                     }
                 }
@@ -338,16 +338,16 @@ namespace CaeRanges
                                 // a pair is the one reported.
                                 if (eResg.Referencia.Any(c => !refEnv.IndGlobalSpecified && c.TpoDocRef == refEnv.TpoDocRef && c.Serie == refEnv.Serie && c.NroCFERef == refEnv.NroCFERef && c.NroLinRef != refEnv.NroLinRef))
                                 {
-                                    codigo = string.Format((string)Strings.CodErrDatosUcfe0014, refEnv.NroLinRef); // referencia duplicada línea [{0}]
+                                    codigo = string.Format(Strings.CodErrDatosUcfe0014, refEnv.NroLinRef); // referencia duplicada línea [{0}]
                                     return false;
                                 }
                             }
                             // tipo CFE
                             string tipoCfe = ObtenerCodigoTipoCfe(eResg.Encabezado.IdDoc.TipoCFE);
-                            var str = VerificarReferencias(refEnv, tipoCfe);
-                            if (!string.IsNullOrEmpty(str))
+                            var mensajeError = VerificarReferencias(refEnv, tipoCfe);
+                            if (!string.IsNullOrEmpty(mensajeError))
                             {
-                                codigo = str;
+                                codigo = mensajeError;
                                 return false;
                             }
                         }
@@ -375,22 +375,22 @@ namespace CaeRanges
             {
                 if (string.IsNullOrEmpty(eRem.Encabezado.Emisor.RznSoc))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0010; // "El nombre del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0010; // "El nombre del emisor no puede estar vacío"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eRem.Encabezado.Emisor.DomFiscal))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0011; // "El domicilio fiscal del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0011; // "El domicilio fiscal del emisor no puede estar vacío"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eRem.Encabezado.Emisor.Ciudad))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0012; // "La ciudad del emisor no puede estar vacía"
+                    codigo = Strings.CodErrDatosUcfe0012; // "La ciudad del emisor no puede estar vacía"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eRem.Encabezado.Emisor.Departamento))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0013; // "El departamento del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0013; // "El departamento del emisor no puede estar vacío"
                     return false;
                 }
             }
@@ -403,7 +403,7 @@ namespace CaeRanges
                 Cylarix.LibUcfe.Entities.TipoCfe tipo = CfeRules.ToTipoCfe(eRem.Encabezado.IdDoc.TipoCFE); // TipoCfe
                 if (!eRem.Encabezado.IdDoc.TipoDocPropSpecified || !eRem.Encabezado.IdDoc.CodPaisPropSpecified || string.IsNullOrEmpty(eRem.Encabezado.IdDoc.Item) || string.IsNullOrEmpty(eRem.Encabezado.IdDoc.RznSocProp))
                 {
-                    codigo = string.Format((string)Strings.CodErrDatosUcfe0015, tipo);
+                    codigo = string.Format(Strings.CodErrDatosUcfe0015, tipo);
                     return false;
                 }
 
@@ -423,12 +423,12 @@ namespace CaeRanges
                 {
                     if (item.CodItem != null && item.CodItem.Length > 0)
                     {
-                        foreach (Item_RemCodItem item2 in item.CodItem)
+                        foreach (Item_RemCodItem codItem in item.CodItem)
                         {
                             // A code is treated as a GTIN when its type starts with "GTIN" in any
                             // letter case. Types shorter than four characters are skipped before
                             // Substring can throw.
-                            if (!string.IsNullOrEmpty(item2.TpoCod) && item2.TpoCod.Length >= 4 && item2.TpoCod.Substring(0, 4).ToUpper() == "GTIN" && !ValidarCodigoGtin(item2.Cod, item2.TpoCod, item.NroLinDet, out codigo))
+                            if (!string.IsNullOrEmpty(codItem.TpoCod) && codItem.TpoCod.Length >= 4 && codItem.TpoCod.Substring(0, 4).ToUpper() == "GTIN" && !ValidarCodigoGtin(codItem.Cod, codItem.TpoCod, item.NroLinDet, out codigo))
                                 return false;
                         }
                     }
@@ -442,12 +442,12 @@ namespace CaeRanges
                     // empty Detalle passes.
                     if (eRem.Detalle.Any(c => string.IsNullOrEmpty(c.NomItem)))
                     {
-                        codigo = (string)Strings.CodErrDatosUcfe0016; // "Nombre del detalle es obligatorio"
+                        codigo = Strings.CodErrDatosUcfe0016; // "Nombre del detalle es obligatorio"
                         return false;
                     }
                     if (eRem.Detalle.Any(c => string.IsNullOrEmpty(c.UniMed)))
                     {
-                        codigo = (string)Strings.CodErrDatosUcfe0017; // "Unidad de medida del detalle es obligatorio"
+                        codigo = Strings.CodErrDatosUcfe0017; // "Unidad de medida del detalle es obligatorio"
                         return false;
                     }
                 }
@@ -464,16 +464,16 @@ namespace CaeRanges
                                 // TpoDocRef, Serie and NroCFERef on different NroLinRef.
                                 if (eRem.Referencia.Any(c2 => !refEnv.IndGlobalSpecified && c2.TpoDocRef == refEnv.TpoDocRef && c2.Serie == refEnv.Serie && c2.NroCFERef == refEnv.NroCFERef && c2.NroLinRef != refEnv.NroLinRef))
                                 {
-                                    codigo = string.Format((string)Strings.CodErrDatosUcfe0014, refEnv.NroLinRef); // referencia duplicada línea [{0}]
+                                    codigo = string.Format(Strings.CodErrDatosUcfe0014, refEnv.NroLinRef); // referencia duplicada línea [{0}]
                                     return false;
                                 }
                             }
                             // tipo CFE
                             string tipoCfe = ObtenerCodigoTipoCfe(eRem.Encabezado.IdDoc.TipoCFE);
-                            var str = VerificarReferencias(refEnv, tipoCfe);
-                            if (!string.IsNullOrEmpty(str))
+                            var mensajeError = VerificarReferencias(refEnv, tipoCfe);
+                            if (!string.IsNullOrEmpty(mensajeError))
                             {
-                                codigo = str;
+                                codigo = mensajeError;
                                 return false;
                             }
                         }
@@ -502,9 +502,9 @@ namespace CaeRanges
                 if (tipoCfe == "101" || tipoCfe == "111")
                 {
                     if (!refEnv.TpoDocRefSpecified || refEnv.Serie == null || refEnv.NroCFERef == null)
-                        return error = string.Format((string)Strings.CodErrDatosUcfe0018, refEnv.NroLinRef);
+                        return error = string.Format(Strings.CodErrDatosUcfe0018, refEnv.NroLinRef);
                     if (refEnv.MntCFErefSpecified || refEnv.TpoMonedaRefSpecified || refEnv.TpoCambioRefSpecified)
-                        return error = string.Format((string)Strings.CodErrDatosUcfe0019, refEnv.NroLinRef);
+                        return error = string.Format(Strings.CodErrDatosUcfe0019, refEnv.NroLinRef);
                     return null;
                 }
                 // For other types, a reference needs the document type, series, number, amount and
@@ -512,7 +512,7 @@ namespace CaeRanges
                 // The formatted message adds an extra fragment only when the currency code is not
                 // 151.
                 if (!(refEnv.TpoDocRefSpecified && refEnv.Serie != null && refEnv.NroCFERef != null && refEnv.MntCFErefSpecified && refEnv.TpoMonedaRefSpecified && ((int)refEnv.TpoMonedaRef == 151 || refEnv.TpoCambioRefSpecified)))
-                    return error = string.Format((string)Strings.CodErrDatosUcfe0020, refEnv.NroLinRef, ((int)refEnv.TpoMonedaRef != 151) ? (string)Strings.CodErrDatosUcfe0021 : "");
+                    return error = string.Format(Strings.CodErrDatosUcfe0020, refEnv.NroLinRef, ((int)refEnv.TpoMonedaRef != 151) ? Strings.CodErrDatosUcfe0021 : "");
                 return null;
             }
             return null;
@@ -541,34 +541,34 @@ namespace CaeRanges
             {
                 if (string.IsNullOrEmpty(eFact.Encabezado.Emisor.RznSoc))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0010; // "El nombre del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0010; // "El nombre del emisor no puede estar vacío"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eFact.Encabezado.Emisor.DomFiscal))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0011; // "El domicilio fiscal del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0011; // "El domicilio fiscal del emisor no puede estar vacío"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eFact.Encabezado.Emisor.Ciudad))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0012; // "La ciudad del emisor no puede estar vacía"
+                    codigo = Strings.CodErrDatosUcfe0012; // "La ciudad del emisor no puede estar vacía"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eFact.Encabezado.Emisor.Departamento))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0013; // "El departamento del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0013; // "El departamento del emisor no puede estar vacío"
                     return false;
                 }
                 if (eFact.Detalle != null && eFact.Detalle.Length > 0)
                 {
                     if (eFact.Detalle.Any(c => string.IsNullOrEmpty(c.NomItem)))
                     {
-                        codigo = (string)Strings.CodErrDatosUcfe0016; // "Nombre del detalle es obligatorio"
+                        codigo = Strings.CodErrDatosUcfe0016; // "Nombre del detalle es obligatorio"
                         return false;
                     }
                     if (eFact.Detalle.Any(c => string.IsNullOrEmpty(c.UniMed)))
                     {
-                        codigo = (string)Strings.CodErrDatosUcfe0017; // "Unidad de medida del detalle es obligatorio"
+                        codigo = Strings.CodErrDatosUcfe0017; // "Unidad de medida del detalle es obligatorio"
                         return false;
                     }
                 }
@@ -602,16 +602,16 @@ namespace CaeRanges
                             {
                                 if (eFact.Referencia.Any(c => !refEnv.IndGlobalSpecified && c.TpoDocRef == refEnv.TpoDocRef && c.Serie == refEnv.Serie && c.NroCFERef == refEnv.NroCFERef && c.NroLinRef != refEnv.NroLinRef))
                                 {
-                                    codigo = string.Format((string)Strings.CodErrDatosUcfe0014, refEnv.NroLinRef); // referencia duplicada línea [{0}]
+                                    codigo = string.Format(Strings.CodErrDatosUcfe0014, refEnv.NroLinRef); // referencia duplicada línea [{0}]
                                     return false;
                                 }
                             }
                             // tipo CFE
                             string tipoCfe = ObtenerCodigoTipoCfe(eFact.Encabezado.IdDoc.TipoCFE);
-                            var str = VerificarReferencias(refEnv, tipoCfe);
-                            if (!string.IsNullOrEmpty(str))
+                            var mensajeError = VerificarReferencias(refEnv, tipoCfe);
+                            if (!string.IsNullOrEmpty(mensajeError))
                             {
-                                codigo = str;
+                                codigo = mensajeError;
                                 return false;
                             }
                         }
@@ -644,8 +644,8 @@ namespace CaeRanges
                 {
                     if (item.RetencPercep != null && item.RetencPercep.Length > 0)
                     {
-                        foreach (RetPerc item2 in item.RetencPercep)
-                            if (!ValidarCodRetDetalle(item2.CodRet, item.NroLinDet, out codigo)) // CodRet
+                        foreach (RetPerc retPerc in item.RetencPercep)
+                            if (!ValidarCodRetDetalle(retPerc.CodRet, item.NroLinDet, out codigo)) // CodRet
                                 return false;
                     }
                     // With compras set, every detail line must carry IndFact Item5 or Item6. The
@@ -654,9 +654,9 @@ namespace CaeRanges
                         return ObtenerError(ValidationError.IndicatorNotAllowed, out codigo); // IndFact debe ser 5 o 6 en todos los ítems
                     if (item.CodItem != null && item.CodItem.Length > 0)
                     {
-                        foreach (Item_Det_FactCodItem item2 in item.CodItem)
+                        foreach (Item_Det_FactCodItem codItem in item.CodItem)
                         {
-                            if (!string.IsNullOrEmpty(item2.TpoCod) && item2.TpoCod.Length >= 4 && item2.TpoCod.Substring(0, 4).ToUpper() == "GTIN" && !ValidarCodigoGtin(item2.Cod, item2.TpoCod, item.NroLinDet, out codigo))
+                            if (!string.IsNullOrEmpty(codItem.TpoCod) && codItem.TpoCod.Length >= 4 && codItem.TpoCod.Substring(0, 4).ToUpper() == "GTIN" && !ValidarCodigoGtin(codItem.Cod, codItem.TpoCod, item.NroLinDet, out codigo))
                                 return false;
                         }
                     }
@@ -697,24 +697,24 @@ namespace CaeRanges
             codigo = null;
             if (string.IsNullOrEmpty(ebeMdte.RUCEmisor))
             {
-                codigo = (string)Strings.CodErrDatosUcfe0030; // RUC del emisor es obligatorio
+                codigo = Strings.CodErrDatosUcfe0030; // RUC del emisor es obligatorio
                 return false;
             }
             // The comparison is ordinal and case-sensitive, so formatting differences such as
             // spaces make the RUCs differ.
             if (ebeMdte.RUCEmisor != rucEmisor)
             {
-                codigo = (string)Strings.CodErrDatosUcfe0031; // RUC del emisor difiere
+                codigo = Strings.CodErrDatosUcfe0031; // RUC del emisor difiere
                 return false;
             }
             if (string.IsNullOrEmpty(ebeMdte.DocMdte))
             {
-                codigo = (string)Strings.CodErrDatosUcfe0032; // documento del mandatario es obligatorio
+                codigo = Strings.CodErrDatosUcfe0032; // documento del mandatario es obligatorio
                 return false;
             }
             if (string.IsNullOrEmpty(ebeMdte.NombreMdte))
             {
-                codigo = (string)Strings.CodErrDatosUcfe0033; // nombre del mandatario es obligatorio
+                codigo = Strings.CodErrDatosUcfe0033; // nombre del mandatario es obligatorio
                 return false;
             }
             // Document types Item0, 1 and 2 require country code 241. Type Item5 accepts only
@@ -723,13 +723,13 @@ namespace CaeRanges
             {
                 if ((int)ebeMdte.Pais != 241)
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0038; // tipo de documento no se corresponde con el país
+                    codigo = Strings.CodErrDatosUcfe0038; // tipo de documento no se corresponde con el país
                     return false;
                 }
             }
             else if (ebeMdte.TipoDocMdte == DocTypemasNIE.Item5 && (int)ebeMdte.Pais != 10 && (int)ebeMdte.Pais != 31 && (int)ebeMdte.Pais != 47 && (int)ebeMdte.Pais != 190)
             {
-                codigo = (string)Strings.CodErrDatosUcfe0039;
+                codigo = Strings.CodErrDatosUcfe0039;
                 return false;
             }
             if (ebeMdte.TipoDocMdte == DocTypemasNIE.Item0)
@@ -739,7 +739,7 @@ namespace CaeRanges
                 // Substring(0, 1) cannot throw.
                 if (ebeMdte.DocMdte.Substring(0, 1) != "2" || !VerificarReceptorValidator.ValidateCi(ebeMdte.DocMdte.Substring(1)))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0040; // cédula inválida
+                    codigo = Strings.CodErrDatosUcfe0040; // cédula inválida
                     return false;
                 }
             }
@@ -747,13 +747,13 @@ namespace CaeRanges
             {
                 if (!VerificarReceptorValidator.ValidateCi(ebeMdte.DocMdte))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0056; // cédula inválida
+                    codigo = Strings.CodErrDatosUcfe0056; // cédula inválida
                     return false;
                 }
             }
             else if (ebeMdte.TipoDocMdte == DocTypemasNIE.Item1 && !VerificarReceptorValidator.ValidateRut(ebeMdte.DocMdte))
             {
-                codigo = (string)Strings.CodErrDatosUcfe0041; // rut inválido
+                codigo = Strings.CodErrDatosUcfe0041; // rut inválido
                 return false;
             }
             var cfg = ClientParameters.Instance();
@@ -764,13 +764,13 @@ namespace CaeRanges
                 // issuer's own RUC is refused.
                 if (ebeMdte.TipoDocMdte == DocTypemasNIE.Item1 && ebeMdte.DocMdte == rucEmisor)
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0043;
+                    codigo = Strings.CodErrDatosUcfe0043;
                     return false;
                 }
             }
             if (ebeMdte.TipoDocMdte == DocTypemasNIE.Item1 && !VerificarReceptorValidator.ValidateRut(ebeMdte.DocMdte))
             {
-                codigo = (string)Strings.CodErrDatosUcfe0041; // rut inválido
+                codigo = Strings.CodErrDatosUcfe0041; // rut inválido
                 return false;
             }
             return true;
@@ -787,34 +787,34 @@ namespace CaeRanges
             {
                 if (string.IsNullOrEmpty(eTck.Encabezado.Emisor.RznSoc))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0010; // "El nombre del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0010; // "El nombre del emisor no puede estar vacío"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eTck.Encabezado.Emisor.DomFiscal))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0011; // "El domicilio fiscal del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0011; // "El domicilio fiscal del emisor no puede estar vacío"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eTck.Encabezado.Emisor.Ciudad))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0012; // "La ciudad del emisor no puede estar vacía"
+                    codigo = Strings.CodErrDatosUcfe0012; // "La ciudad del emisor no puede estar vacía"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eTck.Encabezado.Emisor.Departamento))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0013; // "El departamento del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0013; // "El departamento del emisor no puede estar vacío"
                     return false;
                 }
                 if (eTck.Detalle != null && eTck.Detalle.Length > 0)
                 {
                     if (eTck.Detalle.Any(c => string.IsNullOrEmpty(c.NomItem)))
                     {
-                        codigo = (string)Strings.CodErrDatosUcfe0016; // "Nombre del detalle es obligatorio"
+                        codigo = Strings.CodErrDatosUcfe0016; // "Nombre del detalle es obligatorio"
                         return false;
                     }
                     if (eTck.Detalle.Any(c => string.IsNullOrEmpty(c.UniMed)))
                     {
-                        codigo = (string)Strings.CodErrDatosUcfe0017; // "Unidad de medida del detalle es obligatorio"
+                        codigo = Strings.CodErrDatosUcfe0017; // "Unidad de medida del detalle es obligatorio"
                         return false;
                     }
                 }
@@ -843,16 +843,16 @@ namespace CaeRanges
                             {
                                 if (eTck.Referencia.Any(c => !refEnv.IndGlobalSpecified && c.TpoDocRef == refEnv.TpoDocRef && c.Serie == refEnv.Serie && c.NroCFERef == refEnv.NroCFERef && c.NroLinRef != refEnv.NroLinRef))
                                 {
-                                    codigo = string.Format((string)Strings.CodErrDatosUcfe0014, refEnv.NroLinRef); // referencia duplicada línea [{0}]
+                                    codigo = string.Format(Strings.CodErrDatosUcfe0014, refEnv.NroLinRef); // referencia duplicada línea [{0}]
                                     return false;
                                 }
                             }
                             // tipo CFE
                             string tipoCfe = ObtenerCodigoTipoCfe(eTck.Encabezado.IdDoc.TipoCFE);
-                            var str = VerificarReferencias(refEnv, tipoCfe);
-                            if (!string.IsNullOrEmpty(str))
+                            var mensajeError = VerificarReferencias(refEnv, tipoCfe);
+                            if (!string.IsNullOrEmpty(mensajeError))
                             {
-                                codigo = str;
+                                codigo = mensajeError;
                                 return false;
                             }
                         }
@@ -880,17 +880,17 @@ namespace CaeRanges
                 {
                     if (item.RetencPercep != null && item.RetencPercep.Length > 0)
                     {
-                        foreach (RetPerc item2 in item.RetencPercep)
-                            if (!ValidarCodRetDetalle(item2.CodRet, item.NroLinDet, out codigo)) // CodRet
+                        foreach (RetPerc retPerc in item.RetencPercep)
+                            if (!ValidarCodRetDetalle(retPerc.CodRet, item.NroLinDet, out codigo)) // CodRet
                                 return false;
                     }
                     if (compras && item.IndFact != Item_Det_FactIndFact.Item5 && item.IndFact != Item_Det_FactIndFact.Item6)
                         return ObtenerError(ValidationError.IndicatorNotAllowed, out codigo);
                     if (item.CodItem != null && item.CodItem.Length > 0)
                     {
-                        foreach (Item_Det_FactCodItem item2 in item.CodItem)
+                        foreach (Item_Det_FactCodItem codItem in item.CodItem)
                         {
-                            if (!string.IsNullOrEmpty(item2.TpoCod) && item2.TpoCod.Length >= 4 && item2.TpoCod.Substring(0, 4).ToUpper() == "GTIN" && !ValidarCodigoGtin(item2.Cod, item2.TpoCod, item.NroLinDet, out codigo))
+                            if (!string.IsNullOrEmpty(codItem.TpoCod) && codItem.TpoCod.Length >= 4 && codItem.TpoCod.Substring(0, 4).ToUpper() == "GTIN" && !ValidarCodigoGtin(codItem.Cod, codItem.TpoCod, item.NroLinDet, out codigo))
                                 return false;
                         }
                     }
@@ -925,34 +925,34 @@ namespace CaeRanges
             {
                 if (string.IsNullOrEmpty(e.Encabezado.Emisor.RznSoc))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0010; // "El nombre del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0010; // "El nombre del emisor no puede estar vacío"
                     return false;
                 }
                 if (string.IsNullOrEmpty(e.Encabezado.Emisor.DomFiscal))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0011; // "El domicilio fiscal del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0011; // "El domicilio fiscal del emisor no puede estar vacío"
                     return false;
                 }
                 if (string.IsNullOrEmpty(e.Encabezado.Emisor.Ciudad))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0012; // "La ciudad del emisor no puede estar vacía"
+                    codigo = Strings.CodErrDatosUcfe0012; // "La ciudad del emisor no puede estar vacía"
                     return false;
                 }
                 if (string.IsNullOrEmpty(e.Encabezado.Emisor.Departamento))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0013; // "El departamento del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0013; // "El departamento del emisor no puede estar vacío"
                     return false;
                 }
                 if (e.Detalle != null && e.Detalle.Length > 0)
                 {
                     if (e.Detalle.Any(c => string.IsNullOrEmpty(c.NomItem)))
                     {
-                        codigo = (string)Strings.CodErrDatosUcfe0016; // "Nombre del detalle es obligatorio"
+                        codigo = Strings.CodErrDatosUcfe0016; // "Nombre del detalle es obligatorio"
                         return false;
                     }
                     if (e.Detalle.Any(c => string.IsNullOrEmpty(c.UniMed)))
                     {
-                        codigo = (string)Strings.CodErrDatosUcfe0017; // "Unidad de medida del detalle es obligatorio"
+                        codigo = Strings.CodErrDatosUcfe0017; // "Unidad de medida del detalle es obligatorio"
                         return false;
                     }
                 }
@@ -981,16 +981,16 @@ namespace CaeRanges
                             {
                                 if (e.Referencia.Any(c => !refEnv.IndGlobalSpecified && c.TpoDocRef == refEnv.TpoDocRef && c.Serie == refEnv.Serie && c.NroCFERef == refEnv.NroCFERef && c.NroLinRef != refEnv.NroLinRef))
                                 {
-                                    codigo = string.Format((string)Strings.CodErrDatosUcfe0014, refEnv.NroLinRef); // referencia duplicada línea [{0}]
+                                    codigo = string.Format(Strings.CodErrDatosUcfe0014, refEnv.NroLinRef); // referencia duplicada línea [{0}]
                                     return false;
                                 }
                             }
                             // tipo CFE
                             string tipoCfe = ObtenerCodigoTipoCfe(e.Encabezado.IdDoc.TipoCFE);
-                            var str = VerificarReferencias(refEnv, tipoCfe);
-                            if (!string.IsNullOrEmpty(str))
+                            var mensajeError = VerificarReferencias(refEnv, tipoCfe);
+                            if (!string.IsNullOrEmpty(mensajeError))
                             {
-                                codigo = str;
+                                codigo = mensajeError;
                                 return false;
                             }
                         }
@@ -1003,9 +1003,9 @@ namespace CaeRanges
                 {
                     if (item.CodItem != null && item.CodItem.Length > 0)
                     {
-                        foreach (Item_Det_Fact_ExpCodItem item2 in item.CodItem)
+                        foreach (Item_Det_Fact_ExpCodItem codItem in item.CodItem)
                         {
-                            if (!string.IsNullOrEmpty(item2.TpoCod) && item2.TpoCod.Length >= 4 && item2.TpoCod.Substring(0, 4).ToUpper() == "GTIN" && !ValidarCodigoGtin(item2.Cod, item2.TpoCod, item.NroLinDet, out codigo))
+                            if (!string.IsNullOrEmpty(codItem.TpoCod) && codItem.TpoCod.Length >= 4 && codItem.TpoCod.Substring(0, 4).ToUpper() == "GTIN" && !ValidarCodigoGtin(codItem.Cod, codItem.TpoCod, item.NroLinDet, out codigo))
                                 return false;
                         }
                     }
@@ -1026,34 +1026,34 @@ namespace CaeRanges
             {
                 if (string.IsNullOrEmpty(e.Encabezado.Emisor.RznSoc))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0010; // "El nombre del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0010; // "El nombre del emisor no puede estar vacío"
                     return false;
                 }
                 if (string.IsNullOrEmpty(e.Encabezado.Emisor.DomFiscal))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0011; // "El domicilio fiscal del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0011; // "El domicilio fiscal del emisor no puede estar vacío"
                     return false;
                 }
                 if (string.IsNullOrEmpty(e.Encabezado.Emisor.Ciudad))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0012; // "La ciudad del emisor no puede estar vacía"
+                    codigo = Strings.CodErrDatosUcfe0012; // "La ciudad del emisor no puede estar vacía"
                     return false;
                 }
                 if (string.IsNullOrEmpty(e.Encabezado.Emisor.Departamento))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0013; // "El departamento del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0013; // "El departamento del emisor no puede estar vacío"
                     return false;
                 }
                 if (e.Detalle != null && e.Detalle.Length > 0)
                 {
                     if (e.Detalle.Any(c => string.IsNullOrEmpty(c.NomItem)))
                     {
-                        codigo = (string)Strings.CodErrDatosUcfe0016; // "Nombre del detalle es obligatorio"
+                        codigo = Strings.CodErrDatosUcfe0016; // "Nombre del detalle es obligatorio"
                         return false;
                     }
                     if (e.Detalle.Any(c => string.IsNullOrEmpty(c.UniMed)))
                     {
-                        codigo = (string)Strings.CodErrDatosUcfe0017; // "Unidad de medida del detalle es obligatorio"
+                        codigo = Strings.CodErrDatosUcfe0017; // "Unidad de medida del detalle es obligatorio"
                         return false;
                     }
                 }
@@ -1078,16 +1078,16 @@ namespace CaeRanges
                             {
                                 if (e.Referencia.Any(c => !refEnv.IndGlobalSpecified && c.TpoDocRef == refEnv.TpoDocRef && c.Serie == refEnv.Serie && c.NroCFERef == refEnv.NroCFERef && c.NroLinRef != refEnv.NroLinRef))
                                 {
-                                    codigo = string.Format((string)Strings.CodErrDatosUcfe0014, refEnv.NroLinRef); // referencia duplicada línea [{0}]
+                                    codigo = string.Format(Strings.CodErrDatosUcfe0014, refEnv.NroLinRef); // referencia duplicada línea [{0}]
                                     return false;
                                 }
                             }
                             // tipo CFE
                             string tipoCfe = ObtenerCodigoTipoCfe(e.Encabezado.IdDoc.TipoCFE);
-                            var str = VerificarReferencias(refEnv, tipoCfe);
-                            if (!string.IsNullOrEmpty(str))
+                            var mensajeError = VerificarReferencias(refEnv, tipoCfe);
+                            if (!string.IsNullOrEmpty(mensajeError))
                             {
-                                codigo = str;
+                                codigo = mensajeError;
                                 return false;
                             }
                         }
@@ -1100,7 +1100,7 @@ namespace CaeRanges
                 Cylarix.LibUcfe.Entities.TipoCfe tipo = CfeRules.ToTipoCfe(e.Encabezado.IdDoc.TipoCFE); // TipoCfe
                 if (!e.Encabezado.IdDoc.TipoDocPropSpecified || !e.Encabezado.IdDoc.CodPaisPropSpecified || string.IsNullOrEmpty(e.Encabezado.IdDoc.Item) || string.IsNullOrEmpty(e.Encabezado.IdDoc.RznSocProp))
                 {
-                    codigo = string.Format((string)Strings.CodErrDatosUcfe0015, tipo);
+                    codigo = string.Format(Strings.CodErrDatosUcfe0015, tipo);
                     return false;
                 }
 
@@ -1118,9 +1118,9 @@ namespace CaeRanges
                 {
                     if (item.CodItem != null && item.CodItem.Length > 0)
                     {
-                        foreach (Item_Rem_ExpCodItem item2 in item.CodItem)
+                        foreach (Item_Rem_ExpCodItem codItem in item.CodItem)
                         {
-                            if (!string.IsNullOrEmpty(item2.TpoCod) && item2.TpoCod.Length >= 4 && item2.TpoCod.Substring(0, 4).ToUpper() == "GTIN" && !ValidarCodigoGtin(item2.Cod, item2.TpoCod, item.NroLinDet, out codigo))
+                            if (!string.IsNullOrEmpty(codItem.TpoCod) && codItem.TpoCod.Length >= 4 && codItem.TpoCod.Substring(0, 4).ToUpper() == "GTIN" && !ValidarCodigoGtin(codItem.Cod, codItem.TpoCod, item.NroLinDet, out codigo))
                                 return false;
                         }
                     }
@@ -1141,34 +1141,34 @@ namespace CaeRanges
             {
                 if (string.IsNullOrEmpty(eBoleta.Encabezado.Emisor.RznSoc))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0010; // "El nombre del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0010; // "El nombre del emisor no puede estar vacío"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eBoleta.Encabezado.Emisor.DomFiscal))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0011; // "El domicilio fiscal del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0011; // "El domicilio fiscal del emisor no puede estar vacío"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eBoleta.Encabezado.Emisor.Ciudad))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0012; // "La ciudad del emisor no puede estar vacía"
+                    codigo = Strings.CodErrDatosUcfe0012; // "La ciudad del emisor no puede estar vacía"
                     return false;
                 }
                 if (string.IsNullOrEmpty(eBoleta.Encabezado.Emisor.Departamento))
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0013; // "El departamento del emisor no puede estar vacío"
+                    codigo = Strings.CodErrDatosUcfe0013; // "El departamento del emisor no puede estar vacío"
                     return false;
                 }
                 if (eBoleta.Detalle != null && eBoleta.Detalle.Length > 0)
                 {
                     if (eBoleta.Detalle.Any(c => string.IsNullOrEmpty(c.NomItem)))
                     {
-                        codigo = (string)Strings.CodErrDatosUcfe0016; // "Nombre del detalle es obligatorio"
+                        codigo = Strings.CodErrDatosUcfe0016; // "Nombre del detalle es obligatorio"
                         return false;
                     }
                     if (eBoleta.Detalle.Any(c => string.IsNullOrEmpty(c.UniMed)))
                     {
-                        codigo = (string)Strings.CodErrDatosUcfe0017; // "Unidad de medida del detalle es obligatorio"
+                        codigo = Strings.CodErrDatosUcfe0017; // "Unidad de medida del detalle es obligatorio"
                         return false;
                     }
                 }
@@ -1193,16 +1193,16 @@ namespace CaeRanges
                             {
                                 if (eBoleta.Referencia.Any(c => !refEnv.IndGlobalSpecified && c.TpoDocRef == refEnv.TpoDocRef && c.Serie == refEnv.Serie && c.NroCFERef == refEnv.NroCFERef && c.NroLinRef != refEnv.NroLinRef))
                                 {
-                                    codigo = string.Format((string)Strings.CodErrDatosUcfe0014, refEnv.NroLinRef); // referencia duplicada línea [{0}]
+                                    codigo = string.Format(Strings.CodErrDatosUcfe0014, refEnv.NroLinRef); // referencia duplicada línea [{0}]
                                     return false;
                                 }
                             }
                             // tipo CFE
                             string tipoCfe = ObtenerCodigoTipoCfe(eBoleta.Encabezado.IdDoc.TipoCFE);
-                            var str = VerificarReferencias(refEnv, tipoCfe);
-                            if (!string.IsNullOrEmpty(str))
+                            var mensajeError = VerificarReferencias(refEnv, tipoCfe);
+                            if (!string.IsNullOrEmpty(mensajeError))
                             {
-                                codigo = str;
+                                codigo = mensajeError;
                                 return false;
                             }
                         }
@@ -1221,15 +1221,15 @@ namespace CaeRanges
                 {
                     if (item.RetencPercep != null && item.RetencPercep.Length > 0)
                     {
-                        foreach (RetPerc item2 in item.RetencPercep)
-                            if (!ValidarCodRetDetalle(item2.CodRet, item.NroLinDet, out codigo)) // CodRet
+                        foreach (RetPerc retPerc in item.RetencPercep)
+                            if (!ValidarCodRetDetalle(retPerc.CodRet, item.NroLinDet, out codigo)) // CodRet
                                 return false;
                     }
                     if (item.CodItem != null && item.CodItem.Length > 0)
                     {
-                        foreach (Item_Det_BoletaCodItem item2 in item.CodItem)
+                        foreach (Item_Det_BoletaCodItem codItem in item.CodItem)
                         {
-                            if (!string.IsNullOrEmpty(item2.TpoCod) && item2.TpoCod.Length >= 4 && item2.TpoCod.Substring(0, 4).ToUpper() == "GTIN" && !ValidarCodigoGtin(item2.Cod, item2.TpoCod, item.NroLinDet, out codigo))
+                            if (!string.IsNullOrEmpty(codItem.TpoCod) && codItem.TpoCod.Length >= 4 && codItem.TpoCod.Substring(0, 4).ToUpper() == "GTIN" && !ValidarCodigoGtin(codItem.Cod, codItem.TpoCod, item.NroLinDet, out codigo))
                                 return false;
                         }
                     }
@@ -1241,7 +1241,7 @@ namespace CaeRanges
             {
                 if ((int)eBoleta.Encabezado.Totales.TpoMoneda != 151)
                 {
-                    codigo = (string)Strings.CodErrDatosUcfe0042; // Incompatibilidad con el tipo de moneda
+                    codigo = Strings.CodErrDatosUcfe0042; // Incompatibilidad con el tipo de moneda
                     return false;
                 }
             }

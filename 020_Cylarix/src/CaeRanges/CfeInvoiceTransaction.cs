@@ -67,7 +67,7 @@ namespace CaeRanges
             string respuesta = message.Fields[39].ToString();
 
             // Verificar que el resultado sea OK.
-            string mensaje2 = message.Fields.Contains(63) ? message.Fields[63].ToString() : string.Empty;
+            string mensaje = message.Fields.Contains(63) ? message.Fields[63].ToString() : string.Empty;
             // Codes 00, CE and EE fall through to the field check; any other code is a failure and
             // is recorded without reaching ParseResponse.
             if (!respuesta.Equals("00") && !respuesta.Equals("CE") && !respuesta.Equals("EE"))
@@ -76,7 +76,7 @@ namespace CaeRanges
                                   {
                                       FechaYHoraDeEnvio = this.FechaHoraEnvio,
                                       Error = true,
-                                      Mensaje = mensaje2,
+                                      Mensaje = mensaje,
                                       PendienteDeEnvio = this.EsPendienteDeEnvio(respuesta)
                                   };
                 // Retryable codes are stored as EE so that callers see one code meaning "send

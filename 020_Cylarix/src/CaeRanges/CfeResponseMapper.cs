@@ -42,7 +42,7 @@ namespace CaeRanges
 
     /// <summary>
     /// The DGI's CFE schemas and the ISO 8583 format of the Pos2000 link, kept as resources that
-    /// the first commit does not hold: a job that needs one stops here.
+    /// these sources do not hold: a job that needs one stops here.
     /// </summary>
     internal static class SchemaResources
     {

@@ -49,17 +49,17 @@ namespace CaeRanges {
                 // Warnings are off by default; turning them on routes them to the reporter too.
                 settings.ValidationFlags |= System.Xml.Schema.XmlSchemaValidationFlags.ReportValidationWarnings;
                 settings.Schemas = schemas;
-                using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create((System.IO.TextReader)new System.IO.StringReader(xml), settings)) {
+                using (System.Xml.XmlReader reader = System.Xml.XmlReader.Create(new System.IO.StringReader(xml), settings)) {
                     document.Load(reader);
                 }
             } catch (System.Xml.XmlException ex) {
-                session.Logger.Error((object)StringTable.GetString(21876), (System.Exception)ex);
-                return new InvalidResult(StringTable.GetString(21876), (System.Exception)ex);
+                session.Logger.Error(StringTable.GetString(21876), ex);
+                return new InvalidResult(StringTable.GetString(21876), ex);
             }
 
             if (reporter.Messages != null) {
-                string message = string.Format(StringTable.GetString(21953), (object)reporter.Messages);
-                session.Logger.Warn((object)message);
+                string message = string.Format(StringTable.GetString(21953), reporter.Messages);
+                session.Logger.Warn(message);
                 return new InvalidResult(message);
             } else return new ValidResult(document);
         }

@@ -617,7 +617,7 @@ namespace CaeRanges
                     // The failed result is assumed to be an InvalidResult. Certain fixed fragments
                     // and newlines are removed from its message, and an empty message falls back
                     // to the generic schema error.
-                    string message = ((InvalidResult)((object)validation)).Message;
+                    string message = ((InvalidResult)validation).Message;
 
                     state.Error = true;
                     state.CodigoRespuesta = StringTable.Get(125509);

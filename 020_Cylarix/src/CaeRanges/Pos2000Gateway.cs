@@ -36,7 +36,7 @@ namespace CaeRanges
 
 		private readonly object m_syncRoot = new object();
 
-		private readonly Dictionary<string, PosSession2> m_posSessions = new Dictionary<string, PosSession2>();
+		private readonly Dictionary<string, Pos2000Session> m_posSessions = new Dictionary<string, Pos2000Session>();
 
 		private readonly int[] m_requiredFields = new int[] { 41, 63 };
 
@@ -157,14 +157,14 @@ namespace CaeRanges
 		/// Obtiene la info de POS asociada con el posId. Si no existia se
 		/// agrega a la tabla, con posInstance en nulo.
 		/// </summary>
-		private PosSession2 PosInfoByStringPosId(string posId)
+		private Pos2000Session PosInfoByStringPosId(string posId)
 		{
-			PosSession2 posInfo;
+			Pos2000Session posInfo;
 			lock (m_posSessions)
 			{
 				if (!m_posSessions.ContainsKey(posId))
 				{
-					posInfo = new PosSession2(posId);
+					posInfo = new Pos2000Session(posId);
 					m_posSessions.Add(posId, posInfo);
 				}
 				else
@@ -178,9 +178,9 @@ namespace CaeRanges
 		/// y agrega. Además le asigna la instancia del POS si no la tenía.
 		/// </summary>
 		/// <param name="posCfe"></param>
-		private PosSession2 PosInfoByPosCfe(PosCfe posCfe)
+		private Pos2000Session PosInfoByPosCfe(PosCfe posCfe)
 		{
-			PosSession2 posInfo = PosInfoByStringPosId(posCfe.Configuracion.CodigoTerminalPos2000);
+			Pos2000Session posInfo = PosInfoByStringPosId(posCfe.Configuracion.CodigoTerminalPos2000);
 			if (posInfo.PosInstance == null)
 				posInfo.PosInstance = posCfe;
 			return posInfo;
@@ -218,7 +218,7 @@ namespace CaeRanges
 					{
 						if (!inputMessage.Fields.Contains(m_requiredFields))
 							continue;
-						PosSession2 posInfo = PosInfoByStringPosId(inputMessage.Fields[41].ToString());
+						Pos2000Session posInfo = PosInfoByStringPosId(inputMessage.Fields[41].ToString());
 						lock (posInfo)
 						{
 							String[] fields = inputMessage.Fields[63].ToString().Split(m_SepIso);
@@ -383,7 +383,7 @@ namespace CaeRanges
 		public DatosInicialesPos2000 WaitForInitialData(string posId, int timeoutMilliseconds)
 		{
 			DateTime start = DateTime.UtcNow;
-			PosSession2 posInfo = PosInfoByStringPosId(posId);
+			Pos2000Session posInfo = PosInfoByStringPosId(posId);
 			DatosInicialesPos2000 result;
 			
 			if (!Monitor.TryEnter(posInfo, timeoutMilliseconds))
@@ -464,7 +464,7 @@ namespace CaeRanges
 		public bool TryRegisterTransaction(PosCfe posCfe, int timeoutMilliseconds, CardTransactionMessage transaccionInfo)
 		{
 			DateTime start = DateTime.UtcNow;
-			PosSession2 posInfo = PosInfoByPosCfe(posCfe);
+			Pos2000Session posInfo = PosInfoByPosCfe(posCfe);
 			bool result;
 
 			if (!Monitor.TryEnter(posInfo, timeoutMilliseconds))
@@ -580,7 +580,7 @@ namespace CaeRanges
 		public CardResponse WaitForResponse(string posId, int timeoutMilliseconds, string trxNum)
 		{
 			DateTime start = DateTime.UtcNow;
-			PosSession2 posInfo = PosInfoByStringPosId(posId);
+			Pos2000Session posInfo = PosInfoByStringPosId(posId);
 			if (posInfo.UltimoRequerimiento == null)
 				throw new ApplicationException(String.Format(StringTable.GetString(135443), trxNum));
 			if (posInfo.UltimoRequerimiento.TransactionId != trxNum)
@@ -675,7 +675,7 @@ namespace CaeRanges
         public EchoTest WaitForEchoTest(string posId, int timeoutMilliseconds)
         {
             DateTime start = DateTime.UtcNow;
-            PosSession2 posInfo = PosInfoByStringPosId(posId);
+            Pos2000Session posInfo = PosInfoByStringPosId(posId);
             if (!Monitor.TryEnter(posInfo, timeoutMilliseconds))
             {
                 m_logger.Info(String.Format("GetEchoTestInfo waiting for response > _socketTimeOut : {0}", timeoutMilliseconds));

@@ -38,7 +38,7 @@ namespace CaeRanges
         }
     }
 
-    /// <summary>Messages of the CAE range jobs' log (their resource file is not in the first commit).</summary>
+    /// <summary>Messages of the CAE range jobs' log (their resource file is not in these sources).</summary>
     internal static class Resources
     {
         public const string ErrorControlandoColaSolicitudRangosCAE = "Error controlando la cola de solicitudes de rangos CAE.";

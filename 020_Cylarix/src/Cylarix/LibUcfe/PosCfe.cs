@@ -35,7 +35,7 @@ namespace Cylarix.LibUcfe
         public PosCfeSettings Settings { get; private set; }
         public PosCfeServer ConfiguracionCfe { get; private set; }
 
-        /// <summary>The requests answered by the UCFE server's own protocol, which the first commit does not hold.</summary>
+        /// <summary>The requests answered by the UCFE server's own protocol, whose code is not in these sources.</summary>
         public PosCfeQueries Charlador => throw new NotSupportedException("UCFE server query protocol not available");
         public PosCfeQueries cd016a843b3bde56c7e7b28fcf17502c7 => throw new NotSupportedException("hidden member");
 
@@ -70,7 +70,7 @@ namespace Cylarix.LibUcfe
         public bool TieneAccionPendiente(string idAdquirente = null) =>
             ConsultarTransacciones(t => t.Estado == 1 && (idAdquirente == null || t.IdAdquirente == idAdquirente)) != null;
 
-        /// <summary>What an approved action of an acquirer changes in the client database is not in the first commit.</summary>
+        /// <summary>What an approved action of an acquirer changes in the client database is not in these sources.</summary>
         public void ProcesarNumeroAccion(string idAdquirente) => throw new NotSupportedException("Pos2000 action processing not available");
 
         private Dal.TransaccionTarjeta ConsultarTransacciones(System.Linq.Expressions.Expression<Func<Dal.TransaccionTarjeta, bool>> condicion)

@@ -95,7 +95,7 @@ namespace Cylarix.LibUcfe.Validation
             else
             {
                 // Unknown document types fail before any receptor check runs.
-                var unused1 = messages.Append(Strings.EL_CFE_CONTIENE_TIPO_NO_ADMITIDO);
+                messages.Append(Strings.EL_CFE_CONTIENE_TIPO_NO_ADMITIDO);
                 return false;
             }
 
@@ -110,7 +110,7 @@ namespace Cylarix.LibUcfe.Validation
                     // An export document with no receptor at all is accepted here, and every later
                     // check is skipped.
                     if (exporta) return true;
-                    var unused = messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_RECEPTOR, tipoCfe));
+                    messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_RECEPTOR, tipoCfe));
                     return false;
                 }
 
@@ -120,13 +120,13 @@ namespace Cylarix.LibUcfe.Validation
                 if (!eFact.Encabezado.Receptor.TipoDocRecepSpecified ||
                     !eFact.Encabezado.Receptor.CodPaisRecepSpecified)
                 {
-                    var unused = messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_TIPO_PAIS_RECEPTOR, tipoCfe));
+                    messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_TIPO_PAIS_RECEPTOR, tipoCfe));
                     return false;
                 }
 
                 if (String.IsNullOrEmpty(eFact.Encabezado.Receptor.DocRecep))
                 {
-                    var unused = messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_DOCUMENTO_RECEPTOR, tipoCfe));
+                    messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_DOCUMENTO_RECEPTOR, tipoCfe));
                     return false;
                 }
 
@@ -134,7 +134,7 @@ namespace Cylarix.LibUcfe.Validation
                 // says. The type and country are then pinned to Item1 and Item241.
                 if (!ValidateRut(eFact.Encabezado.Receptor.DocRecep))
                 {
-                    var unused = messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_TIPO_RUT_RECEPTOR, tipoCfe));
+                    messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_TIPO_RUT_RECEPTOR, tipoCfe));
                     return false;
                 }
 
@@ -147,7 +147,7 @@ namespace Cylarix.LibUcfe.Validation
 
                 if (eFact.Encabezado.Receptor.CodPaisRecep != CodPaisType.Item241)
                 {
-                    var unused = messages.Append(string.Format(Strings.UCFE_EL_CFE_RECEPTOR_PAIS_NO_REQUERIDO,
+                    messages.Append(string.Format(Strings.UCFE_EL_CFE_RECEPTOR_PAIS_NO_REQUERIDO,
                         tipoCfe,
                         CodPaisType.Item241, eFact.Encabezado.Receptor.CodPaisRecep));
                     return false;
@@ -285,7 +285,7 @@ namespace Cylarix.LibUcfe.Validation
                     !eRem.Encabezado.Receptor.CodPaisRecepSpecified ||
                     String.IsNullOrEmpty(eRem.Encabezado.Receptor.Item))
                 {
-                    var unused = messages.Append(string.Format(Strings.EL_CFE_PRECISA_TIPO_PAIS_RECEPTOR, tipoCfe));
+                    messages.Append(string.Format(Strings.EL_CFE_PRECISA_TIPO_PAIS_RECEPTOR, tipoCfe));
                     return false;
                 }
 
@@ -326,8 +326,7 @@ namespace Cylarix.LibUcfe.Validation
                         !eFactExp.Encabezado.Receptor.CodPaisRecepSpecified ||
                         String.IsNullOrEmpty(eFactExp.Encabezado.Receptor.Item))
                     {
-                        var unused =
-                            messages.Append(string.Format(Strings.EL_CFE_PRECISA_TIPO_PAIS_RECEPTOR, tipoCfe));
+                        messages.Append(string.Format(Strings.EL_CFE_PRECISA_TIPO_PAIS_RECEPTOR, tipoCfe));
                         return false;
                     }
                 }
@@ -422,7 +421,7 @@ namespace Cylarix.LibUcfe.Validation
                 // all-or-nothing test below always requires the type and country as well.
                 if (string.IsNullOrEmpty(eBoleta.Encabezado.Receptor.Item))
                 {
-                    var unused = messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_DOCUMENTO_RECEPTOR, tipoCfe));
+                    messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_DOCUMENTO_RECEPTOR, tipoCfe));
                     return false;
                 }
 
@@ -473,19 +472,19 @@ namespace Cylarix.LibUcfe.Validation
             // field is reported, and the caller stops at that failure.
             if (String.IsNullOrEmpty(dirRecep))
             {
-                var unused = messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_DIRECCION_RECEPTOR, tipoCfe));
+                messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_DIRECCION_RECEPTOR, tipoCfe));
                 return false;
             }
 
             if (String.IsNullOrEmpty(ciudadRecep))
             {
-                var unused = messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_CIUDAD_RECEPTOR, tipoCfe));
+                messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_CIUDAD_RECEPTOR, tipoCfe));
                 return false;
             }
 
             if (String.IsNullOrEmpty(rznSocial))
             {
-                var unused = messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_RZNSOCIAL_RECEPTOR, tipoCfe));
+                messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_RZNSOCIAL_RECEPTOR, tipoCfe));
                 return false;
             }
 
@@ -600,13 +599,13 @@ namespace Cylarix.LibUcfe.Validation
         {
             if (String.IsNullOrEmpty(deptoRecep))
             {
-                var unused = messages.Append(string.Format(Strings.UCFE_EL_CFE_PREC_DEPTO_RECEPTOR, tipoCfe));
+                messages.Append(string.Format(Strings.UCFE_EL_CFE_PREC_DEPTO_RECEPTOR, tipoCfe));
                 return false;
             }
 
             if (String.IsNullOrEmpty(paisRecep))
             {
-                var unused = messages.Append(string.Format(Strings.UCFE_EL_CFE_PREC_PAIS_RECEPTOR, tipoCfe));
+                messages.Append(string.Format(Strings.UCFE_EL_CFE_PREC_PAIS_RECEPTOR, tipoCfe));
                 return false;
             }
 
@@ -660,7 +659,7 @@ namespace Cylarix.LibUcfe.Validation
                     }
                     else
                     {
-                        var unused1 = messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_TIPOPAIS_RECEPTOR, tipoCfe, CodPaisType.Item241, codPaisRecep,
+                        messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_TIPOPAIS_RECEPTOR, tipoCfe, CodPaisType.Item241, codPaisRecep,
                             tipoDocRecep == DocType.Item1 ? Strings.PREPOSICION_DEL_RUT :
                             tipoDocRecep == DocType.Item2 ? Strings.PREPOSICION_DCI : Strings.PREPOSICION_DE_OTROS));
                         return false;
@@ -674,7 +673,7 @@ namespace Cylarix.LibUcfe.Validation
                         codPaisRecep != CodPaisType.Item47 &&
                         codPaisRecep != CodPaisType.Item190)
                     {
-                        var unused2 = messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_PAIS2_RECEPTOR, tipoCfe,
+                        messages.Append(string.Format(Strings.UCFE_EL_CFE_PRECISA_PAIS2_RECEPTOR, tipoCfe,
                             CodPaisType.Item10,
                             CodPaisType.Item31,
                             CodPaisType.Item47,

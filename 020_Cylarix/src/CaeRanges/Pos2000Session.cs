@@ -6,13 +6,13 @@ namespace CaeRanges {
   /// Holds the latest request, response, transaction and echo test for one terminal session; each
   /// property is overwritten by the next exchange.
   /// </summary>
-  internal class PosSession2 {
+  internal class Pos2000Session {
     private readonly string sessionId;
 
     /// <summary>
     /// The id is fixed at construction; only the other properties can change.
     /// </summary>
-    public PosSession2(string id) {
+    public Pos2000Session(string id) {
       sessionId = id;
     }
 
