@@ -15,26 +15,26 @@ namespace Cylarix.UcfeConciliacion
       this.received = received;
     }
 
-    public bool Equals(CFEConciliation b1, CFEConciliation b2)
+    public bool Equals(CFEConciliation x, CFEConciliation y)
     {
       // Received receipts also match on issuer, because different issuers may reuse one type,
       // series and number.
       if (received &&
-          b1.Emisor == b2.Emisor &&
-          b1.Tipo_CFE == b2.Tipo_CFE &&
-          b1.Serie == b2.Serie &&
-          b1.Numero == b2.Numero) return true;
+          x.Emisor == y.Emisor &&
+          x.Tipo_CFE == y.Tipo_CFE &&
+          x.Serie == y.Serie &&
+          x.Numero == y.Numero) return true;
       // Issued receipts ignore the issuer field.
       if (!received &&
-          b1.Tipo_CFE == b2.Tipo_CFE &&
-          b1.Serie == b2.Serie &&
-          b1.Numero == b2.Numero) return true;
+          x.Tipo_CFE == y.Tipo_CFE &&
+          x.Serie == y.Serie &&
+          x.Numero == y.Numero) return true;
       return false;
     }
 
-    public int GetHashCode(CFEConciliation bx)
+    public int GetHashCode(CFEConciliation obj)
     {
-      return bx.GetHashCode();
+      return obj.GetHashCode();
     }
   }
 }

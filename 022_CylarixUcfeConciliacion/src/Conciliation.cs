@@ -474,16 +474,16 @@ namespace Cylarix.UcfeConciliacion
 				}
 				if (!reservada)
 				{
-					var file = File.ReadAllBytes(reportName);
-					AdjuntoNotificacionMail file1 = new AdjuntoNotificacionMail()
+					var htmlContent = File.ReadAllBytes(reportName);
+					AdjuntoNotificacionMail htmlAttachment = new AdjuntoNotificacionMail()
 					{
-						Content = file,
+						Content = htmlContent,
 						Name = (filtroExterno == null ? Path.GetFileName(reportName) : etiquetas.html_rt_name)
 					};
-					var file2 = File.ReadAllBytes(reportName.Replace(etiquetas.htmlExt, etiquetas.csvExt));
-					AdjuntoNotificacionMail file3 = new AdjuntoNotificacionMail()
+					var csvContent = File.ReadAllBytes(reportName.Replace(etiquetas.htmlExt, etiquetas.csvExt));
+					AdjuntoNotificacionMail csvAttachment = new AdjuntoNotificacionMail()
 					{
-						Content = file2,
+						Content = csvContent,
 						Name = filtroExterno == null ? String.Format(etiquetas.csv_rt_name, this.periodStart, this.periodEnd) : etiquetas.csv_rt_name_single
 					};
 
@@ -504,7 +504,7 @@ namespace Cylarix.UcfeConciliacion
 					if (mailTo != null)
 						m.MailTo = mailTo;
 					log.Info(etiquetas.intentando_enviar_mail);
-					m.Insert(false, new List<AdjuntoNotificacionMail>() { file1, file3 });
+					m.Insert(false, new List<AdjuntoNotificacionMail>() { htmlAttachment, csvAttachment });
 				}
 				return !correcto;
 			}
@@ -680,20 +680,20 @@ namespace Cylarix.UcfeConciliacion
 			{
 				ResultadoExportacionComprimida exportacionComprimida = resFin as ResultadoExportacionComprimida;
 				var response_string = exportacionComprimida.Descomprimir();
-				string[] str = response_string.Split(new String[] { et.break1, et.csv_break, etiquetas.break1 }, StringSplitOptions.None);
+				string[] lineas = response_string.Split(new String[] { et.break1, et.csv_break, etiquetas.break1 }, StringSplitOptions.None);
 
 				log.Info(etiquetas.query_result);
-				log.Debug(etiquetas.query_result + str.Count());
+				log.Debug(etiquetas.query_result + lineas.Count());
 				if (parms[etiquetas.pt_sleep] == etiquetas.true_string)
 				{
 					System.IO.StreamWriter sw = new System.IO.StreamWriter(String.Format(etiquetas.tratamiento_sleep_path, fecha_from, fecha_to));
 					try
 					{
-						for (int i = 0; i <= str.Length - 1; i++)
+						for (int i = 0; i <= lineas.Length - 1; i++)
 						{
-							if (string.IsNullOrEmpty(str[i]))
+							if (string.IsNullOrEmpty(lineas[i]))
 								continue;
-							sw.WriteLine(str[i]);
+							sw.WriteLine(lineas[i]);
 						}
 					}
 					finally
@@ -703,21 +703,21 @@ namespace Cylarix.UcfeConciliacion
 					}
 					return lista_cfe_dgi;
 				}
-				for (int i = 0; i <= str.Length - 1; i++)
+				for (int i = 0; i <= lineas.Length - 1; i++)
 				{
-					if (string.IsNullOrEmpty(str[i]))
+					if (string.IsNullOrEmpty(lineas[i]))
 						continue;
 					if (isReceived)
 					{
-						lista_cfe_dgi.Add(ReceivedCFEConciliation.GetNewReceivedCFEFromUcfe(str[i].Split('|'), parms[et.pt_aceptados_dgi] == etiquetas.true_string));
+						lista_cfe_dgi.Add(ReceivedCFEConciliation.GetNewReceivedCFEFromUcfe(lineas[i].Split('|'), parms[et.pt_aceptados_dgi] == etiquetas.true_string));
 					}
 					else if (isReceivedFromDgi)
 					{
-						lista_cfe_dgi.Add(ReceivedCFEFromDGIConciliation.GetNewReceivedCFEFromUcfe(str[i].Split('|'), false));
+						lista_cfe_dgi.Add(ReceivedCFEFromDGIConciliation.GetNewReceivedCFEFromUcfe(lineas[i].Split('|'), false));
 					}
 					else
 					{
-						lista_cfe_dgi.Add(SentCFEConciliation.GetNewSentCFEFromUcfe(str[i].Split('|'), rutAdquirente));
+						lista_cfe_dgi.Add(SentCFEConciliation.GetNewSentCFEFromUcfe(lineas[i].Split('|'), rutAdquirente));
 					}
 				}
 			}
