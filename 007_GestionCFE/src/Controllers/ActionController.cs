@@ -37,9 +37,7 @@ namespace GestionCFE.Controllers
 			};
 
 			int numeroTotalDeRegistros;
-			var actions = Accion.GetWithFilterFirst(filtro, 1000, out numeroTotalDeRegistros);
-
-			return actions;
+			return Accion.GetWithFilterFirst(filtro, 1000, out numeroTotalDeRegistros);
 		}
 
 		/*Permite la reordenación de las acciones. A partir del array de ids de acciones, obtenido del request, se define un nuevo orden a ser aplicado a las acciones en su conjunto,

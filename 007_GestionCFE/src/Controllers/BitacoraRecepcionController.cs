@@ -146,9 +146,7 @@ namespace GestionCFE.Controllers
             var result = BitacoraDeRecepcion.Get((long)idBitacora, false, false);
             // Reprocessing runs only after the record's company is authorized.
             Autorizador.autorizarEmpresa(result.IdEmpresa);
-            ResultadoReprocesamientoBitacora resultado = result.ReprocesarError();
-
-            return resultado;
+            return result.ReprocesarError();
         }
     }
 }

@@ -8,7 +8,7 @@ using Cylarix.GestionLib.Business;
 
 namespace GestionCFE.Controllers
 {
-    /// <summary>Texts of the emission settings' audit line (CFCController.3): what changed, from what to what.</summary>
+    /// <summary>Texts of the emission settings' audit line (ShowConfigsDiff): what changed, from what to what.</summary>
     internal static class Resource
     {
         public const string CFC_Cod_1 = "Sin unidad";
@@ -52,7 +52,7 @@ namespace GestionCFE.Controllers
         public const string CFC_Config_RemoveLeyendasDelEmisor = "Se quitaron las leyendas obligatorias del emisor.\n";
     }
 
-    // The helpers the emission screen's controller calls and no file held.
+    // The helpers the emission screen's controller calls.
     public partial class CFCController
     {
         /// <summary>The comprobante the emission form starts from: a blank one (0), or the stored draft with that id.</summary>

@@ -6,7 +6,7 @@ using Cylarix.GestionUcfe.Logging;
 
 namespace GestionCFE.Controllers
 {
-    /// <summary>The searches of the pending received-CFE screen, as it posts them (CfeRecibidoController.5/.6; 0 is the pending list itself).</summary>
+    /// <summary>The searches of the pending received-CFE screen, as it posts them (GetCfeRecibidoPendientesInicial and GetCfeRecibidoPendientes; 0 is the pending list itself).</summary>
     public enum TipoFiltroCfeRecibido
     {
         CFE_RECIBIDOS_PENDIENTES = 0,

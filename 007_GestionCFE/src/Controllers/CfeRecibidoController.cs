@@ -208,7 +208,7 @@ namespace GestionCFE.Controllers
             {
                 List<EtiquetaCfeRecibido> etiquetasEmpresa = BelreVex.Cfe.Common.Entities.EtiquetaCfeRecibido.GetParaEmpresa(idempresa);
                 
-                list.ForEach(c1 => listavm.rows.Add(new CfeRecibidoVM(c1, false, false, false, etiquetasEmpresa.ToArray())));
+                list.ForEach(cfe => listavm.rows.Add(new CfeRecibidoVM(cfe, false, false, false, etiquetasEmpresa.ToArray())));
             }
             listavm.total = cant;
             return listavm;
@@ -244,7 +244,7 @@ namespace GestionCFE.Controllers
             {
                 List<EtiquetaCfeRecibido> etiquetasEmpresa = BelreVex.Cfe.Common.Entities.EtiquetaCfeRecibido.GetParaEmpresa(idempresa);
 
-                list.ForEach(c1 => listavm.rows.Add(new CfeRecibidoVM(c1, false, false, false, etiquetasEmpresa.ToArray())));
+                list.ForEach(cfe => listavm.rows.Add(new CfeRecibidoVM(cfe, false, false, false, etiquetasEmpresa.ToArray())));
             }
             return listavm;
         }

@@ -493,11 +493,7 @@ namespace GestionCFE.Controllers
 
 			Usuario.UpdateAlcanceVisionDeudores(wrapper.alcanceVision, emp.Rut);
 
-			var responseData = ProcesarResult(wrapper.displayClientesPorUsuario, wrapper.alcanceVision);
-
-
-
-			return responseData;
+			return ProcesarResult(wrapper.displayClientesPorUsuario, wrapper.alcanceVision);
 
 		}
 
@@ -535,11 +531,7 @@ namespace GestionCFE.Controllers
 
 
 
-			var ordenColumnas = ParametroNvDeUsuario.Get(usuario.Login, "Orden_Columnas_Deudas")?.Valor ?? "";
-
-
-
-			return ordenColumnas;
+			return ParametroNvDeUsuario.Get(usuario.Login, "Orden_Columnas_Deudas")?.Valor ?? "";
 
 		}
 
@@ -558,13 +550,13 @@ namespace GestionCFE.Controllers
 
 			Logger.Instance.Log(LogType.Info, $"Controlador de Gestion de Deudas. Cargando estado de switch para asignados [{usuario.Login}]");
 
-			string sc1;
+			string switchAsignados;
 
 			try
 
 			{
 
-				sc1 = ParametroNvDeUsuario.Get(usuario.Login, "ZSwitch_Asignados")?.Valor ?? "";
+				switchAsignados = ParametroNvDeUsuario.Get(usuario.Login, "ZSwitch_Asignados")?.Valor ?? "";
 
 			}
 
@@ -574,19 +566,19 @@ namespace GestionCFE.Controllers
 
 				Logger.Instance.Log(LogType.Error, ex.Message, ex);
 
-				sc1 = "";
+				switchAsignados = "";
 
 			}
 
 
 
-			string sc2;
+			string switchDeudaPorFecha;
 
 			try
 
 			{
 
-				sc2 = ParametroNvDeUsuario.Get(usuario.Login, "Switch_Ver_Deuda_Por_Fecha")?.Valor ?? "";
+				switchDeudaPorFecha = ParametroNvDeUsuario.Get(usuario.Login, "Switch_Ver_Deuda_Por_Fecha")?.Valor ?? "";
 
 			}
 
@@ -596,13 +588,13 @@ namespace GestionCFE.Controllers
 
 				Logger.Instance.Log(LogType.Error, ex.Message, ex);
 
-				sc2 = "";
+				switchDeudaPorFecha = "";
 
 			}
 
 
 
-			if (sc1 == "" && sc2 == "")
+			if (switchAsignados == "" && switchDeudaPorFecha == "")
 
 			{
 
@@ -610,19 +602,19 @@ namespace GestionCFE.Controllers
 
 			}
 
-			else if (sc1 == "")
+			else if (switchAsignados == "")
 
 			{
 
-				return @",""Switch_Ver_Deuda_Por_Fecha"": " + sc2;
+				return @",""Switch_Ver_Deuda_Por_Fecha"": " + switchDeudaPorFecha;
 
 			}
 
-			else if (sc2 == "")
+			else if (switchDeudaPorFecha == "")
 
 			{
 
-				return @",""ZSwitch_Asignados"": " + sc1;
+				return @",""ZSwitch_Asignados"": " + switchAsignados;
 
 			}
 
@@ -630,7 +622,7 @@ namespace GestionCFE.Controllers
 
 			{
 
-				return @",""ZSwitch_Asignados"": " + sc1 + @", ""Switch_Ver_Deuda_Por_Fecha"": " + sc2;
+				return @",""ZSwitch_Asignados"": " + switchAsignados + @", ""Switch_Ver_Deuda_Por_Fecha"": " + switchDeudaPorFecha;
 
 			}
 

@@ -75,8 +75,7 @@ namespace GestionCFE.Controllers
 
             Logger.Instance.Log(LogType.Info, String.Format("Distribuidor Get Id {0} Usuario {1}", id, user.Login));
 
-            Distribuidor dist = Distribuidor.Get(id);
-            return dist;
+            return Distribuidor.Get(id);
         }
 
         [ValidateJsonAntiForgeryToken]

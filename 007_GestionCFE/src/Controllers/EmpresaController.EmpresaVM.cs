@@ -4,7 +4,7 @@ namespace GestionCFE.Controllers
 {
     public partial class EmpresaController
     {
-        /// <summary>The row of the company list (EmpresaController.3 GetEmpresas/GetEmpresasInicial).</summary>
+        /// <summary>The row of the company list (GetEmpresas/GetEmpresasInicial).</summary>
         public partial class EmpresaVM
         {
             public int Id { get; set; }

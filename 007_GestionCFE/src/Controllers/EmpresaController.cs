@@ -319,8 +319,7 @@ namespace GestionCFE.Controllers
             Usuario user = (Usuario)System.Web.HttpContext.Current.Session["Usuario"];
             Logger.Instance.Log(LogType.Info, String.Format("EmpresaController.ImportPoliticaSeguridad(entidad: {0}) iniciado por '{1}'", entidad, user.Login));
             Autorizador.autorizarEmpresa(int.Parse(entidad));
-            PoliticaSeguridadUsuario politica = ServiciosUcfe.ObtenerPoliticaSeguridadUsuarioSistema();
-            return politica;
+            return ServiciosUcfe.ObtenerPoliticaSeguridadUsuarioSistema();
             
         }
 

@@ -167,8 +167,7 @@ namespace GestionCFE.Controllers
             }
 
 
-            BelreVex.Cfe.Common.Entities.MovimientoCuentaCliente pCuentaCliente = id == 0 ? new MovimientoCuentaCliente() { Fecha = DateTime.Today.AddHours(12) } : cadenaCuentaClinete;
-            return pCuentaCliente;
+            return id == 0 ? new MovimientoCuentaCliente() { Fecha = DateTime.Today.AddHours(12) } : cadenaCuentaClinete;
         }
 
 

@@ -57,8 +57,8 @@ namespace GestionCFE.Controllers
             {
                 if (item.Descripcion.ToUpper().Contains("SALDO INICIAL"))
                 {
-                    var abc = item.Descripcion.Split('"')[1];
-                    item.Id = Convert.ToInt32(abc);
+                    var idSaldoInicial = item.Descripcion.Split('"')[1];
+                    item.Id = Convert.ToInt32(idSaldoInicial);
                 }
 
             }
@@ -130,8 +130,7 @@ namespace GestionCFE.Controllers
                 }
             }
 
-            var movimiento = id == 0 ? new MovimientoCuentaProveedor { Fecha = DateTime.Today.AddHours(12) } : movimientoIn;
-            return movimiento;
+            return id == 0 ? new MovimientoCuentaProveedor { Fecha = DateTime.Today.AddHours(12) } : movimientoIn;
         }
 
         [ValidateJsonAntiForgeryToken]

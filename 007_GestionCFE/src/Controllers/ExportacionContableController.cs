@@ -227,13 +227,13 @@ namespace GestionCFE.Controllers
                    );
 
                 // The returned value is null when the export produced zero rows.
-                FileStreamResult goodaux = exportarContableRecibidos(resResultadoExportacion);
+                FileStreamResult archivoExportado = exportarContableRecibidos(resResultadoExportacion);
 
-                if (goodaux != null)
+                if (archivoExportado != null)
                 {
                     // The stream is kept in the session until the client downloads it. A new
                     // export replaces the previous one.
-                    HttpContext.Current.Session[SessionVginLabels.Exportar] = goodaux;                    
+                    HttpContext.Current.Session[SessionVginLabels.Exportar] = archivoExportado;                    
                 }
 
                 else
@@ -469,11 +469,11 @@ namespace GestionCFE.Controllers
 
                 // The returned value is null when no rows were exported, and the caller then
                 // returns "0".
-                FileStreamResult goodaux = exportarContable(resResultadoExportacion);
+                FileStreamResult archivoExportado = exportarContable(resResultadoExportacion);
 
-                if (goodaux != null)
+                if (archivoExportado != null)
                 {
-                    HttpContext.Current.Session[SessionVginLabels.Exportar] = goodaux;
+                    HttpContext.Current.Session[SessionVginLabels.Exportar] = archivoExportado;
                 }
 
                 else
@@ -784,13 +784,13 @@ namespace GestionCFE.Controllers
                 BelreVex.Cfe.Common.Exportation.ResultadoExportacionComprimida respcomp = resFinalizada as BelreVex.Cfe.Common.Exportation.ResultadoExportacionComprimida;
 
                 // The compressed result is expanded back to text before being encoded.
-                var streamaux = new MemoryStream(Encoding.UTF8.GetBytes(respcomp.Descomprimir()));
+                var stream = new MemoryStream(Encoding.UTF8.GetBytes(respcomp.Descomprimir()));
 
                 // The row count is checked after the stream is built, so an empty export still
                 // allocates the buffer.
                 if (resFinalizada.CntRegistrosExportados != 0)
                 {
-                    return new FileStreamResult(streamaux, "text/csv")
+                    return new FileStreamResult(stream, "text/csv")
                     {
                         FileDownloadName = filename + "_Salida.csv"
                     };
@@ -831,11 +831,11 @@ namespace GestionCFE.Controllers
             {
                 BelreVex.Cfe.Common.Exportation.ResultadoExportacionComprimida respcomp = resFinalizada as BelreVex.Cfe.Common.Exportation.ResultadoExportacionComprimida;
 
-                var streamaux = new MemoryStream(Encoding.UTF8.GetBytes(respcomp.Descomprimir()));
+                var stream = new MemoryStream(Encoding.UTF8.GetBytes(respcomp.Descomprimir()));
 
                 if (resFinalizada.CntRegistrosExportados != 0)
                 {
-                    return new FileStreamResult(streamaux, "text/csv")
+                    return new FileStreamResult(stream, "text/csv")
                     {
                         FileDownloadName = filename + "_CFE_RecibidosConfigurado.csv"
                     };

@@ -125,9 +125,9 @@ namespace GestionCFE.Controllers
                           xmlContent = xmlContent.Replace("<" + item + ">", "<" + item + "_Ex" + ">");
                           xmlContent = xmlContent.Replace("</" + item + ">", "</" + item + "_Ex" + ">");
                     }
-                    TextReader reader1 = new StringReader(xmlContent);
-                    result = serializer.Deserialize(reader1);
-                    reader1.Close();
+                    TextReader xmlReader = new StringReader(xmlContent);
+                    result = serializer.Deserialize(xmlReader);
+                    xmlReader.Close();
                 }
                 else if (type == "GestionCFE.ExportacionExcel.CfeEmitidosColumnasReporte, GestionCFE")
                 {
@@ -142,9 +142,9 @@ namespace GestionCFE.Controllers
                           xmlContent = xmlContent.Replace("<" + item + ">", "<" + item + "_Ex" + ">");
                           xmlContent = xmlContent.Replace("</" + item + ">", "</" + item + "_Ex" + ">");
                     }
-                    TextReader reader1 = new StringReader(xmlContent);
-                    result = serializer.Deserialize(reader1);
-                    reader1.Close();
+                    TextReader xmlReader = new StringReader(xmlContent);
+                    result = serializer.Deserialize(xmlReader);
+                    xmlReader.Close();
                 }
                 else
                 {

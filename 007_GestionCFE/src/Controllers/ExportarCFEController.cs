@@ -395,8 +395,7 @@ namespace GestionCFE.Controllers
                     conf.EncryptedFtpPassword = Password.Encrypt(conf.EncryptedFtpPassword);
 
               
-                ResultadoPruebaCorreo resultado = ServiciosUcfe.ValidarFtp(conf);
-                return resultado;
+                return ServiciosUcfe.ValidarFtp(conf);
             }
             catch (Exception e)
             {

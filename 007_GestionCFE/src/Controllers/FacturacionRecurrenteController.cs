@@ -227,8 +227,7 @@ namespace GestionCFE.Controllers
                 $"Se va a cargar una todas las plantillas. Login: {usuario.Login}, IdEmpresa: {(int)HttpContext.Current.Session[SessionConstant.EMPRESA_ID]}");
             try
             {
-                var plantilla = FacturacionRecurrentePlantilla.GetByIdEmpresa((int) HttpContext.Current.Session[SessionConstant.EMPRESA_ID]);
-                return plantilla;
+                return FacturacionRecurrentePlantilla.GetByIdEmpresa((int) HttpContext.Current.Session[SessionConstant.EMPRESA_ID]);
             }
             catch (Exception e)
             {
@@ -291,8 +290,7 @@ namespace GestionCFE.Controllers
         {
             if (!idEmpresa.HasValue) idEmpresa = (int)HttpContext.Current.Session[SessionConstant.EMPRESA_ID];
             Autorizador.autorizarEmpresa(idEmpresa);
-            var planificadas = FacturacionRecurrentePlanificada.GetByIdEmpresa(idEmpresa.Value);
-            return planificadas;
+            return FacturacionRecurrentePlanificada.GetByIdEmpresa(idEmpresa.Value);
         }
 
         [ValidateJsonAntiForgeryToken]

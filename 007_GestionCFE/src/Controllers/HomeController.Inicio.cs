@@ -4,7 +4,7 @@ using BelreVex.Cfe.Common.Entities;
 
 namespace GestionCFE.Controllers
 {
-    // The two helpers the home panel (IndexSecond, HomeController.3) calls and no file held.
+    // The two helpers the home panel (IndexSecond) calls.
     public partial class HomeController : Controller
     {
         /// <summary>The home panel's model from the server's start-up data: the news since the user's last visit, the company's status summary and the pending mail notifications.</summary>

@@ -3,7 +3,7 @@ using GestionCFE.Utils;
 
 namespace GestionCFE.Controllers
 {
-    // The news helper the logout (UsuarioController.9) calls and no file held.
+    // The news helper the logout (UsuarioController.Logout) calls.
     public partial class HomeController : Controller
     {
         /// <summary>On logout: the cached news feed (GetNoticias) is marked as seen.</summary>

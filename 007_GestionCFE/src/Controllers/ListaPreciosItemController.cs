@@ -181,8 +181,8 @@ namespace GestionCFE.Controllers
 
             // Parse failures are not checked; an unparsable start date leaves DateTime.MinValue,
             // which means no lower bound.
-            var p1 = DateTime.TryParse(fechaDesde, out DateTime dtDesde);
-            var p2 = DateTime.TryParse(fechaHasta, out DateTime dtHasta);
+            DateTime.TryParse(fechaDesde, out DateTime dtDesde);
+            DateTime.TryParse(fechaHasta, out DateTime dtHasta);
 
             // The end date is stretched to 23:59:59 so records from anywhere on that last day are
             // included. If fechaHasta does not parse, dtHasta is DateTime.MinValue and the range
@@ -225,8 +225,8 @@ namespace GestionCFE.Controllers
             var idEmpresa = ListaPrecios.Get(idListaPrecios, false).IdEmpresa;
             Utils.Autorizador.autorizarEmpresa(idEmpresa);
 
-            var p1 = DateTime.TryParse(fechaDesde, out DateTime dtDesde);
-            var p2 = DateTime.TryParse(fechaHasta, out DateTime dtHasta);
+            DateTime.TryParse(fechaDesde, out DateTime dtDesde);
+            DateTime.TryParse(fechaHasta, out DateTime dtHasta);
 
             var dtHastaFinDia = new DateTime(dtHasta.Year, dtHasta.Month, dtHasta.Day, 23, 59, 59);
 

@@ -151,8 +151,7 @@ namespace GestionCFE.Controllers
 
             }
 
-            ListaVM<MetaOrdenMercadoLibre> retorno = new ListaVM<MetaOrdenMercadoLibre> { rows = lstMetaOrden ?? new List<MetaOrdenMercadoLibre>() };
-            return retorno;
+            return new ListaVM<MetaOrdenMercadoLibre> { rows = lstMetaOrden ?? new List<MetaOrdenMercadoLibre>() };
         }
 
 
@@ -203,8 +202,7 @@ namespace GestionCFE.Controllers
             Autorizador.autorizarEmpresa(metaOrdenMercadoLibre.IdEmpresa);
 
             // History is fetched by the id only after the order's company has been authorized.
-            List<BitacoraMetaOrdenMercadoLibre> bitacoraResultado = BitacoraMetaOrdenMercadoLibre.GetBitacoraMetaOrdenByIdMetaOrden(idMetaOrden);
-            return bitacoraResultado;
+            return BitacoraMetaOrdenMercadoLibre.GetBitacoraMetaOrdenByIdMetaOrden(idMetaOrden);
         }
 
 

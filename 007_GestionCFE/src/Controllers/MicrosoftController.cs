@@ -36,8 +36,8 @@ namespace GestionCFE.Controllers
                 // because a null stored state never equals a non-null one.
                 if (state == null || state != sesstate)
                 {
-                    string str1 = "Solicitud de acceso no autorizado";
-                    Logger.Instance.Log(LogType.Error, str1 + " : ", null);
+                    string mensajeLog = "Solicitud de acceso no autorizado";
+                    Logger.Instance.Log(LogType.Error, mensajeLog + " : ", null);
 
                     message = "Solicitud recibida no válida";
                 }

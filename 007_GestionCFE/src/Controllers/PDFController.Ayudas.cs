@@ -31,7 +31,7 @@ namespace GestionCFE.Controllers
         public const string LDONG_PV = "VistaPreviaCfe";
     }
 
-    // Helpers the PDF downloads call and no file held.
+    // Helpers the PDF downloads call.
     public partial class PDFController : Controller
     {
         /// <summary>Audits an access of the CFE administration panel: the action and the document it shows.</summary>
@@ -72,7 +72,7 @@ namespace GestionCFE.Controllers
 
 namespace Trx.Cfe.Common
 {
-    /// <summary>Names the CFE preview (007 PDFController.6) passes to the printing service: the QR error parameter with its default, and the mark of a contingency document.</summary>
+    /// <summary>Names the CFE preview (GetPdfCFEEmitidoPreview) passes to the printing service: the QR error parameter with its default, and the mark of a contingency document.</summary>
     public static class Constantes
     {
         public const string CODIGO_ERRROR_QR = "CodigoErrorQr";

@@ -196,12 +196,12 @@ namespace GestionCFE.Controllers
                 //Se agrega un tag con la fecha actual, para que sea procesado como raiz del xml interno
                 XmlElement child = xmlDocumento.CreateElement("FechaActual");
                 child.InnerText = DateTime.Now.ToString("dd/MM/yyyy hh:mm");
-                XmlNode nc = nodoPadre[0].AppendChild(child);
+                nodoPadre[0].AppendChild(child);
 
                 nodoPadre = xmlDocumento.GetElementsByTagName("Encabezado");
                 child = xmlDocumento.CreateElement("HoraEmisionCFE");
                 child.InnerText = "";
-                XmlNode nc2 = nodoPadre[0].AppendChild(child);
+                nodoPadre[0].AppendChild(child);
 
                 child = xmlDocumento.CreateElement("LeyendaNotaCreditoSiprFijo");
                 child.InnerText = "";
@@ -273,14 +273,12 @@ namespace GestionCFE.Controllers
                     String[] param = parametros.Split(';');
                     foreach (String p in param)
                     {
-                        String[] _p = p.Split('=');
-                        parametrosGenRepImp.Parametros.Add(_p[0], _p[1]);
+                        String[] claveValor = p.Split('=');
+                        parametrosGenRepImp.Parametros.Add(claveValor[0], claveValor[1]);
                     }
                 }
 
-                String pdf =  printingServiceClient.GenerarRollo(parametrosGenRepImp);
-                
-                return pdf;
+                return printingServiceClient.GenerarRollo(parametrosGenRepImp);
             }
             catch (Exception)
             {

@@ -914,8 +914,7 @@ namespace GestionCFE.Controllers
         {
             Usuario usuario = (Usuario)HttpContext.Current.Session[""];
             Logger.Instance.Log(LogType.Info, string.Format("", usuario.Login));
-            PoliticaSeguridadUsuario politica = ServiciosUcfe.ObtenerPoliticaSeguridadUsuarioSistema();
-            return politica;
+            return ServiciosUcfe.ObtenerPoliticaSeguridadUsuarioSistema();
         }
 
         [ValidateJsonAntiForgeryToken]

@@ -257,12 +257,12 @@ namespace GestionCFE.Controllers
                 }
                 
 
-                var sLis = ((List<FileStreamResult>)HttpContext.Current.Session["ListExports"]);
-                var sLis2 = ((List<string>)HttpContext.Current.Session["ListExportsNames"]);
-                sLis.Add(resultTemp);
-                sLis2.Add(resultTemp.FileDownloadName);
-                HttpContext.Current.Session["ListExports"] = sLis;
-                HttpContext.Current.Session["ListExportsNames"] = sLis2;
+                var exportaciones = ((List<FileStreamResult>)HttpContext.Current.Session["ListExports"]);
+                var nombresExportaciones = ((List<string>)HttpContext.Current.Session["ListExportsNames"]);
+                exportaciones.Add(resultTemp);
+                nombresExportaciones.Add(resultTemp.FileDownloadName);
+                HttpContext.Current.Session["ListExports"] = exportaciones;
+                HttpContext.Current.Session["ListExportsNames"] = nombresExportaciones;
                 return "-1";
             }
             catch (Exception e)

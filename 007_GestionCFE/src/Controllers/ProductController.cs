@@ -152,9 +152,7 @@ namespace GestionCFE.Controllers
                 productFilter.IdSucursalStock = idSucursal;
             }
 
-            var products = Producto.BuscarProductos(productFilter) ?? new List<Producto>();
-
-            return products;
+            return Producto.BuscarProductos(productFilter) ?? new List<Producto>();
         }
 		
         [HttpGet]
@@ -173,8 +171,7 @@ namespace GestionCFE.Controllers
                 productFilter.IdSucursalStock = idSucursal;
             }
 
-            var products = Producto.BuscarProductos(productFilter) ?? new List<Producto>();
-            return products;
+            return Producto.BuscarProductos(productFilter) ?? new List<Producto>();
         }
 
         [ValidateJsonAntiForgeryToken]
@@ -198,8 +195,7 @@ namespace GestionCFE.Controllers
                 productFilter.IdSucursalStock = idSucursal;
             }
 
-            var products = Producto.BuscarProductos(productFilter) ?? new List<Producto>();
-            return products;
+            return Producto.BuscarProductos(productFilter) ?? new List<Producto>();
         }
 
         [ValidateJsonAntiForgeryToken]
@@ -212,9 +208,7 @@ namespace GestionCFE.Controllers
             Logger.Instance.Log(LogType.Info, $"getUnidadesDeMedida para empresa {user.NombreFantasiaEmpresa}. UserLogin: {user.Login}");
 
             int idEmpresa = (int)HttpContext.Current.Session["IdEmpresa"];
-            List<UnidadMedida> list = UnidadMedida.GetAll(idEmpresa);
-
-            return list;
+            return UnidadMedida.GetAll(idEmpresa);
         }
 
         [ValidateJsonAntiForgeryToken]

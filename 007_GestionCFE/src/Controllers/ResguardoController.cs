@@ -89,7 +89,7 @@ namespace GestionCFE.Controllers
             {
                 foreach(CfeEmitido c in lp)
                 {
-                    MovimientoCuentaCliente m1 = new MovimientoCuentaCliente
+                    MovimientoCuentaCliente movimiento = new MovimientoCuentaCliente
                     {
                         Id = 0,
                         MontoDebe = c.MontoTotalAPagar,
@@ -99,7 +99,7 @@ namespace GestionCFE.Controllers
                         Descripcion = c.Id.ToString() + " " + ((Int32)c.TipoCfe).ToString() + " " + c.Serie + " " + c.Numero.ToString()
                     };
                     if (l == null) l = new List<MovimientoCuentaCliente>();
-                    l.Add(m1);
+                    l.Add(movimiento);
                 }
             }
 

@@ -438,8 +438,7 @@ namespace GestionCFE.Controllers
                 if (usuario.Tipo != TipoUsuario.ADMINISTRADOR_TRX)
                     Autorizador.autorizarEmpresa(idEmpresa);
 
-                List<ProcesoHomologacion> procesoHomologacion = ProcesoHomologacion.Get(idEmpresa, true);
-                return procesoHomologacion;
+                return ProcesoHomologacion.Get(idEmpresa, true);
             }
             catch (Exception ex)
             {

@@ -221,8 +221,7 @@ namespace GestionCFE.Controllers
             Autorizador.autorizarEmpresa(empresa.Id);
             PrintingServiceClient renlaNorClient = new PrintingServiceClient(empresa.Id);
             string logo = renlaNorClient.ObtenerLogoSucursal(empresa.Rut, sucursal.CodigoComercio);
-            string res = logo == null ? "" : $"data:image/png;base64,{logo}";
-            return res;
+            return logo == null ? "" : $"data:image/png;base64,{logo}";
         }
 
         [ValidateJsonAntiForgeryToken]

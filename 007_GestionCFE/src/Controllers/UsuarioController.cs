@@ -58,15 +58,7 @@ namespace GestionCFE.Controllers
         }
         public static async Task<OktaTokenResponse> DeserializeTokenResponseAsync(string json)
         {
-
-
-            var tokenResponse = JsonConvert.DeserializeObject<OktaTokenResponse>(json);
-
-
-
-
-
-            return tokenResponse;
+            return JsonConvert.DeserializeObject<OktaTokenResponse>(json);
         }
 
         public async Task<ActionResult> ExternalLoginCallback(string code, string state)

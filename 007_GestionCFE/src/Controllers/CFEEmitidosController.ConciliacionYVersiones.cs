@@ -157,8 +157,7 @@ namespace GestionCFE.Controllers
             Usuario user = (Usuario)HttpContext.Current.Session[c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(29260)];
             Logger.Instance.Log(LogType.Info, string.Format(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92407), user.NombreFantasiaEmpresa, user.Login));
             CfeEmitidoFilter filtro = (CfeEmitidoFilter)HttpContext.Current.Session[c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(79741)];
-            int Resultado = ConciliacionCfe.ConciliarCfe(filtro, data.archivo, "");
-            return Resultado;
+            return ConciliacionCfe.ConciliarCfe(filtro, data.archivo, "");
         }
 
 
@@ -170,8 +169,7 @@ namespace GestionCFE.Controllers
         {
             Usuario user = (Usuario)HttpContext.Current.Session[c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(29260)];
             Logger.Instance.Log(LogType.Info, string.Format(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92518), id, user.NombreFantasiaEmpresa, user.Login));
-            string Resultado = ConciliacionCfe.ConsultarResultado(id);
-            return Resultado;
+            return ConciliacionCfe.ConsultarResultado(id);
         }
 
         [ValidateJsonAntiForgeryToken]
@@ -221,22 +219,22 @@ namespace GestionCFE.Controllers
                 GestionCFE.Utils.Autorizador.autorizarEmpresa(cfeEmitido.IdEmpresa);
                 CfeEmitidoVM viewModel = new CfeEmitidoVM(cfeEmitido, null, false, true);
                 viewModel.Bitacora = BitacoraCfeEmitido.GetByIdCfeEmitidoVersionado(id);
-                var listaMovs2 = new List<MovimientoCuentaCliente>();
-                MovimientoCuentaCliente filaMov2 = new MovimientoCuentaCliente();
+                var listaMovs = new List<MovimientoCuentaCliente>();
+                MovimientoCuentaCliente filaMov = new MovimientoCuentaCliente();
                 if (cfeEmitido.TieneMovsRelacionados.HasValue && cfeEmitido.TieneMovsRelacionados.Value)
                 {
-                    var movimientoList1 = MovimientoCuentaCliente.GetMovimientosRelacionados(TipoReferencia.CfeEmitido, cfeEmitido.Id);
+                    var movimientos = MovimientoCuentaCliente.GetMovimientosRelacionados(TipoReferencia.CfeEmitido, cfeEmitido.Id);
 
-                    foreach (var movimiento in movimientoList1)
+                    foreach (var movimiento in movimientos)
                     {
-                        filaMov2 = movimiento.Item1;
+                        filaMov = movimiento.Item1;
                         if (movimiento.Item2 != null)
                         {
                             var objparaMontoHaber = movimiento.Item2.Find(x => x != null);
-                            filaMov2.MontoHaber = objparaMontoHaber != null ? objparaMontoHaber.Monto : 0;
+                            filaMov.MontoHaber = objparaMontoHaber != null ? objparaMontoHaber.Monto : 0;
                         }
-                        filaMov2.MontoDebe = 0;
-                        listaMovs2.Add(filaMov2);
+                        filaMov.MontoDebe = 0;
+                        listaMovs.Add(filaMov);
                     }
 
                     List<MovimientoCuentaCliente> refsMovimiento = ReferenciaCfe.GetReferenciasComoMovimientosRelacionados(cfeEmitido.IdEmpresa, cfeEmitido.Id, TipoReferencia.CfeEmitido);
@@ -248,15 +246,15 @@ namespace GestionCFE.Controllers
                             var descrip = match.Groups[1].Value;
                             descrip = descrip.Replace(" - ", " -&");
                             descrip = descrip.Replace(". -", " -&");
-                            if (listaMovs2.Find(x => x.Descripcion == descrip) == null)
+                            if (listaMovs.Find(x => x.Descripcion == descrip) == null)
                             {
-                                listaMovs2.Add(item);
+                                listaMovs.Add(item);
                             }
                         }
                     }
                 }
 
-                viewModel.MovimientosRelacionados = listaMovs2;
+                viewModel.MovimientosRelacionados = listaMovs;
 
                 return viewModel;
             }

@@ -18,10 +18,10 @@ namespace GestionCFE.Controllers
         {
             try
             {
-                // A missing session user makes arch null, so arch.Login throws. The visit is then
+                // A missing session user makes usuario null, so usuario.Login throws. The visit is then
                 // logged as an error and the Error partial is returned instead of the page.
-                var arch = (Usuario)System.Web.HttpContext.Current.Session[Constants.sesionUsuario];
-                Logger.Instance.Log(LogType.Info, string.Format("El usuario {0} ha solicitado acceder a los sobres recibidos", arch.Login));
+                var usuario = (Usuario)System.Web.HttpContext.Current.Session[Constants.sesionUsuario];
+                Logger.Instance.Log(LogType.Info, string.Format("El usuario {0} ha solicitado acceder a los sobres recibidos", usuario.Login));
                 ViewBag.version = Version.getVersion();
                 // Get comes from the static import of ParametroNvDeSistema. If it returns null, or
                 // a parameter has a null Valor, the view gets the string "false".
@@ -46,8 +46,8 @@ namespace GestionCFE.Controllers
         {
             try
             {
-                var arch = (Usuario)System.Web.HttpContext.Current.Session[Constants.sesionUsuario];
-                Logger.Instance.Log(LogType.Info, string.Format("El usuario {0} ha solicitado acceder a plantilla facturacion recurrente", arch.Login));
+                var usuario = (Usuario)System.Web.HttpContext.Current.Session[Constants.sesionUsuario];
+                Logger.Instance.Log(LogType.Info, string.Format("El usuario {0} ha solicitado acceder a plantilla facturacion recurrente", usuario.Login));
                 // These casts unbox session values directly. A missing key is null, so the cast
                 // throws. An entry that is not a bool throws too. Either way the catch returns the
                 // Error view. The key read on line 48 is also cast to bool.
@@ -72,8 +72,8 @@ namespace GestionCFE.Controllers
         {
             try
             {
-                var arch = (Usuario)System.Web.HttpContext.Current.Session[Constants.sesionUsuario];
-                Logger.Instance.Log(LogType.Info, string.Format("El usuario {0} ha solicitado acceder a los sobres emitidos", arch.Login));
+                var usuario = (Usuario)System.Web.HttpContext.Current.Session[Constants.sesionUsuario];
+                Logger.Instance.Log(LogType.Info, string.Format("El usuario {0} ha solicitado acceder a los sobres emitidos", usuario.Login));
                 ViewBag.version = Version.getVersion();
                 ParametroNvDeSistema ps = Get("SP_FORMULARIO_INDIVIDUALIZACION");
                 ViewBag.spFormularioIndiv = ps?.Valor ?? "false";
@@ -96,8 +96,8 @@ namespace GestionCFE.Controllers
         {
             try
             {
-                var arch = (Usuario)System.Web.HttpContext.Current.Session[Constants.sesionUsuario];
-                Logger.Instance.Log(LogType.Info, string.Format("El usuario {0} ha solicitado acceder a Exportar CFE", arch.Login));
+                var usuario = (Usuario)System.Web.HttpContext.Current.Session[Constants.sesionUsuario];
+                Logger.Instance.Log(LogType.Info, string.Format("El usuario {0} ha solicitado acceder a Exportar CFE", usuario.Login));
                 ViewBag.version = Version.getVersion();
                 return PartialView();
             }

@@ -164,8 +164,8 @@ namespace GestionCFE.Controllers
                 // the first file name.
                 byte[] myBytes = System.Text.Encoding.UTF8.GetBytes(CodigoTxt);
 
-                var CodigoTxt1 = new MemoryStream(myBytes);
-                return File(CodigoTxt1, "text/plain", "Codigo.txt");
+                var streamCodigo = new MemoryStream(myBytes);
+                return File(streamCodigo, "text/plain", "Codigo.txt");
             }
             catch (Exception ex)
             {

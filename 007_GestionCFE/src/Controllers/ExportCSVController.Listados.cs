@@ -395,9 +395,9 @@ namespace GestionCFE.Controllers
             {
                 //Exportación comprimida con ZIP;
                 var r = (ResultadoExportacionComprimidaExcel)BelreVex.Cfe.Common.Exportation.Exportacion.EsperarPorExportacionFinalizada(resultado);
-                var memoryStream1 = new MemoryStream(r.Descomprimir());
+                var memoryStream = new MemoryStream(r.Descomprimir());
                 return File(
-                    memoryStream1,
+                    memoryStream,
                     "application/vnd.ms-excel",
                     nombreAArchivo + ".csv");
             }

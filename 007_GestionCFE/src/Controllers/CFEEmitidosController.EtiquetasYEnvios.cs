@@ -189,8 +189,7 @@ namespace GestionCFE.Controllers
             Autorizador.autorizarEmpresa(CfeEmitido.Get(id).IdEmpresa);
             try
             {
-                CfeEmitidoReceptor r = CfeEmitidoReceptor.Get(id);
-                return r;
+                return CfeEmitidoReceptor.Get(id);
             }
             catch (Exception e)
             {

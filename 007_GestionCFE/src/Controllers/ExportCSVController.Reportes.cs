@@ -25,7 +25,7 @@ namespace GestionCFE.Controllers
             // Branch code for the file name prefix: keeps at most the first four characters, so
             // "12345" gives "1234" and "AB" stays "AB". A missing session value makes the cast
             // null and .Length throws before any report is built.
-            var sucdsa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
+            var prefijoEmpresa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
 
             ComprobanteFiltroTotalesPorMandante filtro = new ComprobanteFiltroTotalesPorMandante()
             {
@@ -52,7 +52,7 @@ namespace GestionCFE.Controllers
 
             // The branch prefix is joined straight onto a name that starts with "_", giving e.g.
             // "1234_ReporteTotalesPesosDesde20240101_Hasta20240131".
-            return MandarArchivoDeExportacion(resultado, sucdsa + nombreArchivoConExt);
+            return MandarArchivoDeExportacion(resultado, prefijoEmpresa + nombreArchivoConExt);
         }
 
         [AuthorizeUser(feature = Features.Consultas)]
@@ -61,7 +61,7 @@ namespace GestionCFE.Controllers
             var user = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionVar_UserInfo];
             Cylarix.GestionUcfe.Logging.Logger.Instance.Log(Cylarix.GestionUcfe.Logging.LogType.Info, string.Format("GetReporteImpuestosComprobantesExcel by {0} ", user.Login));
 
-            var sucdsa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
+            var prefijoEmpresa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
 
             // The day of the chosen date is ignored: any date in March 2024 widens to 2024-03-01
             // through 2024-03-31, and DaysInMonth handles 28, 29, 30 or 31 days.
@@ -76,7 +76,7 @@ namespace GestionCFE.Controllers
             };
             var resultado = ComprobanteImpuestosFechaComprobante.Exportar(filtro, FormatoGeneracionReporte.Excel);
             // The file is stamped with the last day of the month, not the date the user picked.
-            var nombreArchivoFinal = sucdsa + "_ImpuestosFechaComprobante" + fechaHasta.ToString("yyyyMMdd");
+            var nombreArchivoFinal = prefijoEmpresa + "_ImpuestosFechaComprobante" + fechaHasta.ToString("yyyyMMdd");
 
             return MandarArchivoDeExportacion(resultado, nombreArchivoFinal);
         }
@@ -87,14 +87,14 @@ namespace GestionCFE.Controllers
             var user = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionVar_UserInfo];
             Cylarix.GestionUcfe.Logging.Logger.Instance.Log(Cylarix.GestionUcfe.Logging.LogType.Info, string.Format("GetReporteDeudoresExcel for fecha {0} by {1}", fecha, user.Login));
 
-            var sucdsa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
+            var prefijoEmpresa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
 
             // Balances are taken as of the last day of the chosen month; a date of 2024-02-10
             // gives 2024-02-29.
             DateTime fechaHasta = new DateTime(fecha.Year, fecha.Month, DateTime.DaysInMonth(fecha.Year, fecha.Month));
 
             var resultado = Deudor.ExportarBalances((int)System.Web.HttpContext.Current.Session[Constants.SessionVar_Empresa], FormatoGeneracionReporte.Excel, fechaHasta);
-            var nombreArchivoFinal = sucdsa + "_Deudores" + fechaHasta.ToString("yyyyMMdd");
+            var nombreArchivoFinal = prefijoEmpresa + "_Deudores" + fechaHasta.ToString("yyyyMMdd");
 
             return MandarArchivoDeExportacion(resultado, nombreArchivoFinal);
         }
@@ -105,14 +105,14 @@ namespace GestionCFE.Controllers
             var user = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionVar_UserInfo];
             Cylarix.GestionUcfe.Logging.Logger.Instance.Log(Cylarix.GestionUcfe.Logging.LogType.Info, string.Format("GetReporteProveedorDeudaExcel for fecha {0} by {1}", fecha, user.Login));
 
-            var sucdsa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
+            var prefijoEmpresa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
 
             // Same month-end cut-off as the debtor report, so both balance exports for one month
             // carry the same date in their names.
             DateTime fechaHasta = new DateTime(fecha.Year, fecha.Month, DateTime.DaysInMonth(fecha.Year, fecha.Month));
 
             var resultado = ProveedorDeuda.ExportarBalances((int)System.Web.HttpContext.Current.Session[Constants.SessionVar_Empresa], FormatoGeneracionReporte.Excel, fechaHasta);
-            var nombreArchivoFinal = sucdsa + "_CuentasPorCobrar" + fechaHasta.ToString("yyyyMMdd");
+            var nombreArchivoFinal = prefijoEmpresa + "_CuentasPorCobrar" + fechaHasta.ToString("yyyyMMdd");
 
             return MandarArchivoDeExportacion(resultado, nombreArchivoFinal);
         }
@@ -123,7 +123,7 @@ namespace GestionCFE.Controllers
             var user = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionVar_UserInfo];
             Cylarix.GestionUcfe.Logging.Logger.Instance.Log(Cylarix.GestionUcfe.Logging.LogType.Info, string.Format("GetReporteCierreParcialExcel for fecha {0} by {1}", fecha, user.Login));
 
-            var sucdsa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
+            var prefijoEmpresa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
 
             // Rebuilt from year, month and day only, dropping any time part so the filter and the
             // "yyyyMMdd" name refer to the whole day.
@@ -141,7 +141,7 @@ namespace GestionCFE.Controllers
             };
 
             var resultado = ReporteCierreDeOperaciones.ExportarReporteDeCierreDeOperaciones(FormatoGeneracionReporte.Excel, filtro);
-            var nombreArchivoFinal = sucdsa + "_ReporteCierreDiario" + date.ToString("yyyyMMdd");
+            var nombreArchivoFinal = prefijoEmpresa + "_ReporteCierreDiario" + date.ToString("yyyyMMdd");
 
             return MandarArchivoDeExportacion(resultado, nombreArchivoFinal);
         }
@@ -156,10 +156,10 @@ namespace GestionCFE.Controllers
             var user = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionVar_UserInfo];
             Cylarix.GestionUcfe.Logging.Logger.Instance.Log(Cylarix.GestionUcfe.Logging.LogType.Info, string.Format("GetReporteCompletoClientesNoInicializadosExcel for user {0} ", user.Login));
 
-            var sucdsa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
+            var prefijoEmpresa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
 
             var resultado = Deudor.ExportarNoInicializados((int)System.Web.HttpContext.Current.Session[Constants.SessionVar_Empresa], FormatoGeneracionReporte.Excel);
-            var nombreArchivoFinal = sucdsa + "_ClientesNoInicializadosCompletos";
+            var nombreArchivoFinal = prefijoEmpresa + "_ClientesNoInicializadosCompletos";
 
             return MandarArchivoDeExportacion(resultado, nombreArchivoFinal);
         }
@@ -173,10 +173,10 @@ namespace GestionCFE.Controllers
             var user = (Usuario)System.Web.HttpContext.Current.Session[Constants.SessionVar_UserInfo];
             Cylarix.GestionUcfe.Logging.Logger.Instance.Log(Cylarix.GestionUcfe.Logging.LogType.Info, string.Format("GetReporteCompletoProveedoresNoInicializadosExcel for user {0} ", user.Login));
 
-            var sucdsa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
+            var prefijoEmpresa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
 
             var resultado = ProveedorDeuda.ExportarNoInicializados((int)System.Web.HttpContext.Current.Session[Constants.SessionVar_Empresa], FormatoGeneracionReporte.Excel);
-            var nombreArchivoFinal = sucdsa + "_ProveedoresNoInicializadosCompletos";
+            var nombreArchivoFinal = prefijoEmpresa + "_ProveedoresNoInicializadosCompletos";
 
             return MandarArchivoDeExportacion(resultado, nombreArchivoFinal);
         }
@@ -191,7 +191,7 @@ namespace GestionCFE.Controllers
             // into a real null so the filter doesn't look for a currency called "null".
             if (moneda == "null") moneda = null;
 
-            var sucdsa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
+            var prefijoEmpresa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
 
             // The company id from the request is overwritten with the session's company, so the
             // export only covers the signed-in user's company whatever the query string holds.
@@ -233,7 +233,7 @@ namespace GestionCFE.Controllers
             }
 
             var resultado = Recibo.ExportarExcel(filter);
-            var nombreArchivoFinal = sucdsa + "_Recibos";
+            var nombreArchivoFinal = prefijoEmpresa + "_Recibos";
 
             return MandarArchivoDeExportacion(resultado, nombreArchivoFinal);
         }
@@ -246,7 +246,7 @@ namespace GestionCFE.Controllers
 
             if (moneda == "null") moneda = null;
 
-            var sucdsa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
+            var prefijoEmpresa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
 
             // The company id from the request is replaced by the session's company, as in the
             // customer receipt export.
@@ -286,7 +286,7 @@ namespace GestionCFE.Controllers
             }
 
             var resultado = ReciboProveedor.ExportarExcel(filter);
-            var nombreArchivoFinal = sucdsa + "_RecibosProveedor";
+            var nombreArchivoFinal = prefijoEmpresa + "_RecibosProveedor";
 
             return MandarArchivoDeExportacion(resultado, nombreArchivoFinal);
         }

@@ -400,8 +400,7 @@ namespace GestionCFE.Controllers
 				if(clave == c756187be61b8e6b3b85891aa4fa3fea4) clave = obtenerClaveCertificadoPropiedadesEmpresa(indexCert,idEmpresa);
 				else if (clave != null) clave = Password.Encrypt(clave);
 
-				var info= ServiciosUcfe.RecuperarInfoCertificado(rut, uri, clave);
-				return info;
+				return ServiciosUcfe.RecuperarInfoCertificado(rut, uri, clave);
 			}
 			catch(Exception t)
 			{

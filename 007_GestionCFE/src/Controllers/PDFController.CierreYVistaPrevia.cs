@@ -39,10 +39,10 @@ namespace GestionCFE.Controllers
                 // handled by manejarErrorExportacion.
                 string nombre = (((HttpContext.Session["RucEmpresa"] as string).Length > 4) ? (HttpContext.Session["RucEmpresa"] as string).Substring(0, 4) : (string)HttpContext.Session["RucEmpresa"]) + " ";
                 // Drops the time part so the filter covers the whole calendar day.
-                DateTime fecha1 = new DateTime(fecha.Year, fecha.Month, fecha.Day);
+                DateTime fechaSinHora = new DateTime(fecha.Year, fecha.Month, fecha.Day);
                 ReporteCierreDeOperacionesFiltro filtro = new ReporteCierreDeOperacionesFiltro()
                 {
-                    Fecha = fecha1,
+                    Fecha = fechaSinHora,
                     IdCaja = terminal,
                     IdSucursal = sucursal,
                     IdEmpresa = (int)HttpContext.Session[BelreVex.Cfe.Common.Constants.ViewBagIdEmpresa]
@@ -52,7 +52,7 @@ namespace GestionCFE.Controllers
                 ResultadoExportacionComprimidaPdf resultado = (ResultadoExportacionComprimidaPdf)ReporteCierreDeOperaciones.ExportarReporteDeCierreDeOperaciones(FormatoGeneracionReporte.Pdf, filtro);
                 byte[] bytes = resultado.Descomprimir();
                 // Example: RUC "2100123" on 5 March 2024 gives "2100 CierreParcial_05032024".
-                SetearHeaderFileName(nombre + "CierreParcial_" + fecha1.ToString("ddMMyyyy"));
+                SetearHeaderFileName(nombre + "CierreParcial_" + fechaSinHora.ToString("ddMMyyyy"));
                 return File(bytes, Constantes.EXTENSION_ARCHIVO_PDF);
             }
             catch (Exception ex)

@@ -100,11 +100,11 @@ namespace GestionCFE.Controllers
                 }
 
 
-                ParametroNvDeSistema aparametro = CacheParametrosSistema.GetCacheMostrarEnlacesMiFactura();
+                ParametroNvDeSistema parametroMostrarEnlaces = CacheParametrosSistema.GetCacheMostrarEnlacesMiFactura();
                 // When no system parameter exists, the links default to shown. When the parameter
                 // exists, only the exact text "True" enables them.
-                if (aparametro != null)
-                    ViewBag.MostrarEnlacesMiFactura = aparametro.Valor == "True";
+                if (parametroMostrarEnlaces != null)
+                    ViewBag.MostrarEnlacesMiFactura = parametroMostrarEnlaces.Valor == "True";
                 else
                     ViewBag.MostrarEnlacesMiFactura = true;
                 ViewBag.PantallaInicial = parametros.PantallaInicial;
@@ -130,8 +130,8 @@ namespace GestionCFE.Controllers
 
                 var obtenerClientIdSecretMercadoLibreOauth = ServiciosUcfe.ObtenerClientIdSecretMercadoLibreOauth();
                 ViewBag.ClientIdMercadoLibreOauth = obtenerClientIdSecretMercadoLibreOauth.Item1;
-                var url2 = HttpContext.Request.Url.AbsoluteUri.Replace("/ConModoSoloLectura", "") + "Loguearse/LoguearseConMercadoLibreOauth";
-                ViewBag.UrlRedirectAuthMercadoLibreOauthUrlEncoded = Url.Encode(url2);
+                var urlMercadoLibre = HttpContext.Request.Url.AbsoluteUri.Replace("/ConModoSoloLectura", "") + "Loguearse/LoguearseConMercadoLibreOauth";
+                ViewBag.UrlRedirectAuthMercadoLibreOauthUrlEncoded = Url.Encode(urlMercadoLibre);
 
                 var parametrosOkta = CacheOkta.GetParametrosOkta();
                 // Okta counts as configured whenever cached parameters exist, whatever their

@@ -174,8 +174,8 @@ namespace GestionCFE.Controllers
         {
             Usuario usuario = (Usuario)HttpContext.Current.Session[Constants.USUARIO];
             Logger.Instance.Log(LogType.Info, String.Format("Usuario intentando aceptar CFE en estado rechazado en DGI. Id CFE = '{0}' Usuario: '{1}', Motivo: '{2}'", idCfeEmitido, usuario.Login, motivo));
-            var ti = CfeEmitido.Get(idCfeEmitido, false, false, false, false);
-            Autorizador.autorizarEmpresa(ti.IdEmpresa);
+            var cfeEmitido = CfeEmitido.Get(idCfeEmitido, false, false, false, false);
+            Autorizador.autorizarEmpresa(cfeEmitido.IdEmpresa);
             CfeEmitido.AceptarCfeEmitidoDgi(idCfeEmitido, motivo);
             return GetCfeEmitido(idCfeEmitido);
         }
@@ -186,15 +186,15 @@ namespace GestionCFE.Controllers
         {
             var usuario = (Usuario)HttpContext.Current.Session[Constants.USUARIO];
             Logger.Instance.Log(LogType.Info, String.Format("Usuario intentando ejecutar la consulta del CFE. Id CFE = '{0}' Usuario: '{1}'", idCfe, usuario.Login));
-            CfeEmitido ti = CfeEmitido.Get(idCfe, false, false, false, false);
-            if (ti != null)
+            CfeEmitido cfeEmitido = CfeEmitido.Get(idCfe, false, false, false, false);
+            if (cfeEmitido != null)
             {
-                Autorizador.autorizarEmpresa(ti.IdEmpresa);
+                Autorizador.autorizarEmpresa(cfeEmitido.IdEmpresa);
             }
 
-            return ti == null
+            return cfeEmitido == null
                 ? null
-                : new SobreEmitidoController.ResultadoConsultaQrVm(ti, ti.EjecutarConsultaQr());
+                : new SobreEmitidoController.ResultadoConsultaQrVm(cfeEmitido, cfeEmitido.EjecutarConsultaQr());
         }
 
         [AuthorizeApi(feature = Features.CFE_EMITIDOS_ACEPTAR_EN_DGI)]
@@ -207,8 +207,8 @@ namespace GestionCFE.Controllers
                     "Usuario intentando aceptar CFE en estado rechazado por receptor. Id CFE = '{0}' Usuario: '{1}'",
                     idCfeEmitido, usuario.Login));
 
-            var ti = CfeEmitido.Get(idCfeEmitido, false, false, false, false);
-            Autorizador.autorizarEmpresa(ti.IdEmpresa);
+            var cfeEmitido = CfeEmitido.Get(idCfeEmitido, false, false, false, false);
+            Autorizador.autorizarEmpresa(cfeEmitido.IdEmpresa);
             CfeEmitido.ReensobrarCfeRechazadoPorReceptor(idCfeEmitido);
             return GetCfeEmitido(idCfeEmitido);
         }
@@ -223,10 +223,10 @@ namespace GestionCFE.Controllers
             List<long> idCfesSeleccionados = cfesSeleccionados.Where(e => !string.IsNullOrEmpty(e)).Select(c => long.Parse(c)).ToList();
             foreach (long idCfe in idCfesSeleccionados)
             {
-                var ti = CfeEmitido.Get(idCfe, false, false, false, false);
-                if (ti != null)
+                var cfeEmitido = CfeEmitido.Get(idCfe, false, false, false, false);
+                if (cfeEmitido != null)
                 {
-                    Autorizador.autorizarEmpresa(ti.IdEmpresa);
+                    Autorizador.autorizarEmpresa(cfeEmitido.IdEmpresa);
                 }
             }
             Autorizador.autorizarEmpresa(EtiquetaCfeEmitido.Get(int.Parse(etiqueta.Substring(1))).IdEmpresa);

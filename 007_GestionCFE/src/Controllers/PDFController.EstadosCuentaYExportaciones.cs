@@ -44,8 +44,8 @@ namespace GestionCFE.Controllers
                 Logger.Instance.Log(LogType.Info, $"Exportar PDF Edo de Cuenta de cliente con Id={idCliente}, Moneda={moneda}, Usuario={usuario.Login}");
                 byte[] archivo = null;
 
-                var gres_2 = (ResultadoExportacionComprimidaPdf)MovimientoCuentaCliente.ExportarEstadoCuenta(idCliente, (int)Session["IDEMPRESA"], moneda, FechaDesde, FechaHasta, FormatoGeneracionReporte.Pdf);
-                archivo = gres_2.Descomprimir();
+                var resultado = (ResultadoExportacionComprimidaPdf)MovimientoCuentaCliente.ExportarEstadoCuenta(idCliente, (int)Session["IDEMPRESA"], moneda, FechaDesde, FechaHasta, FormatoGeneracionReporte.Pdf);
+                archivo = resultado.Descomprimir();
 
                 string nombreCliente = Cliente.Get(idCliente, false).RazonSocial;
                 Regex rgx = new Regex(@"'");
@@ -73,8 +73,8 @@ namespace GestionCFE.Controllers
                 Logger.Instance.Log(LogType.Info, $"Exportar PDF Edo de Cuenta del proveedor con Id={idProveedor}, Moneda={moneda}, Usuario={usuario.Login}");
                 byte[] archivo = null;
 
-                var gres_2 = (ResultadoExportacionComprimidaPdf)MovimientoCuentaProveedor.ExportarEstadoCuenta(idProveedor, (int)Session["IDEMPRESA"], moneda, FechaDesde, FechaHasta, FormatoGeneracionReporte.Pdf);
-                archivo = gres_2.Descomprimir();
+                var resultado = (ResultadoExportacionComprimidaPdf)MovimientoCuentaProveedor.ExportarEstadoCuenta(idProveedor, (int)Session["IDEMPRESA"], moneda, FechaDesde, FechaHasta, FormatoGeneracionReporte.Pdf);
+                archivo = resultado.Descomprimir();
 
                 string nombreCliente = Cliente.Get(idProveedor, false).RazonSocial;
                 Regex rgx = new Regex(@"'");

@@ -22,7 +22,7 @@ namespace GestionCFE.Controllers
         [AuthorizeApi(feature = Features.InterfaceParaEmitir)]
         public DatosParaEmisionAlEmitir GetDatosParaEmisionAlEmitir(WrapperDatosParaEmisionAlEmitir wrapper)
         {
-            var t1 = DateTime.Now;
+            var inicio = DateTime.Now;
 
             // A zero date means the comprobante has no date yet. In that case an empty result is
             // returned before the session is read, nothing is logged and no lookup is made.
@@ -87,10 +87,10 @@ namespace GestionCFE.Controllers
 
             // The delay is measured with wall-clock time. A start at 10:00:01.250 and an end at
             // 10:00:03.750 logs a delay of 2.5 seconds.
-            var t2 = DateTime.Now;
+            var fin = DateTime.Now;
             Logger.Instance.Log(LogType.Info,
                 string.Format("GetDatosParaEmisionAlEmitir IdEmpresa: {0}. User: {1}. Doc: {2}", idEmpresa, user.Login, wrapper.cfc.DocumentoReceptor) +
-                string.Format(" TipDoc: {0}, Moneda: {1}, Demora: {2} segundos", wrapper.cfc.TipoDoc, moneda, (t2 - t1).TotalSeconds));
+                string.Format(" TipDoc: {0}, Moneda: {1}, Demora: {2} segundos", wrapper.cfc.TipoDoc, moneda, (fin - inicio).TotalSeconds));
 
             return obj;
         }
@@ -98,21 +98,21 @@ namespace GestionCFE.Controllers
         private bool CambioReferenciaCfcDesdeUsuarioWeb(List<int> refs, List<int> refsAguardarInsumos)
         {
             // A null list counts as zero references, so null and empty compare as equal.
-            var n = refs?.Count() ?? 0;
-            var n2 = refsAguardarInsumos?.Count() ?? 0;
-            if (n != n2)
+            var cantidadRefs = refs?.Count() ?? 0;
+            var cantidadRefsAguardarInsumos = refsAguardarInsumos?.Count() ?? 0;
+            if (cantidadRefs != cantidadRefsAguardarInsumos)
             {
                 // Si no son de igual cantidad es que cambiaron las referencias.
                 return true;
             }
-            else if (n2 == 0 && n == 0)
+            else if (cantidadRefsAguardarInsumos == 0 && cantidadRefs == 0)
             {
                 // Ambas son vacías, no ha cambiado referencia.
                 return false;
             }
             else
             {
-                bool todasReferenciasEncontradas = false;
+                bool algunaReferenciaNoEncontrada = false;
                 // Both lists have the same non-zero count here, so neither is null. The result is
                 // true as soon as one reference from refs is missing in refsAguardarInsumos.
                 // Duplicates are not counted: refs [5,5] against saved [5,7] gives false, because
@@ -122,10 +122,10 @@ namespace GestionCFE.Controllers
                     // Si está en las guardadas, la referencia se mantuvo
                     if (!refsAguardarInsumos.Exists(r => r == nuevaRef))
                     {
-                        todasReferenciasEncontradas = true;
+                        algunaReferenciaNoEncontrada = true;
                     }
                 }
-                return todasReferenciasEncontradas;
+                return algunaReferenciaNoEncontrada;
             }
         }
 

@@ -131,9 +131,8 @@ namespace GestionCFE.Controllers
                     TipoCfe = TipoCfne != null ? (CfeTypes?)TipoCfne.Value : null,
                     RutEmisor = Rut,
                 };
-                var par1 = CfneRecibido.ExportarExcel(columnasReporte, filtroFechaComprobante);
-                var file = CrearFileExcel(par1, "cfe-Recibidos.xlsx");
-                return file;
+                var resultado = CfneRecibido.ExportarExcel(columnasReporte, filtroFechaComprobante);
+                return CrearFileExcel(resultado, "cfe-Recibidos.xlsx");
             }
             else if (Filtro == 2)
             {
@@ -148,9 +147,8 @@ namespace GestionCFE.Controllers
                 };
                 if (TipoCfne.HasValue)
                     filtroNumeroCfe.TipoCfe = (CfeTypes)TipoCfne.Value;
-                var par1 = CfneRecibido.ExportarExcel(columnasReporte, filtroNumeroCfe);
-                var file = CrearFileExcel(par1, "cfe-Recibidos.xlsx");
-                return file;
+                var resultado = CfneRecibido.ExportarExcel(columnasReporte, filtroNumeroCfe);
+                return CrearFileExcel(resultado, "cfe-Recibidos.xlsx");
             }
             else
                 return null;
@@ -182,8 +180,7 @@ namespace GestionCFE.Controllers
         public FileStreamResult ExportarExcelNoInformados(int id)
         {
             var resultado = Cae.ExportarRangosNoInformadosExcel(id);
-            var file = CrearFileExcel(resultado, "NumRangosNoUtilizado.xlsx");
-            return file;
+            return CrearFileExcel(resultado, "NumRangosNoUtilizado.xlsx");
         }
 
         public FileStreamResult ExportarContableCfeEmitidos(int Filtro, int? TipoCfe, string Serie, int? NumeroDesde, int? NumeroHasta,
@@ -268,8 +265,7 @@ namespace GestionCFE.Controllers
             var ultimoDiaHasta = new DateTime(fechaHasta.Year, fechaHasta.Month, fechaHasta.Day, 23, 59, 59);
             var resultado = BitacoraStock.ExportarHistorialStock(idProducto, idSucursal, fechaDesde, ultimoDiaHasta);
             string filename = "HistorialStock_" + fechaDesde.ToString("yyyyMMdd") + "_" + fechaHasta.ToString("yyyyMMdd");
-            var file = CrearFileExcel(resultado, filename);
-            return file;
+            return CrearFileExcel(resultado, filename);
         }
     }
 }

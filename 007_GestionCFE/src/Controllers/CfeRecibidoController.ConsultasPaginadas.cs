@@ -20,12 +20,12 @@ namespace GestionCFE.Controllers
             string rutEmisor = null, int? estado = null, int? idEtiqueta = null, int? tipoCfe = null, 
             decimal? importeMayorA = null, decimal? importeMenorA = null, int? orden = null, bool? cobranza = null, bool? pagoTerceros = null)
         {
-            // The session user is cast without a check; with no logged-in user, ses is null and
+            // The session user is cast without a check; with no logged-in user, usuario is null and
             // the log line below throws NullReferenceException.
-            var ses = (Usuario) HttpContext.Current.Session[Constants.USUARIO_LOGUEADO_SESSION];
+            var usuario = (Usuario) HttpContext.Current.Session[Constants.USUARIO_LOGUEADO_SESSION];
 
             Logger.Instance.Log(LogType.Info,
-                $"fechaComprobanteFrom:{fechaComprobanteFrom},fechaComprobanteTo:{fechaComprobanteTo},IdEmpresa:{idEmpresa},RutEmisor:{rutEmisor},estado:{estado},idEtiqueta:{idEtiqueta},tipoCfe:{tipoCfe},pageSize:{pageSize}   login:{ses.Login}");
+                $"fechaComprobanteFrom:{fechaComprobanteFrom},fechaComprobanteTo:{fechaComprobanteTo},IdEmpresa:{idEmpresa},RutEmisor:{rutEmisor},estado:{estado},idEtiqueta:{idEtiqueta},tipoCfe:{tipoCfe},pageSize:{pageSize}   login:{usuario.Login}");
 
             var filter = new CfeRecibidoFilterByFechaComprobante
             {
@@ -76,10 +76,10 @@ namespace GestionCFE.Controllers
             string rutEmisor = null, int? estado = null, int? idEtiqueta = null, int? tipoCfe = null, int? orden = null, 
             bool? cobranza = null, bool? pagoTerceros = null)
         {
-            var ses = (Usuario)HttpContext.Current.Session[Constants.USUARIO_LOGUEADO_SESSION];
+            var usuario = (Usuario)HttpContext.Current.Session[Constants.USUARIO_LOGUEADO_SESSION];
 
             Logger.Instance.Log(LogType.Info, 
-                $"fechaAltaFrom:{fechaAltaFrom},fechaAltaTo:{fechaAltaTo},IdEmpresa:{idEmpresa},RutEmisor:{rutEmisor},estado:{estado},idEtiqueta:{idEtiqueta},tipoCfe:{tipoCfe},pageSize:{pageSize},login:{ses.Login}");
+                $"fechaAltaFrom:{fechaAltaFrom},fechaAltaTo:{fechaAltaTo},IdEmpresa:{idEmpresa},RutEmisor:{rutEmisor},estado:{estado},idEtiqueta:{idEtiqueta},tipoCfe:{tipoCfe},pageSize:{pageSize},login:{usuario.Login}");
 
             var filter = new CfeRecibidoFilterByFechaAlta()
             {
@@ -118,10 +118,10 @@ namespace GestionCFE.Controllers
             int idEmpresa, DateTime? fechaEnvioERPTo = null, DateTime? fechaEnvioERPFrom = null,
             string rutEmisor = null, bool? anulado = null, int? idEtiqueta = null, int? orden = null)
         {
-            var ses = (Usuario)HttpContext.Current.Session[Constants.USUARIO_LOGUEADO_SESSION];
+            var usuario = (Usuario)HttpContext.Current.Session[Constants.USUARIO_LOGUEADO_SESSION];
 
             Logger.Instance.Log(LogType.Info,
-                $"fechaEnvioERPFrom:{fechaEnvioERPFrom},fechaEnvioERPTo:{fechaEnvioERPTo},IdEmpresa:{idEmpresa},RutEmisor:{rutEmisor},anulado:{anulado},idEtiqueta:{idEtiqueta},pageSize:{pageSize},login:{ses.Login}");
+                $"fechaEnvioERPFrom:{fechaEnvioERPFrom},fechaEnvioERPTo:{fechaEnvioERPTo},IdEmpresa:{idEmpresa},RutEmisor:{rutEmisor},anulado:{anulado},idEtiqueta:{idEtiqueta},pageSize:{pageSize},login:{usuario.Login}");
 
             var filter = new CfeRecibidoFilterByFechaEnvioErp()
             {
@@ -156,10 +156,10 @@ namespace GestionCFE.Controllers
             int idEmpresa, DateTime? fechaEnvioERPTo = null, DateTime? fechaEnvioERPFrom = null,
             string rutEmisor = null, bool? anulado = null, int? idEtiqueta = null, int? orden = null)
         {
-            var ses = (Usuario)HttpContext.Current.Session[Constants.USUARIO_LOGUEADO_SESSION];
+            var usuario = (Usuario)HttpContext.Current.Session[Constants.USUARIO_LOGUEADO_SESSION];
 
             Logger.Instance.Log(LogType.Info,
-                $"fechaEnvioERPFrom:{fechaEnvioERPFrom},fechaEnvioERPTo:{fechaEnvioERPTo},IdEmpresa:{idEmpresa},RutEmisor:{rutEmisor},anulado:{anulado},idEtiqueta:{idEtiqueta},login:{ses.Login}");
+                $"fechaEnvioERPFrom:{fechaEnvioERPFrom},fechaEnvioERPTo:{fechaEnvioERPTo},IdEmpresa:{idEmpresa},RutEmisor:{rutEmisor},anulado:{anulado},idEtiqueta:{idEtiqueta},login:{usuario.Login}");
 
             var filter = new CfeRecibidoFilterByFechaEnvioErp()
             {
@@ -213,9 +213,9 @@ namespace GestionCFE.Controllers
         [HttpGet]
         public CfeRecibidoVM ConsultarQR(int id)
         {
-            var ses = (Usuario)HttpContext.Current.Session[Constants.USUARIO_LOGUEADO_SESSION];
+            var usuario = (Usuario)HttpContext.Current.Session[Constants.USUARIO_LOGUEADO_SESSION];
 
-            Logger.Instance.Log(LogType.Info, $"id:{id}   login:{ses.Login}");
+            Logger.Instance.Log(LogType.Info, $"id:{id}   login:{usuario.Login}");
 
             // Authorization runs only after the load, because the owning company is known only
             // from the invoice itself.

@@ -127,8 +127,7 @@ namespace GestionCFE.Controllers
             Cylarix.GestionUcfe.Logging.Logger.Instance.Log(Cylarix.GestionUcfe.Logging.LogType.Info, string.Format("GetUsuario login: {0} sesion: {1}", login, user.Login));
             if (!string.IsNullOrEmpty(login))
             {
-                Usuario usuario = Usuario.Get(login, false);
-                return usuario;
+                return Usuario.Get(login, false);
             }
             // An empty login gives a blank Usuario instead of null.
             return new Usuario();

@@ -149,15 +149,15 @@ namespace GestionCFE.Controllers
                 {
                     parametros.Parametros = new NameValueCollection();
 
-                    string[] Array1 = representacionImpresa.Split(';');
-                    foreach (var _tmpArray1 in Array1)
+                    string[] entradas = representacionImpresa.Split(';');
+                    foreach (var entrada in entradas)
                     {
-                        string[] Array2 = _tmpArray1.Split('=');
+                        string[] claveValor = entrada.Split('=');
                         // Every ';'-separated entry must contain '='. An entry without one,
                         // including the empty entry left by a trailing ';', throws
                         // IndexOutOfRangeException. Text after a second '=' is dropped. A repeated
                         // key keeps all its values in the NameValueCollection.
-                        parametros.Parametros.Add(Array2[0], Array2[1]);
+                        parametros.Parametros.Add(claveValor[0], claveValor[1]);
                     }
                 }
                 else

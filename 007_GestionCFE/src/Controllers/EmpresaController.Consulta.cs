@@ -21,7 +21,7 @@ namespace GestionCFE.Controllers {
 		/// </summary>
 		private String c756187be61b8e6b3b85891aa4fa3fea4 = null;
 
-		/// <summary>The same mark under the name the mail settings use (EmpresaController.6).</summary>
+		/// <summary>The same mark under the name the mail settings use (PutEmpresa).</summary>
 		private String HiddenPassword { get { return c756187be61b8e6b3b85891aa4fa3fea4; } }
 
 		/// <summary>

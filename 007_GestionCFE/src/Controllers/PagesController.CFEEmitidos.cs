@@ -142,13 +142,13 @@ namespace GestionCFE.Controllers
 
                 // Zero is passed on when the user has no stored page size; a non-numeric stored
                 // value makes int.Parse throw and the error view is returned.
-                int taba = 0;
+                int cantidadElementos = 0;
 
                 ParametroNvDeUsuario ancho = ParametroNvDeUsuario.Get(usuario.Login, ConstantesParametrosNvDeUsuario.CANTIDAD_ELEMENTOS_MOSTRAR_PANTALLA_COMPROBANTES);
 
                 if (ancho != null && ancho.Valor != null)
-                    taba = int.Parse(ancho.Valor);
-                ViewBag.cantidadElementos = taba;
+                    cantidadElementos = int.Parse(ancho.Valor);
+                ViewBag.cantidadElementos = cantidadElementos;
 
                 return PartialView();
             }

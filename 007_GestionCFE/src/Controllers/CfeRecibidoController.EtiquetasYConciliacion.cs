@@ -62,8 +62,7 @@ namespace GestionCFE.Controllers
 
             var etiqueta = EtiquetaCfeRecibido.Get(id);
             Autorizador.autorizarEmpresa(etiqueta.IdEmpresa);
-            var result = EtiquetaCfeRecibido.Get(id);
-            return result;
+            return EtiquetaCfeRecibido.Get(id);
         }
 
         [ValidateJsonAntiForgeryToken]
@@ -100,8 +99,7 @@ namespace GestionCFE.Controllers
             var usuario = (Usuario)System.Web.HttpContext.Current.Session["UsuarioLogueado"];
             Logger.Instance.Log(LogType.Info, string.Format("id={0} - Empresa={1} - Usuario={2} - Se pide verificar conciliacion",
                 id, usuario.NombreFantasiaEmpresa, usuario.Login));
-            var resultado = ConciliacionCfe.ConsultarResultado(id);
-            return resultado;
+            return ConciliacionCfe.ConsultarResultado(id);
         }
 
         [System.Web.Http.HttpPost]

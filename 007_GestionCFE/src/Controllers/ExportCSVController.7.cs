@@ -1,8 +1,0 @@
-using System.Web.Mvc;
-
-namespace GestionCFE.Controllers
-{
-    public partial class ExportCSVController : Controller
-    {
-    }
-}
