@@ -30,22 +30,22 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 totalRows = 0;
 
                 SqlParameter pOut = AddParameterWithDirection(cmd, PersistenceHelper.TOTALROWS, DbType.Int32, ParameterDirection.Output, 0);
-                SqlParameter p2 = AddParameter(cmd, PersistenceHelper.PAGESIZE, DbType.Int32, pageSize);
-                SqlParameter p3 = AddParameter(cmd, PersistenceHelper.ID_EMPRESA, DbType.Int32, filter.IdEmpresa);
+                AddParameter(cmd, PersistenceHelper.PAGESIZE, DbType.Int32, pageSize);
+                AddParameter(cmd, PersistenceHelper.ID_EMPRESA, DbType.Int32, filter.IdEmpresa);
                 // The date is rebuilt from its year, month and day so that any time part in
                 // FechaFirmaFrom is dropped. HoraFrom, when given, is then added as an offset from
                 // midnight.
                 DateTime fechaDesde = new DateTime(filter.FechaFirmaFrom.Year, filter.FechaFirmaFrom.Month, filter.FechaFirmaFrom.Day);
                 if (filter.HoraFrom != null)
                     fechaDesde = fechaDesde.Add(filter.HoraFrom.Value);
-                SqlParameter p4 = AddParameter(cmd, PersistenceHelper.FECHAFIRMADESDE, DbType.DateTime2, fechaDesde);
+                AddParameter(cmd, PersistenceHelper.FECHAFIRMADESDE, DbType.DateTime2, fechaDesde);
 
                 DateTime fechaHasta = new DateTime(filter.FechaFirmaTo.Year, filter.FechaFirmaTo.Month, filter.FechaFirmaTo.Day);
                 // Without HoraTo the upper bound moves to midnight of the following day, so the
                 // whole FechaFirmaTo day is included. For example, 2024-03-10 with no hour gives
                 // 2024-03-11 00:00, while an HoraTo of 18:30 gives 2024-03-10 18:30.
                 fechaHasta = filter.HoraTo != null ? fechaHasta.Add(filter.HoraTo.Value) : fechaHasta.AddDays(1);
-                SqlParameter p5 = AddParameter(cmd, PersistenceHelper.FECHAFIRMAHASTA, DbType.DateTime2, fechaHasta);
+                AddParameter(cmd, PersistenceHelper.FECHAFIRMAHASTA, DbType.DateTime2, fechaHasta);
                 if (filter.TipoCfe != null)
                     AddParameter(cmd, PersistenceHelper.TIPOCFE, DbType.Int32, filter.TipoCfe.Value);
                 if (filter.Cobranza.HasValue)
@@ -137,19 +137,19 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = PersistenceHelper.SP_CFE_EMITIDO_GETCFEEMITIDOWITHFILTERBYSIGNDATE_PAGE;
             
-                SqlParameter p2 = AddParameter(cmd, PersistenceHelper.PAGESIZE, DbType.Int32, pageSize);
-                SqlParameter p3 = AddParameter(cmd, PersistenceHelper.PAGENUMBER, DbType.Int32, pageNumber);
-                SqlParameter p4 = AddParameter(cmd, PersistenceHelper.ID_EMPRESA, DbType.Int32, filter.IdEmpresa);
+                AddParameter(cmd, PersistenceHelper.PAGESIZE, DbType.Int32, pageSize);
+                AddParameter(cmd, PersistenceHelper.PAGENUMBER, DbType.Int32, pageNumber);
+                AddParameter(cmd, PersistenceHelper.ID_EMPRESA, DbType.Int32, filter.IdEmpresa);
                 DateTime fechaDesde = new DateTime(filter.FechaFirmaFrom.Year, filter.FechaFirmaFrom.Month, filter.FechaFirmaFrom.Day);
                 if (filter.HoraFrom != null)
                     fechaDesde = fechaDesde.Add(filter.HoraFrom.Value);
-                SqlParameter p5 = AddParameter(cmd, PersistenceHelper.FECHAFIRMADESDE, DbType.DateTime2, fechaDesde);
+                AddParameter(cmd, PersistenceHelper.FECHAFIRMADESDE, DbType.DateTime2, fechaDesde);
 
                 DateTime fechaHasta = new DateTime(filter.FechaFirmaTo.Year, filter.FechaFirmaTo.Month, filter.FechaFirmaTo.Day);
                 // Uses the same rule as the first-page query: without HoraTo, the bound is
                 // midnight after FechaFirmaTo.
                 fechaHasta = filter.HoraTo != null ? fechaHasta.Add(filter.HoraTo.Value) : fechaHasta.AddDays(1);
-                SqlParameter p6 = AddParameter(cmd, PersistenceHelper.FECHAFIRMAHASTA, DbType.DateTime2, fechaHasta);
+                AddParameter(cmd, PersistenceHelper.FECHAFIRMAHASTA, DbType.DateTime2, fechaHasta);
 
                 if (filter.TipoCfe != null)
                     AddParameter(cmd, PersistenceHelper.TIPOCFE, DbType.Int32, filter.TipoCfe.Value);
@@ -223,10 +223,10 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
                 totalRows = 0;
 
-                SqlParameter p1 = AddParameterWithDirection(cmd, PersistenceHelper.TOTALROWS, DbType.Int32, ParameterDirection.Output, 0);
-                SqlParameter p2 = AddParameter(cmd, PersistenceHelper.PAGESIZE, DbType.Int32, pageSize);
+                AddParameterWithDirection(cmd, PersistenceHelper.TOTALROWS, DbType.Int32, ParameterDirection.Output, 0);
+                AddParameter(cmd, PersistenceHelper.PAGESIZE, DbType.Int32, pageSize);
                 // idSobreEmitido is a long, but it is sent as Int32.
-                SqlParameter p3 = AddParameter(cmd, PersistenceHelper.ID_SOBREEMITIDO, DbType.Int32, idSobreEmitido);
+                AddParameter(cmd, PersistenceHelper.ID_SOBREEMITIDO, DbType.Int32, idSobreEmitido);
 
                 bool haveResult = false;
                 using (SqlDataReader reader = ExecuteReader(cmd, CommandBehavior.Default))
@@ -271,9 +271,9 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = PersistenceHelper.SP_CFE_EMITIDO_GETCFEEMITIDOBYIDSOBREEMITIDO_PAGE;
 
-                SqlParameter p1 = AddParameter(cmd, PersistenceHelper.PAGESIZE, DbType.Int32, pageSize);
-                SqlParameter p2 = AddParameter(cmd, PersistenceHelper.PAGENUMBER, DbType.Int32, pageNumber);
-                SqlParameter p3 = AddParameter(cmd, PersistenceHelper.ID_SOBREEMITIDO, DbType.Int32, idSobreEmitido);
+                AddParameter(cmd, PersistenceHelper.PAGESIZE, DbType.Int32, pageSize);
+                AddParameter(cmd, PersistenceHelper.PAGENUMBER, DbType.Int32, pageNumber);
+                AddParameter(cmd, PersistenceHelper.ID_SOBREEMITIDO, DbType.Int32, idSobreEmitido);
 
                 using (SqlDataReader reader = ExecuteReader(cmd, CommandBehavior.Default))
                 {
@@ -313,9 +313,9 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 totalRows = 0;
 
                 SqlParameter pOut = AddParameterWithDirection(cmd, PersistenceHelper.TOTALROWS, DbType.Int32, ParameterDirection.Output, 0);
-                SqlParameter p2 = AddParameter(cmd, PersistenceHelper.PAGESIZE, DbType.Int32, pageSize);
-                SqlParameter p3 = AddParameter(cmd, PersistenceHelper.ID_EMPRESA, DbType.Int32, filter.IdEmpresa);
-                SqlParameter p4 = AddParameter(cmd, PersistenceHelper.BUSQUEDA, DbType.String, filter.Uuid);
+                AddParameter(cmd, PersistenceHelper.PAGESIZE, DbType.Int32, pageSize);
+                AddParameter(cmd, PersistenceHelper.ID_EMPRESA, DbType.Int32, filter.IdEmpresa);
+                AddParameter(cmd, PersistenceHelper.BUSQUEDA, DbType.String, filter.Uuid);
 
                 if (filter.IdEtiqueta != null)
                     AddParameter(cmd, PersistenceHelper.IDETIQUETA, DbType.Int32, filter.IdEtiqueta.Value);

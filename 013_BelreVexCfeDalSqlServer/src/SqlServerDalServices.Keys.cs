@@ -10,20 +10,20 @@ namespace BelreVex.Cfe.Dal.SqlServer
         {
             // The selectors BuildTotals fills on first use.
             internal Func<ComprobanteTotalesFechaComprobante, int> CantidadSelector;
-            internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoNoGravadoSelector4;
+            internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoNoGravadoSelector;
             internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoExportacionYAsimiladosSelector;
             internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoImpuestoPercibidoSelector;
-            internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoIvaEnSuspensoSelector4;
-            internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoNetoIvaTasaMinimaSelector2;
+            internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoIvaEnSuspensoSelector;
+            internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoNetoIvaTasaMinimaSelector;
             internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoNetoIvaTasaBasicaSelector;
-            internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoNetoIvaOtraTasaSelector4;
-            internal Func<ComprobanteTotalesFechaComprobante, decimal> TotalIvaTasaMinimaSelector4;
+            internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoNetoIvaOtraTasaSelector;
+            internal Func<ComprobanteTotalesFechaComprobante, decimal> TotalIvaTasaMinimaSelector;
             internal Func<ComprobanteTotalesFechaComprobante, decimal> TotalIvaTasaBasicaSelector;
-            internal Func<ComprobanteTotalesFechaComprobante, decimal> TotalIvaOtraTasaSelector4;
-            internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoTotalSelector4;
+            internal Func<ComprobanteTotalesFechaComprobante, decimal> TotalIvaOtraTasaSelector;
+            internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoTotalSelector;
             internal Func<ComprobanteTotalesFechaComprobante, decimal> TotalMontoRetenidoSelector;
-            internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoNoFacturableSelector2;
-            internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoTotalAPagarSelector3;
+            internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoNoFacturableSelector;
+            internal Func<ComprobanteTotalesFechaComprobante, decimal> MontoTotalAPagarSelector;
             internal Func<ComprobanteTotalesFechaComprobante, decimal> TotalCreditosFiscalesSelector;
         }
     }

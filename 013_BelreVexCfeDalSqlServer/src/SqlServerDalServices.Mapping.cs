@@ -12,7 +12,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 {
     /// <summary>
     /// Parameters from entities and filters, and rows to entities, for the members of
-    /// SqlServerDalServices.57.cs: an entity gives one parameter per public read-write property of
+    /// SqlServerDalServices.Procedimientos.cs: an entity gives one parameter per public read-write property of
     /// a simple type that has a value, named like the property; a row fills the properties named
     /// like its columns.
     /// </summary>

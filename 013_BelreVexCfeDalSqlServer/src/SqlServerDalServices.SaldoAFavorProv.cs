@@ -17,15 +17,15 @@ namespace BelreVex.Cfe.Dal.SqlServer
         public List<MovimientoPorComprobanteProv> ObtenerMovimientosQueGeneraronSaldoAFavorProv(
             ITransactionDescriptor td, long idProveedor, int idEmpresa, string moneda)
         {
-            var td2 = ToSqlTransactionDescriptor(td);
+            var std = ToSqlTransactionDescriptor(td);
             List<MovimientoPorComprobanteProv> coll = null;
-            using (var command = td2.SqlConnection.CreateCommand())
+            using (var command = std.SqlConnection.CreateCommand())
             {
                 // Enlisting the command in the caller's transaction is required. ADO.NET refuses
                 // to run a command on a connection with a pending local transaction unless the
                 // command carries it. It also keeps these reads and writes inside the caller's
                 // unit of work.
-                command.Transaction = td2.SqlTransaction;
+                command.Transaction = std.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = "ObtenerMovimientosQueGeneraronSaldoAFavorProv";
                 AddParameter(command, "@IdProveedor", DbType.Int64, idProveedor);
@@ -60,11 +60,11 @@ namespace BelreVex.Cfe.Dal.SqlServer
         public List<MovimientoPorComprobanteProv> GetMovimientosPorComprobanteProv(
             ITransactionDescriptor td, long id, int tipo, bool? referenciado = null)
         {
-            var td2 = ToSqlTransactionDescriptor(td);
+            var std = ToSqlTransactionDescriptor(td);
             List<MovimientoPorComprobanteProv> coll = null;
-            using (var command = td2.SqlConnection.CreateCommand())
+            using (var command = std.SqlConnection.CreateCommand())
             {
-                command.Transaction = td2.SqlTransaction;
+                command.Transaction = std.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = "GetMovimientosPorComprobanteProv";
                 AddParameter(command, "@Id", DbType.Int64, id);
@@ -103,10 +103,10 @@ namespace BelreVex.Cfe.Dal.SqlServer
         private void SaveMovimientoPorComprobanteProv(
             ITransactionDescriptor td, MovimientoPorComprobanteProv entity, bool isNew)
         {
-            var td2 = ToSqlTransactionDescriptor(td);
-            using (var command = td2.SqlConnection.CreateCommand())
+            var std = ToSqlTransactionDescriptor(td);
+            using (var command = std.SqlConnection.CreateCommand())
             {
-                command.Transaction = td2.SqlTransaction;
+                command.Transaction = std.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = isNew ? "AddMovimientoPorComprobanteProv" : "UpdateMovimientoPorComprobanteProv";
                 AddParameter(command, "@IdReferencia", DbType.Int32, entity.IdReferencia);
@@ -140,10 +140,10 @@ namespace BelreVex.Cfe.Dal.SqlServer
         /// </summary>
         public void DeleteMovimientoPorComprobanteProv(ITransactionDescriptor td, MovimientoPorComprobanteProv entity)
         {
-            var td2 = ToSqlTransactionDescriptor(td);
-            using (var command = td2.SqlConnection.CreateCommand())
+            var std = ToSqlTransactionDescriptor(td);
+            using (var command = std.SqlConnection.CreateCommand())
             {
-                command.Transaction = td2.SqlTransaction;
+                command.Transaction = std.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = "DeleteMovimientoPorComprobanteProv";
                 AddParameter(command, "@IdReferencia", DbType.Int32, entity.IdReferencia);
@@ -160,10 +160,10 @@ namespace BelreVex.Cfe.Dal.SqlServer
         {
             MovimientoPorComprobanteProv entity = null;
 
-            var td2 = ToSqlTransactionDescriptor(td);
-            using (var command = td2.SqlConnection.CreateCommand())
+            var std = ToSqlTransactionDescriptor(td);
+            using (var command = std.SqlConnection.CreateCommand())
             {
-                command.Transaction = td2.SqlTransaction;
+                command.Transaction = std.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = "GetMovimientoPorComprobanteProv";
                 AddParameter(command, "@IdReferencia", DbType.Int32, idRef);
@@ -205,12 +205,12 @@ namespace BelreVex.Cfe.Dal.SqlServer
         public List<MovimientoPorComprobante> GetMovimientosPorComprobante(
             ITransactionDescriptor td, long id, int tipo, bool? referenciado = null)
         {
-            var td2 = ToSqlTransactionDescriptor(td);
+            var std = ToSqlTransactionDescriptor(td);
             List<MovimientoPorComprobante> coll = null;
 
-            using (var command = td2.SqlConnection.CreateCommand())
+            using (var command = std.SqlConnection.CreateCommand())
             {
-                command.Transaction = td2.SqlTransaction;
+                command.Transaction = std.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = "GetMovimientosPorComprobante";
                 AddParameter(command, "@Id", DbType.Int64, id);
@@ -247,10 +247,10 @@ namespace BelreVex.Cfe.Dal.SqlServer
         private void SaveMovimientoPorComprobante(
             ITransactionDescriptor td, MovimientoPorComprobante entity, bool isNew)
         {
-            var td2 = ToSqlTransactionDescriptor(td);
-            using (var command = td2.SqlConnection.CreateCommand())
+            var std = ToSqlTransactionDescriptor(td);
+            using (var command = std.SqlConnection.CreateCommand())
             {
-                command.Transaction = td2.SqlTransaction;
+                command.Transaction = std.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = isNew ? "AddMovimientoPorComprobante" : "UpdateMovimientoPorComprobante";
                 AddParameter(command, "@IdReferencia", DbType.Int32, entity.IdReferencia);
@@ -265,10 +265,10 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
         public void DeleteMovimientoPorComprobante(ITransactionDescriptor td, MovimientoPorComprobante entity)
         {
-            var td2 = ToSqlTransactionDescriptor(td);
-            using (var command = td2.SqlConnection.CreateCommand())
+            var std = ToSqlTransactionDescriptor(td);
+            using (var command = std.SqlConnection.CreateCommand())
             {
-                command.Transaction = td2.SqlTransaction;
+                command.Transaction = std.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = "DeleteMovimientoPorComprobante";
                 AddParameter(command, "@IdReferencia", DbType.Int32, entity.IdReferencia);
@@ -288,10 +288,10 @@ namespace BelreVex.Cfe.Dal.SqlServer
         {
             MovimientoPorComprobante entity = null;
 
-            var td2 = ToSqlTransactionDescriptor(td);
-            using (var command = td2.SqlConnection.CreateCommand())
+            var std = ToSqlTransactionDescriptor(td);
+            using (var command = std.SqlConnection.CreateCommand())
             {
-                command.Transaction = td2.SqlTransaction;
+                command.Transaction = std.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = "GetMovimientoPorComprobante";
                 AddParameter(command, "@IdReferencia", DbType.Int32, idRef);
@@ -316,11 +316,11 @@ namespace BelreVex.Cfe.Dal.SqlServer
         /// </summary>
         public Tuple<bool?, decimal?> GetSaldoProv(ITransactionDescriptor td, long id, TipoReferencia tipo)
         {
-            var td2 = ToSqlTransactionDescriptor(td);
+            var std = ToSqlTransactionDescriptor(td);
             Tuple<bool?, decimal?> tup = null;
-            using (var command = td2.SqlConnection.CreateCommand())
+            using (var command = std.SqlConnection.CreateCommand())
             {
-                command.Transaction = td2.SqlTransaction;
+                command.Transaction = std.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = "GetSaldoProv";
                 AddParameter(command, "@IdReferencia", DbType.Int64, id);
@@ -348,11 +348,11 @@ namespace BelreVex.Cfe.Dal.SqlServer
         /// </summary>
         public List<Tuple<long, bool?, decimal?>> GetAllSaldoProv(ITransactionDescriptor td, TipoReferencia? tipo)
         {
-            var td2 = ToSqlTransactionDescriptor(td);
+            var std = ToSqlTransactionDescriptor(td);
             List<Tuple<long, bool?, decimal?>> coll = null;
-            using (var command = td2.SqlConnection.CreateCommand())
+            using (var command = std.SqlConnection.CreateCommand())
             {
-                command.Transaction = td2.SqlTransaction;
+                command.Transaction = std.SqlTransaction;
                 command.CommandType = CommandType.StoredProcedure;
                 command.CommandText = "GetAllSaldoProv";
                 // With no type given, the filter parameter is omitted and the procedure's default

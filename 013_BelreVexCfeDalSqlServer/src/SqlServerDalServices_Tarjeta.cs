@@ -72,12 +72,12 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 sqlCommand.CommandText = "spTransaccionTarjetaUpdateFechaCierreLote";
 
 
-                var sp2 = AddParameter(sqlCommand, DbColumns.Id, DbType.Int32, entidad.Id);
+                AddParameter(sqlCommand, DbColumns.Id, DbType.Int32, entidad.Id);
 
                 // Si FechaHoraCierreLote es null, no se agrega el parametro.
                 if (entidad.FechaHoraCierreLote.HasValue)
                 {
-                    var sp10 = AddParameter(sqlCommand, DbColumns.FechaHoraCierreLote, DbType.DateTime, entidad.FechaHoraCierreLote);
+                    AddParameter(sqlCommand, DbColumns.FechaHoraCierreLote, DbType.DateTime, entidad.FechaHoraCierreLote);
                 }
 
                 // The affected row count is not checked, so an Id that matches no row passes
@@ -98,9 +98,9 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 sqlCommand.CommandType = CommandType.StoredProcedure;
                 sqlCommand.CommandText = "spTransaccionTarjetaGetPorIdTransaccion";
 
-                var p2 = AddParameter(sqlCommand, DbColumns.IdCaja, DbType.Int32, idCaja);
+                AddParameter(sqlCommand, DbColumns.IdCaja, DbType.Int32, idCaja);
 
-                var p4 = AddParameter(sqlCommand, DbColumns.IdTransaccion, DbType.String, idTransaccion);
+                AddParameter(sqlCommand, DbColumns.IdTransaccion, DbType.String, idTransaccion);
 
                 using (var sqlDataReader = this.ExecuteReader(sqlCommand, CommandBehavior.SingleRow))
                 {
@@ -119,19 +119,19 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 sqlCommand.Transaction = sqlTransaction.SqlTransaction;
                 sqlCommand.CommandType = CommandType.StoredProcedure;
                 sqlCommand.CommandText = "spTransaccionesTarjetasPorFechaYTicket";
-                var sp1 = AddParameter(sqlCommand, DbColumns.IdEmpresa, DbType.Int32, filtro.IdEmpresa);
+                AddParameter(sqlCommand, DbColumns.IdEmpresa, DbType.Int32, filtro.IdEmpresa);
                 // Time of day is dropped so the range starts at midnight of FechaDesde, whatever
                 // time the caller passed.
-                var sp3 = AddParameter(sqlCommand, DbColumns.Fecha + "Desde", DbType.DateTime, new DateTime(filtro.FechaDesde.Year, filtro.FechaDesde.Month, filtro.FechaDesde.Day));
+                AddParameter(sqlCommand, DbColumns.Fecha + "Desde", DbType.DateTime, new DateTime(filtro.FechaDesde.Year, filtro.FechaDesde.Month, filtro.FechaDesde.Day));
                 // The upper bound is the day after FechaHasta at midnight, so the whole last day
                 // is included; e.g. FechaHasta 2015-03-10 14:30 becomes 2015-03-11 00:00, which
                 // the procedure is expected to treat as exclusive.
-                var sp5 = AddParameter(sqlCommand, DbColumns.Fecha + "Hasta", DbType.DateTime, new DateTime(filtro.FechaHasta.Year, filtro.FechaHasta.Month, filtro.FechaHasta.Day).AddDays(1));
-                var sp2 = AddParameter(sqlCommand, DbColumns.NumeroTerminal, DbType.String, filtro.NumeroTerminal);
-                var sp7 = AddParameter(sqlCommand, DbColumns.CodigoComercio, DbType.String, filtro.CodigoComercio);
-                var sp9 = AddParameter(sqlCommand, DbColumns.Ticket, DbType.Int32, filtro.Ticket);
-                var sp4 = AddParameter(sqlCommand, DbColumns.IdAdquirente, DbType.String, filtro.IdAdquirente);
-                var sp8 = AddParameter(sqlCommand, DbColumns.CodigoEmisor, DbType.String, filtro.CodigoEmisor);
+                AddParameter(sqlCommand, DbColumns.Fecha + "Hasta", DbType.DateTime, new DateTime(filtro.FechaHasta.Year, filtro.FechaHasta.Month, filtro.FechaHasta.Day).AddDays(1));
+                AddParameter(sqlCommand, DbColumns.NumeroTerminal, DbType.String, filtro.NumeroTerminal);
+                AddParameter(sqlCommand, DbColumns.CodigoComercio, DbType.String, filtro.CodigoComercio);
+                AddParameter(sqlCommand, DbColumns.Ticket, DbType.Int32, filtro.Ticket);
+                AddParameter(sqlCommand, DbColumns.IdAdquirente, DbType.String, filtro.IdAdquirente);
+                AddParameter(sqlCommand, DbColumns.CodigoEmisor, DbType.String, filtro.CodigoEmisor);
                 using (var sqlDataReader = this.ExecuteReader(sqlCommand, CommandBehavior.Default))
                 {
                     // Stays null when no row matches, so callers get null rather than an empty

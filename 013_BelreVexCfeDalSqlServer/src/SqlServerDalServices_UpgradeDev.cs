@@ -201,7 +201,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 							// Obtener contenido binario del campo y descomprimirlo
 							long blenght = reader.GetBytes(1, 0, null, 0, 0);
 							byte[] zxmlBin = new byte[blenght];
-							long c = reader.GetBytes(1, 0, zxmlBin, 0, zxmlBin.Length);
+							reader.GetBytes(1, 0, zxmlBin, 0, zxmlBin.Length);
 							xml = ZlibUtils.ZlibCodecDecompress(zxmlBin);
 						}
 

@@ -32,15 +32,15 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
                 // Added first on purpose: totalRows is later read as cmd.Parameters[0], so nothing
                 // may be added before it.
-                SqlParameter paramC = AddParameterWithDirection(cmd, "TotalRows", DbType.Int32, ParameterDirection.Output, 0);
+                AddParameterWithDirection(cmd, "TotalRows", DbType.Int32, ParameterDirection.Output, 0);
 
-                SqlParameter paramA = AddParameter(cmd, "PageSize", DbType.Int32, pageSize);
-                SqlParameter paramB = AddParameter(cmd, "IdEmpresa", DbType.Int32, filter.IdEmpresa);
-                SqlParameter paramH = AddParameter(cmd, "TipoCfe", DbType.Int32, filter.TipoCfe);
+                AddParameter(cmd, "PageSize", DbType.Int32, pageSize);
+                AddParameter(cmd, "IdEmpresa", DbType.Int32, filter.IdEmpresa);
+                AddParameter(cmd, "TipoCfe", DbType.Int32, filter.TipoCfe);
                 SqlParameter paraCobranza = AddParameter(cmd, "Cobranza", DbType.Boolean, filter.Cobranza);
-                SqlParameter paramI = AddParameter(cmd, "Serie", DbType.String, filter.Serie);
+                AddParameter(cmd, "Serie", DbType.String, filter.Serie);
                 AddParameter(cmd, "NumeroDesde", DbType.Int32, filter.NumeroDesde);
-                SqlParameter paramK = AddParameter(cmd, "NumeroHasta", DbType.Int32, filter.NumeroHasta);
+                AddParameter(cmd, "NumeroHasta", DbType.Int32, filter.NumeroHasta);
 
                 // Optional filters are omitted entirely when absent, so the procedure applies its
                 // own defaults instead of receiving NULL.
@@ -130,14 +130,14 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = "GetCfeEmitidoWithFilterByNumberPage";
 
-                SqlParameter paramA = AddParameter(cmd, "PageSize", DbType.Int32, pageSize);
-                SqlParameter paramF = AddParameter(cmd, "PageNumber", DbType.Int32, pageNumber);
-                SqlParameter paramB = AddParameter(cmd, "IdEmpresa", DbType.Int32, filter.IdEmpresa);
-                SqlParameter paramH = AddParameter(cmd, "TipoCfe", DbType.Int32, filter.TipoCfe);
+                AddParameter(cmd, "PageSize", DbType.Int32, pageSize);
+                AddParameter(cmd, "PageNumber", DbType.Int32, pageNumber);
+                AddParameter(cmd, "IdEmpresa", DbType.Int32, filter.IdEmpresa);
+                AddParameter(cmd, "TipoCfe", DbType.Int32, filter.TipoCfe);
                 SqlParameter paraCobranza = AddParameter(cmd, "Cobranza", DbType.Boolean, filter.Cobranza);
-                SqlParameter paramI = AddParameter(cmd, "Serie", DbType.String, filter.Serie);
+                AddParameter(cmd, "Serie", DbType.String, filter.Serie);
                 AddParameter(cmd, "NumeroDesde", DbType.Int32, filter.NumeroDesde);
-                SqlParameter paramK = AddParameter(cmd, "NumeroHasta", DbType.Int32, filter.NumeroHasta);
+                AddParameter(cmd, "NumeroHasta", DbType.Int32, filter.NumeroHasta);
 
                 if (filter.IdEtiqueta.HasValue) AddParameter(cmd, "IdEtiqueta", DbType.Int32, filter.IdEtiqueta.Value);
                 if (filter.ImporteMayorA.HasValue) AddParameter(cmd, "ImporteMayorA", DbType.Decimal, filter.ImporteMayorA.Value);
@@ -195,14 +195,14 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
                 // Must remain the first parameter, since totalRows is read back as
                 // cmd.Parameters[0].
-                SqlParameter paramC = AddParameterWithDirection(cmd, "TotalRows", DbType.Int32, ParameterDirection.Output, 0);
+                AddParameterWithDirection(cmd, "TotalRows", DbType.Int32, ParameterDirection.Output, 0);
 
-                SqlParameter paramA = AddParameter(cmd, "PageSize", DbType.Int32, pageSize);
-                SqlParameter paramB = AddParameter(cmd, "IdEmpresa", DbType.Int32, filter.IdEmpresa);
-                SqlParameter paramH = AddParameter(cmd, "TipoCfe", DbType.Int32, filter.TipoCfe);
-                SqlParameter paramI = AddParameter(cmd, "Serie", DbType.String, filter.Serie);
-                SqlParameter paramJ = AddParameter(cmd, "NumeroDesde", DbType.Int32, filter.NumeroDesde);
-                SqlParameter paramK = AddParameter(cmd, "NumeroHasta", DbType.Int32, filter.NumeroHasta);
+                AddParameter(cmd, "PageSize", DbType.Int32, pageSize);
+                AddParameter(cmd, "IdEmpresa", DbType.Int32, filter.IdEmpresa);
+                AddParameter(cmd, "TipoCfe", DbType.Int32, filter.TipoCfe);
+                AddParameter(cmd, "Serie", DbType.String, filter.Serie);
+                AddParameter(cmd, "NumeroDesde", DbType.Int32, filter.NumeroDesde);
+                AddParameter(cmd, "NumeroHasta", DbType.Int32, filter.NumeroHasta);
 
                 if (!string.IsNullOrEmpty(login))
                 {
@@ -253,13 +253,13 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.CommandText = "GetCfeEmitidoWithFilterByNumberParaCaePage";
 
-                SqlParameter paramA = AddParameter(cmd, "PageSize", DbType.Int32, pageSize);
-                SqlParameter paramF = AddParameter(cmd, "PageNumber", DbType.Int32, pageNumber);
-                SqlParameter paramB = AddParameter(cmd, "IdEmpresa", DbType.Int32, filter.IdEmpresa);
-                SqlParameter paramH = AddParameter(cmd, "TipoCfe", DbType.Int32, filter.TipoCfe);
-                SqlParameter paramI = AddParameter(cmd, "Serie", DbType.String, filter.Serie);
-                SqlParameter paramJ = AddParameter(cmd, "NumeroDesde", DbType.Int32, filter.NumeroDesde);
-                SqlParameter paramK = AddParameter(cmd, "NumeroHasta", DbType.Int32, filter.NumeroHasta);
+                AddParameter(cmd, "PageSize", DbType.Int32, pageSize);
+                AddParameter(cmd, "PageNumber", DbType.Int32, pageNumber);
+                AddParameter(cmd, "IdEmpresa", DbType.Int32, filter.IdEmpresa);
+                AddParameter(cmd, "TipoCfe", DbType.Int32, filter.TipoCfe);
+                AddParameter(cmd, "Serie", DbType.String, filter.Serie);
+                AddParameter(cmd, "NumeroDesde", DbType.Int32, filter.NumeroDesde);
+                AddParameter(cmd, "NumeroHasta", DbType.Int32, filter.NumeroHasta);
 
                 if (filter.Order.HasValue) AddParameter(cmd, "Order", DbType.String, BuildOrderFlagsText(filter.Order.Value, false));
 

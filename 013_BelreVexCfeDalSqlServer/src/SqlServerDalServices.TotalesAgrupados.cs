@@ -40,7 +40,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 // Each selector field is filled on first use and reused afterwards, so later
                 // groups do not create a new delegate per sum. If two threads race on an empty
                 // field, both store an equivalent delegate, so the result does not change.
-                var totales = new ComprobanteTotalesFechaComprobante
+                return new ComprobanteTotalesFechaComprobante
                 {
                     TipoMoneda = StringTable.Get(9025),
                     Year = grupo.Key.Year,
@@ -49,23 +49,22 @@ namespace BelreVex.Cfe.Dal.SqlServer
                     TipoCfe = grupo.Key.TipoCfe,
                     Cantidad = grupo.Sum(CantidadSelector ?? (CantidadSelector = GetCantidad)),
                     CodigoCasaDgi = 1,
-                    MontoNoGravado = grupo.Sum(MontoNoGravadoSelector4 ?? (MontoNoGravadoSelector4 = GetMontoNoGravado)),
+                    MontoNoGravado = grupo.Sum(MontoNoGravadoSelector ?? (MontoNoGravadoSelector = GetMontoNoGravado)),
                     MontoExportacionYAsimilados = grupo.Sum(MontoExportacionYAsimiladosSelector ?? (MontoExportacionYAsimiladosSelector = GetMontoExportacionYAsimilados)),
                     MontoImpuestoPercibido = grupo.Sum(MontoImpuestoPercibidoSelector ?? (MontoImpuestoPercibidoSelector = GetMontoImpuestoPercibido)),
-                    MontoIvaEnSuspenso = grupo.Sum(MontoIvaEnSuspensoSelector4 ?? (MontoIvaEnSuspensoSelector4 = GetMontoIvaEnSuspenso)),
-                    MontoNetoIvaTasaMinima = grupo.Sum(MontoNetoIvaTasaMinimaSelector2 ?? (MontoNetoIvaTasaMinimaSelector2 = GetMontoNetoIvaTasaMinima)),
+                    MontoIvaEnSuspenso = grupo.Sum(MontoIvaEnSuspensoSelector ?? (MontoIvaEnSuspensoSelector = GetMontoIvaEnSuspenso)),
+                    MontoNetoIvaTasaMinima = grupo.Sum(MontoNetoIvaTasaMinimaSelector ?? (MontoNetoIvaTasaMinimaSelector = GetMontoNetoIvaTasaMinima)),
                     MontoNetoIvaTasaBasica = grupo.Sum(MontoNetoIvaTasaBasicaSelector ?? (MontoNetoIvaTasaBasicaSelector = GetMontoNetoIvaTasaBasica)),
-                    MontoNetoIvaOtraTasa = grupo.Sum(MontoNetoIvaOtraTasaSelector4 ?? (MontoNetoIvaOtraTasaSelector4 = GetMontoNetoIvaOtraTasa)),
-                    TotalIvaTasaMinima = grupo.Sum(TotalIvaTasaMinimaSelector4 ?? (TotalIvaTasaMinimaSelector4 = GetTotalIvaTasaMinima)),
+                    MontoNetoIvaOtraTasa = grupo.Sum(MontoNetoIvaOtraTasaSelector ?? (MontoNetoIvaOtraTasaSelector = GetMontoNetoIvaOtraTasa)),
+                    TotalIvaTasaMinima = grupo.Sum(TotalIvaTasaMinimaSelector ?? (TotalIvaTasaMinimaSelector = GetTotalIvaTasaMinima)),
                     TotalIvaTasaBasica = grupo.Sum(TotalIvaTasaBasicaSelector ?? (TotalIvaTasaBasicaSelector = GetTotalIvaTasaBasica)),
-                    TotalIvaOtraTasa = grupo.Sum(TotalIvaOtraTasaSelector4 ?? (TotalIvaOtraTasaSelector4 = GetTotalIvaOtraTasa)),
-                    MontoTotal = grupo.Sum(MontoTotalSelector4 ?? (MontoTotalSelector4 = GetMontoTotal)),
+                    TotalIvaOtraTasa = grupo.Sum(TotalIvaOtraTasaSelector ?? (TotalIvaOtraTasaSelector = GetTotalIvaOtraTasa)),
+                    MontoTotal = grupo.Sum(MontoTotalSelector ?? (MontoTotalSelector = GetMontoTotal)),
                     TotalMontoRetenido = grupo.Sum(TotalMontoRetenidoSelector ?? (TotalMontoRetenidoSelector = GetTotalMontoRetenido)),
-                    MontoNoFacturable = grupo.Sum(MontoNoFacturableSelector2 ?? (MontoNoFacturableSelector2 = GetMontoNoFacturable)),
-                    MontoTotalAPagar = grupo.Sum(MontoTotalAPagarSelector3 ?? (MontoTotalAPagarSelector3 = GetMontoTotalAPagar)),
+                    MontoNoFacturable = grupo.Sum(MontoNoFacturableSelector ?? (MontoNoFacturableSelector = GetMontoNoFacturable)),
+                    MontoTotalAPagar = grupo.Sum(MontoTotalAPagarSelector ?? (MontoTotalAPagarSelector = GetMontoTotalAPagar)),
                     TotalCreditosFiscales = grupo.Sum(TotalCreditosFiscalesSelector ?? (TotalCreditosFiscalesSelector = GetTotalCreditosFiscales))
                 };
-                return totales;
             }
 
             /// <summary>

@@ -322,7 +322,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                     AddParameter(cmd2, DalConstants.PARM_RECEPTOR_CLI_CIUDAD, DbType.String, datosReceptor.Item2);
 
 
-                var num = ExecuteCommand(cmd2);
+                ExecuteCommand(cmd2);
             }
         }
 
@@ -355,7 +355,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                     AddParameter(cmd2, DalConstants.PARM_RUTA_FIRMA_XML, DbType.String, identificacionCompra);
 
 
-                var num = ExecuteCommand(cmd2);
+                ExecuteCommand(cmd2);
             }
         }
 
@@ -411,10 +411,10 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
                             // Passing a null buffer makes GetBytes return the field length, which
                             // is then used to size the array for the second read.
-                            var num = dr.GetBytes(1, 0, null, 0, 0);
-                            byte[] bytes = new byte[num];
+                            var longitudXml = dr.GetBytes(1, 0, null, 0, 0);
+                            byte[] bytes = new byte[longitudXml];
 
-                            var num2 = dr.GetBytes(1, 0, bytes, 0, bytes.Length);
+                            dr.GetBytes(1, 0, bytes, 0, bytes.Length);
 
                             // The emitted-invoice column holds zlib-compressed bytes, so it has to
                             // be decompressed to text before it is deserialized.
@@ -608,7 +608,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 else
                     AddParameter(cmd2, DalConstants.PARM_TOTAL_A_PAGAR, DbType.Decimal, cfeEmitido.MontoTotalAPagar.Value);
 
-                int rows = ExecuteCommand(cmd2);
+                ExecuteCommand(cmd2);
             }
 
             #endregion // SQL_UPDATE_CFE_EMITIDO_END2014
@@ -629,7 +629,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 else
                     AddParameter(cmd2, DalConstants.PARM_RUTA_FIRMA_XML, DbType.String, identificacionCompra);
 
-                int rows = ExecuteCommand(cmd2);
+                ExecuteCommand(cmd2);
             }
         }
     }

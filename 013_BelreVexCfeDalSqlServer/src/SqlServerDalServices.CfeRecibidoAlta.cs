@@ -305,9 +305,9 @@ namespace BelreVex.Cfe.Dal.SqlServer
                         periodo.ConnectionString = DecryptString(periodo.ConnectionString);
                         // The archived database is read through its own descriptor, outside the
                         // caller's transaction, and is disposed right after the read.
-                        using (var td2 = DalFactoryProvider.Factory.GetDalServices().GetTransactionDescriptor(false, periodo.ConnectionString))
+                        using (var tdPeriodo = DalFactoryProvider.Factory.GetDalServices().GetTransactionDescriptor(false, periodo.ConnectionString))
                         {
-                            cfeXmlComprimido = GetCfeRecibidoXmlComprimido(td2, entity.Id);
+                            cfeXmlComprimido = GetCfeRecibidoXmlComprimido(tdPeriodo, entity.Id);
                         }
                     }
                     catch (Exception e)

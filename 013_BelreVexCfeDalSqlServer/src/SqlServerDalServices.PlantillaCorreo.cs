@@ -38,17 +38,17 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
                 // Must stay the first parameter added, because the total is read back by index 0
                 // after execution. The initial value 0 is overwritten by the stored procedure.
-                SqlParameter param0 = this.AddParameterWithDirection(cmd, @"RetValue", System.Data.DbType.Int32, System.Data.ParameterDirection.Output, 0);
-                SqlParameter param1 = this.AddParameter(cmd, @"PageSize", System.Data.DbType.Int32, pageSize);
-                SqlParameter param2 = this.AddParameter(cmd, @"IdEmpresa", System.Data.DbType.Int32, filter.IdEmpresa);
-                SqlParameter param3 = this.AddParameter(cmd, @"Nombre", System.Data.DbType.String, filter.Nombre);
+                this.AddParameterWithDirection(cmd, @"RetValue", System.Data.DbType.Int32, System.Data.ParameterDirection.Output, 0);
+                this.AddParameter(cmd, @"PageSize", System.Data.DbType.Int32, pageSize);
+                this.AddParameter(cmd, @"IdEmpresa", System.Data.DbType.Int32, filter.IdEmpresa);
+                this.AddParameter(cmd, @"Nombre", System.Data.DbType.String, filter.Nombre);
 
                 // Tipo takes precedence. When it has a value, ColeccionTipo is ignored. When
                 // neither is given, no type parameter is sent and the stored procedure's default
                 // applies.
                 if (filter.Tipo != null)
                 {
-                    SqlParameter param4 = this.AddParameter(cmd, @"Tipo", System.Data.DbType.Int32, filter.Tipo.Value);
+                    this.AddParameter(cmd, @"Tipo", System.Data.DbType.Int32, filter.Tipo.Value);
                 }
                 else if ((filter.ColeccionTipo != null) && (filter.ColeccionTipo.Length > 0))
                 {
@@ -67,7 +67,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
                     // Sent as one comma-separated string. Splitting it back into values is left to
                     // the stored procedure.
-                    SqlParameter param4 = this.AddParameter(cmd, @"ColeccionTipo", System.Data.DbType.String, sb.ToString());
+                    this.AddParameter(cmd, @"ColeccionTipo", System.Data.DbType.String, sb.ToString());
                 }
 
                 // Stays null when no row comes back, so callers get null and not an empty list.
@@ -112,18 +112,18 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
                 cmd.CommandText = @"curPlantillaCorreoGetPlantillasCorreoWithFilterPage";
 
-                SqlParameter param1 = this.AddParameter(cmd, @"PageSize", System.Data.DbType.Int32, pageSize);
+                this.AddParameter(cmd, @"PageSize", System.Data.DbType.Int32, pageSize);
                 // Pages start at 0, so pageNumber 2 with pageSize 20 asks for rows 41 to 60 of the
                 // filtered set.
-                SqlParameter param2 = this.AddParameter(cmd, @"PageNumber", System.Data.DbType.Int32, pageNumber);
-                SqlParameter param3 = this.AddParameter(cmd, @"IdEmpresa", System.Data.DbType.Int32, filter.IdEmpresa);
-                SqlParameter param4 = this.AddParameter(cmd, @"Nombre", System.Data.DbType.String, filter.Nombre);
+                this.AddParameter(cmd, @"PageNumber", System.Data.DbType.Int32, pageNumber);
+                this.AddParameter(cmd, @"IdEmpresa", System.Data.DbType.Int32, filter.IdEmpresa);
+                this.AddParameter(cmd, @"Nombre", System.Data.DbType.String, filter.Nombre);
 
                 // Same precedence as in the first-page query: Tipo wins over ColeccionTipo, and
                 // with neither no type parameter is added.
                 if (filter.Tipo != null)
                 {
-                    SqlParameter param5 = this.AddParameter(cmd, @"Tipo", System.Data.DbType.Int32, filter.Tipo.Value);
+                    this.AddParameter(cmd, @"Tipo", System.Data.DbType.Int32, filter.Tipo.Value);
                 }
                 else if ((filter.ColeccionTipo != null) && (filter.ColeccionTipo.Length > 0))
                 {
@@ -140,7 +140,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                         sb.Append(valor.ToString());
                     }
 
-                    SqlParameter param5 = this.AddParameter(cmd, @"ColeccionTipo", System.Data.DbType.String, sb.ToString());
+                    this.AddParameter(cmd, @"ColeccionTipo", System.Data.DbType.String, sb.ToString());
                 }
 
                 using (SqlDataReader rdr = this.ExecuteReader(cmd, System.Data.CommandBehavior.Default))
@@ -207,41 +207,41 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 {
                     // On insert, Id is an output parameter added first, because the generated key
                     // is read back through Parameters[0] after execution.
-                    SqlParameter param0 = this.AddParameterWithDirection(cmd, @"Id", System.Data.DbType.Int32, System.Data.ParameterDirection.Output, 0);
+                    this.AddParameterWithDirection(cmd, @"Id", System.Data.DbType.Int32, System.Data.ParameterDirection.Output, 0);
                 }
                 else
                 {
                     // On update, Id is an input parameter and identifies the row to change.
-                    SqlParameter param0 = this.AddParameter(cmd, @"Id", System.Data.DbType.Int32, entity.Id);
+                    this.AddParameter(cmd, @"Id", System.Data.DbType.Int32, entity.Id);
                 }
                                 
-                SqlParameter param1 = this.AddParameter(cmd, @"IdEmpresa", System.Data.DbType.Int32, entity.IdEmpresa);
-                SqlParameter param2 = this.AddParameter(cmd, @"Asunto", System.Data.DbType.String, entity.Asunto);
-                SqlParameter param3 = this.AddParameter(cmd, @"Nombre", System.Data.DbType.String, entity.Nombre);
+                this.AddParameter(cmd, @"IdEmpresa", System.Data.DbType.Int32, entity.IdEmpresa);
+                this.AddParameter(cmd, @"Asunto", System.Data.DbType.String, entity.Asunto);
+                this.AddParameter(cmd, @"Nombre", System.Data.DbType.String, entity.Nombre);
                 // Nullable flags are only sent when they have a value, so the stored procedure's
                 // own default applies when they are null.
                 if (entity.AdjuntarPdf != null)
                 {
-                    SqlParameter param4 = this.AddParameter(cmd, @"AdjuntarPdf", System.Data.DbType.Boolean, entity.AdjuntarPdf.Value);
+                    this.AddParameter(cmd, @"AdjuntarPdf", System.Data.DbType.Boolean, entity.AdjuntarPdf.Value);
                 }
                 if (entity.AdjuntarXml != null)
                 {
-                    SqlParameter param5 = this.AddParameter(cmd, @"AdjuntarXml", System.Data.DbType.Boolean, entity.AdjuntarXml.Value);
+                    this.AddParameter(cmd, @"AdjuntarXml", System.Data.DbType.Boolean, entity.AdjuntarXml.Value);
                 }
                 // An empty Cuerpo is treated like null and the parameter is omitted. The same
                 // applies to Parameters below.
                 if (!string.IsNullOrEmpty(entity.Cuerpo))
                 {
-                    SqlParameter param6 = this.AddParameter(cmd, @"Cuerpo", System.Data.DbType.String, entity.Cuerpo);
+                    this.AddParameter(cmd, @"Cuerpo", System.Data.DbType.String, entity.Cuerpo);
                 }
                 if (!string.IsNullOrEmpty(entity.Parametros))
                 {
-                    SqlParameter param7 = this.AddParameter(cmd, @"Parametros", System.Data.DbType.String, entity.Parametros);
+                    this.AddParameter(cmd, @"Parametros", System.Data.DbType.String, entity.Parametros);
                 }
-                SqlParameter param8 = this.AddParameter(cmd, @"Tipo", System.Data.DbType.Int32, entity.Tipo);
+                this.AddParameter(cmd, @"Tipo", System.Data.DbType.Int32, entity.Tipo);
                 if (entity.AdjuntarExcel != null)
                 {
-                    SqlParameter param9 = this.AddParameter(cmd, @"AdjuntarExcel", System.Data.DbType.Boolean, entity.AdjuntarExcel.Value);
+                    this.AddParameter(cmd, @"AdjuntarExcel", System.Data.DbType.Boolean, entity.AdjuntarExcel.Value);
                 }
 
                 int rowsAffected = this.ExecuteCommand(cmd);
@@ -269,7 +269,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 
                 // Only the Id is sent; the other properties of the entity play no part in the
                 // delete.
-                SqlParameter param0 = this.AddParameter(cmd, @"Id", System.Data.DbType.Int32, entity.Id);
+                this.AddParameter(cmd, @"Id", System.Data.DbType.Int32, entity.Id);
 
                 int rowsAffected = this.ExecuteCommand(cmd);
             }

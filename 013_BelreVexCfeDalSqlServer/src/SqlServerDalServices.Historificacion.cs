@@ -234,42 +234,42 @@ namespace BelreVex.Cfe.Dal.SqlServer
             {
                 // A top of 1 means only the newest compressed row is wanted; the rest of the
                 // record is then loaded by its id.
-                List<CfeEmitidoXmlComprimido> c = GetUltimosCfeEmitidoXmlComprimidos(td, fdesde, fhasta, 1);
-                if (c != null && c.Count > 0)
+                List<CfeEmitidoXmlComprimido> ultimosCfeEmitidos = GetUltimosCfeEmitidoXmlComprimidos(td, fdesde, fhasta, 1);
+                if (ultimosCfeEmitidos != null && ultimosCfeEmitidos.Count > 0)
                 {
                     //Obtiene el último
-                    CfeEmitido cfe = GetCfeEmitido(td, c[0].Id, false, false, false, false);
+                    CfeEmitido cfe = GetCfeEmitido(td, ultimosCfeEmitidos[0].Id, false, false, false, false);
                     // FechaFirma is nullable, so an unsigned CFE still yields the label with an
                     // empty date instead of throwing.
                     return "CFE Emitido " + (cfe.FechaFirma != null ? ((DateTime)cfe.FechaFirma).ToString("dd-MM-yyyy HH:mm:ss") : "");
                 }
                 else
                 {
-                    List<SobreEmitidoXmlComprimido> seem = GetUltimosSobreEmitidoXmlComprimidos(td, fdesde, fhasta, 1);
-                    if (seem != null && seem.Count > 0)
+                    List<SobreEmitidoXmlComprimido> ultimosSobresEmitidos = GetUltimosSobreEmitidoXmlComprimidos(td, fdesde, fhasta, 1);
+                    if (ultimosSobresEmitidos != null && ultimosSobresEmitidos.Count > 0)
                     {
-                        SobreEmitido sobre = GetSobreEmitido(td, seem[0].Id, false, false);
+                        SobreEmitido sobre = GetSobreEmitido(td, ultimosSobresEmitidos[0].Id, false, false);
                         return "Sobres Emitido " + sobre.FechaHoraSobre.ToString("dd-MM-yyyy HH:mm:ss");
                     }
                     else
                     {
                         //CfeRecibidoXmlComprimido
-                        List<CfeRecibidoXmlComprimido> cr = GetUltimosCfeRecibidoXmlComprimidos(td, fdesde, fhasta, 1);
-                        if (cr != null && cr.Count > 0)
+                        List<CfeRecibidoXmlComprimido> ultimosCfeRecibidos = GetUltimosCfeRecibidoXmlComprimidos(td, fdesde, fhasta, 1);
+                        if (ultimosCfeRecibidos != null && ultimosCfeRecibidos.Count > 0)
                         {
                             // A received CFE carries no usable timestamp here, so the date shown
                             // is the registration time of the envelope it arrived in, reached
                             // through IdSobreRecibido.
-                            CfeRecibido cfe = GetCfeRecibido(td, cr[0].Id, false, false, false);
+                            CfeRecibido cfe = GetCfeRecibido(td, ultimosCfeRecibidos[0].Id, false, false, false);
                             SobreRecibido sobre = GetSobreRecibido(td, cfe.IdSobreRecibido, false, false);
                             return "CFE Recibido " + sobre.FechaHoraAlta.ToString("dd-MM-yyyy HH:mm:ss");
                         }
                         else
                         {
-                            List<SobreRecibidoXmlComprimido> sr = GetUltimosSobreRecibidoXmlComprimidos(td, fdesde, fhasta, 1);
-                            if (sr != null && sr.Count > 0)
+                            List<SobreRecibidoXmlComprimido> ultimosSobresRecibidos = GetUltimosSobreRecibidoXmlComprimidos(td, fdesde, fhasta, 1);
+                            if (ultimosSobresRecibidos != null && ultimosSobresRecibidos.Count > 0)
                             {
-                                SobreRecibido sobre = GetSobreRecibido(td, sr[0].Id, false, false);
+                                SobreRecibido sobre = GetSobreRecibido(td, ultimosSobresRecibidos[0].Id, false, false);
                                 return "Sobre Recibido " + sobre.FechaHoraAlta.ToString("dd-MM-yyyy HH:mm:ss");
                             }
                         }

@@ -239,14 +239,14 @@ namespace BelreVex.Cfe.Dal.SqlServer
                         if (dic == null)
                             dic = new Dictionary<string, List<long>>();
 
-                        String login2 = reader.GetString(0);
+                        String loginDeFila = reader.GetString(0);
                         // Rows are grouped by the login in column 0, and each login maps to the
                         // client ids from column 1 in row order. Example: rows (ana,5), (ana,9),
                         // (luis,3) give { ana: [5, 9], luis: [3] }.
-                        if (dic.ContainsKey(login2))
-                            dic[login2].Add(reader.GetInt64(1));
+                        if (dic.ContainsKey(loginDeFila))
+                            dic[loginDeFila].Add(reader.GetInt64(1));
                         else
-                            dic.Add(login2, reader.IsDBNull(1) ? null : new List<long>{ reader.GetInt64(1) });
+                            dic.Add(loginDeFila, reader.IsDBNull(1) ? null : new List<long>{ reader.GetInt64(1) });
                     }
                     return dic;
                 }

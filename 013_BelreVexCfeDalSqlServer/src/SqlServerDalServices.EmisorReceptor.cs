@@ -71,18 +71,18 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 var pxLoadMedioPago = AddParameter(cmd, pp.LoadMedioPago, DbType.Boolean, loadMedioPago);
                 var pxLoadCountMedioPago = AddParameter(cmd, pp.LoadCountMedioPago, DbType.Boolean, loadCountMedioPago);
 
-                List<CfeRecibido> ps = null;
+                List<CfeRecibido> cfesRecibidos = null;
                 bool hasData = false;
                 using (SqlDataReader dr = ExecuteReader(cmd, CommandBehavior.Default))
                 {
                     while (dr != null && dr.Read())
                     {
-                        if (ps == null)
-                            ps = new List<CfeRecibido>();
+                        if (cfesRecibidos == null)
+                            cfesRecibidos = new List<CfeRecibido>();
 
                         // Column 0 holds the document id as a 64-bit value.
-                        var mp = ReadCfeRecibido(dr, dr.GetInt64(0),false,false,true, loadDetalle, loadCountDetalle, loadMedioPago, loadCountMedioPago, false);
-                        ps.Add(mp);
+                        var cfeRecibido = ReadCfeRecibido(dr, dr.GetInt64(0),false,false,true, loadDetalle, loadCountDetalle, loadMedioPago, loadCountMedioPago, false);
+                        cfesRecibidos.Add(cfeRecibido);
                         hasData = true;
                     }
                 }
@@ -101,13 +101,13 @@ namespace BelreVex.Cfe.Dal.SqlServer
                     // reader is still open on it.
                     if (datosAdicionales)
                     {
-                        foreach (var item in ps)
+                        foreach (var item in cfesRecibidos)
                         {
                             LoadCfeRecibidoExtendedProperties(td, item, filter.CargarEtiquetasCfe);
                         }
                     }
                 }   
-                return ps;
+                return cfesRecibidos;
             }
         }
 
@@ -159,28 +159,28 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 if (filter.Order != null)
                     AddParameter(cmd, pp.Order, DbType.String, ToSqlOrderByExpression(filter.Order.Value, false, null));
 
-                List<CfeRecibido> ps = null;
+                List<CfeRecibido> cfesRecibidos = null;
                 bool hasData = false;
                 using (SqlDataReader dr = ExecuteReader(cmd, CommandBehavior.Default))
                 {
                     while (dr != null && dr.Read())
                     {
-                        if (ps == null)
-                            ps = new List<CfeRecibido>();
+                        if (cfesRecibidos == null)
+                            cfesRecibidos = new List<CfeRecibido>();
                         
-                        var mp = ReadCfeRecibido(dr, dr.GetInt64(0), false, false, true, false, false, false, false, false);
-                        ps.Add(mp);
+                        var cfeRecibido = ReadCfeRecibido(dr, dr.GetInt64(0), false, false, true, false, false, false, false, false);
+                        cfesRecibidos.Add(cfeRecibido);
                         hasData = true;
                     }
                 }
                 if (hasData)
                 {
-                    foreach (var item in ps)
+                    foreach (var item in cfesRecibidos)
                     {
                         LoadCfeRecibidoExtendedProperties(td, item, filter.CargarEtiquetasCfe);
                     }
                 }
-                return ps;
+                return cfesRecibidos;
             }
         }
                 
@@ -191,7 +191,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
         public List<CfeRecibido> GetCfeRecibidoReferenciaByTipoSerieNumero(ITransactionDescriptor td, CfeTypes tipoCfe, string serie, int numero)
         {
             var sqltd = ToSqlTransactionDescriptor(td);
-            List<CfeRecibido> ps = null;
+            List<CfeRecibido> cfesRecibidos = null;
 
             using (var cmd = sqltd.SqlConnection.CreateCommand())
             {
@@ -209,15 +209,15 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 {
                     while (dr != null && dr.Read())
                     {
-                        if (ps == null)
-                            ps = new List<CfeRecibido>();
+                        if (cfesRecibidos == null)
+                            cfesRecibidos = new List<CfeRecibido>();
 
-                        var mp = ReadCfeRecibido(dr, dr.GetInt64(0), false, false, false, false, false, false, false, false);
-                        ps.Add(mp);
+                        var cfeRecibido = ReadCfeRecibido(dr, dr.GetInt64(0), false, false, false, false, false, false, false, false);
+                        cfesRecibidos.Add(cfeRecibido);
                     }
                 }
             }
-            return ps;
+            return cfesRecibidos;
         }
 
         /// <summary>

@@ -410,7 +410,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 cmd.Transaction = sqlTD.SqlTransaction;
                 cmd.CommandType = System.Data.CommandType.StoredProcedure;
                 cmd.CommandText = "[ClienteGet]";
-                SqlParameter param1 = AddParameter(cmd, "Id", System.Data.DbType.Int64, id);
+                AddParameter(cmd, "Id", System.Data.DbType.Int64, id);
 
                 // The reader is closed before any extra loads, since those run further commands on
                 // the same connection and transaction, and a connection cannot run them while a

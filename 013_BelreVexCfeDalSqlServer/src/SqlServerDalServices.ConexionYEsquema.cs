@@ -304,18 +304,18 @@ namespace BelreVex.Cfe.Dal.SqlServer
             command.Transaction = tran;
             command.CommandType = CommandType.StoredProcedure;
 
-            SqlParameter p1 = AddParameter(command, "@Rut", DbType.String, emitterInfo.Rut);
+            AddParameter(command, "@Rut", DbType.String, emitterInfo.Rut);
             AddParameter(command, "@NombreComercial", DbType.String, emitterInfo.NombreComercial);
-            SqlParameter p2 = AddParameter(command, "@RazonSocial", DbType.String, emitterInfo.RazonSocial);
-            SqlParameter p7 = AddParameter(command, "@DomicilioFiscal", DbType.String, emitterInfo.DomicilioFiscal);
-            SqlParameter p8 = AddParameter(command, "@MailServidorSaliente", DbType.String, emitterInfo.MailServidorSaliente);
-            SqlParameter p9 = AddParameter(command, "@MailUsuarioSaliente", DbType.String, emitterInfo.MailUsuarioSaliente);
+            AddParameter(command, "@RazonSocial", DbType.String, emitterInfo.RazonSocial);
+            AddParameter(command, "@DomicilioFiscal", DbType.String, emitterInfo.DomicilioFiscal);
+            AddParameter(command, "@MailServidorSaliente", DbType.String, emitterInfo.MailServidorSaliente);
+            AddParameter(command, "@MailUsuarioSaliente", DbType.String, emitterInfo.MailUsuarioSaliente);
             AddParameter(command, "@MailClaveSaliente", DbType.String, emitterInfo.MailClaveSaliente);
-            SqlParameter p14 = AddParameter(command, "@MailServidorEntrante", DbType.String, emitterInfo.MailServidorEntrante);
-            SqlParameter p15 = AddParameter(command, "@MailUsuarioEntrante", DbType.String, emitterInfo.MailUsuarioEntrante);
-            SqlParameter p16 = AddParameter(command, "@MailClaveEntrante", DbType.String, emitterInfo.MailClaveEntrante);
-            SqlParameter p17 = AddParameter(command, "@MailRemitente", DbType.String, emitterInfo.MailRemitente);
-            SqlParameter p18 = AddParameter(command, "@MailTipoAutenticacion", DbType.String, emitterInfo.MailTipoAutenticacion);
+            AddParameter(command, "@MailServidorEntrante", DbType.String, emitterInfo.MailServidorEntrante);
+            AddParameter(command, "@MailUsuarioEntrante", DbType.String, emitterInfo.MailUsuarioEntrante);
+            AddParameter(command, "@MailClaveEntrante", DbType.String, emitterInfo.MailClaveEntrante);
+            AddParameter(command, "@MailRemitente", DbType.String, emitterInfo.MailRemitente);
+            AddParameter(command, "@MailTipoAutenticacion", DbType.String, emitterInfo.MailTipoAutenticacion);
             DateTime currentDate = DateTime.Now;
             // The time part is dropped so that the dates derived below start at midnight.
             currentDate = new DateTime(currentDate.Year, currentDate.Month, currentDate.Day);
@@ -324,44 +324,44 @@ namespace BelreVex.Cfe.Dal.SqlServer
             // the next month in every case.
             DateTime firstDayOfNexMonth = new DateTime(currentDate.Year, currentDate.Month, currentDate.Day).AddMonths(1);
             firstDayOfNexMonth = new DateTime(firstDayOfNexMonth.Year, firstDayOfNexMonth.Month, 1);
-            SqlParameter p18a = AddParameter(command, "@NextDataTransferOn", DbType.DateTime, firstDayOfNexMonth);
+            AddParameter(command, "@NextDataTransferOn", DbType.DateTime, firstDayOfNexMonth);
             // The certificate parameters are added only when they have a value, so the stored
             // procedure uses its own defaults for them otherwise.
             if (!string.IsNullOrEmpty(emitterInfo.UriCertificado))
             {
-                SqlParameter p21 = AddParameter(command, "@UriCertificado", DbType.String, emitterInfo.UriCertificado);
+                AddParameter(command, "@UriCertificado", DbType.String, emitterInfo.UriCertificado);
             }
             if (!string.IsNullOrEmpty(emitterInfo.ClaveCertificado))
             {
-                SqlParameter p22 = AddParameter(command, "@ClaveCertificado", DbType.String, emitterInfo.ClaveCertificado);
+                AddParameter(command, "@ClaveCertificado", DbType.String, emitterInfo.ClaveCertificado);
             }
             AddParameter(command, "@CodigoCasaDgi", DbType.Int32, emitterInfo.CodigoCasaDgi);
-            SqlParameter p23 = AddParameter(command, "@Ciudad", DbType.String, emitterInfo.Ciudad);
+            AddParameter(command, "@Ciudad", DbType.String, emitterInfo.Ciudad);
             AddParameter(command, "@Departamento", DbType.String, emitterInfo.Departamento);
-            SqlParameter p24 = AddParameter(command, "@CodigoComercio", DbType.String, emitterInfo.CodigoComercio);
-            SqlParameter p25 = AddParameter(command, "@CodigoTerminalFc", DbType.String, emitterInfo.CodigoTerminalFc);
-            SqlParameter p26 = AddParameter(command, "@CodigoTerminalFd", DbType.String, emitterInfo.CodigoTerminalFd);
+            AddParameter(command, "@CodigoComercio", DbType.String, emitterInfo.CodigoComercio);
+            AddParameter(command, "@CodigoTerminalFc", DbType.String, emitterInfo.CodigoTerminalFc);
+            AddParameter(command, "@CodigoTerminalFd", DbType.String, emitterInfo.CodigoTerminalFd);
             // The homologation setup reserves a narrow range, 951001 to 990000, with an amount of
             // 100. The normal setup uses 1 to 9999999.
             if (emitterInfo.ConfigurarCaeParaHomologacion)
             {
-                SqlParameter p27a = AddParameter(command, "@CaeAmount", DbType.Int32, 100);
+                AddParameter(command, "@CaeAmount", DbType.Int32, 100);
                 AddParameter(command, "@CaeMinNumber", DbType.Int32, 951001);
-                SqlParameter p28 = AddParameter(command, "@CaeMaxNumber", DbType.Int32, 990000);
+                AddParameter(command, "@CaeMaxNumber", DbType.Int32, 990000);
             }
             else
             {
-                SqlParameter p27a = AddParameter(command, "@CaeAmount", DbType.Int32, 9999999);
+                AddParameter(command, "@CaeAmount", DbType.Int32, 9999999);
                 AddParameter(command, "@CaeMinNumber", DbType.Int32, 1);
                 AddParameter(command, "@CaeMaxNumber", DbType.Int32, 9999999);
             }
             // The range runs from January 1 of the current year to December 31 of the following
             // year, which spans almost two years.
-            SqlParameter p30a = AddParameter(command, "@CaeValidFrom", DbType.DateTime, new DateTime(currentDate.Year, 1, 1));
-            SqlParameter p31 = AddParameter(command, "@CaeValidTo", DbType.DateTime, new DateTime(currentDate.Year + 1, 12, 31));
+            AddParameter(command, "@CaeValidFrom", DbType.DateTime, new DateTime(currentDate.Year, 1, 1));
+            AddParameter(command, "@CaeValidTo", DbType.DateTime, new DateTime(currentDate.Year + 1, 12, 31));
             // The starting number is the two-digit year times ten million, so 2025 gives 25 *
             // 10,000,000 = 250,000,000. Each year therefore starts its own block of numbers.
-            SqlParameter p29 = AddParameter(command, "@CaeCurrentNumber", DbType.Int64, currentDate.Year % 100 * 10000000);
+            AddParameter(command, "@CaeCurrentNumber", DbType.Int64, currentDate.Year % 100 * 10000000);
             Int32 ret1 = ExecuteCommand(command);
         }
 

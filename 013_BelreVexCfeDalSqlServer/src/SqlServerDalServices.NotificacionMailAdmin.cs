@@ -75,8 +75,8 @@ namespace BelreVex.Cfe.Dal.SqlServer
                         if (!string.IsNullOrEmpty(entity.Cuerpo))
                         {
                             StringReader sr = new StringReader(entity.Cuerpo);
-                            string dummy = sr.ReadLine();
-                            string dummy2 = sr.ReadLine();
+                            sr.ReadLine();
+                            sr.ReadLine();
                             string line = sr.ReadLine();
                             StringBuilder buffer = new StringBuilder();
 

@@ -314,23 +314,20 @@ namespace BelreVex.Cfe.Dal.SqlServer
             /// </summary>
             private static string txtCorrection(string sWord, bool comp = false)
             {
-                // AA holds the lower-cased name, and every comparison below is made against it.
-                string AA;
                 // A null sWord throws here, before any lookup. Lower-casing lets callers pass a
                 // name in any letter case.
-                string Word = sWord.ToLower();
-                AA = Word;
+                string word = sWord.ToLower();
 
                 // These two names are checked before the table because they are the only ones
                 // whose result depends on comp. If either name were also a key in the table, this
                 // branch would still win.
-                if (AA == StringTable.Get(1910))
+                if (word == StringTable.Get(1910))
                 {
                     // comp chooses between the comparison form and the plain corrected name.
                     return comp ? StringTable.Get(109796) : StringTable.Get(2461);
                 }
 
-                if (AA == StringTable.Get(106975))
+                if (word == StringTable.Get(106975))
                 {
                     // Outside comparison form, this returns the same string id that the table
                     // gives as the corrected name for another key.
@@ -341,7 +338,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                 // The dictionary uses the default case-sensitive comparer, so it matches only
                 // because the input was lower-cased and the stored keys are lower case. A table
                 // result is the same whether or not comp is set.
-                if (Corrections.Value.TryGetValue(AA, out corrected))
+                if (Corrections.Value.TryGetValue(word, out corrected))
                 {
                     // The stored corrected name is returned as is, whatever the case of the input.
                     return corrected;

@@ -39,29 +39,29 @@ namespace BelreVex.Cfe.Dal.SqlServer
 				totalRows = 0;
 				// @count is added first on purpose; the code below reads it by position 0, not by
 				// name.
-				SqlParameter p2 = AddParameterWithDirection(sqlCommand, "@count", DbType.Int32, ParameterDirection.Output, ((int)(0)));
-				AddParameter(sqlCommand, "@pageSize", DbType.Int32, ((int)(pageSize)));
-				SqlParameter p5 = AddParameter(sqlCommand, "@idListaPrecios", DbType.Int32, ((int)(filter.IdListaPrecios)));
+				AddParameterWithDirection(sqlCommand, "@count", DbType.Int32, ParameterDirection.Output, 0);
+				AddParameter(sqlCommand, "@pageSize", DbType.Int32, pageSize);
+				AddParameter(sqlCommand, "@idListaPrecios", DbType.Int32, filter.IdListaPrecios);
 				// Optional filters are left out entirely when they have no value, so the procedure
 				// applies its own default for them. An empty name or code counts the same as null.
 				if ((filter.FamiliaProductos != null))
 				{
-					SqlParameter p6 = AddParameter(sqlCommand, "@familiaProductos", DbType.Int32, ((int)(filter.FamiliaProductos.Value)));
+					AddParameter(sqlCommand, "@familiaProductos", DbType.Int32, filter.FamiliaProductos.Value);
 				}
 				if ((String.IsNullOrEmpty(filter.NombreProducto) == false))
 				{
-					SqlParameter p7 = AddParameter(sqlCommand, "@nombreProducto", DbType.String, ((string)(filter.NombreProducto)));
+					AddParameter(sqlCommand, "@nombreProducto", DbType.String, filter.NombreProducto);
 				}
 				if ((String.IsNullOrEmpty(filter.CodigoProducto) == false))
 				{
-					SqlParameter p8 = AddParameter(sqlCommand, "@codigoProducto", DbType.String, ((string)(filter.CodigoProducto)));
+					AddParameter(sqlCommand, "@codigoProducto", DbType.String, filter.CodigoProducto);
 				}
 				if ((filter.ConPrecioAsignado != null))
 				{
-					SqlParameter p9 = AddParameter(sqlCommand, "@conPrecioAsignado", DbType.Boolean, ((bool)(filter.ConPrecioAsignado.Value)));
+					AddParameter(sqlCommand, "@conPrecioAsignado", DbType.Boolean, filter.ConPrecioAsignado.Value);
 				}
 				// The company filter is always sent, even when a value such as 0 is given.
-				SqlParameter p10 = AddParameter(sqlCommand, "@idEmpresa", DbType.Int32, ((int)(filter.IdEmpresa)));
+				AddParameter(sqlCommand, "@idEmpresa", DbType.Int32, filter.IdEmpresa);
 				// The list stays null when the procedure returns no rows, so callers get null
 				// rather than an empty list. The same holds for every list method here.
 				List<ListaPreciosItem> list = null;
@@ -127,26 +127,26 @@ namespace BelreVex.Cfe.Dal.SqlServer
 				sqlCommand.Transaction = sqlTd.SqlTransaction;
 				sqlCommand.CommandType = CommandType.StoredProcedure;
 				sqlCommand.CommandText = "ListaPreciosItem_GetListaPreciosItemWithFilterPage";
-				SqlParameter p1 = AddParameter(sqlCommand, "@pageSize", DbType.Int32, ((int)(pageSize)));
-				SqlParameter p2 = AddParameter(sqlCommand, "@pageNumber", DbType.Int32, ((int)(pageNumber)));
-				SqlParameter p3 = AddParameter(sqlCommand, "@idListaPrecios", DbType.Int32, ((int)(filter.IdListaPrecios)));
+				AddParameter(sqlCommand, "@pageSize", DbType.Int32, pageSize);
+				AddParameter(sqlCommand, "@pageNumber", DbType.Int32, pageNumber);
+				AddParameter(sqlCommand, "@idListaPrecios", DbType.Int32, filter.IdListaPrecios);
 				if ((filter.FamiliaProductos != null))
 				{
-					SqlParameter p4 = AddParameter(sqlCommand, "@familiaProductos", DbType.Int32, ((int)(filter.FamiliaProductos.Value)));
+					AddParameter(sqlCommand, "@familiaProductos", DbType.Int32, filter.FamiliaProductos.Value);
 				}
 				if ((String.IsNullOrEmpty(filter.NombreProducto) == false))
 				{
-					SqlParameter p5 = AddParameter(sqlCommand, "@nombreProducto", DbType.String, ((string)(filter.NombreProducto)));
+					AddParameter(sqlCommand, "@nombreProducto", DbType.String, filter.NombreProducto);
 				}
 				if ((String.IsNullOrEmpty(filter.CodigoProducto) == false))
 				{
-					SqlParameter p6 = AddParameter(sqlCommand, "@codigoProducto", DbType.String, ((string)(filter.CodigoProducto)));
+					AddParameter(sqlCommand, "@codigoProducto", DbType.String, filter.CodigoProducto);
 				}
 				if ((filter.ConPrecioAsignado != null))
 				{
-					SqlParameter p7 = AddParameter(sqlCommand, "@conPrecioAsignado", DbType.Boolean, ((bool)(filter.ConPrecioAsignado.Value)));
+					AddParameter(sqlCommand, "@conPrecioAsignado", DbType.Boolean, filter.ConPrecioAsignado.Value);
 				}
-				SqlParameter p8 = AddParameter(sqlCommand, "@idEmpresa", DbType.Int32, ((int)(filter.IdEmpresa)));
+				AddParameter(sqlCommand, "@idEmpresa", DbType.Int32, filter.IdEmpresa);
 				List<ListaPreciosItem> list = null;
 				using (SqlDataReader reader = ExecuteReader(sqlCommand))
 				{
@@ -196,23 +196,23 @@ namespace BelreVex.Cfe.Dal.SqlServer
 				sqlCommand.CommandText = "ListaPreciosItem_ExportarListaPreciosItemExcel";
 				// The export sends no @idEmpresa and no page size, so every matching row is
 				// returned at once. ExecuteDatatable fills totalRows.
-				SqlParameter p2 = AddParameterWithDirection(sqlCommand, "@count", DbType.Int32, ParameterDirection.Output, ((int)(0)));
-				SqlParameter p5 = AddParameter(sqlCommand, "@idListaPrecios", DbType.Int32, ((int)(filter.IdListaPrecios)));
+				AddParameterWithDirection(sqlCommand, "@count", DbType.Int32, ParameterDirection.Output, 0);
+				AddParameter(sqlCommand, "@idListaPrecios", DbType.Int32, filter.IdListaPrecios);
 				if ((filter.FamiliaProductos != null))
 				{
-					SqlParameter p6 = AddParameter(sqlCommand, "@familiaProductos", DbType.Int32, ((int)(filter.FamiliaProductos.Value)));
+					AddParameter(sqlCommand, "@familiaProductos", DbType.Int32, filter.FamiliaProductos.Value);
 				}
 				if ((String.IsNullOrEmpty(filter.NombreProducto) == false))
 				{
-					SqlParameter p7 = AddParameter(sqlCommand, "@nombreProducto", DbType.String, ((string)(filter.NombreProducto)));
+					AddParameter(sqlCommand, "@nombreProducto", DbType.String, filter.NombreProducto);
 				}
 				if ((String.IsNullOrEmpty(filter.CodigoProducto) == false))
 				{
-					SqlParameter p8 = AddParameter(sqlCommand, "@codigoProducto", DbType.String, ((string)(filter.CodigoProducto)));
+					AddParameter(sqlCommand, "@codigoProducto", DbType.String, filter.CodigoProducto);
 				}
 				if ((filter.ConPrecioAsignado != null))
 				{
-					SqlParameter p9 = AddParameter(sqlCommand, "@conPrecioAsignado", DbType.Boolean, ((bool)(filter.ConPrecioAsignado.Value)));
+					AddParameter(sqlCommand, "@conPrecioAsignado", DbType.Boolean, filter.ConPrecioAsignado.Value);
 				} 
 				return ExecuteDatatable(sqlCommand, out totalRows, "ListaPreciosItem");
 			}
@@ -256,7 +256,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 				sqlCommand.Transaction = sqlTd.SqlTransaction;
 				sqlCommand.CommandType = CommandType.StoredProcedure;
 				sqlCommand.CommandText = "FamiliaProductos_GetFamiliaProductos";
-				SqlParameter p1 = AddParameter(sqlCommand, "@id", DbType.Int32, ((int)(id)));
+				AddParameter(sqlCommand, "@id", DbType.Int32, id);
 				// SingleRow only hints at one row; if the procedure returns more, only the first
 				// is mapped. When nothing is found, null is returned.
 				using (SqlDataReader reader = ExecuteReader(sqlCommand, CommandBehavior.SingleRow))
@@ -290,12 +290,12 @@ namespace BelreVex.Cfe.Dal.SqlServer
 				totalRows = 0;
 				// Same layout as the price-list version: @count must stay at index 0 for the read
 				// below.
-				SqlParameter p2 = AddParameterWithDirection(sqlCommand, "@count", DbType.Int32, ParameterDirection.Output, ((int)(0)));
-				AddParameter(sqlCommand, "@pageSize", DbType.Int32, ((int)(pageSize)));
-				SqlParameter p5 = AddParameter(sqlCommand, "@idEmpresa", DbType.Int32, ((int)(filter.IdEmpresa)));
+				AddParameterWithDirection(sqlCommand, "@count", DbType.Int32, ParameterDirection.Output, 0);
+				AddParameter(sqlCommand, "@pageSize", DbType.Int32, pageSize);
+				AddParameter(sqlCommand, "@idEmpresa", DbType.Int32, filter.IdEmpresa);
 				if ((String.IsNullOrEmpty(filter.Nombre) == false))
 				{
-					SqlParameter p6 = AddParameter(sqlCommand, "@nombre", DbType.String, ((string)(filter.Nombre)));
+					AddParameter(sqlCommand, "@nombre", DbType.String, filter.Nombre);
 				}
 				List<BelreVex.Cfe.Common.Entities.FamiliaProductos> list = null;
 				bool rowsAffected = false;
@@ -339,12 +339,12 @@ namespace BelreVex.Cfe.Dal.SqlServer
 				sqlCommand.Transaction = sqlTd.SqlTransaction;
 				sqlCommand.CommandType = CommandType.StoredProcedure;
 				sqlCommand.CommandText = "FamiliaProductos_GetFamiliaProductosWithFilterPage";
-				SqlParameter p1 = AddParameter(sqlCommand, "@pageSize", DbType.Int32, ((int)(pageSize)));
-				SqlParameter p2 = AddParameter(sqlCommand, "@pageNumber", DbType.Int32, ((int)(pageNumber)));
-				SqlParameter p3 = AddParameter(sqlCommand, "@idEmpresa", DbType.Int32, ((int)(filter.IdEmpresa)));
+				AddParameter(sqlCommand, "@pageSize", DbType.Int32, pageSize);
+				AddParameter(sqlCommand, "@pageNumber", DbType.Int32, pageNumber);
+				AddParameter(sqlCommand, "@idEmpresa", DbType.Int32, filter.IdEmpresa);
 				if ((String.IsNullOrEmpty(filter.Nombre) == false))
 				{
-					SqlParameter p4 = AddParameter(sqlCommand, "@nombre", DbType.String, ((string)(filter.Nombre)));
+					AddParameter(sqlCommand, "@nombre", DbType.String, filter.Nombre);
 				}
 				// Here the list is built and returned inside the reader's using block, which still
 				// disposes the reader on return.
@@ -379,7 +379,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 				sqlCommand.Transaction = sqlTd.SqlTransaction;
 				sqlCommand.CommandType = CommandType.StoredProcedure;
 				sqlCommand.CommandText = "FamiliaProductos_GetFamiliaProductosPorEmpresa";
-				SqlParameter p1 = AddParameter(sqlCommand, "@idEmpresa", DbType.Int32, ((int)(idEmpresa)));
+				AddParameter(sqlCommand, "@idEmpresa", DbType.Int32, idEmpresa);
 				List<BelreVex.Cfe.Common.Entities.FamiliaProductos> list = null;
 				using (SqlDataReader reader = ExecuteReader(sqlCommand))
 				{
@@ -421,7 +421,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 				sqlCommand.Transaction = sqlTd.SqlTransaction;
 				sqlCommand.CommandType = CommandType.StoredProcedure;
 				sqlCommand.CommandText = "StockProductoSucursal_GetStockProductoSucursal";
-				SqlParameter p1 = AddParameter(sqlCommand, "@id", DbType.Int32, ((int)(id)));
+				AddParameter(sqlCommand, "@id", DbType.Int32, id);
 				// Returns null when no stock record has this id.
 				using (SqlDataReader reader = ExecuteReader(sqlCommand, CommandBehavior.SingleRow))
 				{
@@ -462,24 +462,24 @@ namespace BelreVex.Cfe.Dal.SqlServer
 				// entity.Id as input.
 				if (insert)
 				{
-					SqlParameter p1 = AddParameterWithDirection(sqlCommand, "@id", DbType.Int32, ParameterDirection.Output, ((int)(0)));
+					AddParameterWithDirection(sqlCommand, "@id", DbType.Int32, ParameterDirection.Output, 0);
 				}
 				else
 				{
-					SqlParameter p1 = AddParameter(sqlCommand, "@id", DbType.Int32, ((int)(entity.Id)));
+					AddParameter(sqlCommand, "@id", DbType.Int32, entity.Id);
 				}
-				SqlParameter p2 = AddParameter(sqlCommand, "@idEmpresa", DbType.Int32, ((int)(entity.IdEmpresa)));
-				SqlParameter p3 = AddParameter(sqlCommand, "@nombre", DbType.String, ((string)(entity.Nombre)));
+				AddParameter(sqlCommand, "@idEmpresa", DbType.Int32, entity.IdEmpresa);
+				AddParameter(sqlCommand, "@nombre", DbType.String, entity.Nombre);
 				// When IdFamilia is null the parameter is left out, so a family is saved with no
 				// parent. An empty description is also left out instead of being saved as empty
 				// text.
 				if ((entity.IdFamilia != null))
 				{
-					SqlParameter p4 = AddParameter(sqlCommand, "@idFamilia", DbType.Int32, ((int)(entity.IdFamilia.Value)));
+					AddParameter(sqlCommand, "@idFamilia", DbType.Int32, entity.IdFamilia.Value);
 				}
 				if ((String.IsNullOrEmpty(entity.Descripcion) == false))
 				{
-					SqlParameter p5 = AddParameter(sqlCommand, "@descripcion", DbType.String, ((string)(entity.Descripcion)));
+					AddParameter(sqlCommand, "@descripcion", DbType.String, entity.Descripcion);
 				}  
 				ExecuteCommand(sqlCommand);
 				if (insert)
@@ -528,11 +528,11 @@ namespace BelreVex.Cfe.Dal.SqlServer
 				sqlCommand.Transaction = sqlTd.SqlTransaction;
 				sqlCommand.CommandType = CommandType.StoredProcedure;
 				sqlCommand.CommandText = "FamiliaProductos_DeleteFamiliaProductos";
-				SqlParameter p1 = AddParameter(sqlCommand, "@id", DbType.Int32, ((int)(entity.Id)));
+				AddParameter(sqlCommand, "@id", DbType.Int32, entity.Id);
 				// The flag is passed straight to the procedure, which decides what happens to the
 				// family's products. The affected row count is not checked, so deleting an id that
 				// does not exist raises no error here.
-				SqlParameter p2 = AddParameter(sqlCommand, "@asignarProductosAlPadre", DbType.Boolean, ((bool)(asignarProductosAlPadre)));
+				AddParameter(sqlCommand, "@asignarProductosAlPadre", DbType.Boolean, asignarProductosAlPadre);
 				int rowsAffected = ExecuteCommand(sqlCommand);
 			}
 		} 

@@ -56,7 +56,7 @@ namespace BelreVex.Cfe.Dal.SqlServer {
                     long total = 0;
                     long regenerated = 0;
                     using (SqlConnection selectAndInsertConn = new SqlConnection(ucfeDatabase.ConnectionString)) {
-                        SqlTransactionDescriptor dravafenSelectAndInsert = new SqlTransactionDescriptor(selectAndInsertConn, false);
+                        SqlTransactionDescriptor selectAndInsertTd = new SqlTransactionDescriptor(selectAndInsertConn, false);
 
                         while (true) {
 	                        // Each pass opens a new reader for one row. The loop ends only when
@@ -87,7 +87,7 @@ namespace BelreVex.Cfe.Dal.SqlServer {
 				                        continue;
 			                        }
 
-			                        InsertCfeEmitidoXmlComprimido(dravafenSelectAndInsert, new CfeEmitidoXmlComprimido {
+			                        InsertCfeEmitidoXmlComprimido(selectAndInsertTd, new CfeEmitidoXmlComprimido {
 				                        Id = id,
 				                        XmlComprimido = ZlibUtils.ZlibCodecCompress(xmlComprimido)
 			                        }, false);
