@@ -16,7 +16,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
     /// </summary>
     public partial class SqlServerDalServices
     {
-        // The key and IV of the archived periods' connection strings are not in the first commit
+        // The key and IV of the archived periods' connection strings are not in these sources
         // (as in UcfeSettings, whose key is zeroed); these zero values stand in for them.
         private static readonly byte[] EncryptionKey = new byte[32];
         private static readonly byte[] EncryptionIv = new byte[16];

@@ -19,7 +19,7 @@ namespace Invoicing
     }
 
     /// <summary>
-    /// The SQL scripts that create and upgrade the database. They are not in the first commit,
+    /// The SQL scripts that create and upgrade the database. They are not in these sources,
     /// so no resource is embedded and reading one fails.
     /// </summary>
     internal static class SqlScriptResources
