@@ -84,7 +84,7 @@ namespace BelreVex.Cfe.Common
         Cfe100Request = 100, Cfe200Request = 200, Cfe210Request = 210, Cfe220Request = 220, Cfe230Request = 230, Cfe240Request = 240, Cfe300Request = 300, Cfe310Request = 310, Cfe320Request = 320, Cfe330Request = 330, Cfe340Request = 340, Cfe350Request = 350, Cfe360Request = 360, Cfe370Request = 370, Cfe380Request = 380, Cfe390Request = 390, Cfe410Request = 410, Cfe500Request = 500, Cfe600Request = 600, Cfe610Request = 610, Cfe620Request = 620, Cfe630Request = 630, Cfe640Request = 640, Cfe650Request = 650, Cfe660Request = 660, Cfe670Request = 670, Cfe700Request = 700, Cfe710Request = 710, Cfe720Request = 720, Cfe800Request = 800, Cfe820Request = 820, Cfe900Request = 900,
         Cfe310Response = 311, Cfe341Response = 341, Cfe401Response = 401,
         RespuestaInternaRequest = MensajeDeError,
-        // PosErpProcessor.2.cs's names, numbered as PosErpProcessor.cs numbers the same handler;
+        // The names of PosErpProcessor's other dispatch switch, numbered as its CfeNNNRequest switch numbers the same handler;
         // the three handlers it does not number take unused codes.
         RegistroConexion = 100, SolicitudNoSoportada = 200, SolicitudCertificado = 210, SolicitudRangoCae = 220,
         ConsultaCaeExistente = 230, ImportacionCaeXml = 240, EnvioCfe = 300, EnvioCfeConRespuesta = 310,

@@ -73,9 +73,9 @@ namespace BelreVex.Cfe.Common
         ETicketEntreEmpresasSarlaft = 192, ETicketEntreEmpresasSarlaftContingencia = 292,
         ETicketComprobanteAfectacion = 193, ETicketComprobanteAfectacionContingencia = 293
         ,
-        // An export purchase invoice (007 ClientController.cs:673); no DGI code is known here, so it takes an unused 1xx code.
+        // An export purchase invoice (007 ClientController); no DGI code is known here, so it takes an unused 1xx code.
         eFacturaExportacionCompra = 177,
-        // TODOS_LOS_CFES (0): a CAE range valid for every type (portal 007); eTicket: the name 012's first-commit code and tests use for ETicket.
+        // TODOS_LOS_CFES (0): a CAE range valid for every type (portal 007); eTicket: the name 012's code and tests use for ETicket.
         TODOS_LOS_CFES = 0,
         eTicket = ETicket,
     }

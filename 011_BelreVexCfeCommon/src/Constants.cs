@@ -71,7 +71,7 @@ namespace BelreVex.Cfe.Common
         public const string SESSION_ID_EMPRESA = ViewBagIdEmpresa;
         public const string SesionUsuario = SessionUsuario;
         public const string SesionIdEmpresa = ViewBagIdEmpresa;
-        /// <summary>Session keys of the company editing screen and of the users screen (007 PagesController.18, .13): each its own.</summary>
+        /// <summary>Session keys of the company editing screen and of the users screen (007 PagesController): each its own.</summary>
         public const string SESSION_MODO_CONF_MANUAL = "ModoConfManual";
         public const string SESSION_MODO_CONF_MANUAL_DISABLED = "ModoConfManualDisabled";
         public const string SESSION_NOMBRE_EMPRESA = "NombreEmpresa";
@@ -80,7 +80,7 @@ namespace BelreVex.Cfe.Common
         public const string SESSION_CIUDAD_EMPRESA = "CiudadEmpresa";
         public const string SESSION_DEPARTAMENTO_EMPRESA = "DepartamentoEmpresa";
         public const string SESSION_TELEFONO_EMPRESA = "TelefonoEmpresa";
-        /// <summary>Session keys of the report downloads (007 ExportCSVController.2): the signed-in user, the chosen company's id, and the company name whose first four letters prefix each file name.</summary>
+        /// <summary>Session keys of the report downloads (007 ExportCSVController): the signed-in user, the chosen company's id, and the company name whose first four letters prefix each file name.</summary>
         public const string SessionVar_UserInfo = SessionUsuario;
         public const string SessionVar_Empresa = ViewBagIdEmpresa;
         public const string SessionVar_SucDsa = "RazonSocial";
@@ -96,12 +96,12 @@ namespace BelreVex.Cfe.Common
         public const string VIEW_EDICION_EMPRESA = "EdicionEmpresa";
         public const string PageError = "Error";
         public const string sesionUsuario = SessionUsuario;
-        /// <summary>The issued-CFE screens (007 CFEEmitidosController.6): the signed-in user and the chosen company's id under other names.</summary>
+        /// <summary>The issued-CFE screens (007 CFEEmitidosController): the signed-in user and the chosen company's id under other names.</summary>
         public const string USUARIO = SessionUsuario;
         public const string ID_EMPRESA = ViewBagIdEmpresa;
         /// <summary>
         /// Marks in the names of a company's custom printed layouts (the printing service's
-        /// RepresentacionesPersonalizadas list; 007 CFEEmitidosController.6/.8): the CFE family, and
+        /// RepresentacionesPersonalizadas list; 007 CFEEmitidosController): the CFE family, and
         /// the paper size as the printing service names its layouts (A4 .rdlc, roll .tml, letter).
         /// </summary>
         public const string REP_ETICKET = "Tck";
@@ -128,7 +128,7 @@ namespace BelreVex.Cfe.Common
         public const string TAMANIO_A4 = ".rdlc";
         public const string TAMANIO_ROLLO = ".tml";
         public const string TAMANIO_CARTA = "Carta";
-        /// <summary>Session flags of the envelopes screen (007 PagesController.14).</summary>
+        /// <summary>Session flags of the envelopes screen (007 PagesController).</summary>
         public const string claveSesionEsGalrator = "EsGalrator";
         public const string claveSesionHoraReseteoConAuditoriaRFCE = "HoraReseteoConAuditoriaRFCE";
         public const string claveSesionMaxEmailLength = "MaxEmailLength";
@@ -207,7 +207,7 @@ namespace BelreVex.Cfe.Common
         public const string ERROR_TRANSFERIR_STOCK = "Error al transferir el stock.";
         public const string ERROR_GET_STOCK_PRODUCTO = "Error al obtener el stock del producto {0} en la sucursal {1}.";
 
-        /// <summary>Session key of the chosen company under the name the portal's CFE drafts read (007 CfeManager.2).</summary>
+        /// <summary>Session key of the chosen company under the name the portal's CFE drafts read (007 CfeManager).</summary>
         public static class ComptadorValues
         {
             public const string EmpresaId = ViewBagIdEmpresa;

@@ -9,7 +9,7 @@ namespace BelreVex.Cfe.Common
         RequiereAprobacionParaEmision = 1,
         ListoParaEmitir = 2,
         RequiereRevision = 3,
-        /// <summary>Draft states the portal's CFE drafts show (007 CFEManager.5).</summary>
+        /// <summary>Draft states the portal's CFE drafts show (007 CFEManager).</summary>
         SinValidar = 4,
         Invalido = 5,
         Valido = 6,

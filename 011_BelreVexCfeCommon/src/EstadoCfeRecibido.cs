@@ -31,7 +31,7 @@ namespace BelreVex.Cfe.Common
         ANUNCIADO_ANULACION_RECIBIDA = 6,
         // Wholly returned: the received-CFE export filters (007 ExportacionExcelController).
         DEVOLUCIONTOTAL = 7,
-        // States of a received CFE in the receiver-side DGI check that 012's POS/ERP processor (PosErpProcessor.2/.3) sets and reads.
+        // States of a received CFE in the receiver-side DGI check that 012's POS/ERP processor (PosErpProcessor) sets and reads.
         PdteCbi = 8,
         PorConsultar = 9,
         Validado = 10,

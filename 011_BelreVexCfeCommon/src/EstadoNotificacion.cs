@@ -11,7 +11,7 @@ namespace BelreVex.Cfe.Common
         DescartadoPorFaltaNotificador = 3,
         ErrorAlIntentarNotificar = 4,
         Rechazada = 5,
-        // The name 007 NotificationController.cs:162 gives a notification that was delivered.
+        // The name 007 NotificationController gives a notification that was delivered.
         Enviada = Aceptada,
     }
 }

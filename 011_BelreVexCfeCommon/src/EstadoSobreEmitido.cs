@@ -37,7 +37,7 @@ namespace BelreVex.Cfe.Common
         Listo = 19,
         Aprobado = 20,
         Procesado = 21,
-        // An envelope DGI rejected for its addenda (007 SobreEmitidoController.cs:99).
+        // An envelope DGI rejected for its addenda (007 SobreEmitidoController).
         RechazadoAdenda = 22,
         // An envelope DGI does not know (007 Utils/CfeEmitidoVM).
         DesconocidoEnDGI = 23,

@@ -148,7 +148,7 @@ namespace BelreVex.Cfe.Common
         FAMILIA_PRODUCTOS = AbmProductos,
         EtiquetasCfesRecibidos = ListadoEtiquetasCFERecibidos,
         FE_Reportes_Indicadores = ListadoIndicadores,
-        // The cashier's date alert toggle (portal 007, PagesController.2.cs); no feature above matches.
+        // The cashier's date alert toggle (portal 007, PagesController); no feature above matches.
         ALERTACAJEROOCULTO = 104,
         // More names the portal (007) uses: joined to the feature their screen or action works on.
         ABMUsuarios = CrearUsuarios,
@@ -434,7 +434,7 @@ namespace BelreVex.Cfe.Common
         WIN_CONFIGURACION_SERVIDOR = 163,
         WIN_CERTIFICADOS = 164,
         WIN_RESPALDO = 165,
-        // The issued-CFE grid keeps a user's columns in the session only (007 CFEEmitidosController.8).
+        // The issued-CFE grid keeps a user's columns in the session only (007 CFEEmitidosController).
         GRILLA_CFE_GUARDAR_COLUMNAS_SOLO_EN_SESSION = 166,
         // Names 012's SystemServices (the portal's start data) uses for the features above.
         EtiquetasCfeEmitidos = ListadoEtiquetasCFEEmitidos,
@@ -443,7 +443,7 @@ namespace BelreVex.Cfe.Common
         LinksDePago = SumpaysAutogestion,
         AlcanceVisionCfeEmitidos = AlcanceVisionEtiquetaCfeEmitidos,
         AlcanceVisionCfeRecibidos = AlcanceVisionEtiquetaCfeRecibidos,
-        // The name the portal (007 EmpresaController.8) uses for the tax-benefit screen.
+        // The name the portal (007 EmpresaController) uses for the tax-benefit screen.
         VisorBeneficioFiscal = SumpaysBeneficioFiscal,
     }
 }

@@ -81,18 +81,18 @@ namespace BelreVex.Cfe.Common
 
             JwtSecurityToken jwtToken = await _instance.ValidateAndDecodeTokenInternalAsync(token);
 
-            string subClaimValue = null;
+            string claimValue = null;
 
             if (jwtToken != null && jwtToken.Claims != null)
             {
                 Claim claimObj = jwtToken.Claims.FirstOrDefault(c => c.Type == claim);
                 if (claimObj != null)
                 {
-                    subClaimValue = claimObj.Value;
+                    claimValue = claimObj.Value;
                 }
             }
 
-            return subClaimValue;
+            return claimValue;
         }
 
         private async Task<JwtSecurityToken> ValidateAndDecodeTokenInternalAsync(string token)
@@ -124,9 +124,7 @@ namespace BelreVex.Cfe.Common
 
                 // Throws on any failed check, so a returned token has always passed validation.
                 ClaimsPrincipal principal = new JwtSecurityTokenHandler().ValidateToken(token, validationParameters, out validationToken);
-                var validatedToken = (JwtSecurityToken)validationToken;
-
-                return validatedToken;
+                return (JwtSecurityToken)validationToken;
             }
         }
 

@@ -12,9 +12,9 @@ namespace BelreVex.Cfe.Common
         /// </summary>
         Ads = 1
         ,
-        // The name the portal (007 EmpresaController.6) uses.
+        // The name the portal (007 EmpresaController) uses.
         UsadoActiveDirectory = Ads,
-        // The name the portal (007 EmpresaController.7) uses.
+        // The name the portal (007 EmpresaController) uses.
         ADS = Ads
     }
 }

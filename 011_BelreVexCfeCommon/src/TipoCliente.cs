@@ -15,7 +15,7 @@ namespace BelreVex.Cfe.Common
         // The name the portal (007 ClientController) uses.
         CLIENTE = Cliente,
         CLIENTEPROVEEDOR = ClienteProveedor,
-        // Read by 012 EntityServices.23.cs (customer audit texts).
+        // Read by 012 EntityServices (customer audit texts).
         Empresa = 7,
         Vacio = 8,
         CNoResidente = 9,

@@ -8,7 +8,7 @@ namespace BelreVex.Cfe.Common
         Memory = 0,
         Zlibra = 1,
         Contpaq = 2,
-        // Accounting export to a spreadsheet file (portal 007 ExportCSVController.6.cs).
+        // Accounting export to a spreadsheet file (portal 007 ExportCSVController).
         Excel = 3,
         // The default 007 ExportacionContableController.GetFilterEmitidos takes (it never reads it).
         Emitidos = Memory,

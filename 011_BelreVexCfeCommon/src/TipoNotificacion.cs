@@ -119,7 +119,7 @@ namespace BelreVex.Cfe.Common
         /// Notificador AvisoCfeEmitido push o pull que notifica reporte de CfeEmitido
         /// </summary>
         AvisoCfeEmitido = 21,
-    // Notification kinds 012's POS/ERP processor (PosErpProcessor.6.cs) and tasks read: acknowledgements,
+    // Notification kinds 012's POS/ERP processor (PosErpProcessor) and tasks read: acknowledgements,
         // answers and resolutions of emitted and received CFEs (by DGI, RUC, receiver, supplier, sender).
         CfeAcuseEmitidoDgi = 22,
         CfeAcuseEmitidoRuc = 23,

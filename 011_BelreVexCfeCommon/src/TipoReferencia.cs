@@ -49,13 +49,13 @@ namespace BelreVex.Cfe.Common
         PagoContado = 42,
         NotaCredito = 43,
         Factura = 44,
-        // A settled reference (007 EstadoCuentaProveedorController.cs:148: a supplier movement with other references cannot be removed).
+        // A settled reference (007 EstadoCuentaProveedorController: a supplier movement with other references cannot be removed).
         Saldado = 45,
-        // A reference typed by hand, to no stored document (007 ReciboProveedorController.cs:408).
+        // A reference typed by hand, to no stored document (007 ReciboProveedorController).
         Manual = 46,
         // Names the portal (007 ClientController) gives the kinds of document a payment refers to: an issued CFE, a received CFE, a purchase invoice or retention (a received CFNE).
         CFE = CfeEmitido,
-        // The name 007 CFEEmitidosController.8 (SaldarComprobantePendiente) gives an issued CFE it pays with the customer's balance.
+        // The name 007 CFEEmitidosController (SaldarComprobantePendiente) gives an issued CFE it pays with the customer's balance.
         FrenteAFrente = CfeEmitido,
         CFERECIBIDO = CfeRecibido,
         FACTURACOMPRARESGEMITIDO = CfneRecibido,

@@ -49,11 +49,11 @@ namespace BelreVex.Cfe.Common
         UsuarioClienteAdministracion = AdministradorDeEmpresa,
         USUARIO_ADM = AdministradorDeEmpresa,
         Supervisor = SupervisorDeEmpresa,
-        // The server's own internal user, as the user log shows it (007 BitacoraController.cs:35,108).
+        // The server's own internal user, as the user log shows it (007 BitacoraController).
         SISTEMA_INTERNO = 28,
-        // A support technician (007 PagesController.13.cs:47).
+        // A support technician (007 PagesController).
         Tecnico = 29,
-        // The user list filter's roles (007 UsuarioController.9), and the user with a chosen set of permissions (007 ApiUsuarioController).
+        // The user list filter's roles (007 UsuarioController), and the user with a chosen set of permissions (007 ApiUsuarioController).
         PorEmpresa = 30,
         ConsultorTrx = 31,
         AdministradorEmpresaPAE = 32,
@@ -66,7 +66,7 @@ namespace BelreVex.Cfe.Common
         ConsultorAsistidoPae = 39,
         ConsultorLimiteCredito = 40,
         USUARIO_EXTERNO = Personalizado,
-        // An electronic issuer's own user (with and without a signature device), a dashboard-only user and the lead company of a group (007 HomeController.3, CFEEmitidosController).
+        // An electronic issuer's own user (with and without a signature device), a dashboard-only user and the lead company of a group (007 HomeController, CFEEmitidosController).
         EmisorElectronico = 41,
         EmisorElectronicoSD = 42,
         UsuarioKPI = 43,

@@ -29,8 +29,7 @@ namespace BelreVex.Cfe.Common.Acciones
             XmlSerializer serializer = new XmlSerializer(typeof(AceptarComercialmenteCfeRecibido));
             using (StringReader reader = new StringReader(xml))
             {
-                AceptarComercialmenteCfeRecibido result = (AceptarComercialmenteCfeRecibido)serializer.Deserialize(reader);
-                return result;
+                return (AceptarComercialmenteCfeRecibido)serializer.Deserialize(reader);
             }
         }
 

@@ -28,8 +28,7 @@ namespace BelreVex.Cfe.Common.Acciones
             XmlSerializer serializer = new XmlSerializer(typeof(AgregarNotificacionPull));
             using (StringReader reader = new StringReader(xml))
             {
-                AgregarNotificacionPull result = (AgregarNotificacionPull)serializer.Deserialize(reader);
-                return result;
+                return (AgregarNotificacionPull)serializer.Deserialize(reader);
             }
         }
 

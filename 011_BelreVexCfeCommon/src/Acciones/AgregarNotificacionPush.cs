@@ -40,8 +40,7 @@ namespace BelreVex.Cfe.Common.Acciones
             XmlSerializer serializer = new XmlSerializer(typeof(AgregarNotificacionPush));
             using (StringReader reader = new StringReader(xml))
             {
-                AgregarNotificacionPush result = (AgregarNotificacionPush)serializer.Deserialize(reader);
-                return result;
+                return (AgregarNotificacionPush)serializer.Deserialize(reader);
             }
         }
 

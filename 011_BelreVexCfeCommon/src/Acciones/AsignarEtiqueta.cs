@@ -33,8 +33,7 @@ namespace BelreVex.Cfe.Common.Acciones
             XmlSerializer serializer = new XmlSerializer(typeof(AsignarEtiqueta));
             using (StringReader reader = new StringReader(xml))
             {
-                AsignarEtiqueta result = (AsignarEtiqueta)serializer.Deserialize(reader);
-                return result;
+                return (AsignarEtiqueta)serializer.Deserialize(reader);
             }
         }
 

@@ -27,8 +27,7 @@ namespace BelreVex.Cfe.Common.Acciones
             XmlSerializer serializer = new XmlSerializer(typeof(CfeRecibidoYaExiste));
             using (StringReader reader = new StringReader(xml))
             {
-                CfeRecibidoYaExiste result = (CfeRecibidoYaExiste)serializer.Deserialize(reader);
-                return result;
+                return (CfeRecibidoYaExiste)serializer.Deserialize(reader);
             }
         }
 

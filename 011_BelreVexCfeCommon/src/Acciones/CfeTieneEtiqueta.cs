@@ -33,8 +33,7 @@ namespace BelreVex.Cfe.Common.Acciones
             XmlSerializer serializer = new XmlSerializer(typeof(CfeTieneEtiqueta));
             using (StringReader reader = new StringReader(xml))
             {
-                CfeTieneEtiqueta result = (CfeTieneEtiqueta)serializer.Deserialize(reader);
-                return result;
+                return (CfeTieneEtiqueta)serializer.Deserialize(reader);
             }
         }
 

@@ -27,8 +27,7 @@ namespace BelreVex.Cfe.Common.Acciones
             XmlSerializer serializer = new XmlSerializer(typeof(ConsultarEstadoDgiCfeRecibido));
             using (StringReader reader = new StringReader(xml))
             {
-                ConsultarEstadoDgiCfeRecibido result = (ConsultarEstadoDgiCfeRecibido)serializer.Deserialize(reader);
-                return result;
+                return (ConsultarEstadoDgiCfeRecibido)serializer.Deserialize(reader);
             }
         }
 

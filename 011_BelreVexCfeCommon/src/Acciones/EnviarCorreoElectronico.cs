@@ -48,8 +48,7 @@ namespace BelreVex.Cfe.Common.Acciones
             XmlSerializer serializer = new XmlSerializer(typeof(EnviarCorreoElectronico));
             using (StringReader reader = new StringReader(xml))
             {
-                EnviarCorreoElectronico result = (EnviarCorreoElectronico)serializer.Deserialize(reader);
-                return result;
+                return (EnviarCorreoElectronico)serializer.Deserialize(reader);
             }
         }
 

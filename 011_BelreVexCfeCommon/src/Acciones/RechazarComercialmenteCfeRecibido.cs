@@ -35,8 +35,7 @@ namespace BelreVex.Cfe.Common.Acciones
             XmlSerializer serializer = new XmlSerializer(typeof(RechazarComercialmenteCfeRecibido));
             using (StringReader reader = new StringReader(xml))
             {
-                RechazarComercialmenteCfeRecibido result = (RechazarComercialmenteCfeRecibido)serializer.Deserialize(reader);
-                return result;
+                return (RechazarComercialmenteCfeRecibido)serializer.Deserialize(reader);
             }
         }
 

@@ -31,8 +31,7 @@ namespace BelreVex.Cfe.Common.Acciones
             XmlSerializer serializer = new XmlSerializer(typeof(ReglaSobreXmlCfe));
             using (StringReader reader = new StringReader(xml))
             {
-                ReglaSobreXmlCfe result = (ReglaSobreXmlCfe)serializer.Deserialize(reader);
-                return result;
+                return (ReglaSobreXmlCfe)serializer.Deserialize(reader);
             }
         }
 

@@ -81,8 +81,7 @@ namespace BelreVex.Cfe.Common.Entities
 				var serializer = new XmlSerializer(typeof(AlertasFrecuenciaEnvioReporteEstado));
 				using (var reader = new StringReader(xml))
 				{
-					var result = (AlertasFrecuenciaEnvioReporteEstado)serializer.Deserialize(reader);
-					return result;
+					return (AlertasFrecuenciaEnvioReporteEstado)serializer.Deserialize(reader);
 				}
 			}
 			catch (Exception)

@@ -30,10 +30,10 @@ namespace BelreVex.Cfe.Common.Entities
         AsistenteAlEmitir = 20,
         Administrar = 21,
         PasajeProcesoEstado = 22,
-        // Log entries the portal (007) writes: removing a company's printed-representation template (EmpresaController.cs:234), and generating a printed representation (PDFController.3.cs).
+        // Log entries the portal (007) writes: removing a company's printed-representation template (EmpresaController), and generating a printed representation (PDFController).
         EliminarRepresentacionImpreso = 23,
         RepresentacionImpresa = 24,
-        // The portal (007 EmpresaController.8) logs a signed tax-benefit declaration.
+        // The portal (007 EmpresaController) logs a signed tax-benefit declaration.
         MovimientoDeclaracionCumplimientoBeneficioFiscal = 25,
     }
 }

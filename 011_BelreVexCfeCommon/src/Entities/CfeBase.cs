@@ -321,9 +321,7 @@ namespace BelreVex.Cfe.Common.Entities
 
             using (var reader = new StringReader(xml))
             {
-                var result = (CfeBase)serializer.Deserialize(reader);
-
-                return result;
+                return (CfeBase)serializer.Deserialize(reader);
             }
         }
     }

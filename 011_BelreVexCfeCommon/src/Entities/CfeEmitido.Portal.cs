@@ -7,7 +7,7 @@ using BelreVex.Cfe.Common.Xml;
 namespace BelreVex.Cfe.Common.Entities
 {
     /// <summary>
-    /// The issued CFE as the portal's listings read it (007 CFEEmitidosController, .2/.3/.4): names
+    /// The issued CFE as the portal's listings read it (007 CFEEmitidosController): names
     /// and related records of the CFE. Where the entity holds the value under another name, the
     /// member reads it from there; the others are not filled by the data services (none is a
     /// DataMember), so they keep their defaults unless the caller sets them.

@@ -109,7 +109,7 @@ namespace BelreVex.Cfe.Common.Entities
         [DataMember]
         public List<int> Etiquetas { get; set; }
 
-        /// <summary>Loads the ids of the tags this CFE carries into Etiquetas (007 CfeRecibidoController.3).</summary>
+        /// <summary>Loads the ids of the tags this CFE carries into Etiquetas (007 CfeRecibidoController).</summary>
         public void CargarEtiquetasCfeRecibido()
         {
             Etiquetas = EntityServices.ObtenerIdsEtiquetaDeCfeRecibido(Id);

@@ -86,8 +86,7 @@ namespace BelreVex.Cfe.Common.Entities
 				var serializer = new System.Xml.Serialization.XmlSerializer(typeof(Cobranza));
 				using (System.IO.StringReader reader = new System.IO.StringReader(xml))
 				{
-					var entities = (Cobranza)serializer.Deserialize(reader);
-					return entities;
+					return (Cobranza)serializer.Deserialize(reader);
 				}
 			}
 			catch (Exception)

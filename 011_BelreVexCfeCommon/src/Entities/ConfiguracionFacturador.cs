@@ -92,8 +92,7 @@ namespace BelreVex.Cfe.Common.Entities
             var serializer = new XmlSerializer(typeof(ConfiguracionFacturador));
             using (TextReader textReader = new StringReader(xml))
             {
-                var retObj = (ConfiguracionFacturador)serializer.Deserialize(textReader);
-                return retObj;
+                return (ConfiguracionFacturador)serializer.Deserialize(textReader);
             }
         }
 

@@ -59,8 +59,7 @@ namespace BelreVex.Cfe.Common.Entities
                 var serializer = new XmlSerializer(typeof(DatosConexionLibUcfe));
                 using (TextReader textReader = new StringReader(xml))
                 {
-                    var retObj = (DatosConexionLibUcfe)serializer.Deserialize(textReader);
-                    return retObj;
+                    return (DatosConexionLibUcfe)serializer.Deserialize(textReader);
                 }
             }
             catch (Exception)

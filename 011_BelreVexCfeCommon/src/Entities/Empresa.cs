@@ -589,7 +589,7 @@ namespace BelreVex.Cfe.Common.Entities
         [DataMember]
         public string NombreDistribuidor { get; set; }
 
-        // What the portal's company list (007 EmpresaController.3) reads of a company: the phone and
+        // What the portal's company list (007 EmpresaController) reads of a company: the phone and
         // address under their short names, and the data below, which no service fills yet.
         public string Telefono { get { return Telefono1; } }
 

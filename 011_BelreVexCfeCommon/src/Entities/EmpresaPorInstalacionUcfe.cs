@@ -17,7 +17,7 @@ namespace BelreVex.Cfe.Common.Entities
         public string RutEmpresa { get; set; }
         [DataMember]
         public string NombreFantasia { get; set; }
-        /// <summary>The company's name as the portal's lists show and sort it (007 EmpresaController.4): its trade name.</summary>
+        /// <summary>The company's name as the portal's lists show and sort it (007 EmpresaController): its trade name.</summary>
         public string Nombre { get { return NombreFantasia; } }
         [DataMember]
         public Boolean? AccesoAppMovil { get; set; }

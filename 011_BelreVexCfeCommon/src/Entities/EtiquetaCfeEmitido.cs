@@ -37,7 +37,7 @@ namespace BelreVex.Cfe.Common.Entities
         [DataMember]
         public String Acronimo { get; set; }
 
-        /// <summary>The tag of a company's tag entry, under the names 007 CFEEmitidosController.4 reads it by.</summary>
+        /// <summary>The tag of a company's tag entry, under the names 007 CFEEmitidosController reads it by.</summary>
         public EtiquetaCfeEmitido Etiqueta { get { return this; } }
 
         public int IdEtiqueta { get { return Id; } }

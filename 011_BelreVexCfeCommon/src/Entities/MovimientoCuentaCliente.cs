@@ -44,7 +44,7 @@ namespace BelreVex.Cfe.Common.Entities
         public DateTime? FechaVencimiento { get; set; }
         [DataMember]
         public List<String> MovimientosRelacionados { get; set; }
-        /// <summary>Series and number of the document behind the movement (007 CFEEmitidosController.5 compares a reference's with a payment's).</summary>
+        /// <summary>Series and number of the document behind the movement (007 CFEEmitidosController compares a reference's with a payment's).</summary>
         [DataMember]
         public string NroSerie { get; set; }
         [DataMember]
@@ -223,7 +223,7 @@ namespace BelreVex.Cfe.Common.Entities
         public decimal Monto { get; set; }
         [DataMember]
         public decimal? MontoSaldoAFavor { get; set; }
-        /// <summary>The paid document's id under the name 007 CFEEmitidosController.5 reads it by.</summary>
+        /// <summary>The paid document's id under the name 007 CFEEmitidosController reads it by.</summary>
         public Int64 IdCfeEmitido { get { return IdComprobante; } }
     }
 }

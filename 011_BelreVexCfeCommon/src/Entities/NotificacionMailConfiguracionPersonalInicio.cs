@@ -86,8 +86,7 @@ namespace BelreVex.Cfe.Common.Entities
             // call.
             using (StringReader rdr = new StringReader(xml))
             {
-                NotificacionMailConfiguracionPersonalInicio p = (NotificacionMailConfiguracionPersonalInicio)ser.Deserialize(rdr);
-                return p;
+                return (NotificacionMailConfiguracionPersonalInicio)ser.Deserialize(rdr);
             }
         }
 

@@ -14,7 +14,7 @@ namespace BelreVex.Cfe.Common.Entities
         FechaInicio = 2,
         [XmlEnum("Se encuentra comprendida en IVA mínimo")]
         IvaMinimo = 3,
-        // The benefit options a declaration adheres to (007 EmpresaController.8).
+        // The benefit options a declaration adheres to (007 EmpresaController).
         Opcion_I_Tradicional = 4,
         Opcion_II_DiferimientoDeducciones = 5,
         Opcion_III_DiferimientoGastosPublicidad = 6

@@ -9,7 +9,7 @@ namespace BelreVex.Cfe.Common.Entities
         Empresa,
         Usuario
         ,
-        // A company with no policy of its own (007 EmpresaController.cs:311).
+        // A company with no policy of its own (007 EmpresaController).
         SinPolitica,
         // Names 007 ApiUsuarioController uses: the user's own policy, and none configured.
         ENTIDAD = Usuario,

@@ -5,7 +5,7 @@ using System.Runtime.Serialization;
 namespace BelreVex.Cfe.Common.Entities
 {
     /// <summary>
-    /// A company's issuing settings as the portal's company list shows them (007 EmpresaController.3):
+    /// A company's issuing settings as the portal's company list shows them (007 EmpresaController):
     /// what is sent with each document, the passwords of the encrypted headers, and the default CAE
     /// range per document type.
     /// </summary>
@@ -114,7 +114,7 @@ namespace BelreVex.Cfe.Common.Entities
         [DataMember] public DateTime? FechaRegistro { get; set; }
     }
 
-    /// <summary>The system's choices of printed formats (007 EmpresaController.3).</summary>
+    /// <summary>The system's choices of printed formats (007 EmpresaController).</summary>
     public class Parametrizador
     {
         public static readonly Parametrizador Instance = new Parametrizador();

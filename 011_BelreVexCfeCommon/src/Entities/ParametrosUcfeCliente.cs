@@ -309,8 +309,7 @@ namespace BelreVex.Cfe.Common.Entities
 
             using (StringReader reader = new StringReader(xml))
             {
-                ParametrosUcfeCliente pUcfeCliente = (ParametrosUcfeCliente)serializer.Deserialize(reader);
-                return pUcfeCliente;
+                return (ParametrosUcfeCliente)serializer.Deserialize(reader);
             }
         }
 

@@ -176,8 +176,7 @@ namespace BelreVex.Cfe.Common.Entities
             var mySerializer = new XmlSerializer(typeof(PlataformaPago));
             using (var reader = new StringReader(xml))
             {
-                var cfeOut = (PlataformaPago)mySerializer.Deserialize(reader);
-                return cfeOut;
+                return (PlataformaPago)mySerializer.Deserialize(reader);
             }
         }
     }

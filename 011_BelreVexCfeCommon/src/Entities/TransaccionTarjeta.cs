@@ -734,8 +734,7 @@ namespace BelreVex.Cfe.Common.Entities
             XmlSerializer serializadorXmlObjeto = new XmlSerializer(typeof(TransaccionTarjeta));
             using (StringReader lector = new StringReader(xml))
             {
-                TransaccionTarjeta objeto = (TransaccionTarjeta)serializadorXmlObjeto.Deserialize(lector);
-                return objeto;
+                return (TransaccionTarjeta)serializadorXmlObjeto.Deserialize(lector);
             }
         }
 

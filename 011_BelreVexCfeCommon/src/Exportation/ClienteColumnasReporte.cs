@@ -303,8 +303,7 @@ namespace BelreVex.Cfe.Common.Exportation
 
 
 			// If no flag is true, the export header is an empty string.
-			var resultadoStr = resultado.ToString();
-			return resultadoStr;
+			return resultado.ToString();
 		}
 	}
 }

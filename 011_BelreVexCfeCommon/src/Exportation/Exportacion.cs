@@ -18,14 +18,12 @@ namespace BelreVex.Cfe.Common.Exportation
 
         public static ResultadoExportacion ConsultarExportacionDiferida(string identificador)
         {
-            ResultadoExportacion resultado = null;
-            return resultado;
+            return null;
         }
 
         public static bool CancelarExportacionDiferida(string identificador)
         {
-            bool resultado = false;
-            return resultado;
+            return false;
         }
 
         /// <summary>

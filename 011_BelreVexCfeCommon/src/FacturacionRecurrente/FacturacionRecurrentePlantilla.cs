@@ -117,14 +117,12 @@ namespace BelreVex.Cfe.Common.FacturacionRecurrente
         /// </summary>
         public static List<FacturacionRecurrentePlantillaResumida> GetByIdEmpresa(int idEmpresa)
         {
-            var result = EntityServices.GetFacturacionRecurrentePlantillaByIdEmpresa(idEmpresa);
-            return result;
+            return EntityServices.GetFacturacionRecurrentePlantillaByIdEmpresa(idEmpresa);
         }
 
         public static FacturacionRecurrentePlantilla Get(int id)
         {
-            var result = EntityServices.GetFacturacionRecurrentePlantilla(id);
-            return result;
+            return EntityServices.GetFacturacionRecurrentePlantilla(id);
         }
 
         /// <summary>

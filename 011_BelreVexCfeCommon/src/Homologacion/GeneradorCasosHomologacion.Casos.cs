@@ -23,7 +23,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             return new NotSupportedException("Los datos del caso de homologación (" + constructor + ") no están en esta instalación.");
         }
 
-        #region e-Ticket: GeneradorCasosHomologacion.cs (101) and .2 (102, 103, 201)
+        #region e-Ticket: GeneradorCasosHomologacion.cs (101) and .NotasYContingenciaETicket (102, 103, 201)
         private static CFE CrearCfe(Empresa emp) { return ObtenerCFEXmlStandard(emp); }
         private static void LlenarCasoPruebaETck1(CFE cfe) { complementarETicket1(cfe); }
         private static void LlenarCasoPruebaETck5(CFE cfe) { complementarETicket2(cfe); }
@@ -46,7 +46,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         private static void LlenarCasoPruebaEConsumo1(CFE cfe) { GenLinDetalleTck7_HA007(cfe); }
         #endregion
 
-        #region e-Factura, its notes and e-Factura por cuenta ajena: .3, .9 and .10 hold e-Factura sets whose fills match none of these cases by name
+        #region e-Factura, its notes and e-Factura por cuenta ajena: .NotasEFactura, .DocumentosSimples and .EFacturaYEBoleta hold e-Factura sets whose fills match none of these cases by name
         private static CFE CrearCfeEFactura(Empresa emp, bool filiales) { throw SinDatosDelCaso("CrearCfeEFactura"); }
         private static void LlenarCasoPruebaEFact1(CFE cfe) { throw SinDatosDelCaso("LlenarCasoPruebaEFact1"); }
         private static void LlenarCasoPruebaEFact8(CFE cfe) { throw SinDatosDelCaso("LlenarCasoPruebaEFact8"); }
@@ -85,7 +85,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         private static void LlenarCasoPruebaEConsumoCtaAj5(CFE cfe) { throw SinDatosDelCaso("LlenarCasoPruebaEConsumoCtaAj5"); }
         #endregion
 
-        #region e-Remito: .4 (181, 281)
+        #region e-Remito: .EFacturaYERemito (181, 281)
         private static CFE CrearCfeERemito(Empresa emp) { return CrearComprobanteRemitoBase(emp); }
         private static CFE CrearCfeERemitoAccPer(Empresa emp) { return CrearComprobanteRemitoAgencia(emp); }
         private static void LlenarCasoPruebaERem1(CFE cfe) { GeneraDatos_Caso20_RE(cfe); }
@@ -96,7 +96,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         private static void LlenarCasoPruebaEConsumo6(CFE cfe) { GeneraDatos_Caso26_RE(cfe); }
         #endregion
 
-        #region e-Resguardo: .5 (182, 282)
+        #region e-Resguardo: .EResguardo (182, 282)
         private static CFE CrearCfeEResguardo(Empresa emp) { return GenerarCaso1D1eResg(emp); }
         private static CFE CrearCfeEResguardoRet2(Empresa emp) { return GenerarCaso3D1eResg(emp); }
         private static void LlenarCasoPruebaERetRet(CFE cfe) { GenerarCaso4D1eResg(cfe); }
@@ -107,7 +107,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         private static void LlenarCasoPruebaEConsumo7(CFE cfe) { GenerarCaso11D1eResg(cfe); }
         #endregion
 
-        #region e-Factura de exportación: only its first credit note has one set (.6, 122); .5, .6 and .7 hold several 121 sets that match none of the cases by name
+        #region e-Factura de exportación: only its first credit note has one set (.EFacturaExportacion, 122); .EResguardo, .EFacturaExportacion and .EFacturaYERemitoExportacion hold several 121 sets that match none of the cases by name
         private static CFE CrearCfeNotaCreditoExp(Empresa emp) { return GenerarNotaCreditoExportacion(emp); }
         private static void LlenarCasoPruebaNotaCreditoEFacturaExp1(CFE cfe) { GenerarDetalleVentasNotaCreditoExportacion(cfe); }
         private static void LlenarCasoPruebaNotaCreditoEFacturaExp2(CFE cfe) { GenerarReferenciaNotaCreditoExportacion(cfe); }
@@ -130,7 +130,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         private static void LlenarCasoPruebaEConsumo8(CFE cfe) { throw SinDatosDelCaso("LlenarCasoPruebaEConsumo8"); }
         #endregion
 
-        #region e-Remito de exportación: .7 (124, 224), whose builders read hidden strings
+        #region e-Remito de exportación: .EFacturaYERemitoExportacion (124, 224), whose builders read hidden strings
         private static CFE CrearCfeRemitoExp(Empresa emp) { return CrearERemitoExportacion(emp); }
         private static void LlenarCasoPruebaERemitoExp4(CFE cfe) { CargarDetalleERemitoExportacionCaso1(cfe); }
         private static void LlenarCasoPruebaERemitoExp5(CFE cfe) { CargarDetalleERemitoExportacionCaso2(cfe); }
@@ -140,7 +140,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         private static void LlenarCasoPruebaEConsumo9(CFE cfe) { CargarDetalleERemitoExportacionCaso5(cfe); }
         #endregion
 
-        #region e-Ticket por cuenta ajena: .8 (131, 132, 133)
+        #region e-Ticket por cuenta ajena: .ETicketCuentaAjena (131, 132, 133)
         private static CFE CrearCfeCtaAj(Empresa emp) { return GetEncabezado(emp); }
         private static void LlenarCasoPruebaETckCtaAj1(CFE cfe) { GenerarCaso1(cfe); }
         private static void LlenarCasoPruebaETckCtaAj5(CFE cfe) { GenerarCaso2(cfe); }
@@ -163,20 +163,20 @@ namespace BelreVex.Cfe.Common.Homologacion
         private static void LlenarCasoPruebaEConsumoCtaAj1(CFE cfe) { throw SinDatosDelCaso("LlenarCasoPruebaEConsumoCtaAj1"); }
         #endregion
 
-        #region e-Boleta de compra: creators of .10 (151, 251), fills of .11
+        #region e-Boleta de compra: creators of .EFacturaYEBoleta (151, 251), fills of .EBoletaCompra
         private static CFE CrearCfeEBoletaCompra(Empresa emp) { return CrearEBoleta(emp); }
         private static CFE CrearCfeEBoletaCompraExtAus(Empresa emp) { return CrearEBoletaMixtaSinIndFact(emp); }
-        private static void LlenarCasoPruebaEBC1(CFE cfe) { CASNRO_2_hsq7f(cfe); }
-        private static void LlenarCasoPruebaEBCCap(CFE cfe) { CASNRO_3_3fsmm(cfe); }
-        private static void LlenarCasoPruebaEBCExtAus(CFE cfe) { CASNRO_4_mj7hp(cfe); }
-        private static void LlenarCasoPruebaEBCSreRetPerc(CFE cfe) { CASNRO_9_sbstj(cfe); }
-        private static void LlenarCasoPruebaNCEBC1(CFE cfe) { CASNRO_10_g7ke7(cfe); }
-        private static void LlenarCasoPruebaNCEBCCap(CFE cfe) { CASNRO_11_oofjo(cfe); }
-        private static void LlenarCasoPruebaNDEBC1(CFE cfe) { CASNRO_12_igaig(cfe); }
-        private static void LlenarCasoPruebaNDEBCCap(CFE cfe) { CASNRO_13_uyo5c(cfe); }
+        private static void LlenarCasoPruebaEBC1(CFE cfe) { CasoNro2(cfe); }
+        private static void LlenarCasoPruebaEBCCap(CFE cfe) { CasoNro3(cfe); }
+        private static void LlenarCasoPruebaEBCExtAus(CFE cfe) { CasoNro4(cfe); }
+        private static void LlenarCasoPruebaEBCSreRetPerc(CFE cfe) { CasoNro9(cfe); }
+        private static void LlenarCasoPruebaNCEBC1(CFE cfe) { CasoNro10(cfe); }
+        private static void LlenarCasoPruebaNCEBCCap(CFE cfe) { CasoNro11(cfe); }
+        private static void LlenarCasoPruebaNDEBC1(CFE cfe) { CasoNro12(cfe); }
+        private static void LlenarCasoPruebaNDEBCCap(CFE cfe) { CasoNro13(cfe); }
         private static void LlenarCasoPruebaNCEBCRefDocCFE(CFE cfe, int casoNro) { AgregarReferencia(cfe, casoNro); }
         private static CFE ConsumoIndividualEBoletaCompra(Empresa emp) { return CrearEBoletaMixtaConIndFact(emp); }
-        private static void LlenarCasoPruebaEConsumoEBC1(CFE cfe) { CASNRO_14_byd6b(cfe); }
+        private static void LlenarCasoPruebaEConsumoEBC1(CFE cfe) { CasoNro14(cfe); }
         #endregion
     }
 

@@ -36,7 +36,7 @@ namespace BelreVex.Cfe.Common.Inbox
     /// <summary>
     /// The two reply codes (RespuestaDeUcfe.CodRta) of an accepted emission: the server answers a
     /// signed CFE with "00", and with "99" when its envelope is still queued for DGI (012
-    /// PosErpProcessor.12); the portal's emission takes both as accepted (007 CFEManager).
+    /// PosErpProcessor); the portal's emission takes both as accepted (007 CFEManager).
     /// </summary>
     public static class ResultadoUcfe
     {

@@ -10,7 +10,7 @@ namespace BelreVex.Cfe.Common.Inbox
     [DataContract(Namespace = "http://www.cylarix.com/ucfe/inbox/webservice")]
     public class RequerimientoParaUcfe
     {
-        /// <summary>Yes/no values of the flag fields (CifrarComplementoFiscal, RechCom): the server reads field 55 as "TRUE", case aside (012 PosErpProcessor.9).</summary>
+        /// <summary>Yes/no values of the flag fields (CifrarComplementoFiscal, RechCom): the server reads field 55 as "TRUE", case aside (012 PosErpProcessor).</summary>
         public const string ssiSi = "TRUE";
         public const string ssiNo = "FALSE";
 

@@ -118,9 +118,7 @@ namespace BelreVex.Cfe.Common.Mail
 
             using (System.IO.StringReader reader = new System.IO.StringReader(xml))
             {
-                BeeImap4MailReaderParameters ret = (BeeImap4MailReaderParameters)serializer.Deserialize(reader);
-
-                return ret;
+                return (BeeImap4MailReaderParameters)serializer.Deserialize(reader);
             }
         }
 
@@ -218,9 +216,7 @@ namespace BelreVex.Cfe.Common.Mail
 
             using (System.IO.StringReader reader = new System.IO.StringReader(xml))
             {
-                BeePop3MailReaderParameters ret = (BeePop3MailReaderParameters)serializer.Deserialize(reader);
-
-                return ret;
+                return (BeePop3MailReaderParameters)serializer.Deserialize(reader);
             }
         }
 
@@ -340,9 +336,7 @@ namespace BelreVex.Cfe.Common.Mail
 
             using (System.IO.StringReader reader = new System.IO.StringReader(xml))
             {
-                BeeSmtpMailerParameters ret = (BeeSmtpMailerParameters)serializer.Deserialize(reader);
-
-                return ret;
+                return (BeeSmtpMailerParameters)serializer.Deserialize(reader);
             }
         }
 
@@ -502,9 +496,7 @@ namespace BelreVex.Cfe.Common.Mail
 
             using (System.IO.StringReader reader = new System.IO.StringReader(xml))
             {
-                BuiltinSmtpMailerParameters ret = (BuiltinSmtpMailerParameters)serializer.Deserialize(reader);
-
-                return ret;
+                return (BuiltinSmtpMailerParameters)serializer.Deserialize(reader);
             }
         }
 

@@ -82,9 +82,7 @@ namespace BelreVex.Cfe.Common.Utils
 				byte[] compressed = Convert.FromBase64String(match.Groups[2].Value);
 				// Only group 2 is decoded. Its bytes must be gzip data, and the result is read
 				// back as UTF-8.
-				string decompressedText = GzipDecompress(compressed);
-
-				return decompressedText;
+				return GzipDecompress(compressed);
 			}
 
 			// Text without a matching block throws instead of returning null or an empty string.

@@ -69,8 +69,7 @@ namespace BelreVex.Cfe.Common.Services.Wcf
             var outputB = Convert.FromBase64String(authorization);
             authorization = System.Text.Encoding.UTF8.GetString(outputB);
             var parms = authorization.Split(',');
-            var contrasena = parms[0].Split(':')[1].Replace("\"", "");
-            return contrasena;
+            return parms[0].Split(':')[1].Replace("\"", "");
         }
 
         public String GetConfigurationName(String rut)

@@ -151,18 +151,18 @@ namespace BelreVex.Cfe.Common.Xml
             switch (cfeType)
             {
                 case CfeTypes.ETicket:
-                    var aux = "comprobante electrónico";
+                    var descripcionETicket = "comprobante electrónico";
                     // "comprobante electrónico" becomes "comprobante electrónico de cobranza" when
                     // cobranza is true.
-                    return aux + (cobranza.HasValue && cobranza.Value ? " de cobranza" : "");
+                    return descripcionETicket + (cobranza.HasValue && cobranza.Value ? " de cobranza" : "");
                 case CfeTypes.NotaCreditoETicket:
                     return documento + " de ajuste en comprobante electrónico";
                 case CfeTypes.NotaDebitoETicket:
                     return documento + " de ajuste de débito en comprobante electrónico";
                 case CfeTypes.EFactura:
-                    string auxa = "comprobante electrónico";
-                    auxa += cobranza.HasValue && cobranza.Value ? " de cobranza" : "";
-                    return auxa;
+                    string descripcionEFactura = "comprobante electrónico";
+                    descripcionEFactura += cobranza.HasValue && cobranza.Value ? " de cobranza" : "";
+                    return descripcionEFactura;
                 case CfeTypes.NotaCreditoEFactura:
                     return documento + " de ajuste en comprobante electrónico";
                 case CfeTypes.NotaDebitoEFactura:
@@ -172,17 +172,17 @@ namespace BelreVex.Cfe.Common.Xml
                 case CfeTypes.EResguardo:
                     return "documento de resguardo electrónico";
                 case CfeTypes.ETicketContingencia:
-                    var auxh = "comprobante contingente electrónico";
-                    auxh = auxh + (cobranza.HasValue && cobranza.Value ? " de cobranza" : "");
-                    return auxh;
+                    var descripcionETicketContingencia = "comprobante contingente electrónico";
+                    descripcionETicketContingencia = descripcionETicketContingencia + (cobranza.HasValue && cobranza.Value ? " de cobranza" : "");
+                    return descripcionETicketContingencia;
                 case CfeTypes.NotaCreditoETicketContingencia:
                     return documento + " de ajuste en comprobante contingente electrónico";
                 case CfeTypes.NotaDebitoETicketContingencia:
                     return documento + " de ajuste de débito en comprobante contingente electrónico";
                 case CfeTypes.EFacturaContingencia:
-                    var auxf = "comprobante contingente electrónico";
-                    auxf += cobranza.HasValue && cobranza.Value ? " de cobranza" : "";
-                    return auxf;
+                    var descripcionEFacturaContingencia = "comprobante contingente electrónico";
+                    descripcionEFacturaContingencia += cobranza.HasValue && cobranza.Value ? " de cobranza" : "";
+                    return descripcionEFacturaContingencia;
                 case CfeTypes.NotaCreditoEFacturaContingencia:
                     return documento + " de ajuste en comprobante contingente electrónico";
                 case CfeTypes.NotaDebitoEFacturaContingencia:

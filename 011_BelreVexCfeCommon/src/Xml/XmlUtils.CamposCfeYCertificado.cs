@@ -20,57 +20,50 @@ namespace BelreVex.Cfe.Common.Xml
         {
             if (cfe.Item is CFEDefTypeEFact cfeEFact)
             {
-                var cfe2 = cfeEFact;
-                if (string.IsNullOrEmpty(cfe2.Encabezado.IdDoc.NroInterno))
-                    cfe2.Encabezado.IdDoc.NroInterno = uuid;
+                if (string.IsNullOrEmpty(cfeEFact.Encabezado.IdDoc.NroInterno))
+                    cfeEFact.Encabezado.IdDoc.NroInterno = uuid;
                 return;
             }
 
             if (cfe.Item is CFEDefTypeERem cfeERem)
             {
-                var cfe2 = cfeERem;
-                if (string.IsNullOrEmpty(cfe2.Encabezado.IdDoc.NroInterno))
-                    cfe2.Encabezado.IdDoc.NroInterno = uuid;
+                if (string.IsNullOrEmpty(cfeERem.Encabezado.IdDoc.NroInterno))
+                    cfeERem.Encabezado.IdDoc.NroInterno = uuid;
                 return;
             }
 
             if (cfe.Item is CFEDefTypeEResg cfeEResg)
             {
-                var cfe2 = cfeEResg;
-                if (string.IsNullOrEmpty(cfe2.Encabezado.IdDoc.NroInterno))
-                    cfe2.Encabezado.IdDoc.NroInterno = uuid;
+                if (string.IsNullOrEmpty(cfeEResg.Encabezado.IdDoc.NroInterno))
+                    cfeEResg.Encabezado.IdDoc.NroInterno = uuid;
                 return;
             }
 
             if (cfe.Item is CFEDefTypeETck cfeETck)
             {
-                var cfe2 = cfeETck;
-                if (string.IsNullOrEmpty(cfe2.Encabezado.IdDoc.NroInterno))
-                    cfe2.Encabezado.IdDoc.NroInterno = uuid;
+                if (string.IsNullOrEmpty(cfeETck.Encabezado.IdDoc.NroInterno))
+                    cfeETck.Encabezado.IdDoc.NroInterno = uuid;
                 return;
             }
 
             if (cfe.Item is CFEDefTypeEFact_Exp cfeEFact_Exp)
             {
-                var cfe2 = cfeEFact_Exp;
-                if (string.IsNullOrEmpty(cfe2.Encabezado.IdDoc.NroInterno))
-                    cfe2.Encabezado.IdDoc.NroInterno = uuid;
+                if (string.IsNullOrEmpty(cfeEFact_Exp.Encabezado.IdDoc.NroInterno))
+                    cfeEFact_Exp.Encabezado.IdDoc.NroInterno = uuid;
                 return;
             }
 
             if (cfe.Item is CFEDefTypeERem_Exp cfeERem_Exp)
             {
-                var cfe2 = cfeERem_Exp;
-                if (string.IsNullOrEmpty(cfe2.Encabezado.IdDoc.NroInterno))
-                    cfe2.Encabezado.IdDoc.NroInterno = uuid;
+                if (string.IsNullOrEmpty(cfeERem_Exp.Encabezado.IdDoc.NroInterno))
+                    cfeERem_Exp.Encabezado.IdDoc.NroInterno = uuid;
                 return;
             }
 
             if (cfe.Item is CFEDefTypeEBoleta cfeEBoleta)
             {
-                var cfe2 = cfeEBoleta;
-                if (string.IsNullOrEmpty(cfe2.Encabezado.IdDoc.NroInterno))
-                    cfe2.Encabezado.IdDoc.NroInterno = uuid;
+                if (string.IsNullOrEmpty(cfeEBoleta.Encabezado.IdDoc.NroInterno))
+                    cfeEBoleta.Encabezado.IdDoc.NroInterno = uuid;
                 return;
             }
         }

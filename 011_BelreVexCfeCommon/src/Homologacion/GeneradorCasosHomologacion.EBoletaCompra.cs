@@ -15,7 +15,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         /// Exempt line with three withholdings. Tasa is a percentage: 0.10 on 2803786.42 gives
         /// 2803.786, rounded to 2803.79.
         /// </summary>
-        private static void CASNRO_2_hsq7f(CFE cfe)
+        private static void CasoNro2(CFE cfe)
         {
             Totales_Boleta totales = cfe.EBoleta.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
@@ -101,7 +101,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         /// Line not taxed, where the issuer withholds VAT. Code "100" is at 2.5%: 174587.78 x 2.5%
         /// = 4364.6945, rounded to 4364.69.
         /// </summary>
-        private static void CASNRO_3_3fsmm(CFE cfe)
+        private static void CasoNro3(CFE cfe)
         {
             Totales_Boleta totales = cfe.EBoleta.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
@@ -175,7 +175,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         /// Non-taxed line with no withholdings. Total, non-taxed amount and amount to pay are all
         /// 100 x 40 = 4000.
         /// </summary>
-        private static void CASNRO_4_mj7hp(CFE cfe)
+        private static void CasoNro4(CFE cfe)
         {
             Totales_Boleta totales = cfe.EBoleta.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
@@ -202,7 +202,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         /// <summary>
         /// Smaller version of the exempt case with withholdings: 4000 x 5.8172 = 23268.8.
         /// </summary>
-        private static void CASNRO_9_sbstj(CFE cfe)
+        private static void CasoNro9(CFE cfe)
         {
             Totales_Boleta totales = cfe.EBoleta.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
@@ -279,7 +279,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         /// <summary>
         /// Non-taxed line without withholdings: 50 x 40 = 2000.
         /// </summary>
-        private static void CASNRO_10_g7ke7(CFE cfe)
+        private static void CasoNro10(CFE cfe)
         {
             Totales_Boleta totales = cfe.EBoleta.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
@@ -309,7 +309,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         /// Exempt line without withholdings, so the amount to pay equals the total: 2000 x 5.8172 =
         /// 11634.4.
         /// </summary>
-        private static void CASNRO_11_oofjo(CFE cfe)
+        private static void CasoNro11(CFE cfe)
         {
             Totales_Boleta totales = cfe.EBoleta.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
@@ -339,7 +339,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         /// <summary>
         /// Exempt case with a low unit price: 485356 x 0.213 = 103380.828, rounded to 103380.83.
         /// </summary>
-        private static void CASNRO_12_igaig(CFE cfe)
+        private static void CasoNro12(CFE cfe)
         {
             Totales_Boleta totales = cfe.EBoleta.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
@@ -418,7 +418,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         /// Non-taxed line without withholdings. The item name mentions VAT withholding but the line
         /// carries none: 10 x 40 = 400.
         /// </summary>
-        private static void CASNRO_13_uyo5c(CFE cfe)
+        private static void CasoNro13(CFE cfe)
         {
             Totales_Boleta totales = cfe.EBoleta.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
@@ -447,7 +447,7 @@ namespace BelreVex.Cfe.Common.Homologacion
         /// <summary>
         /// Same amounts as the previous case, under a different item name.
         /// </summary>
-        private static void CASNRO_14_byd6b(CFE cfe)
+        private static void CasoNro14(CFE cfe)
         {
             Totales_Boleta totales = cfe.EBoleta.Encabezado.Totales;
             totales.TpoMoneda = TipMonType.UYU;
