@@ -236,9 +236,9 @@ namespace DevExpress.DashboardWeb.Mvc {
         /// </summary>
         private string GetRequestBody() {
             string result = "";
-            Stream responseStream = Request.InputStream;
-            responseStream.Position = 0;
-            using(var reader = new StreamReader(responseStream))
+            Stream requestStream = Request.InputStream;
+            requestStream.Position = 0;
+            using(var reader = new StreamReader(requestStream))
                 result = reader.ReadToEnd();
             return result;
         }

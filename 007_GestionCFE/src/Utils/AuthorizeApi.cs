@@ -12,7 +12,7 @@ namespace GestionCFE.Utils
 {
     /// <summary>
     /// Web API counterpart of AuthorizeUser: the action runs only for a logged user holding the
-    /// feature (or one of features); others get 401. The first commit also puts it on MVC actions,
+    /// feature (or one of features); others get 401. It is also put on MVC actions,
     /// which are refused the same way.
     /// </summary>
     public class AuthorizeApiAttribute : FilterAttribute, IAuthorizationFilter, System.Web.Http.Filters.IAuthorizationFilter

@@ -1,9 +1,9 @@
 namespace GestionCFE.Utils
 {
     /// <summary>
-    /// The portal's view of the CAE numbering (007 CFEEmitidosController.5): the prefixes that the
+    /// The portal's view of the CAE numbering (CFEEmitidosController): the prefixes that the
     /// descriptions of account references put before a bill's series and number. No file of the
-    /// first commit holds them; these are the e-Ticket and e-Factura names the portal shows.
+    /// project holds them; these are the e-Ticket and e-Factura names the portal shows.
     /// </summary>
     public class CaeManager
     {

@@ -6,7 +6,7 @@ using BelreVex.Cfe.Common.Entities;
 namespace GestionCFE.Utils
 {
     /// <summary>
-    /// The issued-CFE grid's row (CFEEmitidosController .cs/.2/.3/.4): the texts and flags the grid
+    /// The issued-CFE grid's row (CFEEmitidosController): the texts and flags the grid
     /// shows, beside the fields the constructor copies.
     /// </summary>
     public partial class CfeEmitidoVM

@@ -61,7 +61,7 @@ namespace GestionCFE.Utils
         public const string sesion_TipoCfeImprimirEmpresa = "TipoCfeImprimirEmpresa";
         public const string SESSION_REQUERIMIENTO_PARA_UCFE = "RequerimientoParaUcfe";
         public const string MensajeBase = "Ocurrió un error inesperado. Intente nuevamente.";
-        /// <summary>The CFE preview (PDFController.6): the DGI element names it edits and the values it writes into the XML before printing.</summary>
+        /// <summary>The CFE preview (PDFController): the DGI element names it edits and the values it writes into the XML before printing.</summary>
         public const string NAMESPACE_URI = "http://cfe.dgi.gub.uy";
         public const string TAG_ETCK = "eTck";
         public const string TAG_EFACT = "eFact";
@@ -81,7 +81,7 @@ namespace GestionCFE.Utils
         public const string TAG_ADENDA_DOCUMENTO = "Documento";
         public const string TAG_ADENDA_CUENTA_INICIO = "<Cuenta>";
         public const string TAG_ADENDA_CUENTA_FIN = "</Cuenta>";
-        /// <summary>What the issued-CFE grid (CFEEmitidosController.4) shows for a CFE issued to a final consumer.</summary>
+        /// <summary>What the issued-CFE grid (CFEEmitidosController) shows for a CFE issued to a final consumer.</summary>
         public const string NAC = "NAC";
         public const string CONSUMIDOR_FINAL = "Consumidor final";
         public const string NoCorrepsonde = "No corresponde";

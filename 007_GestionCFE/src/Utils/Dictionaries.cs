@@ -3,7 +3,7 @@ using System;
 namespace GestionCFE.Utils
 {
     /// <summary>
-    /// Texts of the company list (007 EmpresaController.3): the demo notice and the company's IVA and
+    /// Texts of the company list (EmpresaController): the demo notice and the company's IVA and
     /// unit-price settings. Their wording is in no file here, so a job that needs one stops.
     /// </summary>
     public static class Dictionaries

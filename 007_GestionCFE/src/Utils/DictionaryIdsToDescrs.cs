@@ -4,7 +4,7 @@ using BelreVex.Cfe.Common.Entities;
 namespace GestionCFE.Utils
 {
     /// <summary>
-    /// Descriptions of the header fields of the printed formats (007 EmpresaController.3). The table
+    /// Descriptions of the header fields of the printed formats (EmpresaController). The table
     /// is in no file here, so a job that needs it stops.
     /// </summary>
     public static class DictionaryIdsToDescrs

@@ -43,10 +43,10 @@ namespace GestionCFE.Utils
             {
                 if (_syncRoot == null)
                 {
-                    ICollection coll1 = (ICollection)this.LockRecursos;
-                    if (coll1 != null)
+                    ICollection coleccion = this.LockRecursos;
+                    if (coleccion != null)
                     {
-                        _syncRoot = coll1.SyncRoot;
+                        _syncRoot = coleccion.SyncRoot;
                     }
                 }
                 return _syncRoot;

@@ -244,7 +244,7 @@ namespace GestionCFE
     /// <summary>Texts of the portal's log lines.</summary>
     public static class Resources
     {
-        /// <summary>Spreadsheet downloads of ExportCSVController.3: session keys, log lines, column settings (by report type) and file names.</summary>
+        /// <summary>Spreadsheet downloads of ExportCSVController: session keys, log lines, column settings (by report type) and file names.</summary>
         public const string SessionKeyForUsuario = Constants.SessionUsuario;
         public const string SessionRoundingValue = Constants.ViewBagIdEmpresa;
         public const string FormatDateyMDash = "yyyy-MM-dd";
@@ -471,7 +471,7 @@ namespace GestionCFE
             public const string Log_GestionCFE_ListaPreciosItemController_getHistorialPrecioProductoPage = "ListaPreciosItemController.getHistorialPrecioProductoPage producto {0} lista {1} usuario {2} página {3}";
             public const string Log_GestionCFE_ListaPreciosItemController_getFamiliasProductos = "ListaPreciosItemController.getFamiliasProductos empresa {0} usuario {1}";
         }
-        /// <summary>The report downloads of PDFController.3 (portal): the not-allowed answer and its file name, report titles (a format taking the two dates) and the date format.</summary>
+        /// <summary>The report downloads of PDFController (portal): the not-allowed answer and its file name, report titles (a format taking the two dates) and the date format.</summary>
         public const string NoAutorizado1 = "No está autorizado a descargar reportes.";
         public const string TXT_UTF8 = "NoAutorizado.txt";
         public const string Reporte_de_Totales_por_fecha_de_emisión = "Reporte de totales por fecha de emisión";
@@ -499,7 +499,7 @@ namespace GestionCFE
         public const string MENSAJE_CONFIRMA_MOVER_NODO = "La familia de productos se movió correctamente.";
     }
 
-    /// <summary>Texts and views of the issued-CFE screen (PagesController.16).</summary>
+    /// <summary>Texts and views of the issued-CFE screen (PagesController).</summary>
     public static class Vocabulario
     {
         public const string BUSQUEDA_CFES_X_ID_ETIQUETA = "Búsqueda de CFE por etiqueta {0}, usuario {1}";

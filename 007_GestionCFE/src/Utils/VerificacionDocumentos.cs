@@ -37,15 +37,15 @@ namespace GestionCFE.Utils
             // Weights for the first 11 characters of the padded number, left to right. The twelfth
             // character is the check digit.
             List<int> seed = new List<int> { 4, 3, 2, 9, 8, 7, 6, 5, 4, 3, 2 };
-            int lenght = 0;
+            int dosPrimerosDigitos = 0;
 
-            // If the first two characters are not numeric, lenght stays 0 and the number is
+            // If the first two characters are not numeric, dosPrimerosDigitos stays 0 and the number is
             // rejected just below.
-            bool unused = int.TryParse(rut.Substring(0, 2), out lenght);
+            int.TryParse(rut.Substring(0, 2), out dosPrimerosDigitos);
 
             // Si los dos primeros digitos son 0 o mayores a 22
             // se devuelve False
-            if (lenght > 22 || lenght == 0) return false;
+            if (dosPrimerosDigitos > 22 || dosPrimerosDigitos == 0) return false;
             // Si los seis digitos siguientes son todos 0
             // se devuelve False
             else if (rut.Substring(2, 6) == "000000") return false;
@@ -95,7 +95,7 @@ namespace GestionCFE.Utils
                 // Variables auxiliares.
                 int producto = 0;
                 int digitoV = 0;
-                int auxiliar2 = 0;
+                int candidato = 0;
                 // Cadena de verificacion.
                 List<int> digitos = new List<int> { 0, 0, 0, 0, 0, 0, 0, 0 };
 
@@ -143,10 +143,10 @@ namespace GestionCFE.Utils
                 // Calculo de dígito verificador.
                 for (int i = 0; i < 10; i++)
                 {
-                    auxiliar2 = producto + i;
-                    if (auxiliar2 % 10 == 0)
+                    candidato = producto + i;
+                    if (candidato % 10 == 0)
                     {
-                        digitoV = auxiliar2 - producto;
+                        digitoV = candidato - producto;
                         i = 10;
                     }
                 }

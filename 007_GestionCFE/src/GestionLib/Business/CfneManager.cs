@@ -176,7 +176,7 @@ namespace GestionCFE.GestionLib.Business
         {
             try
             {
-                BelreVex.Cfe.Common.Entities.CfneRecibido cfneRecibido = BelreVex.Cfe.Common.Entities.CfneRecibido.Get((long)idCfne, false);
+                BelreVex.Cfe.Common.Entities.CfneRecibido cfneRecibido = BelreVex.Cfe.Common.Entities.CfneRecibido.Get(idCfne, false);
                 // Only the receipt's existence is checked here; the returned model gets empty
                 // detail-line and discount lists rather than null ones.
                 if (cfneRecibido != null)

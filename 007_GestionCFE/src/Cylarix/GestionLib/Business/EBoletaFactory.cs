@@ -1,4 +1,4 @@
-// Not in the first commit: the e-Boleta (codes 151-153, 251-253) builder CfeFactory calls. Its
+// Stand-in for the e-Boleta (codes 151-153, 251-253) builder CfeFactory calls. Its
 // field mapping is not known from any file here, so building an e-Boleta stops with this error.
 using System;
 using Cylarix.LibUcfe.Xml;

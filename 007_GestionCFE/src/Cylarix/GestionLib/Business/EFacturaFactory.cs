@@ -83,7 +83,7 @@ namespace Cylarix.GestionLib.Business
             Totales xmlTotales;
             XmlObjectCollection<Item_Det_Fact> xmlDetalle;
             int nroLinDet = 1;
-            XmlObjectCollection<RetencPercep> T54XTotales;
+            XmlObjectCollection<RetencPercep> retencPercepTotales;
             Dictionary<string, decimal> retencionesPercepcionesGlobal = new Dictionary<string, decimal>();
 
 
@@ -291,7 +291,7 @@ namespace Cylarix.GestionLib.Business
                 //Sección OBLIGATORIA para Factura
                 emisor.RUCEmisor = emp.Rut;
                 emisor.RznSoc = emp.RazonSocial;
-                emisor.CdgDGISucur = (int)suc.CodigoCasaDgi;
+                emisor.CdgDGISucur = suc.CodigoCasaDgi;
                 // The branch address is preferred, with the company's fiscal address as the
                 // fallback when the branch has none.
                 emisor.DomFiscal = !string.IsNullOrEmpty(suc.Direccion) ? suc.Direccion : emp.DomicilioFiscal;
@@ -326,7 +326,7 @@ namespace Cylarix.GestionLib.Business
                 }
                 emisor.Ciudad = suc.Ciudad == null ? "ciudad" : suc.Ciudad;
                 emisor.Departamento = suc.Departamento == null ? "ciudad" : suc.Departamento;
-                emisor.CdgDGISucur = (int)suc.CodigoCasaDgi;
+                emisor.CdgDGISucur = suc.CodigoCasaDgi;
                 if (localComprobante.LeyendasObligatoriasEmisor != null && localComprobante.LeyendasObligatoriasEmisor.Count > 0)
                 {
                     string leyendasObligatorias = "";
@@ -478,7 +478,7 @@ namespace Cylarix.GestionLib.Business
             // added, which holds only while the collection starts empty.
             xmlDetalle = cfe.EFact.Detalle.Item;
             nroLinDet = 1;
-            T54XTotales = xmlTotales.RetencPercep;
+            retencPercepTotales = xmlTotales.RetencPercep;
             retencionesPercepcionesGlobal = new Dictionary<string, decimal>();
             foreach (DatoDetalle datoDetalle in p.ListaDetalle)
             {
@@ -543,7 +543,7 @@ namespace Cylarix.GestionLib.Business
             {
                 xmlTotales.IsValidMntTotCredFisc = false;
             }
-            decimal montoRetenciones = agregarRetencionesPercepcionesGlobal(T54XTotales, retencionesPercepcionesGlobal);
+            agregarRetencionesPercepcionesGlobal(retencPercepTotales, retencionesPercepcionesGlobal);
 
             xmlTotales.MntPagar = p.TotalMontoPagar;
 

@@ -30,15 +30,11 @@ namespace Cylarix.GestionLib.Business
             {
                 ERem_Exp = new ERem_Exp()
             };
-            // The header IdDoc is reached through several local aliases below; they all refer to
-            // the same object, so every assignment lands on cfe.ERem_Exp.Encabezado.IdDoc.
             Cylarix.LibUcfe.Xml.IdDoc_Rem_Exp iD = cfe.ERem_Exp.Encabezado.IdDoc;
-            Cylarix.LibUcfe.Xml.IdDoc_Rem_Exp iDRemExp = iD;
-            Int32 tipoCfe = (Int32)comprobante.tipoCfe;
             // The enum value is converted to its numeric text and parsed back, so the numeric
             // values of tipoCfe must match the codes accepted by IdDoc_Rem_Exp_TipoCFEFromString,
             // or parsing fails.
-            iDRemExp.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Rem_Exp_TipoCFEFromString(tipoCfe.ToString());
+            iD.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Rem_Exp_TipoCFEFromString(comprobante.tipoCfe.ToString());
             if (cfB.InfoAdicionalDoc != null)
             {
                 iD.InfoAdicionalDoc = cfB.InfoAdicionalDoc;
@@ -48,39 +44,37 @@ namespace Cylarix.GestionLib.Business
             // example, two legends of 10 characters each give 23 + 10 + 23 plus one newline.
             if (comprobante.LeyendasObligatoriasCfe != null && comprobante.LeyendasObligatoriasCfe.Count > 0)
             {
-                String str = "";
+                String leyendasCfe = "";
                 for (int i = 0; i < comprobante.LeyendasObligatoriasCfe.Count; i++)
                 {
                     LeyendaObligatoria leyendaObligatoria = comprobante.LeyendasObligatoriasCfe[i];
                     if (i != 0)
                     {
-                        str += Environment.NewLine;
+                        leyendasCfe += Environment.NewLine;
                     }
-                    str = string.Concat(new string[] { str, "#INFOADICDOC#", leyendaObligatoria.Texto, "#ENDOFINFO#" });
+                    leyendasCfe = string.Concat(new string[] { leyendasCfe, "#INFOADICDOC#", leyendaObligatoria.Texto, "#ENDOFINFO#" });
                 }
                 // When InfoAdicionalDoc is present, the limit counts the legends and the existing
                 // text but not the newline inserted between them, so the stored value can reach
                 // 150 plus the newline length.
                 if (iD.IsValidInfoAdicionalDoc)
                 {
-                    if ((str + iD.InfoAdicionalDoc).Length > 150)
+                    if ((leyendasCfe + iD.InfoAdicionalDoc).Length > 150)
                     {
                         throw new ApplicationException("La longitud de las leyendas del cfe mas las del emisor exceden de 150 caracteres.");
                     }
-                    iD.InfoAdicionalDoc = str + Environment.NewLine + iD.InfoAdicionalDoc;
+                    iD.InfoAdicionalDoc = leyendasCfe + Environment.NewLine + iD.InfoAdicionalDoc;
                 }
                 else
                 {
-                    if (str.Length > 150)
+                    if (leyendasCfe.Length > 150)
                     {
                         throw new ApplicationException("La longitud de las leyendas del emisor exceden de 150 caracteres.");
                     }
-                    iD.InfoAdicionalDoc = str;
+                    iD.InfoAdicionalDoc = leyendasCfe;
                 }
             }
-            Cylarix.LibUcfe.Xml.IdDoc_Rem_Exp tipoTraslado = iD;
-            Int32 num1 = (Int32)cfB.TipoTraslado;
-            tipoTraslado.TipoTraslado = Cylarix.LibUcfe.Xml.Enumerations.TipoTrasladoTypeFromString(num1.ToString());
+            iD.TipoTraslado = Cylarix.LibUcfe.Xml.Enumerations.TipoTrasladoTypeFromString(cfB.TipoTraslado.ToString());
             iD.FchEmis.SetDate(cfB.FechaComprobante);
             // Serie and Nro are only set together and only when a series exists; otherwise both
             // are left empty. The series is always stored in upper case.
@@ -96,21 +90,15 @@ namespace Cylarix.GestionLib.Business
             // The validity flag is set explicitly so that a null clause is not written, even if
             // ClauVenta had been assigned earlier.
             iD.IsValidClauVenta = comprobante.ClausulaDeVenta != null;
-            Cylarix.LibUcfe.Xml.IdDoc_Rem_Exp modVenta = iD;
-            Int32 modalidadDeVenta = (Int32)comprobante.ModalidadDeVenta;
-            modVenta.ModVenta = Cylarix.LibUcfe.Xml.Enumerations.ModVentaTypeFromString(modalidadDeVenta.ToString());
-            Cylarix.LibUcfe.Xml.IdDoc_Rem_Exp viaTransp = iD;
-            Int32 viaDeTransporte = (Int32)comprobante.ViaDeTransporte;
-            viaTransp.ViaTransp = Cylarix.LibUcfe.Xml.Enumerations.ViaTranspTypeFromString(viaDeTransporte.ToString());
+            iD.ModVenta = Cylarix.LibUcfe.Xml.Enumerations.ModVentaTypeFromString(comprobante.ModalidadDeVenta.ToString());
+            iD.ViaTransp = Cylarix.LibUcfe.Xml.Enumerations.ViaTranspTypeFromString(comprobante.ViaDeTransporte.ToString());
             // Owner data is only emitted for third-party goods. Document types 1 and 2 put the
             // number in DocProp, and every other type puts it in DocPropExt; the choice object
             // holds only one of these.
             if (comprobante.TieneMercaderiaTerceros)
             {
                 iD.IndPropiedad = Cylarix.LibUcfe.Xml.Enumerations.IndPropiedadType.n1;
-                Cylarix.LibUcfe.Xml.IdDoc_Rem_Exp tipoDocProp = iD;
-                Int32 tipoDocProp1 = (Int32)comprobante.TipoDocProp;
-                tipoDocProp.TipoDocProp = Cylarix.LibUcfe.Xml.Enumerations.DocTypeFromString(tipoDocProp1.ToString());
+                iD.TipoDocProp = Cylarix.LibUcfe.Xml.Enumerations.DocTypeFromString(comprobante.TipoDocProp.ToString());
                 iD.CodPaisProp = Cylarix.LibUcfe.Xml.Enumerations.CodPaisTypeFromString(comprobante.CodPaisProp.Code);
                 iD.IdDoc_Rem_Exp_Choice = new Cylarix.LibUcfe.Xml.IdDoc_Rem_Exp_Choice();
                 if (iD.TipoDocProp == Cylarix.LibUcfe.Xml.Enumerations.DocType.n2 || iD.TipoDocProp == Cylarix.LibUcfe.Xml.Enumerations.DocType.n3)
@@ -144,23 +132,23 @@ namespace Cylarix.GestionLib.Business
             emisor.Departamento = sucursal.Departamento;
             if (comprobante.LeyendasObligatoriasEmisor != null && comprobante.LeyendasObligatoriasEmisor.Count > 0)
             {
-                String str1 = "";
+                String leyendasEmisor = "";
                 for (int j = 0; j < comprobante.LeyendasObligatoriasEmisor.Count; j++)
                 {
-                    LeyendaObligatoria leyendaObligatoria1 = comprobante.LeyendasObligatoriasEmisor[j];
+                    LeyendaObligatoria leyendaObligatoria = comprobante.LeyendasObligatoriasEmisor[j];
                     if (j != 0)
                     {
-                        str1 += Environment.NewLine;
+                        leyendasEmisor += Environment.NewLine;
                     }
-                    str1 = string.Concat(new string[] { str1, "#INFOADICDOC#", leyendaObligatoria1.Texto, "#ENDOFINFO#" });
+                    leyendasEmisor = string.Concat(new string[] { leyendasEmisor, "#INFOADICDOC#", leyendaObligatoria.Texto, "#ENDOFINFO#" });
                 }
                 // Emitter legends have no existing text to merge with, so only the wrapped legends
                 // count toward the 150-character limit.
-                if (str1.Length > 150)
+                if (leyendasEmisor.Length > 150)
                 {
                     throw new ApplicationException("La longitud de las leyendas del empresa exceden de 150 caracteres.");
                 }
-                emisor.InfoAdicionalEmisor = str1;
+                emisor.InfoAdicionalEmisor = leyendasEmisor;
             }
             if (sucursal.Telefono1 != null)
             {
@@ -189,14 +177,10 @@ namespace Cylarix.GestionLib.Business
             cfe.ERem_Exp.Encabezado.Receptor = new Cylarix.LibUcfe.Xml.Receptor_Rem_Exp();
             Receptor_Rem_Exp receptorRemExp = cfe.ERem_Exp.Encabezado.Receptor;
             Int32? tipoDocRecep = cfB.TipoDocRecep;
-            num1 = 0;
             // A null or zero receptor document type means the type is left unset.
-            if (tipoDocRecep.HasValue && tipoDocRecep.GetValueOrDefault() != num1)
+            if (tipoDocRecep.HasValue && tipoDocRecep.GetValueOrDefault() != 0)
             {
-                Receptor_Rem_Exp tipoDocRecep1 = receptorRemExp;
-                Int32? nullable2 = cfB.TipoDocRecep;
-                Int32 value3 = nullable2.Value;
-                tipoDocRecep1.TipoDocRecep = Cylarix.LibUcfe.Xml.Enumerations.DocTypeFromString(value3.ToString());
+                receptorRemExp.TipoDocRecep = Cylarix.LibUcfe.Xml.Enumerations.DocTypeFromString(tipoDocRecep.Value.ToString());
             }
             if (comprobante.CodigoPais != null)
             {
@@ -204,11 +188,9 @@ namespace Cylarix.GestionLib.Business
             }
             if (comprobante.DocumentoReceptor != null)
             {
-                tipoDocRecep = cfB.TipoDocRecep;
-                num1 = 3;
                 // Types up to 3 use DocRecep and all others use DocRecepExt. A null type gives
                 // GetValueOrDefault() = 0 but fails HasValue, so it goes to DocRecepExt.
-                if (tipoDocRecep.GetValueOrDefault() <= num1 && tipoDocRecep.HasValue)
+                if (tipoDocRecep.GetValueOrDefault() <= 3 && tipoDocRecep.HasValue)
                 {
                     receptorRemExp.Receptor_Rem_Exp_Choice = new Cylarix.LibUcfe.Xml.Receptor_Rem_Exp_Choice()
                     {
@@ -252,43 +234,40 @@ namespace Cylarix.GestionLib.Business
             // legends above.
             if (!comprobante.esCobranza && comprobante.LeyendasObligatoriasCliente != null && comprobante.LeyendasObligatoriasCliente.Count > 0)
             {
-                String str2 = "";
+                String leyendasCliente = "";
                 for (int i = 0; i < comprobante.LeyendasObligatoriasCliente.Count; i++)
                 {
-                    LeyendaObligatoria leyendaObligatoria2 = comprobante.LeyendasObligatoriasCliente[i];
+                    LeyendaObligatoria leyendaObligatoria = comprobante.LeyendasObligatoriasCliente[i];
                     if (i != 0)
                     {
-                        str2 += Environment.NewLine;
+                        leyendasCliente += Environment.NewLine;
                     }
-                    str2 = string.Concat(new string[] { str2, "#INFOADICDOC#", leyendaObligatoria2.Texto, "#ENDOFINFO#" });
+                    leyendasCliente = string.Concat(new string[] { leyendasCliente, "#INFOADICDOC#", leyendaObligatoria.Texto, "#ENDOFINFO#" });
                 }
                 if (receptorRemExp.IsValidInfoAdicional)
                 {
-                    if ((str2 + receptorRemExp.InfoAdicional).Length > 150)
+                    if ((leyendasCliente + receptorRemExp.InfoAdicional).Length > 150)
                     {
                         throw new ApplicationException("La longitud de las leyendas del cfe mas las del receptor exceden de 150 caracteres.");
                     }
-                    receptorRemExp.InfoAdicional = str2 + Environment.NewLine + receptorRemExp.InfoAdicional;
+                    receptorRemExp.InfoAdicional = leyendasCliente + Environment.NewLine + receptorRemExp.InfoAdicional;
                 }
                 else
                 {
-                    if (str2.Length > 150)
+                    if (leyendasCliente.Length > 150)
                     {
                         throw new ApplicationException("La longitud de las leyendas del receptor exceden de 150 caracteres.");
                     }
-                    receptorRemExp.InfoAdicional = str2;
+                    receptorRemExp.InfoAdicional = leyendasCliente;
                 }
             }
             if (!string.IsNullOrEmpty(cfB.LugarDestinoEntrega))
             {
                 receptorRemExp.LugarDestEnt = cfB.LugarDestinoEntrega;
             }
-            tipoDocRecep = cfB.CP;
-            if (tipoDocRecep.HasValue)
+            if (cfB.CP.HasValue)
             {
-                Receptor_Rem_Exp receptorRemExp1 = receptorRemExp;
-                Int32? nullable3 = cfB.CP;
-                receptorRemExp1.CP = (nullable3.HasValue ? new BigInteger(nullable3.GetValueOrDefault()) : null);
+                receptorRemExp.CP = (cfB.CP.HasValue ? new BigInteger(cfB.CP.GetValueOrDefault()) : null);
             }
             if (comprobante.PaisReceptor != null)
             {
@@ -312,20 +291,16 @@ namespace Cylarix.GestionLib.Business
             totalesRemExp.TpoMoneda = (Cylarix.LibUcfe.Xml.Enumerations.TipMonType)cfB.moneda;
             totalesRemExp.CantLinDet = new BigInteger(cfB.cantLineas);
             totalesRemExp.MntTotal = cfB.MontoTotal;
-            decimal? nullable4 = cfB.TipoCambio;
+            decimal? tipoCambio = cfB.TipoCambio;
             // The exchange rate is only written for currencies other than UYU and when the rate is
             // non-zero.
-            if (totalesRemExp.TpoMoneda != Cylarix.LibUcfe.Xml.Enumerations.TipMonType.UYU && nullable4.HasValue && nullable4.GetValueOrDefault() != decimal.Zero)
+            if (totalesRemExp.TpoMoneda != Cylarix.LibUcfe.Xml.Enumerations.TipMonType.UYU && tipoCambio.HasValue && tipoCambio.GetValueOrDefault() != decimal.Zero)
             {
-                Totales_Rem_Exp tipoCambio = totalesRemExp;
-                nullable4 = cfB.TipoCambio;
-                tipoCambio.TpoCambio = nullable4.Value;
+                totalesRemExp.TpoCambio = tipoCambio.Value;
             }
-            Totales_Rem_Exp mntExpoyAsim = totalesRemExp;
-            nullable4 = cfB.MontoExportacionYAsimilados;
             // .Value throws InvalidOperationException when MontoExportacionYAsimilados is null, so
             // every voucher reaching this point must carry that amount.
-            mntExpoyAsim.MntExpoyAsim = nullable4.Value;
+            totalesRemExp.MntExpoyAsim = cfB.MontoExportacionYAsimilados.Value;
             // num is reused here and counts detail lines from 1; after the loop it holds the
             // number of items added.
             num = 0;
@@ -349,9 +324,7 @@ namespace Cylarix.GestionLib.Business
                 }
                 else if (item.IndicadorFacturacion != 0)
                 {
-                    Cylarix.LibUcfe.Xml.Item_Rem_Exp indFact = itemRemExp;
-                    num1 = item.IndicadorFacturacion;
-                    indFact.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Rem_Exp_IndFactFromString(num1.ToString());
+                    itemRemExp.IndFact = Cylarix.LibUcfe.Xml.Enumerations.Item_Rem_Exp_IndFactFromString(item.IndicadorFacturacion.ToString());
                 }
                 if (!string.IsNullOrEmpty(item.Codigo))
                 {
@@ -376,41 +349,39 @@ namespace Cylarix.GestionLib.Business
                 }
                 if (item.LeyendasObligatoriasProducto != null && item.LeyendasObligatoriasProducto.Count > 0)
                 {
-                    String str3 = "";
-                    for (int i1 = 0; i1 < item.LeyendasObligatoriasProducto.Count; i1++)
+                    String leyendasProducto = "";
+                    for (int i = 0; i < item.LeyendasObligatoriasProducto.Count; i++)
                     {
-                        LeyendaObligatoria leyendaObligatoria3 = item.LeyendasObligatoriasProducto[i1];
-                        if (i1 != 0)
+                        LeyendaObligatoria leyendaObligatoria = item.LeyendasObligatoriasProducto[i];
+                        if (i != 0)
                         {
-                            str3 += Environment.NewLine;
+                            leyendasProducto += Environment.NewLine;
                         }
-                        str3 = string.Concat(new string[] { str3, "#INFOADICDOC#", leyendaObligatoria3.Texto, "#ENDOFINFO#" });
+                        leyendasProducto = string.Concat(new string[] { leyendasProducto, "#INFOADICDOC#", leyendaObligatoria.Texto, "#ENDOFINFO#" });
                     }
                     // Product legends go before the item description. The limit is 1000 characters
                     // and does not count the separating newline.
                     if (itemRemExp.IsValidDscItem)
                     {
-                        if ((str3 + itemRemExp.DscItem).Length > 1000)
+                        if ((leyendasProducto + itemRemExp.DscItem).Length > 1000)
                         {
-                            Object[] nomItem = new Object[] { "El item: ", itemRemExp.NomItem, " tiene una longitud exceden de los 1,000 caracteres entre las leyendas del producto y el detalle adicional del producto.", Environment.NewLine, "Verificar" };
-                            throw new ApplicationException(string.Concat(nomItem));
+                            throw new ApplicationException(string.Concat(new Object[] { "El item: ", itemRemExp.NomItem, " tiene una longitud exceden de los 1,000 caracteres entre las leyendas del producto y el detalle adicional del producto.", Environment.NewLine, "Verificar" }));
                         }
-                        itemRemExp.DscItem = str3 + Environment.NewLine + itemRemExp.DscItem;
+                        itemRemExp.DscItem = leyendasProducto + Environment.NewLine + itemRemExp.DscItem;
                     }
                     else
                     {
-                        if (str3.Length > 1000)
+                        if (leyendasProducto.Length > 1000)
                         {
-                            Object[] objArray = new Object[] { "El item: ", itemRemExp.NomItem, " tiene una longitud exceden de los 1,000 caracteres de las leyendas del producto.", Environment.NewLine, "Verificar" };
-                            throw new ApplicationException(string.Concat(objArray));
+                            throw new ApplicationException(string.Concat(new Object[] { "El item: ", itemRemExp.NomItem, " tiene una longitud exceden de los 1,000 caracteres de las leyendas del producto.", Environment.NewLine, "Verificar" }));
                         }
-                        itemRemExp.DscItem = str3;
+                        itemRemExp.DscItem = leyendasProducto;
                     }
                 }
                 // NCM is only emitted when the current web session holds a true "ncmAgregado"
                 // flag. Outside an HTTP request, HttpContext.Current is null and this line throws.
-                Object item1 = HttpContext.Current.Session["ncmAgregado"];
-                if (!string.IsNullOrEmpty(item.NCM) && item1 != null && (Boolean)item1)
+                Object ncmAgregado = HttpContext.Current.Session["ncmAgregado"];
+                if (!string.IsNullOrEmpty(item.NCM) && ncmAgregado != null && (Boolean)ncmAgregado)
                 {
                     itemRemExp.NCM = item.NCM;
                     itemRemExp.IsValidNCM = true;

@@ -30,8 +30,7 @@ namespace Cylarix.GestionLib.Business
         {
             // The numeric document type is converted through its string form into the schema
             // enumeration.
-            var tipoCfe = IdDoc_Rem_TipoCFEFromString(tipoCFE.ToString());
-            return tipoCfe;
+            return IdDoc_Rem_TipoCFEFromString(tipoCFE.ToString());
         }
 
         /// <summary>

@@ -456,8 +456,8 @@ namespace Cylarix.GestionLib.Business
             }
             // The per-code totals must be computed only after every detail line has run through
             // ComputarTotalesRetencPercepcion, because each call can still change a code's total.
-            // The returned sum is kept in a local and not compared with MntTotRetenido.
-            decimal computedTotalRetenido = ComputarTotalesRetencionPercepcion(retencPercep, computoTotalesRetencPercep);
+            // The returned sum is not used and not compared with MntTotRetenido.
+            ComputarTotalesRetencionPercepcion(retencPercep, computoTotalesRetencPercep);
             totales.CantLinDet = nroItem;
 
             cfe.EResg.Referencia = FactoryBase.agregarReferencias(comprobante, esCFNE, false);
@@ -489,7 +489,7 @@ namespace Cylarix.GestionLib.Business
                 if (totalesPorCodigoRet.ContainsKey(rpd.Codigo))
                 {
                     decimal valorTotalesCodigo;
-                    bool tryGetVal = totalesPorCodigoRet.TryGetValue(rpd.Codigo, out valorTotalesCodigo);
+                    totalesPorCodigoRet.TryGetValue(rpd.Codigo, out valorTotalesCodigo);
                     // When the line's billing indicator is 9, the value is subtracted from its
                     // code's running total, so that line lowers the total instead of raising it.
                     // Example: code A gets 100 on a normal line and 30 on an indicator-9 line,

@@ -16,7 +16,7 @@ namespace Cylarix.GestionUcfe.Logging
         private Logger()
         {
 
-            var log4netLogger = XmlConfigurator.Configure();
+            XmlConfigurator.Configure();
 
 
             logger = log4net.LogManager.GetLogger("GestionCFE");

@@ -5,7 +5,7 @@ namespace Cylarix.Ucfe.Core
     /// <summary>Markers of the messages the UCFE server answers with.</summary>
     public static class UcfeMessages
     {
-        /// <summary>The answer to a RUT query (007 EmpresaController.7 ConsultarCodigoDGI).</summary>
+        /// <summary>The answer to a RUT query (EmpresaController.ConsultarCodigoDGI).</summary>
         public static class RespuestaConsultaRut
         {
             /// <summary>

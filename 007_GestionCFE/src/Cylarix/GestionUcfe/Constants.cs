@@ -1,9 +1,9 @@
 namespace Cylarix.GestionUcfe
 {
     /// <summary>
-    /// Names the portal's CFE loader (CFEManager.3, CargarCFE) reads a stored CFE's XML by: the DGI
+    /// Names the portal's CFE loader (CFEManager.CargarCFE) reads a stored CFE's XML by: the DGI
     /// element names (the header's "emisor" block it reads is IdDoc), and the values it compares
-    /// with, as the emission code beside it writes them (CfeManager.2: "monto", "Ajuste de redondeo", "Unidad").
+    /// with, as the emission code beside it writes them (CFEManager.CargarCFEMercadoLibre: "monto", "Ajuste de redondeo", "Unidad").
     /// </summary>
     public static class Constants
     {

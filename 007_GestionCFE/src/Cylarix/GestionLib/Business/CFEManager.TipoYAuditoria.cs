@@ -224,16 +224,15 @@ namespace Cylarix.GestionLib.Business
                 // The copy is taken only after both the title and the model are updated, so it
                 // inherits both changes; moving this line earlier would give a copy without the
                 // prefix.
-                CfeAlmacenado aux = cfeA.Copiar(schema);
-                CfeInfo cfeInfo = ArmarCfeInfo(aux);
-                return cfeInfo;
+                CfeAlmacenado copia = cfeA.Copiar(schema);
+                return ArmarCfeInfo(copia);
             }
-            catch (FaultException e1)
+            catch (FaultException e)
             {
                 // A FaultException keeps its message in the UCFEException, so the service's reason
                 // reaches the caller.
-                Logger.Instance.Log(LogType.Error, e1);
-                throw new UCFEException(e1.Message);
+                Logger.Instance.Log(LogType.Error, e);
+                throw new UCFEException(e.Message);
             }
             catch (Exception e)
             {

@@ -76,11 +76,11 @@ namespace Cylarix.GestionLib.Business
 
                     // A root carrying a noNamespaceSchemaLocation attribute is read with
                     // DgiNamespace. Any other root is read with its own default namespace.
-                    var prueba = xml.Root.Attributes()
+                    var atributosSchemaLocation = xml.Root.Attributes()
                      ?.Where(x => x.Name.LocalName == "noNamespaceSchemaLocation")
                      .ToList();
                     XNamespace ns;
-                    if (prueba?.Count > 0)
+                    if (atributosSchemaLocation?.Count > 0)
                     {
                         ns = DgiNamespace;
                     }
@@ -239,10 +239,10 @@ namespace Cylarix.GestionLib.Business
                         modelo = rgxArchivo.Replace(cfeAlmacenado.Modelo, match =>
                         {
                             var lenguaje = match.Groups[1].Value;
-                            var obtener = match.Groups[0].Value
+                            var reemplazo = match.Groups[0].Value
                                               .Replace(lenguaje, "");
-                            obtener = obtener + "\":\"" + lenguaje + "\"";
-                            return obtener;
+                            reemplazo = reemplazo + "\":\"" + lenguaje + "\"";
+                            return reemplazo;
                         });
                     }
                     string auxiliar = modelo;

@@ -21,7 +21,6 @@ using Newtonsoft.Json;
 using System.Xml.XPath;
 using GestionCFE.Utils;
 using Ionic.Zip;
-using System.Text.RegularExpressions;
 using System.Xml.Serialization;
 using static Cylarix.Ucfe.Inbox.Txt2Xml;
 using Cylarix.GestionLib.Business;
@@ -151,10 +150,10 @@ namespace Cylarix.GestionLib.Business
                     {
                         // The document value is remapped: 1 becomes 0 and 2 becomes 1. Any other
                         // value leaves CompraME unchanged.
-                        int r = Int32.Parse(eTck_Idoc.Element(xContentInArray + "CompraID").Value);
-                        if (r == 1)
+                        int compraId = Int32.Parse(eTck_Idoc.Element(xContentInArray + "CompraID").Value);
+                        if (compraId == 1)
                             comp.CfeBaseLocal.CompraME = 0;
-                        else if (r == 2)
+                        else if (compraId == 2)
                             comp.CfeBaseLocal.CompraME = 1;
                     }
                     
@@ -484,8 +483,8 @@ namespace Cylarix.GestionLib.Business
 
                             {
                                 CodigoAdicionalDetalle codAdicional = new CodigoAdicionalDetalle();
-                                codAdicional.Codigo = ((XElement)codigosAdicIterator.Current).Element(xContentInArray + "CodigoItem").Value;
-                                codAdicional.TipoCodigo = ((XElement)codigosAdicIterator.Current).Element(xContentInArray + "TpoCodigo").Value;
+                                codAdicional.Codigo = codigosAdicIterator.Current.Element(xContentInArray + "CodigoItem").Value;
+                                codAdicional.TipoCodigo = codigosAdicIterator.Current.Element(xContentInArray + "TpoCodigo").Value;
                                 arrCodigosAdicionales[i] = codAdicional;
                                 lCodigoAdicionalDetalle.Add(codAdicional);
                                 codigosAdicIterator.MoveNext();
@@ -506,10 +505,10 @@ namespace Cylarix.GestionLib.Business
                             for (int i = 0; i < eTck_Item.Elements(xContentInArray + "RetencionesPercepciones").Count(); i++)
                             {
                                 RetencionPercepcionDetalle retencionPercepcion = new RetencionPercepcionDetalle();
-                                retencionPercepcion.Codigo = ((XElement)retIterator.Current).Element(xContentInArray + "CodImp").Value;
-                                retencionPercepcion.Tasa = decimal.Parse(((XElement)retIterator.Current).Element(xContentInArray + "TasaImp").Value.Replace(".", ","));
-                                retencionPercepcion.Monto = decimal.Parse(((XElement)retIterator.Current).Element(xContentInArray + "MntSujetoaRetPerc").Value.Replace(".", ","));
-                                retencionPercepcion.Valor = decimal.Parse(((XElement)retIterator.Current).Element(xContentInArray + "ValRetPerc").Value.Replace(".", ","));
+                                retencionPercepcion.Codigo = retIterator.Current.Element(xContentInArray + "CodImp").Value;
+                                retencionPercepcion.Tasa = decimal.Parse(retIterator.Current.Element(xContentInArray + "TasaImp").Value.Replace(".", ","));
+                                retencionPercepcion.Monto = decimal.Parse(retIterator.Current.Element(xContentInArray + "MntSujetoaRetPerc").Value.Replace(".", ","));
+                                retencionPercepcion.Valor = decimal.Parse(retIterator.Current.Element(xContentInArray + "ValRetPerc").Value.Replace(".", ","));
                                 arrRetenPercep[i] = retencionPercepcion;
                                 lRetenPercep.Add(retencionPercepcion);
                                 retIterator.MoveNext();
@@ -615,7 +614,7 @@ namespace Cylarix.GestionLib.Business
                                     if (descuentoRecargo.IndicadorFacturacion == det.IndicadorFacturacion)
                                         TotalParcialIndicador += det.Subtotal;
                                 }
-                                descuentoRecargo.Valor = TotalParcialIndicador > 0 ? ((decimal)100) * ValorDRG / TotalParcialIndicador : 0;
+                                descuentoRecargo.Valor = TotalParcialIndicador > 0 ? 100 * ValorDRG / TotalParcialIndicador : 0;
                             }
                             // Entries whose value is zero or negative are dropped from both lists.
                             if (descuentoRecargo.Valor > 0)

@@ -738,8 +738,8 @@ namespace Cylarix.GestionLib.Business
                             object[] array = new object[el.Elements(ns + Constants.CodIVATagName).Count() - 1];
                             List<CodigoAdicionalDetalle> ListaCodigoAdicionalDetalle = new List<CodigoAdicionalDetalle>();
                             var posRecorrer = el.Elements(ns + Constants.CodIVATagName).GetEnumerator();
-                            bool band = posRecorrer.MoveNext();
-                            bool band2 = posRecorrer.MoveNext();
+                            posRecorrer.MoveNext();
+                            posRecorrer.MoveNext();
                             for (int i = 0; i < el.Elements(ns + Constants.CodIVATagName).Count() - 1; i++)
                             {
                                 CodigoAdicionalDetalle ca = new CodigoAdicionalDetalle();
@@ -747,7 +747,7 @@ namespace Cylarix.GestionLib.Business
                                 ca.TipoCodigo = posRecorrer.Current.Element(ns + Constants.TipoCodigoTagName).Value;
                                 array[i] = ca;
                                 ListaCodigoAdicionalDetalle.Add(ca);
-                                var band3 = posRecorrer.MoveNext();
+                                posRecorrer.MoveNext();
                             }
                             ld.CodigosAdicionales = array;
                             dd.LineasCodigoAdicionalDetalle = ListaCodigoAdicionalDetalle;
@@ -762,7 +762,7 @@ namespace Cylarix.GestionLib.Business
                             object[] array = new object[el.Elements(ns + Constants.RetencPercTagName).Count()];
                             List<RetencionPercepcionDetalle> ListaRetencionPercepcionDetalle = new List<RetencionPercepcionDetalle>();
                             var posRecorrer = el.Elements(ns + Constants.RetencPercTagName).GetEnumerator();
-                            bool band = posRecorrer.MoveNext();
+                            posRecorrer.MoveNext();
                             for (int i = 0; i < el.Elements(ns + Constants.RetencPercTagName).Count(); i++)
                             {
                                 RetencionPercepcionDetalle rp = new RetencionPercepcionDetalle();
@@ -772,7 +772,7 @@ namespace Cylarix.GestionLib.Business
                                 rp.Valor = Decimal.Parse(posRecorrer.Current.Element(ns + Constants.ValorRetPercTagName).Value.Replace(".", ","));
                                 array[i] = rp;
                                 ListaRetencionPercepcionDetalle.Add(rp);
-                                var band3 = posRecorrer.MoveNext();
+                                posRecorrer.MoveNext();
                             }
                             ld.RetPer = array;
                             dd.LineasRetencionPercepcionDetalle = ListaRetencionPercepcionDetalle;
