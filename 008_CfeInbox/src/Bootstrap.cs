@@ -98,11 +98,11 @@ namespace CfeInbox
             }
             if (settings.EnableDepuration)
             {
-                cfeHandler = new InvoiceExportJob(Logger, settings.DepurationXmlDays * 24 * 60, settings.DepurationCfeFileWeeks * 7, settings.DepurationCfeDays, settings.CarpetaDeTrabajo, settings.ConnectionString);
-                cfeHandler.Start();
+                depurationJob = new InvoiceExportJob(Logger, settings.DepurationXmlDays * 24 * 60, settings.DepurationCfeFileWeeks * 7, settings.DepurationCfeDays, settings.CarpetaDeTrabajo, settings.ConnectionString);
+                depurationJob.Start();
             }
-            cfeStore = new CfeStore(Logger);
-            cfeStore.Start();
+            updateJob = new CfeStore(Logger);
+            updateJob.Start();
         }
 
         public void Stop()
@@ -111,8 +111,8 @@ namespace CfeInbox
             lock (pendingEvents) System.Threading.Monitor.PulseAll(pendingEvents);
             if (folderWatcher != null) folderWatcher.EnableRaisingEvents = false;
             if (serviceHost != null) serviceHost.Close();
-            cfeHandler?.Stop();
-            cfeStore?.Stop();
+            depurationJob?.Stop();
+            updateJob?.Stop();
         }
 
         private void StartFileInbox(LibUcfeSettings settings)

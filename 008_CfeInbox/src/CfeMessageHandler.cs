@@ -92,8 +92,8 @@ namespace CfeInbox
         private FileSystemWatcher folderWatcher;
         private ServiceHost serviceHost;
         private InboxService cfeService;
-        private InvoiceExportJob cfeHandler;
-        private CfeStore cfeStore;
+        private InvoiceExportJob depurationJob;
+        private CfeStore updateJob;
 
         public CfeMessageHandler(ILogger log, TextWriter tw, INotificadorUsuario notificadorUsuario)
         {

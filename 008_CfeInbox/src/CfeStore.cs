@@ -37,7 +37,7 @@ namespace CfeInbox
         return;
       this.m_Timer.Enabled = false;
       this.m_Timer.Stop();
-      this.m_Timer = (System.Timers.Timer) null;
+      this.m_Timer = null;
     }
 
     private void OnTimerElapsed(object sender, ElapsedEventArgs e)
@@ -50,21 +50,21 @@ namespace CfeInbox
         DateTime now = DateTime.Now;
         // Times are four-digit HHmm strings and default to a 01:30–01:35 window. A shorter string
         // throws and is logged below.
-        string value = !string.IsNullOrEmpty(AppConfig.Settings.UpdateTimeFrom) ? AppConfig.Settings.UpdateTimeFrom : "0130";
-        string str = string.IsNullOrEmpty(AppConfig.Settings.UpdateTimeTo) ? "0135" : AppConfig.Settings.UpdateTimeTo;
-        int hour1 = int.Parse(value.Substring(0, 2));
-        int minute1 = int.Parse(value.Substring(2, 2));
-        int hour2 = int.Parse(str.Substring(0, 2));
-        int minute2 = int.Parse(str.Substring(2, 2));
-        DateTime dateTime1 = new DateTime(now.Year, now.Month, now.Day, hour1, minute1, 0);
-        DateTime dateTime2 = new DateTime(now.Year, now.Month, now.Day, hour2, minute2, 0);
+        string updateFrom = !string.IsNullOrEmpty(AppConfig.Settings.UpdateTimeFrom) ? AppConfig.Settings.UpdateTimeFrom : "0130";
+        string updateTo = string.IsNullOrEmpty(AppConfig.Settings.UpdateTimeTo) ? "0135" : AppConfig.Settings.UpdateTimeTo;
+        int fromHour = int.Parse(updateFrom.Substring(0, 2));
+        int fromMinute = int.Parse(updateFrom.Substring(2, 2));
+        int toHour = int.Parse(updateTo.Substring(0, 2));
+        int toMinute = int.Parse(updateTo.Substring(2, 2));
+        DateTime windowStart = new DateTime(now.Year, now.Month, now.Day, fromHour, fromMinute, 0);
+        DateTime windowEnd = new DateTime(now.Year, now.Month, now.Day, toHour, toMinute, 0);
         // A start hour later than the end hour means the window crosses midnight. With 2330–0030,
         // a check at 00:10 uses yesterday 23:30 to today 00:30.
-        if (hour1 > hour2)
-          dateTime1 = dateTime1.AddDays(-1.0);
+        if (fromHour > toHour)
+          windowStart = windowStart.AddDays(-1.0);
         // Only the first tick still has the 100 ms interval, so the startup check ignores the
         // window.
-        if (this.m_Timer.Interval == 100.0 || now >= dateTime1 && now.AddMilliseconds(-this.m_Timer.Interval) <= dateTime2)
+        if (this.m_Timer.Interval == 100.0 || now >= windowStart && now.AddMilliseconds(-this.m_Timer.Interval) <= windowEnd)
         {
           this.m_Logger.Info("Verificando actualizaciones de la aplicación");
           if (!string.IsNullOrEmpty(AppConfig.Settings.VersionActualizar))
@@ -96,7 +96,7 @@ namespace CfeInbox
                     // Written before launching, so the day stays locked even if the start fails.
                     this.LockExe();
 
-                    Process updateProcess = Process.Start("LibUcfeServiceUpdater.exe", string.Empty);
+                    Process.Start(ExeFileName, string.Empty);
                   }
                 }
                 catch (Exception ex)
@@ -117,12 +117,12 @@ namespace CfeInbox
       }
       catch (Exception ex)
       {
-        this.m_Logger.Error(string.Format("Error en iteración, Error: {0}", (object) ex.Message), ex);
+        this.m_Logger.Error(string.Format("Error en iteración, Error: {0}", ex.Message), ex);
       }
       finally
       {
         // 3,600,000 ms is one hour.
-        this.m_Timer.Interval = 3600000.0;
+        this.m_Timer.Interval = m_Timeout;
         this.m_Timer.Enabled = true;
       }
     }
@@ -132,7 +132,7 @@ namespace CfeInbox
       {
         string path = Path.Combine(AppConfig.DataDirectory, DateTime.Now.ToString("yyyy-MM-dd") + ".update");
         DateTime now = DateTime.Now;
-        File.AppendAllText(path, string.Format("Date:{0}-{1}-{2}", (object) now.Year, (object) now.Month, (object) now.Day) + string.Format("T{0}:{1}:{2}.{3}{4}{5}", (object) now.Hour, (object) now.Minute, (object) now.Second, (object) now.Millisecond, (object) "LOCKED", (object) Environment.NewLine));
+        File.AppendAllText(path, string.Format("Date:{0}-{1}-{2}", now.Year, now.Month, now.Day) + string.Format("T{0}:{1}:{2}.{3}{4}{5}", now.Hour, now.Minute, now.Second, now.Millisecond, "LOCKED", Environment.NewLine));
       }
       catch (Exception ex)
       {

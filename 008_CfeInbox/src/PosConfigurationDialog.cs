@@ -14,10 +14,10 @@ namespace CfeInbox {
     private readonly LibUcfeSettings settings;
     private readonly bool exportBlocked;
     private TabControl tabControl;
-    private TabPage exportTabPage;
-    private TabPage scheduleTabPage;
-    private ReserveRangePanel exportOptionsPanel;
-    private CertificateSelector scheduleOptionsPanel;
+    private TabPage caeRangesTabPage;
+    private TabPage certificateTabPage;
+    private ReserveRangePanel caeRangesPanel;
+    private CertificateSelector certificateSelector;
     private Button cancelButton;
     private Button okButton;
     private OpenFileDialog openFileDialog;
@@ -39,20 +39,20 @@ namespace CfeInbox {
       Close();
     }
     private void OnOkClick(Object sender, EventArgs e) {
-      if (!exportOptionsPanel.IsInputValid())
+      if (!caeRangesPanel.IsInputValid())
         return;
-      if (!scheduleOptionsPanel.Validate())
+      if (!certificateSelector.Validate())
         return;
       // Both panels are validated before either saves, so a failure on the schedule tab leaves the
       // settings untouched by the export tab as well.
-      exportOptionsPanel.SaveSettings(settings);
-      scheduleOptionsPanel.SaveSettings(settings);
+      caeRangesPanel.SaveSettings(settings);
+      certificateSelector.SaveSettings(settings);
       DialogResult = DialogResult.OK;
       Close();
     }
     private void LoadSettings() {
-      exportOptionsPanel.LoadSettings(settings);
-      scheduleOptionsPanel.LoadSettings(settings);
+      caeRangesPanel.LoadSettings(settings);
+      certificateSelector.LoadSettings(settings);
     }
     private void OnImportClick(Object sender, EventArgs e) {
       SettingsForm.RunDialog(new Action(ImportConfiguration));
@@ -63,15 +63,15 @@ namespace CfeInbox {
         var warningResult = MessageBox.Show(ResourceStrings.Get(37945), ResourceStrings.Get(38169), MessageBoxButtons.OK, MessageBoxIcon.Warning);
       }
       else {
-        if (!exportOptionsPanel.IsInputValid())
+        if (!caeRangesPanel.IsInputValid())
           return;
-        if (!scheduleOptionsPanel.Validate())
+        if (!certificateSelector.Validate())
           return;
         // Export builds a fresh settings object so that unsaved dialog edits never reach the live
         // settings; only the two panels' values come from the dialog.
         var exportSettings = new LibUcfeSettings();
-        exportOptionsPanel.SaveSettings(exportSettings);
-        scheduleOptionsPanel.SaveSettings(exportSettings);
+        caeRangesPanel.SaveSettings(exportSettings);
+        certificateSelector.SaveSettings(exportSettings);
         // These host, port, folder, interval and timeout values are not edited on either tab, so
         // they are copied from the current settings for the exported file to carry them.
         exportSettings.HostUcfe = settings.HostUcfe;
@@ -148,55 +148,55 @@ namespace CfeInbox {
     }
     private void InitializeComponent() {
       tabControl = new TabControl();
-      exportTabPage = new TabPage();
-      exportOptionsPanel = new ReserveRangePanel();
-      scheduleTabPage = new TabPage();
-      scheduleOptionsPanel = new CertificateSelector();
+      caeRangesTabPage = new TabPage();
+      caeRangesPanel = new ReserveRangePanel();
+      certificateTabPage = new TabPage();
+      certificateSelector = new CertificateSelector();
       cancelButton = new Button();
       okButton = new Button();
       openFileDialog = new OpenFileDialog();
       importButton = new Button();
       exportButton = new Button();
       tabControl.SuspendLayout();
-      exportTabPage.SuspendLayout();
-      scheduleTabPage.SuspendLayout();
+      caeRangesTabPage.SuspendLayout();
+      certificateTabPage.SuspendLayout();
       SuspendLayout();
-      tabControl.Controls.Add(exportTabPage);
-      tabControl.Controls.Add(scheduleTabPage);
+      tabControl.Controls.Add(caeRangesTabPage);
+      tabControl.Controls.Add(certificateTabPage);
       tabControl.Location = new Point(9, 10);
       tabControl.Margin = new System.Windows.Forms.Padding(2);
       tabControl.Name = ResourceStrings.Get(38411);
       tabControl.SelectedIndex = 0;
       tabControl.Size = new Size(688, 396);
       tabControl.TabIndex = 0;
-      exportTabPage.Controls.Add(exportOptionsPanel);
-      exportTabPage.Location = new Point(4, 22);
-      exportTabPage.Margin = new System.Windows.Forms.Padding(2);
-      exportTabPage.Name = ResourceStrings.Get(38434);
-      exportTabPage.Padding = new System.Windows.Forms.Padding(2);
-      exportTabPage.Size = new Size(680, 370);
-      exportTabPage.TabIndex = 0;
-      exportTabPage.Text = ResourceStrings.Get(38451);
-      exportTabPage.UseVisualStyleBackColor = true;
-      exportOptionsPanel.Location = new Point(4, 26);
-      exportOptionsPanel.Margin = new System.Windows.Forms.Padding(2);
-      exportOptionsPanel.Name = ResourceStrings.Get(38484);
-      exportOptionsPanel.Size = new Size(674, 341);
-      exportOptionsPanel.TabIndex = 0;
-      scheduleTabPage.Controls.Add(scheduleOptionsPanel);
-      scheduleTabPage.Location = new Point(4, 22);
-      scheduleTabPage.Margin = new System.Windows.Forms.Padding(2);
-      scheduleTabPage.Name = ResourceStrings.Get(38513);
-      scheduleTabPage.Padding = new System.Windows.Forms.Padding(2);
-      scheduleTabPage.Size = new Size(680, 370);
-      scheduleTabPage.TabIndex = 1;
-      scheduleTabPage.Text = ResourceStrings.Get(38530);
-      scheduleTabPage.UseVisualStyleBackColor = true;
-      scheduleOptionsPanel.Location = new Point(4, 26);
-      scheduleOptionsPanel.Margin = new System.Windows.Forms.Padding(2);
-      scheduleOptionsPanel.Name = ResourceStrings.Get(38571);
-      scheduleOptionsPanel.Size = new Size(563, 305);
-      scheduleOptionsPanel.TabIndex = 0;
+      caeRangesTabPage.Controls.Add(caeRangesPanel);
+      caeRangesTabPage.Location = new Point(4, 22);
+      caeRangesTabPage.Margin = new System.Windows.Forms.Padding(2);
+      caeRangesTabPage.Name = ResourceStrings.Get(38434);
+      caeRangesTabPage.Padding = new System.Windows.Forms.Padding(2);
+      caeRangesTabPage.Size = new Size(680, 370);
+      caeRangesTabPage.TabIndex = 0;
+      caeRangesTabPage.Text = ResourceStrings.Get(38451);
+      caeRangesTabPage.UseVisualStyleBackColor = true;
+      caeRangesPanel.Location = new Point(4, 26);
+      caeRangesPanel.Margin = new System.Windows.Forms.Padding(2);
+      caeRangesPanel.Name = ResourceStrings.Get(38484);
+      caeRangesPanel.Size = new Size(674, 341);
+      caeRangesPanel.TabIndex = 0;
+      certificateTabPage.Controls.Add(certificateSelector);
+      certificateTabPage.Location = new Point(4, 22);
+      certificateTabPage.Margin = new System.Windows.Forms.Padding(2);
+      certificateTabPage.Name = ResourceStrings.Get(38513);
+      certificateTabPage.Padding = new System.Windows.Forms.Padding(2);
+      certificateTabPage.Size = new Size(680, 370);
+      certificateTabPage.TabIndex = 1;
+      certificateTabPage.Text = ResourceStrings.Get(38530);
+      certificateTabPage.UseVisualStyleBackColor = true;
+      certificateSelector.Location = new Point(4, 26);
+      certificateSelector.Margin = new System.Windows.Forms.Padding(2);
+      certificateSelector.Name = ResourceStrings.Get(38571);
+      certificateSelector.Size = new Size(563, 305);
+      certificateSelector.TabIndex = 0;
       cancelButton.Location = new Point(589, 411);
       cancelButton.Name = ResourceStrings.Get(38610);
       cancelButton.Size = new Size(104, 26);
@@ -241,8 +241,8 @@ namespace CfeInbox {
       Name = ResourceStrings.Get(38894);
       Text = ResourceStrings.Get(38953);
       tabControl.ResumeLayout(false);
-      exportTabPage.ResumeLayout(false);
-      scheduleTabPage.ResumeLayout(false);
+      caeRangesTabPage.ResumeLayout(false);
+      certificateTabPage.ResumeLayout(false);
       ResumeLayout(false);
     }
   }

@@ -44,7 +44,7 @@ namespace CfeInbox
         catch (Exception ex)
         {
           // Parse and apply failures are shown to the user and not rethrown.
-          var num = (int) MessageBox.Show(this, string.Format("No se pudo cargar el archivo. Error: {0}", (object) ex.Message), "Error", MessageBoxButtons.OK);
+          MessageBox.Show(this, string.Format("No se pudo cargar el archivo. Error: {0}", ex.Message), "Error", MessageBoxButtons.OK);
         }
       }
     }

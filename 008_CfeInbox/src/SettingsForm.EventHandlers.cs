@@ -50,7 +50,7 @@ namespace CfeInbox
                 // The instance name is locked before installing, because the service is registered
                 // under that name. The catch block unlocks it again if installation fails.
                 Cursor = Cursors.WaitCursor;
-                browseButton.Enabled = false;
+                installButton.Enabled = false;
                 instanceNameBox.ReadOnly = true;
                 instanceNameBox.BackColor = SystemColors.ButtonFace;
                 EnsureProjectInstaller();
@@ -58,7 +58,7 @@ namespace CfeInbox
                 // Install receives an empty state dictionary, which the installer uses to record
                 // its progress.
                 installer.Install(new Hashtable());
-                resetButton.Enabled = true;
+                uninstallButton.Enabled = true;
                 // The instance name is saved to the application config only after Install returns
                 // without throwing.
                 AppConfig.Settings.ServiceInstanceName = instanceNameBox.Text;
@@ -78,7 +78,7 @@ namespace CfeInbox
                 }
                 DialogResult tmp = MessageBox.Show(msg.ToString(), "Error de instalación del servicio",
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
-                browseButton.Enabled = true;
+                installButton.Enabled = true;
                 instanceNameBox.ReadOnly = false;
                 instanceNameBox.BackColor = SystemColors.Window;
                 // Clearing the installer makes the next EnsureProjectInstaller call supply a fresh
@@ -98,14 +98,14 @@ namespace CfeInbox
                 Cursor = Cursors.WaitCursor;
                 // The reset button is disabled before uninstalling. The catch block restores it
                 // and keeps the name locked, because the service is still considered installed.
-                resetButton.Enabled = false;
+                uninstallButton.Enabled = false;
                 EnsureProjectInstaller();
                 installer.ServiceName = instanceNameBox.Text;
                 // Uninstall is given null rather than a saved state dictionary.
                 installer.Uninstall(null);
                 instanceNameBox.ReadOnly = false;
                 instanceNameBox.BackColor = SystemColors.Window;
-                browseButton.Enabled = true;
+                installButton.Enabled = true;
             }
             catch (Exception ex)
             {
@@ -118,7 +118,7 @@ namespace CfeInbox
                 }
                 DialogResult tmp = MessageBox.Show(msg.ToString(), "Error de desinstalación del servicio",
                     MessageBoxButtons.OK, MessageBoxIcon.Error);
-                resetButton.Enabled = true;
+                uninstallButton.Enabled = true;
                 instanceNameBox.ReadOnly = true;
                 instanceNameBox.BackColor = SystemColors.ButtonFace;
             }
@@ -178,7 +178,7 @@ namespace CfeInbox
                     // The column shows a mask, so the actual password is kept in the Tag, which
                     // SerializeTerminals and EditSelectedTerminal read back.
                     newItem.SubItems[3].Tag = form.ClaveBandejaWs;
-                    logListView.Items.Add(newItem);
+                    terminalsListView.Items.Add(newItem);
                     // The serialized terminal list is rebuilt from the list view after every add,
                     // edit or remove, so the list view is the source of that setting.
                     libUcfeSettings.Terminals = SerializeTerminals();
@@ -192,8 +192,8 @@ namespace CfeInbox
         {
             // Edit and remove act on SelectedItems[0], so they are enabled only while a row is
             // selected.
-            clearLogButton.Enabled = logListView.SelectedItems.Count > 0;
-            editButton.Enabled = logListView.SelectedItems.Count > 0;
+            removeTerminalButton.Enabled = terminalsListView.SelectedItems.Count > 0;
+            editTerminalButton.Enabled = terminalsListView.SelectedItems.Count > 0;
         }
 
         /// <summary>
@@ -208,12 +208,12 @@ namespace CfeInbox
         {
             var trminals = new StringBuilder();
 
-            for (int i = 0; i < logListView.Items.Count; i++)
+            for (int i = 0; i < terminalsListView.Items.Count; i++)
             {
                 if (i > 0)
                     trminals.Append(",");
-                var lvi = logListView.Items[i];
-                trminals.Append(logListView.Items[i].Text);
+                var lvi = terminalsListView.Items[i];
+                trminals.Append(terminalsListView.Items[i].Text);
                 trminals.Append("|");
                 trminals.Append(lvi.SubItems[1].Text);
                 trminals.Append("|");
@@ -247,7 +247,7 @@ namespace CfeInbox
         {
             // Only the row and the serialized list change here; stored per-terminal overrides are
             // kept.
-            logListView.Items.Remove(logListView.SelectedItems[0]);
+            terminalsListView.Items.Remove(terminalsListView.SelectedItems[0]);
             libUcfeSettings.Terminals = SerializeTerminals();
             cancelButton.Enabled = true;
         }
@@ -349,11 +349,11 @@ namespace CfeInbox
             EnableOkButton();
         }
 
-        private void OptionCheckedChanged(object sender, EventArgs e)
+        private void SqlInboxCheckedChanged(object sender, EventArgs e)
         {
             // The SQL inbox controls follow the state of this checkbox before the change is
             // flagged.
-            SetSqlInboxEnabled(traceCheckBox.Checked);
+            SetSqlInboxEnabled(sqlInboxCheck.Checked);
             EnableOkButton();
         }
 
@@ -387,9 +387,9 @@ namespace CfeInbox
             EnableOkButton();
         }
 
-        private void VerboseCheckedChanged(object sender, EventArgs e)
+        private void WsInboxCheckedChanged(object sender, EventArgs e)
         {
-            SetWsInboxEnabled(encryptCheck.Checked);
+            SetWsInboxEnabled(wsInboxCheck.Checked);
             EnableOkButton();
         }
 
@@ -403,9 +403,9 @@ namespace CfeInbox
             EnableOkButton();
         }
 
-        private void DebugCheckedChanged(object sender, EventArgs e)
+        private void MySqlInboxCheckedChanged(object sender, EventArgs e)
         {
-            SetMySqlInboxEnabled(debugCheckBox.Checked);
+            SetMySqlInboxEnabled(mySqlInboxCheck.Checked);
             EnableOkButton();
         }
 
@@ -490,10 +490,10 @@ namespace CfeInbox
 
         private void EditSelectedTerminal()
         {
-            if (logListView.SelectedItems.Count == 0)
+            if (terminalsListView.SelectedItems.Count == 0)
                 return;
 
-            var item = logListView.SelectedItems[0];
+            var item = terminalsListView.SelectedItems[0];
             var codigoTerminal = item.SubItems.Count > 0 ? item.SubItems[1].Text : string.Empty;
 
             var configuracionPosCfe = CloneSettings();
@@ -555,23 +555,23 @@ namespace CfeInbox
             EditSelectedTerminal();
         }
 
-        private void OnLogCheckChanged(object sender, EventArgs e)
+        private void OnUseProxyChanged(object sender, EventArgs e)
         {
-            // The proxy controls follow the log checkbox, so every handler that may change it
+            // The proxy controls follow the use-proxy checkbox, so every handler that may change it
             // refreshes them.
-            SetProxyControlsEnabled(logCheckBox.Checked);
+            SetProxyControlsEnabled(useProxyCheckBox.Checked);
             EnableOkButton();
         }
 
-        private void OnLogLevelChanged(object sender, EventArgs e)
+        private void OnProxyBypassLocalChanged(object sender, EventArgs e)
         {
-            SetProxyControlsEnabled(logCheckBox.Checked);
+            SetProxyControlsEnabled(useProxyCheckBox.Checked);
             EnableOkButton();
         }
 
         private void OnLogTargetChanged(object sender, EventArgs e)
         {
-            SetProxyControlsEnabled(logCheckBox.Checked);
+            SetProxyControlsEnabled(useProxyCheckBox.Checked);
             EnableOkButton();
         }
 

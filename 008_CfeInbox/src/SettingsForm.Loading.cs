@@ -19,7 +19,7 @@ namespace CfeInbox
     /// </summary>
     private QrImageFormat GetQrImageFormat()
     {
-      switch (frequencyCombo.SelectedIndex)
+      switch (qrImageFormatCombo.SelectedIndex)
       {
         case 0:
           return QrImageFormat.Bmp;
@@ -46,8 +46,8 @@ namespace CfeInbox
     /// </summary>
     private void SetProxyControlsEnabled(bool enabled)
     {
-      intervalTextBox.Enabled = enabled;
-      endTimeTextBox.Enabled = enabled;
+      proxyUriTextBox.Enabled = enabled;
+      proxyUserTextBox.Enabled = enabled;
       proxyPasswordTextBox.Enabled = enabled;
       proxyBypassLocalCheckBox.Enabled = enabled;
     }
@@ -56,15 +56,15 @@ namespace CfeInbox
     {
       try
       {
-        logCheckBox.Checked = libUcfeSettings.UseProxy;
+        useProxyCheckBox.Checked = libUcfeSettings.UseProxy;
         proxyBypassLocalCheckBox.Checked = libUcfeSettings.ProxyBypassLocalAddress;
-        intervalTextBox.Text = libUcfeSettings.ProxyGlobalUri;
-        endTimeTextBox.Text = libUcfeSettings.ProxyGlobalUser;
+        proxyUriTextBox.Text = libUcfeSettings.ProxyGlobalUri;
+        proxyUserTextBox.Text = libUcfeSettings.ProxyGlobalUser;
         proxyPasswordTextBox.Text = libUcfeSettings.ProxyGlobalPassword;
         // Set after the values are loaded, so disabled fields still show the stored proxy data.
-        this.SetProxyControlsEnabled(logCheckBox.Checked);
-        cacheDirTextBox.Text = libUcfeSettings.ListeningPort.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        cacheSizeTextBox.Text = libUcfeSettings.ListeningInterface;
+        this.SetProxyControlsEnabled(useProxyCheckBox.Checked);
+        listeningPortTextBox.Text = libUcfeSettings.ListeningPort.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        listeningInterfaceTextBox.Text = libUcfeSettings.ListeningInterface;
         string terminalsSetting;
         terminalsSetting = libUcfeSettings.Terminals;
         if (terminalsSetting == null)
@@ -85,15 +85,15 @@ namespace CfeInbox
           // columns, and longer entries only add columns.
           string[] parts = entry.Split(new char[] {':'});
           if (parts.Length == 2)
-            logListView.Items.Add(new ListViewItem(new string[] {parts[0], parts[1], String.Empty, String.Empty, String.Empty, String.Empty, String.Empty, "Oficina central"}));
+            terminalsListView.Items.Add(new ListViewItem(new string[] {parts[0], parts[1], String.Empty, String.Empty, String.Empty, String.Empty, String.Empty, "Oficina central"}));
           else if (parts.Length == 3)
           {
             // Field 2 of a three-field entry is dropped, so the row matches the two-field case.
-            logListView.Items.Add(new ListViewItem(new string[]
+            terminalsListView.Items.Add(new ListViewItem(new string[]
               {parts[0], parts[1], String.Empty, String.Empty, String.Empty, String.Empty, String.Empty, "Oficina central"}));
           }
           else if (parts.Length == 4)
-            logListView.Items.Add(new ListViewItem(new string[] {parts[0], parts[1], parts[3], String.Empty, String.Empty, String.Empty, String.Empty, "Oficina central"}));
+            terminalsListView.Items.Add(new ListViewItem(new string[] {parts[0], parts[1], parts[3], String.Empty, String.Empty, String.Empty, String.Empty, "Oficina central"}));
           else if (parts.Length == 5)
           {
             String passwordMask = String.IsNullOrEmpty(parts[4]) ? String.Empty : "***";
@@ -101,14 +101,14 @@ namespace CfeInbox
             // The real password lives only in the Tag of the masked column. Code that saves the
             // list must read the Tag, not the "***" text.
             item.SubItems[3].Tag = parts[4];
-            logListView.Items.Add(item);
+            terminalsListView.Items.Add(item);
           }
           else if (parts.Length == 6)
           {
             String passwordMask = String.IsNullOrEmpty(parts[4]) ? String.Empty : "***";
             ListViewItem item = new ListViewItem(new string[] {parts[0], parts[1], parts[3], passwordMask, parts[5], String.Empty, String.Empty, "Oficina central"});
             item.SubItems[3].Tag = parts[4];
-            logListView.Items.Add(item);
+            terminalsListView.Items.Add(item);
           }
           else if (parts.Length == 7)
           {
@@ -117,7 +117,7 @@ namespace CfeInbox
             // otherwise empty.
             ListViewItem item = new ListViewItem(new string[] {parts[0], parts[1], parts[3], passwordMask, parts[5], parts[6], String.IsNullOrEmpty(parts[6]) ? "" : "523", "Oficina central"});
             item.SubItems[3].Tag = parts[4];
-            logListView.Items.Add(item);
+            terminalsListView.Items.Add(item);
           }
           else if (parts.Length == 8)
           {
@@ -125,7 +125,7 @@ namespace CfeInbox
             ListViewItem item = new ListViewItem(new string[]
               {parts[0], parts[1], parts[3], passwordMask, parts[5], parts[6], String.IsNullOrEmpty(parts[6]) ? "" : "523", parts[7]});
             item.SubItems[3].Tag = parts[4];
-            logListView.Items.Add(item);
+            terminalsListView.Items.Add(item);
           }
           else if (parts.Length == 9)
           {
@@ -134,7 +134,7 @@ namespace CfeInbox
             // the reverse of their order in the string.
             ListViewItem item = new ListViewItem(new string[] {parts[0], parts[1], parts[3], passwordMask, parts[5], parts[6], parts[8], parts[7]});
             item.SubItems[3].Tag = parts[4];
-            logListView.Items.Add(item);
+            terminalsListView.Items.Add(item);
           }
         }
 
@@ -162,36 +162,36 @@ namespace CfeInbox
             // lets the user pick and edit the instance name. Any other exception propagates.
             ServiceController controller = new ServiceController(libUcfeSettings.ServiceInstanceName);
             string displayName = controller.DisplayName;
-            resetButton.Enabled = true;
+            uninstallButton.Enabled = true;
           }
           catch (Exception ex)
           {
             if (!(ex is ArgumentException) && !(ex is InvalidOperationException))
               throw;
-            browseButton.Enabled = true;
+            installButton.Enabled = true;
             instanceNameBox.ReadOnly = false;
             instanceNameBox.BackColor = SystemColors.Window;
           }
         }
         else
         {
-          portLabel.Visible = true;
-          pathLabel.Visible = true;
+          adminInstallNoteLabel.Visible = true;
+          runAsAdminNoteLabel.Visible = true;
         }
         if (!string.IsNullOrEmpty(libUcfeSettings.FileInboxWorkingFolder))
-          hostTextBox.Text = libUcfeSettings.FileInboxWorkingFolder;
+          fileInboxFolderTextBox.Text = libUcfeSettings.FileInboxWorkingFolder;
         if (!string.IsNullOrEmpty(libUcfeSettings.FileInboxRequestFolderName))
-          portTextBox.Text = libUcfeSettings.FileInboxRequestFolderName;
+          requestFolderTextBox.Text = libUcfeSettings.FileInboxRequestFolderName;
         if (!string.IsNullOrEmpty(libUcfeSettings.FileInboxResponseFolderName))
           responseFolderTextBox.Text = libUcfeSettings.FileInboxResponseFolderName;
         if (!string.IsNullOrEmpty(libUcfeSettings.FileInboxTemporaryFolderName))
-          retryTextBox.Text = libUcfeSettings.FileInboxTemporaryFolderName;
+          temporaryFolderTextBox.Text = libUcfeSettings.FileInboxTemporaryFolderName;
         if (!string.IsNullOrEmpty(libUcfeSettings.FileInboxErrorFolderName))
-          userTextBox.Text = libUcfeSettings.FileInboxErrorFolderName;
+          errorFolderTextBox.Text = libUcfeSettings.FileInboxErrorFolderName;
         if (!string.IsNullOrEmpty(libUcfeSettings.FileInboxRequestWildcard))
-          timeoutTextBox.Text = libUcfeSettings.FileInboxRequestWildcard;
-        useSslCheck.Checked = libUcfeSettings.FileInboxUseIncomingCfeInTxtFormat;
-        useProxyCheck.Checked = libUcfeSettings.FileInboxPassthrough;
+          requestWildcardTextBox.Text = libUcfeSettings.FileInboxRequestWildcard;
+        fileInboxTxtCheck.Checked = libUcfeSettings.FileInboxUseIncomingCfeInTxtFormat;
+        fileInboxPassthroughCheck.Checked = libUcfeSettings.FileInboxPassthrough;
         if (libUcfeSettings.EnableFileInbox)
         {
           // The handler is detached while Checked is set, so loading does not run
@@ -207,56 +207,56 @@ namespace CfeInbox
           this.SetFileInboxEnabled(false);
           noteLabel.Visible = true;
         }
-        proxyTextBox.Text = libUcfeSettings.SqlInboxDatabaseReadPollInMs.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        keepAliveCheck.Checked = libUcfeSettings.SqlInboxUseIncomingCfeInTxtFormat;
-        proxyAuthCheck.Checked = libUcfeSettings.SqlInboxPassthrough;
+        sqlInboxPollTextBox.Text = libUcfeSettings.SqlInboxDatabaseReadPollInMs.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        sqlInboxTxtCheck.Checked = libUcfeSettings.SqlInboxUseIncomingCfeInTxtFormat;
+        sqlInboxPassthroughCheck.Checked = libUcfeSettings.SqlInboxPassthrough;
         if (libUcfeSettings.EnableSqlServerInbox)
         {
-          traceCheckBox.Checked = true;
+          sqlInboxCheck.Checked = true;
           this.SetSqlInboxEnabled(true);
         }
         else
           this.SetSqlInboxEnabled(false);
-        certPathTextBox.Text = libUcfeSettings.WsInboxUrl;
-        requireAuthCheck.Checked = libUcfeSettings.WsInboxUseIncomingCfeInTxtFormat;
-        runOnStartCheck.Checked = libUcfeSettings.WsInboxPassthrough;
-        minimizeCheck.Checked = libUcfeSettings.WsInboxCompatibilityLtGt;
+        wsInboxUrlTextBox.Text = libUcfeSettings.WsInboxUrl;
+        wsInboxTxtCheck.Checked = libUcfeSettings.WsInboxUseIncomingCfeInTxtFormat;
+        wsInboxPassthroughCheck.Checked = libUcfeSettings.WsInboxPassthrough;
+        wsInboxLtGtCheck.Checked = libUcfeSettings.WsInboxCompatibilityLtGt;
         if (libUcfeSettings.EnableWsInbox)
         {
-          encryptCheck.Checked = true;
+          wsInboxCheck.Checked = true;
           this.SetWsInboxEnabled(true);
         }
         else
           this.SetWsInboxEnabled(false);
-        channelTextBox.Text = libUcfeSettings.MySqlInboxDatabaseReadPollInMs.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        checkBetaCheck.Checked = libUcfeSettings.MySqlInboxUseIncomingCfeInTxtFormat;
-        autoUpdateCheck.Checked = libUcfeSettings.MySqlInboxPassthrough;
-        updateUrlTextBox.Text = libUcfeSettings.MySqlInboxConnectionString;
+        mySqlInboxPollTextBox.Text = libUcfeSettings.MySqlInboxDatabaseReadPollInMs.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        mySqlInboxTxtCheck.Checked = libUcfeSettings.MySqlInboxUseIncomingCfeInTxtFormat;
+        mySqlInboxPassthroughCheck.Checked = libUcfeSettings.MySqlInboxPassthrough;
+        mySqlInboxConnectionTextBox.Text = libUcfeSettings.MySqlInboxConnectionString;
         if (libUcfeSettings.EnableMySqlInbox)
         {
-          debugCheckBox.Checked = true;
+          mySqlInboxCheck.Checked = true;
           this.SetMySqlInboxEnabled(true);
         }
         else
           this.SetMySqlInboxEnabled(false);
-        themeTextBox.Text = libUcfeSettings.Pos2000ListeningPort.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        fontTextBox.Text = libUcfeSettings.Pos2000ListeningInterface;
+        pos2000ListeningPortTextBox.Text = libUcfeSettings.Pos2000ListeningPort.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        pos2000ListeningInterfaceTextBox.Text = libUcfeSettings.Pos2000ListeningInterface;
         // GetQrImageFormatCode must return an index that GetQrImageFormat maps back to the same
         // format, 0 to 6 in combo order.
-        frequencyCombo.SelectedIndex = this.GetQrImageFormatCode(libUcfeSettings.QrImageFormat);
-        notesTextBox.Text = libUcfeSettings.PrintingTimeout.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        reportFormatTextBox.Text = libUcfeSettings.DepurationXmlDays.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        reportNameTextBox.Text = libUcfeSettings.DepurationCfeFileWeeks.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        reportPathTextBox.Text = libUcfeSettings.DepurationCfeDays.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        advancedValueTextBox.Text = libUcfeSettings.MaxLogs.ToString(System.Globalization.CultureInfo.InvariantCulture);
-        advancedKeyTextBox.Text = libUcfeSettings.SizeLogs.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        qrImageFormatCombo.SelectedIndex = this.GetQrImageFormatCode(libUcfeSettings.QrImageFormat);
+        printingTimeoutTextBox.Text = libUcfeSettings.PrintingTimeout.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        depurationXmlDaysTextBox.Text = libUcfeSettings.DepurationXmlDays.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        depurationCfeFileWeeksTextBox.Text = libUcfeSettings.DepurationCfeFileWeeks.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        depurationCfeDaysTextBox.Text = libUcfeSettings.DepurationCfeDays.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        maxLogsTextBox.Text = libUcfeSettings.MaxLogs.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        sizeLogsTextBox.Text = libUcfeSettings.SizeLogs.ToString(System.Globalization.CultureInfo.InvariantCulture);
         if (!string.IsNullOrEmpty(libUcfeSettings.UpdateTimeFrom) && !string.IsNullOrEmpty(libUcfeSettings.UpdateTimeTo))
         {
           DateTime now = DateTime.Now;
           // UpdateTimeFrom and UpdateTimeTo are read as "HHmm" strings, so "0830" becomes 08:30
           // today. Only the time part of the pickers matters. A value shorter than four characters
           // or with non-digits throws here, and the finally block still clears loading.
-          toDatePicker.Value = new DateTime(now.Year, now.Month, now.Day, int.Parse(libUcfeSettings.UpdateTimeFrom.Substring(0, 2)), int.Parse(libUcfeSettings.UpdateTimeFrom.Substring(2, 2)), 0);
+          fromTimePicker.Value = new DateTime(now.Year, now.Month, now.Day, int.Parse(libUcfeSettings.UpdateTimeFrom.Substring(0, 2)), int.Parse(libUcfeSettings.UpdateTimeFrom.Substring(2, 2)), 0);
           untilTimePicker.Value = new DateTime(now.Year, now.Month, now.Day, int.Parse(libUcfeSettings.UpdateTimeTo.Substring(0, 2)), int.Parse(libUcfeSettings.UpdateTimeTo.Substring(2, 2)), 0);
         }
         if (libUcfeSettings.EnablePrinting)
@@ -284,7 +284,7 @@ namespace CfeInbox
         }
         if (libUcfeSettings.EnableDepuration)
         {
-          advancedEnabledCheck.Checked = true;
+          depurationCheck.Checked = true;
           this.SetDepurationEnabled(true);
         }
         else
@@ -354,22 +354,22 @@ namespace CfeInbox
 
     private void LoadUcfeSettings()
     {
-      bufferTextBox.Text = libUcfeSettings.HostUcfe;
-      showDebugCheck.Checked = libUcfeSettings.HostUcfeEsBandejaWebService;
+      ucfeHostTextBox.Text = libUcfeSettings.HostUcfe;
+      ucfeHostIsWsInboxCheck.Checked = libUcfeSettings.HostUcfeEsBandejaWebService;
       // With no port stored, the text box keeps its designer value instead of being cleared.
       if (libUcfeSettings.PuertoUcfe.HasValue)
-        tagTextBox.Text = libUcfeSettings.PuertoUcfe.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
-      sourceTextBox.Text = libUcfeSettings.CarpetaDeTrabajo;
-      importPathTextBox.Text = libUcfeSettings.UrlPublicacionDgi;
-      exportPathTextBox.Text = libUcfeSettings.IntervaloReporteEstado.ToString(System.Globalization.CultureInfo.InvariantCulture);
-      logPathTextBox.Text = libUcfeSettings.IntervaloProcesamientoCfePendientes.ToString(System.Globalization.CultureInfo.InvariantCulture);
-      maxLinesTextBox.Text = libUcfeSettings.RangosCaeIntervaloChequeo.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        ucfePortTextBox.Text = libUcfeSettings.PuertoUcfe.Value.ToString(System.Globalization.CultureInfo.InvariantCulture);
+      workingFolderTextBox.Text = libUcfeSettings.CarpetaDeTrabajo;
+      dgiPublicationUrlTextBox.Text = libUcfeSettings.UrlPublicacionDgi;
+      statusReportIntervalTextBox.Text = libUcfeSettings.IntervaloReporteEstado.ToString(System.Globalization.CultureInfo.InvariantCulture);
+      pendingCfeIntervalTextBox.Text = libUcfeSettings.IntervaloProcesamientoCfePendientes.ToString(System.Globalization.CultureInfo.InvariantCulture);
+      caeRangeCheckIntervalTextBox.Text = libUcfeSettings.RangosCaeIntervaloChequeo.ToString(System.Globalization.CultureInfo.InvariantCulture);
       userSendTimeoutTextBox.Text = libUcfeSettings.TimeOutEnvioCfeUsuario.ToString(System.Globalization.CultureInfo.InvariantCulture);
-      filterTextBox.Text = libUcfeSettings.TimeOutEnvioCfeCola.ToString(System.Globalization.CultureInfo.InvariantCulture);
+      queueSendTimeoutTextBox.Text = libUcfeSettings.TimeOutEnvioCfeCola.ToString(System.Globalization.CultureInfo.InvariantCulture);
       // The export and schedule option panels load themselves from the same settings object after
       // the plain fields.
-      this.exportOptions.LoadSettings(libUcfeSettings);
-      this.scheduleOptions.LoadSettings(libUcfeSettings);
+      this.caeRangesPanel.LoadSettings(libUcfeSettings);
+      this.certificateSelector.LoadSettings(libUcfeSettings);
     }
 
     /// <summary>
@@ -378,31 +378,31 @@ namespace CfeInbox
     /// </summary>
     public void SetFileInboxEnabled(bool enabled)
     {
-      hostTextBox.Enabled = enabled;
-      portTextBox.Enabled = enabled;
+      fileInboxFolderTextBox.Enabled = enabled;
+      requestFolderTextBox.Enabled = enabled;
       responseFolderTextBox.Enabled = enabled;
-      retryTextBox.Enabled = enabled;
-      userTextBox.Enabled = enabled;
-      timeoutTextBox.Enabled = enabled;
-      useSslCheck.Enabled = enabled;
-      useProxyCheck.Enabled = enabled;
+      temporaryFolderTextBox.Enabled = enabled;
+      errorFolderTextBox.Enabled = enabled;
+      requestWildcardTextBox.Enabled = enabled;
+      fileInboxTxtCheck.Enabled = enabled;
+      fileInboxPassthroughCheck.Enabled = enabled;
     }
 
     private void SetSqlInboxEnabled(bool enabled)
     {
       // The connection text box is toggled here but not filled in LoadSettings.
       sqlInboxConnectionTextBox.Enabled = enabled;
-      proxyTextBox.Enabled = enabled;
-      keepAliveCheck.Enabled = enabled;
-      proxyAuthCheck.Enabled = enabled;
+      sqlInboxPollTextBox.Enabled = enabled;
+      sqlInboxTxtCheck.Enabled = enabled;
+      sqlInboxPassthroughCheck.Enabled = enabled;
     }
 
     private void SetWsInboxEnabled(bool enabled)
     {
-      certPathTextBox.Enabled = enabled;
-      requireAuthCheck.Enabled = enabled;
-      runOnStartCheck.Enabled = enabled;
-      minimizeCheck.Enabled = enabled;
+      wsInboxUrlTextBox.Enabled = enabled;
+      wsInboxTxtCheck.Enabled = enabled;
+      wsInboxPassthroughCheck.Enabled = enabled;
+      wsInboxLtGtCheck.Enabled = enabled;
     }
 
     /// <summary>
@@ -417,10 +417,10 @@ namespace CfeInbox
 
     private void SetMySqlInboxEnabled(bool enabled)
     {
-      updateUrlTextBox.Enabled = enabled;
-      checkBetaCheck.Enabled = enabled;
-      autoUpdateCheck.Enabled = enabled;
-      channelTextBox.Enabled = enabled;
+      mySqlInboxConnectionTextBox.Enabled = enabled;
+      mySqlInboxTxtCheck.Enabled = enabled;
+      mySqlInboxPassthroughCheck.Enabled = enabled;
+      mySqlInboxPollTextBox.Enabled = enabled;
     }
   }
 }

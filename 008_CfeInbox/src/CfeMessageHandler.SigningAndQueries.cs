@@ -172,7 +172,7 @@ namespace CfeInbox
 
             // If the pool refuses the work item, nothing will set the event, so the wait below
             // simply runs out after PrintingTimeout and reports false.
-            bool valorRetorno = ThreadPool.QueueUserWorkItem(PrintCallback, parametros);
+            ThreadPool.QueueUserWorkItem(PrintCallback, parametros);
 
             // Blocks the caller, still holding the emitter lock, until printing finishes or
             // PrintingTimeout passes. On timeout printing keeps running on the pool thread, and

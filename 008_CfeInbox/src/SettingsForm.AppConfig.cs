@@ -131,12 +131,12 @@ namespace CfeInbox
             AppConfig.Settings.MySqlInboxConnectionString = libUcfeSettings.MySqlInboxConnectionString;
             AppConfig.Settings.Pos2000ListeningPort = libUcfeSettings.Pos2000ListeningPort;
             AppConfig.Settings.Pos2000ListeningInterface = libUcfeSettings.Pos2000ListeningInterface;
-            AppConfig.Settings.UseProxy = logCheckBox.Checked;
+            AppConfig.Settings.UseProxy = useProxyCheckBox.Checked;
             AppConfig.Settings.ProxyAuthenticationSchemes = null;
             AppConfig.Settings.ProxyBypassLocalAddress = proxyBypassLocalCheckBox.Checked;
             AppConfig.Settings.ProxyUseGlobalSettings = true;
-            AppConfig.Settings.ProxyGlobalUri = intervalTextBox.Text;
-            AppConfig.Settings.ProxyGlobalUser = endTimeTextBox.Text;
+            AppConfig.Settings.ProxyGlobalUri = proxyUriTextBox.Text;
+            AppConfig.Settings.ProxyGlobalUser = proxyUserTextBox.Text;
             AppConfig.Settings.ProxyGlobalPassword = proxyPasswordTextBox.Text;
             AppConfig.Settings.ProxyCustomUri = null;
             AppConfig.Settings.ServiceInstanceName = libUcfeSettings.ServiceInstanceName;

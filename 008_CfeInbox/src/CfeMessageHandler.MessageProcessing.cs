@@ -207,7 +207,7 @@ namespace CfeInbox
                         Impresora = printer,
                         PosCfe = posCfe
                     };
-            var r = ThreadPool.QueueUserWorkItem(this.PrintWorker, parameters);
+            ThreadPool.QueueUserWorkItem(this.PrintWorker, parameters);
             // Waiting on the event bounds the time the ISO reply is held up by the printing
             // service.
             return parameters.ManualResetEvent.WaitOne(AppConfig.Settings.PrintingTimeout);
@@ -228,7 +228,7 @@ namespace CfeInbox
             // The event is set only after PrintDocument returns. PrintDocument catches its own
             // exceptions, so a failed print still releases the waiter rather than forcing a
             // timeout.
-            var r = printingParameters.ManualResetEvent.Set();
+            printingParameters.ManualResetEvent.Set();
         }
 
         private Iso8583Message ProcessInquiry(Iso8583Message message)
@@ -486,7 +486,7 @@ namespace CfeInbox
                     // 0 on failure.
                     if (nombre == ResourceStrings.GetString(28453))
                     {
-                        var r = int.TryParse(parametro[1], out copies);
+                        int.TryParse(parametro[1], out copies);
                         continue;
                     }
 

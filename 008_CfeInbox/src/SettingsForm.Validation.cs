@@ -24,32 +24,32 @@ namespace CfeInbox
             }
 
             //HOST UCFE
-            if (string.IsNullOrEmpty(bufferTextBox.Text.Trim()))
+            if (string.IsNullOrEmpty(ucfeHostTextBox.Text.Trim()))
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar UCFE HOST.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
             int intPuerto;
-            if (!int.TryParse(tagTextBox.Text.Trim(), out intPuerto))
+            if (!int.TryParse(ucfePortTextBox.Text.Trim(), out intPuerto))
             {
-                // A non-numeric port is accepted only when showDebugCheck is checked (saved as
+                // A non-numeric port is accepted only when ucfeHostIsWsInboxCheck is checked (saved as
                 // HostUcfeEsBandejaWebService). intPuerto then stays 0, and that 0 is stored in
                 // PuertoUcfe.
-                if (!showDebugCheck.Checked)
+                if (!ucfeHostIsWsInboxCheck.Checked)
                 {
                     DialogResult ds = MessageBox.Show("Falta ingresar UCFE Puerto.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                     return false;
                 }
             }
 
-            if (string.IsNullOrEmpty(sourceTextBox.Text.Trim()))
+            if (string.IsNullOrEmpty(workingFolderTextBox.Text.Trim()))
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar Carpeta de Trabajo.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
-            if (string.IsNullOrEmpty(importPathTextBox.Text.Trim()))
+            if (string.IsNullOrEmpty(dgiPublicationUrlTextBox.Text.Trim()))
             {
                 MessageBox.Show("Falta ingresar URL de publicación DGI.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
@@ -63,27 +63,27 @@ namespace CfeInbox
                 return false;
 
             int intPuertoEscucha;
-            if (!int.TryParse(cacheDirTextBox.Text.Trim(), out intPuertoEscucha))
+            if (!int.TryParse(listeningPortTextBox.Text.Trim(), out intPuertoEscucha))
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar puerto de escucha.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
             int intSqlInboxDatabaseReadPollInMs;
-            if (!int.TryParse(proxyTextBox.Text.Trim(), out intSqlInboxDatabaseReadPollInMs))
+            if (!int.TryParse(sqlInboxPollTextBox.Text.Trim(), out intSqlInboxDatabaseReadPollInMs))
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar polling buzón elect.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
-            if (traceCheckBox.Checked && string.IsNullOrEmpty(libUcfeSettings.SqlInboxConnectionString))
+            if (sqlInboxCheck.Checked && string.IsNullOrEmpty(libUcfeSettings.SqlInboxConnectionString))
             {
                 MessageBox.Show("Por favor clic en el ícono para configurar la Cadena de Conexión de SQL Server.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
             int intMySqlInboxDatabaseReadPollInMs;
-            if (!int.TryParse(channelTextBox.Text.Trim(), out intMySqlInboxDatabaseReadPollInMs))
+            if (!int.TryParse(mySqlInboxPollTextBox.Text.Trim(), out intMySqlInboxDatabaseReadPollInMs))
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar polling buzón elect.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
@@ -91,36 +91,36 @@ namespace CfeInbox
 
             // The MySQL connection string is copied into libUcfeSettings before it is checked. It
             // stays in memory even when this method returns false further down.
-            libUcfeSettings.MySqlInboxConnectionString = updateUrlTextBox.Text;
-            if (debugCheckBox.Checked && string.IsNullOrEmpty(libUcfeSettings.MySqlInboxConnectionString))
+            libUcfeSettings.MySqlInboxConnectionString = mySqlInboxConnectionTextBox.Text;
+            if (mySqlInboxCheck.Checked && string.IsNullOrEmpty(libUcfeSettings.MySqlInboxConnectionString))
             {
                 DialogResult ds = MessageBox.Show("Por favor clic en el ícono para configurar la Cadena de Conexión de MySql.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
             int intPuertoPos2000;
-            if (!int.TryParse(themeTextBox.Text.Trim(), out intPuertoPos2000))
+            if (!int.TryParse(pos2000ListeningPortTextBox.Text.Trim(), out intPuertoPos2000))
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar puerto de escucha Pos2000.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
             int intIntervaloEnvioReportesEstado;
-            if (!int.TryParse(exportPathTextBox.Text.Trim(), out intIntervaloEnvioReportesEstado))
+            if (!int.TryParse(statusReportIntervalTextBox.Text.Trim(), out intIntervaloEnvioReportesEstado))
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar Intervalo velorio reportes estado.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
             
             int intReenvioCfesPendPaginas;
-            if (!int.TryParse(logPathTextBox.Text.Trim(), out intReenvioCfesPendPaginas))
+            if (!int.TryParse(pendingCfeIntervalTextBox.Text.Trim(), out intReenvioCfesPendPaginas))
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar Reenvio CFEs paginas.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
             int intRangosCaeIntervaloChequeoEnMinutos;
-            if (!int.TryParse(maxLinesTextBox.Text.Trim(), out intRangosCaeIntervaloChequeoEnMinutos))
+            if (!int.TryParse(caeRangeCheckIntervalTextBox.Text.Trim(), out intRangosCaeIntervaloChequeoEnMinutos))
             {
                 MessageBox.Show("Falta ingresar intervalo revisión rangos CAE.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
@@ -134,16 +134,16 @@ namespace CfeInbox
             }
 
             int intTimeOutEnvioCfeCola;
-            if (!int.TryParse(filterTextBox.Text.Trim(), out intTimeOutEnvioCfeCola))
+            if (!int.TryParse(queueSendTimeoutTextBox.Text.Trim(), out intTimeOutEnvioCfeCola))
             {
                 MessageBox.Show("Falta ingresar tiempo entre envíos en lote.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
-            if (!exportOptions.IsInputValid())
+            if (!caeRangesPanel.IsInputValid())
                 return false;
 
-            if (!scheduleOptions.Validate())
+            if (!certificateSelector.Validate())
                 return false;
 
             // Si hay clave en la base de datos, obligo a teclearla para vencer el cache.
@@ -173,7 +173,7 @@ namespace CfeInbox
             }
 
             int intPrintingTimeout;
-            if (!int.TryParse(notesTextBox.Text.Trim(), out intPrintingTimeout))
+            if (!int.TryParse(printingTimeoutTextBox.Text.Trim(), out intPrintingTimeout))
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar timeout del servicio de impresión.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
@@ -182,21 +182,21 @@ namespace CfeInbox
             int intBorradoCantidadDiasCfesParaBorrar;
             // Zero is rejected as if the field were empty. Negative numbers still parse and are
             // accepted, so the only enforced rule is non-zero.
-            if (!int.TryParse(reportPathTextBox.Text.Trim(), out intBorradoCantidadDiasCfesParaBorrar) || intBorradoCantidadDiasCfesParaBorrar == 0)
+            if (!int.TryParse(depurationCfeDaysTextBox.Text.Trim(), out intBorradoCantidadDiasCfesParaBorrar) || intBorradoCantidadDiasCfesParaBorrar == 0)
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar cantidad de días\r\npara borrar CFEs.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
             int intBorradoCantidadDiasFileParaBorrar;
-            if (!int.TryParse(reportNameTextBox.Text.Trim(), out intBorradoCantidadDiasFileParaBorrar) || intBorradoCantidadDiasFileParaBorrar == 0)
+            if (!int.TryParse(depurationCfeFileWeeksTextBox.Text.Trim(), out intBorradoCantidadDiasFileParaBorrar) || intBorradoCantidadDiasFileParaBorrar == 0)
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar cantidad de días\r\npara borrar en Carpetas Temporales.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
             int intBorradoCantidadDiasXmlParaBorrar;
-            if (!int.TryParse(reportFormatTextBox.Text.Trim(), out intBorradoCantidadDiasXmlParaBorrar) || intBorradoCantidadDiasXmlParaBorrar == 0)
+            if (!int.TryParse(depurationXmlDaysTextBox.Text.Trim(), out intBorradoCantidadDiasXmlParaBorrar) || intBorradoCantidadDiasXmlParaBorrar == 0)
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar cantidad de días\r\npara borrar XMLs.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
@@ -205,14 +205,14 @@ namespace CfeInbox
             int intMaxLogs;
             // The same non-zero rule applies to both log limits. A value of 0 for the log count or
             // size is treated as missing.
-            if (!int.TryParse(advancedValueTextBox.Text.Trim(), out intMaxLogs) || intMaxLogs == 0)
+            if (!int.TryParse(maxLogsTextBox.Text.Trim(), out intMaxLogs) || intMaxLogs == 0)
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar cantidad máxima de log files.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
 
             int intSizeLogs;
-            if (!int.TryParse(advancedKeyTextBox.Text.Trim(), out intSizeLogs) || intSizeLogs == 0)
+            if (!int.TryParse(sizeLogsTextBox.Text.Trim(), out intSizeLogs) || intSizeLogs == 0)
             {
                 DialogResult ds = MessageBox.Show("Falta ingresar tamaño máximo de log files.", "Validando datos", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
@@ -222,35 +222,35 @@ namespace CfeInbox
             // passed. A failed validation leaves these properties as they were, except
             // MySqlInboxConnectionString.
             libUcfeSettings.ListeningPort = intPuertoEscucha;
-            libUcfeSettings.ListeningInterface = cacheSizeTextBox.Text;
+            libUcfeSettings.ListeningInterface = listeningInterfaceTextBox.Text;
             libUcfeSettings.EnableFileInbox = enableLoggingCheck.Checked;
-            libUcfeSettings.FileInboxWorkingFolder = hostTextBox.Text;
-            libUcfeSettings.FileInboxRequestFolderName = portTextBox.Text;
+            libUcfeSettings.FileInboxWorkingFolder = fileInboxFolderTextBox.Text;
+            libUcfeSettings.FileInboxRequestFolderName = requestFolderTextBox.Text;
             libUcfeSettings.FileInboxResponseFolderName = responseFolderTextBox.Text;
-            libUcfeSettings.FileInboxTemporaryFolderName = retryTextBox.Text;
-            libUcfeSettings.FileInboxErrorFolderName = userTextBox.Text;
-            libUcfeSettings.FileInboxRequestWildcard = timeoutTextBox.Text;
-            libUcfeSettings.FileInboxUseIncomingCfeInTxtFormat = useSslCheck.Checked;
-            libUcfeSettings.FileInboxPassthrough = useProxyCheck.Checked;
+            libUcfeSettings.FileInboxTemporaryFolderName = temporaryFolderTextBox.Text;
+            libUcfeSettings.FileInboxErrorFolderName = errorFolderTextBox.Text;
+            libUcfeSettings.FileInboxRequestWildcard = requestWildcardTextBox.Text;
+            libUcfeSettings.FileInboxUseIncomingCfeInTxtFormat = fileInboxTxtCheck.Checked;
+            libUcfeSettings.FileInboxPassthrough = fileInboxPassthroughCheck.Checked;
 
-            libUcfeSettings.EnableSqlServerInbox = traceCheckBox.Checked;
+            libUcfeSettings.EnableSqlServerInbox = sqlInboxCheck.Checked;
             libUcfeSettings.SqlInboxDatabaseReadPollInMs = intSqlInboxDatabaseReadPollInMs;
-            libUcfeSettings.SqlInboxUseIncomingCfeInTxtFormat = keepAliveCheck.Checked;
-            libUcfeSettings.SqlInboxPassthrough = proxyAuthCheck.Checked;
+            libUcfeSettings.SqlInboxUseIncomingCfeInTxtFormat = sqlInboxTxtCheck.Checked;
+            libUcfeSettings.SqlInboxPassthrough = sqlInboxPassthroughCheck.Checked;
 
-            libUcfeSettings.EnableWsInbox = encryptCheck.Checked;
-            libUcfeSettings.WsInboxUrl = certPathTextBox.Text;
-            libUcfeSettings.WsInboxUseIncomingCfeInTxtFormat = requireAuthCheck.Checked;
-            libUcfeSettings.WsInboxPassthrough = runOnStartCheck.Checked;
-            libUcfeSettings.WsInboxCompatibilityLtGt = minimizeCheck.Checked;
+            libUcfeSettings.EnableWsInbox = wsInboxCheck.Checked;
+            libUcfeSettings.WsInboxUrl = wsInboxUrlTextBox.Text;
+            libUcfeSettings.WsInboxUseIncomingCfeInTxtFormat = wsInboxTxtCheck.Checked;
+            libUcfeSettings.WsInboxPassthrough = wsInboxPassthroughCheck.Checked;
+            libUcfeSettings.WsInboxCompatibilityLtGt = wsInboxLtGtCheck.Checked;
 
-            libUcfeSettings.EnableMySqlInbox = debugCheckBox.Checked;
+            libUcfeSettings.EnableMySqlInbox = mySqlInboxCheck.Checked;
             libUcfeSettings.MySqlInboxDatabaseReadPollInMs = intMySqlInboxDatabaseReadPollInMs;
-            libUcfeSettings.MySqlInboxUseIncomingCfeInTxtFormat = checkBetaCheck.Checked;
-            libUcfeSettings.MySqlInboxPassthrough = autoUpdateCheck.Checked;
+            libUcfeSettings.MySqlInboxUseIncomingCfeInTxtFormat = mySqlInboxTxtCheck.Checked;
+            libUcfeSettings.MySqlInboxPassthrough = mySqlInboxPassthroughCheck.Checked;
 
             libUcfeSettings.Pos2000ListeningPort = intPuertoPos2000;
-            libUcfeSettings.Pos2000ListeningInterface = fontTextBox.Text;
+            libUcfeSettings.Pos2000ListeningInterface = pos2000ListeningInterfaceTextBox.Text;
 
             // Printing follows the same checkbox that decided above whether the service is
             // installed or removed.
@@ -258,11 +258,11 @@ namespace CfeInbox
             libUcfeSettings.PrintingServiceDir1 = printingDir1TextBox.Text;
             libUcfeSettings.PrintingServiceDir2 = versionTextBox.Text;
 
-            libUcfeSettings.HostUcfe = bufferTextBox.Text;
-            libUcfeSettings.HostUcfeEsBandejaWebService = showDebugCheck.Checked;
+            libUcfeSettings.HostUcfe = ucfeHostTextBox.Text;
+            libUcfeSettings.HostUcfeEsBandejaWebService = ucfeHostIsWsInboxCheck.Checked;
             libUcfeSettings.PuertoUcfe = intPuerto;
-            libUcfeSettings.CarpetaDeTrabajo = sourceTextBox.Text;
-            libUcfeSettings.UrlPublicacionDgi = importPathTextBox.Text;
+            libUcfeSettings.CarpetaDeTrabajo = workingFolderTextBox.Text;
+            libUcfeSettings.UrlPublicacionDgi = dgiPublicationUrlTextBox.Text;
 
             libUcfeSettings.IntervaloReporteEstado = intIntervaloEnvioReportesEstado;
             libUcfeSettings.IntervaloProcesamientoCfePendientes = intReenvioCfesPendPaginas;
@@ -272,7 +272,7 @@ namespace CfeInbox
             // This is forced on regardless of the form; there is no control for it.
             libUcfeSettings.GuardarCopiaXmlEnFileSystem = true;
             libUcfeSettings.PrintingTimeout = intPrintingTimeout;
-            libUcfeSettings.EnableDepuration = advancedEnabledCheck.Checked;
+            libUcfeSettings.EnableDepuration = depurationCheck.Checked;
             libUcfeSettings.DepurationCfeDays = intBorradoCantidadDiasCfesParaBorrar;
             libUcfeSettings.DepurationCfeFileWeeks = intBorradoCantidadDiasFileParaBorrar;
             libUcfeSettings.DepurationXmlDays = intBorradoCantidadDiasXmlParaBorrar;
@@ -281,13 +281,13 @@ namespace CfeInbox
 
             // The time is stored as four digits HHmm in 24-hour form, for example 7:05 becomes
             // "0705" and 18:30 becomes "1830". Only the hour and minute of the picker are used.
-            libUcfeSettings.UpdateTimeFrom = toDatePicker.Value.Hour.ToString().PadLeft(2, '0') + toDatePicker.Value.Minute.ToString().PadLeft(2, '0');
+            libUcfeSettings.UpdateTimeFrom = fromTimePicker.Value.Hour.ToString().PadLeft(2, '0') + fromTimePicker.Value.Minute.ToString().PadLeft(2, '0');
             libUcfeSettings.UpdateTimeTo = untilTimePicker.Value.Hour.ToString().PadLeft(2, '0') + untilTimePicker.Value.Minute.ToString().PadLeft(2, '0');
 
             // The option panels write their own settings after the main fields, so any property
             // they share with the lines above ends up with their value.
-            exportOptions.SaveSettings(libUcfeSettings);
-            scheduleOptions.SaveSettings(libUcfeSettings);
+            caeRangesPanel.SaveSettings(libUcfeSettings);
+            certificateSelector.SaveSettings(libUcfeSettings);
 
             // The settings object is written into the configuration first, then the configuration
             // is persisted to disk. Reversing the order would save the old values.
@@ -417,7 +417,7 @@ namespace CfeInbox
 
         private void OnSaveClick(object sender, EventArgs e)
         {
-            bool ret = ValidateSettings();
+            ValidateSettings();
         }
 
         void EnsureProjectInstaller()
