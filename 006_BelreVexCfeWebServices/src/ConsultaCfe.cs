@@ -252,12 +252,12 @@ namespace BelreVex.Cfe.WebServices
                 urlCodigoSeguridad = System.Web.HttpUtility.UrlDecode(urlCodigoSeguridad);
                 if (urlCodigoSeguridad == null || urlCodigoSeguridad.Length < 6) throw new ApplicationException(@"No se ha podido valir el código de seguridad.");
                 if (urlCodigoSeguridad.Substring(0, 6).ToLower() != codigoSeguridad.ToLower()) throw new ApplicationException(@"El código de seguridad no corresponde.");
-                if (!((int)cfeEmitido.TipoCfe != 101 && (int)cfeEmitido.TipoCfe != 102 && (int)cfeEmitido.TipoCfe != 103 &&
-                    (int)cfeEmitido.TipoCfe != 111 && (int)cfeEmitido.TipoCfe != 112 && (int)cfeEmitido.TipoCfe != 113 &&
-                    (int)cfeEmitido.TipoCfe != 182 && (int)cfeEmitido.TipoCfe != 121 && (int)cfeEmitido.TipoCfe != 122 &&
-                    (int)cfeEmitido.TipoCfe != 123 && (int)cfeEmitido.TipoCfe != 124 && (int)cfeEmitido.TipoCfe != 131 &&
-                    (int)cfeEmitido.TipoCfe != 132 && (int)cfeEmitido.TipoCfe != 133 && (int)cfeEmitido.TipoCfe != 141 &&
-                    (int)cfeEmitido.TipoCfe != 142) || (int)cfeEmitido.TipoCfe == 143)
+                if (!(cfeEmitido.TipoCfe != CfeTypes.ETicket && cfeEmitido.TipoCfe != CfeTypes.NotaCreditoETicket && cfeEmitido.TipoCfe != CfeTypes.NotaDebitoETicket &&
+                    cfeEmitido.TipoCfe != CfeTypes.EFactura && cfeEmitido.TipoCfe != CfeTypes.NotaCreditoEFactura && cfeEmitido.TipoCfe != CfeTypes.NotaDebitoEFactura &&
+                    cfeEmitido.TipoCfe != CfeTypes.EResguardo && cfeEmitido.TipoCfe != CfeTypes.EFacturaExp && cfeEmitido.TipoCfe != CfeTypes.NotaCreditoEFacturaExp &&
+                    cfeEmitido.TipoCfe != CfeTypes.NotaDebitoEFacturaExp && cfeEmitido.TipoCfe != CfeTypes.ERemitoExp && cfeEmitido.TipoCfe != CfeTypes.ETicketCtaAjena &&
+                    cfeEmitido.TipoCfe != CfeTypes.NotaCreditoETicketCtaAjena && cfeEmitido.TipoCfe != CfeTypes.NotaDebitoETicketCtaAjena && cfeEmitido.TipoCfe != CfeTypes.EFacturaCtaAjena &&
+                    cfeEmitido.TipoCfe != CfeTypes.NotaCreditoEFacturaCtaAjena) || cfeEmitido.TipoCfe == CfeTypes.NotaDebitoEFacturaCtaAjena)
                 {
                     var serializer = new XmlSerializer(typeof(CFE));
                     CFE cfeSalida;

@@ -266,7 +266,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             if (rangos != null)
             {
                 PdfPTable tabla = new PdfPTable(1);
-                tabla.HorizontalAlignment = 0;
+                tabla.HorizontalAlignment = Element.ALIGN_LEFT;
                 // The title is placed in its own one-cell, borderless table so it sits
                 // left-aligned above the range table.
                 tabla.SetWidthPercentage(new float[] { 600f }, PageSize.A4);
@@ -274,14 +274,14 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                 // The title is the formatted document type in upper case followed by "UTILIZADOS"
                 // or "ANULADOS" as passed in utilOAnu.
                 PdfPCell cell = new PdfPCell(new Phrase(Utils.FormatTipoCFE(tipoComprobante).ToUpper() + " " + utilOAnu, helvetica10bold));
-                cell.Border = 0;
+                cell.Border = Rectangle.NO_BORDER;
                 cell.FixedHeight = 30;
                 tabla.AddCell(cell);
 
                 doc.Add(tabla);
 
                 tabla = new PdfPTable(11);
-                tabla.HorizontalAlignment = 0;
+                tabla.HorizontalAlignment = Element.ALIGN_LEFT;
                 tabla.HeaderRows = 1;
                 // This matches the width passed to GenerateCaratula (535), so the header block and
                 // the range tables line up.
@@ -299,15 +299,15 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                 {
                     cell = new PdfPCell(new Phrase("Serie", helvetica10bold));
                     cell.FixedHeight = 20;
-                    cell.HorizontalAlignment = 1;
+                    cell.HorizontalAlignment = Element.ALIGN_CENTER;
                     tabla.AddCell(cell);
 
                     cell = new PdfPCell(new Phrase("#Desde", helvetica10bold));
-                    cell.HorizontalAlignment = 1;
+                    cell.HorizontalAlignment = Element.ALIGN_CENTER;
                     tabla.AddCell(cell);
 
                     cell = new PdfPCell(new Phrase("#Hasta", helvetica10bold));
-                    cell.HorizontalAlignment = 1;
+                    cell.HorizontalAlignment = Element.ALIGN_CENTER;
                     tabla.AddCell(cell);
 
                     if (i < 3)
@@ -323,15 +323,15 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                 foreach (var rango in rangos)
                 {
                         cell = new PdfPCell(new Phrase(rango.Serie, helvetica9));
-                        cell.HorizontalAlignment = 1;
+                        cell.HorizontalAlignment = Element.ALIGN_CENTER;
                         tabla.AddCell(cell);
 
                         cell = new PdfPCell(new Phrase(rango.NroDesde, helvetica9));
-                        cell.HorizontalAlignment = 1;
+                        cell.HorizontalAlignment = Element.ALIGN_CENTER;
                         tabla.AddCell(cell);
 
                         cell = new PdfPCell(new Phrase(rango.NroHasta, helvetica9));
-                        cell.HorizontalAlignment = 1;
+                        cell.HorizontalAlignment = Element.ALIGN_CENTER;
                         tabla.AddCell(cell);
 
                         // Each range adds three cells. A borderless spacer is added after the 1st
@@ -403,7 +403,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         {
             // Builds a two-column box with a black title bar and four label/value rows.
             PdfPTable caratula = new PdfPTable(2);
-            caratula.HorizontalAlignment = 0;
+            caratula.HorizontalAlignment = Element.ALIGN_LEFT;
             caratula.TotalWidth = caratulaWidth;
             caratula.LockedWidth = true;
             // The column weights are relative. firstColumnCaratula = 30 gives 30/70, that is 160.5
@@ -414,7 +414,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             cell.FixedHeight = 20;
             cell.Colspan = 2;
             cell.BackgroundColor = BaseColor.Black;
-            cell.HorizontalAlignment = 1;
+            cell.HorizontalAlignment = Element.ALIGN_CENTER;
             caratula.AddCell(cell);
 
             string[] labels = { "RUC Emisor:", "Fecha:", "Secuencia de envío:", "Cantidad de comprobantes:" };

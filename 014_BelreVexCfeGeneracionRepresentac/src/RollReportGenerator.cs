@@ -662,7 +662,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                     cell = new PdfPCell(new Phrase("DGI", helvetica29bold));
                     cell.HorizontalAlignment = Element.ALIGN_CENTER;
                     cell.Colspan = 3;
-                    cell.Border = 0;
+                    cell.Border = Rectangle.NO_BORDER;
                     header.AddCell(cell);
 
                     var fontCAE = helvetica48;
@@ -705,11 +705,11 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                         //Columna central, los chunks son fijo asi que los reviso acá.
                         string[] splitLine = ProcesarFonts(line);
                         Phrase phrase = new Phrase();
-                        foreach (string hola in splitLine)
+                        foreach (string fragmento in splitLine)
                         {
-                            string x = hola.Replace("&nbsp;", "").Replace("#amp;", "&");
-                            var endSpaces = GetEndSpaces(C, backgroundColor, hola, letter);
-                            phrase.Add(CreateChunk(C, fontColor, x, letter));
+                            string textoFragmento = fragmento.Replace("&nbsp;", "").Replace("#amp;", "&");
+                            var endSpaces = GetEndSpaces(C, backgroundColor, fragmento, letter);
+                            phrase.Add(CreateChunk(C, fontColor, textoFragmento, letter));
                             if (endSpaces != null)
                                 phrase.Add(endSpaces);
                         }
@@ -736,18 +736,18 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                         {
                             int alignment;
                             if (i == 0)
-                                alignment = 0;
+                                alignment = Element.ALIGN_LEFT;
                             else if (i == 1 && A == "5") 
-                                alignment = 1;
-                            else alignment = 2;
+                                alignment = Element.ALIGN_CENTER;
+                            else alignment = Element.ALIGN_RIGHT;
 
                             string[] splitLine = ProcesarFonts(line.Split('&')[i]);
                             Phrase phrase = new Phrase();
-                            foreach (string hola in splitLine)
+                            foreach (string fragmento in splitLine)
                             {
-                                string x = hola.Replace("&nbsp;", "").Replace("#amp;", "&");
-                                var endSpaces = GetEndSpaces(C, backgroundColor, hola, letter);
-                                phrase.Add(CreateChunk(C, fontColor, x, letter));
+                                string textoFragmento = fragmento.Replace("&nbsp;", "").Replace("#amp;", "&");
+                                var endSpaces = GetEndSpaces(C, backgroundColor, fragmento, letter);
+                                phrase.Add(CreateChunk(C, fontColor, textoFragmento, letter));
                                 if (endSpaces != null)
                                     phrase.Add(endSpaces);
                             }

@@ -191,10 +191,10 @@ namespace DevExpress.Utils {
                     ch = ' ';
                 }
                 else if(ch == '%' && i < count - 2) {
-                    int num = HexToInt(value[i + 1]);
-                    int num2 = HexToInt(value[i + 2]);
-                    if(num >= 0 && num2 >= 0) {
-                        byte b = (byte)((num << 4) | num2);
+                    int high = HexToInt(value[i + 1]);
+                    int low = HexToInt(value[i + 2]);
+                    if(high >= 0 && low >= 0) {
+                        byte b = (byte)((high << 4) | low);
                         i += 2;
                         helper.AddByte(b);
                         continue;

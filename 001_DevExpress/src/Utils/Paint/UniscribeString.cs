@@ -53,65 +53,65 @@ namespace DevExpress.Utils.Paint
 		{
 			// Glyph output, metafile output, font linking and fallback are always requested.
 			// Right-to-left reading order is added only when rtl is true.
-			int num = UniscribeString.SSA_FLAGS.SSA_METAFILE | UniscribeString.SSA_FLAGS.SSA_GLYPHS | UniscribeString.SSA_FLAGS.SSA_LINK | UniscribeString.SSA_FLAGS.SSA_FALLBACK;
+			int flags = UniscribeString.SSA_FLAGS.SSA_METAFILE | UniscribeString.SSA_FLAGS.SSA_GLYPHS | UniscribeString.SSA_FLAGS.SSA_LINK | UniscribeString.SSA_FLAGS.SSA_FALLBACK;
 			if (rtl)
 			{
-				num |= UniscribeString.SSA_FLAGS.SSA_RTL;
+				flags |= UniscribeString.SSA_FLAGS.SSA_RTL;
 			}
-			return num;
+			return flags;
 		}
 		[System.Security.SecuritySafeCritical]
 		private static IntPtr ScriptStringAnalyse(IntPtr hdc, string text, IntPtr font, bool isRtl)
 		{
 			IntPtr result;
 			int length = text.Length;
-			int sSAFlags = UniscribeString.GetSSAFlags(isRtl);
+			int ssaFlags = UniscribeString.GetSSAFlags(isRtl);
 			// Uniscribe measures glyphs with the font selected into the DC, so hFont is selected
 			// only for the analysis. The finally block puts the caller's font back even if
 			// analysis throws.
-			IntPtr intPtr = DevExpress.Utils.Drawing.Helpers.NativeMethods.SelectObject(hdc, font);
+			IntPtr previousFont = DevExpress.Utils.Drawing.Helpers.NativeMethods.SelectObject(hdc, font);
 			try
 			{
 				// Glyph buffer size grows with the text length. For 10 characters it is (int)(15 +
 				// 16) = 31 glyphs.
-				int num = (int)(1.5 * length + 16d);
-				UniscribeString.ScriptStringAnalyse(hdc, text, length, num, -1, sSAFlags, -1, IntPtr.Zero, IntPtr.Zero, null, IntPtr.Zero, null, out result);
+				int glyphCount = (int)(1.5 * length + 16d);
+				UniscribeString.ScriptStringAnalyse(hdc, text, length, glyphCount, -1, ssaFlags, -1, IntPtr.Zero, IntPtr.Zero, null, IntPtr.Zero, null, out result);
 			}
 			finally
 			{
-				DevExpress.Utils.Drawing.Helpers.NativeMethods.SelectObject(hdc, intPtr);
+				DevExpress.Utils.Drawing.Helpers.NativeMethods.SelectObject(hdc, previousFont);
 			}
 			return result;
 		}
 		[System.Security.SecuritySafeCritical]
 		public void Draw(IntPtr hdc, IntPtr hFont, Point location, Rectangle destRect)
 		{
-			// Mode 1 is the TRANSPARENT constant, so only the glyphs are painted over the existing
+			// In TRANSPARENT mode only the glyphs are painted over the existing
 			// background.
-			DevExpress.Utils.Drawing.Helpers.NativeMethods.SetBkMode(hdc, 1);
-			IntPtr intPtr = DevExpress.Utils.Drawing.Helpers.NativeMethods.SelectObject(hdc, hFont);
-			DevExpress.Utils.Drawing.Helpers.NativeMethods.RECT rECT = new DevExpress.Utils.Drawing.Helpers.NativeMethods.RECT(destRect);
+			DevExpress.Utils.Drawing.Helpers.NativeMethods.SetBkMode(hdc, TRANSPARENT);
+			IntPtr previousFont = DevExpress.Utils.Drawing.Helpers.NativeMethods.SelectObject(hdc, hFont);
+			DevExpress.Utils.Drawing.Helpers.NativeMethods.RECT rect = new DevExpress.Utils.Drawing.Helpers.NativeMethods.RECT(destRect);
 			// ScriptStringOut takes the rectangle by pointer, so it is copied to unmanaged memory.
 			// That memory is freed in the finally block.
-			IntPtr intPtr2 = UniscribeString.StructToPtr(rECT);
+			IntPtr rectPtr = UniscribeString.StructToPtr(rect);
 			try
 			{
 				// A selection range of 0 to 0 draws the string with no selected part.
-				UniscribeString.ScriptStringOut(this.ssa, location.X, location.Y, 0, intPtr2, 0, 0, false);
+				UniscribeString.ScriptStringOut(this.ssa, location.X, location.Y, 0, rectPtr, 0, 0, false);
 			}
 			finally
 			{
-				Marshal.FreeHGlobal(intPtr2);
-				DevExpress.Utils.Drawing.Helpers.NativeMethods.SelectObject(hdc, intPtr);
+				Marshal.FreeHGlobal(rectPtr);
+				DevExpress.Utils.Drawing.Helpers.NativeMethods.SelectObject(hdc, previousFont);
 			}
 		}
 		[System.Security.SecuritySafeCritical]
 		private static IntPtr StructToPtr(DevExpress.Utils.Drawing.Helpers.NativeMethods.RECT rect)
 		{
-			int num = Marshal.SizeOf<DevExpress.Utils.Drawing.Helpers.NativeMethods.RECT>(rect);
-			IntPtr intPtr = Marshal.AllocHGlobal(num);
-			Marshal.StructureToPtr<DevExpress.Utils.Drawing.Helpers.NativeMethods.RECT>(rect, intPtr, false);
-			return intPtr;
+			int size = Marshal.SizeOf<DevExpress.Utils.Drawing.Helpers.NativeMethods.RECT>(rect);
+			IntPtr ptr = Marshal.AllocHGlobal(size);
+			Marshal.StructureToPtr<DevExpress.Utils.Drawing.Helpers.NativeMethods.RECT>(rect, ptr, false);
+			return ptr;
 		}
 		[System.Security.SecuritySafeCritical]
 		public int CPtoX(int cp, bool trailingEdge)

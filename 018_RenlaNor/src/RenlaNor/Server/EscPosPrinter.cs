@@ -103,9 +103,9 @@ namespace RenlaNor.Server
             string rollData = "";
 
             // ESC @ resets the printer, then ESC t selects code table 16 for the text.
-            rollData += Encoding.ASCII.GetString(new byte[] { 0x1B, 0x40 });
+            rollData += Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x40 });
 
-            rollData += Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 16 });
+            rollData += Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x74, 16 });
             int iP = 0;
             foreach (var pinta in totalPinta)
             {
@@ -115,8 +115,8 @@ namespace RenlaNor.Server
                 iP++;
             }
             //Se corta el papel
-            rollData += Encoding.ASCII.GetString(new byte[] { 10, 10, 10, 10, 10, 10 }); //6 lineas en blanco
-            rollData += Encoding.ASCII.GetString(new byte[] { 0x1D, 0x56, 0x01 }); //Cortar papel
+            rollData += Encoding.ASCII.GetString(new byte[] { EscPosLineFeed, EscPosLineFeed, EscPosLineFeed, EscPosLineFeed, EscPosLineFeed, EscPosLineFeed }); //6 lineas en blanco
+            rollData += Encoding.ASCII.GetString(new byte[] { EscPosGs, 0x56, 0x01 }); //Cortar papel
 
             return rollData;
         }
@@ -131,7 +131,7 @@ namespace RenlaNor.Server
             {
                 // GS L takes the margin as a low byte and a high byte. Only the low byte carries
                 // the value, so values above 255 wrap.
-                return Encoding.ASCII.GetString(new byte[] { 0x1D, 0x4C, (byte)this.leftMargin, 0 });
+                return Encoding.ASCII.GetString(new byte[] { EscPosGs, 0x4C, (byte)this.leftMargin, 0 });
             }
 
             return "";
@@ -170,7 +170,7 @@ namespace RenlaNor.Server
                         {
                             // The image command begins with ESC @, which resets the printer, so
                             // the character code table is selected again after it.
-                            return this.GetImagePrintCommand(Path.Combine(imagenesComprobanteDirectory, "logocomprobante.jpg"), "#1") + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 16 });
+                            return this.GetImagePrintCommand(Path.Combine(imagenesComprobanteDirectory, "logocomprobante.jpg"), "#1") + Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x74, 16 });
                         }
                     case '1':
                         {
@@ -201,14 +201,14 @@ namespace RenlaNor.Server
                             // This happens during generation, before any raw copy, and only once
                             // whatever the copy count. This line then contributes only its line
                             // feed. With no printer name nothing is printed.
-                            return this.useGdiPrint ? this.PrintFrom_X_Y(fileName, impresora) : this.GetImagePrintCommand(fileName, "#1") + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 16 });
+                            return this.useGdiPrint ? this.PrintFrom_X_Y(fileName, impresora) : this.GetImagePrintCommand(fileName, "#1") + Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x74, 16 });
                         }
                     case '6':// imprime codigo QR con el texto que le pasa como parametro
                         {
                             // The same prefix serves both calls: its second character picks the
                             // image size and its third the error correction level. For example,
                             // "63" prints at size 3 with level H.
-                            return this.GetImagePrintCommand(GetQR(pin[1], pin[0]), pin[0]) + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 16 });
+                            return this.GetImagePrintCommand(GetQR(pin[1], pin[0]), pin[0]) + Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x74, 16 });
                         }
                     case '7':
                         {
@@ -239,7 +239,7 @@ namespace RenlaNor.Server
             {
                 // ESC @ is sent as a separate raw job so the printer is reset before the spooler
                 // job.
-                RawPrinterHelper.SendStringToPrinter(impresora, Encoding.ASCII.GetString(new byte[] { 0x1B, 0x40 })); // se inicializa la impresora
+                RawPrinterHelper.SendStringToPrinter(impresora, Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x40 })); // se inicializa la impresora
                 PrintDocument pd = new PrintDocument
                 {
                     PrintController = new StandardPrintController(),
@@ -306,10 +306,10 @@ namespace RenlaNor.Server
                 // The cut is followed by ESC @, which resets the printer, so the code table is
                 // selected again for the rest of the roll.
                 if (line[0][1] == '1') // Comando para hacer el corte
-                    return Encoding.ASCII.GetString(new byte[] { 0x1D, 0x56, 0x01, 49 }) + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x40 }) + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 16 });
+                    return Encoding.ASCII.GetString(new byte[] { EscPosGs, 0x56, 0x01, 49 }) + Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x40 }) + Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x74, 16 });
                 else if (line[0][1] == '2') // Comando para apertura de caja
                 {
-                    return Encoding.ASCII.GetString(new byte[] { 0x1B, 0x70, 0x30, 0x37, 0x79 });
+                    return Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x70, 0x30, 0x37, 0x79 });
                 }
                 else if (line[0][1] == '3') // Imagen codigo de barras ojo decodificador parametrizado con el estilo 
                 {
@@ -337,21 +337,21 @@ namespace RenlaNor.Server
         {
             // Bar height is fixed. The digit in "height" sets the GS w module width and must be
             // 0-9, or Byte.Parse throws.
-            string codigo = System.Text.Encoding.ASCII.GetString(new byte[] { 0x1D, 0x68, 100 }); //Hight of bar code
-            codigo += System.Text.Encoding.ASCII.GetString(new byte[] { 0x1D, 0x77, Byte.Parse(height.ToString()) }); //width of bar code
-            codigo += System.Text.Encoding.ASCII.GetString(new byte[] { 0x1D, 0x66, 0x02 }); //Human readable character below
-            codigo += System.Text.Encoding.ASCII.GetString(new byte[] { 0x1D, 0x48, 0x02 }); //Position of HIR
+            string codigo = System.Text.Encoding.ASCII.GetString(new byte[] { EscPosGs, 0x68, 100 }); //Hight of bar code
+            codigo += System.Text.Encoding.ASCII.GetString(new byte[] { EscPosGs, 0x77, Byte.Parse(height.ToString()) }); //width of bar code
+            codigo += System.Text.Encoding.ASCII.GetString(new byte[] { EscPosGs, 0x66, 0x02 }); //Human readable character below
+            codigo += System.Text.Encoding.ASCII.GetString(new byte[] { EscPosGs, 0x48, 0x02 }); //Position of HIR
 
             if (level == '1')
             {
                 // The length is a single byte, so it is taken modulo 256.
-                codigo += System.Text.Encoding.ASCII.GetString(new byte[] { 0x1D, 0x6B, 0x45, (byte)txBarCode.Length }); //CODE128                
+                codigo += System.Text.Encoding.ASCII.GetString(new byte[] { EscPosGs, 0x6B, 0x45, (byte)txBarCode.Length }); //CODE128                
                 codigo += txBarCode;
             }
             else if (level == '2')
             {
                 // The length counts the two code set bytes written before the data.
-                codigo += System.Text.Encoding.ASCII.GetString(new byte[] { 0x1D, 0x6B, 0x49, (byte)(txBarCode.Length + 2), 0x7B, 0x42 }); //CODE128
+                codigo += System.Text.Encoding.ASCII.GetString(new byte[] { EscPosGs, 0x6B, 0x49, (byte)(txBarCode.Length + 2), 0x7B, 0x42 }); //CODE128
                 byte[] arrNameValues = new byte[txBarCode.Length];
 
                 for (int i = 0; i < txBarCode.Length; i++)
@@ -441,7 +441,7 @@ namespace RenlaNor.Server
             }
 
             // Code table 0 is used for the fill character, then table 16 is restored.
-            return Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 0 }) + this.SetFontTypes('2', '1') + center + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 16 }); ;
+            return Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x74, 0 }) + this.SetFontTypes('2', '1') + center + Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x74, 16 }); ;
         }
 
         /// <summary>
@@ -467,7 +467,7 @@ namespace RenlaNor.Server
             // on a 48-column roll.
             int width = this.rollIWidth / 2; //tamaño de la tabla
 
-            data += Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 0 });
+            data += Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x74, 0 });
 
             // The top border is one opening byte, width - 2 fill bytes and one closing byte,
             // printed with code table 0.
@@ -505,7 +505,7 @@ namespace RenlaNor.Server
             }
             data += Encoding.GetEncoding(28591).GetString(new byte[] { 217 });
 
-            data += Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 16 });
+            data += Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x74, 16 });
 
             // Each padding token added by FormatText becomes a single "|" here, after all widths
             // are computed.
@@ -520,7 +520,7 @@ namespace RenlaNor.Server
         private string PrintType2(string[] line)
         {
             // GS B 1 and GS B 0 wrap the type-1 output in reverse printing.
-            return Encoding.ASCII.GetString(new byte[] { 0x1D, 0x42, 1 }) + this.PrintType1(line) + Encoding.ASCII.GetString(new byte[] { 0x1D, 0x42, 0 });
+            return Encoding.ASCII.GetString(new byte[] { EscPosGs, 0x42, 1 }) + this.PrintType1(line) + Encoding.ASCII.GetString(new byte[] { EscPosGs, 0x42, 0 });
         }
 
         /// <summary>
@@ -620,14 +620,14 @@ namespace RenlaNor.Server
         /// <returns></returns>
         private string PrintType9()
         {
-            string data = this.SetFontTypes('1', '1') + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 0 });
+            string data = this.SetFontTypes('1', '1') + Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x74, 0 });
 
             for (int i = 0; i < this.rollIWidth; i++)
             {
                 data += Encoding.GetEncoding(28591).GetString(new byte[] { 205 });
             }
 
-            return data + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x74, 16 });
+            return data + Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x74, 16 });
         }
 
         /// <summary>
@@ -903,7 +903,7 @@ namespace RenlaNor.Server
             bw.Flush();
             var image = stream.ToArray();
             // ESC 2 restores the default line spacing after the image.
-            return Encoding.GetEncoding(28591).GetString(image) + Encoding.ASCII.GetString(new byte[] { 0x1B, 0x32 });
+            return Encoding.GetEncoding(28591).GetString(image) + Encoding.ASCII.GetString(new byte[] { EscPosEsc, 0x32 });
         }
 
         private BitmapData ConvertBmpToBitmapData(byte[] file, int s)
