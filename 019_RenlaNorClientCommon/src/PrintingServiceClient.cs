@@ -892,7 +892,7 @@ namespace RenlaNor.Client.Common
         /// <summary>
         /// Uploads template data for the company. Returns the service's reply text.
         /// </summary>
-        /// <summary>A report template uploaded with its file name (007 PDFController.3, .rdlx files): the printing service's contract takes the bytes alone.</summary>
+        /// <summary>A report template uploaded with its file name (007 PDFController, .rdlx files): the printing service's contract takes the bytes alone.</summary>
         public string CargarRepresentacionImpresa(string rutEmpresa, byte[] reportes, string nombreArchivo)
         {
             return CargarRepresentacionImpresa(rutEmpresa, reportes);

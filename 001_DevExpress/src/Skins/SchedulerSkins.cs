@@ -1,133 +1,220 @@
-using System.Drawing.Drawing2D;
-using System.Drawing;
-using DevExpress.Skins.Info;
-using System.Drawing.Imaging;
+using DevExpress.LookAndFeel;
+using DevExpress.Skins.XtraForm;    
+using DevExpress.XtraScheduler.Drawing;
+using DevExpress.Utils;
 
 namespace DevExpress.Skins {
-    public class SkinBuilder {
-        internal Skin skin;
-        public SkinBuilder(string name) {
-            this.skin = new Skin(name);
-        }
-        public Skin Skin { get { return skin; } }
-        public SkinProperties Properties { get { return this.Skin.Properties; } }
-        
-        public SkinElement CreateElement(string elementName, SkinBuilderElementInfo elementInfo) {
-            SkinElement element = Skin.Add(elementName, elementInfo);
-            return element;
-        }
-    }
+    #region Scheduler Skin
 
-    public static class SkinProviderHelper {
-        public static ISkinProvider GetSkinProvider(string skinName) {
-            return new SkinProvider(skinName);
+    /// <summary>
+    /// Holds the element and option key strings for the scheduler theme. Every member is a public,
+    /// non-readonly static field, so assigning a new value changes the lookup key for every caller
+    /// in the process.
+    /// </summary>
+    public class SchedulerSkins  {
+        /// <summary>
+        /// Unlike BarSkins and CommonSkins, this passes the provider through unchanged. It does not
+        /// substitute a default for null, and it never caches the result.
+        /// </summary>
+        public static Skin GetSkin(ISkinProvider provider) {
+            return SkinManager.Default.GetSkin(SkinProductId.Scheduler, provider);
         }
-        class SkinProvider : ISkinProvider {
-            readonly string skinName;
-            public SkinProvider(string skinName) {
-                this.skinName = skinName;
-            }
-            public string SkinName {
-                get { return skinName; }
-            }
-        }
+
+        /// <summary>
+        /// Element names in this block have no "Skin" prefix in their values. The field name and
+        /// the looked-up string differ on purpose, so search by value when matching these to theme
+        /// data.
+        /// </summary>
+        public static string SkinHeader = "Header";
+        public static string SkinHeaderVertical = "HeaderVertical";
+        public static string SkinHeaderSelected = "HeaderSelected";
+        public static string SkinHeaderAlternate = "HeaderAlternate";
+        public static string SkinHeaderAlternateSelected = "HeaderAlternateSelected";
+        public static string SkinHeaderResource = "HeaderResource";
+        public static string SkinHeaderResourceVertical = "HeaderResourceVertical";
+        public static string SkinDefaultTimeLine = "DefaultTimeLine";
+        public static string SkinRulerHeader = "RulerHeader";
+        public static string SkinRuler = "Ruler";
+        public static string SkinRulerHourLine = "RulerHourLine";
+        public static string SkinRulerMinLine = "RulerMinLine";
+        public static string SkinGroupSeparatorVertical = "GroupSeparatorVertical";
+        public static string SkinGroupSeparatorHorizontal = "GroupSeparatorHorizontal";
+        public static string SkinAllDayArea = "AllDayArea";
+        public static string SkinAllDayAreaSelected = "AllDayAreaSelected";
+        public static string SkinAppointmentBorder = "AppointmentBorder";
+        public static string SkinAppointment = "Appointment";
+        public static string SkinCurrentTimeIndicator = "CurrentTimeIndicator";
+        public static string SkinBorder = "Border";
+        public static string SkinMoreButton = "MoreButton";
+        public static string SkinUpperLeftCorner = "UpperLeftCorner";
+        public static string SkinCellBorder = "CellBorder";
+
+        /// <summary>
+        /// These border variants sit alongside SkinAppointmentBorder. Only the key strings differ,
+        /// so a caller chooses the variant by picking the field.
+        /// </summary>
+        public static string SkinAppointmentLeftBorder = "AppointmentLeftBorder";
+        public static string SkinAppointmentRightBorder = "AppointmentRightBorder";
+        public static string SkinAppointmentNoLeftBorder = "AppointmentNoLeftBorder";
+        public static string SkinAppointmentNoRightBorder = "AppointmentNoRightBorder";
+        public static string SkinAppointmentContent = "AppointmentContent";
+
+        /// <summary>
+        /// These mirror the appointment keys above with "SameDay" inserted. Keep the two sets in
+        /// step when adding a variant.
+        /// </summary>
+        public static string SkinAppointmentSameDayContent = "AppointmentSameDayContent";
+        public static string SkinAppointmentSameDay = "AppointmentSameDay";
+        public static string SkinAppointmentSameDayLeftBorder = "AppointmentSameDayLeftBorder";
+        public static string SkinAppointmentSameDayRightBorder = "AppointmentSameDayRightBorder";
+        public static string SkinAppointmentSameDayNoLeftBorder = "AppointmentSameDayNoLeftBorder";
+        public static string SkinAppointmentSameDayNoRightBorder = "AppointmentSameDayNoRightBorder";
+
+        public static string SkinAppointmentStatusTopMask = "AppointmentStatusTopMask";
+        public static string SkinAppointmentStatusLeftMask = "AppointmentStatusLeftMask";
+        public static string SkinAppointmentRightShadow = "AppointmentRightShadow";
+        public static string SkinAppointmentBottomShadow = "AppointmentBottomShadow";
+
+        /// <summary>
+        /// The field names say "Navigation", but the stored keys use the shorter "NavButton" form.
+        /// </summary>
+        public static string SkinNavigationButtonPrev = "NavButtonPrev";
+        public static string SkinNavigationButtonNext = "NavButtonNext";
+        public static string SkinNavigationButtonPrevArrow = "NavButtonPrevArrow";
+        public static string SkinNavigationButtonNextArrow = "NavButtonNextArrow";
+
+        public static string SkinDependency = "Dependency";
+        public static string SkinSelectedDependency = "SelectedDependency";
+        public static string SkinDependencyCorner = "DependencyCorner";
+        public static string SkinTimeIndicator = "TimeIndicator";
+        public static string SkinDateNavigationBar = "DateNavigationBar";
+        public static string SkinLabelCircle = "LabelCircle";
+        public static string SkinCommandButton = "CommandButton";
+
+        /// <summary>
+        /// Option keys start here. The values omit the "Opt" prefix that the field names carry.
+        /// </summary>
+        public static string OptHeaderRequireHorzOffset = "HeaderRequireHorzOffset";
+        public static string OptHeaderRequireVertOffset = "HeaderRequireVertOffset";
+        public static string OptPaintResourceHeaderWithResourceColor = "PaintResourceHeaderWithResourceColor";
+        public static string OptPaintHotTrackedWithResourceColor = "PaintHotTrackedWithResourceColor";
+        /// <summary>
+        /// The field name says "Vertical...Width", but the key is "AppointmentStatusLineWidth".
+        /// Look up by the key string, not by the field name.
+        /// </summary>
+        public static string OptAppointmentVerticalStatusLineWidth = "AppointmentStatusLineWidth";
+        /// <summary>
+        /// Likewise, the key "AppointmentStatusLineHeight" drops "Horizontal" from the field name.
+        /// </summary>
+        public static string OptAppointmentHorizontalStatusLineHeight = "AppointmentStatusLineHeight";
+        public static string OptDayViewAppointmentLeftPadding = "DayViewAppointmentLeftPadding";
+        public static string OptDayViewAppointmentRightPadding = "DayViewAppointmentRightPadding";
+        public static string OptDayViewAppointmentInterspacing = "DayViewAppointmentInterspacing";
+        public static string OptMonthViewCellHeaderForeColor = "MonthViewCellHeaderForeColor";
+        public static string OptMonthViewSelectedCellHeaderForeColor = "MonthViewSelectedCellHeaderForeColor";
+        public static string OptDrawFullCellSelection = "DrawFullCellSelection";
+        public static string OptCellFontSizeDelta = "CellFontSizeDelta";
+        public static string OptUseNearCellAlignment = "UseNearCellAlignment";
+        public static string OptDateNavigationFontSizeDelta = "DateNavigationFontSizeDelta";
+        public static string OptHeaderTopBorderSize = "HeaderTopBorderSize";
+        public static string OptUseButtonsTextColorization = "UseButtonsTextColorization";
+        public static string OptUseAppointmentColorization = "UseAppointmentColorization";
+        public static string OptUseHeaderAlternateColorization = "UseHeaderAlternateColorization";
+        public static string OptAgendaAppointmentPaddings = "AgendaAppointmentPaddings";
+        public static string OptViewAreaOverlap = "ViewAreaOverlap";
+        public static string OptCanAdjustAppointmentForeColor = "CanAdjustAppointmentForeColor";
+        public static string OptStatusPadding= "StatusPadding";
+        public static string OptSelectedStatusPadding = "SelectedStatusPadding";
+
+        /// <summary>
+        /// Property names. Like the option keys, these are plain strings and the type of each value
+        /// is not fixed here.
+        /// </summary>
+        public static string PropBaseColor = "BaseColor";
+        public static string PropAlternateColor = "AlternateColor";
+        public static string PropContentVerticalGap = "ContentVerticalGap";
+        public static string PropOpacity = "Opacity";
+        public static string PropSelectedOpacity = "SelectedOpacity";
+        public static string PropSelectedColor = "SelectedColor";
+
+        public static string ColorRatioCell = "ColorRatioCell";
+        public static string ColorRatioCellBorder = "ColorRatioCellBorder";
+        public static string ColorRatioCellBorderDark = "ColorRatioCellBorderDark";
+        public static string ColorRatioCellLight = "ColorRatioCellLight";
+        public static string ColorRatioCellLightBorder = "ColorRatioCellLightBorder";
+        public static string ColorRatioCellLightBorderDark = "ColorRatioCellLightBorderDark";
+
+        public static string HighlightColor = "HighlightColor";
+        public static string HighlightTextColor = "HighlightTextColor";
+
+        public static string ImportantLabelColor = "ImportantLabelColor";
+        public static string BusinessLabelColor = "BusinessLabelColor";
+        public static string PersonalLabelColor = "PersonalLabelColor";
+        public static string VacationLabelColor = "VacationLabelColor";
+        public static string MustAttendLabelColor = "MustAttendLabelColor";
+        public static string TravelRequiredLabelColor = "TravelRequiredLabelColor";
+        public static string NeedsPreparationLabelColor = "NeedsPreparationLabelColor";
+        public static string BirthdayLabelColor = "BirthdayLabelColor";
+        public static string AnniversaryLabelColor = "AnniversaryLabelColor";
+        public static string PhoneCallLabelColor = "PhoneCallLabelColor";
+        public static string NoneLabelColor = "NoneLabelColor";
+
+        /// <summary>
+        /// ColorResourceBase maps to "ResourceColorBase", with the word order swapped relative to
+        /// the field name.
+        /// </summary>
+        public static string ColorResourceBase = "ResourceColorBase";
+        /// <summary>
+        /// Twelve numbered keys with zero-padded two-digit suffixes, 01 to 12. Any key built from
+        /// an index must use the same padding, e.g. 3 gives "ResourceColor03".
+        /// </summary>
+        public static string ColorResource01 = "ResourceColor01";
+        public static string ColorResource02 = "ResourceColor02";
+        public static string ColorResource03 = "ResourceColor03";
+        public static string ColorResource04 = "ResourceColor04";
+        public static string ColorResource05 = "ResourceColor05";
+        public static string ColorResource06 = "ResourceColor06";
+        public static string ColorResource07 = "ResourceColor07";
+        public static string ColorResource08 = "ResourceColor08";
+        public static string ColorResource09 = "ResourceColor09";
+        public static string ColorResource10 = "ResourceColor10";
+        public static string ColorResource11 = "ResourceColor11";
+        public static string ColorResource12 = "ResourceColor12";
+
+        public static string ReadonlyTimeRegionColor = "ReadonlyTimeRegionColor";
+        public static string TimeRegionColor = "TimeRegionColor";
+
+        public static string TimeRegionBrushType = "TimeRegionBrushType";
+        public static string ReadonlyTimeRegionBrushType = "ReadonlyTimeRegionBrushType";
+        public static string TimeRegionOpacity = "TimeRegionOpacity";
+        public static string TimeRegionReadOnlyOpacity = "TimeRegionReadOnlyOpacity";
+
+        /// <summary>
+        /// The threshold and the alternate fore color are paired keys. A change to one name should
+        /// be matched in the other.
+        /// </summary>
+        public static string AppointmentAlternateForeColorThreshold = "AppointmentAlternateForeColorThreshold";
+        public static string AppointmentAlternateForeColor = "AppointmentAlternateForeColor";
+
+        public static string HeaderAlternateForeColorThreshold = "HeaderAlternateForeColorThreshold";
+        public static string HeaderAlternateForeColor = "HeaderAlternateForeColor";
+
+        public static string SkinTabAreaSeparator = "TabAreaSeparator";
+        public static string SkinTabArea = "TabArea";
+        public static string SkinTabHeader = "TabHeader";
+        public static string SkinTabHeaderFirst = "TabHeaderFirst";
+
+        /// <summary>
+        /// Unlike the earlier option keys, these tab keys keep the "Opt" prefix inside the string
+        /// value itself, e.g. "OptTabRowIndentNear".
+        /// </summary>
+        public static string OptTabRowIndentNear = "OptTabRowIndentNear";
+        public static string OptTabRowIndentFar = "OptTabRowIndentFar";
+        public static string OptTabHeaderDownGrow = "OptTabHeaderDownGrow";
+        public static string OptTabHeaderHGrow = "OptTabHeaderHGrow";
+        public static string OptTabSelectedHeaderDownGrow = "OptTabSelectedHeaderDownGrow";
+        public static string OptTabSelectedHeaderUpGrow = "OptTabSelectedHeaderUpGrow";
+        public static string OptTabSelectedHeaderHGrow = "OptTabSelectedHeaderHGrow";
     }
-    public static class GraphicsOptimizerEx {
-        /// <summary>
-        /// Optimization is on unless a caller turns it off.
-        /// </summary>
-        static GraphicsOptimizerEx() {
-            AllowOptimization = true;
-        }
-        static CompositingMode CompositingMode { get; set; }
-        static CompositingQuality CompositingQuality { get; set; }
-        static PixelOffsetMode PixelOffsetMode { get; set; }
-        static SmoothingMode SmoothingMode { get; set; }
-        static InterpolationMode InterpolationMode { get; set; }
-        public static bool AllowOptimization { get; set; }
-        /// <summary>
-        /// Exact equality, so a size differing by one pixel counts as scaled.
-        /// </summary>
-        internal static bool IsUnscaled(Size srcSize, Size dstSize) {
-            return srcSize == dstSize;
-        }
-        public static void OptimizeForImage(Graphics g, Image img, Size srcSize, Size dstSize, bool drawTransparent) {
-            // When disabled, the Graphics settings are left untouched.
-            if(!AllowOptimization) return;
-            // Only 24bpp RGB counts as opaque; every other pixel format, including 32bpp ones,
-            // takes the transparent path.
-            bool sourceIsOpaque = img.PixelFormat == PixelFormat.Format24bppRgb;
-            if(sourceIsOpaque && !drawTransparent) {
-                if(IsUnscaled(srcSize, dstSize)) OptimizeForUnscaledNonTransparent(g);
-                else OptimizeForScaledNonTransparent(g);
-            }
-            else {
-                if(IsUnscaled(srcSize, dstSize)) OptimizeForUnscaledTransparent(g);
-                else OptimizeForScaledTransparent(g);
-            }
-        }
-        public static void OptimizeForUnscaledNonTransparent(Graphics g) {
-            SkinCounters.SkinDrawNonScaleNonTransparentCounter++;
-            // SourceCopy overwrites destination pixels instead of blending, so it is used only for
-            // an opaque source drawn non-transparently.
-            g.CompositingMode = CompositingMode.SourceCopy;
-            g.CompositingQuality = CompositingQuality.HighSpeed;
-            g.PixelOffsetMode = PixelOffsetMode.None;
-            g.SmoothingMode = SmoothingMode.None;
-            // Nearest-neighbor is enough here because unscaled pixels map one to one.
-            g.InterpolationMode = InterpolationMode.NearestNeighbor;
-        }
-        public static void OptimizeForScaledNonTransparent(Graphics g) {
-            SkinCounters.SkinDrawScaleNonTransparentCounter++;
-            g.CompositingMode = CompositingMode.SourceCopy;
-            g.CompositingQuality = CompositingQuality.HighSpeed;
-            g.PixelOffsetMode = PixelOffsetMode.Default;
-            g.SmoothingMode = SmoothingMode.None;
-            g.InterpolationMode = InterpolationMode.Default;
-        }
-        public static void OptimizeForUnscaledTransparent(Graphics g) {
-            SkinCounters.SkinDrawNonScaleTransparentCount++;
-            g.CompositingMode = CompositingMode.SourceOver;
-            g.CompositingQuality = CompositingQuality.HighSpeed;
-            g.PixelOffsetMode = PixelOffsetMode.Default;
-            g.SmoothingMode = SmoothingMode.None;
-            g.InterpolationMode = InterpolationMode.Default;
-        }
-        /// <summary>
-        /// Same settings as the unscaled transparent case; only the counter differs.
-        /// </summary>
-        public static void OptimizeForScaledTransparent(Graphics g) {
-            SkinCounters.SkinDrawScaleTransparentCounter++;
-            g.CompositingMode = CompositingMode.SourceOver;
-            g.CompositingQuality = CompositingQuality.HighSpeed;
-            g.PixelOffsetMode = PixelOffsetMode.Default;
-            g.SmoothingMode = SmoothingMode.None;
-            g.InterpolationMode = InterpolationMode.Default;
-        }
-        /// <summary>
-        /// The settings go into static fields shared by every Graphics, so there is one slot: a
-        /// second Save before Restore overwrites the first. Restore without a prior Save applies
-        /// the enums' zero values.
-        /// </summary>
-        public static void Save(Graphics g) {
-            if(!AllowOptimization) return;
-            CompositingMode = g.CompositingMode;
-            CompositingQuality = g.CompositingQuality;
-            PixelOffsetMode = g.PixelOffsetMode;
-            SmoothingMode = g.SmoothingMode;
-            InterpolationMode = g.InterpolationMode;
-        }
-        /// <summary>
-        /// If AllowOptimization is turned off between Save and Restore, the Graphics keeps the
-        /// optimized settings.
-        /// </summary>
-        public static void Restore(Graphics g) {
-            if(!AllowOptimization) return;
-            g.CompositingMode = CompositingMode;
-            g.CompositingQuality = CompositingQuality;
-            g.PixelOffsetMode = PixelOffsetMode;
-            g.SmoothingMode = SmoothingMode;
-            g.InterpolationMode = InterpolationMode;
-        }
-    }
+    #endregion
 }
