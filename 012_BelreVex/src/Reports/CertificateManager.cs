@@ -296,13 +296,13 @@ namespace Reports
                                             certContainer = GetCertificateHolder(contenedor.UriPkcs7, string.IsNullOrEmpty(contenedor.PasswordPkcs7) ? null : CryptoHelper.DecryptToString(contenedor.PasswordPkcs7), contenedor.RutPkcs7, false, true);
                                             TElMessageDecryptor pkcs7 = new TElMessageDecryptor(null);
                                             pkcs7.CertStorage = new TElMemoryCertStorage();
-                                            LogKind certHandler2 = certContainer as LogKind;
+                                            Pkcs11CertificateHolder certHandler2 = certContainer as Pkcs11CertificateHolder;
                                             if (certHandler2 == null)
                                             {
                                                 CertificateInfo certHandler3 = certContainer as CertificateInfo;
                                                 if (certHandler3 == null)
                                                     throw new BugException();
-                                                certHandler2 = new LogKind(certHandler3.Certificate, false);
+                                                certHandler2 = new Pkcs11CertificateHolder(certHandler3.Certificate, false);
                                             }
                                             pkcs7.CertStorage.Add(certHandler2.CertificateHandler, true);
                                             byte[] data = File.ReadAllBytes(deviceFilePath);
@@ -368,7 +368,7 @@ namespace Reports
                         int slotId;
                         if (pathDevicePkcs11.Length < 3 || string.IsNullOrEmpty(pathDevicePkcs11[0]) || !int.TryParse(pathDevicePkcs11[1], out slotId) || string.IsNullOrEmpty(pathDevicePkcs11[2]))
                             throw new ConfigurationException(string.Format("Ruta inválida para la información de los Certificados con Cylarix {0}", contenedor.Nombre));
-                        certHandler = LogKind.CreateFromCryptoki(string.Format(StringTable.GetString(406564), certRutaSplit[0], pathDevicePkcs11[0], slotId), CryptoHelper.DecryptToString(pathDevicePkcs11[2]), Logger, certSerial);
+                        certHandler = Pkcs11CertificateHolder.CreateFromCryptoki(string.Format(StringTable.GetString(406564), certRutaSplit[0], pathDevicePkcs11[0], slotId), CryptoHelper.DecryptToString(pathDevicePkcs11[2]), Logger, certSerial);
                     }
                     if (certHandler != null)
                         break;
@@ -407,7 +407,7 @@ namespace Reports
                 else if (protocol == StringTable.GetString(407165))
                     result = StoreCertificateHandler.LoadFromConfig(key, password, checkValidity, Logger);
                 else if (protocol == StringTable.GetString(407174))
-                    result = LogKind.CreateFromCryptoki(key, password, Logger, null);
+                    result = Pkcs11CertificateHolder.CreateFromCryptoki(key, password, Logger, null);
                 else if (protocol == StringTable.GetString(407183) || protocol == StringTable.GetString(407192))
                     result = new FileCertificateHolder(key, key.Substring(4), password, Logger, asPkcs11);
                 else if (protocol == "MEMO")
@@ -448,7 +448,7 @@ namespace Reports
                 else if (protocol == StringTable.GetString(407165))
                     result = StoreCertificateHandler.LoadFromConfig(key, CryptoHelper.DecryptToString(password), true, Logger);
                 else if (protocol == StringTable.GetString(407174))
-                    result = LogKind.CreateFromCryptoki(key, CryptoHelper.DecryptToString(password), Logger, null);
+                    result = Pkcs11CertificateHolder.CreateFromCryptoki(key, CryptoHelper.DecryptToString(password), Logger, null);
                 else if (protocol == StringTable.GetString(407183) || protocol == StringTable.GetString(407192))
                     result = new FileCertificateHolder(key, key.Substring(4), CryptoHelper.DecryptToString(password), Logger, false);
                 else if (protocol == "MEMO")
@@ -471,7 +471,7 @@ namespace Reports
                 else if (protocol == StringTable.GetString(407165))
                     result = StoreCertificateHandler.LoadFromConfig(key, cfeCertificate ? ResolveCertificatePassword(now, false, caja, sucursal, empresa) : ResolveWsCertificatePassword(now, false, empresa), true, Logger);
                 else if (protocol == StringTable.GetString(407174))
-                    result = LogKind.CreateFromCryptoki(key, cfeCertificate ? ResolveCertificatePassword(now, false, caja, sucursal, empresa) : ResolveWsCertificatePassword(now, false, empresa), Logger, null);
+                    result = Pkcs11CertificateHolder.CreateFromCryptoki(key, cfeCertificate ? ResolveCertificatePassword(now, false, caja, sucursal, empresa) : ResolveWsCertificatePassword(now, false, empresa), Logger, null);
                 else if (protocol == StringTable.GetString(407183) || protocol == StringTable.GetString(407192))
                     result = new FileCertificateHolder(key, key.Substring(4), cfeCertificate ? ResolveCertificatePassword(now, true, caja, sucursal, empresa) : ResolveWsCertificatePassword(now, true, empresa), Logger, false);
                 else if (protocol == "MEMO")

@@ -390,7 +390,7 @@ namespace Reports
             // Read returns no bytes.
             numberedStream.Position = 0;
 
-            int temp = numberedStream.Read(pdfBytes, 0, pdfBytes.Length);
+            numberedStream.Read(pdfBytes, 0, pdfBytes.Length);
 
             return pdfBytes;
         }

@@ -452,8 +452,7 @@ namespace Reports
                 }
 
                 var ser = new System.Xml.Serialization.XmlSerializer(typeof (BelreVex.Cfe.Common.Xml.Types.CFE));
-                var deserialized = (BelreVex.Cfe.Common.Xml.Types.CFE)ser.Deserialize(new System.IO.StringReader(xml));
-                return deserialized;
+                return (BelreVex.Cfe.Common.Xml.Types.CFE)ser.Deserialize(new System.IO.StringReader(xml));
             }
 
             protected object GetEmittedProperty(string propertyName, EmittedContext context, out bool resolved, ref BelreVex.Cfe.Common.Xml.Types.CFE cfeObj)
@@ -1321,8 +1320,7 @@ namespace Reports
                 var ser = new System.Xml.Serialization.XmlSerializer(typeof(BelreVex.Cfe.Common.Xml.Types.CFE));
                 try
                 {
-                    var deserialized = (BelreVex.Cfe.Common.Xml.Types.CFE)ser.Deserialize(new System.IO.StringReader(xml));
-                    return deserialized;
+                    return (BelreVex.Cfe.Common.Xml.Types.CFE)ser.Deserialize(new System.IO.StringReader(xml));
                 }
                 catch (InvalidOperationException)
                 {
@@ -1340,8 +1338,7 @@ namespace Reports
                         {
                             return null;
                         }
-                        var deserialized = (BelreVex.Cfe.Common.Xml.Types.CFE)ser.Deserialize(new System.Xml.XmlNodeReader(xmlDocument.DocumentElement));
-                        return deserialized;
+                        return (BelreVex.Cfe.Common.Xml.Types.CFE)ser.Deserialize(new System.Xml.XmlNodeReader(xmlDocument.DocumentElement));
                     }
                     catch (Exception)
                     {

@@ -7,8 +7,8 @@ using Trx.Logging;
 namespace Reports
 {
     /// <summary>
-    /// The DGI gateway of the documents signed on a PKCS#11 device (LogKind). Stand-in: the
-    /// devices are not reached here (see LogKind), so every call fails with NotSupportedException.
+    /// The DGI gateway of the documents signed on a PKCS#11 device (Pkcs11CertificateHolder). Stand-in: the
+    /// devices are not reached here (see Pkcs11CertificateHolder), so every call fails with NotSupportedException.
     /// </summary>
     internal class DgiSubmissionClient : IDgiGateway
     {
@@ -44,7 +44,7 @@ namespace Reports
             throw DeviceNotAvailable();
         }
 
-        public string BuildCfeXml(ILogger logger, ICfeDocument document, string content, bool firstFlag = false, bool secondFlag = false)
+        public string ValidarReceptor(ILogger logger, ICfeDocument document, string rut, bool forceConsultDgiWs = false, bool isDgiExcepcionReturnCode = false)
         {
             throw DeviceNotAvailable();
         }

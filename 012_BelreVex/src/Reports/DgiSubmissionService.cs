@@ -232,10 +232,10 @@ namespace Reports
 					if (datosSobreConsulta != null && datosSobreConsulta.Length != 0)
 					{
 						logger.Info(string.Format("Se ha obtenido un resultado desde la ConsultarCFERecibidos según la informacion del {0}° documento de este sobre ha sido registrado en la DGI.", sobreEmitido.Id, datosSobreConsulta.Length, (datosSobreConsulta.Length == 1) ? string.Empty : "s"));
-						int num = 1;
+						int numeroRespuestaSobre = 1;
 						foreach (DatosSobre obj in datosSobreConsulta)
 						{
-							logger.Info(string.Format("Respuesta {0} al consultar el sobre id {1} con rut emisor {2} en la ConsultarCFERecibidos el dia {3} tiene el estado {4}", num, sobreEmitido.Id, obj.IdEmisor, obj.FechaHoraSobre, obj.EstadoSobre.ToUpper()));
+							logger.Info(string.Format("Respuesta {0} al consultar el sobre id {1} con rut emisor {2} en la ConsultarCFERecibidos el dia {3} tiene el estado {4}", numeroRespuestaSobre, sobreEmitido.Id, obj.IdEmisor, obj.FechaHoraSobre, obj.EstadoSobre.ToUpper()));
 							// A match needs the same id, the same calendar day (time ignored) and
 							// the state RECIBIDO compared in upper case. The first match wins and
 							// the rest of the list is not examined.
@@ -260,10 +260,10 @@ namespace Reports
 								// token taken from the lookup stand in for a new emission, and the
 								// status query needs them later.
 								trxDesc.Transaction.Commit();
-								logger.Info(string.Format("Respuesta {0} al consultar el sobre id {1} con rut emisor {2} fue recibida correctamente en la ConsultarCFERecibidos el día {3} y tiene el estado {4}", num, sobreEmitido.Id, obj.IdEmisor, obj.FechaHoraSobre, obj.EstadoSobre.ToUpper()));
+								logger.Info(string.Format("Respuesta {0} al consultar el sobre id {1} con rut emisor {2} fue recibida correctamente en la ConsultarCFERecibidos el día {3} y tiene el estado {4}", numeroRespuestaSobre, sobreEmitido.Id, obj.IdEmisor, obj.FechaHoraSobre, obj.EstadoSobre.ToUpper()));
 								return true;
 							}
-							num++;
+							numeroRespuestaSobre++;
 						}
 					}
 					// Second lookup is by envelope id, with both ends of the range at midnight of
@@ -275,11 +275,11 @@ namespace Reports
 					if (datosSobreConsulta2 != null && datosSobreConsulta2.Length != 0)
 					{
 						logger.Info($"{sobreEmitido.Id} Se ha obtenido un resultado desde la " + $"ConsultarCFERecibidos según la informacion del sobre con {datosSobreConsulta2.Length}" + ((datosSobreConsulta2.Length == 1) ? string.Empty : "s") + " sobres recibidos.");
-						int num2 = 1;
-						foreach (DatosSobre obj2 in datosSobreConsulta2)
+						int numeroRespuesta = 1;
+						foreach (DatosSobre datosSobre in datosSobreConsulta2)
 						{
-							logger.Info((num2++).ToString() + $" - Respuesta al buscar por rango de fechas el " + $"sobre id {sobreEmitido.Id} es {obj2.IdEmisor}" + $" fue recibido por receptor {obj2.FechaHoraSobre} correctamente" + $" en la ConsultarCFERecibidos el dia " + $",estado {obj2.EstadoSobre.ToUpper()}");
-							if (obj2.IdEmisor == sobreEmitido.Id && obj2.FechaHoraSobre.Year == sobreEmitido.FechaHoraSobre.Year && obj2.FechaHoraSobre.Month == sobreEmitido.FechaHoraSobre.Month && obj2.FechaHoraSobre.Day == sobreEmitido.FechaHoraSobre.Day && obj2.EstadoSobre.ToUpper() == "RECIBIDO")
+							logger.Info((numeroRespuesta++).ToString() + $" - Respuesta al buscar por rango de fechas el " + $"sobre id {sobreEmitido.Id} es {datosSobre.IdEmisor}" + $" fue recibido por receptor {datosSobre.FechaHoraSobre} correctamente" + $" en la ConsultarCFERecibidos el dia " + $",estado {datosSobre.EstadoSobre.ToUpper()}");
+							if (datosSobre.IdEmisor == sobreEmitido.Id && datosSobre.FechaHoraSobre.Year == sobreEmitido.FechaHoraSobre.Year && datosSobre.FechaHoraSobre.Month == sobreEmitido.FechaHoraSobre.Month && datosSobre.FechaHoraSobre.Day == sobreEmitido.FechaHoraSobre.Day && datosSobre.EstadoSobre.ToUpper() == "RECIBIDO")
 							{
 								dalServices.InsertBitacoraSobreEmitido(trxDesc, new BitacoraSobreEmitido
 								{
@@ -288,9 +288,9 @@ namespace Reports
 									Usuario = "SERVICE",
 									Comentario = "Respuesta de la consulta ConsultarCFERecibidos"
 								});
-								sobreEmitido.IdReceptor = obj2.IdReceptor;
-								sobreEmitido.Token = Convert.FromBase64String(obj2.ParamConsulta.Token);
-								sobreEmitido.FechaHoraRespuestaCons = obj2.ParamConsulta.Fechahora;
+								sobreEmitido.IdReceptor = datosSobre.IdReceptor;
+								sobreEmitido.Token = Convert.FromBase64String(datosSobre.ParamConsulta.Token);
+								sobreEmitido.FechaHoraRespuestaCons = datosSobre.ParamConsulta.Fechahora;
 								AcknowledgementProcessor.ActualizarInfoAdicionalSobre(trxDesc, dalServices, sobreEmitido, sobreEmitidoOriginal);
 								trxDesc.Transaction.Commit();
 								return true;
@@ -387,7 +387,7 @@ namespace Reports
 			}
 			catch (ApplicationException exception)
 			{
-				string text2 = AcknowledgementProcessor.BuildErrorMessage(exception, text);
+				string mensajeError = AcknowledgementProcessor.BuildErrorMessage(exception, text);
 				DgiRespuestasException ex = exception as DgiRespuestasException;
 				if (sobreEmitido.Estado != EstadoSobreEmitido.Error)
 				{
@@ -410,16 +410,16 @@ namespace Reports
 					}
 					sobreEmitido.FechaReintentoEnvio = DateTime.Now.AddHours(hours);
 				}
-				string text3 = text2 ?? $"Message:{exception.Message}\r\n\r\nXml Respuesta:{text}";
+				string errorAGuardar = mensajeError ?? $"Message:{exception.Message}\r\n\r\nXml Respuesta:{text}";
 				// The first error goes into ErrorPrimerEnvio and is not overwritten here. Every
 				// later error replaces XmlOErrorRespuestaSobre.
 				if (string.IsNullOrEmpty(sobreEmitido.ErrorPrimerEnvio))
 				{
-					sobreEmitido.ErrorPrimerEnvio = text3;
+					sobreEmitido.ErrorPrimerEnvio = errorAGuardar;
 				}
 				else
 				{
-					sobreEmitido.XmlOErrorRespuestaSobre = text3;
+					sobreEmitido.XmlOErrorRespuestaSobre = errorAGuardar;
 				}
 				using (ITransactionDescriptor trxDesc4 = dalServices.GetTransactionDescriptor(createTransaction: true))
 				{
@@ -431,15 +431,15 @@ namespace Reports
 				// trace in the log.
 				if (ex == null)
 				{
-					logger.Error(text2, exception);
+					logger.Error(mensajeError, exception);
 				}
 				else
 				{
-					logger.Error(text2);
+					logger.Error(mensajeError);
 				}
 				if (sobreEmitido.Estado == EstadoSobreEmitido.Error)
 				{
-					GeneradorNotificacionMail.SobreConError(logger, sobreEmitido, text2 ?? exception.Message, text, "Tratando de Emitir un nuevo Sobre");
+					GeneradorNotificacionMail.SobreConError(logger, sobreEmitido, mensajeError ?? exception.Message, text, "Tratando de Emitir un nuevo Sobre");
 				}
 				return false;
 			}
@@ -480,7 +480,7 @@ namespace Reports
 				logger.Info(text);
 				return false;
 			}
-			string text2 = null;
+			string xmlRespuesta = null;
 			try
 			{
 				// Without a token and a receptor id the query cannot be built. The state becomes
@@ -520,12 +520,12 @@ namespace Reports
 					logger.Warn($"La respuesta recibida para la consulta de estado del sobre de id {sobreEmitido.Id} no trajo informacion");
 					return false;
 				}
-				text2 = eFACCONSULTARESTADOENVIOResponse.Dataout.xmlData;
-				AcknowledgementProcessor.ProcessCfeAcknowledgement(logger, sobreEmitido, new StringReader(text2), text2, dalServices);
+				xmlRespuesta = eFACCONSULTARESTADOENVIOResponse.Dataout.xmlData;
+				AcknowledgementProcessor.ProcessCfeAcknowledgement(logger, sobreEmitido, new StringReader(xmlRespuesta), xmlRespuesta, dalServices);
 			}
 			catch (ApplicationException exception)
 			{
-				string text3 = AcknowledgementProcessor.BuildErrorMessage(exception, text2);
+				string mensajeError = AcknowledgementProcessor.BuildErrorMessage(exception, xmlRespuesta);
 				DgiRespuestasException ex = exception as DgiRespuestasException;
 				if (ex != null)
 				{
@@ -551,7 +551,7 @@ namespace Reports
 					// the top of this method enforces.
 					sobreEmitido.FechaHoraRespuestaCons = DateTime.Now.AddHours(hours);
 				}
-				sobreEmitido.XmlOErrorSegundaRespuesta = text3 ?? $"Message:{exception.Message}\r\n\r\nXml Respuesta:{text2}";
+				sobreEmitido.XmlOErrorSegundaRespuesta = mensajeError ?? $"Message:{exception.Message}\r\n\r\nXml Respuesta:{xmlRespuesta}";
 				using (ITransactionDescriptor trxDesc2 = dalServices.GetTransactionDescriptor(createTransaction: true))
 				{
 					dalServices.UpdateSobreEmitidoSegundaRespuesta(trxDesc2, sobreEmitido);
@@ -559,21 +559,21 @@ namespace Reports
 				}
 				if (ex == null)
 				{
-					logger.Error(text3, exception);
+					logger.Error(mensajeError, exception);
 				}
 				else
 				{
-					logger.Error(text3);
+					logger.Error(mensajeError);
 				}
 				if (sobreEmitido.Estado == EstadoSobreEmitido.Error)
 				{
-					GeneradorNotificacionMail.SobreConError(logger, sobreEmitido, text3 ?? exception.Message, text2, "Consultando Estado de Sobre");
+					GeneradorNotificacionMail.SobreConError(logger, sobreEmitido, mensajeError ?? exception.Message, xmlRespuesta, "Consultando Estado de Sobre");
 				}
 				return false;
 			}
 			catch (Exception exception2)
 			{
-				logger.Error((!string.IsNullOrEmpty(text2)) ? $"Ocurrio un error al tratar de emitir un nuevo Sobre:\r\n{text2}" : "Ocurrio un error al tratar de emitir un nuevo Sobre", exception2);
+				logger.Error((!string.IsNullOrEmpty(xmlRespuesta)) ? $"Ocurrio un error al tratar de emitir un nuevo Sobre:\r\n{xmlRespuesta}" : "Ocurrio un error al tratar de emitir un nuevo Sobre", exception2);
 				return false;
 			}
 			return true;
@@ -617,23 +617,22 @@ namespace Reports
 					if (datosReporteConsulta != null && datosReporteConsulta.Length != 0)
 					{
 						logger.Info(string.Format("Se ha obtenido {4} reporte{5} que han sido recibidos en la DGI con fecha {0}-{1}-{2} y secuencia {3} para ser ser evaluados (id de registro: {6}):", reporte.FechaReporte.Year, reporte.FechaReporte.Month, reporte.FechaReporte.Day, currentVersion.SecuenciaEnvio, datosReporteConsulta.Length, (datosReporteConsulta.Length == 1) ? string.Empty : "s", reporte.Id));
-						int num = 1;
+						int numeroReporte = 1;
 						DatosReporte datosReporte = null;
-						DatosReporte[] array = datosReporteConsulta;
-						foreach (DatosReporte datosReporte2 in array)
+						foreach (DatosReporte datosReporte2 in datosReporteConsulta)
 						{
-							logger.Info(string.Format("Evaluando reporte#{0} - Fecha {1}-{2}-{3}, secuencia {4}, rut de envio {5}, hora recepcion {6}, estado {7}, id receptor {8} (id de registro: {9}):", num++, reporte.FechaReporte.Year, reporte.FechaReporte.Month, reporte.FechaReporte.Day, currentVersion.SecuenciaEnvio, datosReporte2.IdEmisor, datosReporte2.FechaHoraRecepcion, datosReporte2.Estado, datosReporte2.IdReceptor, reporte.Id));
-							string text2 = datosReporte2.Estado.ToUpper();
+							logger.Info(string.Format("Evaluando reporte#{0} - Fecha {1}-{2}-{3}, secuencia {4}, rut de envio {5}, hora recepcion {6}, estado {7}, id receptor {8} (id de registro: {9}):", numeroReporte++, reporte.FechaReporte.Year, reporte.FechaReporte.Month, reporte.FechaReporte.Day, currentVersion.SecuenciaEnvio, datosReporte2.IdEmisor, datosReporte2.FechaHoraRecepcion, datosReporte2.Estado, datosReporte2.IdReceptor, reporte.Id));
+							string estadoRecibido = datosReporte2.Estado.ToUpper();
 							// A candidate needs a non-zero receptor id and one of the listed
 							// states in upper case. The first candidate whose response text is not
 							// empty is processed and ends the method with true.
-							if ((datosReporte2.IdReceptor != 0L) && (text2 == "ACEPTADO" || text2 == "RECIBIDO" || text2 == "RECIBIDO CON ERRORES"))
+							if ((datosReporte2.IdReceptor != 0L) && (estadoRecibido == "ACEPTADO" || estadoRecibido == "RECIBIDO" || estadoRecibido == "RECIBIDO CON ERRORES"))
 							{
 								logger.Info(string.Format("El reporte de fecha {0}-{1}-{2} con secuencia {3} y Id Receptor {4}  ha sido recibido en la DGI (id de registro: {5})", reporte.FechaReporte.Year, reporte.FechaReporte.Month, reporte.FechaReporte.Day, currentVersion.SecuenciaEnvio, datosReporte2.IdReceptor, reporte.Id));
-								string text3 = GetDailyReportResponse(logger, certificadoDigital, datosReporte2.IdReceptor);
-								if (!string.IsNullOrEmpty(text3))
+								string respuestaReporte = GetDailyReportResponse(logger, certificadoDigital, datosReporte2.IdReceptor);
+								if (!string.IsNullOrEmpty(respuestaReporte))
 								{
-									AcknowledgementProcessor.ProcessReporteDiarioResponse(logger, dalServices, reporte, currentVersion, text3);
+									AcknowledgementProcessor.ProcessReporteDiarioResponse(logger, dalServices, reporte, currentVersion, respuestaReporte);
 									return true;
 								}
 								logger.Info(string.Format("El reporte de fecha {0}-{1}-{2} con secuencia {3} y Id Receptor {4}  NO DEVOLVIO RESPUESTAS (id de registro: {5})", reporte.FechaReporte.Year, reporte.FechaReporte.Month, reporte.FechaReporte.Day, currentVersion.SecuenciaEnvio, datosReporte2.IdReceptor, reporte.Id));
@@ -646,10 +645,10 @@ namespace Reports
 						if (datosReporte != null && datosReporte.IdReceptor != 0L && datosReporte.Estado.ToUpper() == "COMLETADOSINERRORES")
 						{
 							logger.Info(string.Format("El reporte de fecha {0}-{1}-{2} con secuencia {3} y Id Receptor {4}  ha sido recibido en la DGI (id de registro: {5})", reporte.FechaReporte.Year, reporte.FechaReporte.Month, reporte.FechaReporte.Day, currentVersion.SecuenciaEnvio, datosReporte.IdReceptor, reporte.Id));
-							string text4 = GetDailyReportResponse(logger, certificadoDigital, datosReporte.IdReceptor);
-							if (!string.IsNullOrEmpty(text4))
+							string respuestaReporte = GetDailyReportResponse(logger, certificadoDigital, datosReporte.IdReceptor);
+							if (!string.IsNullOrEmpty(respuestaReporte))
 							{
-								AcknowledgementProcessor.ProcessReporteDiarioResponse(logger, dalServices, reporte, currentVersion, text4);
+								AcknowledgementProcessor.ProcessReporteDiarioResponse(logger, dalServices, reporte, currentVersion, respuestaReporte);
 								return true;
 							}
 							logger.Info(string.Format("El reporte de fecha {0}-{1}-{2} con secuencia {3} y Id Receptor {4}  NO DEVOLVIO RESPUESTAS (id de registro: {5})", reporte.FechaReporte.Year, reporte.FechaReporte.Month, reporte.FechaReporte.Day, currentVersion.SecuenciaEnvio, datosReporte.IdReceptor, reporte.Id));
@@ -707,17 +706,17 @@ namespace Reports
 			}
 			catch (ApplicationException exception)
 			{
-				string text5 = AcknowledgementProcessor.BuildErrorMessage(exception, text);
+				string mensajeError = AcknowledgementProcessor.BuildErrorMessage(exception, text);
 				// The first error goes to ErrorPrimerEnvio and later ones overwrite
 				// XmlOErrorRespuesta. When no message can be built, the full exception text is
 				// stored.
 				if (string.IsNullOrEmpty(currentVersion.ErrorPrimerEnvio))
 				{
-					currentVersion.ErrorPrimerEnvio = text5 ?? exception.ToString();
+					currentVersion.ErrorPrimerEnvio = mensajeError ?? exception.ToString();
 				}
 				else
 				{
-					currentVersion.XmlOErrorRespuesta = text5 ?? exception.ToString();
+					currentVersion.XmlOErrorRespuesta = mensajeError ?? exception.ToString();
 				}
 				using (ITransactionDescriptor trxDesc = dalServices.GetTransactionDescriptor(createTransaction: true))
 				{
@@ -732,11 +731,11 @@ namespace Reports
 				}
 				if (!(exception is DgiRespuestasException))
 				{
-					logger.Error(text5, exception);
+					logger.Error(mensajeError, exception);
 				}
 				else
 				{
-					logger.Error(text5);
+					logger.Error(mensajeError);
 				}
 				return false;
 			}
@@ -1169,7 +1168,7 @@ namespace Reports
 		/// returned, prefixed with "DGI-ERROR:" when isDgiExcepcionReturnCode is set, so callers
 		/// can tell it from data.
 		/// </summary>
-		public string BuildCfeXml(ILogger logger, ICfeDocument document, string rut, bool forceConsultDgiWs = false, bool isDgiExcepcionReturnCode = false)
+		public string ValidarReceptor(ILogger logger, ICfeDocument document, string rut, bool forceConsultDgiWs = false, bool isDgiExcepcionReturnCode = false)
 		{
 			try
 			{

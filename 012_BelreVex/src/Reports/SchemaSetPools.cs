@@ -82,15 +82,15 @@ namespace Reports
                             var schemaSet = new XmlSchemaSet();
                             // A null target namespace makes Add use the namespace declared inside
                             // the schema file.
-                            var schemaXmlSet = schemaSet.Add(null, UcfeInfo.GetSchemaFullPath(Resources.TrxUcfe1_0XmlSchemaPath));
+                            schemaSet.Add(null, UcfeInfo.GetSchemaFullPath(Resources.TrxUcfe1_0XmlSchemaPath));
                             // Parse lets the reader accept a DOCTYPE in the signature schemas.
                             // With the default Prohibit, XmlReader throws on one.
                             var readerSettings = new XmlReaderSettings {DtdProcessing = DtdProcessing.Parse};
                             using (var reader = XmlReader.Create(UcfeInfo.GetSchemaFullPath(Resources.TrxDSigCoreXmlPath), readerSettings)) {
-                                var schemaXmlDsig = schemaSet.Add(null, reader);
+                                schemaSet.Add(null, reader);
                             }
                             using (var reader = XmlReader.Create(UcfeInfo.GetSchemaFullPath(Resources.TrxDSigXmlPath), readerSettings)) {
-                                var schemaXmlDsignXmlDSig = schemaSet.Add(null, reader);
+                                schemaSet.Add(null, reader);
                             }
 
                             // The primary set is the only one besides the octonary set that also
@@ -98,7 +98,7 @@ namespace Reports
                             PrimarySchemaSetItems.Add(new XmlSchemaSetPoolItem { xmlSchemaSet = schemaSet, utilizado = false });
 
                             var schemaSet1 = new XmlSchemaSet();
-                            var schemaXmlSet1 = schemaSet1.Add(null, UcfeInfo.GetSchemaFullPath(Resources.TrxCylarix1_0XmlSchemaPath));
+                            schemaSet1.Add(null, UcfeInfo.GetSchemaFullPath(Resources.TrxCylarix1_0XmlSchemaPath));
                             readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Parse };
                             using (var reader = XmlReader.Create(UcfeInfo.GetSchemaFullPath(Resources.TrxDSigCoreXmlPath), readerSettings)) {
                                 schemaSet1.Add(null, reader);
@@ -106,15 +106,15 @@ namespace Reports
                             SecondarySchemaSetItems.Add(new XmlSchemaSetPoolItem { xmlSchemaSet = schemaSet1, utilizado = false });
 
                             var schemaSet2 = new XmlSchemaSet();
-                            var schemaXmlSet2 = schemaSet2.Add(null, UcfeInfo.GetSchemaFullPath(Resources.TrxUcfe3_4XmlSchemaPath));
+                            schemaSet2.Add(null, UcfeInfo.GetSchemaFullPath(Resources.TrxUcfe3_4XmlSchemaPath));
                             readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Parse };
                             using (var reader = XmlReader.Create(UcfeInfo.GetSchemaFullPath(Resources.TrxDSigCoreXmlPath), readerSettings)) {
-                                var schemaXmlDsig2 = schemaSet2.Add(null, reader);
+                                schemaSet2.Add(null, reader);
                             }
                             TertiarySchemaSetItems.Add(new XmlSchemaSetPoolItem { xmlSchemaSet = schemaSet2, utilizado = false });
 
                             var schemaSet3 = new XmlSchemaSet();
-                            var schemaXmlSet3 = schemaSet3.Add(null, UcfeInfo.GetSchemaFullPath(Resources.TrxCylarix3_4XmlSchemaPath));
+                            schemaSet3.Add(null, UcfeInfo.GetSchemaFullPath(Resources.TrxCylarix3_4XmlSchemaPath));
                             readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Parse };
                             using (var reader = XmlReader.Create(UcfeInfo.GetSchemaFullPath(Resources.TrxDSigCoreXmlPath), readerSettings)) {
                                 schemaSet3.Add(null, reader);
@@ -122,15 +122,15 @@ namespace Reports
                             QuaternarySchemaSetItems.Add(new XmlSchemaSetPoolItem { xmlSchemaSet = schemaSet3, utilizado = false });
 
                             var schemaSet4 = new XmlSchemaSet();
-                            var schemaXmlSet4 = schemaSet4.Add(null, UcfeInfo.GetSchemaFullPath(Resources.TrxDgiSoboge1_6XmlSchemaPath));
+                            schemaSet4.Add(null, UcfeInfo.GetSchemaFullPath(Resources.TrxDgiSoboge1_6XmlSchemaPath));
                             readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Parse };
                             using (var reader = XmlReader.Create(UcfeInfo.GetSchemaFullPath(Resources.TrxDSigCoreXmlPath), readerSettings)) {
-                                var schemaXmlDsig4 = schemaSet4.Add(null, reader);
+                                schemaSet4.Add(null, reader);
                             }
                             QuinarySchemaSetItems.Add(new XmlSchemaSetPoolItem { xmlSchemaSet = schemaSet4, utilizado = false });
 
                             var schemaSetSenary = new XmlSchemaSet();
-                            var schemaXmlSetSenary = schemaSetSenary.Add(null, UcfeInfo.GetSchemaFullPath(Resources.SenaryXmlSchemaPath));
+                            schemaSetSenary.Add(null, UcfeInfo.GetSchemaFullPath(Resources.SenaryXmlSchemaPath));
                             readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Parse };
                             using (var reader = XmlReader.Create(UcfeInfo.GetSchemaFullPath(Resources.TrxDSigCoreXmlPath), readerSettings)) {
                                 schemaSetSenary.Add(null, reader);
@@ -138,13 +138,13 @@ namespace Reports
                             SenarySchemaSetItems.Add(new XmlSchemaSetPoolItem { xmlSchemaSet = schemaSetSenary, utilizado = false });
 
                             var schemaSet5 = new XmlSchemaSet();
-                            var schemaXmlSet5 = schemaSet5.Add(null, UcfeInfo.GetSchemaFullPath(Resources.TrxDgiRes_AceptacionEntXmlSchemaPath));
+                            schemaSet5.Add(null, UcfeInfo.GetSchemaFullPath(Resources.TrxDgiRes_AceptacionEntXmlSchemaPath));
                             readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Parse };
                             using (var reader = XmlReader.Create(UcfeInfo.GetSchemaFullPath(Resources.TrxDSigCoreXmlPath), readerSettings)) {
-                                var schemaXmlDsig5 = schemaSet5.Add(null, reader);
+                                schemaSet5.Add(null, reader);
                             }
                             using (var reader = XmlReader.Create(UcfeInfo.GetSchemaFullPath(Resources.TrxDSigXmlPath), readerSettings)) {
-                                var schemaXmlDsignXmlSig = schemaSet5.Add(null, reader);
+                                schemaSet5.Add(null, reader);
                             }
                             // schemaSet5 goes to the octonary list, and the septenary list is
                             // filled below. List order does not follow the local names.
@@ -154,7 +154,7 @@ namespace Reports
 
                             // This set loads no signature schema, only the one file.
                             var schemaSet6 = new XmlSchemaSet();
-                            var schemaXmlSet6 = schemaSet6.Add(null, UcfeInfo.GetSchemaFullPath(Resources.TrxDgiSobreXmlSchemaPath));
+                            schemaSet6.Add(null, UcfeInfo.GetSchemaFullPath(Resources.TrxDgiSobreXmlSchemaPath));
                             SeptenarySchemaSetItems.Add(new XmlSchemaSetPoolItem { xmlSchemaSet = schemaSet6, utilizado = false });
                         }
                     }

@@ -28,7 +28,7 @@ namespace Reports {
 
         public IDgiGateway CreateGateway(ICfeDocument document) {
 
-            // CertificateInfo documents get the submission connector, LogKind documents the
+            // CertificateInfo documents get the submission connector, Pkcs11CertificateHolder documents the
             // standard one, and any other type throws.
             if (document is CertificateInfo) {
                 if (appCfeGateway == null) {
@@ -43,7 +43,7 @@ namespace Reports {
                     }
                 }
                 return appCfeGateway;
-            } else if (document is LogKind) {
+            } else if (document is Pkcs11CertificateHolder) {
 
                 if (standardGateway == null) {
 

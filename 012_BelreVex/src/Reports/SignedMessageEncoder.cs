@@ -202,8 +202,7 @@ namespace Reports
             byte[] totalBytes = bufferManager.TakeBuffer(totalLength);
             Array.Copy(messageBytes, 0, totalBytes, messageOffset, messageLength);
 
-            var byteArray = new ArraySegment<byte>(totalBytes, messageOffset, messageLength);
-            return byteArray;
+            return new ArraySegment<byte>(totalBytes, messageOffset, messageLength);
         }
 
         public override void WriteMessage(Message message, Stream stream)

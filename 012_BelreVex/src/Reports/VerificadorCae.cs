@@ -71,7 +71,7 @@ namespace Reports
 		/// Default flag values are compiled into each call site, so changing them needs callers
 		/// rebuilt.
 		/// </summary>
-		string BuildCfeXml(Trx.Logging.ILogger logger,ICfeDocument document,string content,bool firstFlag=false,bool secondFlag=false);
+		string ValidarReceptor(Trx.Logging.ILogger logger,ICfeDocument document,string rut,bool forceConsultDgiWs=false,bool isDgiExcepcionReturnCode=false);
 		BelreVex.Cfe.Common.Dgi.DatosCfe[] QueryCfes(Trx.Logging.ILogger logger,ICfeDocument document,string rut,short cfeType,string series,int number,DateTime fromDate,DateTime toDate);
 		BelreVex.Cfe.Common.Dgi.DatosSobre[] QuerySobres(Trx.Logging.ILogger logger,ICfeDocument document,long id,DateTime fromDate,DateTime toDate);
 		BelreVex.Cfe.Common.Dgi.DatosReporte[] QueryReportes(Trx.Logging.ILogger logger,ICfeDocument document,DateTime date,int sequence,int id);

@@ -190,7 +190,7 @@ namespace Reports
 
         // An empty URI on the document element signs the whole document. The enveloped transform
         // keeps the signature itself out of the digest.
-        int num = reference.TransformChain.Add(new TElXMLEnvelopedSignatureTransform());
+        reference.TransformChain.Add(new TElXMLEnvelopedSignatureTransform());
 
         signer.References.Add(reference);
 

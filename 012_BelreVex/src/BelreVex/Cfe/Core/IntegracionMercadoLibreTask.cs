@@ -666,8 +666,7 @@ namespace BelreVex.Cfe.Core
         /// </summary>
         private DateTime RemoverMinutosDeFechaHoraYAjustarADesdeInformeDia(DateTime desde)
         {
-            DateTime result = new DateTime(desde.Year, desde.Month, desde.Day, desde.Hour, 0, 0);
-            return result;
+            return new DateTime(desde.Year, desde.Month, desde.Day, desde.Hour, 0, 0);
         }
         public bool HasShipment(Order order)
         {

@@ -431,7 +431,6 @@ using System.Diagnostics;
 					return;
                 //Date: 30/01/13
                 //Description: Implementamos la posibilidad de tener una fecha de corte para mandar los correos.
-                //Redmine Ticket: #209872
                 if (empresa.Deshabilitada.HasValue && empresa.Deshabilitada.Value)
                 {
                     TrxService.Logger.Info(String.Format(global::BelreVex.Cfe.Core.Resources.Resources.ServiceTaskInfoDisabledCompany01, TrxService.Name, empresa.NombreFantasia ?? empresa.RazonSocial));

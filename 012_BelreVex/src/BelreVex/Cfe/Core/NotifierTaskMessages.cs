@@ -26,7 +26,7 @@ namespace BelreVex.Cfe.Core
         public const string _el_error_técnico_fue_ = " [el error técnico fue: ";
         public const string _el_error_técnico_fue_null = " [sin error técnico].";
         public const string Se_enviara_por_mail_en_el_proximo_intento = " Se enviará por correo en el próximo intento.";
-        // Texts of the POS/ERP processor's answers to an annulment request (PosErpProcessor.10).
+        // Texts of the POS/ERP processor's answers to an annulment request (PosErpProcessor.Voids).
         public const string DE_Solicitud_POS_ERP = "Anulado a solicitud del POS/ERP.";
         public const string AnulacionDenegada = "Anulación denegada.";
         public const string CfeNoExistente = "El CFE no existe.";

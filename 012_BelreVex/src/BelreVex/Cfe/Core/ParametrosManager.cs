@@ -776,7 +776,7 @@ namespace BelreVex.Cfe.Core
                         decimal asDecimal;
                         // If the parse fails, asDecimal is 0, which the loop condition treats as
                         // no rate and moves on to the previous date.
-                        bool r2 = decimal.TryParse(matchFecha.Groups[1].Value, styles, provider, out asDecimal);
+                        decimal.TryParse(matchFecha.Groups[1].Value, styles, provider, out asDecimal);
                         cotizacion = asDecimal;
                     }
                 }

@@ -6,7 +6,7 @@ namespace BelreVex.Cfe.Core
     // file holds their values: the codes are two-character ISO 8583 field-39 codes like the
     // literals beside them ("00" accepted, "96" internal error), one distinct code per name, and
     // the texts are written from the names. ER19049 (the CFE not yet accepted by DGI) is "99",
-    // the code PosErpProcessor.12 answers a CFE still waiting for DGI with.
+    // the code PosErpProcessor.CaeData answers a CFE still waiting for DGI with.
 
     /// <summary>Codes (ERnnnnn) and texts (ERnnnnnX) of the signed-CFE request.</summary>
     internal static class CRET

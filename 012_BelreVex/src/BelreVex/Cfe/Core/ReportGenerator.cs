@@ -38,15 +38,15 @@ namespace BelreVex.Cfe.Core
                     tabNames = new List<string> { "Tabla" };
                 }
                 // Create a worksheet and specify its name.
-                for (int i2 = 0; i2 < tabNames.Count; i2++)
+                for (int indiceHoja = 0; indiceHoja < tabNames.Count; indiceHoja++)
                 {
                     using (IXlSheet sheet = doc.CreateSheet())
                     {
                         // Excel limits sheet names to 31 characters, rejects some characters and
                         // requires each name to be unique within the workbook.
-                        sheet.Name = tabNames[i2];
+                        sheet.Name = tabNames[indiceHoja];
 
-                        List<int> anchos = anchosColumnas[i2];
+                        List<int> anchos = anchosColumnas[indiceHoja];
 
                         #region Ancho de columnas
 
@@ -172,7 +172,7 @@ namespace BelreVex.Cfe.Core
 
 
                         int iTab = 0;
-                        var tableList = tables[i2];
+                        var tableList = tables[indiceHoja];
                         DataTable t = null;
                         // The footers and the generation date are inside this check too, so a tab
                         // whose table list is null gets only its column widths and the info block.
@@ -341,7 +341,7 @@ namespace BelreVex.Cfe.Core
                                                     // other tab the shading depends on content: a row
                                                     // whose first column is empty or DBNull is gray, and
                                                     // all others are white.
-                                                    if (i2 == 0)
+                                                    if (indiceHoja == 0)
                                                     {
                                                         if (j % 2 == 0)
                                                         {
@@ -500,7 +500,7 @@ namespace BelreVex.Cfe.Core
                             }
 
                             // The tab name is matched exactly, including case.
-                            if (tabNames[i2] == "Reporte efacs")
+                            if (tabNames[indiceHoja] == "Reporte efacs")
                             {
                                 #region Pie de registro
 

@@ -18,8 +18,8 @@ namespace BelreVex.Cfe.Core
             this.SegundosBloqueo = segundosBloqueo;
             this.SegundosPeriodo = segundosPeriodo;
         }
-        private static Object obj = new Object(); //Para sincronizar el acceso a la lista de accesos por ip
-        private static Object obj2 = new Object(); //Para sincronizar el acceso a las ips bloqueadas
+        private static Object lockAccesos = new Object(); //Para sincronizar el acceso a la lista de accesos por ip
+        private static Object lockIpsBloqueadas = new Object(); //Para sincronizar el acceso a las ips bloqueadas
         private int CantidadIntentos { get; set; }
         private int SegundosBloqueo { get; set; }
         private int SegundosPeriodo { get; set; }
@@ -31,7 +31,7 @@ namespace BelreVex.Cfe.Core
             List<DateTime> listaAccesosParaIp = null;
             // Reading, appending and writing back the list happen under one lock, so two failures
             // at once from the same address both get counted.
-            lock (obj)
+            lock (lockAccesos)
             {
                 listaAccesosParaIp = administradorCache.GetDateList(request.Ip, this.SegundosPeriodo);
                 if (listaAccesosParaIp is null)
@@ -54,7 +54,7 @@ namespace BelreVex.Cfe.Core
                         cantidad++;
                     if (cantidad >= this.CantidadIntentos)
                     {
-                        lock (obj2)
+                        lock (lockIpsBloqueadas)
                         {
                             var ipBloqueadas = administradorCache.GetRequestParameters();
                             if (ipBloqueadas is null)
@@ -89,7 +89,7 @@ namespace BelreVex.Cfe.Core
         public void DesbloquearIp(string ip)
         {
             var administradorCache = HybridCache.GetInstance();
-            lock (obj2)
+            lock (lockIpsBloqueadas)
             {
                 var ipBloqueadas = administradorCache.GetRequestParameters();
                 if ((ipBloqueadas != null) && ipBloqueadas.ContainsKey(ip))
@@ -100,7 +100,7 @@ namespace BelreVex.Cfe.Core
             }
             // The failure history is cleared too, so the next failure starts a new count and does
             // not block again at once.
-            lock (obj)
+            lock (lockAccesos)
             {
                 administradorCache.RemoveDateList(ip);
             }

@@ -36,73 +36,73 @@ namespace BelreVex.Cfe.Core.CfeValidators
 
             // Each CFE kind is a separate XML type with the same fields, so the matching one is
             // found by cast. A null Item fails every cast and is reported as an unknown type.
-            var tmp1 = cfe.Item as CFEDefTypeEFact;
-            if (tmp1 != null) { var x = tmp1;
-                tipo = XmlUtils.ConvertXmlCfeTypes(x.Encabezado.IdDoc.TipoCFE);
-                serie= x.Encabezado.IdDoc.Serie;
-                cfeNum= x.Encabezado.IdDoc.Nro;
-                tmstFirma = x.TmstFirma;
-                caeData= x.CAEData; 
+            var eFactura = cfe.Item as CFEDefTypeEFact;
+            if (eFactura != null) {
+                tipo = XmlUtils.ConvertXmlCfeTypes(eFactura.Encabezado.IdDoc.TipoCFE);
+                serie= eFactura.Encabezado.IdDoc.Serie;
+                cfeNum= eFactura.Encabezado.IdDoc.Nro;
+                tmstFirma = eFactura.TmstFirma;
+                caeData= eFactura.CAEData; 
             }
             else
             {
-                var tmp2 = cfe.Item as CFEDefTypeERem;
-                if (tmp2 != null) { var x = tmp2;
-                    tipo = XmlUtils.ConvertXmlCfeTypes(x.Encabezado.IdDoc.TipoCFE);
-                    serie = x.Encabezado.IdDoc.Serie;
-                    cfeNum = x.Encabezado.IdDoc.Nro;
-                    tmstFirma = x.TmstFirma;
-                    caeData = x.CAEData;                    
+                var eRemito = cfe.Item as CFEDefTypeERem;
+                if (eRemito != null) {
+                    tipo = XmlUtils.ConvertXmlCfeTypes(eRemito.Encabezado.IdDoc.TipoCFE);
+                    serie = eRemito.Encabezado.IdDoc.Serie;
+                    cfeNum = eRemito.Encabezado.IdDoc.Nro;
+                    tmstFirma = eRemito.TmstFirma;
+                    caeData = eRemito.CAEData;                    
                 }
                 else
                 {
-                    var tmp3 = cfe.Item as CFEDefTypeEResg;
-                    if (tmp3 != null) { var x = tmp3;
-                        tipo = XmlUtils.ConvertXmlCfeTypes(x.Encabezado.IdDoc.TipoCFE);
-                        serie = x.Encabezado.IdDoc.Serie;
-                        cfeNum = x.Encabezado.IdDoc.Nro;
-                        tmstFirma = x.TmstFirma;
-                        caeData = x.CAEData;
+                    var eResguardo = cfe.Item as CFEDefTypeEResg;
+                    if (eResguardo != null) {
+                        tipo = XmlUtils.ConvertXmlCfeTypes(eResguardo.Encabezado.IdDoc.TipoCFE);
+                        serie = eResguardo.Encabezado.IdDoc.Serie;
+                        cfeNum = eResguardo.Encabezado.IdDoc.Nro;
+                        tmstFirma = eResguardo.TmstFirma;
+                        caeData = eResguardo.CAEData;
                     }
                     else
                     {
-                        var tmp4 = cfe.Item as CFEDefTypeETck;
-                        if (tmp4 != null) { var x = tmp4;
-                            tipo = XmlUtils.ConvertXmlCfeTypes(x.Encabezado.IdDoc.TipoCFE);
-                            serie = x.Encabezado.IdDoc.Serie;
-                            cfeNum = x.Encabezado.IdDoc.Nro;
-                            tmstFirma = x.TmstFirma;
-                            caeData = x.CAEData;
+                        var eTicket = cfe.Item as CFEDefTypeETck;
+                        if (eTicket != null) {
+                            tipo = XmlUtils.ConvertXmlCfeTypes(eTicket.Encabezado.IdDoc.TipoCFE);
+                            serie = eTicket.Encabezado.IdDoc.Serie;
+                            cfeNum = eTicket.Encabezado.IdDoc.Nro;
+                            tmstFirma = eTicket.TmstFirma;
+                            caeData = eTicket.CAEData;
                         }
                         else
                         {
-                            var tmp5 = cfe.Item as CFEDefTypeEFact_Exp;
-                            if (tmp5 != null) { var x = tmp5;
-                                tipo = XmlUtils.ConvertXmlCfeTypes(x.Encabezado.IdDoc.TipoCFE);
-                                serie = x.Encabezado.IdDoc.Serie;
-                                cfeNum = x.Encabezado.IdDoc.Nro;
-                                tmstFirma = x.TmstFirma;
-                                caeData = x.CAEData;
+                            var eFacturaExportacion = cfe.Item as CFEDefTypeEFact_Exp;
+                            if (eFacturaExportacion != null) {
+                                tipo = XmlUtils.ConvertXmlCfeTypes(eFacturaExportacion.Encabezado.IdDoc.TipoCFE);
+                                serie = eFacturaExportacion.Encabezado.IdDoc.Serie;
+                                cfeNum = eFacturaExportacion.Encabezado.IdDoc.Nro;
+                                tmstFirma = eFacturaExportacion.TmstFirma;
+                                caeData = eFacturaExportacion.CAEData;
                             }
                             else
                             {
-                                var tmp6 = cfe.Item as CFEDefTypeERem_Exp;
-                                if (tmp6 != null) { var x = tmp6;
-                                    tipo = XmlUtils.ConvertXmlCfeTypes(x.Encabezado.IdDoc.TipoCFE);
-                                    serie = x.Encabezado.IdDoc.Serie;
-                                    cfeNum = x.Encabezado.IdDoc.Nro;
-                                    tmstFirma = x.TmstFirma;
-                                    caeData = x.CAEData;
+                                var eRemitoExportacion = cfe.Item as CFEDefTypeERem_Exp;
+                                if (eRemitoExportacion != null) {
+                                    tipo = XmlUtils.ConvertXmlCfeTypes(eRemitoExportacion.Encabezado.IdDoc.TipoCFE);
+                                    serie = eRemitoExportacion.Encabezado.IdDoc.Serie;
+                                    cfeNum = eRemitoExportacion.Encabezado.IdDoc.Nro;
+                                    tmstFirma = eRemitoExportacion.TmstFirma;
+                                    caeData = eRemitoExportacion.CAEData;
                                 }
                                 else
                                 {
-                                    var tmp7 = cfe.Item as CFEDefTypeEBoleta;
-                                    if (tmp7 != null) { var x = tmp7;
-                                        tipo = XmlUtils.ConvertXmlCfeTypes(x.Encabezado.IdDoc.TipoCFE);
-                                        serie = x.Encabezado.IdDoc.Serie;
-                                        cfeNum = x.Encabezado.IdDoc.Nro;
-                                        tmstFirma = x.TmstFirma;
-                                        caeData = x.CAEData;
+                                    var eBoleta = cfe.Item as CFEDefTypeEBoleta;
+                                    if (eBoleta != null) {
+                                        tipo = XmlUtils.ConvertXmlCfeTypes(eBoleta.Encabezado.IdDoc.TipoCFE);
+                                        serie = eBoleta.Encabezado.IdDoc.Serie;
+                                        cfeNum = eBoleta.Encabezado.IdDoc.Nro;
+                                        tmstFirma = eBoleta.TmstFirma;
+                                        caeData = eBoleta.CAEData;
                                     }
                                     else
                                     {

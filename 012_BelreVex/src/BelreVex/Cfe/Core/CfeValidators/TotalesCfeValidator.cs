@@ -98,7 +98,7 @@ namespace BelreVex.Cfe.Core.CfeValidators
             var montoRetencionesRedondeado = Math.Round(montoRetenciones, 2, MidpointRounding.AwayFromZero);
             if (parametros.ImporteSeDesvia(importeRetenciones, montoRetencionesRedondeado))
             {
-                var mensajes = messages.AppendLine(string.Format("Monto Total Retenciones del CFE ({0})", parametros));
+                messages.AppendLine(string.Format("Monto Total Retenciones del CFE ({0})", parametros));
                 if (parametros.Rechazar)
                     return false;
                 else

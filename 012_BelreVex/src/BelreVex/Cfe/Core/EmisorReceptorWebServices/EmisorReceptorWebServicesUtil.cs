@@ -536,8 +536,7 @@ namespace Reports
             int totalLength = messageLength + messageOffset;
             byte[] totalBytes = bufferManager.TakeBuffer(totalLength);
             Array.Copy(messageBytes, 0, totalBytes, messageOffset, messageLength);
-            ArraySegment<byte> byteArray = new ArraySegment<byte>(totalBytes, messageOffset, messageLength);
-            return byteArray;
+            return new ArraySegment<byte>(totalBytes, messageOffset, messageLength);
         }
 
         public override void WriteMessage(Message message, Stream stream)

@@ -110,7 +110,7 @@ namespace BelreVex.Cfe.Core.Services
         }
 
         /// <summary>
-        /// Customer counterpart of ApplyCreditToProveedorAccount (EntityServices.26.cs): spends
+        /// Customer counterpart of ApplyCreditToProveedorAccount (EntityServices.SaldosInicialesCuenta.cs): spends
         /// montoRestar against the debe side of the customer's movements dated exactly
         /// dateComputed, and records what is left as a new, already settled debe movement.
         /// </summary>
@@ -150,7 +150,7 @@ namespace BelreVex.Cfe.Core.Services
         }
 
         /// <summary>
-        /// Movement counterpart of the CfeEmitido branch of its caller (EntityServices.27.cs): pays
+        /// Movement counterpart of the CfeEmitido branch of its caller (EntityServices.SaldoAFavor.cs): pays
         /// the customer movement from the credit balance and returns its part of the audit text.
         /// </summary>
         private string PagarMovimientoConSaldoACuentaCliente(int idMovimiento, Cliente cliente, string moneda, decimal monto, string comentario, ITransactionDescriptor td)
@@ -227,7 +227,7 @@ namespace BelreVex.Cfe.Core.Services
         }
 
         /// <summary>
-        /// Background job of ExportarCfeEmitidoExcelConDetalle (EntityServices.6.cs): its thread
+        /// Background job of ExportarCfeEmitidoExcelConDetalle (EntityServices.AnulacionYExportacionCfeEmitido.cs): its thread
         /// runs GenerarExportacionExcelCfeEmitido on what the caller gathered.
         /// </summary>
         private sealed class EmitidoExcelExport

@@ -270,10 +270,10 @@ namespace BelreVex.Cfe.Core.Services
                 // These types add the quantity to stock, and an annulment subtracts it. All other
                 // types subtract the quantity, and an annulment returns it.
                 if ((XmlUtils.EsNotaCreditoMenosBoleta((CfeTypes)tipoCfe) ||
-                       (tipoCfe == 151) ||
-                       (tipoCfe == 153) ||
-                       (tipoCfe == 251)) ||
-                       (tipoCfe == 253))
+                       (tipoCfe == (int)CfeTypes.EBoletaEntrada) ||
+                       (tipoCfe == (int)CfeTypes.NotaDebitoEBoletaEntrada) ||
+                       (tipoCfe == (int)CfeTypes.EBoletaEntradaContingencia)) ||
+                       (tipoCfe == (int)CfeTypes.NotaDebitoEBoletaEntradaContingencia))
                 {
                     if (esAnulacion)
                         cantStock = cantidadDelItemEnElDocumento * Decimal.MinusOne;

@@ -752,7 +752,7 @@ namespace BelreVex.Cfe.Core.Services
                 else
                 {
                     // The document's own movements: IdReferencia is the document, IdComprobante the
-                    // one it settled (as UpdateCuentaProveedor and EntityServices.25.cs record them).
+                    // one it settled (as UpdateCuentaProveedor and EntityServices.InicializacionCuentaProveedor.cs record them).
                     var movimientos = dalServices.GetMovimientosPorComprobanteProv(td, comprobante.Id, (int)tipo, false) ?? new List<MovimientoPorComprobanteProv>();
                     if (XmlUtils.EsNotaCredito(comprobante.TipoCfe))
                     {
@@ -1754,7 +1754,7 @@ namespace BelreVex.Cfe.Core.Services
             try
             {
                 holder = certificateManager.GetCertificateHolder(uri, password, rut, true, false);
-                return LazyServiceContext.CreateGateway(holder).BuildCfeXml(Logger, holder, rutAConsultar, false, false);
+                return LazyServiceContext.CreateGateway(holder).ValidarReceptor(Logger, holder, rutAConsultar, false, false);
             }
             catch (Exception ex)
             {

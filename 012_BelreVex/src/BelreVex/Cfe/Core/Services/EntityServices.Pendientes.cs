@@ -319,7 +319,7 @@ namespace BelreVex.Cfe.Core.Services
 
         /// <summary>
         /// The step of a supplier receipt that corrects a collection document
-        /// (EntityServices.20.cs) over the corrected receipt's movements, split into those made
+        /// (EntityServices.ArmadoReciboProveedor.cs) over the corrected receipt's movements, split into those made
         /// when its credit balance was used (movimientosOriginal) and the others. Not written:
         /// no caller, sibling (the customer side has no such step) or data-layer member shows
         /// what the correction does with either list, so a correction that finds such movements

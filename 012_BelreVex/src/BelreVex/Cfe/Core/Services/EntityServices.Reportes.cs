@@ -374,7 +374,7 @@ namespace BelreVex.Cfe.Core.Services
             sobreEmitidoComprobante.IdSobreEmitidoContraparte = sobreNuevo.Id;
             dalServices.UpdateSobreEmitidoIdSobreContraparte(td, sobreEmitidoComprobante);
 
-            long idBitacoraEmitido = dalServices.InsertBitacoraCfeEmitido(td, new BitacoraCfeEmitido
+            dalServices.InsertBitacoraCfeEmitido(td, new BitacoraCfeEmitido
             {
                 IdCfeEmitido = cfeEmitido.Id,
                 FechaEntrada = DateTime.Now,

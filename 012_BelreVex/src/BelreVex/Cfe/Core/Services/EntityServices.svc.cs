@@ -106,18 +106,18 @@ namespace BelreVex.Cfe.Core.Services
 												// the text after its first four characters is parsed
 												// as an int and cast to CfeTypes, so int.Parse
 												// throws if that remainder is not numeric.
-												var _tipoCfe = refCfeRef.TpoDocRefSpecified ? (CfeTypes?)int.Parse(refCfeRef.TpoDocRef.ToString().Substring(4)) : null;
+												var tipoCfeReferenciado = refCfeRef.TpoDocRefSpecified ? (CfeTypes?)int.Parse(refCfeRef.TpoDocRef.ToString().Substring(4)) : null;
 
 												// Only non-global references to non-credit-note
 												// account statement types that carry both serie and
 												// number are followed.
 												if ((!refCfeRef.IndGlobalSpecified || refCfeRef.IndGlobal != Common.Xml.Types.ReferenciaReferenciaIndGlobal.Item1)
-													&& _tipoCfe.HasValue && XmlUtils.EsTipoEstadoCuenta(_tipoCfe.Value) && (!XmlUtils.EsNotaCredito(_tipoCfe.Value))
+													&& tipoCfeReferenciado.HasValue && XmlUtils.EsTipoEstadoCuenta(tipoCfeReferenciado.Value) && (!XmlUtils.EsNotaCredito(tipoCfeReferenciado.Value))
 													&& !string.IsNullOrEmpty(refCfeRef.Serie) && !string.IsNullOrEmpty(refCfeRef.NroCFERef))
 												{
 
 													// int.Parse throws if NroCFERef is not numeric.
-													var cfeReferenciaRef = dalServices.GetCfeEmitidoByEmpresaTipoSerieYNumero(trans, idEmpresa, _tipoCfe.Value, refCfeRef.Serie, int.Parse(refCfeRef.NroCFERef), false, false, true);
+													var cfeReferenciaRef = dalServices.GetCfeEmitidoByEmpresaTipoSerieYNumero(trans, idEmpresa, tipoCfeReferenciado.Value, refCfeRef.Serie, int.Parse(refCfeRef.NroCFERef), false, false, true);
 													if (cfeReferenciaRef != null)
 													{
 														if (cfesReferenciaReferenciados == null)

@@ -57,7 +57,7 @@ namespace BelreVex.Cfe.Core.Services
 				RutEmpresa = rutEmpresa,
                 TipoUsuario = usuario?.Tipo
 			};
-			long bitacoraId = securityServices.InsertBitacoraUsuario(bitacoraUsuario);
+			securityServices.InsertBitacoraUsuario(bitacoraUsuario);
 
 			return proceso;
 		}
@@ -96,7 +96,7 @@ namespace BelreVex.Cfe.Core.Services
 				RutEmpresa = rutEmpresa,
 				TipoUsuario = usuario?.Tipo
 			};
-			long bitacoraId = securityServices.InsertBitacoraUsuario(bitacoraUsuario);
+			securityServices.InsertBitacoraUsuario(bitacoraUsuario);
 
 			return proceso;
         }
@@ -142,7 +142,7 @@ namespace BelreVex.Cfe.Core.Services
 				RutEmpresa = rutEmpresa,
 				TipoUsuario = usuario?.Tipo
 			};
-			long bitacoraId = securityServices.InsertBitacoraUsuario(bitacoraUsuario);
+			securityServices.InsertBitacoraUsuario(bitacoraUsuario);
 
 			return proceso;
         }
@@ -245,7 +245,7 @@ namespace BelreVex.Cfe.Core.Services
 				RutEmpresa = rutEmpresa,
 				TipoUsuario = usuario?.Tipo
 			};
-			long bitacoraId = securityServices.InsertBitacoraUsuario(bitacoraUsuario);
+			securityServices.InsertBitacoraUsuario(bitacoraUsuario);
 		}
         #endregion
     }

@@ -29,7 +29,7 @@ namespace BelreVex.Cfe.Core.Services
 			parameters.XmlTextReader = rd;
 			parameters.Logger = logger;
 			SchemaSetPools.ThreadPool.QueueWork(parameters, ValidateXmlDocumentWithEnumerator);
-			var parseoExitoso = parameters.ManualResetEvent.WaitOne(SchemaSetPools.defaultTimeoutMs);
+			parameters.ManualResetEvent.WaitOne(SchemaSetPools.defaultTimeoutMs);
 			// Checked first: unless the worker reports it ran to completion, its exception and
 			// schema results are not looked at.
 			if (!parameters.ejecutoTodo)
@@ -56,7 +56,7 @@ namespace BelreVex.Cfe.Core.Services
 
 			var sr = new StringReader(xml);
 			var xmlSerializer = new XmlSerializer(typeof(CFEsAnuladosdefType));
-			var o = (CFEsAnuladosdefType)xmlSerializer.Deserialize(sr);
+			var aviso = (CFEsAnuladosdefType)xmlSerializer.Deserialize(sr);
 
 			string emisorRut = firmanteRut;
 			long comId = firmanteComId;
@@ -64,39 +64,39 @@ namespace BelreVex.Cfe.Core.Services
 			// the notice header itself. long.Parse throws if IDComunicacion is not numeric.
 			if (string.IsNullOrEmpty(nombreArchivo))
 			{
-				emisorRut = o.Caratula.RUCEmisor;
-				comId = long.Parse(o.Caratula.IDComunicacion);
+				emisorRut = aviso.Caratula.RUCEmisor;
+				comId = long.Parse(aviso.Caratula.IDComunicacion);
 			}
 
 			// The signature is checked against the expected sender before the header RUT is
 			// compared with it.
-			var rp = VerifyAvisoAnulacionSignature(xmlDocument, emisorRut, nombreArchivo, o.Caratula.Tmst, logger);
+			var rp = VerifyAvisoAnulacionSignature(xmlDocument, emisorRut, nombreArchivo, aviso.Caratula.Tmst, logger);
 			if (rp != null)
 			{
 				logger.Warn(rp.Mensaje);
 				return rp;
 			}
 
-			if (emisorRut != o.Caratula.RUCEmisor)
+			if (emisorRut != aviso.Caratula.RUCEmisor)
 			{
-				var respuesta = string.Format(StringTable.Get(255303), emisorRut, o.Caratula.RUCEmisor);
+				var respuesta = string.Format(StringTable.Get(255303), emisorRut, aviso.Caratula.RUCEmisor);
 				logger.Warn(respuesta);
 				return new ResultadoProcesamientoAvisoAnul(false, respuesta);
 			}
 
 			// With no company given, this check is skipped, and the receiving company is resolved
 			// only from the header.
-			if (empresa != null && empresa.Rut.Trim() != o.Caratula.RUCReceptor.Trim())
+			if (empresa != null && empresa.Rut.Trim() != aviso.Caratula.RUCReceptor.Trim())
 			{
-				string respuesta = string.Format(StringTable.Get(255547), modo, nombreArchivo, o.Caratula.RUCReceptor ?? StringTable.Get(240226));
+				string respuesta = string.Format(StringTable.Get(255547), modo, nombreArchivo, aviso.Caratula.RUCReceptor ?? StringTable.Get(240226));
 				logger.Warn(respuesta);
 				return new ResultadoProcesamientoAvisoAnul(false, respuesta);
 			}
 
-			var empresaCarat = Empresa.Get(o.Caratula.RUCReceptor);
+			var empresaCarat = Empresa.Get(aviso.Caratula.RUCReceptor);
 			if (empresaCarat == null)
 			{
-				string respuesta = string.Format(StringTable.Get(255759), modo, nombreArchivo, o.Caratula.RUCReceptor ?? StringTable.Get(240226));
+				string respuesta = string.Format(StringTable.Get(255759), modo, nombreArchivo, aviso.Caratula.RUCReceptor ?? StringTable.Get(240226));
 				logger.Warn(respuesta);
 				return new ResultadoProcesamientoAvisoAnul(false, respuesta);
 			}
@@ -104,7 +104,7 @@ namespace BelreVex.Cfe.Core.Services
 			// On the file path, this requires the RUT and id parsed from the file name to match
 			// the header. On the web-service path they were taken from the header, so it always
 			// passes.
-			if (emisorRut.ToString(CultureInfo.InvariantCulture) != o.Caratula.RUCEmisor || (comId.ToString(CultureInfo.InvariantCulture) != o.Caratula.IDComunicacion))
+			if (emisorRut.ToString(CultureInfo.InvariantCulture) != aviso.Caratula.RUCEmisor || (comId.ToString(CultureInfo.InvariantCulture) != aviso.Caratula.IDComunicacion))
 			{
 				string respuesta = string.Format(StringTable.Get(255931), modo, nombreArchivo);
 				logger.Warn($"{respuesta}");
@@ -113,10 +113,10 @@ namespace BelreVex.Cfe.Core.Services
 
 			// An unknown sender is created with placeholder name and address, and the ip stored as
 			// Email. This insert happens before the transaction opens.
-			var emisorReceptor = EmisorReceptor.Get(o.Caratula.RUCEmisor);
+			var emisorReceptor = EmisorReceptor.Get(aviso.Caratula.RUCEmisor);
 			if (emisorReceptor == null)
 			{
-				emisorReceptor = new EmisorReceptor() { Rut = o.Caratula.RUCEmisor, RazonSocial = StringTable.Get(247952), DomicilioFiscal = StringTable.Get(247952), Email = ip, FechaInicioEmisor = DateTime.Now };
+				emisorReceptor = new EmisorReceptor() { Rut = aviso.Caratula.RUCEmisor, RazonSocial = StringTable.Get(247952), DomicilioFiscal = StringTable.Get(247952), Email = ip, FechaInicioEmisor = DateTime.Now };
 				emisorReceptor.Insert();
 			}
 
@@ -127,10 +127,10 @@ namespace BelreVex.Cfe.Core.Services
 				RutReceptor = empresaCarat.Rut,
 				RucEmisor = emisorRut,
 				IdComunicacion = comId,
-				CantidadComprobantes = Convert.ToInt32(o.Caratula.CantCFEAnulados),
+				CantidadComprobantes = Convert.ToInt32(aviso.Caratula.CantCFEAnulados),
 				FechaHoraAlta = DateTime.Now,
 				Xml = xml,
-				Tmst = o.Caratula.Tmst
+				Tmst = aviso.Caratula.Tmst
 			};
 
 			var ya_existia = false;
@@ -146,7 +146,7 @@ namespace BelreVex.Cfe.Core.Services
 				}
 				else
 				{
-					foreach (var cfeAnulado in o.CFEAnulado)
+					foreach (var cfeAnulado in aviso.CFEAnulado)
 					{
 						var cfe_type = XmlUtils.ConvertXmlCfeTypes(cfeAnulado.TipoCFE);
 						var nro = Convert.ToInt32(cfeAnulado.NroCFE);
@@ -179,7 +179,7 @@ namespace BelreVex.Cfe.Core.Services
 								cfeRecibido.Estado = EstadoCfeRecibido.ANUNCIADO_ANULACION_RECIBIDA;
 								dalServices.UpdateCfeRecibidoAnulado(td, cfeRecibido);
 								dalServices.AnularCfeIndicador(td, cfeRecibido.IdEmpresa, EntidadIndicador.CfeRecibido, cfeRecibido.Id, cfeRecibido.TipoCfe, false);
-								var importeTransaccionDescontarCtaCte = AnularCfeEstadoCuentaProveedor(td, cfeRecibido, TipoReferencia.AVISO_DE_ANULACION_DE_RECHAZO, false, false, null, false, estadoCfeRecibidoAnterior);
+								AnularCfeEstadoCuentaProveedor(td, cfeRecibido, TipoReferencia.AVISO_DE_ANULACION_DE_RECHAZO, false, false, null, false, estadoCfeRecibidoAnterior);
 
 								dalServices.InsertBitacoraCfeRecibido(td, new BitacoraCfeRecibido
 								{

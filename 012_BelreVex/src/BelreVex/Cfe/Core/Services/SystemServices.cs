@@ -206,7 +206,7 @@ namespace BelreVex.Cfe.Core.Services
             store.Close();
             foreach (X509Certificate2 certificado in certs)
             {
-                var cert = agregarCertSiEsValido(certificado, retValue, rut);
+                agregarCertSiEsValido(certificado, retValue, rut);
             }
         }
 
@@ -230,7 +230,7 @@ namespace BelreVex.Cfe.Core.Services
         {
             CertificateManager.GetInstance();
             var passPlana = CryptoHelper.DecryptToString(passwordEncriptada);
-            using (var certStoragePkcs11 = LogKind.LoadAndOpenLibrary(libreria, slot, passPlana, Logger))
+            using (var certStoragePkcs11 = Pkcs11CertificateHolder.LoadAndOpenLibrary(libreria, slot, passPlana, Logger))
             {
                 List<InfoCertificado> retValue = new List<InfoCertificado>();
                 int cntCerts = certStoragePkcs11.Count;
@@ -446,18 +446,18 @@ namespace BelreVex.Cfe.Core.Services
         }
 
         /// <summary>
-        /// Accepts a holder that is already LogKind, or a CertificateInfo that gets wrapped. Any
+        /// Accepts a holder that is already Pkcs11CertificateHolder, or a CertificateInfo that gets wrapped. Any
         /// other holder type is a BugException.
         /// </summary>
-        private static LogKind obtenerPortadorPkcs7(ICfeDocument holder)
+        private static Pkcs11CertificateHolder obtenerPortadorPkcs7(ICfeDocument holder)
         {
-            LogKind portador = holder as LogKind;
+            Pkcs11CertificateHolder portador = holder as Pkcs11CertificateHolder;
             if (portador == null)
             {
                 CertificateInfo info = holder as CertificateInfo;
                 if (info == null)
                     throw new BugException();
-                portador = new LogKind(info.Certificate, false);
+                portador = new Pkcs11CertificateHolder(info.Certificate, false);
             }
             return portador;
         }
@@ -1896,7 +1896,7 @@ namespace BelreVex.Cfe.Core.Services
             try
             {
                 holder = certificateManager.GetCertificateHolder(uriCertificado, passwordUri, rutCertificado, true, false);
-                string respuesta = ProveedorGateway.CreateGateway(holder).BuildCfeXml(Logger, holder, rutParaConsultar, false, false);
+                string respuesta = ProveedorGateway.CreateGateway(holder).ValidarReceptor(Logger, holder, rutParaConsultar, false, false);
                 // An empty reply, or one that fails to deserialize, yields null instead of an
                 // error.
                 if (!string.IsNullOrEmpty(respuesta))

@@ -232,11 +232,11 @@ namespace BelreVex.Cfe.Core.Services
 									tmpDocument.DocumentElement.AppendChild(tmpDocument.ImportNode(cfeXmlDocument.DocumentElement, true));
 						}
 					
-						MemoryStream ms2 = new MemoryStream();
-						using (var writer = XmlWriter.Create(ms2, config))
+						MemoryStream streamDocumento = new MemoryStream();
+						using (var writer = XmlWriter.Create(streamDocumento, config))
 							tmpDocument.Save(writer);
 					
-						var result = ms2.ToArray();
+						var result = streamDocumento.ToArray();
 						if (sobreEmitido.ModoDeEnvio == Constantes.ProduccionIndicator)
 						{
 							string directorio = UcfeInfo.Settings.SobresDgiSaveDirectory;
@@ -330,11 +330,11 @@ namespace BelreVex.Cfe.Core.Services
 				}
 			}
 
-			var ms2 = new MemoryStream();
-			using (var writer = XmlWriter.Create(ms2, config))
+			var streamDocumento = new MemoryStream();
+			using (var writer = XmlWriter.Create(streamDocumento, config))
 				tmpDocument.Save(writer);
 
-			var result = ms2.ToArray();
+			var result = streamDocumento.ToArray();
 
 
 			if (sobreEmitido.ModoDeEnvio == Constantes.ProduccionIndicator)
@@ -399,12 +399,12 @@ namespace BelreVex.Cfe.Core.Services
 				manager.ReleaseCertificateHolder(handler);
 			}
 
-			var ms2 = new MemoryStream();
-			using (XmlWriter writer = XmlWriter.Create(ms2, config))
+			var streamDocumento = new MemoryStream();
+			using (XmlWriter writer = XmlWriter.Create(streamDocumento, config))
 			{
 				tmpDocument.Save(writer);
 			}
-			return ms2.ToArray();
+			return streamDocumento.ToArray();
 		}
 		/// <summary>
 		/// Builds and signs the second answer for a received envelope and stores it in
