@@ -27,4 +27,4 @@ GRANT ALL PRIVILEGES ON ucfe_test.* TO 'ucfe'@'localhost';
 FLUSH PRIVILEGES;
 SQL
 
-mariadb ucfe_test < 010_TrxCommunicationChannelsDatabase/sql/MySqlDatabaseChannel.sql
+mariadb ucfe_test < Trx.Communication.Channels.Database/sql/MySqlDatabaseChannel.sql

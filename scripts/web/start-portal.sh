@@ -2,15 +2,15 @@
 # Starts the web portal (007 GestionCFE) on http://127.0.0.1:${PORTAL_PORT:-8080}/ :
 # lays out the site as ASP.NET expects (bin/ with the dlls, Views/, Content/, Web.config,
 # Global.asax), runs it under fastcgi-mono-server4 and puts nginx in front.
-# Build first: dotnet build 007_GestionCFE/GestionCFE.csproj. Idempotent; stop with stop-portal.sh.
+# Build first: dotnet build GestionCFE/GestionCFE.csproj. Idempotent; stop with stop-portal.sh.
 set -e
 ROOT="$(cd "$(dirname "$0")/../.." && pwd)"
 PORT="${PORTAL_PORT:-8080}"
 FCGI_PORT="${PORTAL_FCGI_PORT:-9010}"
 RUN="${PORTAL_RUN:-/tmp/ucfe-portal}"
-SRC="$ROOT/007_GestionCFE"
+SRC="$ROOT/GestionCFE"
 BIN="$(ls -d "$SRC"/bin/${UCFE_SLOT:+$UCFE_SLOT/}Debug/net48 2>/dev/null | head -1)"
-[ -f "$BIN/GestionCFE.dll" ] || { echo "GestionCFE.dll not built (dotnet build 007_GestionCFE/GestionCFE.csproj)" >&2; exit 1; }
+[ -f "$BIN/GestionCFE.dll" ] || { echo "GestionCFE.dll not built (dotnet build GestionCFE/GestionCFE.csproj)" >&2; exit 1; }
 if curl -sf -o /dev/null "http://127.0.0.1:$PORT/Content/Site.css"; then echo "portal already running on port $PORT"; exit 0; fi
 SITE="$RUN/site"
 mkdir -p "$SITE/bin" "$SITE/App_Data/logs"

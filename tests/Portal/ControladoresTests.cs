@@ -80,7 +80,7 @@ namespace UcfeSuite.Tests.Portal
             home.ControllerContext = new ControllerContext(new HttpContextWrapper(HttpContext.Current), new RouteData(), home);
             var vista = (ViewResult)ConServiciosDelPortal(() => home.IndexSecond());
             Assert.Equal("~/Views/Error/ErrorGenerico.cshtml", vista.ViewName);
-            Assert.True(File.Exists(Path.Combine(Raiz(), "007_GestionCFE", vista.ViewName.Substring(2))));
+            Assert.True(File.Exists(Path.Combine(Raiz(), "GestionCFE", vista.ViewName.Substring(2))));
         }
 
         [Fact]

@@ -1,6 +1,6 @@
 // Stand-in for the DevExpress WinForms animation engine (XtraAnimator) and the few animation classes of it that 001 names
 // (editor image animation, spline and fade animations). Not the real engine: one window timer steps every running
-// animation by the clock, notifies its object, and drops it after its last frame. Built into 001_DevExpress.
+// animation by the clock, notifies its object, and drops it after its last frame. Built into DevExpress.WinForms.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,5 +1,5 @@
 // Stand-in for the DevExpress WinForms appearance objects (DevExpress.Utils): colors, font and text options of a painted
-// element, with the default-combining and change notification the 001 sources call. Built into 001_DevExpress.
+// element, with the default-combining and change notification the 001 sources call. Built into DevExpress.WinForms.
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -1,6 +1,6 @@
 // Stand-in for the DevExpress design-time editor of flags-enum properties (DevExpress.Utils.Editors.AttributesEditor and
 // its list box) that 001's AttributesEditorForm drops down in a property grid. The editor lists the enum's fields with a
-// check box each and hands the edited value back. Built into 001_DevExpress.
+// check box each and hands the edited value back. Built into DevExpress.WinForms.
 using System;
 using System.Collections;
 using System.ComponentModel;

@@ -1,6 +1,6 @@
 // Stand-in for the DevExpress WinForms button-panel core (XtraEditors.ButtonPanel: the button painter base, a panel
 // button's paint info and the image location of a panel button) and the image-collection owner contract that 001's
-// button-panel files name. The button panel itself (its buttons' layout) is not rebuilt. Built into 001_DevExpress.
+// button-panel files name. The button panel itself (its buttons' layout) is not rebuilt. Built into DevExpress.WinForms.
 using System.Drawing;
 using System.Windows.Forms;
 using DevExpress.Utils;

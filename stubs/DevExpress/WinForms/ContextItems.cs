@@ -1,5 +1,5 @@
 // Stand-in for the DevExpress WinForms context-button core that 001's context item files name: the alignment values and the
-// anchoring contract. Built into 001_DevExpress.
+// anchoring contract. Built into DevExpress.WinForms.
 namespace DevExpress.Utils
 {
     public enum ContextItemAlignment { TopNear, TopFar, BottomNear, BottomFar, NearTop, NearCenter, NearBottom, FarTop, FarCenter, FarBottom, MiddleTop, MiddleBottom, CenterNear, CenterFar, Center }

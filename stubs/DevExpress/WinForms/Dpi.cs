@@ -1,5 +1,5 @@
 // Stand-in for DevExpress WinForms DPI and Win32 helpers (DevExpress.Utils.DPI, DevExpress.Utils.Drawing.Helpers.NativeMethods):
-// the Win32 DPI values and the few user32/gdi32 calls that 001 makes. Built into 001_DevExpress.
+// the Win32 DPI values and the few user32/gdi32 calls that 001 makes. Built into DevExpress.WinForms.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

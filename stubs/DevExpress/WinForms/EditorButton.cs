@@ -1,6 +1,6 @@
 // Stand-in for DevExpress WinForms editor buttons (DevExpress.XtraEditors.Controls.EditorButton) and the small interfaces
 // 001's button painting uses.
-// Built into 001_DevExpress.
+// Built into DevExpress.WinForms.
 using System;
 using System.Drawing;
 using System.Windows.Forms;

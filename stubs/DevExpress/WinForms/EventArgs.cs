@@ -1,6 +1,6 @@
 // Stand-in for the DevExpress WinForms event-argument and small data classes that 001's delegates and interfaces name
 // (gallery, list box, repository, scheduler and scheduler-report events). The controls that raise them are not in this
-// tree: each carries only what 001 reads. Built into 001_DevExpress.
+// tree: each carries only what 001 reads. Built into DevExpress.WinForms.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

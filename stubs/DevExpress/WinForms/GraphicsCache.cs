@@ -1,5 +1,5 @@
 // Stand-in for the DevExpress WinForms drawing surface (DevExpress.Utils.Drawing.GraphicsCache, DevExpress.Utils.Paint.XPaint):
-// a GDI+ Graphics with cached brushes and pens, clipping and DPI scale. Built into 001_DevExpress.
+// a GDI+ Graphics with cached brushes and pens, clipping and DPI scale. Built into DevExpress.WinForms.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

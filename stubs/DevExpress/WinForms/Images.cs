@@ -1,5 +1,5 @@
 // Stand-in for the DevExpress WinForms image collection contracts and image locators that 001's Utils image classes
-// implement and call. Built into 001_DevExpress.
+// implement and call. Built into DevExpress.WinForms.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 // Stand-in for the DevExpress WinForms look-and-feel settings (DevExpress.LookAndFeel.UserLookAndFeel): the paint style and
 // skin name a control uses, inherited from a parent or the application default, with change notification. No skin engine
-// is behind it. Built into 001_DevExpress.
+// is behind it. Built into DevExpress.WinForms.
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

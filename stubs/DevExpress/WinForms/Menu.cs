@@ -1,5 +1,5 @@
 // Stand-in for the DevExpress WinForms menu core (DevExpress.Utils.Menu.DXMenuItem, DXPopupStandardMenu) and the
-// drop-down button's view info that 001's DropDownButton, DXPopupMenu and menu managers build on. Built into 001_DevExpress.
+// drop-down button's view info that 001's DropDownButton, DXPopupMenu and menu managers build on. Built into DevExpress.WinForms.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress WinForms: namespaces that 001's files import (a `using` line) without using any of their types.
-// A namespace exists only through a type, so each holds one internal marker. Built into 001_DevExpress.
+// A namespace exists only through a type, so each holds one internal marker. Built into DevExpress.WinForms.
 namespace DevExpress.Analytics.Utils { internal static class NamespaceMarker { } }
 namespace DevExpress.Customization { internal static class NamespaceMarker { } }
 namespace DevExpress.Data.Controls { internal static class NamespaceMarker { } }

@@ -1,5 +1,5 @@
 // Stand-in for the DevExpress WinForms painter bases, animation and text helpers, menu painter and collection contracts
-// that 001's Utils files derive from and call. Built into 001_DevExpress.
+// that 001's Utils files derive from and call. Built into DevExpress.WinForms.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,6 @@
 // Stand-in for the DevExpress scheduler core and view-info classes (DevExpress.XtraScheduler.Core and the scheduler
 // control) that 001's scheduler contracts name in their signatures. The scheduler engine, its views and its report
-// controls are not in this tree and are not rebuilt: each class here carries only what 001 calls. Built into 001_DevExpress.
+// controls are not in this tree and are not rebuilt: each class here carries only what 001 calls. Built into DevExpress.WinForms.
 using System;
 
 namespace DevExpress.XtraScheduler

@@ -1,7 +1,7 @@
 // Stand-in for the DevExpress scheduler appearance and option bases (XtraScheduler: BaseHeaderAppearance, DayViewAppearance,
 // WeekViewAppearance, SchedulerNotificationOptions, AppointmentDragDropOptionsBase, the localizable description attribute)
 // that 001's view appearances and options derive from. Each appearance collection holds named AppearanceObjects that its
-// CreateAppearances makes; an option group resets through ResetCore. Built into 001_DevExpress.
+// CreateAppearances makes; an option group resets through ResetCore. Built into DevExpress.WinForms.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -3,7 +3,7 @@
 // its custom-draw hooks, the group type, appointment display options and time-of-day interval) that 001's Reporting
 // time-cells layout, painters and report styles build on. Cells are plain boxes: a painter
 // fills each cell with its container's colour (the control's background without one) and outlines it; skins and
-// appointment content are not rebuilt. Built into 001_DevExpress.
+// appointment content are not rebuilt. Built into DevExpress.WinForms.
 using System;
 using System.Drawing;
 using DevExpress.Utils;

@@ -1,7 +1,7 @@
 // Stand-in for the DevExpress scheduler drawing core (XtraScheduler: notification collections, colour schemas, cell
 // layers, appointment status and image view infos, the border painter base, view-info items) that 001's
 // XtraScheduler/Drawing and Native files build on. The scheduler engine that lays out views is not rebuilt: each class
-// carries only what 001 calls, and does that work. Built into 001_DevExpress.
+// carries only what 001 calls, and does that work. Built into DevExpress.WinForms.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -2,7 +2,7 @@
 // table export providers of HTML, RTF and spreadsheet cells, brick exporters named by a brick's BrickExporter attribute,
 // GDI image graphics, DXImage) that 001's Reporting/Native/VerticalSplitControllerBrickPainter.cs derives from. A table
 // export here lists the cells it was given (style, image and bounds); writing HTML, RTF or spreadsheet files is not
-// rebuilt. Bricks are drawn as their back colour and borders (document units), nested bricks over them. Built into 001_DevExpress.
+// rebuilt. Bricks are drawn as their back colour and borders (document units), nested bricks over them. Built into DevExpress.WinForms.
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -2,7 +2,7 @@
 // layout result and content layout calculator, the tab-area layout, hit information, resource header options) that
 // 001's Drawing/SchedulerHeaderTab.cs, SchedulerHeaderTabContentLayoutCalculator.cs and TabArea.cs derive from. It lays
 // headers out as plain boxes: one-pixel borders, no separator, the caption measured with the caption appearance's font;
-// skin images and header painting are not rebuilt. Built into 001_DevExpress.
+// skin images and header painting are not rebuilt. Built into DevExpress.WinForms.
 using System;
 using System.Drawing;
 using DevExpress.Skins;

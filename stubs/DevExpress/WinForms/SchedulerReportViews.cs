@@ -2,7 +2,7 @@
 // controls bound to a view, time-interval collections, the view painter bases, the cells layout calculator base and the
 // layout info it fills) that 001's
 // Reporting/ReportDayView.cs and Native/CellsLayoutStrategyBase.cs derive from. The report engine that prints views is not rebuilt: a view holds its
-// interval counts and appearance, and a related control accepts only the view types it supports. Built into 001_DevExpress.
+// interval counts and appearance, and a related control accepts only the view types it supports. Built into DevExpress.WinForms.
 using System;
 using DevExpress.Utils;
 

@@ -4,7 +4,7 @@
 // the predefined report styles and Reporting/Printing derive from. The report engine is not
 // rebuilt: CreateDocument runs the report's initialize and before-print steps, then its document builder lists the
 // document's bands (margins, page header and footer, one detail band per data row); no brick is laid out on a page or
-// printed. Built into 001_DevExpress.
+// printed. Built into DevExpress.WinForms.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

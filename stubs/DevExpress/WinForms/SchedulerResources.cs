@@ -1,7 +1,7 @@
 // Stand-in for the DevExpress scheduler resource and date-navigator core (XtraScheduler: Resource ids, the resource
 // collection and resource base, the update locker, the date control a date navigator derives from, the navigator's
 // controller base) that 001's DateNavigatorBase.cs and Native/ResourceHeaderWrapper.cs build on. The calendar the date
-// control shows is the WinForms MonthCalendar; the scheduler a navigator drives is not rebuilt. Built into 001_DevExpress.
+// control shows is the WinForms MonthCalendar; the scheduler a navigator drives is not rebuilt. Built into DevExpress.WinForms.
 using System;
 using System.Drawing;
 using DevExpress.Utils;

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress WinForms application settings (DevExpress.XtraEditors.WindowsFormsSettings) and small GDI helpers
-// the 001 sources call. Built into 001_DevExpress.
+// the 001 sources call. Built into DevExpress.WinForms.
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -1,5 +1,5 @@
 // Stand-in for DevExpress WinForms utility helpers that 001's Utils, Skins and editor files call (hash combining, image
-// checks and loading, control placement, object text, small LINQ-style extensions). Built into 001_DevExpress.
+// checks and loading, control placement, object text, small LINQ-style extensions). Built into DevExpress.WinForms.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,7 +1,7 @@
 // Stand-in for the DevExpress WinForms editor view-info and border-painter bases (XtraEditors.ViewInfo.BaseControlViewInfo,
 // Utils.Drawing.BorderPainter and its kinds) that 001's control painters draw through. The editors' own layout engine is
 // not rebuilt: a view info holds the bounds, border and appearance that its control sets, and a border painter draws a
-// plain frame in the appearance's border color. Built into 001_DevExpress.
+// plain frame in the appearance's border color. Built into DevExpress.WinForms.
 using System.Drawing;
 using DevExpress.Utils;
 using DevExpress.Utils.Drawing;
