@@ -6,7 +6,7 @@ using System.IO;
 namespace CfeInbox
 {
     /// <summary>
-    /// Access to the service's own database. Its schema and scripts are not in the first commit, so
+    /// Access to the service's own database. Its schema and scripts are not in these sources, so
     /// each call says so.
     /// </summary>
     internal class DatabaseHelper

@@ -7,7 +7,7 @@ using Cylarix.LibUcfe.Pos2000;
 namespace CfeInbox
 {
     /// <summary>
-    /// The service's link to a POS2000 terminal gateway. The first commit holds no gateway protocol
+    /// The service's link to a POS2000 terminal gateway. These sources hold no gateway protocol
     /// and the handler never creates one (its requests answer that the POS2000 is not linked).
     /// </summary>
     internal class InboxService

@@ -2,7 +2,7 @@ namespace CfeInbox
 {
     /// <summary>
     /// Texts and connection-string keywords of the database connection window (its resource file is
-    /// not in the first commit). Connection-string keys are lowercase, as the window matches them.
+    /// not in these sources). Connection-string keys are lowercase, as the window matches them.
     /// </summary>
     internal static class RES
     {

@@ -1,4 +1,4 @@
-// Table of the service's hidden strings (its resource file is not in the first commit).
+// Table of the service's hidden strings (its resource file is not in these sources).
 // It decodes nothing: every entry is null, so a job that needs one of these texts stops there.
 namespace CfeInbox
 {

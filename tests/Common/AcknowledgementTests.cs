@@ -22,8 +22,8 @@ namespace UcfeSuite.Tests.Common
     /// with a test certificate standing for DGI's, read by AcknowledgementProcessor up to the
     /// database, a SQL Server that cannot be reached. What the database would give (the accepted
     /// CAs, DGI's RUT list) goes in through the code's own setters, the certificate is trusted for
-    /// the run only, and the schema folder holds permissive schemas: DGI's XSDs are not in the
-    /// first commit.
+    /// the run only, and the schema folder holds permissive schemas: DGI's XSDs are not in these
+    /// sources.
     /// </summary>
     [Collection("Ops global settings")]
     public class AcknowledgementTests

@@ -4,7 +4,7 @@ namespace Reports
     /// Texts of the DGI answer processing (AcknowledgementProcessor, CaeRangeHelper) and the file
     /// names of the XML schemas the CFE and envelope documents are validated against, under the
     /// schema folder of the settings (UcfeInfo.GetSchemaFullPath). The schema files themselves
-    /// (DGI's and the signature's) are not in the first commit: they are installed there.
+    /// (DGI's and the signature's) are not in these sources: they are installed there.
     /// </summary>
     internal static class Resources
     {

@@ -55,7 +55,7 @@ namespace BelreVex.Cfe.Core
 namespace BelreVex.Cfe.Core
 {
     /// <summary>
-    /// Font of the legends stamped on printed reports. The first commit ships no font file, so the
+    /// Font of the legends stamped on printed reports. These sources ship no font file, so the
     /// PDF built-in Helvetica stands for it, in the Windows Latin-1 encoding.
     /// </summary>
     public static class ResourcesTrx

@@ -1,4 +1,4 @@
-// MercadoLibre API answer parts that the first commit's entities name but do not hold, written
+// MercadoLibre API answer parts that the code's entities name but do not hold, written
 // from their callers (Order, PackOrder, OrderItem, IntegracionMercadoLibreTask, MercadoLibreApi).
 // Item and Supplier are the built copies of those in Supplier.cs, which stays out of the build
 // because its ItemDiscount duplicates ItemDiscount.cs.
