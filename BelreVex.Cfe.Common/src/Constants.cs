@@ -207,7 +207,7 @@ namespace BelreVex.Cfe.Common
         public const string ERROR_TRANSFERIR_STOCK = "Error al transferir el stock.";
         public const string ERROR_GET_STOCK_PRODUCTO = "Error al obtener el stock del producto {0} en la sucursal {1}.";
 
-        /// <summary>Session key of the chosen company under the name the portal's CFE drafts read (007 CfeManager).</summary>
+        /// <summary>Session key of the chosen company under the name the portal's CFE drafts read (007 CFEManager).</summary>
         public static class ComptadorValues
         {
             public const string EmpresaId = ViewBagIdEmpresa;

@@ -43,8 +43,8 @@ namespace CfeInbox {
         return;
       if (!certificateSelector.Validate())
         return;
-      // Both panels are validated before either saves, so a failure on the schedule tab leaves the
-      // settings untouched by the export tab as well.
+      // Both panels are validated before either saves, so a failure on the certificate tab leaves the
+      // settings untouched by the CAE ranges tab as well.
       caeRangesPanel.SaveSettings(settings);
       certificateSelector.SaveSettings(settings);
       DialogResult = DialogResult.OK;

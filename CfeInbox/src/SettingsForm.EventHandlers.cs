@@ -96,7 +96,7 @@ namespace CfeInbox
             try
             {
                 Cursor = Cursors.WaitCursor;
-                // The reset button is disabled before uninstalling. The catch block restores it
+                // The uninstall button is disabled before uninstalling. The catch block restores it
                 // and keeps the name locked, because the service is still considered installed.
                 uninstallButton.Enabled = false;
                 EnsureProjectInstaller();

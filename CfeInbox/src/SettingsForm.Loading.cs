@@ -366,7 +366,7 @@ namespace CfeInbox
       caeRangeCheckIntervalTextBox.Text = libUcfeSettings.RangosCaeIntervaloChequeo.ToString(System.Globalization.CultureInfo.InvariantCulture);
       userSendTimeoutTextBox.Text = libUcfeSettings.TimeOutEnvioCfeUsuario.ToString(System.Globalization.CultureInfo.InvariantCulture);
       queueSendTimeoutTextBox.Text = libUcfeSettings.TimeOutEnvioCfeCola.ToString(System.Globalization.CultureInfo.InvariantCulture);
-      // The export and schedule option panels load themselves from the same settings object after
+      // The CAE-range and certificate panels load themselves from the same settings object after
       // the plain fields.
       this.caeRangesPanel.LoadSettings(libUcfeSettings);
       this.certificateSelector.LoadSettings(libUcfeSettings);

@@ -144,7 +144,7 @@ namespace Cylarix.Ucfe.Inbox
             }
             if (campos.Length > 8 && !string.IsNullOrEmpty(campos[8]))
             {
-                // The amount is parsed as written; linea only goes into the error message when
+                // The amount is parsed by ParseDecimal, unrounded; linea only goes into the error message when
                 // the text is not a number.
                 decimal val = ParseDecimal(campos[8], linea);
                 referencia.MntCFEref = val;

@@ -22,7 +22,7 @@ namespace GestionCFE.Controllers
             if (tipoDoc != null)
                 docMandante = nroDoc;
 
-            // Branch code for the file name prefix: keeps at most the first four characters, so
+            // Company-name prefix of the file name: keeps at most the first four characters, so
             // "12345" gives "1234" and "AB" stays "AB". A missing session value makes the cast
             // null and .Length throws before any report is built.
             var prefijoEmpresa = ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Length > 4 ? ((string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa]).Substring(0, 4) : (string)System.Web.HttpContext.Current.Session[Constants.SessionVar_SucDsa];
@@ -50,7 +50,7 @@ namespace GestionCFE.Controllers
                 nombreArchivoConExt = string.Format(nombreArchivoSinExt + "UnidadIndexadaDesde{0}_Hasta{1}", filtro.FechaComprobanteDesde.ToString("yyyyMMdd"), filtro.FechaComprobanteHasta.ToString("yyyyMMdd"));
             }
 
-            // The branch prefix is joined straight onto a name that starts with "_", giving e.g.
+            // The company prefix is joined straight onto a name that starts with "_", giving e.g.
             // "1234_ReporteTotalesPesosDesde20240101_Hasta20240131".
             return MandarArchivoDeExportacion(resultado, prefijoEmpresa + nombreArchivoConExt);
         }
@@ -292,7 +292,7 @@ namespace GestionCFE.Controllers
         }
 
         /// <summary>
-        /// Unlike the other exports, this name has no branch prefix and no date, and the signed-in
+        /// Unlike the other exports, this name has no company prefix and no date, and the signed-in
         /// user is not logged here.
         /// </summary>
         [AuthorizeUser(feature = Features.AdministracionCentralRecibidos)]

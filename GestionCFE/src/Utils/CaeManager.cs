@@ -2,8 +2,8 @@ namespace GestionCFE.Utils
 {
     /// <summary>
     /// The portal's view of the CAE numbering (CFEEmitidosController): the prefixes that the
-    /// descriptions of account references put before a bill's series and number. No file of the
-    /// project holds them; these are the e-Ticket and e-Factura names the portal shows.
+    /// descriptions of account references put before a bill's series and number. No other file of
+    /// the project holds them; these are the e-Ticket and e-Factura names the portal shows.
     /// </summary>
     public class CaeManager
     {

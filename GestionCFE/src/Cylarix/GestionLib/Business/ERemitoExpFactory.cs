@@ -31,7 +31,7 @@ namespace Cylarix.GestionLib.Business
                 ERem_Exp = new ERem_Exp()
             };
             Cylarix.LibUcfe.Xml.IdDoc_Rem_Exp iD = cfe.ERem_Exp.Encabezado.IdDoc;
-            // The enum value is converted to its numeric text and parsed back, so the numeric
+            // The numeric value is converted to its text and parsed back, so the numeric
             // values of tipoCfe must match the codes accepted by IdDoc_Rem_Exp_TipoCFEFromString,
             // or parsing fails.
             iD.TipoCFE = Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Rem_Exp_TipoCFEFromString(comprobante.tipoCfe.ToString());
