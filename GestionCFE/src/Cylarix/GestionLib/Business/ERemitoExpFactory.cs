@@ -267,7 +267,7 @@ namespace Cylarix.GestionLib.Business
             }
             if (cfB.CP.HasValue)
             {
-                receptorRemExp.CP = (cfB.CP.HasValue ? new BigInteger(cfB.CP.GetValueOrDefault()) : null);
+                receptorRemExp.CP = new BigInteger(cfB.CP.Value);
             }
             if (comprobante.PaisReceptor != null)
             {
