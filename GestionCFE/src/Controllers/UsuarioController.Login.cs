@@ -247,9 +247,10 @@ namespace GestionCFE.Controllers
 
                 FormsAuthentication.SetAuthCookie(username, false);
                 Session[Constants.SessionUsuario] = usuario;
-                // The names the POS, Mercado Libre and account screens read the signed-in user under.
+                // The names the POS, Mercado Libre, account and received-CFE label screens read the signed-in user under.
                 Session["UsuarioIniciado"] = usuario;
                 Session["CurrentUsuario"] = usuario;
+                Session["UsuarioLogueado"] = usuario;
                 Session[Constants.SessionPermisos] = usuario.GetFeatures();
 
                 strLog = string.Format("Usuario '{0}' logueado!", username);
