@@ -286,8 +286,9 @@ namespace GestionCFE.Controllers
                         if (!string.IsNullOrWhiteSpace(usuarioDatosNuevos.InstalacionesNoPermitidas))
                         {
                             var instalacionesNoPermitidas = javaScriptSerializer2.Deserialize<string[]>(usuarioDatosNuevos.InstalacionesNoPermitidas);
+                            // Only installations the stored user already holds are kept.
                             if (instalacionesNoPermitidas != null && instalacionesNoPermitidas.Any())
-                                instalaciones = instalaciones.Concat(instalacionesNoPermitidas).ToArray();
+                                instalaciones = instalaciones.Concat(instalacionesNoPermitidas.Intersect(usuarioDatosNuevos.InstalacionesUcfeQuePuedeAcceder().Select(i => i.Id))).ToArray();
                         }
                     }
                 }
@@ -299,8 +300,9 @@ namespace GestionCFE.Controllers
                         if (!string.IsNullOrWhiteSpace(usuarioDatosNuevos.EmpresasOtrasInstalaciones))
                         {
                             var empresasNoPermitidas = javaScriptSerializer2.Deserialize<string[]>(usuarioDatosNuevos.EmpresasOtrasInstalaciones);
+                            // Only companies the stored user already holds (as GetUsuario lists them) are kept.
                             if (empresasNoPermitidas != null && empresasNoPermitidas.Any())
-                                empresas = empresas.Concat(empresasNoPermitidas).ToArray();
+                                empresas = empresas.Concat(empresasNoPermitidas.Intersect(usuarioDatosNuevos.EmpresasQuePuedeAcceder(true).Select(e => e.RutEmpresa))).ToArray();
                         }
                     }
                 }

@@ -169,6 +169,7 @@ namespace GestionCFE.Controllers
         {
             Usuario user = (Usuario)HttpContext.Current.Session[c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(29260)];
             Logger.Instance.Log(LogType.Info, string.Format(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92518), id, user.NombreFantasiaEmpresa, user.Login));
+            Autorizador.autorizarEmpresa(ConciliacionCfe.Get(id).IdEmpresa);
             return ConciliacionCfe.ConsultarResultado(id);
         }
 
@@ -179,6 +180,7 @@ namespace GestionCFE.Controllers
         {
             Usuario user = (Usuario)HttpContext.Current.Session[c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(29260)];
             Logger.Instance.Log(LogType.Info, string.Format(c142a59d0f7d92c2cadb5dcc260248a34.c70fa3f173d207ce877c6843fe3d7c2c4(92710), data.id, user.NombreFantasiaEmpresa, user.Login, data.email));
+            Autorizador.autorizarEmpresa(ConciliacionCfe.Get(data.id).IdEmpresa);
             ConciliacionCfe.EnviarPorMail(data.id, data.email);
         }
 

@@ -49,9 +49,9 @@ namespace GestionCFE.Controllers
 
                 Logger.Instance.Log(LogType.Info, $"CambiarTipoCambioFiscal idCFE: {request.idCfe} tipoCambio { request.tipoCambioFiscal} Usuario: {usuario.Login}");
 
-                CfeEmitido.ActualizarTipoCambioFiscal(request.idCfe, request.tipoCambioFiscal);
-
                 Autorizador.autorizarEmpresa(cfe.IdEmpresa);
+
+                CfeEmitido.ActualizarTipoCambioFiscal(request.idCfe, request.tipoCambioFiscal);
             }
             catch (Exception ex)
             {

@@ -25,6 +25,7 @@ namespace GestionCFE.Controllers
 
         [HttpGet]
         [Authorize]
+        [AuthorizeApi(feature = Features.Comp_Consulta)]
         [ValidateJsonAntiForgeryToken]
         public List<MovimientoCuentaCliente> GetMovimientosPorComprobante(long id, TipoReferencia tipo)
         {
@@ -44,6 +45,7 @@ namespace GestionCFE.Controllers
                 foreach (var par in MovimientoCuentaCliente.GetMovimientosRelacionados(tipo, id))
                 {
                     movCta = par.Item1;
+                    Autorizador.autorizarEmpresa(movCta.IdEmpresa);
                     foreach (MovimientoPorComprobante mpc in par.Item2)
                     {
                         // Each movement's credit amount is overwritten with the amount applied to

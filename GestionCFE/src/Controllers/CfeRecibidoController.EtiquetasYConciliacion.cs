@@ -99,6 +99,7 @@ namespace GestionCFE.Controllers
             var usuario = (Usuario)System.Web.HttpContext.Current.Session["UsuarioLogueado"];
             Logger.Instance.Log(LogType.Info, string.Format("id={0} - Empresa={1} - Usuario={2} - Se pide verificar conciliacion",
                 id, usuario.NombreFantasiaEmpresa, usuario.Login));
+            Autorizador.autorizarEmpresa(ConciliacionCfe.Get(id).IdEmpresa);
             return ConciliacionCfe.ConsultarResultado(id);
         }
 
@@ -109,6 +110,7 @@ namespace GestionCFE.Controllers
         {
             var usuario = (Usuario)System.Web.HttpContext.Current.Session["UsuarioLogueado"];
             Logger.Instance.Log(LogType.Info, string.Format("Consolidacion={0} - Empresa={1} - Usuario={2} - Se envio email a {3}", data.id, usuario.NombreFantasiaEmpresa, usuario.Login, data.email));
+            Autorizador.autorizarEmpresa(ConciliacionCfe.Get(data.id).IdEmpresa);
             ConciliacionCfe.EnviarPorMail(data.id, data.email);
         }
 

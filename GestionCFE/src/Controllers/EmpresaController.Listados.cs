@@ -29,7 +29,9 @@ namespace GestionCFE.Controllers
                 case 1:
                     if (idValidador != 0)
                     {
-                        return ConfiguracionValidadorTotales.Get(idValidador); ;
+                        ConfiguracionValidadorTotales config = ConfiguracionValidadorTotales.Get(idValidador);
+                        Autorizador.autorizarEmpresa(config?.IdEmpresa);
+                        return config; ;
                     }
                     else
                     {
@@ -42,7 +44,9 @@ namespace GestionCFE.Controllers
                 case 2:
                     if (idValidador != 0)
                     {
-                        return ConfiguracionValidadorCabVsDet.Get(idValidador); ;
+                        ConfiguracionValidadorCabVsDet config = ConfiguracionValidadorCabVsDet.Get(idValidador);
+                        Autorizador.autorizarEmpresa(config?.IdEmpresa);
+                        return config; ;
                     }
                     else
                     {
@@ -55,7 +59,9 @@ namespace GestionCFE.Controllers
                 case 3:
                     if (idValidador != 0)
                     {
-                        return ConfiguracionValidadorImpuestos.Get(idValidador); ;
+                        ConfiguracionValidadorImpuestos config = ConfiguracionValidadorImpuestos.Get(idValidador);
+                        Autorizador.autorizarEmpresa(config?.IdEmpresa);
+                        return config; ;
                     }
                     else
                     {

@@ -336,6 +336,7 @@ namespace GestionCFE.Controllers
             Logger.Instance.Log(LogType.Info, string.Format("Se intenta eliminar el cuadro de estado cuenta de la moneda:{0} del cliente:{1} con el usuario:{2}", moneda, idCliente, usuario.Login));
 
             var cliente = Cliente.Get(idCliente, false);
+            Autorizador.autorizarEmpresa(cliente.IdEmpresa);
             cliente.EliminarEstadoCuentaCliente(moneda);
         }
 

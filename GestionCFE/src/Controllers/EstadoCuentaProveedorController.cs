@@ -317,6 +317,7 @@ namespace GestionCFE.Controllers
             Logger.Instance.Log(LogType.Info, $"GestionCFE >> EstadoCuentaProveedorController.EliminarEstadoCuenta() - Moneda:{moneda} IdCliente:{idCliente} User:{usuario.Login}");
 
             var cliente = Cliente.Get(idCliente, false);
+            Autorizador.autorizarEmpresa(cliente.IdEmpresa);
             cliente.EliminarEstadoCuentaProveedor(moneda);
         }
 
@@ -335,6 +336,7 @@ namespace GestionCFE.Controllers
             string txt;
             try
             {
+                Autorizador.autorizarEmpresa(Cliente.Get(id).IdEmpresa);
                 retVal = MovimientoCuentaProveedor.GetMovimientosPendientesDePago(id, fecha, moneda);
                 pendientesCfe = CfeRecibido.GetCfeRecibidosPendientesDePago(id, fecha, moneda);
                 pendientesCfne = CfneRecibido.GetCfneRecibidosPendientesDePago(id, fecha, moneda);

@@ -157,6 +157,7 @@ namespace GestionCFE.Controllers
         [AuthorizeUser(features = new Features[] { Features.ExportarResultadoConciliacion, Features.ExportarConciliacionFueraPlazo })]
         public FileStreamResult ExportarConciliacion(int idConciliacion)
         {
+            Autorizador.autorizarEmpresa(ConciliacionCfe.Get(idConciliacion)?.IdEmpresa);
             var originalBase64 = ConciliacionCfe.ConsultarResultadoDescarga(idConciliacion);
             var filename = "ResultadoConciliacion";
 

@@ -108,6 +108,7 @@ namespace GestionCFE.Controllers
                 return "Contraseña de adenda incorrecta.";
             }
             var facturacionRecurrente = FacturacionRecurrente.Get(idProceso);
+            Autorizador.autorizarEmpresa(facturacionRecurrente.IdEmpresa);
             facturacionRecurrente.UpdateEstado(nuevoEstado, !string.IsNullOrEmpty(passwordAdenda), fechaDiferida);
             return Constantes.No_hay_error;
         }
@@ -116,6 +117,7 @@ namespace GestionCFE.Controllers
         [HttpGet]
         public List<FacturacionRecurrenteCfe> ComprobantesGenerados(int idProceso, EstadoFacturacionRecurrenteCfe? estado)
         {
+            Autorizador.autorizarEmpresa(FacturacionRecurrente.Get(idProceso)?.IdEmpresa);
             List<FacturacionRecurrenteCfe> result = FacturacionRecurrenteCfe.GetByRecurrente(idProceso, estado, false, false);
             return result ?? (new List<FacturacionRecurrenteCfe>());
         }
@@ -396,6 +398,7 @@ namespace GestionCFE.Controllers
         {
             ExportacionExcelController exportacionExcelController = new ExportacionExcelController();
             
+            Autorizador.autorizarEmpresa(FacturacionRecurrente.Get(idRecurrente)?.IdEmpresa);
             ResultadoExportacion resultadoExportacion = FacturacionRecurrenteCfe.ExportarExcelByRecurrente(idRecurrente, estado);
 
             HttpResponseMessage response = new HttpResponseMessage(HttpStatusCode.OK);

@@ -169,6 +169,7 @@ namespace GestionCFE.Controllers
             // before anything is written.
             if (metaOrdenMercadoLibre.Estado != EstadoMetaOrdenMercadoLibre.Bancado)
                 throw new Exception();
+            Autorizador.autorizarEmpresa(Sucursal.Get(Caja.Get(wrapperValidarParEmitir.idCaja).IdSucursal).IdEmpresa);
             // Approval moves the order to Listo and binds it to the chosen till.
             metaOrdenMercadoLibre.Estado = EstadoMetaOrdenMercadoLibre.Listo;
             metaOrdenMercadoLibre.IdCaja = wrapperValidarParEmitir.idCaja;

@@ -299,6 +299,7 @@ namespace GestionCFE.Controllers
         }
       }
 
+      [AuthorizeUser(feature = Features.ConciliacionEmitidos)]
       [HttpPost]
       public ActionResult ConciliarEmitidos()
       {

@@ -78,6 +78,7 @@ namespace GestionCFE.Controllers
             List<CfeEmitido> lp = null;
             try
             {
+                Utils.Autorizador.autorizarEmpresa(Cliente.Get(id).IdEmpresa);
                 lp = CfeEmitido.GetCfeEmitidosPendientesDePago(id, fecha, moneda);
             }
             catch (Exception e)
