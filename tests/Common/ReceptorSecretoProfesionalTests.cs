@@ -1,4 +1,8 @@
+using System.Xml;
+using BelreVex.Cfe.Common;
+using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Xml;
+using Trx.Logging;
 using Xunit;
 
 namespace UcfeSuite.Tests.Common
@@ -22,6 +26,21 @@ namespace UcfeSuite.Tests.Common
             Assert.Equal("AR", receptor.CodPaisRecep);
             Assert.Equal("X123", receptor.DocRecep);
             Assert.Equal("Ana Pérez", receptor.RznSocRecep);
+        }
+
+        [Fact]
+        public void ABlockSignedWithAnotherCertificateDoesNotValidateTheSecret()
+        {
+            var emisor = CfeSignatureTests.CertificadoDePrueba("CN=Emisor de prueba");
+            var bloque = new XmlDocument { PreserveWhitespace = true };
+            bloque.LoadXml("<cfe:secretoProfesional xmlns:cfe=\"http://cfe.dgi.gub.uy\"><subtipo>111</subtipo><serie>A</serie>"
+                + "<nroCFE>5</nroCFE><rutReceptor>219999830019</rutReceptor></cfe:secretoProfesional>");
+            XmlUtils.SignXml(bloque, CfeSignatureTests.CertificadoDePrueba("CN=Otro firmante"), true, new LogUnit("firma"));
+            var cfeRecibido = new CfeRecibido { TipoCfe = CfeTypes.EFactura, Serie = "A", Numero = 5, Adenda = bloque.OuterXml };
+
+            XmlUtils.ValidarSecretoProfesional(cfeRecibido, emisor, "219999830019", null);
+
+            Assert.False(cfeRecibido.SecretoProfesionalValidado);
         }
     }
 }

@@ -584,17 +584,12 @@ namespace BelreVex.Cfe.Common.Entities
             SBXMLSig.TElXMLVerifier verifier = new SBXMLSig.TElXMLVerifier();
 
             verifier.Load(signatures[0] as SBXMLCore.TElXMLDOMElement);
-            // If the firm is inline (part of the same node) it validates here
+            // The signer's certificate is given before the check, so the signature is checked
+            // with its key and never with key data the signature carries itself.
+            verifier.KeyData = new SBXMLSec.TElXMLKeyInfoX509Data(false) { Certificate = certificado };
             if (!verifier.ValidateSignature())
             {
-                //If the firm is detached (reference and firm belong to different nodes) here it validates
-                if (verifier.KeyDataNeeded)
-                    verifier.KeyData = new SBXMLSec.TElXMLKeyInfoX509Data(false) { Certificate = certificado };
-
-                if (!verifier.ValidateSignature())
-                {
-                    return false;
-                }
+                return false;
             }
 
             // Validate the hash and check if the document was modified after the signing.

@@ -205,7 +205,7 @@ namespace BelreVex.Cfe.Common.Xml
         /// Verify an enveloped signature in a document.
         /// </summary>
         /// <param name="document">A xml document that contains at least one signature which will be validated.</param>
-        /// <param name="certificate">A certificate used to validate signature if it doesn't contain any signing information, e.g. certificate.</param>
+        /// <param name="certificate">The certificate whose key the signature must verify with.</param>
         /// <param name="detachedDataDocument">A document containing detached signature data</param>
         /// <returns>True if the signature is valid, false otherwise.</returns>
         internal static bool Verify(TElXMLDOMDocument document, TElX509Certificate certificate, TElXMLDOMDocument detachedDataDocument = null)
@@ -230,17 +230,11 @@ namespace BelreVex.Cfe.Common.Xml
             var verifier = new TElXMLVerifier();
             verifier.Load(nodeList[0] as TElXMLDOMElement);
 
-            // It first tries the key material embedded in the signature. Only if that fails and
-            // the verifier reports it needs key data is the supplied certificate attached and the
-            // check retried.
+            // The supplied certificate is attached before the check, so the signature is checked
+            // with its key and never with key material embedded in the signature itself.
+            verifier.KeyData = new TElXMLKeyInfoX509Data(false) { Certificate = certificate };
             if (!verifier.ValidateSignature())
-            {
-                if (verifier.KeyDataNeeded)
-                    verifier.KeyData = new TElXMLKeyInfoX509Data(false) { Certificate = certificate };
-
-                if (!verifier.ValidateSignature())
-                    return false;
-            }
+                return false;
 
             // When the references don't match and a detached document is given, the first
             // reference is pointed at its root and its digest recomputed. It is valid only if the

@@ -137,18 +137,12 @@ namespace BelreVex.Cfe.Core.Services
 
             using (var verifier = new TElXMLVerifier())
             {
-                // The signature is first checked with whatever key data it carries. The given
-                // certificate is supplied only if that fails and the verifier asks for key data,
-                // and then the check is retried once.
+                // The given certificate is supplied before the check, so the signature is checked
+                // with its key and never with key data the signature carries itself.
                 verifier.Load(signatureNodes[0] as TElXMLDOMElement);
+                verifier.KeyData = new TElXMLKeyInfoX509Data(false) { Certificate = certificate };
                 if (!verifier.ValidateSignature())
-                {
-                    if (verifier.KeyDataNeeded)
-                        verifier.KeyData = new TElXMLKeyInfoX509Data(false) { Certificate = certificate };
-
-                    if (!verifier.ValidateSignature())
-                        return false;
-                }
+                    return false;
 
                 // When the references don't validate in place, only the first reference is
                 // recomputed, against the root of the referenced document. Without that document
