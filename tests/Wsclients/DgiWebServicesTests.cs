@@ -1,7 +1,14 @@
 using System;
 using System.Linq;
+using System.Reflection;
+using System.Security.Cryptography.Xml;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.Text;
+using System.Xml;
 using System.Xml.Linq;
+using BelreVex.Cfe.Common.Xml;
+using BelreVex.Cfe.Core.Conectores;
 using BelreVex.Cfe.Core.DgiServiciosConsulta;
 using BelreVex.Cfe.Core.DgiWebServices;
 using BelreVex.Cfe.Core.EnvioWebService;
@@ -102,6 +109,34 @@ namespace UcfeSuite.Tests.Wsclients
                 dgi.Requests.TryPeek(out var request);
                 Assert.Equal("211111110011", RequestBody(request).Element(Dgi + "Consultacferecibidos").Element(Dgi + "RUCEmisor").Value);
             }
+        }
+
+        [Fact]
+        public void AnAnswerSignedWithACertificateOfNoTrustedChainIsRefused()
+        {
+            // DGI's answer, signed with a certificate the test makes and carried in its own security
+            // header; the signature sits beside that header, as the encoder reads the certificate
+            // from the header's whole text.
+            var certificado = UcfeSuite.Tests.Common.CfeSignatureTests.CertificadoDePrueba("CN=Respuesta sin cadena " + Guid.NewGuid().ToString("N"));
+            var respuesta = new XmlDocument { PreserveWhitespace = true };
+            respuesta.LoadXml("<s:Envelope xmlns:s=\"http://schemas.xmlsoap.org/soap/envelope/\"><s:Header><wsse:Security xmlns:wsse=\"" + XmlUtils.WsseNamespace + "\"><wsse:BinarySecurityToken>"
+                + Convert.ToBase64String(certificado.RawData) + "</wsse:BinarySecurityToken></wsse:Security></s:Header><s:Body><WS_eFactura.EFACRECEPCIONSOBREResponse xmlns=\"http://dgi.gub.uy\"><Dataout><xmlData>&lt;ACKSobre/&gt;</xmlData></Dataout></WS_eFactura.EFACRECEPCIONSOBREResponse></s:Body></s:Envelope>");
+            var firma = new SignedXml(respuesta) { SigningKey = certificado.PrivateKey };
+            var referencia = new Reference("");
+            referencia.AddTransform(new XmlDsigEnvelopedSignatureTransform());
+            firma.AddReference(referencia);
+            firma.ComputeSignature();
+            respuesta.DocumentElement.FirstChild.AppendChild(respuesta.ImportNode(firma.GetXml(), true));
+
+            var fabrica = (MessageEncoderFactory)Activator.CreateInstance(typeof(DgiWsWcfUtils).Assembly.GetType("Reports.SignedMessageEncoderFactory", true),
+                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { "text/xml", "utf-8", MessageVersion.Soap11, null }, null);
+            byte[] bytes = Encoding.UTF8.GetBytes(respuesta.OuterXml);
+            BufferManager buffers = BufferManager.CreateBufferManager(0, int.MaxValue);
+            byte[] buffer = buffers.TakeBuffer(bytes.Length);
+            Array.Copy(bytes, buffer, bytes.Length);
+
+            // Mono's chain validation refuses the certificate with an ArgumentException.
+            Assert.Throws<ArgumentException>(() => fabrica.Encoder.ReadMessage(new ArraySegment<byte>(buffer, 0, bytes.Length), buffers, "text/xml"));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IdentityModel.Selectors;
 using System.IO;
 using System.ServiceModel.Channels;
 using System.Xml;
@@ -90,6 +91,9 @@ namespace Reports
                 _logger.Debug($"{_logger.Name}: {doc.OuterXml}");
 
             var cert = XmlUtils.GetX509Certificate2FromSignature(doc, "Security", XmlUtils.WsseNamespace);
+
+            // El certificado viene en el propio mensaje: se valida su cadena (ChainTrust), como el del servicio.
+            X509CertificateValidator.ChainTrust.Validate(cert);
 
             var signedXml = new WsuSignedXml(doc);
 

@@ -64,7 +64,7 @@ namespace BelreVex.Cfe.Core.Conectores
                     channelFactory.Credentials.ServiceCertificate.DefaultCertificate =
                         channelFactory.Credentials.ClientCertificate.Certificate;
                     channelFactory.Credentials.ServiceCertificate.Authentication.CertificateValidationMode =
-                        X509CertificateValidationMode.None;
+                        X509CertificateValidationMode.ChainTrust;
                     var channel = channelFactory.CreateChannel();
                     channel.OperationTimeout = TimeSpan.FromSeconds(60);
                     var requestMessage = new HttpRequestMessageProperty();
@@ -247,7 +247,7 @@ namespace BelreVex.Cfe.Core.Conectores
                     channelFactory.Credentials.ServiceCertificate.DefaultCertificate =
                         channelFactory.Credentials.ClientCertificate.Certificate;
                     channelFactory.Credentials.ServiceCertificate.Authentication.CertificateValidationMode =
-                        X509CertificateValidationMode.None;
+                        X509CertificateValidationMode.ChainTrust;
                     var channel = channelFactory.CreateChannel();
                     channel.OperationTimeout = TimeSpan.FromSeconds(60);
 
@@ -436,7 +436,7 @@ namespace BelreVex.Cfe.Core.Conectores
                     channelFactory.Credentials.ServiceCertificate.DefaultCertificate =
                         channelFactory.Credentials.ClientCertificate.Certificate;
                     channelFactory.Credentials.ServiceCertificate.Authentication.CertificateValidationMode =
-                        X509CertificateValidationMode.None;
+                        X509CertificateValidationMode.ChainTrust;
                     var channel = channelFactory.CreateChannel();
                     channel.OperationTimeout = TimeSpan.FromSeconds(60);
                     var requestMessage = new HttpRequestMessageProperty();

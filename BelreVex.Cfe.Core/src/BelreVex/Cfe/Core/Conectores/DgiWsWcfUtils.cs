@@ -41,7 +41,7 @@ namespace BelreVex.Cfe.Core.Conectores
 
             // Configura los encodings.
             if (customBinding)
-                cb.Elements.Add(new CustomMessageEncodingBindingElement("", "", MessageVersion.Soap11, logger));
+                cb.Elements.Add(new CustomMessageEncodingBindingElement("UTF-8", "text/xml", MessageVersion.Soap11, logger));
             else
                 cb.Elements.Add(new TextMessageEncodingBindingElement(MessageVersion.Soap11, Encoding.UTF8));
 
