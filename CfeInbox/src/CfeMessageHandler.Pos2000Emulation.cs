@@ -77,6 +77,11 @@ namespace CfeInbox
           if (!int.TryParse(textoSupuestoX, out supuestoX)) return BuildResultMessage(false, "Obtener_VENT0600_Qr_Emulacion", "N. de supuesto X faltante o inválido.");
           string ruta = GetXmlElementText(xml, "QrImageFileNamePath");
           if (string.IsNullOrEmpty(ruta)) return BuildResultMessage(false, "Obtener_VENT0600_Qr_Emulacion", "Ruta para grabar archivo QR faltante.");
+          // The image is written only inside the terminal's working folder: a plain file name
+          // lands there, and a path that resolves outside it is refused.
+          string carpeta = Path.GetFullPath(cfe.Configuracion.CarpetaDeTrabajo).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
+          ruta = Path.GetFullPath(Path.Combine(carpeta, ruta));
+          if (!ruta.StartsWith(carpeta, StringComparison.OrdinalIgnoreCase)) return BuildResultMessage(false, "Obtener_VENT0600_Qr_Emulacion", "Ruta para grabar archivo QR fuera de la carpeta de trabajo.");
 
           byte[] imagenQr = PosCfe.ObtenerQrCode(ticketSerializado, supuestoX);
           System.IO.File.WriteAllBytes(ruta, imagenQr);

@@ -60,7 +60,7 @@ namespace UcfeSuite.Tests.Cfeinbox
             Process.Start(inicio).WaitForExit(30000);
         }
 
-        /// <summary>Settings of the service: TCP inbox on the port, terminal S1:T1, file inbox in the folder.</summary>
+        /// <summary>Settings of the service: TCP inbox on the port, terminal S1:T1, file inbox and working folder in the folder.</summary>
         public static void EscribirSettings(string carpeta, int puerto, string urlWs = null, string mySql = null)
         {
             Directory.CreateDirectory(carpeta);
@@ -71,6 +71,7 @@ namespace UcfeSuite.Tests.Cfeinbox
                 Terminals = "S1:T1",
                 ConnectionString = "Server=127.0.0.1",
                 FileInboxWorkingFolder = carpeta,
+                CarpetaDeTrabajo = carpeta,
             };
             settings.EnableFileInbox = true;
             settings.EnableWsInbox = urlWs != null;
@@ -176,6 +177,26 @@ namespace UcfeSuite.Tests.Cfeinbox
             Assert.True(File.Exists(respuesta), "no answer: " + _fixture.Salida);
         }
     
+        [Fact]
+        public void TheQrImageIsWrittenInTheWorkingFolderAndNotAtAPathOutsideIt()
+        {
+            string otraCarpeta = Path.Combine(Path.GetTempPath(), "cfeinbox-qr-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(otraCarpeta);
+            try
+            {
+                string pedido = "<Ucfe.Inbox.RespuestaSobreRestXml><sucursal>S1</sucursal><cajero>T1</cajero><TICKeT>A-1</TICKeT><SupuestoX>120</SupuestoX><QrImageFileNamePath>{0}</QrImageFileNamePath></Ucfe.Inbox.RespuestaSobreRestXml>";
+                _fixture.Enviar(string.Format(pedido, "qr.png"));
+                _fixture.Enviar(string.Format(pedido, Path.Combine(otraCarpeta, "qr.png")));
+
+                Assert.True(File.Exists(Path.Combine(_fixture.Carpeta, "qr.png")), "no image in the working folder: " + _fixture.Salida);
+                Assert.False(File.Exists(Path.Combine(otraCarpeta, "qr.png")));
+            }
+            finally
+            {
+                Directory.Delete(otraCarpeta, true);
+            }
+        }
+
         [Fact]
         public void WebServiceInboxRefusesARequestWithoutTimeout()
         {
