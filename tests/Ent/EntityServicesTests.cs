@@ -128,7 +128,19 @@ namespace UcfeSuite.Tests.Ent
             periodo.CargarPropiedades();
             periodo.CargarConnectionString();
             Assert.Equal("cl4v3==", periodo.Password);
-            Assert.Equal("Data Source=srv;Initial Catalog=hist;User Id=ucfe;Password=cl4v3==", periodo.ConnectionString);
+            Assert.Equal("Data Source=srv;Initial Catalog=hist;User ID=ucfe;Password=\"cl4v3==\"", periodo.ConnectionString);
+        }
+
+        [Fact]
+        public void AnArchivePeriodPasswordWithASemicolonStaysOnePassword()
+        {
+            var periodo = new PeriodoHistorificacion { Server = "srv", BaseDeDatos = "hist", Usuario = "ucfe", Password = "cl4v3;2026" };
+            periodo.CargarConnectionString();
+            var leido = new PeriodoHistorificacion { ConnectionString = periodo.ConnectionString };
+            leido.CargarPropiedades();
+
+            Assert.Equal("cl4v3;2026", new SqlConnectionStringBuilder(periodo.ConnectionString).Password);
+            Assert.Equal("cl4v3;2026", leido.Password);
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.SqlClient;
 using System.Linq;
 using System.Xml.Serialization;
 using System.Runtime.Serialization;
@@ -80,51 +81,51 @@ namespace BelreVex.Cfe.Common.Entities
         }
 
         /// <summary>
-        /// Splits ConnectionString by position, so it expects the order Data Source, Initial
-        /// Catalog, then either Integrated Security or User Id and Password. Fewer than three
-        /// segments throws IndexOutOfRangeException.
+        /// Reads ConnectionString with the SQL Server connection-string parser, so a value that
+        /// CargarConnectionString quoted (one holding ';', '=' or a space) comes back as it was.
+        /// An ill-formed string throws ArgumentException.
         /// </summary>
         public void CargarPropiedades()
         { 
-            var connConfig = ConnectionString.Split(new char[] { ';' });
-            // Takes only the text after the first '=', so a value that itself contains '=' is cut
-            // short.
-            Server = connConfig[0].Split(new char[] { '=' })[1];
-            BaseDeDatos = connConfig[1].Split(new char[] { '=' })[1];
-            if (connConfig[2].Contains("Integrated Security"))
+            var connConfig = new SqlConnectionStringBuilder(ConnectionString);
+            Server = connConfig.DataSource;
+            BaseDeDatos = connConfig.InitialCatalog;
+            if (connConfig.ShouldSerialize("Integrated Security"))
             {
-                // Compared case-sensitively: "true" sets false.
-                AutenticacionDeWindows = connConfig[2].Split(new char[] { '=' })[1] == "True";
+                AutenticacionDeWindows = connConfig.IntegratedSecurity;
             }
             else
             {
-                // User and password are read only when both segments exist and are non-empty;
-                // otherwise the previous values are kept.
-                if (connConfig.Length > 3 && connConfig[2] != "" && connConfig[3] != "")
+                // User and password are read only when both are present and non-empty; otherwise
+                // the previous values are kept.
+                if (connConfig.UserID != "" && connConfig.Password != "")
                 {
-                    Usuario = connConfig[2].Split(new char[] { '=' }, 2)[1];
-                    Password = connConfig[3].Split(new char[] { '=' }, 2)[1];
+                    Usuario = connConfig.UserID;
+                    Password = connConfig.Password;
                 }
             }
         }
 
         /// <summary>
-        /// Builds the string in the exact segment order CargarPropiedades expects, so the two stay
-        /// round-trippable. Example: Server "srv", BaseDeDatos "db", Windows auth gives "Data
-        /// Source=srv;Initial Catalog=db;Integrated Security=True".
+        /// Builds the string with the SQL Server connection-string builder, which quotes a value
+        /// holding ';', '=' or a space, so CargarPropiedades reads each value back whole. Example:
+        /// Server "srv", BaseDeDatos "db", Windows auth gives "Data Source=srv;Initial
+        /// Catalog=db;Integrated Security=True".
         /// </summary>
         public void CargarConnectionString()
         { 
+            // A missing value is written empty, as before; the builder throws on null.
+            var builder = new SqlConnectionStringBuilder { DataSource = Server ?? "", InitialCatalog = BaseDeDatos ?? "" };
             if (AutenticacionDeWindows)
             {
-                ConnectionString = "Data Source=" + Server + ";Initial Catalog=" + BaseDeDatos + ";Integrated Security=True";
+                builder.IntegratedSecurity = true;
             }
             else
             {
-                // A ';' in Usuario or Password adds a segment and shifts the parsing done by
-                // CargarPropiedades.
-                ConnectionString = "Data Source=" + Server + ";Initial Catalog=" + BaseDeDatos + ";User Id=" + Usuario + ";Password=" + Password;
+                builder.UserID = Usuario ?? "";
+                builder.Password = Password ?? "";
             }
+            ConnectionString = builder.ConnectionString;
         }
 
 
