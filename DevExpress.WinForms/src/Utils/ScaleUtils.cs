@@ -256,9 +256,9 @@ namespace DevExpress.Utils {
 			return result;
 		}
 		/// <summary>
-		/// True when 10 pixels scale to fewer than 12, meaning below 120 DPI.
+		/// True when 10 pixels scale to 12 or more, meaning 120 DPI or above.
 		/// </summary>
-		public static bool IsLargeFonts { get { return GetScaleSize(new Size(10, 10)).Width < 12; } }
+		public static bool IsLargeFonts { get { return GetScaleSize(new Size(10, 10)).Width >= 12; } }
 		#endregion
 		public static ILookAndFeelProvider LookAndFeelProviderCore { get; set; }
 		/// <summary>
