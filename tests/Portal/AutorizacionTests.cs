@@ -143,6 +143,18 @@ namespace UcfeSuite.Tests.Portal
             Assert.DoesNotContain("UpdateEstadoFacturacionRecurrente", entidades.Llamadas);
         }
 
+        [Fact]
+        public void EdicionDeUnUsuarioDeOtraEmpresaNoCambiaSuClave()
+        {
+            seguridad.Respuestas["GetUsuario"] = a => new Usuario { Login = "pedro", Tipo = TipoUsuario.OperadorDeEmpresa, RutEmpresa = "B" };
+            var respuesta = new ApiUsuarioController().PutUsuario(new GestionCFE.Utils.UsuarioVM
+            {
+                Login = "pedro", Tipo = TipoUsuario.OperadorDeEmpresa, Empresas = "[\"A\"]", nuevaContra = "otra", AlcanceEtiquetas = "[]", AlcanceSucursales = "[]",
+            });
+            Assert.Equal("No está autorizado a acceder a la empresa B.", respuesta);
+            Assert.DoesNotContain("AdministrativeChangePassword", seguridad.Llamadas);
+        }
+
         /// <summary>Runs the action's filters and keeps the result it would execute.</summary>
         class Invocador : ControllerActionInvoker
         {

@@ -308,6 +308,8 @@ namespace GestionCFE.Controllers
                 }
 
                 BelreVex.Cfe.Common.Entities.Usuario usuario = BelreVex.Cfe.Common.Entities.Usuario.Get(usuarioDatosNuevos.Login, true);
+                // The stored user's own company, not only the ones the request names, must be the admin's.
+                Autorizador.autorizarEmpresas(usuario.RutEmpresa);
 
                 if (usuarioDatosNuevos.nuevaContra != null && usuarioDatosNuevos.nuevaContra != CTH)
                 {
