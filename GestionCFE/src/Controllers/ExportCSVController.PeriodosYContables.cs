@@ -157,12 +157,13 @@ namespace GestionCFE.Controllers
         [AuthorizeUser(features = new Features[] { Features.ExportarResultadoConciliacion, Features.ExportarConciliacionFueraPlazo })]
         public FileStreamResult ExportarConciliacion(int idConciliacion)
         {
-            Autorizador.autorizarEmpresa(ConciliacionCfe.Get(idConciliacion)?.IdEmpresa);
+            var conciliacion = ConciliacionCfe.Get(idConciliacion);
+            Autorizador.autorizarEmpresa(conciliacion?.IdEmpresa);
             var originalBase64 = ConciliacionCfe.ConsultarResultadoDescarga(idConciliacion);
             var filename = "ResultadoConciliacion";
 
             if (!String.IsNullOrEmpty(originalBase64))
-                filename = ConciliacionCfe.Get(idConciliacion).NombreArchivo + ".zip";
+                filename = conciliacion.NombreArchivo + ".zip";
 
             byte[] data = Convert.FromBase64String(originalBase64 ?? String.Empty);
 
