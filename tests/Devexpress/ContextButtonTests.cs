@@ -113,5 +113,22 @@ namespace UcfeSuite.Tests.Devexpress
             Assert.Equal(0.2f, copy.DisabledStateOpacity);
             Assert.True(copy.AllowGlyphSkinning);
         }
+
+        [Fact]
+        public void TheMiddleMarkTurnedOnInANarrowedRangeIsRecenteredAndACopyOfTheItemsKeepsIt()
+        {
+            var items = new ContextItemCollection();
+            var zoom = new TrackBarContextButton { Minimum = 200, Maximum = 400 };
+            items.Add(zoom);
+
+            // The default Middle, 100, lies below the narrowed range.
+            zoom.AllowUseMiddleValue = true;
+            Assert.Equal(300, zoom.Middle);
+
+            zoom.Middle = 350;
+            var copy = (TrackBarContextButton)((ContextItemCollection)items.Clone())[0];
+            Assert.True(copy.AllowUseMiddleValue);
+            Assert.Equal(350, copy.Middle);
+        }
     }
 }

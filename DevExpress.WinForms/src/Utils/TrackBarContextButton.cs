@@ -32,8 +32,8 @@ namespace DevExpress.Utils {
 			this.ShowZoomButtons = button.ShowZoomButtons;
 			this.TrackWidth = button.TrackWidth;
 			this.SmallChange = button.SmallChange;
-			this.Middle = button.Middle;
 			this.AllowUseMiddleValue = button.AllowUseMiddleValue;
+			this.Middle = button.Middle;
 		}
 		protected internal override ContextItemViewInfo CreateViewInfo(ContextItemCollectionViewInfo collectionViewInfo) {
 			return new TrackBarContextButtonViewInfo(this, collectionViewInfo);
@@ -159,9 +159,9 @@ namespace DevExpress.Utils {
 			set {
 				if(AllowUseMiddleValue == value) return;
 				bool oldValue = this.allowUseMiddleValue;
+				this.allowUseMiddleValue = value;
 				if(value == true && !IsMiddleValidCore(Middle))
 					RefreshMiddleCore();
-				this.allowUseMiddleValue = value;
 				this.OnItemChanged("AllowUseMiddleValue", oldValue, this.allowUseMiddleValue);
 			}
 		}
