@@ -151,6 +151,22 @@ namespace UcfeSuite.Tests.Printing
         }
 
         [Fact]
+        public void Start_ThatFails_IsNotReportedAsStarted()
+        {
+            // An instance with no settings, and a second start on the address the fixture's host holds.
+            foreach (var instancia in new[] { "SinConfigurar", "RenlaNor" })
+            {
+                var p = _fixture.Start("--instanceName=" + instancia);
+                p.StandardInput.WriteLine();
+                var salida = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                Assert.Contains("Error en la consola: ", salida);
+                Assert.DoesNotContain("Servicio iniciado", salida);
+                Assert.NotEqual(0, p.ExitCode);
+            }
+        }
+
+        [Fact]
         public void Generar_RendersHeaderAndTotalsToPdf()
         {
             var texto = TextoPdf(_client.Generar(Parametros()));

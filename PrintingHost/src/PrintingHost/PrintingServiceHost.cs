@@ -128,6 +128,7 @@ namespace PrintingHost
             catch (Exception error)
             {
                 Console.WriteLine("Error en la consola: " + error.Message);
+                throw;
             }
         }
 
