@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Web;
 using System.Web.Mvc;
 using System.Web.Routing;
@@ -149,6 +152,52 @@ namespace UcfeSuite.Tests.Portal
         public void RutDeMasDe12CifrasNoEsValido()
         {
             Assert.False(GestionCFE.Utils.VerificacionDocumentos.validarRUT("2112345680018"));
+        }
+
+        /// <summary>The indicators' dashboard, asked for before any indicator is chosen, loads an empty layout.</summary>
+        [Fact]
+        public void TableroSinIndicadorElegidoCargaUnoVacio()
+        {
+            ConSesion();
+            var anterior = DevExpress.DashboardWeb.DashboardConfigurator.Default.DashboardStorage;
+            DevExpress.DashboardWeb.DashboardConfigurator.Default.SetDashboardStorage(new MyDashboardInMemoryStorage());
+            try { Assert.Equal("{\"id\":\"Mockup\",\"dashboard\":\"\\u003cDashboard /\\u003e\"}", new IndicadoresController().GetDashboard("Mockup").Content); }
+            finally { DevExpress.DashboardWeb.DashboardConfigurator.Default.SetDashboardStorage(anterior); }
+        }
+
+        /// <summary>An event registered for a stored CFE is saved in its log.</summary>
+        [Fact]
+        public void EventoDeCfeAlmacenadoSeGuardaEnSuBitacora()
+        {
+            var anterior = ServicesFactoryProvider.Factory;
+            var servicios = new Servicios();
+            ServicesFactoryProvider.Factory = servicios;
+            try { Cylarix.GestionLib.Business.BitacoraCFE.RegistroBitacora(15, "Reenviado", "prueba"); }
+            finally { ServicesFactoryProvider.Factory = anterior; }
+            var entrada = (BitacoraCfeAlmacenado)Assert.Single(servicios.Llamadas, l => l.MethodName == "InsertBitacoraCfeAlmacenado").Args[0];
+            Assert.Equal(15, entrada.IdCfeAlmacenado);
+            Assert.Equal("Reenviado", entrada.Comentario);
+        }
+
+        /// <summary>Entity services that note each call and answer its type's default.</summary>
+        class Servicios : RealProxy, IServicesFactory
+        {
+            public readonly List<IMethodCallMessage> Llamadas = new List<IMethodCallMessage>();
+            public Servicios() : base(typeof(IEntityServices)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var llamada = (IMethodCallMessage)msg;
+                Llamadas.Add(llamada);
+                var tipo = ((MethodInfo)llamada.MethodBase).ReturnType;
+                return new ReturnMessage(tipo.IsValueType && tipo != typeof(void) ? Activator.CreateInstance(tipo) : null, null, 0, llamada.LogicalCallContext, llamada);
+            }
+
+            public IEntityServices GetEntityServices() => (IEntityServices)GetTransparentProxy();
+            public ISecurityServices GetSecurityServices() => throw new NotSupportedException();
+            public IXmlServices GetXmlServices() => throw new NotSupportedException();
+            public IMonitorServices GetMonitorServices() => throw new NotSupportedException();
+            public ISystemServices GetSystemServices() => throw new NotSupportedException();
         }
     }
 }

@@ -44,6 +44,17 @@ namespace UcfeSuite.Tests.Portal
             Assert.Contains(consulta, error.StackTrace);
         }
 
+        /// <summary>A later page of an external-id search (filter 3) asks the entity lookup for that page.</summary>
+        [Fact]
+        public void PaginaSiguientePorIdExternoConsultaSuPagina()
+        {
+            ControladoresTests.ConSesion();
+            var error = ControladoresTests.ErrorConServiciosDelPortal(() => new CFEEmitidosController().GetCfeEmitidos(10, null, 10, 2, null, null, null, null, "__:__", "__:__",
+                null, null, 3, null, null, null, null, 7, null, null, null, null, null, null, null, null, null, null, null, IdExterno: "A-15"));
+            Assert.NotNull(error);
+            Assert.Contains("CfeEmitido.GetWithFilterByUuidPage", error.StackTrace);
+        }
+
         [Fact]
         public void ListadoPorNumeroGuardaSuFiltroAntesDeConsultar()
         {

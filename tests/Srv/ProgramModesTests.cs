@@ -247,7 +247,7 @@ namespace UcfeSuite.Tests.Srv
                     var respuesta = client.GetAsync(Portal.PortalFixture.Url + "/Content/" + accion).Result;
                     var texto = respuesta.Content.ReadAsStringAsync().Result;
                     Assert.True(respuesta.StatusCode == HttpStatusCode.OK, accion + ": " + texto);
-                    Assert.Contains("18558c", texto);
+                    Assert.Contains("#18558c", texto);
                     Assert.DoesNotContain("#F5359A", texto);
                 }
             });

@@ -259,6 +259,7 @@ namespace GestionCFE.Controllers
             , string NombreMandante = ""
             , int? ModalidadDeVenta = null // modality of sale of CFE
             , string Usuario = null
+            , string IdExterno = null // internal key of the CFE for filter
             )
         {
             // The normalisation steps from here to the amount clamp repeat those in
@@ -306,13 +307,14 @@ namespace GestionCFE.Controllers
                 ImporteHasta = 999999999999999.99M;
             }
 
-            // This mirrors GetCfeEmitidosInicial, except that the page is passed on and there is
-            // no branch for Filtro 3. An external-id request therefore throws here, and the two
+            // This mirrors GetCfeEmitidosInicial, except that the page is passed on, and the two
             // methods must be kept in step by hand.
             if (Filtro == 1)
                 return this.GetCfeEmitidosByNumber(tam, page, TipoCfe, Serie, NumeroDesde, NumeroHasta, IdEmpresa, Etiqueta, ImporteDesde, ImporteHasta, Orden, eCFE, true);
             else if (Filtro == 2)
                 return this.GetWithFilterBySignDatePage(tam, page, TipoCfe, Anulado, FechaFirmaDesde, FechaFirmaHasta, hDesde, hHasta, IdEmpresa, ObservadoPorDgi, RechazadoPorDgi, RechazadoPorReceptor, Etiqueta, ImporteDesde, ImporteHasta, Orden, eCFE, CuentaTerceros, Usuario);
+            else if (Filtro == 3)
+                return this.GetCfeEmitidosByIdExterno(tam, page, IdExterno, IdEmpresa, Etiqueta, Orden);
             else if (Filtro == 4)
                 return this.ConsultarPorDocReceptorPaginado(tam, page, TipoDocumentoReceptor.Value, DocumentoReceptor, FechaFirmaDesde, FechaFirmaHasta, hDesde, hHasta, IdEmpresa, Etiqueta, Orden);
             else if (Filtro == 5)
@@ -380,6 +382,35 @@ namespace GestionCFE.Controllers
                 });
             }
             lista.total = tc;
+            return lista;
+        }
+
+        /// <summary>
+        /// A later page of the external-id search, with the filter of its first page.
+        /// </summary>
+        ListaVM<CfeEmitidoVM> GetCfeEmitidosByIdExterno(int cant, int page, string idExterno, int idEmpresa, int? etiquetaCFE, int? ord)
+        {
+            BelreVex.Cfe.Common.Entities.CfeEmitidoFilterByUuid filter = new BelreVex.Cfe.Common.Entities.CfeEmitidoFilterByUuid();
+            filter.IdEmpresa = idEmpresa;
+            if (idExterno == null) idExterno = "";
+            filter.Uuid = idExterno;
+            filter.CargarEtiquetasCfe = true;
+            filter.IdEtiqueta = etiquetaCFE;
+            filter.Order = (BelreVex.Cfe.Common.Entities.CfeEmitidoOrder?)ord;
+
+            ListaVM<CfeEmitidoVM> lista = new ListaVM<CfeEmitidoVM>();
+            var aux = BelreVex.Cfe.Common.Entities.CfeEmitido.GetWithFilterByUuidPage(filter, cant, page);
+            lista.rows = new List<CfeEmitidoVM>();
+            if (aux != null)
+            {
+                var listEtiquetas = EtiquetaCfeEmitido.GetParaEmpresa(idEmpresa);
+                aux.ForEach(d =>
+                {
+                    CfeEmitidoVM row = new CfeEmitidoVM(d, isDigitalVersion1(d.VersionEnvioCFE));
+                    row.setEtiquetasDisponibles(listEtiquetas);
+                    lista.rows.Add(row);
+                });
+            }
             return lista;
         }
 

@@ -34,19 +34,20 @@ namespace GestionCFE.Controllers
 			// never mixed with the defaults.
 			if (temaAspectoVisual.Length < 10)
 			{
-				// The default palette is written without a leading '#'. Position 8 repeats
-				// position 0, and position 5 is the same colour as its own placeholder.
+				// The default palette is written with its leading '#', as the placeholders are.
+				// Position 8 repeats position 0, and position 5 is the same colour as its own
+				// placeholder.
 				temaAspectoVisual = new string[10];
-				temaAspectoVisual[0] = "f5359a";
-				temaAspectoVisual[1] = "b3045d";
-				temaAspectoVisual[2] = "7eb3fc";
-				temaAspectoVisual[3] = "136ae5";
-				temaAspectoVisual[4] = "4c9e5a";
-				temaAspectoVisual[5] = "038C31";
-				temaAspectoVisual[6] = "0b6eb7";
-				temaAspectoVisual[7] = "18558c";
-				temaAspectoVisual[8] = "f5359a";
-				temaAspectoVisual[9] = "74117f";
+				temaAspectoVisual[0] = "#f5359a";
+				temaAspectoVisual[1] = "#b3045d";
+				temaAspectoVisual[2] = "#7eb3fc";
+				temaAspectoVisual[3] = "#136ae5";
+				temaAspectoVisual[4] = "#4c9e5a";
+				temaAspectoVisual[5] = "#038C31";
+				temaAspectoVisual[6] = "#0b6eb7";
+				temaAspectoVisual[7] = "#18558c";
+				temaAspectoVisual[8] = "#f5359a";
+				temaAspectoVisual[9] = "#74117f";
 			}
 
 			// The file is read from disk on every request, so edits to it show up without a
@@ -56,7 +57,8 @@ namespace GestionCFE.Controllers
 			// casing, and each step works on the output of the step before. If a theme colour
 			// equals a later placeholder, that later step replaces it again. For example, if
 			// position 0 were "#0f86aa", the next line would turn it into position 1's colour. The
-			// default values have no '#', so they can never match a later placeholder.
+			// default position 0 matches the "#f5359a" placeholder, which position 8 replaces with
+			// the same colour.
 			content = content.Replace("#1BCE95", temaAspectoVisual[0]);
 			content = content.Replace("#0f86aa", temaAspectoVisual[1]);
 			content = content.Replace("#BD00CC", temaAspectoVisual[2]);
@@ -88,16 +90,16 @@ namespace GestionCFE.Controllers
 			if (temaAspectoVisual.Length < 10)
 			{
 				temaAspectoVisual = new string[10];
-				temaAspectoVisual[0] = "f5359a";
-				temaAspectoVisual[1] = "b3045d";
-				temaAspectoVisual[2] = "7eb3fc";
-				temaAspectoVisual[3] = "136ae5";
-				temaAspectoVisual[4] = "4c9e5a";
-				temaAspectoVisual[5] = "038C31";
-				temaAspectoVisual[6] = "0b6eb7";
-				temaAspectoVisual[7] = "18558c";
-				temaAspectoVisual[8] = "f5359a";
-				temaAspectoVisual[9] = "74117f";
+				temaAspectoVisual[0] = "#f5359a";
+				temaAspectoVisual[1] = "#b3045d";
+				temaAspectoVisual[2] = "#7eb3fc";
+				temaAspectoVisual[3] = "#136ae5";
+				temaAspectoVisual[4] = "#4c9e5a";
+				temaAspectoVisual[5] = "#038C31";
+				temaAspectoVisual[6] = "#0b6eb7";
+				temaAspectoVisual[7] = "#18558c";
+				temaAspectoVisual[8] = "#f5359a";
+				temaAspectoVisual[9] = "#74117f";
 			}
 
 			// Read on every request. The replacements below must keep the same order and casing as
@@ -130,16 +132,16 @@ namespace GestionCFE.Controllers
 			if (temaAspectoVisual.Length < 10)
 			{
 				temaAspectoVisual = new string[10];
-				temaAspectoVisual[0] = "f5359a";
-				temaAspectoVisual[1] = "b3045d";
-				temaAspectoVisual[2] = "7eb3fc";
-				temaAspectoVisual[3] = "136ae5";
-				temaAspectoVisual[4] = "4c9e5a";
-				temaAspectoVisual[5] = "038C31";
-				temaAspectoVisual[6] = "0b6eb7";
-				temaAspectoVisual[7] = "18558c";
-				temaAspectoVisual[8] = "f5359a";
-				temaAspectoVisual[9] = "74117f";
+				temaAspectoVisual[0] = "#f5359a";
+				temaAspectoVisual[1] = "#b3045d";
+				temaAspectoVisual[2] = "#7eb3fc";
+				temaAspectoVisual[3] = "#136ae5";
+				temaAspectoVisual[4] = "#4c9e5a";
+				temaAspectoVisual[5] = "#038C31";
+				temaAspectoVisual[6] = "#0b6eb7";
+				temaAspectoVisual[7] = "#18558c";
+				temaAspectoVisual[8] = "#f5359a";
+				temaAspectoVisual[9] = "#74117f";
 			}
 
 			// Same chained, case-sensitive replacements as homePanel. The uppercase and lowercase
@@ -170,16 +172,16 @@ namespace GestionCFE.Controllers
 			if (temaAspectoVisual.Length < 10)
 			{
 				temaAspectoVisual = new string[10];
-				temaAspectoVisual[0] = "f5359a";
-				temaAspectoVisual[1] = "b3045d";
-				temaAspectoVisual[2] = "7eb3fc";
-				temaAspectoVisual[3] = "136ae5";
-				temaAspectoVisual[4] = "4c9e5a";
-				temaAspectoVisual[5] = "038C31";
-				temaAspectoVisual[6] = "0b6eb7";
-				temaAspectoVisual[7] = "18558c";
-				temaAspectoVisual[8] = "f5359a";
-				temaAspectoVisual[9] = "74117f";
+				temaAspectoVisual[0] = "#f5359a";
+				temaAspectoVisual[1] = "#b3045d";
+				temaAspectoVisual[2] = "#7eb3fc";
+				temaAspectoVisual[3] = "#136ae5";
+				temaAspectoVisual[4] = "#4c9e5a";
+				temaAspectoVisual[5] = "#038C31";
+				temaAspectoVisual[6] = "#0b6eb7";
+				temaAspectoVisual[7] = "#18558c";
+				temaAspectoVisual[8] = "#f5359a";
+				temaAspectoVisual[9] = "#74117f";
 			}
 
 			// Same chained, case-sensitive replacements as homePanel.
@@ -208,16 +210,16 @@ namespace GestionCFE.Controllers
 			if (temaAspectoVisual.Length < 10)
 			{
 				temaAspectoVisual = new string[10];
-				temaAspectoVisual[0] = "f5359a";
-				temaAspectoVisual[1] = "b3045d";
-				temaAspectoVisual[2] = "7eb3fc";
-				temaAspectoVisual[3] = "136ae5";
-				temaAspectoVisual[4] = "4c9e5a";
-				temaAspectoVisual[5] = "038C31";
-				temaAspectoVisual[6] = "0b6eb7";
-				temaAspectoVisual[7] = "18558c";
-				temaAspectoVisual[8] = "f5359a";
-				temaAspectoVisual[9] = "74117f";
+				temaAspectoVisual[0] = "#f5359a";
+				temaAspectoVisual[1] = "#b3045d";
+				temaAspectoVisual[2] = "#7eb3fc";
+				temaAspectoVisual[3] = "#136ae5";
+				temaAspectoVisual[4] = "#4c9e5a";
+				temaAspectoVisual[5] = "#038C31";
+				temaAspectoVisual[6] = "#0b6eb7";
+				temaAspectoVisual[7] = "#18558c";
+				temaAspectoVisual[8] = "#f5359a";
+				temaAspectoVisual[9] = "#74117f";
 			}
 
 			// Same chained, case-sensitive replacements as homePanel.
@@ -248,16 +250,16 @@ namespace GestionCFE.Controllers
 			if (temaAspectoVisual.Length < 10)
 			{
 				temaAspectoVisual = new string[10];
-				temaAspectoVisual[0] = "f5359a";
-				temaAspectoVisual[1] = "b3045d";
-				temaAspectoVisual[2] = "7eb3fc";
-				temaAspectoVisual[3] = "136ae5";
-				temaAspectoVisual[4] = "4c9e5a";
-				temaAspectoVisual[5] = "038C31";
-				temaAspectoVisual[6] = "0b6eb7";
-				temaAspectoVisual[7] = "18558c";
-				temaAspectoVisual[8] = "f5359a";
-				temaAspectoVisual[9] = "74117f";
+				temaAspectoVisual[0] = "#f5359a";
+				temaAspectoVisual[1] = "#b3045d";
+				temaAspectoVisual[2] = "#7eb3fc";
+				temaAspectoVisual[3] = "#136ae5";
+				temaAspectoVisual[4] = "#4c9e5a";
+				temaAspectoVisual[5] = "#038C31";
+				temaAspectoVisual[6] = "#0b6eb7";
+				temaAspectoVisual[7] = "#18558c";
+				temaAspectoVisual[8] = "#f5359a";
+				temaAspectoVisual[9] = "#74117f";
 			}
 
 			// Same chained, case-sensitive replacements as homePanel.
@@ -288,16 +290,16 @@ namespace GestionCFE.Controllers
 			if (temaAspectoVisual.Length < 10)
 			{
 				temaAspectoVisual = new string[10];
-				temaAspectoVisual[0] = "f5359a";
-				temaAspectoVisual[1] = "b3045d";
-				temaAspectoVisual[2] = "7eb3fc";
-				temaAspectoVisual[3] = "136ae5";
-				temaAspectoVisual[4] = "4c9e5a";
-				temaAspectoVisual[5] = "038C31";
-				temaAspectoVisual[6] = "0b6eb7";
-				temaAspectoVisual[7] = "18558c";
-				temaAspectoVisual[8] = "f5359a";
-				temaAspectoVisual[9] = "74117f";
+				temaAspectoVisual[0] = "#f5359a";
+				temaAspectoVisual[1] = "#b3045d";
+				temaAspectoVisual[2] = "#7eb3fc";
+				temaAspectoVisual[3] = "#136ae5";
+				temaAspectoVisual[4] = "#4c9e5a";
+				temaAspectoVisual[5] = "#038C31";
+				temaAspectoVisual[6] = "#0b6eb7";
+				temaAspectoVisual[7] = "#18558c";
+				temaAspectoVisual[8] = "#f5359a";
+				temaAspectoVisual[9] = "#74117f";
 			}
 
 			// Same chained, case-sensitive replacements as homePanel.
@@ -328,16 +330,16 @@ namespace GestionCFE.Controllers
 			if (temaAspectoVisual.Length < 10)
 			{
 				temaAspectoVisual = new string[10];
-				temaAspectoVisual[0] = "f5359a";
-				temaAspectoVisual[1] = "b3045d";
-				temaAspectoVisual[2] = "7eb3fc";
-				temaAspectoVisual[3] = "136ae5";
-				temaAspectoVisual[4] = "4c9e5a";
-				temaAspectoVisual[5] = "038C31";
-				temaAspectoVisual[6] = "0b6eb7";
-				temaAspectoVisual[7] = "18558c";
-				temaAspectoVisual[8] = "f5359a";
-				temaAspectoVisual[9] = "74117f";
+				temaAspectoVisual[0] = "#f5359a";
+				temaAspectoVisual[1] = "#b3045d";
+				temaAspectoVisual[2] = "#7eb3fc";
+				temaAspectoVisual[3] = "#136ae5";
+				temaAspectoVisual[4] = "#4c9e5a";
+				temaAspectoVisual[5] = "#038C31";
+				temaAspectoVisual[6] = "#0b6eb7";
+				temaAspectoVisual[7] = "#18558c";
+				temaAspectoVisual[8] = "#f5359a";
+				temaAspectoVisual[9] = "#74117f";
 			}
 
 			// Same chained, case-sensitive replacements as homePanel.
@@ -367,16 +369,16 @@ namespace GestionCFE.Controllers
 			if (temaAspectoVisual.Length < 10)
 			{
 				temaAspectoVisual = new string[10];
-				temaAspectoVisual[0] = "f5359a";
-				temaAspectoVisual[1] = "b3045d";
-				temaAspectoVisual[2] = "7eb3fc";
-				temaAspectoVisual[3] = "136ae5";
-				temaAspectoVisual[4] = "4c9e5a";
-				temaAspectoVisual[5] = "038C31";
-				temaAspectoVisual[6] = "0b6eb7";
-				temaAspectoVisual[7] = "18558c";
-				temaAspectoVisual[8] = "f5359a";
-				temaAspectoVisual[9] = "74117f";
+				temaAspectoVisual[0] = "#f5359a";
+				temaAspectoVisual[1] = "#b3045d";
+				temaAspectoVisual[2] = "#7eb3fc";
+				temaAspectoVisual[3] = "#136ae5";
+				temaAspectoVisual[4] = "#4c9e5a";
+				temaAspectoVisual[5] = "#038C31";
+				temaAspectoVisual[6] = "#0b6eb7";
+				temaAspectoVisual[7] = "#18558c";
+				temaAspectoVisual[8] = "#f5359a";
+				temaAspectoVisual[9] = "#74117f";
 			}
 
 			// Same chained, case-sensitive replacements as homePanel.
@@ -406,16 +408,16 @@ namespace GestionCFE.Controllers
 			if (temaAspectoVisual.Length < 10)
 			{
 				temaAspectoVisual = new string[10];
-				temaAspectoVisual[0] = "f5359a";
-				temaAspectoVisual[1] = "b3045d";
-				temaAspectoVisual[2] = "7eb3fc";
-				temaAspectoVisual[3] = "136ae5";
-				temaAspectoVisual[4] = "4c9e5a";
-				temaAspectoVisual[5] = "038C31";
-				temaAspectoVisual[6] = "0b6eb7";
-				temaAspectoVisual[7] = "18558c";
-				temaAspectoVisual[8] = "f5359a";
-				temaAspectoVisual[9] = "74117f";
+				temaAspectoVisual[0] = "#f5359a";
+				temaAspectoVisual[1] = "#b3045d";
+				temaAspectoVisual[2] = "#7eb3fc";
+				temaAspectoVisual[3] = "#136ae5";
+				temaAspectoVisual[4] = "#4c9e5a";
+				temaAspectoVisual[5] = "#038C31";
+				temaAspectoVisual[6] = "#0b6eb7";
+				temaAspectoVisual[7] = "#18558c";
+				temaAspectoVisual[8] = "#f5359a";
+				temaAspectoVisual[9] = "#74117f";
 			}
 
 			// Same chained, case-sensitive replacements as homePanel.
@@ -445,16 +447,16 @@ namespace GestionCFE.Controllers
 			if (temaAspectoVisual.Length < 10)
 			{
 				temaAspectoVisual = new string[10];
-				temaAspectoVisual[0] = "f5359a";
-				temaAspectoVisual[1] = "b3045d";
-				temaAspectoVisual[2] = "7eb3fc";
-				temaAspectoVisual[3] = "136ae5";
-				temaAspectoVisual[4] = "4c9e5a";
-				temaAspectoVisual[5] = "038C31";
-				temaAspectoVisual[6] = "0b6eb7";
-				temaAspectoVisual[7] = "18558c";
-				temaAspectoVisual[8] = "f5359a";
-				temaAspectoVisual[9] = "74117f";
+				temaAspectoVisual[0] = "#f5359a";
+				temaAspectoVisual[1] = "#b3045d";
+				temaAspectoVisual[2] = "#7eb3fc";
+				temaAspectoVisual[3] = "#136ae5";
+				temaAspectoVisual[4] = "#4c9e5a";
+				temaAspectoVisual[5] = "#038C31";
+				temaAspectoVisual[6] = "#0b6eb7";
+				temaAspectoVisual[7] = "#18558c";
+				temaAspectoVisual[8] = "#f5359a";
+				temaAspectoVisual[9] = "#74117f";
 			}
 
 			// Same chained, case-sensitive replacements as homePanel.
@@ -484,16 +486,16 @@ namespace GestionCFE.Controllers
 			if (temaAspectoVisual.Length < 10)
 			{
 				temaAspectoVisual = new string[10];
-				temaAspectoVisual[0] = "f5359a";
-				temaAspectoVisual[1] = "b3045d";
-				temaAspectoVisual[2] = "7eb3fc";
-				temaAspectoVisual[3] = "136ae5";
-				temaAspectoVisual[4] = "4c9e5a";
-				temaAspectoVisual[5] = "038C31";
-				temaAspectoVisual[6] = "0b6eb7";
-				temaAspectoVisual[7] = "18558c";
-				temaAspectoVisual[8] = "f5359a";
-				temaAspectoVisual[9] = "74117f";
+				temaAspectoVisual[0] = "#f5359a";
+				temaAspectoVisual[1] = "#b3045d";
+				temaAspectoVisual[2] = "#7eb3fc";
+				temaAspectoVisual[3] = "#136ae5";
+				temaAspectoVisual[4] = "#4c9e5a";
+				temaAspectoVisual[5] = "#038C31";
+				temaAspectoVisual[6] = "#0b6eb7";
+				temaAspectoVisual[7] = "#18558c";
+				temaAspectoVisual[8] = "#f5359a";
+				temaAspectoVisual[9] = "#74117f";
 			}
 
 			// Same chained, case-sensitive replacements as homePanel.

@@ -197,14 +197,14 @@ namespace GestionCFE.Controllers
             if (dashboardId != "Mockup")
             {
                 int indicadorID;
-                // Only a key that parses as an int is looked up. For "Mockup" or a non-numeric
-                // key, output stays null.
+                // Only a key that parses as an int is looked up. For "Mockup", a non-numeric key
+                // or an unknown indicator, output stays null and an empty dashboard is loaded.
                 if (int.TryParse(dashboardId, out indicadorID))
                 {
                     output = Indicador.GetById(indicadorID)?.Xml;
                 }
             }
-            return XDocument.Parse(output);
+            return XDocument.Parse(output ?? "<Dashboard />");
         }
     }
 }

@@ -28,6 +28,7 @@ namespace Cylarix.GestionLib.Business
                     IdCfeAlmacenado = idCfe,
                     Usuario = usuario
                 };
+                bit.Insert();
             }
             catch (Exception ex)
             {

@@ -92,9 +92,9 @@ namespace Cylarix.GestionLib.Business
             iD.IsValidClauVenta = comprobante.ClausulaDeVenta != null;
             iD.ModVenta = Cylarix.LibUcfe.Xml.Enumerations.ModVentaTypeFromString(comprobante.ModalidadDeVenta.ToString());
             iD.ViaTransp = Cylarix.LibUcfe.Xml.Enumerations.ViaTranspTypeFromString(comprobante.ViaDeTransporte.ToString());
-            // Owner data is only emitted for third-party goods. Document types 1 and 2 put the
-            // number in DocProp, and every other type puts it in DocPropExt; the choice object
-            // holds only one of these.
+            // Owner data is only emitted for third-party goods. Document types 2 and 3 (RUC and
+            // CI) put the number in DocProp, and every other type puts it in DocPropExt; the
+            // choice object holds only one of these.
             if (comprobante.TieneMercaderiaTerceros)
             {
                 iD.IndPropiedad = Cylarix.LibUcfe.Xml.Enumerations.IndPropiedadType.n1;

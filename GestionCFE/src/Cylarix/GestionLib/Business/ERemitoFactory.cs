@@ -110,7 +110,7 @@ namespace Cylarix.GestionLib.Business
                 eIdDoc.IdDoc_Rem_Choice = new IdDoc_Rem_Choice();
                 // For these two owner document types the number goes in DocProp; every other type
                 // uses DocPropExt.
-                if (eIdDoc.TipoDocProp == DocType.n1 || eIdDoc.TipoDocProp == DocType.n2)// RUT o CI
+                if (eIdDoc.TipoDocProp == DocType.n2 || eIdDoc.TipoDocProp == DocType.n3)// RUT o CI
                     eIdDoc.IdDoc_Rem_Choice.DocProp = comprobante.DocProp;
                 else
                     eIdDoc.IdDoc_Rem_Choice.DocPropExt = comprobante.DocProp;
