@@ -48,8 +48,8 @@ namespace UcfeSuite.Tests.Homolog
         }
 
         /// <summary>
-        /// One case of each e-Ticket set the pieces build: its document type, and as many detail
-        /// lines as the totals count.
+        /// One case of each e-Ticket set the pieces build: its document type, as many detail lines
+        /// as the totals count, and line amounts stated as VAT-inclusive.
         /// </summary>
         [Theory]
         [InlineData("1.2.1", "n102")] // e-Ticket credit note (.2)
@@ -64,6 +64,8 @@ namespace UcfeSuite.Tests.Homolog
             Assert.Equal("210000000017", ticket.Encabezado.Emisor.RUCEmisor);
             Assert.NotEmpty(ticket.Detalle.Item);
             Assert.Equal(ticket.Detalle.Item.Count, ticket.Encabezado.Totales.CantLinDet.IntValue);
+            // Each family's totals take the VAT out of the line amounts, so the lines are gross.
+            Assert.Equal("n1", ticket.Encabezado.IdDoc.MntBruto.ToString());
         }
 
         [Fact]

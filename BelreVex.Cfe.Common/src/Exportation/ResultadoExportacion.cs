@@ -110,7 +110,7 @@ namespace BelreVex.Cfe.Common.Exportation
         }
 
         [DataMember]
-        public bool Identificador { get; set; }
+        public string Identificador { get; set; }
 
         [DataMember]
         public EstadoExportacionDiferida Estado { get; set; }

@@ -29,7 +29,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             // Year, month and day are narrowed to short and byte to match SetDate. Calendar values
             // always fit those ranges.
             idDoc.FchEmis.SetDate((short)now.Year, (byte)now.Month, (byte)now.Day);
-            idDoc.MntBruto = IdDoc_Tck_MntBruto.n2;
+            idDoc.MntBruto = IdDoc_Tck_MntBruto.n1;
             idDoc.FmaPago = IdDoc_Tck_FmaPago.n1;
             Emisor emisorXML = cfeOriginal.ETck.Encabezado.Emisor;
             // Trim throws NullReferenceException if Rut or RazonSocial is null, so the issuer must

@@ -26,7 +26,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
 			idDoc.TipoCFE = IdDoc_Tck_TipoCFE.n131;
 			idDoc.FchEmis.SetDate((short)fechaHora.Year, (byte)fechaHora.Month, (byte)fechaHora.Day);
-			idDoc.MntBruto = IdDoc_Tck_MntBruto.n2;
+			idDoc.MntBruto = IdDoc_Tck_MntBruto.n1;
 			idDoc.FmaPago = IdDoc_Tck_FmaPago.n1;
 
 			var emisor = xmlCfe.ETck.Encabezado.Emisor;
@@ -258,7 +258,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
 			idDoc.TipoCFE = IdDoc_Tck_TipoCFE.n132;
 			idDoc.FchEmis.SetDate((short)fechaHora.Year, (byte)fechaHora.Month, (byte)fechaHora.Day);
-			idDoc.MntBruto = IdDoc_Tck_MntBruto.n2;
+			idDoc.MntBruto = IdDoc_Tck_MntBruto.n1;
 			idDoc.FmaPago = IdDoc_Tck_FmaPago.n1;
 
 			var emisor = xmlCfe.ETck.Encabezado.Emisor;
@@ -412,7 +412,7 @@ namespace BelreVex.Cfe.Common.Homologacion
 
 			idDoc.TipoCFE = IdDoc_Tck_TipoCFE.n133;
 			idDoc.FchEmis.SetDate((short)fechaHora.Year, (byte)fechaHora.Month, (byte)fechaHora.Day);
-			idDoc.MntBruto = IdDoc_Tck_MntBruto.n2;
+			idDoc.MntBruto = IdDoc_Tck_MntBruto.n1;
 			idDoc.FmaPago = IdDoc_Tck_FmaPago.n1;
 
 			var emisor = xmlCfe.ETck.Encabezado.Emisor;
