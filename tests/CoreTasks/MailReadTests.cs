@@ -111,5 +111,51 @@ namespace UcfeSuite.Tests.CoreTasks
                 listener.Stop();
             }
         }
+
+        /// <summary>
+        /// The TLS version of the configured SSL protocol name is the one the IMAP reader offers:
+        /// the version field of its ClientHello (3.1 is TLS 1.0, 3.3 is TLS 1.2).
+        /// </summary>
+        [Theory]
+        [InlineData("tls1", 0x0301)]
+        [InlineData("tls11", 0x0302)]
+        [InlineData("tls13", 0x0303)]
+        public void TheImapReaderOffersTheConfiguredTlsVersion(string sslProtocol, int version)
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                int ofrecida = 0;
+                var servidor = new System.Threading.Thread(() =>
+                {
+                    using (var client = listener.AcceptTcpClient())
+                    {
+                        var hola = new byte[11];
+                        for (int leidos = 0, n; leidos < hola.Length && (n = client.GetStream().Read(hola, leidos, hola.Length - leidos)) > 0; leidos += n) { }
+                        ofrecida = hola[9] << 8 | hola[10];
+                    }
+                }) { IsBackground = true };
+                servidor.Start();
+                using (var lector = new BeeImap4MailReader(global::Trx.Logging.LogManager.GetLogger("core2"), "MailReceiver"))
+                {
+                    lector.Connect(new BeeImap4MailReaderParameters
+                    {
+                        Host = "127.0.0.1",
+                        Port = ((IPEndPoint)listener.LocalEndpoint).Port,
+                        Username = "recepcion",
+                        EnableSsl = true,
+                        SeguridadConexion = BelreVex.Cfe.Common.SeguridadCorreo.SslTls,
+                        SslProtocol = sslProtocol
+                    });
+                }
+                Assert.True(servidor.Join(10000));
+                Assert.Equal(version, ofrecida);
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
     }
 }

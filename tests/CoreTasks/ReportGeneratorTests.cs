@@ -2,9 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Text;
 using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
+using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Core;
+using BelreVex.Cfe.Core.Services.InProc;
+using BelreVex.Cfe.Dal;
+using iTextSharp.text.pdf;
 using Xunit;
 
 namespace UcfeSuite.Tests.CoreTasks
@@ -12,8 +17,10 @@ namespace UcfeSuite.Tests.CoreTasks
     /// <summary>
     /// The spreadsheet export of the reports (ReportGenerator.GenerarExportacionExcelXL): the
     /// format of each column is chosen by comparing its name with the report's column names,
-    /// which the code hides (StringTable), so the export stops there.
+    /// which the code hides (StringTable), so the export stops there. The PDF totals export sets
+    /// the services and DAL factories, so it runs alone.
     /// </summary>
+    [Collection("CoreTasks global settings")]
     public class ReportGeneratorTests
     {
         [Fact]
@@ -27,6 +34,41 @@ namespace UcfeSuite.Tests.CoreTasks
 
             Assert.Contains(800m, tabla.Rows[0].ItemArray);
             Assert.EndsWith("2", (string)tabla.Rows[0][0]);
+        }
+
+        /// <summary>
+        /// The PDF totals of received documents, of one issuer or of all, as the server's entity
+        /// service exports them (the stand-in database holds no totals, so the PDF is its cover).
+        /// </summary>
+        [Theory]
+        [InlineData("210000000017")]
+        [InlineData(null)]
+        public void TheCoverOfReceivedTotalsSaysReceived(string emisor)
+        {
+            var servicios = ServicesFactoryProvider.Factory;
+            var dal = DalFactoryProvider.Factory;
+            ServicesFactoryProvider.Factory = new InProcServicesFactory();
+            DalFactoryProvider.Factory = new DalStandIn.BaseDeDatosAlDia();
+            try
+            {
+                var pdf = ComprobanteTotalesFechaComprobante.ExportarReportePdfDeTotalesPorFechaComprobante(new ComprobanteFiltroTotalesFechaComprobante
+                {
+                    IdEmpresa = 1, Emitidos = false, Doc = emisor, TipoDoc = 2,
+                    FechaComprobanteDesde = new DateTime(2026, 3, 1), FechaComprobanteHasta = new DateTime(2026, 3, 31)
+                }, TipoMonedaReporte.Pesos);
+
+                var reader = new PdfReader(pdf);
+                var texto = new StringBuilder();
+                for (var i = 1; i <= reader.NumberOfPages; i++)
+                    texto.Append(Encoding.GetEncoding(1252).GetString(reader.GetPageContent(i)));
+                Assert.Contains(" - Recibidos", texto.ToString());
+                Assert.DoesNotContain("Emitidos", texto.ToString());
+            }
+            finally
+            {
+                ServicesFactoryProvider.Factory = servicios;
+                DalFactoryProvider.Factory = dal;
+            }
         }
 
         [Fact]

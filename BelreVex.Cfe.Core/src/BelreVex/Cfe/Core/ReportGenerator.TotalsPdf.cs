@@ -48,7 +48,7 @@ namespace BelreVex.Cfe.Core
                     {
                         subtitulo = "Exportación Total de CFE" +
                           (filtro.Detallado ? " - Detallado" : " - Resumido") +
-                          " - Emitidos" +
+                          (filtro.Emitidos ? " - Emitidos" : " - Recibidos") +
                           (tipoMonedaReporte == TipoMonedaReporte.Dolares ? " - Dólares" :
                           (tipoMonedaReporte == TipoMonedaReporte.Pesos ? " - Pesos" : "")) +
                           " - con Agrupación por TipoCFE y CFE-NE" +
@@ -58,7 +58,7 @@ namespace BelreVex.Cfe.Core
                     {
                         subtitulo = "Exportación Total de CFE" +
                               (filtro.Detallado ? " - Detallado" : " - Resumido") +
-                              " - Emitidos" +
+                              (filtro.Emitidos ? " - Emitidos" : " - Recibidos") +
                               (tipoMonedaReporte == TipoMonedaReporte.Dolares ? " - Dólares" :
                               (tipoMonedaReporte == TipoMonedaReporte.Pesos ? " - Pesos" : "")) +
                               " - con Agrupación por TipoCFE y CFE-NE, según filtro: CFE Totales x Fecha del CFE" +

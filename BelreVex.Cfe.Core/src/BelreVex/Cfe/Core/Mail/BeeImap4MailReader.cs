@@ -105,16 +105,17 @@ namespace BelreVex.Cfe.Core.Mail
                     return MailBee.Security.SecurityProtocol.Auto;
 
                 case "ssl3":
-                    return MailBee.Security.SecurityProtocol.Ssl2;
-
-                case "tls1":
                     return MailBee.Security.SecurityProtocol.Ssl3;
 
-                case "tls11":
+                case "tls1":
                     return MailBee.Security.SecurityProtocol.Tls1;
 
-                case "tls13":
+                case "tls11":
                     return MailBee.Security.SecurityProtocol.Tls11;
+
+                // SecurityProtocol has no TLS 1.3 member, so tls13 asks for the highest it has.
+                case "tls13":
+                    return MailBee.Security.SecurityProtocol.Tls12;
 
                 case "tls":
                     return MailBee.Security.SecurityProtocol.Tls12;
