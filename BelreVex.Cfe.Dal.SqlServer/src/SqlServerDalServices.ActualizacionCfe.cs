@@ -210,7 +210,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                             CfeRecibido cfeRecibido = new CfeRecibido
                             {
                                 Id = lastRowIdProcessed,
-                                IdSobreRecibido = dr.GetInt64(1)
+                                IdSobreRecibido = dr.GetInt64(2)
                             };
 
                             // The XML is loaded through a separate transaction descriptor, not

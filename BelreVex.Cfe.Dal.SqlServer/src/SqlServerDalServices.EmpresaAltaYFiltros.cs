@@ -59,7 +59,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                         cantNomFant = 6;
 
                     var _per_Nombre = AddParameter(cmd, "@Per_Nombre", DbType.String, prefNombre.Substring(0, cantNomFant) + "Comercio" + entity.Id.ToString());
-                    var _emailEmpresa = AddParameter(cmd, "@EmailEmpresa", DbType.String, "@mail.com" + idCaja);
+                    var _emailEmpresa = AddParameter(cmd, "@EmailEmpresa", DbType.String, idCaja + "@mail.com");
                     var _emailUsuario = AddParameter(cmd, "@EmailUsuario", DbType.String, "administrador@" + idCaja);
 
                     // Certification and test send different numbering values to the same three
@@ -113,7 +113,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                         cantNomFant = 6;
 
                     var _per_Nombre = AddParameter(cmd, "@Per_Nombre", DbType.String, prefNombre.Substring(0, cantNomFant) + "Comercio" + entity.Id.ToString());
-                    var _emailEmpresa = AddParameter(cmd, "@EmailEmpresa", DbType.String, "@mail.com" + idCaja);
+                    var _emailEmpresa = AddParameter(cmd, "@EmailEmpresa", DbType.String, idCaja + "@mail.com");
 
                     #endregion //Parametros   
                     int rowsAfect = ExecuteCommand(cmd);

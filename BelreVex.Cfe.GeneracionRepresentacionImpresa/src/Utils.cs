@@ -1591,21 +1591,21 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                     {
                         if (formatter.Contains("Tck" + aux)) formatterADevolver = formatter;
                     }
-                    else if (tipoCfe.Contains("e-Factura"))
-                    {
-                        if (formatter.Contains("Fact" + aux)) formatterADevolver = formatter;
-                    }
                     else if (tipoCfe.Contains("e-Factura Exportación"))
                     {
                         if (formatter.Contains("FExp" + aux)) formatterADevolver = formatter;
                     }
-                    else if (tipoCfe.Contains("e-Remito"))
+                    else if (tipoCfe.Contains("e-Factura"))
                     {
-                        if (formatter.Contains("Rem" + aux)) formatterADevolver = formatter;
+                        if (formatter.Contains("Fact" + aux)) formatterADevolver = formatter;
                     }
                     else if (tipoCfe.Contains("e-Remito de Exportación"))
                     {
                         if (formatter.Contains("RExp" + aux)) formatterADevolver = formatter;
+                    }
+                    else if (tipoCfe.Contains("e-Remito"))
+                    {
+                        if (formatter.Contains("Rem" + aux)) formatterADevolver = formatter;
                     }
                     else if (tipoCfe.Contains("e-Resguardo"))
                     {

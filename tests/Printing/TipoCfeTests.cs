@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Reflection;
 using BelreVex.Cfe.Common.Xml.Types;
 using BelreVex.Cfe.GeneracionRepresentacionImpresa;
 using Xunit;
@@ -14,6 +16,16 @@ namespace UcfeSuite.Tests.Printing
         public void UnaNotaDeCreditoDeETicketEnContingenciaTieneSuNombreImpreso()
         {
             Assert.Equal("Nota crédito e-Ticket (contingencia)", Utils.FormatTipoCFE(IdDoc_TckTipoCFE.Item202.ToString()));
+        }
+
+        [Fact]
+        public void LaAdendaDeUnDocumentoDeExportacionUsaElFormateadorDeSuTipo()
+        {
+            MethodInfo elegir = typeof(Utils).GetMethod("ObtenerFormaterAdendaCorrecto", BindingFlags.NonPublic | BindingFlags.Static);
+            var formateadores = new List<string> { "Fact210000000011", "FExp210000000011", "Rem210000000011", "RExp210000000011" };
+            Assert.Equal("FExp210000000011", elegir.Invoke(null, new object[] { Utils.FormatTipoCFE(IdDoc_Fact_ExpTipoCFE.Item121.ToString()), null, formateadores, "210000000011" }));
+            Assert.Equal("RExp210000000011", elegir.Invoke(null, new object[] { Utils.FormatTipoCFE(IdDoc_Rem_ExpTipoCFE.Item124.ToString()), null, formateadores, "210000000011" }));
+            Assert.Equal("Fact210000000011", elegir.Invoke(null, new object[] { Utils.FormatTipoCFE(IdDoc_Fact_ExpTipoCFE.Item111.ToString()), null, formateadores, "210000000011" }));
         }
     }
 }
