@@ -1,3 +1,7 @@
+using System.Data;
+using System.Data.Linq;
+using System.Data.Linq.Mapping;
+using System.Linq;
 using Cylarix.LibUcfe.Validation;
 using Xunit;
 
@@ -27,6 +31,32 @@ namespace UcfeSuite.Tests.Libucfe
         public void ValidatesACi(string ci, bool valid)
         {
             Assert.Equal(valid, VerificarReceptorValidator.ValidateCi(ci));
+        }
+
+        // LINQ to SQL reads rows of the client database into the Cfe entity; the provider mode is
+        // given, so no server is needed to materialize a row.
+        [Provider(typeof(System.Data.Linq.SqlClient.Sql2008Provider))]
+        private sealed class ClientDb : DataContext
+        {
+            public ClientDb() : base(new System.Data.Odbc.OdbcConnection()) { }
+        }
+
+        [Fact]
+        public void ReadsACfeRowWhoseGuardadoEnDiscoIsNull()
+        {
+            var rows = new DataTable();
+            rows.Columns.Add("IdCfe", typeof(long));
+            rows.Columns.Add("Uuid", typeof(string));
+            rows.Columns.Add("GuardadoEnDisco", typeof(bool));
+            rows.Rows.Add(1L, "a", System.DBNull.Value);   // a row from before the column was added
+            rows.Rows.Add(2L, "b", true);
+
+            using (var db = new ClientDb())
+            {
+                var cfes = db.Translate<Cylarix.MilaNo.Dal.Cfe>(rows.CreateDataReader()).ToList();
+                Assert.Null(cfes[0].GuardadoEnDisco);
+                Assert.True(cfes[1].GuardadoEnDisco);
+            }
         }
     }
 }

@@ -67,7 +67,7 @@ namespace Cylarix.MilaNo.Dal
 
         private string _EmailEnvioPdfReceptor;
 
-        private bool _GuardadoEnDisco;
+        private System.Nullable<bool> _GuardadoEnDisco;
 
         private EntityRef<RangoCae> _RangoCae;
 		
@@ -500,11 +500,10 @@ namespace Cylarix.MilaNo.Dal
 		}
 
 		/// <summary>
-		/// The column allows null but the property is a plain bool, so a null in the database
-		/// cannot be represented here.
+		/// The column allows null, and a row that holds no value reads as null here.
 		/// </summary>
 		[global::System.Data.Linq.Mapping.ColumnAttribute(Storage="_GuardadoEnDisco", DbType="Bit")]
-        public bool GuardadoEnDisco
+        public System.Nullable<bool> GuardadoEnDisco
         {
             get
             {
