@@ -130,5 +130,15 @@ namespace UcfeSuite.Tests.Devexpress
             Assert.True(copy.AllowUseMiddleValue);
             Assert.Equal(350, copy.Middle);
         }
+
+        [Fact]
+        public void ACopyOfATrackBarKeepsAValueAboveTheDefaultMaximum()
+        {
+            var items = new ContextItemCollection();
+            items.Add(new TrackBarContextButton { Maximum = 1000, Value = 800 });
+
+            var copy = (TrackBarContextButton)((ContextItemCollection)items.Clone())[0];
+            Assert.Equal(800, copy.Value);
+        }
     }
 }

@@ -26,9 +26,9 @@ namespace DevExpress.Utils {
 			base.AssignProperties(item);
 			TrackBarContextButton button = item as TrackBarContextButton;
 			if(button == null) return;
-			this.Value = button.Value;
 			this.Minimum = button.Minimum;
 			this.Maximum = button.Maximum;
+			this.Value = button.Value;
 			this.ShowZoomButtons = button.ShowZoomButtons;
 			this.TrackWidth = button.TrackWidth;
 			this.SmallChange = button.SmallChange;
