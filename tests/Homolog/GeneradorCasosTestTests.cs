@@ -62,6 +62,8 @@ namespace UcfeSuite.Tests.Homolog
             Assert.False(totales.IsValidMntNoGrv);
             Assert.False(totales.IsValidMntNetoIvaTasaMin);
             Assert.Equal(totales.MntTotal, totales.MntNetoIVATasaBasica + totales.MntIVATasaBasica);
+            // The VAT is taken out of the line amounts, so the lines are stated as gross.
+            Assert.Equal(Cylarix.LibUcfe.Xml.Enumerations.IdDoc_Tck_MntBruto.n1, ticket.Encabezado.IdDoc.MntBruto);
         }
 
         [Fact]

@@ -205,7 +205,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             };
             IdDoc_Tck id = cfe.ETck.Encabezado.IdDoc;
             id.TipoCFE = IdDoc_Tck_TipoCFE.n101; //CFE_IdDocTipoCFEetck
-            id.MntBruto = IdDoc_Tck_MntBruto.n2; //CFE_IdDoc_etck_indMntNeto
+            id.MntBruto = IdDoc_Tck_MntBruto.n1; //CFE_IdDoc_etck_indMntNeto
             DateTime fechaEmisionTck = DateTime.Now;
             if(fechaDiferida)
                 fechaEmisionTck = fechaEmisionTck.AddDays(-1);
@@ -315,7 +315,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             };
             IdDoc_Tck id = cfe.ETck.Encabezado.IdDoc;
             id.TipoCFE = tipoCFE;
-            id.MntBruto = IdDoc_Tck_MntBruto.n2; //CFE_IdDoc_etck_indMntNeto
+            id.MntBruto = IdDoc_Tck_MntBruto.n1; //CFE_IdDoc_etck_indMntNeto
             // Notes always carry today's date, with no deferred option, whatever the date of the
             // referenced ticket.
             DateTime fechaEmisionTck = DateTime.Now;
@@ -510,7 +510,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             };
             IdDoc_Fact id = cfe.EFact.Encabezado.IdDoc;
             id.TipoCFE = IdDoc_Fact_TipoCFE.n111; //CFE_IdDocTipoCFEet 
-            id.MntBruto = IdDoc_Fact_MntBruto.n2; //CFE_IdDoc_eft_indMntNeto 
+            id.MntBruto = IdDoc_Fact_MntBruto.n1; //CFE_IdDoc_eft_indMntNeto 
             DateTime fechaEmisionFctu = DateTime.Now;
             if(fechaDiferida)
                 fechaEmisionFctu = fechaEmisionFctu.AddDays(-1);
@@ -608,7 +608,7 @@ namespace BelreVex.Cfe.Common.Homologacion
             };
             IdDoc_Fact id = cfe.EFact.Encabezado.IdDoc;
             id.TipoCFE = tipoCFE;
-            id.MntBruto = IdDoc_Fact_MntBruto.n2; //CFE_IdDoc_eft_indMntNeto
+            id.MntBruto = IdDoc_Fact_MntBruto.n1; //CFE_IdDoc_eft_indMntNeto
             DateTime fechaEmisionFctu = DateTime.Now;
             id.FchEmis.SetDate((short)fechaEmisionFctu.Year, (Byte)fechaEmisionFctu.Month, (byte)fechaEmisionFctu.Day);
             id.FmaPago = IdDoc_Fact_FmaPago.n1;
