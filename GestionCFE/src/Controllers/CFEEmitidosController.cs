@@ -342,8 +342,8 @@ namespace GestionCFE.Controllers
         }
 
         /// <summary>
-        /// This builds the first page of the external-id search. The filter is saved in the session
-        /// so later paging calls can reuse it.
+        /// This builds the first page of the external-id search, and saves its filter in the
+        /// session. Later pages build the same filter again (GetCfeEmitidosByIdExterno).
         /// </summary>
         ListaVM<CfeEmitidoVM> GetCfeEmitidosInicialByIdExterno(int cant, string idExterno, int idEmpresa, int? etiquetaCFE, int? ord)
         {
