@@ -179,25 +179,82 @@ namespace UcfeSuite.Tests.Portal
             Assert.Equal("Reenviado", entrada.Comentario);
         }
 
-        /// <summary>Entity services that note each call and answer its type's default.</summary>
+        /// <summary>Entity services that note each call and answer what the test gives for its method, else its type's default (the system services answer defaults).</summary>
         class Servicios : RealProxy, IServicesFactory
         {
             public readonly List<IMethodCallMessage> Llamadas = new List<IMethodCallMessage>();
-            public Servicios() : base(typeof(IEntityServices)) { }
+            readonly Func<string, object> _respuestas;
+            public Servicios(Func<string, object> respuestas = null, Type contrato = null) : base(contrato ?? typeof(IEntityServices)) { _respuestas = respuestas; }
 
             public override IMessage Invoke(IMessage msg)
             {
                 var llamada = (IMethodCallMessage)msg;
                 Llamadas.Add(llamada);
                 var tipo = ((MethodInfo)llamada.MethodBase).ReturnType;
-                return new ReturnMessage(tipo.IsValueType && tipo != typeof(void) ? Activator.CreateInstance(tipo) : null, null, 0, llamada.LogicalCallContext, llamada);
+                var respuesta = _respuestas?.Invoke(llamada.MethodName) ?? (tipo.IsValueType && tipo != typeof(void) ? Activator.CreateInstance(tipo) : null);
+                return new ReturnMessage(respuesta, null, 0, llamada.LogicalCallContext, llamada);
             }
 
             public IEntityServices GetEntityServices() => (IEntityServices)GetTransparentProxy();
             public ISecurityServices GetSecurityServices() => throw new NotSupportedException();
             public IXmlServices GetXmlServices() => throw new NotSupportedException();
             public IMonitorServices GetMonitorServices() => throw new NotSupportedException();
-            public ISystemServices GetSystemServices() => throw new NotSupportedException();
+            public ISystemServices GetSystemServices() => (ISystemServices)new Servicios(null, typeof(ISystemServices)).GetTransparentProxy();
+        }
+
+        /// <summary>Runs a call with the given stand-in as the services factory.</summary>
+        static T ConServicios<T>(Servicios servicios, Func<T> llamada)
+        {
+            var anterior = ServicesFactoryProvider.Factory;
+            ServicesFactoryProvider.Factory = servicios;
+            try { return llamada(); }
+            finally { ServicesFactoryProvider.Factory = anterior; }
+        }
+
+        /// <summary>A client made from an issued CFE's receiver gets the receiver's street address, not its city.</summary>
+        [Fact]
+        public void ClienteDelReceptorDeUnCfeTomaSuDireccion()
+        {
+            ConSesion();
+            var servicios = new Servicios(metodo => metodo == "GetCfeEmitido" ? new CfeEmitido { IdEmpresa = 7, Receptor = new CfeEmitidoReceptor
+                { TipoDocRecep = 2, DocRecep = "210000000017", RznSocRecep = "Cliente", DirRecep = "Rincón 477", CiudadRecep = "Montevideo" } } : null);
+            ConServicios(servicios, () => new ClientController().CrearClientePorReceptorCfe(5, TipoReferencia.CFE));
+            var cliente = (Cliente)Assert.Single(servicios.Llamadas, l => l.MethodName == "InsertCliente").Args[0];
+            Assert.Equal("Rincón 477", cliente.Direccion);
+            Assert.Equal("Montevideo", cliente.Ciudad);
+        }
+
+        /// <summary>The PDF of a received CFNE is sent to the printing service (a listener here that notes the request) with no test legend.</summary>
+        [Fact]
+        public void PdfDeCfneRecibidoNoLlevaLeyendaDePrueba()
+        {
+            ConSesion();
+            var libre = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            libre.Start();
+            var url = "http://127.0.0.1:" + ((System.Net.IPEndPoint)libre.LocalEndpoint).Port + "/RenlaNor/";
+            libre.Stop();
+            var servicios = new Servicios(metodo =>
+                metodo == "GetCfneRecibido" ? new CfneRecibido { Id = 3, IdEmpresa = 6464, Xml = "<CFE><eTck><Encabezado /></eTck></CFE>" } :
+                metodo == "GetParametros" ? new Parametros() :
+                metodo == "GetParametroNvDeEmpresa" ? (object)new ParametroNvDeEmpresa { Valor = url } : null);
+            using (var impresion = new System.Net.HttpListener())
+            {
+                impresion.Prefixes.Add(url);
+                impresion.Start();
+                var pedido = System.Threading.Tasks.Task.Run(() =>
+                {
+                    var contexto = impresion.GetContext();
+                    var cuerpo = new StreamReader(contexto.Request.InputStream).ReadToEnd();
+                    contexto.Response.StatusCode = 500;
+                    contexto.Response.Close();
+                    return cuerpo;
+                });
+                var pdfs = new PDFController();
+                pdfs.ControllerContext = new ControllerContext(new HttpContextWrapper(HttpContext.Current), new RouteData(), pdfs);
+                ConServicios(servicios, () => pdfs.GetPdfCFNERecibido(3, "", null));
+                var xml = System.Xml.Linq.XDocument.Parse(pedido.Result).Descendants().First(e => e.Name.LocalName == "xml").Value;
+                Assert.Equal("", System.Xml.Linq.XDocument.Parse(xml).Descendants("LeyendaQrCode").Single().Value);
+            }
         }
     }
 }

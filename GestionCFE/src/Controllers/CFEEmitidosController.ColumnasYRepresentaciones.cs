@@ -322,13 +322,13 @@ namespace GestionCFE.Controllers
                     }
                     return getRepresentacionValor("REPRESENTACIONCOMPLETAeTICKET", retCompleto);
                 case BelreVex.Cfe.Common.CfeTypes.ERemito:
-                    return getRepresentacionValor("REPRESENTACIONCOMPLETAeRESGUARDO", retCompleto);
+                    return getRepresentacionValor("REPRESENTACIONCOMPLETAeREMITO", retCompleto);
                 case BelreVex.Cfe.Common.CfeTypes.EResguardo:
-                    return getRepresentacionValor("REPRESENTACIONCOMPLETAeREMITOEXPORT", retCompleto);
+                    return getRepresentacionValor("REPRESENTACIONCOMPLETAeRESGUARDO", retCompleto);
                 case BelreVex.Cfe.Common.CfeTypes.EFacturaExp:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETA", retCompleto);
                 case BelreVex.Cfe.Common.CfeTypes.ERemitoExp:
-                    return getRepresentacionValor("REPRESENTACIONCOMPLETACRE", retCompleto);
+                    return getRepresentacionValor("REPRESENTACIONCOMPLETAeREMITOEXPORT", retCompleto);
                 case BelreVex.Cfe.Common.CfeTypes.ETicketCtaAjena:
                     return getRepresentacionValor("REPRESENTACIONCOMPLETACREEXPORT", retCompleto);   
                 case BelreVex.Cfe.Common.CfeTypes.EFacturaCtaAjena:

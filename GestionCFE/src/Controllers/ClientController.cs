@@ -1055,7 +1055,7 @@ namespace GestionCFE.Controllers
                     cliente.NroDocumento = cfe.Receptor.DocRecep?.Trim();
                     cliente.CodigoPais = cfe.Receptor.CodPaisRecep;
                     cliente.Ciudad = cfe.Receptor.CiudadRecep;
-                    cliente.Direccion = cfe.Receptor.CiudadRecep;
+                    cliente.Direccion = cfe.Receptor.DirRecep;
                     cliente.NombrePais = PaisesController.GetNombrePais(cliente.CodigoPais, cliente.TipoDocumento);
                     cliente.Insert();
                 }

@@ -208,7 +208,7 @@ namespace GestionCFE.Controllers
                 nodoPadre[0].AppendChild(child);
 
                 child = xmlDocumento.CreateElement("LeyendaQrCode");
-                child.InnerText = "Prueba nota de crédito sobre Recibo de SIPR aceptada así en prueba en ambiente UAT";
+                child.InnerText = "";
                 XmlNode ncDesc = nodoPadre[0].AppendChild(child);
 
                 parametrosGenRepImp.Xml = xmlDocumento.OuterXml;

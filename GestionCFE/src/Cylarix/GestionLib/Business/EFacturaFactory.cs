@@ -233,10 +233,10 @@ namespace Cylarix.GestionLib.Business
                     }
 
                     // In this swapped case the recipient is always this company with document type
-                    // Item3 and country UY, regardless of voucher data.
+                    // 2 (RUC) and country UY, regardless of voucher data.
                     receptorF.CodPaisRecep = CodPaisType.UY;
                     receptorF.DocRecep = emp.Rut;
-                    receptorF.TipoDocRecep = DocType.n3;
+                    receptorF.TipoDocRecep = DocType.n2;
                     receptorF.RznSocRecep = emp.RazonSocial;
                     receptorF.DirRecep = emp.DomicilioFiscal;
                     if (!String.IsNullOrEmpty(p.CompraID)) receptorF.CompraID = p.CompraID;

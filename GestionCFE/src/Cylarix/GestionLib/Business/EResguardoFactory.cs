@@ -189,7 +189,7 @@ namespace Cylarix.GestionLib.Business
                     }
 
                     receptor.CodPaisRecep = CodPaisType.UY;
-                    receptor.TipoDocRecep = DocType.n4;
+                    receptor.TipoDocRecep = DocType.n2;
                     receptor.RznSocRecep = empresa.RazonSocial;
                     receptor.DirRecep = empresa.DomicilioFiscal;
                     receptor.Receptor_Resg_Choice = new Receptor_Resg_Choice { DocRecep = empresa.Rut };
