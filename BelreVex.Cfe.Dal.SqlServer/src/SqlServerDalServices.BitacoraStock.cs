@@ -326,6 +326,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
             // Dates are passed without truncation, unlike GetBitacoraStockWithFilterFirst.
             var pFechaValoracionDesde = AddParameter(cmd, "FechaDesde", DbType.DateTime, filter.FechaValoracionDesde);
             var pFechaValoracionHasta = AddParameter(cmd, "FechaHasta", DbType.DateTime, filter.FechaValoracionHasta);
+            var pColumns = AddParameter(cmd, "Columns", DbType.String, columns);
         }
 
         /// <summary>

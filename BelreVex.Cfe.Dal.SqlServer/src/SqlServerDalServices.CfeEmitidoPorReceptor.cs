@@ -216,6 +216,11 @@ namespace BelreVex.Cfe.Dal.SqlServer
 		/// </summary>
 		public List<CfeEmitido> GetCfeEmitidoWithFilterByUltimaActividad(ITransactionDescriptor td, int idEmpresa, List<CfeTypes> tiposComprobante, int? tipoDocumento, string documento, int pageSize, int pageNumber, bool datosAdicionales = true)
 		{
+			// No receipt types means no receipt can match, so there is nothing to read (null, as
+			// for no rows).
+			if (tiposComprobante.Count == 0)
+				return null;
+
 			//Creando string para los datos de tipos comprobantes
 			var tiposCfe= "(";
             foreach (var tc in tiposComprobante)

@@ -271,7 +271,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
                         // reemplazar en la sentencia del resource por el Name de la database en cuestion
 
                         if (sqlTransaction == null)
-                            txt = txt.Replace("use {databaseName}", database.Name);
+                            txt = txt.Replace("use {databaseName}", "use [" + database.Name.Replace("]", "]]") + "]");
 
                         SqlCommand myCommand = new SqlCommand(txt, sqlConnection);
                         myCommand.Transaction = sqlTransaction;

@@ -1,8 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Diagnostics;
 using System.Reflection;
+using BelreVex.Cfe.Common;
 using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Dal.SqlServer;
 using Xunit;
@@ -72,6 +74,23 @@ namespace UcfeSuite.Tests.Dal
             var dal = new SqlServerDalServices();
             Assert.Equal("E", build.Invoke(dal, new object[] { CfeEmitidoOrder.CobranzaMesCERDUY, false }));
             Assert.Equal("EP", build.Invoke(dal, new object[] { CfeEmitidoOrder.CobranzaMesCERDUY | CfeEmitidoOrder.FONDOIMPLANTACION, true }));
+        }
+
+        [Fact]
+        public void StockLogExcelExportSendsTheChosenColumns()
+        {
+            MethodInfo add = typeof(SqlServerDalServices).GetMethod("AddBitacoraStockFilterParameters", BindingFlags.NonPublic | BindingFlags.Instance);
+            using (var cmd = new SqlCommand())
+            {
+                add.Invoke(new SqlServerDalServices(), new object[] { cmd, new BitacoraStockFilterByFechaValoracion { IdProducto = 7, IdSucursal = 1 }, "Fecha,Stock" });
+                Assert.Equal("Fecha,Stock", cmd.Parameters["Columns"].Value);
+            }
+        }
+
+        [Fact]
+        public void LatestActivityWithNoReceiptTypesFindsNothing()
+        {
+            Assert.Null(new SqlServerDalServices().GetCfeEmitidoWithFilterByUltimaActividad(null, 1, new List<CfeTypes>(), null, null, 10, 1));
         }
     }
 }
