@@ -201,7 +201,7 @@ namespace Cylarix.UcfeConciliacion
 						// One semicolon-separated line per differing field: issuer, type, series,
 						// number, then date and field, then both values with line breaks removed
 						// so each record stays on one line.
-						this.MensajeErrorCsv = this.MensajeErrorCsv + this.Emisor + ";" + this.Tipo_CFE + ";" + this.Serie + ";" + this.Numero + ";" + this.Fecha_Firma + " Error en " + property.Name.Replace('_', ' ') + ";" + origValue.ToString().Replace(Environment.NewLine, "") + ";" + instValue.ToString().Replace(Environment.NewLine, "") + Environment.NewLine;
+						this.MensajeErrorCsv = this.MensajeErrorCsv + this.Emisor + ";" + this.Tipo_CFE + ";" + this.Serie + ";" + this.Numero + ";" + this.Fecha_Firma + " Error en " + property.Name.Replace('_', ' ') + ";" + Convert.ToString(origValue).Replace(Environment.NewLine, "") + ";" + Convert.ToString(instValue).Replace(Environment.NewLine, "") + Environment.NewLine;
 					}
 				}
 				catch (Exception)

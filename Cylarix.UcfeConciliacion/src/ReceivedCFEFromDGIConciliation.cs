@@ -217,7 +217,7 @@ namespace Cylarix.UcfeConciliacion
                             // date, field, DGI value, UCFE value. The leading quote and opening
                             // parenthesis are expected from the caller, and the trailing comma
                             // must be trimmed before use.
-                            MensajeErrorCsv = MensajeErrorCsv + EscapeSql(Emisor) + "','" + Tipo_CFE + "','" + EscapeSql(Serie) + "','" + Numero + "','" + Fecha_Firma + "','" + propertyInfo.Name.Replace('_', ' ') + "','" + EscapeSql(valueCsv.ToString().Replace(",", ".")) + "','" + EscapeSql(valueOdi.ToString().Replace(",", ".")) + "'),";
+                            MensajeErrorCsv = MensajeErrorCsv + EscapeSql(Emisor) + "','" + Tipo_CFE + "','" + EscapeSql(Serie) + "','" + Numero + "','" + Fecha_Firma + "','" + propertyInfo.Name.Replace('_', ' ') + "','" + EscapeSql(Convert.ToString(valueCsv).Replace(",", ".")) + "','" + EscapeSql(Convert.ToString(valueOdi).Replace(",", ".")) + "'),";
                         }
                     }
                 }

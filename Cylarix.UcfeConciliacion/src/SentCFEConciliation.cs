@@ -349,7 +349,7 @@ namespace Cylarix.UcfeConciliacion
                                 this.MensajeError += Environment.NewLine;
                             else
                                 this.MensajeError = "El siguiente CFE cuenta con errores de emisión: \n" + this + ". \n";
-                            this.MensajeError += "Datos que no concuerdan para el campo: " + prop.Name.Replace('_', ' ') + ". \nCFE: " + v_B.ToString() + ". \nCFE: " + v_B_Actual.ToString() + ". \n";
+                            this.MensajeError += "Datos que no concuerdan para el campo: " + prop.Name.Replace('_', ' ') + ". \nCFE: " + Convert.ToString(v_B) + ". \nCFE: " + Convert.ToString(v_B_Actual) + ". \n";
                             res = true;
                             Cant_Mensajes_Error= Cant_Mensajes_Error + 1;
                             // Each mismatch adds one ';'-separated record ending in ";FIN". No
@@ -363,8 +363,8 @@ namespace Cylarix.UcfeConciliacion
                                      + ";" + this.Emisor
                                      + ";Datos que no concuerdan para el campo: "
                                      + prop.Name.Replace('_', ' ') + ";" 
-                                     + v_B.ToString().Replace(".",",") + ";" 
-                                     + v_B_Actual.ToString().Replace(".", ",")
+                                     + Convert.ToString(v_B).Replace(".",",") + ";" 
+                                     + Convert.ToString(v_B_Actual).Replace(".", ",")
                                      + ";FIN";
                         }
                     }

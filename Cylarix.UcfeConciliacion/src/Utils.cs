@@ -38,7 +38,7 @@ namespace Cylarix.UcfeConciliacion
             {
                 // Equal values match outright. Otherwise only decimal properties get a second,
                 // tolerant check, and every other type counts as a mismatch.
-                if (value1.Equals(value2))
+                if (Equals(value1, value2))
                 {
                     res = true;
                 }

@@ -42,5 +42,15 @@ namespace UcfeSuite.Tests.Common
 
             Assert.False(cfeRecibido.SecretoProfesionalValidado);
         }
+
+        [Theory]
+        [InlineData(CfeTypes.ERemito)]
+        [InlineData(CfeTypes.ERemitoContingencia)]
+        [InlineData(CfeTypes.ERemitoExp)]
+        public void ARemitoDescriptionRevertsToItsOwnKind(CfeTypes tipo)
+        {
+            Assert.True(XmlUtils.RevertDescripcionTipoCfe(tipo.DescripcionTipoCfe(), out CfeTypes revertido));
+            Assert.Equal(tipo, revertido);
+        }
     }
 }

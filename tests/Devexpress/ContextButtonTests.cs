@@ -140,5 +140,15 @@ namespace UcfeSuite.Tests.Devexpress
             var copy = (TrackBarContextButton)((ContextItemCollection)items.Clone())[0];
             Assert.Equal(800, copy.Value);
         }
+
+        [Fact]
+        public void ACopyOfATrackBarKeepsAMinimumAboveTheDefaultMaximum()
+        {
+            var items = new ContextItemCollection();
+            items.Add(new TrackBarContextButton { Maximum = 1000, Minimum = 600 });
+
+            var copy = (TrackBarContextButton)((ContextItemCollection)items.Clone())[0];
+            Assert.Equal(600, copy.Minimum);
+        }
     }
 }

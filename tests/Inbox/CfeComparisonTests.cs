@@ -26,5 +26,15 @@ namespace UcfeSuite.Tests.Inbox
             Assert.False(other.Equals(FromUcfe("5", "USD")));
             Assert.Contains("Tipo Moneda;UYU;USD;FIN", other.MensajeErrorCsv);
         }
+
+        [Fact]
+        public void AFieldLeftEmptyOnOneSideIsReportedAsADifference()
+        {
+            var sinMoneda = FromUcfe("5", "UYU");
+            sinMoneda.Tipo_Moneda = null;
+
+            Assert.False(sinMoneda.Equals(FromUcfe("5", "UYU")));
+            Assert.Contains("Tipo Moneda;;UYU;FIN", sinMoneda.MensajeErrorCsv);
+        }
     }
 }

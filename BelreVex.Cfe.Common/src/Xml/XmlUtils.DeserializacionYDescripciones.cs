@@ -270,8 +270,9 @@ namespace BelreVex.Cfe.Common.Xml
             if (tipoCfe.Contains("CONTINGENTE"))
             {
                 // Descriptions that mention "de cobranza de pago" also contain COMPROBANTE and
-                // COBRANZA, so PAGO has to be tested before those.
-                if (tipoCfe.Contains("PAGO"))
+                // COBRANZA, so COBRANZA DE PAGO has to be tested before those. The export remito,
+                // "guía de transporte ... de pago", is left to the GUÍA and PAGO check below.
+                if (tipoCfe.Contains("COBRANZA DE PAGO"))
                 {
                     cfeType = CfeTypes.EFacturaExpContingencia;
                     // DÉBITO is tested after CRÉDITO, so a text that contains both ends up as the
@@ -309,7 +310,7 @@ namespace BelreVex.Cfe.Common.Xml
                     if (tipoCfe.Contains("CRÉDITO")) cfeType = CfeTypes.NotaCreditoEBoletaEntradaContingencia;
                     if (tipoCfe.Contains("DÉBITO")) cfeType = CfeTypes.NotaDebitoEBoletaEntradaContingencia;
                 }
-                else if (tipoCfe.Contains("GUÍA"))
+                else if (tipoCfe.Contains("GUÍA") && tipoCfe.Contains("PAGO"))
                 {
                     cfeType = CfeTypes.ERemitoExpContingencia;
                 }
@@ -330,7 +331,7 @@ namespace BelreVex.Cfe.Common.Xml
             {
                 // The same keyword order as the contingent branch applies here, for the kinds that
                 // are not contingent.
-                if (tipoCfe.Contains("PAGO"))
+                if (tipoCfe.Contains("COBRANZA DE PAGO"))
                 {
                     cfeType = CfeTypes.EFacturaExp;
                     if (tipoCfe.Contains("CRÉDITO")) cfeType = CfeTypes.NotaCreditoEFacturaExp;
@@ -366,7 +367,7 @@ namespace BelreVex.Cfe.Common.Xml
                     if (tipoCfe.Contains("CRÉDITO")) cfeType = CfeTypes.NotaCreditoEBoletaEntrada;
                     if (tipoCfe.Contains("DÉBITO")) cfeType = CfeTypes.NotaDebitoEBoletaEntrada;
                 }
-                else if (tipoCfe.Contains("GUÍA"))
+                else if (tipoCfe.Contains("GUÍA") && tipoCfe.Contains("PAGO"))
                 {
                     cfeType = CfeTypes.ERemitoExp;
                 }

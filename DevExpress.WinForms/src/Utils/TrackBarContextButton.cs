@@ -26,8 +26,10 @@ namespace DevExpress.Utils {
 			base.AssignProperties(item);
 			TrackBarContextButton button = item as TrackBarContextButton;
 			if(button == null) return;
+			// Minimum is set again after Maximum, since the first set is clamped to the old Maximum.
 			this.Minimum = button.Minimum;
 			this.Maximum = button.Maximum;
+			this.Minimum = button.Minimum;
 			this.Value = button.Value;
 			this.ShowZoomButtons = button.ShowZoomButtons;
 			this.TrackWidth = button.TrackWidth;
