@@ -72,6 +72,31 @@ namespace UcfeSuite.Tests.CoreTasks
         }
 
         [Fact]
+        public void TheSubtitleOfAllReceivedTotalsEndsAtItsFilter()
+        {
+            var servicios = ServicesFactoryProvider.Factory;
+            var dal = DalFactoryProvider.Factory;
+            ServicesFactoryProvider.Factory = new InProcServicesFactory();
+            DalFactoryProvider.Factory = new DalStandIn.BaseDeDatosAlDia();
+            try
+            {
+                var pdf = ComprobanteTotalesFechaComprobante.ExportarReportePdfDeTotalesPorFechaComprobante(new ComprobanteFiltroTotalesFechaComprobante
+                {
+                    IdEmpresa = 1, Emitidos = false,
+                    FechaComprobanteDesde = new DateTime(2026, 3, 1), FechaComprobanteHasta = new DateTime(2026, 3, 31)
+                }, TipoMonedaReporte.Pesos);
+
+                var texto = Encoding.GetEncoding(1252).GetString(new PdfReader(pdf).GetPageContent(1));
+                Assert.Contains("según filtro: CFE Totales x Fecha del CFE)", texto);
+            }
+            finally
+            {
+                ServicesFactoryProvider.Factory = servicios;
+                DalFactoryProvider.Factory = dal;
+            }
+        }
+
+        [Fact]
         public void ExportStopsAtTheHiddenColumnNames()
         {
             var tabla = new DataTable();

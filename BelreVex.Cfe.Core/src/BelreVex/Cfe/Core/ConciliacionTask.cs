@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
+using System.Reflection;
 using Reports;
 using Cylarix.UcfeConciliacion;
 using BelreVex;
@@ -327,99 +329,103 @@ namespace BelreVex.Cfe.Core
 
 		/// <summary>
 		/// Each missing key gets the value loaded in the constructor. Keys already present keep
-		/// their configured value.
+		/// their configured value. The values are set in memory only, on the loaded appSettings,
+		/// which the framework hands out read-only.
 		/// </summary>
 		private void UpdateConfig()
 		{
+			NameValueCollection appSettings = ConfigurationManager.AppSettings;
+			typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(appSettings, false, null);
+
 			if (ConfigurationManager.AppSettings["Cfe.ErpFolder"] == null)
-                ConfigurationManager.AppSettings.Set("Cfe.ErpFolder", ErpFolder);
+                appSettings.Set("Cfe.ErpFolder", ErpFolder);
 
 			if (ConfigurationManager.AppSettings["Cfe.ResultsFolder"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.ResultsFolder", ResultsFolder);
+				appSettings.Set("Cfe.ResultsFolder", ResultsFolder);
 
 			if (ConfigurationManager.AppSettings["Cfe.ErrorFolder"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.ErrorFolder", ErrorFolder);
+				appSettings.Set("Cfe.ErrorFolder", ErrorFolder);
 
 			if (ConfigurationManager.AppSettings["Cfe.ResultsOkFolder"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.ResultsOkFolder", OkFolder);
+				appSettings.Set("Cfe.ResultsOkFolder", OkFolder);
 
 			if (ConfigurationManager.AppSettings["Cfe.DgiFolder"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.DgiFolder", ReceivedDgiFolder);
+				appSettings.Set("Cfe.DgiFolder", ReceivedDgiFolder);
 
 			if (ConfigurationManager.AppSettings["Cfe.DgiResultsFolder"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.DgiResultsFolder", ReceivedDgiResultsFolder);
+				appSettings.Set("Cfe.DgiResultsFolder", ReceivedDgiResultsFolder);
 
 			if (ConfigurationManager.AppSettings["Cfe.DgiErrorFolder"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.DgiErrorFolder", ReceivedDgiErrorFolder);
+				appSettings.Set("Cfe.DgiErrorFolder", ReceivedDgiErrorFolder);
 
 			if (ConfigurationManager.AppSettings["Cfe.DgiResultsOkFolder"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.DgiResultsOkFolder", ReceivedDgiOkFolder);
+				appSettings.Set("Cfe.DgiResultsOkFolder", ReceivedDgiOkFolder);
 
 			if (ConfigurationManager.AppSettings["Cfe.Emisor"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.Emisor", Emisor);
+				appSettings.Set("Cfe.Emisor", Emisor);
 
 			if (ConfigurationManager.AppSettings["Cfe.TipoCFE"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.TipoCFE", Tipo_CFE);
+				appSettings.Set("Cfe.TipoCFE", Tipo_CFE);
 
 			if (ConfigurationManager.AppSettings["Cfe.FechaFirma"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.FechaFirma", Fecha_Firma);
+				appSettings.Set("Cfe.FechaFirma", Fecha_Firma);
 
 			if (ConfigurationManager.AppSettings["Cfe.Serie"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.Serie", Serie);
+				appSettings.Set("Cfe.Serie", Serie);
 
 			if (ConfigurationManager.AppSettings["Cfe.Numero"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.Numero", Numero);
+				appSettings.Set("Cfe.Numero", Numero);
 
 			if (ConfigurationManager.AppSettings["Cfe.Anulado"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.Anulado", Anulado);
+				appSettings.Set("Cfe.Anulado", Anulado);
 
 			if (ConfigurationManager.AppSettings["Cfe.TipoMoneda"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.TipoMoneda", Tipo_Moneda);
+				appSettings.Set("Cfe.TipoMoneda", Tipo_Moneda);
 
 			if (ConfigurationManager.AppSettings["Cfe.MontoExportacion"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.MontoExportacion", Monto_Exportacion);
+				appSettings.Set("Cfe.MontoExportacion", Monto_Exportacion);
 
 			if (ConfigurationManager.AppSettings["Cfe.MontoImpuestoPercibido"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.MontoImpuestoPercibido", Monto_Impuesto_Percibido);
+				appSettings.Set("Cfe.MontoImpuestoPercibido", Monto_Impuesto_Percibido);
 
 			if (ConfigurationManager.AppSettings["Cfe.IVASuspenso"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.IVASuspenso", IVA_Suspenso);
+				appSettings.Set("Cfe.IVASuspenso", IVA_Suspenso);
 
 			if (ConfigurationManager.AppSettings["Cfe.MontoNetoIvaTasaMínima"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.MontoNetoIvaTasaMínima", Monto_Neto_Iva_Tasa_Minima);
+				appSettings.Set("Cfe.MontoNetoIvaTasaMínima", Monto_Neto_Iva_Tasa_Minima);
 
 			if (ConfigurationManager.AppSettings["Cfe.MontoNetoIvaTasaBásica"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.MontoNetoIvaTasaBásica", Monto_Neto_Iva_Tasa_Basica);
+				appSettings.Set("Cfe.MontoNetoIvaTasaBásica", Monto_Neto_Iva_Tasa_Basica);
 
 			if (ConfigurationManager.AppSettings["Cfe.MontoNetoIvaOtraTasa"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.MontoNetoIvaOtraTasa", Monto_Neto_Iva_Otra_Tasa);
+				appSettings.Set("Cfe.MontoNetoIvaOtraTasa", Monto_Neto_Iva_Otra_Tasa);
 
 			if (ConfigurationManager.AppSettings["Cfe.IVATasaMínima"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.IVATasaMínima", IVA_Tasa_Minima);
+				appSettings.Set("Cfe.IVATasaMínima", IVA_Tasa_Minima);
 
 			if (ConfigurationManager.AppSettings["Cfe.IVATasaBásica"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.IVATasaBásica", IVA_Tasa_Basica);
+				appSettings.Set("Cfe.IVATasaBásica", IVA_Tasa_Basica);
 
 			if (ConfigurationManager.AppSettings["Cfe.IVAOtraTasa"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.IVAOtraTasa", IVA_Otra_Tasa);
+				appSettings.Set("Cfe.IVAOtraTasa", IVA_Otra_Tasa);
 
 			if (ConfigurationManager.AppSettings["Cfe.MontoTotal"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.MontoTotal", Monto_Total);
+				appSettings.Set("Cfe.MontoTotal", Monto_Total);
 
 			if (ConfigurationManager.AppSettings["Cfe.MontoTotalRetenido"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.MontoTotalRetenido", Monto_Total_Retenido);
+				appSettings.Set("Cfe.MontoTotalRetenido", Monto_Total_Retenido);
 
 			if (ConfigurationManager.AppSettings["Cfe.MontoNoFacturable"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.MontoNoFacturable", Monto_No_Facturable);
+				appSettings.Set("Cfe.MontoNoFacturable", Monto_No_Facturable);
 
 			if (ConfigurationManager.AppSettings["Cfe.MontoTotalPagar"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.MontoTotalPagar", Monto_Total_Pagar);
+				appSettings.Set("Cfe.MontoTotalPagar", Monto_Total_Pagar);
 
 			if (ConfigurationManager.AppSettings["Cfe.MontoNoGravado"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.MontoNoGravado", Monto_No_Gravado);
+				appSettings.Set("Cfe.MontoNoGravado", Monto_No_Gravado);
 
 			if (ConfigurationManager.AppSettings["Cfe.Tolerancia"] == null)
-				ConfigurationManager.AppSettings.Set("Cfe.Tolerancia", Tolerance);
+				appSettings.Set("Cfe.Tolerancia", Tolerance);
 		}
 		#endregion
 

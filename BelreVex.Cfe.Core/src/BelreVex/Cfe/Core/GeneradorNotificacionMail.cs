@@ -1762,7 +1762,8 @@ namespace BelreVex.Cfe.Core
         }
 
         /// <summary>
-        /// Start of the testing period, category 30, sent to the company's summary recipients.
+        /// Start of the testing period, category 30, sent to the distributor (or the default
+        /// distributor address) and the company's summary recipients.
         /// </summary>
         public static void NotificarComienzoPruebas(ILogger logger, ProcesoHomologacion proceso, Empresa empresa)
         {
@@ -1792,7 +1793,7 @@ namespace BelreVex.Cfe.Core
                     {
                         IdEmpresa = empresa.Id,
                         Tipo = TipoNotificacionMail.AlarmaMonitoreo,
-                        MailTo = empresa.DestinatariosCorreoResumen,
+                        MailTo = distMail,
                         Estado = EstadoNotificacionMail.EnCola,
                         CantidadDeEnvios = 0,
                         Categoria = 30,

@@ -2095,7 +2095,12 @@ namespace BelreVex.Cfe.Core
                 // Hago el chequeo de la fecha del informe porque no es obligatorio para moneda nacional
                 //  y me aseguro de informar solo con valores correctos 
                 if (fchEmis <= DateTime.Now)
-                    totalesEncabezado.TpoCambio = montoAPagar;
+                {
+                    // The rate is the central bank's for the issue date; without one it is left out.
+                    decimal? tipoCambio = ParametrosManager.GetInstance().TipoCambioBCU(fchEmis, currencyId, TrxService.Logger)?.Item1;
+                    if (tipoCambio > 0)
+                        totalesEncabezado.TpoCambio = tipoCambio.Value;
+                }
             }
 
             totalesEncabezado.IsValidMntIVATasaBasica = cantLinDet.BasicVatBase != 0;

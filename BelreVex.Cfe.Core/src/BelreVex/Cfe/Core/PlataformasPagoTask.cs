@@ -184,10 +184,12 @@ namespace BelreVex.Cfe.Core
 
                 // The company and its certificate are cached through the ref parameters for the
                 // whole run, across both passes. They are reloaded only when a CFE belongs to a
-                // different company, so a sorted list avoids repeated certificate lookups.
-                if (empresaPfeSistarbanc == null || cfe.IdEmpresa != empresaPfeSistarbanc.Id)
+                // different company, or its certificate was not found, so a sorted list avoids
+                // repeated certificate lookups.
+                if (empresaPfeSistarbanc == null || certificatePfeSistarbanc == null || cfe.IdEmpresa != empresaPfeSistarbanc.Id)
                 {
                     empresaPfeSistarbanc = Empresa.Get(cfe.IdEmpresa);
+                    certificatePfeSistarbanc = null;
                     CertificateManager certificateManager = CertificateManager.GetInstance();
                     ICfeDocument certificado = certificateManager.GetCertificateHolderUnchecked(empresaPfeSistarbanc);
 
@@ -376,9 +378,10 @@ namespace BelreVex.Cfe.Core
         {
             CfeEmitido cfe = CfeEmitido.Get(id, true, true, false, false);
 
-            if(empresa == null || cfe.IdEmpresa != empresa.Id)
+            if(empresa == null || certificate == null || cfe.IdEmpresa != empresa.Id)
             {
                 empresa = Empresa.Get(cfe.IdEmpresa);
+                certificate = null;
                 CertificateManager certificateManager = CertificateManager.GetInstance();
                 ICfeDocument certificado = certificateManager.GetCertificateHolderUnchecked(empresa);
 

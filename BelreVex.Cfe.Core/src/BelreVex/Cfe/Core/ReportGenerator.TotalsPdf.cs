@@ -61,8 +61,7 @@ namespace BelreVex.Cfe.Core
                               (filtro.Emitidos ? " - Emitidos" : " - Recibidos") +
                               (tipoMonedaReporte == TipoMonedaReporte.Dolares ? " - Dólares" :
                               (tipoMonedaReporte == TipoMonedaReporte.Pesos ? " - Pesos" : "")) +
-                              " - con Agrupación por TipoCFE y CFE-NE, según filtro: CFE Totales x Fecha del CFE" +
-                              (filtro.Emitidos ? " - Emitidos" : " - Recibidos");
+                              " - con Agrupación por TipoCFE y CFE-NE, según filtro: CFE Totales x Fecha del CFE";
                     }
                 }
 
