@@ -40,9 +40,9 @@ namespace UcfeSuite.Tests.Common
             CantidadComprobantes = 1, Estado = EstadoSobreEmitido.EsperandoRespuesta
         };
 
-        private static Exception Leer(string metodo, string respuesta, Func<string, IDalServices, object[]> argumentos)
+        private static Exception Leer(string metodo, string respuesta, Func<string, IDalServices, object[]> argumentos, string firmante = "CN=DGI de prueba, OU=DGI-PRUEBA")
         {
-            var certificado = CfeSignatureTests.CertificadoDePrueba("CN=DGI de prueba, OU=DGI-PRUEBA");
+            var certificado = CfeSignatureTests.CertificadoDePrueba(firmante);
             var documento = new XmlDocument { PreserveWhitespace = true };
             documento.LoadXml(respuesta);
             XmlUtils.SignXml(documento, certificado, true, new LogUnit("ack"));
@@ -127,6 +127,95 @@ namespace UcfeSuite.Tests.Common
 
             Assert.IsType<SqlException>(ex);
             Assert.Equal(EstadoSobreEmitido.EsperandoRespuesta, sobre.Estado);
+        }
+
+        [Fact]
+        public void AnEnvelopeRejectedByDgiWithAReasonWithoutDetailIsStored()
+        {
+            var sobre = Sobre();
+            var ex = Leer("ProcessSobreFirstResponse",
+                "<ACKSobre version=\"1.0\" xmlns=\"http://cfe.dgi.gub.uy\"><Caratula>" + Caratula + "<CantidadCFE>1</CantidadCFE><Tmst>" + Ahora + "</Tmst></Caratula>" +
+                "<Detalle><Estado>BS</Estado><MotivosRechazo><Motivo>S02</Motivo><Glosa>No coincide RUC de Sobre, Certificado, envío o CFE</Glosa>" +
+                "</MotivosRechazo></Detalle></ACKSobre>",
+                (xml, dal) => new object[] { LogManager.GetLogger("Core"), sobre, null, new StringReader(xml), xml, new Dal(new Dictionary<string, object> { { "GetTransactionDescriptor", null } }).Servicios, false, true });
+
+            // The rejection gets as far as its write, which this DAL does not answer.
+            Assert.Equal("UpdateSobreEmitidoPrimeraRespuesta", Assert.IsType<NotSupportedException>(ex).Message);
+        }
+
+        [Fact]
+        public void AnInvoiceTheReceiverAcceptsRunsTheActionsForAcceptedByTheReceiver()
+        {
+            var sobre = Sobre();
+            sobre.EsEnvioADgi = false;
+            var corridas = new List<string>();
+            var core = typeof(ParametrosManager).Assembly;
+            var dalAnterior = DalFactoryProvider.Factory;
+            DalFactoryProvider.Factory = dalAnterior ?? new DalStandIn.BaseDeDatosAlDia();
+            object registro = core.GetType("Reports.ActionRegistry", true).GetMethod("GetInstance").Invoke(null, null);
+            DalFactoryProvider.Factory = dalAnterior;
+            var empresas = (System.Collections.IDictionary)registro.GetType().GetField("_accionesEmpresa", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(registro);
+            object acciones = Activator.CreateInstance(core.GetType("Reports.CompanyActions", true));
+            foreach (var disparador in new[] { "CfeEmitidoRechazadoDgi", "CfeEmitidoAceptadoReceptor", "CfeEmitidoRechazadoReceptor" })
+                acciones.GetType().GetProperty(disparador).SetValue(acciones, new Accion { Nombre = disparador, Habilitada = true, AccionImpl = new Anotador(corridas) });
+            empresas[5701] = acciones;
+            try
+            {
+                var ex = Leer("ProcessSobreSecondResponse",
+                    "<ACKCFE version=\"1.0\" xmlns=\"http://cfe.dgi.gub.uy\"><Caratula>" + Caratula + "<CantenSobre>1</CantenSobre><CantResponden>1</CantResponden>" +
+                    "<CantCFEAceptados>1</CantCFEAceptados><CantCFERechazados>0</CantCFERechazados><CantCFCAceptados>0</CantCFCAceptados>" +
+                    "<CantCFCObservados>0</CantCFCObservados><CantOtrosRechazados>0</CantOtrosRechazados><Tmst>" + Ahora + "</Tmst></Caratula>" +
+                    "<ACKCFE_Det><Nro_ordinal>1</Nro_ordinal><TipoCFE>111</TipoCFE><Serie>A</Serie><NroCFE>15</NroCFE><FechaCFE>2026-12-01</FechaCFE>" +
+                    "<Estado>AE</Estado></ACKCFE_Det></ACKCFE>",
+                    (xml, dal) => new object[] { sobre, new StringReader(xml), xml, new Dal(new Dictionary<string, object>
+                    {
+                        { "GetTransactionDescriptor", null }, { "SelectCfeEmitidoIdAndOrdinalSobre", new CfeEmitidoIdAndOrdinalSobre { IdCfeEmitido = 15, Ordinal = 1 } },
+                        { "GetCfeEmitido", new CfeEmitido { Id = 15, IdEmpresa = 5701, TipoCfe = CfeTypes.EFactura, Serie = "A", Numero = 15 } },
+                        { "UpdateEstadoCfeEmitido", null }, { "InsertBitacoraCfeEmitido", 0L }
+                    }).Servicios, LogManager.GetLogger("Core") },
+                    "CN=Receptor de prueba, OU=UY.219999830019");
+
+                Assert.Equal("CalcularCuantosCfeAnuladosOConRespuestaEnSobre", Assert.IsType<NotSupportedException>(ex).Message);
+                Assert.Equal(new[] { "CfeEmitidoAceptadoReceptor" }, corridas);
+            }
+            finally
+            {
+                empresas.Remove(5701);
+            }
+        }
+
+        /// <summary>An action that notes the name it is registered under when it runs.</summary>
+        private class Anotador : BelreVex.Cfe.Common.Acciones.IAccionImpl
+        {
+            private readonly List<string> corridas;
+
+            public Anotador(List<string> corridas) => this.corridas = corridas;
+
+            public bool Ejecutar(ITransactionDescriptor td, Accion accion, CfeEmitido cfe)
+            {
+                corridas.Add(accion.Nombre);
+                return true;
+            }
+
+            public bool Ejecutar(ITransactionDescriptor td, Accion accion, CfeRecibido cfe) => throw new NotSupportedException();
+        }
+
+        /// <summary>A DAL that answers the named calls and no other.</summary>
+        private class Dal : System.Runtime.Remoting.Proxies.RealProxy
+        {
+            private readonly Dictionary<string, object> respuestas;
+
+            public Dal(Dictionary<string, object> respuestas) : base(typeof(IDalServices)) => this.respuestas = respuestas;
+
+            public IDalServices Servicios => (IDalServices)GetTransparentProxy();
+
+            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg)
+            {
+                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)msg;
+                if (!respuestas.TryGetValue(call.MethodName, out var resultado))
+                    throw new NotSupportedException(call.MethodName);
+                return new System.Runtime.Remoting.Messaging.ReturnMessage(resultado, call.Args, call.ArgCount, call.LogicalCallContext, call);
+            }
         }
     }
 }

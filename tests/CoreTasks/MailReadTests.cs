@@ -113,6 +113,64 @@ namespace UcfeSuite.Tests.CoreTasks
         }
 
         /// <summary>
+        /// The IMAP server hangs up when the folder is closed: the reader lets the broken session
+        /// go, so it counts no messages until it connects again.
+        /// </summary>
+        [Fact]
+        public void AnImapSessionThatFailsToCloseIsDropped()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            try
+            {
+                new System.Threading.Thread(() =>
+                {
+                    using (var client = listener.AcceptTcpClient())
+                    {
+                        var reader = new StreamReader(client.GetStream(), Encoding.ASCII);
+                        var writer = new StreamWriter(client.GetStream(), Encoding.ASCII) { NewLine = "\r\n", AutoFlush = true };
+                        writer.WriteLine("* OK [CAPABILITY IMAP4rev1] ready");
+                        string line;
+                        while ((line = reader.ReadLine()) != null)
+                        {
+                            var partes = line.Split(' ');
+                            var command = partes[1].ToUpperInvariant();
+                            if (command == "CLOSE")
+                                break;
+                            if (command == "CAPABILITY")
+                                writer.WriteLine("* CAPABILITY IMAP4rev1");
+                            else if (command == "LIST")
+                                writer.WriteLine("* LIST () \"/\" INBOX");
+                            else if (command == "SELECT")
+                                writer.WriteLine("* 1 EXISTS");
+                            writer.WriteLine(partes[0] + (command == "SELECT" ? " OK [READ-WRITE] done" : " OK done"));
+                        }
+                    }
+                }) { IsBackground = true }.Start();
+                using (var lector = new BeeImap4MailReader(global::Trx.Logging.LogManager.GetLogger("core2"), "MailReceiver"))
+                {
+                    var conexion = lector.Connect(new BeeImap4MailReaderParameters
+                    {
+                        Host = "127.0.0.1",
+                        Port = ((IPEndPoint)listener.LocalEndpoint).Port,
+                        Username = "recepcion",
+                        EncryptedPassword = Secreto("secreto")
+                    });
+                    Assert.True(conexion.Ok, conexion.ErrorDescription);
+                    Assert.Equal(1, lector.GetInboxMessageCount());
+
+                    lector.Close();
+
+                    Assert.Throws<InvalidOperationException>(() => lector.GetInboxMessageCount());
+                }
+            }
+            finally
+            {
+                listener.Stop();
+            }
+        }
+
+        /// <summary>
         /// The TLS version of the configured SSL protocol name is the one the IMAP reader offers:
         /// the version field of its ClientHello (3.1 is TLS 1.0, 3.3 is TLS 1.2).
         /// </summary>

@@ -622,6 +622,7 @@ namespace Reports
                         }
 
                         if (sobreEmitido.MotivosRechazo != null &&
+                            sobreEmitido.MotivosRechazo[0].Detalle != null &&
                             sobreEmitido.MotivosRechazo[0].Detalle.Contains(
                                 Constants.ERR_CON_EIDOCS_SIN_CERT_FIRMA_DGI) &&
                             sobreEmitido.CantidadComprobantes == 1)
@@ -1486,7 +1487,7 @@ namespace Reports
                             long bitacoraCfeId = dalServices.InsertBitacoraCfeEmitido(trxDesc,bitCfeEmitido, false);
 
                             ActionRegistry.GetInstance().
-                                RunForEmittedCfe((cfeEmitido.RechazadoPorReceptor.Value ? TipoDesencadenadorAccion.CfeEmitidoRechazadoReceptor : TipoDesencadenadorAccion.CfeEmitidoRechazadoDgi), 
+                                RunForEmittedCfe((cfeEmitido.RechazadoPorReceptor.Value ? TipoDesencadenadorAccion.CfeEmitidoRechazadoReceptor : TipoDesencadenadorAccion.CfeEmitidoAceptadoReceptor), 
                                     trxDesc, cfeEmitido, null);
                             #endregion
                         }

@@ -576,7 +576,11 @@ namespace BelreVex.Cfe.Core
                         empresa.Update();
                     }
 
+                    // DeleteTableTop moves the primary stage on a short batch; this stage moves
+                    // only the secondary one.
+                    EtapaExportacionEmpresa etapaProceso = proceso.EtapaProceso;
                     int deletedAntes = DeleteTableTop(proceso, nombreTabla, false);
+                    proceso.EtapaProceso = etapaProceso;
                     if (deletedAntes < TopDelete)
                         proceso.EtapaProcesoSecundaria += 1;
 

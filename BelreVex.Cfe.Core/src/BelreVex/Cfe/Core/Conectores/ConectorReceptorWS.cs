@@ -183,7 +183,7 @@ namespace BelreVex.Cfe.Core.Conectores
             
             if (url.Contains(":80"))
             {
-                urlToSend = urlToSend.Replace(":80", "");
+                urlToSend = System.Text.RegularExpressions.Regex.Replace(urlToSend, ":80(?=/|$)", "");
             }
 
             if (url.EndsWith("/"))

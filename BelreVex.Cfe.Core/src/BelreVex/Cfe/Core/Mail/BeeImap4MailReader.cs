@@ -356,15 +356,19 @@ namespace BelreVex.Cfe.Core.Mail
                 try
                 {
                     // Exceptions are swallowed, so Close never throws when called from Dispose or
-                    // from the Connect error path.
+                    // from the Connect error path. The client is released and dropped even when
+                    // closing the folder or the session fails.
                     _imap4.Close(true);
                     _imap4.Disconnect();
-                    _imap4.Dispose();
-                    _imap4 = null;
                 }
                 catch
                 {
 
+                }
+                finally
+                {
+                    _imap4.Dispose();
+                    _imap4 = null;
                 }
             }
         }

@@ -275,15 +275,18 @@ namespace BelreVex.Cfe.Core.Mail
             if (_reader != null)
             {
                 // Errors while disconnecting are swallowed so Close can run from the catch blocks
-                // and from Dispose.
+                // and from Dispose. The client is released and dropped either way.
                 try
                 {
                     _reader.Disconnect();
-                    _reader.Dispose();
-                    _reader = null;
                 }
                 catch
                 {
+                }
+                finally
+                {
+                    _reader.Dispose();
+                    _reader = null;
                 }
             }
         }

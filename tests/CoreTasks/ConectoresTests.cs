@@ -1,0 +1,55 @@
+using System.Reflection;
+using BelreVex.Cfe.Common.Services;
+using BelreVex.Cfe.Core;
+using BelreVex.Cfe.Core.Conectores;
+using BelreVex.Cfe.Core.Services.InProc;
+using BelreVex.Cfe.Dal;
+using BelreVex.Cfe.Entities;
+using Xunit;
+
+namespace UcfeSuite.Tests.CoreTasks
+{
+    /// <summary>
+    /// The receiver web service address the connector sends to, and the user stage of a company's
+    /// deletion job over the stand-in database (it holds no rows, so every batch comes up short).
+    /// </summary>
+    [Collection("CoreTasks global settings")]
+    public class ConectoresTests
+    {
+        [Fact]
+        public void AReceiverAddressKeepsAPortOtherThan80()
+        {
+            var formatear = typeof(ConectorReceptorWS).GetMethod("FormatearUrlWebService", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            Assert.Equal("http://receptor.example.com:8080/cfe/cfe", formatear.Invoke(new ConectorReceptorWS(), new object[] { "receptor.example.com:8080" }));
+        }
+
+        [Fact]
+        public void TheLastUserBatchMovesOnlyTheSecondaryStage()
+        {
+            var servicios = ServicesFactoryProvider.Factory;
+            var dal = DalFactoryProvider.Factory;
+            ServicesFactoryProvider.Factory = new InProcServicesFactory();
+            DalFactoryProvider.Factory = new DalStandIn.BaseDeDatosAlDia();
+            try
+            {
+                var proceso = new BelreVex.Cfe.Common.Entities.ProcesoExportacionEliminacionEmpresa
+                {
+                    IdEmpresa = 1, EtapaProceso = EtapaExportacionEmpresa.EliminacionCuentasUsuario,
+                    EtapaProcesoSecundaria = EtapaExportacionEmpresaSecundaria.EliminacionUsuarios
+                };
+                var eliminar = typeof(TrabajoDeExportacionEliminacionEmpresas).GetMethod("DeleteProcesoData", BindingFlags.NonPublic | BindingFlags.Instance);
+
+                eliminar.Invoke(new TrabajoDeExportacionEliminacionEmpresas { TopDelete = 1000 }, new object[] { proceso });
+
+                Assert.Equal(EtapaExportacionEmpresa.EliminacionCuentasUsuario, proceso.EtapaProceso);
+                Assert.Equal(EtapaExportacionEmpresaSecundaria.EliminacionUsuarios + 1, proceso.EtapaProcesoSecundaria);
+            }
+            finally
+            {
+                ServicesFactoryProvider.Factory = servicios;
+                DalFactoryProvider.Factory = dal;
+            }
+        }
+    }
+}
