@@ -60,6 +60,16 @@ namespace UcfeSuite.Tests.Inbox
         }
 
         [Fact]
+        public void TheTaskSetsItsMissingSettingsWithoutStoppingItsRun()
+        {
+            // The first step of ConciliacionTask.Work; the constructor is skipped, as it reads
+            // hidden defaults.
+            var task = (BelreVex.Cfe.Core.ConciliacionTask)System.Runtime.Serialization.FormatterServices.GetUninitializedObject(typeof(BelreVex.Cfe.Core.ConciliacionTask));
+            task.ErpFolder = dir + "erp/";
+            typeof(BelreVex.Cfe.Core.ConciliacionTask).GetMethod("UpdateConfig", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(task, null);
+        }
+
+        [Fact]
         public void AnAmountDifferenceAboveTheToleranceIsReportedWhateverTheCulture()
         {
             File.WriteAllText(dir + "erp/monto.csv.txt", Line("A", "5", "20240115", "122.50") + "\n");

@@ -252,6 +252,7 @@ namespace UcfeSuite.Tests.Portal
                 var pdfs = new PDFController();
                 pdfs.ControllerContext = new ControllerContext(new HttpContextWrapper(HttpContext.Current), new RouteData(), pdfs);
                 ConServicios(servicios, () => pdfs.GetPdfCFNERecibido(3, "", null));
+                Assert.True(pedido.Wait(TimeSpan.FromSeconds(30)));
                 var xml = System.Xml.Linq.XDocument.Parse(pedido.Result).Descendants().First(e => e.Name.LocalName == "xml").Value;
                 Assert.Equal("", System.Xml.Linq.XDocument.Parse(xml).Descendants("LeyendaQrCode").Single().Value);
             }

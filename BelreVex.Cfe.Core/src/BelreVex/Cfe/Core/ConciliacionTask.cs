@@ -330,7 +330,8 @@ namespace BelreVex.Cfe.Core
 		/// <summary>
 		/// Each missing key gets the value loaded in the constructor. Keys already present keep
 		/// their configured value. The values are set in memory only, on the loaded appSettings,
-		/// which the framework hands out read-only.
+		/// which Mono hands out read-only. Mono also hands out a fresh copy on each read, so there
+		/// the defaults don't reach the reconciliation; they do where the copy is shared.
 		/// </summary>
 		private void UpdateConfig()
 		{

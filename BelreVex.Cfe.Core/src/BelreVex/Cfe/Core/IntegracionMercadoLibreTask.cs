@@ -2096,7 +2096,8 @@ namespace BelreVex.Cfe.Core
                 //  y me aseguro de informar solo con valores correctos 
                 if (fchEmis <= DateTime.Now)
                 {
-                    // The rate is the central bank's for the issue date; without one it is left out.
+                    // The rate is the central bank's for the last business day before the issue date;
+                    // without one it is left out.
                     decimal? tipoCambio = ParametrosManager.GetInstance().TipoCambioBCU(fchEmis, currencyId, TrxService.Logger)?.Item1;
                     if (tipoCambio > 0)
                         totalesEncabezado.TpoCambio = tipoCambio.Value;
