@@ -137,7 +137,7 @@ namespace UcfeSuite.Tests.Common
                 "<ACKSobre version=\"1.0\" xmlns=\"http://cfe.dgi.gub.uy\"><Caratula>" + Caratula + "<CantidadCFE>1</CantidadCFE><Tmst>" + Ahora + "</Tmst></Caratula>" +
                 "<Detalle><Estado>BS</Estado><MotivosRechazo><Motivo>S02</Motivo><Glosa>No coincide RUC de Sobre, Certificado, envío o CFE</Glosa>" +
                 "</MotivosRechazo></Detalle></ACKSobre>",
-                (xml, dal) => new object[] { LogManager.GetLogger("Core"), sobre, null, new StringReader(xml), xml, new Dal(new Dictionary<string, object> { { "GetTransactionDescriptor", null } }).Servicios, false, true });
+                (xml, dal) => new object[] { LogManager.GetLogger("Core"), sobre, null, new StringReader(xml), xml, new UcfeSuite.Tests.Ops.SecurityServicesInProcTests.Dal(new Dictionary<string, object> { { "GetTransactionDescriptor", null } }).GetDalServices(), false, true });
 
             // The rejection gets as far as its write, which this DAL does not answer.
             Assert.Equal("UpdateSobreEmitidoPrimeraRespuesta", Assert.IsType<NotSupportedException>(ex).Message);
@@ -167,12 +167,12 @@ namespace UcfeSuite.Tests.Common
                     "<CantCFCObservados>0</CantCFCObservados><CantOtrosRechazados>0</CantOtrosRechazados><Tmst>" + Ahora + "</Tmst></Caratula>" +
                     "<ACKCFE_Det><Nro_ordinal>1</Nro_ordinal><TipoCFE>111</TipoCFE><Serie>A</Serie><NroCFE>15</NroCFE><FechaCFE>2026-12-01</FechaCFE>" +
                     "<Estado>AE</Estado></ACKCFE_Det></ACKCFE>",
-                    (xml, dal) => new object[] { sobre, new StringReader(xml), xml, new Dal(new Dictionary<string, object>
+                    (xml, dal) => new object[] { sobre, new StringReader(xml), xml, new UcfeSuite.Tests.Ops.SecurityServicesInProcTests.Dal(new Dictionary<string, object>
                     {
                         { "GetTransactionDescriptor", null }, { "SelectCfeEmitidoIdAndOrdinalSobre", new CfeEmitidoIdAndOrdinalSobre { IdCfeEmitido = 15, Ordinal = 1 } },
                         { "GetCfeEmitido", new CfeEmitido { Id = 15, IdEmpresa = 5701, TipoCfe = CfeTypes.EFactura, Serie = "A", Numero = 15 } },
                         { "UpdateEstadoCfeEmitido", null }, { "InsertBitacoraCfeEmitido", 0L }
-                    }).Servicios, LogManager.GetLogger("Core") },
+                    }).GetDalServices(), LogManager.GetLogger("Core") },
                     "CN=Receptor de prueba, OU=UY.219999830019");
 
                 Assert.Equal("CalcularCuantosCfeAnuladosOConRespuestaEnSobre", Assert.IsType<NotSupportedException>(ex).Message);
@@ -198,24 +198,6 @@ namespace UcfeSuite.Tests.Common
             }
 
             public bool Ejecutar(ITransactionDescriptor td, Accion accion, CfeRecibido cfe) => throw new NotSupportedException();
-        }
-
-        /// <summary>A DAL that answers the named calls and no other.</summary>
-        private class Dal : System.Runtime.Remoting.Proxies.RealProxy
-        {
-            private readonly Dictionary<string, object> respuestas;
-
-            public Dal(Dictionary<string, object> respuestas) : base(typeof(IDalServices)) => this.respuestas = respuestas;
-
-            public IDalServices Servicios => (IDalServices)GetTransparentProxy();
-
-            public override System.Runtime.Remoting.Messaging.IMessage Invoke(System.Runtime.Remoting.Messaging.IMessage msg)
-            {
-                var call = (System.Runtime.Remoting.Messaging.IMethodCallMessage)msg;
-                if (!respuestas.TryGetValue(call.MethodName, out var resultado))
-                    throw new NotSupportedException(call.MethodName);
-                return new System.Runtime.Remoting.Messaging.ReturnMessage(resultado, call.Args, call.ArgCount, call.LogicalCallContext, call);
-            }
         }
     }
 }

@@ -80,7 +80,7 @@ namespace UcfeSuite.Tests.Ops
         /// A DAL that answers the named calls (the last argument of a call with an out count gets
         /// the size of the list returned) and no other.
         /// </summary>
-        private class Dal : RealProxy, IDalFactory
+        internal class Dal : RealProxy, IDalFactory
         {
             private readonly Dictionary<string, object> respuestas;
 
