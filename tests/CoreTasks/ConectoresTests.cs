@@ -1,4 +1,8 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using BelreVex.Cfe.Common.Entities;
 using BelreVex.Cfe.Common.Services;
 using BelreVex.Cfe.Core;
 using BelreVex.Cfe.Core.Conectores;
@@ -10,8 +14,9 @@ using Xunit;
 namespace UcfeSuite.Tests.CoreTasks
 {
     /// <summary>
-    /// The receiver web service address the connector sends to, and the user stage of a company's
-    /// deletion job over the stand-in database (it holds no rows, so every batch comes up short).
+    /// The receiver web service address the connector sends to, the rejection notice sent by mail
+    /// to a closed local port, and the user stage of a company's deletion job over the stand-in
+    /// database (it holds no rows, so every batch comes up short).
     /// </summary>
     [Collection("CoreTasks global settings")]
     public class ConectoresTests
@@ -22,6 +27,35 @@ namespace UcfeSuite.Tests.CoreTasks
             var formatear = typeof(ConectorReceptorWS).GetMethod("FormatearUrlWebService", BindingFlags.NonPublic | BindingFlags.Instance);
 
             Assert.Equal("http://receptor.example.com:8080/cfe/cfe", formatear.Invoke(new ConectorReceptorWS(), new object[] { "receptor.example.com:8080" }));
+        }
+
+        [Fact]
+        public void AReceiverAddressKeepsItsSecureScheme()
+        {
+            var formatear = typeof(ConectorReceptorWS).GetMethod("FormatearUrlWebService", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            Assert.Equal("https://receptor.example.com/cfe/cfe", formatear.Invoke(new ConectorReceptorWS(), new object[] { "https://receptor.example.com" }));
+        }
+
+        [Fact]
+        public void AReceiverHostStartingWithCfeKeepsItsName()
+        {
+            var formatear = typeof(ConectorReceptorWS).GetMethod("FormatearUrlWebService", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            Assert.Equal("http://cfe.receptor.example.com/cfe/cfe", formatear.Invoke(new ConectorReceptorWS(), new object[] { "cfe.receptor.example.com" }));
+        }
+
+        [Fact]
+        public void ARejectionNoticeThatTheMailServerDoesNotTakeIsAFailure()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var puerto = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            var empresa = new Empresa { Rut = "211234560018", MailFrom = "ventas@example.com", SmtpHost = "127.0.0.1", SmtpPort = puerto, SmtpTimeoutMs = 60000, SmtpAuthentication = false };
+            var aviso = new CfeEmitidoAvisoAnuladoAlReceptor { Id = 7, Xml = "<CFEsAnulados/>", NombreArchivo = "Anulados_7.xml" };
+
+            Assert.Throws<ApplicationException>(() => new ConectorReceptorMail().InformarCfeRechazadoDgi(global::Trx.Logging.LogManager.GetLogger("core2"), "Notificador", empresa, aviso, new EmisorReceptor { Email = "cliente@example.com" }));
         }
 
         [Fact]

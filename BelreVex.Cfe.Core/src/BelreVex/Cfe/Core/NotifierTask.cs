@@ -405,8 +405,8 @@ namespace BelreVex.Cfe.Core
                         if (!string.IsNullOrEmpty(receptor.UrlWebService))
                         {
                             // If the web service fails, the notice goes by mail in the same
-                            // attempt. The notification is still marked as notified, and the log
-                            // text records the web service error.
+                            // attempt. Once that mail goes out, the notification is marked as
+                            // notified, and the log text records the web service error.
                             var results = _conectorReceptorWS.InformarCfeRechazadoDgi(TrxService.Logger, empresa, nota, receptor);
                             if (!results.Item1)
                             {

@@ -229,7 +229,9 @@ namespace BelreVex.Cfe.Core.Conectores
                 }};
             }
 
-            this._utilitariosMail.EnviarMail(empresa, mail, logger, nombreModulo);
+            MailerOperationResult enviarMailResult = this._utilitariosMail.EnviarMail(empresa, mail, logger, nombreModulo);
+            if (!enviarMailResult.Ok)
+                throw new ApplicationException(string.Format("No fue posible enviar el mail para IdSobre '{0}'. {1}", xmlCfeEmitidoAnulado.Id, enviarMailResult.ErrorDescription));
         }
     }
 }

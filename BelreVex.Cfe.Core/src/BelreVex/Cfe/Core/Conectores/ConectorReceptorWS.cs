@@ -174,7 +174,7 @@ namespace BelreVex.Cfe.Core.Conectores
         private string FormatearUrlWebService(string url)
         {
             var urlToSend = "";
-            if (!url.Contains("http://"))
+            if (!url.Contains("http://") && !url.Contains("https://"))
             {
                 urlToSend = "http://";
             }
@@ -201,7 +201,7 @@ namespace BelreVex.Cfe.Core.Conectores
                 }
             }
 
-            return urlToSend.Replace("//cfe", "");
+            return System.Text.RegularExpressions.Regex.Replace(urlToSend, "(?<!:)//cfe", "");
         }
 
         public Tuple<bool, RespuestaWsIntercambio> ResponderSobre(ILogger logger, Empresa empresa, SobreRecibido sobreRecibido,
