@@ -279,7 +279,7 @@ namespace BelreVex.Cfe.Dal.SqlServer
 			{
 				cmm.CommandType = CommandType.Text;
 				cmm.Transaction = transaction;
-				cmm.CommandText = @"UPDATE dbo.CfeEmitido SET XmlCfe = '0x01' WHERE idCfe = @idCfe AND formaPago = @formapago";
+				cmm.CommandText = @"UPDATE dbo.CfeEmitido SET XmlCfe = '0x01' WHERE idCfe = @idCfe AND (formaPago = @formapago OR (formaPago IS NULL AND @formapago IS NULL))";
 
 				// Parámetros
 				SqlParameter parId = AddParameter(cmm, "idCfe", DbType.Int64, idcfe);
