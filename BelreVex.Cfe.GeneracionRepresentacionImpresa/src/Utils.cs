@@ -223,7 +223,7 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
 
         /// <summary>
         /// The input is the enum member name "ItemNNN", where NNN is the numeric CFE type.
-        /// ReFormatTipoCfe maps the names back only for the non-contingency types.
+        /// ReFormatTipoCfe maps the names back to the numeric type.
         /// </summary>
         public static string FormatTipoCFE(string tipo)
         {
@@ -913,8 +913,8 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
         }
 
         /// <summary>
-        /// Contingency type names return "error", so the QR for a 2xx document would carry "error"
-        /// as its type.
+        /// Maps the names given by FormatTipoCFE, contingency ones included, back to the numeric
+        /// CFE type; any other name returns "error".
         /// </summary>
         public static string ReFormatTipoCfe(string tipo)
         {
@@ -962,6 +962,48 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
                     return "152";
                 case "Nota de Débito de e-Boleta de entrada":
                     return "153";
+                case "e-Factura (contingencia)":
+                    return "211";
+                case "Nota crédito e-Factura (contingencia)":
+                    return "212";
+                case "Nota débito e-Factura (contingencia)":
+                    return "213";
+                case "e-Ticket (contingencia)":
+                    return "201";
+                case "Nota crédito e-Ticket (contingencia)":
+                    return "202";
+                case "Nota débito e-Ticket (contingencia)":
+                    return "203";
+                case "e-Remito (contingencia)":
+                    return "281";
+                case "e-Resguardo (contingencia)":
+                    return "282";
+                case "e-Factura Exportación (contingencia)":
+                    return "221";
+                case "Nota de Crédito de e-Factura Exportación (contingencia)":
+                    return "222";
+                case "Nota de Débito de e-Factura Exportación (contingencia)":
+                    return "223";
+                case "e-Remito de Exportación (contingencia)":
+                    return "224";
+                case "e-Ticket Venta por Cuenta Ajena (contingencia)":
+                    return "231";
+                case "Nota de Crédito de e-Ticket Venta por Cuenta Ajena (contingencia)":
+                    return "232";
+                case "Nota de Débito de e-Ticket Venta por Cuenta Ajena (contingencia)":
+                    return "233";
+                case "e-Factura Venta por Cuenta Ajena (contingencia)":
+                    return "241";
+                case "Nota de Crédito de e-Factura Venta por Cuenta Ajena (contingencia)":
+                    return "242";
+                case "Nota de Débito de e-Factura Venta por Cuenta Ajena (contingencia)":
+                    return "243";
+                case "e-Boleta de entrada (contingencia)":
+                    return "251";
+                case "Nota de Crédito de e-Boleta de entrada (contingencia)":
+                    return "252";
+                case "Nota de Débito de e-Boleta de entrada (contingencia)":
+                    return "253";
                 default:
                     return "error";
             }
@@ -1699,13 +1741,12 @@ namespace BelreVex.Cfe.GeneracionRepresentacionImpresa
             String monto;
             // The QR amount depends on the document type: e-Remito always shows 0, e-Resguardo
             // shows the total withheld, e-Remito de Exportación shows MntTotal and everything else
-            // shows MntPagar. The comparisons are exact, so contingency variants take the MntPagar
-            // branch.
-            if (info.IdDoc[0].TipoCFE == "e-Remito")
+            // shows MntPagar. Each contingency variant shows the same as its type.
+            if (info.IdDoc[0].TipoCFE == "e-Remito" || info.IdDoc[0].TipoCFE == "e-Remito (contingencia)")
                 monto = "0";
-            else if (info.IdDoc[0].TipoCFE == "e-Resguardo")
+            else if (info.IdDoc[0].TipoCFE == "e-Resguardo" || info.IdDoc[0].TipoCFE == "e-Resguardo (contingencia)")
                 monto = string.Format("{0:0.00}", info.Totales[0].MntTotRetenido).Replace(',', '.');
-            else if (info.IdDoc[0].TipoCFE == "e-Remito de Exportación")
+            else if (info.IdDoc[0].TipoCFE == "e-Remito de Exportación" || info.IdDoc[0].TipoCFE == "e-Remito de Exportación (contingencia)")
                 monto = string.Format("{0:0.00}", info.Totales[0].MntTotal).Replace(',', '.');
             else
                 monto = string.Format("{0:0.00}", info.Totales[0].MntPagar).Replace(',', '.');

@@ -19,6 +19,23 @@ namespace UcfeSuite.Tests.Printing
         }
 
         [Fact]
+        public void ElQrDeUnRemitoEnContingenciaLlevaSuTipoNumericoYMontoCero()
+        {
+            var info = new Info();
+            var idDoc = info.IdDoc.NewRow();
+            idDoc["TipoCFE"] = Utils.FormatTipoCFE(IdDoc_RemTipoCFE.Item281.ToString());
+            idDoc["Serie"] = "A";
+            idDoc["Nro"] = "7";
+            info.IdDoc.Rows.Add(idDoc);
+            var emisor = info.Emisor.NewRow();
+            emisor["RUCEmisor"] = "210000000017";
+            info.Emisor.Rows.Add(emisor);
+            info.Totales.Rows.Add(info.Totales.NewRow());
+
+            Assert.StartsWith("https://www.efactura.dgi.gub.uy/consultaQR/cfe?210000000017,281,A,7,0,", Utils.GetQRCode(info, PrintingHostTests.Cfe(), "www.efactura.dgi.gub.uy"));
+        }
+
+        [Fact]
         public void LaAdendaDeUnDocumentoDeExportacionUsaElFormateadorDeSuTipo()
         {
             MethodInfo elegir = typeof(Utils).GetMethod("ObtenerFormaterAdendaCorrecto", BindingFlags.NonPublic | BindingFlags.Static);
