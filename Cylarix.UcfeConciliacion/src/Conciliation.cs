@@ -444,9 +444,6 @@ namespace Cylarix.UcfeConciliacion
 				}
 				report += etiquetas.break1;
 
-				if (report.Contains(etiquetas.missing_emisores_days))
-					return true;
-
 				if (!System.IO.Directory.Exists(GetSetting(reportSetting) + log_filename))
 				{
 					// Si no existe el path informado lo creo.  

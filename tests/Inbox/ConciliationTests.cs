@@ -89,6 +89,29 @@ namespace UcfeSuite.Tests.Inbox
             Assert.True(File.Exists(dir + "error/" + Rut + "_mal.csv.txt"));
         }
 
+        [Fact]
+        public void ADayWithIssuedCfeAndNoFileIsReportedAndMailed()
+        {
+            // A run over a period, without a filter: the ERP file covers the 15th and matches
+            // UCFE; the 16th has issued CFE but no file.
+            File.WriteAllText(dir + "erp/lote.txt", Line("A", "5", "20240115") + "\n");
+            File.WriteAllText(dir + "ucfe/ucfe.txt", Line("A", "5", "2024-01-15 10:30:00") + "\n");
+
+            var domain = AppDomain.CreateDomain("conciliacion", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = dir + "app.config" });
+            try
+            {
+                var runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
+                Assert.False(runner.RunPeriod("lote", "20240115|20240116"));
+                Assert.EndsWith(": con diferencias", runner.Asunto);
+            }
+            finally
+            {
+                AppDomain.Unload(domain);
+            }
+            Assert.Contains("Días con CFE emitidos y sin archivo:", File.ReadAllText(dir + "results/" + Rut + "_lote.html"));
+            Assert.True(File.Exists(dir + "results/" + Rut + "_lote.csv"));
+        }
+
         private static string Line(string serie, string numero, string fecha, string total = "122.00")
         {
             return string.Join("|", new[] { Rut, Rut, "101", serie, numero, "N", fecha, "UYU", "0", "0", "0", "0", "0", "100.00", "0", "0", "22.00", "0", total, "0", "0" });
@@ -132,11 +155,47 @@ namespace UcfeSuite.Tests.Inbox
                 }
                 finally { System.Threading.Thread.CurrentThread.CurrentCulture = cultura; }
             }
+
+            /// <summary>Subject of the mail the run queued, if any.</summary>
+            public string Asunto { get; private set; }
+
+            /// <summary>
+            /// As a request over a period runs it: no filter, so the portal's services factory,
+            /// here holding the stand-in entity services.
+            /// </summary>
+            public bool RunPeriod(string archivo, string periodo)
+            {
+                // The run sets a request context, so Mono reads the settings as a web host does:
+                // from the web.config of the application's folder.
+                var carpeta = Path.GetDirectoryName(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile);
+                File.Copy(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile, Path.Combine(carpeta, "web.config"), true);
+                AppDomain.CurrentDomain.SetData(".appPath", carpeta + "/");
+                AppDomain.CurrentDomain.SetData(".appVPath", "/");
+                AppDomain.CurrentDomain.SetData(".:!MonoAspNetHostedApp!:.", "yes");
+                var entityServices = new EntityServicesStandIn();
+                var factory = new BelreVex.Cfe.Common.Services.Wcf.WebWcfServicesFactory();
+                var clients = (Dictionary<string, IEntityServices>)typeof(BelreVex.Cfe.Common.Services.Wcf.WebWcfServicesFactory)
+                    .GetField("_cacheManagersIEntityServices", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(factory);
+                clients.Add("@Default@", (IEntityServices)entityServices.GetTransparentProxy());
+                ServicesFactoryProvider.Factory = factory;
+                var parms = new Dictionary<string, string>
+                {
+                    { "empresa", Rut }, { "recibidos", "false" }, { "aceptadosDGI", "false" },
+                    { "sleep", "false" }, { "licencias", "false" }, { "ucfe", "ucfe.txt" }, { "periodo", periodo },
+                };
+                try
+                {
+                    return new Conciliation().BeginProc(parms, global::Trx.Logging.LogManager.GetLogger(typeof(ConciliationTests)), archivo);
+                }
+                finally { Asunto = entityServices.Asunto; }
+            }
         }
 
-        /// <summary>The UCFE entity services the reconciliation reaches: the company.</summary>
+        /// <summary>The UCFE entity services the reconciliation reaches: the company, the issued CFE of a day, the mail queue.</summary>
         private class EntityServicesStandIn : RealProxy
         {
+            public string Asunto;
+
             public EntityServicesStandIn() : base(typeof(IEntityServices))
             {
             }
@@ -146,6 +205,18 @@ namespace UcfeSuite.Tests.Inbox
                 var call = (IMethodCallMessage)msg;
                 if (call.MethodName == "GetEmpresaByRut")
                     return new ReturnMessage(new Empresa { Id = 7, Rut = (string)call.Args[0], NombreFantasia = "Prueba" }, call.Args, call.ArgCount, call.LogicalCallContext, call);
+                if (call.MethodName == "GetCfeEmitidoWithFilterBySignDateFirst")
+                {
+                    // CFE were issued on the 16th only.
+                    var args = call.Args;
+                    args[2] = ((CfeEmitidoFilterBySignDate)args[0]).FechaFirmaFrom == new DateTime(2024, 1, 16) ? 1 : 0;
+                    return new ReturnMessage(new List<CfeEmitido>(), args, args.Length, call.LogicalCallContext, call);
+                }
+                if (call.MethodName == "InsertNotificacionMail")
+                {
+                    Asunto = ((NotificacionMail)call.Args[0]).Subject;
+                    return new ReturnMessage(1, call.Args, call.ArgCount, call.LogicalCallContext, call);
+                }
                 throw new NotSupportedException(call.MethodName);
             }
         }
