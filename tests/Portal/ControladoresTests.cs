@@ -180,7 +180,7 @@ namespace UcfeSuite.Tests.Portal
         }
 
         /// <summary>Entity services that note each call and answer what the test gives for its method, else its type's default (the system services answer defaults).</summary>
-        class Servicios : RealProxy, IServicesFactory
+        internal class Servicios : RealProxy, IServicesFactory
         {
             public readonly List<IMethodCallMessage> Llamadas = new List<IMethodCallMessage>();
             readonly Func<string, object> _respuestas;
@@ -203,7 +203,7 @@ namespace UcfeSuite.Tests.Portal
         }
 
         /// <summary>Runs a call with the given stand-in as the services factory.</summary>
-        static T ConServicios<T>(Servicios servicios, Func<T> llamada)
+        internal static T ConServicios<T>(Servicios servicios, Func<T> llamada)
         {
             var anterior = ServicesFactoryProvider.Factory;
             ServicesFactoryProvider.Factory = servicios;
@@ -222,6 +222,30 @@ namespace UcfeSuite.Tests.Portal
             var cliente = (Cliente)Assert.Single(servicios.Llamadas, l => l.MethodName == "InsertCliente").Args[0];
             Assert.Equal("Rincón 477", cliente.Direccion);
             Assert.Equal("Montevideo", cliente.Ciudad);
+        }
+
+        /// <summary>A product with no stock movements in the range gets an empty history, with no made-up entry.</summary>
+        [Fact]
+        public void HistorialDeStockSinMovimientosQuedaVacio()
+        {
+            ConSesion();
+            var servicios = new Servicios(metodo => metodo == "GetProducto" ? new Producto { Id = 4, IdEmpresa = 7 } : null);
+            var historial = ConServicios(servicios, () => new ProductController().GetHistorialStock(10, 4, 1, "2026-01-01", "2026-01-31"));
+            Assert.Single(servicios.Llamadas, l => l.MethodName == "GetBitacoraStockWithFilterFirst");
+            Assert.Empty(historial.rows);
+        }
+
+        /// <summary>A receipt whose new payment method cannot be stored is not saved with it.</summary>
+        [Fact]
+        public void ReciboConMedioDePagoQueNoSeGuardaNoSeGuarda()
+        {
+            ConSesion();
+            var servicios = new Servicios(metodo => metodo == "InsertMedioPago" ? throw new InvalidOperationException("sin base") : null);
+            var recibo = new Recibo { IdEmpresa = 7, Fecha = new DateTime(2026, 1, 15), Numero = 3,
+                MediosPago = new List<MedioPagoRecibo> { new MedioPagoRecibo { Id = -1, IdEmpresa = 7, Nombre = "Vale" } } };
+            var respuesta = ConServicios(servicios, () => new ReciboController().PostRecibo(new GestionCFE.Controllers.ReciboVM { recibo = recibo }));
+            Assert.Equal("Se produjo un error al guardar el registro.", respuesta);
+            Assert.DoesNotContain(servicios.Llamadas, l => l.MethodName == "InsertRecibo");
         }
 
         /// <summary>The PDF of a received CFNE is sent to the printing service (a listener here that notes the request) with no test legend.</summary>

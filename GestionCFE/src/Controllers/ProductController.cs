@@ -687,8 +687,6 @@ namespace GestionCFE.Controllers
             ret.rows = new List<BitacoraStockVM>();
             if (list != null)
                 list.ForEach(bs => ret.rows.Add(new BitacoraStockVM(bs, stockInicial, stockFinal)));
-            else
-                ret.rows.Add(new BitacoraStockVM(new BitacoraStock { NombreProveedor = "TEST", Usuario = "test" }, stockInicial, stockFinal));
             return ret;
         }
 

@@ -890,6 +890,7 @@ namespace GestionCFE.Controllers
             {
                 var msg = "Hubo un error al insertar en la base de datos.";
                 Logger.Instance.Log(LogType.Error, msg, e);
+                throw;
             }
 
             return mp.Id;
