@@ -32,8 +32,13 @@ namespace UcfeSuite.Tests.Libucfe
 
                 string output = folder.Run("Eliminator.exe", "", new Dictionary<string, string> { ["TMPDIR"] = temp });
 
+                // Stopped is seen once the lock file is gone; the process may end a moment later, and
+                // Mono's WaitForExit does not wait for a process that is not its child.
                 foreach (Process service in services)
-                    Assert.True(service.WaitForExit(5000));
+                {
+                    for (int i = 0; i < 50 && !service.HasExited; i++) Thread.Sleep(100);
+                    Assert.True(service.HasExited);
+                }
                 Assert.Empty(Directory.GetFiles(temp));
                 string log = File.ReadAllText(folder.File("Logs/LibUcfeServiceEliminator.log"));
                 Assert.Contains("Los servicios de Ucfe Cliente se han detenido", log);

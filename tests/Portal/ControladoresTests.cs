@@ -180,7 +180,7 @@ namespace UcfeSuite.Tests.Portal
         }
 
         /// <summary>Entity services that note each call and answer what the test gives for its method, else its type's default (the system services answer defaults).</summary>
-        internal class Servicios : RealProxy, IServicesFactory
+        class Servicios : RealProxy, IServicesFactory
         {
             public readonly List<IMethodCallMessage> Llamadas = new List<IMethodCallMessage>();
             readonly Func<string, object> _respuestas;
@@ -203,7 +203,7 @@ namespace UcfeSuite.Tests.Portal
         }
 
         /// <summary>Runs a call with the given stand-in as the services factory.</summary>
-        internal static T ConServicios<T>(Servicios servicios, Func<T> llamada)
+        static T ConServicios<T>(Servicios servicios, Func<T> llamada)
         {
             var anterior = ServicesFactoryProvider.Factory;
             ServicesFactoryProvider.Factory = servicios;

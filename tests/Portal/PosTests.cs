@@ -1,6 +1,4 @@
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Web;
@@ -45,46 +43,6 @@ namespace UcfeSuite.Tests.Portal
             // A company without a POS cancels nothing.
             sesion["TipoPOS"] = TipoPOS.Deshabilitado;
             Assert.Null(new PosController().CancelFinancialPurchase("1", "S", "B", "C", "5", "5", "20260101120000000"));
-        }
-
-        /// <summary>An invoice in indexed units (UI) is charged in pesos, at the invoice's own exchange rate (a listener here stands for the POS and notes the request).</summary>
-        [Fact]
-        public void CompraEnUnidadesIndexadasSeCobraEnPesos()
-        {
-            var sesion = ConSesion();
-            sesion["IdEmpresa"] = 7;
-            sesion["TipoPOS"] = TipoPOS.Pos2000;
-            sesion["POSHostLannora"] = "https://127.0.0.1:9/POSInterfaceService";
-            var servicios = new ControladoresTests.Servicios(metodo =>
-                metodo == "GetCfeEmitidoWithFilterByNumberPage" ? new List<CfeEmitido> { new CfeEmitido { Id = 5, IdCaja = 3, Numero = 12, TipoMoneda = "UI", TipoCambio = 6.1m, MontoTotalAPagar = 100m } } :
-                metodo == "GetEmpresa" ? new Empresa { SystemId = "S", PosPlan = 0 } :
-                metodo == "GetCaja" ? new Caja { IdSucursal = 2, CodigoTerminal = "C", CodigoTerminalPos2000 = "P" } :
-                metodo == "GetSucursal" ? (object)new Sucursal { CodigoComercio = "B" } : null);
-            var libre = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
-            libre.Start();
-            var url = "http://127.0.0.1:" + ((IPEndPoint)libre.LocalEndpoint).Port + "/POSInterfaceService/";
-            libre.Stop();
-            var anterior = PosController.client;
-            PosController.client = new GestionCFE.POSInterfaceService.POSInterfaceServiceClient(new System.ServiceModel.BasicHttpBinding(), new System.ServiceModel.EndpointAddress(url));
-            using (var pos = new HttpListener())
-            {
-                pos.Prefixes.Add(url);
-                pos.Start();
-                var pedido = System.Threading.Tasks.Task.Run(() =>
-                {
-                    var contexto = pos.GetContext();
-                    var cuerpo = new StreamReader(contexto.Request.InputStream).ReadToEnd();
-                    contexto.Response.StatusCode = 500;
-                    contexto.Response.Close();
-                    return cuerpo;
-                });
-                try { ControladoresTests.ConServicios(servicios, () => new PosController().ProcessFinancialPurchase(new PosController.ProcessCfe { CfeType = CfeTypes.ETicket, Series = "A", Number = 12 })); }
-                finally { PosController.client = anterior; }
-                Assert.True(pedido.Wait(System.TimeSpan.FromSeconds(30)));
-                var compra = System.Xml.Linq.XDocument.Parse(pedido.Result).Descendants().ToList();
-                Assert.Equal("61000", compra.Single(e => e.Name.LocalName == "Amount").Value);
-                Assert.Equal("858", compra.Single(e => e.Name.LocalName == "Currency").Value);
-            }
         }
 
         [Fact]

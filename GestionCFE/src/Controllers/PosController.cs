@@ -170,16 +170,16 @@ namespace GestionCFE.Controllers
           ClientAppId = caja.CodigoTerminal,
           UserId = usuario.Login,
           TransactionDateTimeyyyyMMddHHmmssSSS = transactionDate,
-          Amount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.MontoTotalAPagar), 2) * 100).ToString(),
+          Amount = Math.Round(Math.Round((decimal)cfeEmitido.MontoTotalAPagar, 2) * 100).ToString(),
           Quotas = 0,
           Plan = empresa.PosPlan.Value,
           Currency = cfeEmitido.TipoMoneda == "UYU" ? "858" : "858",
           TaxRefund = 0,
-          TaxableAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
+          TaxableAmount = Math.Round(Math.Round(((decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
                                           (decimal)cfeEmitido.MontoNetoIvaTasaBasica.GetValueOrDefault() +
                                           (decimal)cfeEmitido.MontoNetoIvaTasaMinima.GetValueOrDefault()), 2) * 100)
             .ToString(),
-          InvoiceAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.MontoTotalAPagar), 2) * 100).ToString(),
+          InvoiceAmount = Math.Round(Math.Round((decimal)cfeEmitido.MontoTotalAPagar, 2) * 100).ToString(),
           InvoiceNumber = cfeEmitido.Numero.ToString(),
           TerminalGroup = string.IsNullOrEmpty(empresa.TerminalGroup) ? null : empresa.TerminalGroup,
           NeedToReadCard = true,
@@ -205,9 +205,9 @@ namespace GestionCFE.Controllers
           Currency = request1.Currency,
           InvoiceNumber = request1.InvoiceNumber,
           TaxRefound = request1.TaxRefund,
-          MidesAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.MontoNetoIvaTasaBasica.GetValueOrDefault() +
+          MidesAmount = Math.Round(Math.Round((decimal)cfeEmitido.MontoNetoIvaTasaBasica.GetValueOrDefault() +
                                     (decimal)cfeEmitido.MontoNetoIvaTasaMinima.GetValueOrDefault() +
-                                    (decimal)cfeEmitido.MontoNoGravado.GetValueOrDefault()), 2) * 100).ToString(),
+                                    (decimal)cfeEmitido.MontoNoGravado.GetValueOrDefault(), 2) * 100).ToString(),
           IdCfeEmitido = cfeEmitido.Id
         };
         System.Web.HttpContext.Current.Session["ResultsConfirm"] = conf;
@@ -315,17 +315,17 @@ namespace GestionCFE.Controllers
                          ClientAppId = caja.CodigoTerminal,
                          UserId = usuario.Login,
                          TransactionDateTimeyyyyMMddHHmmssSSS = transactionDate,
-                         Amount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal) cfeEmitido.MontoTotalAPagar), 2) * 100).ToString(),
+                         Amount = Math.Round(Math.Round((decimal) cfeEmitido.MontoTotalAPagar, 2) * 100).ToString(),
                          Quotas = empresa.PosPlan.Value == 99 ? 99 : 1,
                          Plan = empresa.PosPlan.Value,
                          Currency = cfeEmitido.TipoMoneda == "UYU" ? "858" : "858",
                          TaxRefund = 0,
-                         TaxableAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
+                         TaxableAmount = Math.Round(Math.Round(((decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
                                                     (decimal)cfeEmitido.MontoNetoIvaTasaBasica.GetValueOrDefault() +
                                                     (decimal)cfeEmitido.MontoNetoIvaTasaMinima.GetValueOrDefault()), 2) * 100)
                            .ToString(),
-                         InvoiceAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal) cfeEmitido.MontoTotalAPagar), 2) * 100).ToString(),
-                         IVAAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.TotalIvaOtraTasa.GetValueOrDefault() +
+                         InvoiceAmount = Math.Round(Math.Round((decimal) cfeEmitido.MontoTotalAPagar, 2) * 100).ToString(),
+                         IVAAmount = Math.Round(Math.Round(((decimal)cfeEmitido.TotalIvaOtraTasa.GetValueOrDefault() +
                                                   (decimal)cfeEmitido.TotalIvaTasaBasica.GetValueOrDefault() +
                                                   (decimal)cfeEmitido.TotalIvaTasaMinima.GetValueOrDefault()), 2) * 100).ToString(),
                          InvoiceNumber = cfeEmitido.Numero.ToString(),
@@ -446,17 +446,17 @@ namespace GestionCFE.Controllers
           ClientAppId = caja.CodigoTerminal,
           UserId = usuario.Login,
           TransactionDateTimeyyyyMMddHHmmssSSS = transactionDate,
-          Amount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.MontoTotalAPagar), 2) * 100).ToString(),
+          Amount = Math.Round(Math.Round((decimal)cfeEmitido.MontoTotalAPagar, 2) * 100).ToString(),
           Quotas = empresa.PosPlan.Value == 99 ? 99 : 1,
           Plan = empresa.PosPlan.Value,
           Currency = cfeEmitido.TipoMoneda == "UYU" ? "858" : "858",
           TaxRefund = 0,
-          TaxableAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
+          TaxableAmount = Math.Round(Math.Round(((decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
                                        (decimal)cfeEmitido.MontoNetoIvaTasaBasica.GetValueOrDefault() +
                                        (decimal)cfeEmitido.MontoNetoIvaTasaMinima.GetValueOrDefault()), 2) * 100)
             .ToString(),
-          InvoiceAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.MontoTotalAPagar), 2) * 100).ToString(),
-          IVAAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.TotalIvaOtraTasa.GetValueOrDefault() +
+          InvoiceAmount = Math.Round(Math.Round((decimal)cfeEmitido.MontoTotalAPagar, 2) * 100).ToString(),
+          IVAAmount = Math.Round(Math.Round(((decimal)cfeEmitido.TotalIvaOtraTasa.GetValueOrDefault() +
                                    (decimal)cfeEmitido.TotalIvaTasaBasica.GetValueOrDefault() +
                                    (decimal)cfeEmitido.TotalIvaTasaMinima.GetValueOrDefault()), 2) * 100).ToString(),
           InvoiceNumber = cfeEmitido.Numero.ToString(),
@@ -1274,7 +1274,7 @@ namespace GestionCFE.Controllers
       TransaccionPos transaccion, CfeEmitido cfeEmitido, Empresa empresa, Sucursal sucursal, Caja caja,
       Usuario usuario)
     {
-      string amount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal) cfeEmitido.MontoTotalAPagar), 2) * 100).ToString();
+      string amount = Math.Round(Math.Round((decimal) cfeEmitido.MontoTotalAPagar, 2) * 100).ToString();
       if (transaccion.TotalAmount.TrimStart('0') != amount)
       {
         return new PosResponse
@@ -1349,7 +1349,7 @@ namespace GestionCFE.Controllers
       TransaccionPos transaccion, CfeEmitido cfeEmitido, Empresa empresa, Sucursal sucursal, Caja caja,
       Usuario usuario)
     {
-      string amount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal) cfeEmitido.MontoTotalAPagar), 2) * 100).ToString();
+      string amount = Math.Round(Math.Round((decimal) cfeEmitido.MontoTotalAPagar, 2) * 100).ToString();
       if (transaccion.TotalAmount.TrimStart('0') != amount)
       {
         return new PosResponse
@@ -1438,15 +1438,15 @@ namespace GestionCFE.Controllers
                         TransactionDateTimeyyyyMMddHHmmssSSS = transactionDate,
                         TicketNumber = transaccion.Ticket,
                         OriginalTransactionDateyyMMdd = transaccion.TransactionDate,
-                        Amount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal) cfeEmitido.MontoTotalAPagar), 2) * 100).ToString(),
+                        Amount = Math.Round(Math.Round((decimal) cfeEmitido.MontoTotalAPagar, 2) * 100).ToString(),
                         Quotas = 0,
                         Plan = empresa.PosPlan.Value,
                         Currency = cfeEmitido.TipoMoneda == "UYU" ? "858" : "858",
                         TaxRefund = int.Parse(transaccion.TaxRefund.Substring(0,1)),
-                        TaxableAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
+                        TaxableAmount = Math.Round(Math.Round(((decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
                                                       (decimal)cfeEmitido.MontoNetoIvaTasaBasica.GetValueOrDefault() +
                                                       (decimal)cfeEmitido.MontoNetoIvaTasaMinima.GetValueOrDefault()), 2) * 100).ToString(),
-                        InvoiceAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal) cfeEmitido.MontoTotalAPagar), 2) * 100).ToString(),
+                        InvoiceAmount = Math.Round(Math.Round((decimal) cfeEmitido.MontoTotalAPagar, 2) * 100).ToString(),
                         InvoiceNumber = cfeEmitido.Numero.ToString(),
                         TerminalGroup = string.IsNullOrEmpty(empresa.TerminalGroup) ? null : empresa.TerminalGroup,
                         NeedToReadCard = true,
@@ -1515,17 +1515,17 @@ namespace GestionCFE.Controllers
                         TransactionDateTimeyyyyMMddHHmmssSSS = transactionDate,
                         TicketNumber = transaccion.Ticket,
                         OriginalTransactionDateyyMMdd = transaccion.TransactionDate,
-                        Amount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal) cfeEmitido.MontoTotalAPagar), 2) * 100).ToString(),
+                        Amount = Math.Round(Math.Round((decimal) cfeEmitido.MontoTotalAPagar, 2) * 100).ToString(),
                         Quotas = empresa.PosPlan.Value == 99 ? 99 : 1,
                         Plan = empresa.PosPlan.Value,
                         Currency = cfeEmitido.TipoMoneda == "UYU" ? "858" : "858",
                         TaxRefund = int.Parse(transaccion.TaxRefund.Substring(0,1)),
-                        TaxableAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
+                        TaxableAmount = Math.Round(Math.Round(((decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
                                                      (decimal)cfeEmitido.MontoNetoIvaTasaBasica.GetValueOrDefault() +
                                                      (decimal)cfeEmitido.MontoNetoIvaTasaMinima.GetValueOrDefault()), 2) * 100)
                           .ToString(),
-                        InvoiceAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal) cfeEmitido.MontoTotalAPagar), 2) * 100).ToString(),
-                        IVAAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.TotalIvaOtraTasa.GetValueOrDefault() +
+                        InvoiceAmount = Math.Round(Math.Round((decimal) cfeEmitido.MontoTotalAPagar, 2) * 100).ToString(),
+                        IVAAmount = Math.Round(Math.Round(((decimal)cfeEmitido.TotalIvaOtraTasa.GetValueOrDefault() +
                                                  (decimal)cfeEmitido.TotalIvaTasaBasica.GetValueOrDefault() +
                                                  (decimal)cfeEmitido.TotalIvaTasaMinima.GetValueOrDefault()), 2) * 100).ToString(),
                         InvoiceNumber = cfeEmitido.Numero.ToString(),
@@ -1587,7 +1587,7 @@ namespace GestionCFE.Controllers
       TransaccionPos transaccion, CfeEmitido cfeEmitido, Empresa empresa, Sucursal sucursal, Caja caja,
       Usuario usuario, string authorizationCode, string lastNCardDigits)
     {
-      string amount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal) cfeEmitido.MontoTotalAPagar), 2) * 100).ToString();
+      string amount = Math.Round(Math.Round((decimal) cfeEmitido.MontoTotalAPagar, 2) * 100).ToString();
       if (transaccion.TotalAmount.TrimStart('0') != amount)
       {
         return new PosResponse
@@ -1680,17 +1680,17 @@ namespace GestionCFE.Controllers
                         TransactionDateTimeyyyyMMddHHmmssSSS = transactionDate,
                         TicketNumber = transaccion.Ticket,
                         OriginalTransactionDateyyMMdd = transaccion.TransactionDate,
-                        Amount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal) cfeEmitido.MontoTotalAPagar), 2) * 100).ToString(),
+                        Amount = Math.Round(Math.Round((decimal) cfeEmitido.MontoTotalAPagar, 2) * 100).ToString(),
                         Quotas = empresa.PosPlan.Value == 99 ? 99 : 1,
                         Plan = empresa.PosPlan.Value,
                         Currency = cfeEmitido.TipoMoneda == "UYU" ? "858" : "858",
                         TaxRefund = int.Parse(transaccion.TaxRefund.Substring(0,1)),
-                        TaxableAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
+                        TaxableAmount = Math.Round(Math.Round(((decimal)cfeEmitido.MontoNetoIvaOtraTasa.GetValueOrDefault() +
                                                      (decimal)cfeEmitido.MontoNetoIvaTasaBasica.GetValueOrDefault() +
                                                      (decimal)cfeEmitido.MontoNetoIvaTasaMinima.GetValueOrDefault()), 2) * 100)
                           .ToString(),
-                        InvoiceAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal) cfeEmitido.MontoTotalAPagar), 2) * 100).ToString(),
-                        IVAAmount = Math.Round(Math.Round(EnPesos(cfeEmitido, (decimal)cfeEmitido.TotalIvaOtraTasa.GetValueOrDefault() +
+                        InvoiceAmount = Math.Round(Math.Round((decimal) cfeEmitido.MontoTotalAPagar, 2) * 100).ToString(),
+                        IVAAmount = Math.Round(Math.Round(((decimal)cfeEmitido.TotalIvaOtraTasa.GetValueOrDefault() +
                                                  (decimal)cfeEmitido.TotalIvaTasaBasica.GetValueOrDefault() +
                                                  (decimal)cfeEmitido.TotalIvaTasaMinima.GetValueOrDefault()), 2) * 100).ToString(),
                         InvoiceNumber = cfeEmitido.Numero.ToString(),
@@ -1748,15 +1748,6 @@ namespace GestionCFE.Controllers
                  Success = false
                };
       }
-    }
-
-    /// <summary>
-    /// An amount of the CFE in pesos, the currency (858) the POS charges: a CFE in indexed units (UI)
-    /// carries their value in pesos as its exchange rate.
-    /// </summary>
-    private static decimal EnPesos(CfeEmitido cfeEmitido, decimal monto)
-    {
-      return cfeEmitido.TipoMoneda == "UI" ? monto * cfeEmitido.TipoCambio.Value : monto;
     }
 
     private static string GetAcquirerDescripcion(int? acquirerCode)
