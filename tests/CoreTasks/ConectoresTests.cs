@@ -21,28 +21,19 @@ namespace UcfeSuite.Tests.CoreTasks
     [Collection("CoreTasks global settings")]
     public class ConectoresTests
     {
-        [Fact]
-        public void AReceiverAddressKeepsAPortOtherThan80()
+        /// <summary>
+        /// A port other than 80 is kept, an https address keeps its scheme, and a host whose name
+        /// starts with cfe keeps its name.
+        /// </summary>
+        [Theory]
+        [InlineData("receptor.example.com:8080", "http://receptor.example.com:8080/cfe/cfe")]
+        [InlineData("https://receptor.example.com", "https://receptor.example.com/cfe/cfe")]
+        [InlineData("cfe.receptor.example.com", "http://cfe.receptor.example.com/cfe/cfe")]
+        public void AReceiverAddressBecomesItsServiceUrl(string direccion, string url)
         {
             var formatear = typeof(ConectorReceptorWS).GetMethod("FormatearUrlWebService", BindingFlags.NonPublic | BindingFlags.Instance);
 
-            Assert.Equal("http://receptor.example.com:8080/cfe/cfe", formatear.Invoke(new ConectorReceptorWS(), new object[] { "receptor.example.com:8080" }));
-        }
-
-        [Fact]
-        public void AReceiverAddressKeepsItsSecureScheme()
-        {
-            var formatear = typeof(ConectorReceptorWS).GetMethod("FormatearUrlWebService", BindingFlags.NonPublic | BindingFlags.Instance);
-
-            Assert.Equal("https://receptor.example.com/cfe/cfe", formatear.Invoke(new ConectorReceptorWS(), new object[] { "https://receptor.example.com" }));
-        }
-
-        [Fact]
-        public void AReceiverHostStartingWithCfeKeepsItsName()
-        {
-            var formatear = typeof(ConectorReceptorWS).GetMethod("FormatearUrlWebService", BindingFlags.NonPublic | BindingFlags.Instance);
-
-            Assert.Equal("http://cfe.receptor.example.com/cfe/cfe", formatear.Invoke(new ConectorReceptorWS(), new object[] { "cfe.receptor.example.com" }));
+            Assert.Equal(url, formatear.Invoke(new ConectorReceptorWS(), new object[] { direccion }));
         }
 
         [Fact]

@@ -97,17 +97,9 @@ namespace UcfeSuite.Tests.Inbox
             File.WriteAllText(dir + "erp/lote.txt", Line("A", "5", "20240115") + "\n");
             File.WriteAllText(dir + "ucfe/ucfe.txt", Line("A", "5", "2024-01-15 10:30:00") + "\n");
 
-            var domain = AppDomain.CreateDomain("conciliacion", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = dir + "app.config" });
-            try
-            {
-                var runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
-                Assert.False(runner.RunPeriod("lote", "20240115|20240116"));
-                Assert.EndsWith(": con diferencias", runner.Asunto);
-            }
-            finally
-            {
-                AppDomain.Unload(domain);
-            }
+            string asunto = null;
+            Assert.False(Run(runner => { bool resultado = runner.RunPeriod("lote", "20240115|20240116"); asunto = runner.Asunto; return resultado; }));
+            Assert.EndsWith(": con diferencias", asunto);
             Assert.Contains("Días con CFE emitidos y sin archivo:", File.ReadAllText(dir + "results/" + Rut + "_lote.html"));
             Assert.True(File.Exists(dir + "results/" + Rut + "_lote.csv"));
         }
@@ -123,11 +115,15 @@ namespace UcfeSuite.Tests.Inbox
         /// </summary>
         private bool Run(string archivo)
         {
+            return Run(runner => runner.Run(archivo));
+        }
+
+        private bool Run(Func<Runner, bool> run)
+        {
             var domain = AppDomain.CreateDomain("conciliacion", null, new AppDomainSetup { ApplicationBase = AppDomain.CurrentDomain.BaseDirectory, ConfigurationFile = dir + "app.config" });
             try
             {
-                var runner = (Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName);
-                return runner.Run(archivo);
+                return run((Runner)domain.CreateInstanceAndUnwrap(typeof(Runner).Assembly.FullName, typeof(Runner).FullName));
             }
             finally
             {
@@ -145,15 +141,20 @@ namespace UcfeSuite.Tests.Inbox
                 try
                 {
                     ServicesFactoryProvider.Factory = new FactoryStandIn((IEntityServices)new EntityServicesStandIn().GetTransparentProxy());
-                    var parms = new Dictionary<string, string>
-                    {
-                        { "empresa", Rut }, { "recibidos", "false" }, { "aceptadosDGI", "false" },
-                        { "sleep", "false" }, { "licencias", "false" }, { "ucfe", "ucfe.txt" },
-                    };
                     var filter = new CfeEmitidoFilterBySignDate { IdEmpresa = 7, FechaFirmaFrom = new DateTime(2024, 1, 15), FechaFirmaTo = new DateTime(2024, 1, 15) };
-                    return new Conciliation().BeginProc(parms, global::Trx.Logging.LogManager.GetLogger(typeof(ConciliationTests)), archivo, null, filter);
+                    return new Conciliation().BeginProc(Parametros(), global::Trx.Logging.LogManager.GetLogger(typeof(ConciliationTests)), archivo, null, filter);
                 }
                 finally { System.Threading.Thread.CurrentThread.CurrentCulture = cultura; }
+            }
+
+            /// <summary>The request's parameters: the company, issued CFE, and the UCFE export file.</summary>
+            private static Dictionary<string, string> Parametros()
+            {
+                return new Dictionary<string, string>
+                {
+                    { "empresa", Rut }, { "recibidos", "false" }, { "aceptadosDGI", "false" },
+                    { "sleep", "false" }, { "licencias", "false" }, { "ucfe", "ucfe.txt" },
+                };
             }
 
             /// <summary>Subject of the mail the run queued, if any.</summary>
@@ -178,11 +179,8 @@ namespace UcfeSuite.Tests.Inbox
                     .GetField("_cacheManagersIEntityServices", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(factory);
                 clients.Add("@Default@", (IEntityServices)entityServices.GetTransparentProxy());
                 ServicesFactoryProvider.Factory = factory;
-                var parms = new Dictionary<string, string>
-                {
-                    { "empresa", Rut }, { "recibidos", "false" }, { "aceptadosDGI", "false" },
-                    { "sleep", "false" }, { "licencias", "false" }, { "ucfe", "ucfe.txt" }, { "periodo", periodo },
-                };
+                var parms = Parametros();
+                parms["periodo"] = periodo;
                 try
                 {
                     return new Conciliation().BeginProc(parms, global::Trx.Logging.LogManager.GetLogger(typeof(ConciliationTests)), archivo);
